@@ -1,0 +1,25 @@
+using Veltatec.Api.eCommerce.Client.Enums;
+using System.Collections.Generic;
+
+namespace Veltatec.Api.eCommerce.Client.Mappers
+{
+    /// <summary>
+    /// As with the payment base, one static map is shared by all subclasses.
+    /// </summary>
+    public abstract class StatusMapperBase : IStatusMapper
+    {
+        protected static IReadOnlyDictionary<string, StatusPedido> MapDict { get; set; }
+
+        public virtual StatusPedido Map(string platformStatus)
+        {
+            if (MapDict is null)
+            {
+                return StatusPedido.INVALID;
+            }
+
+            // An unknown status yields 0 (INVALID). A null status is not guarded here, unlike the
+            // payment mapper.
+            return MapDict.TryGetValue(platformStatus, out var status) ? status : 0;
+        }
+    }
+}

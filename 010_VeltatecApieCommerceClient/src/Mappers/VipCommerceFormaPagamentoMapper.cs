@@ -1,0 +1,29 @@
+using Veltatec.Api.eCommerce.Client.Enums;
+using System;
+using System.Collections.Generic;
+
+namespace Veltatec.Api.eCommerce.Client.Mappers
+{
+    /// <summary>
+    /// Fills the shared map only if no mapper has filled it yet, so whichever mapper is built first
+    /// decides the contents.
+    /// </summary>
+    public class VipCommerceFormaPagamentoMapper : FormaPagamentoMapperBase
+    {
+        public VipCommerceFormaPagamentoMapper()
+        {
+            if (MapDict != null)
+            {
+                return;
+            }
+
+            // Keys ignore case and are written without accents to match the RemoveSpecials output.
+            MapDict = new Dictionary<string, FormaPagamentoPedido>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["Dinheiro"] = FormaPagamentoPedido.Dinheiro,
+                ["Debito - Pagamento na Entrega"] = FormaPagamentoPedido.Cartao,
+                ["Credito - Pagamento na Entrega"] = FormaPagamentoPedido.Cartao,
+            };
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Veltatec.Data.Framework.Filtering
+{
+    /// <summary>
+    /// Picks how a filter is built for a field.
+    /// </summary>
+    public enum FilterTypeEnum
+    {
+       ByDataType,
+       IsNull,
+       IsEnumNotAll,
+       CheckBox
+    }
+}

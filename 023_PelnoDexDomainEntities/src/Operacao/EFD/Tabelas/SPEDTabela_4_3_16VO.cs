@@ -1,0 +1,81 @@
+using Newtonsoft.Json;
+using PelnoDex.Domain.Contracts;
+using Veltatec.Data.Framework.Attributes;
+using System;
+using System.Linq.Expressions;
+using System.Collections.Generic;
+using Veltatec.Data.Framework.Criteria;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
+using PelnoDex.Domain.Entities.Cadastro;
+
+namespace PelnoDex.Domain.Entities.Operacao.EFD.Tabelas
+{
+    /// <summary>
+    /// Each row is one operation with the social contribution suspended. The table has only a code,
+    /// a description and a validity period.
+    /// </summary>
+    [Table(Name = "TbOpr_SPEDTabela_4_3_16", Description = "Tabela Operações com Suspensão da Contribuição Social.")]
+    public class SPEDTabela_4_3_16VO : PelnoDexEntity
+    {
+        #region IKeyHolder
+
+        /// <summary>
+        /// The key is assigned incrementally on save and stays null until then.
+        /// </summary>
+        [IncrementalKey]
+        [Column(Name = "cSPEDTabela_4_3_16", Header = "Código", Description = "Código")]
+        
+        public double? Codigo { get; set; }
+
+        #endregion
+
+        #region Membros
+
+        [Column(Name = "Descricao", Header = "Descrição", Description = "Descrição do Produto", IsNullable = false, Length = 1000)]
+        
+        public string Descricao { get; set; }
+
+        /// <summary>
+        /// A null start or end date leaves that side of the bookkeeping period open.
+        /// </summary>
+        [Column(Name = "DtInicio", Header = "Data Inicio", Description = "Início de Escrituração", IsNullable = true)]
+        
+        public DateTime? DataInicio { get; set; }
+
+        [Column(Name = "DtFim", Header = "Data Fim", Description = "Término de Escrituração", IsNullable = true)]
+        
+        public DateTime? DataFim { get; set; }
+
+        #endregion
+
+        #region IEntity
+
+        /// <summary>
+        /// Lookups and lists show the description as the row's text.
+        /// </summary>
+        public override string DefaultText
+        {
+            get
+            {
+                return Descricao;
+            }
+        }
+
+        public override IEnumerable<Expression<Func<object>>> DefaultTextExpressions
+        {
+            get
+            {
+                // The captured local fixes the instance that the expressions below read from.
+                var entityInstance = this;
+                
+                // The code is listed first and the description second; keep this order.
+                return ExpressionList.New(
+                    () => entityInstance.Codigo,
+                    () => entityInstance.Descricao
+                );
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,18 @@
+using Veltatec.Data.Framework.Attributes;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.Domain.Entities.Operacao.Generic;
+
+namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Boleto
+{
+    /// <summary>
+    /// Links a bank slip to the operation that included it; the operation is required and is part
+    /// of the key.
+    /// </summary>
+    [Table(Name = "TbOpr_FinanceiroBoletoPagarOperacaoInclusao", Description = "Tabela de Operações Inclusao de Boleto Receber")]
+    public class BoletoPagarOperacaoInclusaoVO : PelnoDexPersistableEntity
+    {
+        [CompositeKeyPart]
+        [BelongsTo(Name = "cOperacao", ForeignKey = "cOperacao", Description = "Código da Operação", IsNullable = false)]
+        public OperacaoVO Operacao { get; set; }
+    }
+}

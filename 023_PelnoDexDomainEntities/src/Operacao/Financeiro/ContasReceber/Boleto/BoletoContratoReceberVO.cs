@@ -1,0 +1,34 @@
+namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto
+{
+	using System;
+	using System.ComponentModel;	
+
+	using Veltatec.Data.Framework.Attributes;
+	using Veltatec.Json.Convertion.Converter.Standards;
+	using Veltatec.Data.Contracts.Criteria;
+	using Veltatec.Data.Framework.SqlCommand;
+
+	using DTO = Veltatec.Common.Transfer;
+
+	using PelnoDex.Domain.Contracts;
+	using PelnoDex.Domain.Entities.Cadastro.Financeiro;
+	using PelnoDex.Domain.Entities.Cadastro.Tabelas;
+	using PelnoDex.Domain.Entities.Cadastro.CRM;
+	
+	[Table(Name="TbFin_BoletoContratoReceber", Description="Tabela de Boletos Financeiros")]
+	public partial class BoletoContratoReceberVO : PelnoDexPersistableEntity
+	{	
+		#region Relacionamentos
+		/// <summary>
+		/// The key is shared with the generic contract, allowing one bank-slip row per receivable
+		/// contract.
+		/// </summary>
+		[CompositeKeyPart]
+		[BelongsTo(Name="cDocumentoContratoReceber", ForeignKey="cDocumentoContratoReceber", Description="Código do Boleto", Lazy=true)]
+		public DocumentoContratoReceberVO DocumentoContratoReceber { get; set; }
+
+		#endregion
+		
+	}
+	
+}

@@ -1,0 +1,19 @@
+namespace PelnoDex.Domain.Enums.Atendimento.Comanda
+{
+    /// <summary>
+    /// Tipos de impressao da comanda
+    /// </summary>
+    public enum ImpressaoComandaTipoEnum {
+        /// <summary>O Que o atendimento lançou em comanda(198)</summary>
+        Comanda = 198,
+
+        /// <summary>Enviado para o setor especifico O Que o atendimento lançou em comanda(236)</summary>
+        ComandaIndividual = 236,
+
+        /// <summary>Impressão o que o atendimento lançou em Comanda e foi cancelado(242)</summary>
+        ComandaCancelada = 242,
+
+        /// <summary>Comanda apenas do que não foi impresso e confirmado(249)</summary>
+        ComandaConferencia = 249
+    }
+}

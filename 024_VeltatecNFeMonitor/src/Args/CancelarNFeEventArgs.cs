@@ -1,0 +1,14 @@
+namespace Veltatec.NFe.Monitor.Args
+{
+    /// <summary>
+    /// Cancellation event data; the overload carrying cStat and xMotivo holds the returned status.
+    /// </summary>
+    public class CancelarNFeEventArgs : GerarNFeEventArgs
+    {
+        public CancelarNFeEventArgs(string modelo, string serie, string numero, string database, int empresaId)
+            : base(modelo, serie, numero, database, empresaId) { }
+
+        public CancelarNFeEventArgs(string modelo, string serie, string numero, string database, int empresaId, int cStat, string xMotivo)
+            : base(modelo, serie, numero, database, empresaId, cStat, xMotivo) { }
+    }
+}

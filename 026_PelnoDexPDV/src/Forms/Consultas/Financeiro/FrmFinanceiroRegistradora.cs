@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
+using PelnoDex.PDV.Gui.Forms;
+using PelnoDex.PDV.Sistema.Global;
+
+namespace PelnoDex.PDV.Forms.Consultas.Financeiro
+{
+    /// <summary>
+    /// Lookup of cash registers by id or description. The search runs as soon as the form is shown.
+    /// </summary>
+    public class FrmFinanceiroRegistradora : FrmConsulta<FinanceiroRegistradoraVO>
+    {
+        #region Métodos da Super Class
+
+        public override string Consultar()
+        {
+            EfetuarConsultaOnFormShown = true;
+
+            var entity = Entity;
+
+            AddColumnWithFilter(() => entity.Id);
+            AddColumnWithFilter(() => entity.Descricao, DataGridViewAutoSizeColumnMode.Fill);
+
+            return base.Consultar();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+using Veltatec.Api.HubDev.Client.Results.Contracts;
+
+namespace Veltatec.Api.HubDev.Client.Results.Cep
+{
+	/// <summary>
+	/// Expects an &lt;xml&gt; root element, like the other lookup results.
+	/// </summary>
+	[XmlRoot("xml")]
+	public class ConsultaCepResult
+		: ConsultaResult<EnderecoResult>
+	{ }
+}

@@ -1,0 +1,8 @@
+namespace PelnoDex.Web.UI.Enum
+{
+    public enum FontWeight
+    {
+        Normal = 0,
+        Bold
+    }
+}

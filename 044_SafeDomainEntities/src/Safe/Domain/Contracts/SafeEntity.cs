@@ -1,0 +1,10 @@
+using Veltatec.Domain.Contracts.Contracts;
+
+namespace Safe.Domain.Contracts
+{
+    /// <inheritdoc />
+    public abstract class SafeEntity : Entity
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PelnoDex.Web.Arguments
+{
+    public class CadastroOperationEventArgs : EventArgs
+    {
+        public bool IsOperationOk { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+using PelnoDex.Web.Gui.Master.Cadastros;
+using PelnoDex.Web.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.Services.Sessoes.Geral;
+using PelnoDex.Web.Services.Usuario;
+
+namespace PelnoDex.Web.Cadastros.CentralCredito
+{
+    public partial class FrmCad_CredenciadoConsulta : WPCadastro
+    {
+        /// <summary>
+        /// Listing page for accredited companies; behaviour comes entirely from WPCadastro.
+        /// </summary>
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            base.Page_Load(sender, e);
+        }
+
+        /// <summary>
+        /// Typed access to the registration master.
+        /// </summary>
+        public new WMCadastro Master => (WMCadastro)base.Master;
+    }
+}

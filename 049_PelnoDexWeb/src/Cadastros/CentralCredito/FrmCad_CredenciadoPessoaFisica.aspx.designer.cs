@@ -1,0 +1,10 @@
+namespace PelnoDex.Web.Cadastros.CentralCredito
+{
+    /// <summary>
+    /// Classe FrmCad_CredenciadoPessoaFisica
+    /// </summary>
+    public partial class FrmCad_CredenciadoPessoaFisica
+    {
+    
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelnoDex.Web.Cadastros.Desenvolvedor {
+    
+    
+    public partial class FrmCad_Desenvolvedor {
+    }
+}

@@ -1,0 +1,16 @@
+using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
+using PelnoDex.Custom.Utils;
+using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.Gui.Master.Pages;
+
+namespace PelnoDex.Web.Cadastros.EFD.Tabelas
+{
+    public partial class FrmCad_EFD_CST_CFOP : WPCadastro
+    {
+        /// <summary>
+        /// Hides the inherited Master with the list-screen master type; the cast throws if the page
+        /// is placed under another master.
+        /// </summary>
+        public new WMCadastro Master => (WMCadastro)base.Master;
+    }
+}

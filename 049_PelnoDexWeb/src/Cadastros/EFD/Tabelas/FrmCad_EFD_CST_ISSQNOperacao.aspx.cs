@@ -1,0 +1,40 @@
+using System;
+using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.Gui.Master.Pages;
+using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
+using PelnoDex.Web.Arguments;
+
+namespace PelnoDex.Web.Cadastros.EFD.Tabelas
+{
+    public partial class FrmCad_EFD_CST_ISSQNOperacao : WPCadastroOperacao
+    {
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            // The base class sets up the page and its master, so it runs before the handler below
+            // is attached.
+            base.Page_Load(sender, e);
+
+            Master.OnFrmLoad += new Delegates.FrmLoadEventHandler(Master_OnFrmLoad);
+        }
+
+        /// <summary>
+        /// Binds each control to a property of a throwaway entity, so the master knows which column
+        /// each field reads and writes.
+        /// </summary>
+        void Master_OnFrmLoad(FrmLoadEventArgs args)
+        {
+            var entityInstance = new EfdCstIssqnVO();
+
+            this.txtCodigo.SetDataColumn(() => entityInstance.Id);
+            this.txtDescricao.SetDataColumn(() => entityInstance.Descricao);
+            this.chkEntrada.SetDataColumn(() => entityInstance.IsEntrada);
+            this.chkTributada.SetDataColumn(() => entityInstance.IsTributada);
+        }
+
+        /// <summary>
+        /// Hides the inherited Master with the operation-screen master type so its events can be
+        /// subscribed to; the cast throws under another master.
+        /// </summary>
+        public new WMCadastroOperacao Master => (WMCadastroOperacao)base.Master;
+    }
+}

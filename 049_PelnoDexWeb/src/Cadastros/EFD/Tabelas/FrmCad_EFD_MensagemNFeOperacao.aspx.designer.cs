@@ -1,0 +1,10 @@
+namespace PelnoDex.Web.Cadastros.EFD.Tabelas
+{
+    public partial class FrmCad_EFD_MensagemNFeOperacao
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlPrincipal;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCodigo;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescricao;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextArea txtObservacao;
+    }
+}

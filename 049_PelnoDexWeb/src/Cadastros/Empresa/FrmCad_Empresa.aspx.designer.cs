@@ -1,0 +1,6 @@
+namespace PelnoDex.Web.Cadastros.Empresa {
+    
+    
+    public partial class FrmCad_Empresa {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelnoDex.Web.Cadastros.Financeiro {
+    
+    
+    public partial class FrmCad_FinanceiroCentroCusto {
+    }
+}

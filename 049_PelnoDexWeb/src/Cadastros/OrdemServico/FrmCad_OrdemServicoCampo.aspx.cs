@@ -1,0 +1,112 @@
+using System;
+using Ext.Net;
+using Veltatec.Data.Framework.Filtering;
+using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Domain.Contracts.Contracts.Interfaces;
+using PelnoDex.Core.Reflection;
+using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
+using PelnoDex.Domain.Entities.Filterings.Cadastro.OrdemServico;
+using PelnoDex.Web.Delegates;
+using PelnoDex.Web.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.UI.Entity.Controls;
+using PelnoDex.Web.UI.Entity.Controls.Grids;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
+using PelnoDex.Web.UI.Rendering;
+
+namespace PelnoDex.Web.Cadastros.OrdemServico
+{
+	public partial class FrmCad_OrdemServicoCampo : WPCadastro
+	{
+		#region STTS
+
+		public string TabPanelId { get; set; }
+		#endregion
+
+		#region Gets
+
+		public new WMCadastro Master
+		{
+			get { return ((WMCadastro) base.Master); }
+		}
+
+		#endregion
+
+		#region Events
+		/// <summary>
+		/// The locking grid view has to be chosen in PreInit, before the grid controls are built.
+		/// </summary>
+		protected override void OnPreInit(EventArgs e)
+		{
+			base.OnPreInit(e);
+
+			UcGridPanel.SetLockingGridView(Context);
+		}
+
+		protected override void Page_Load(object sender, EventArgs e)
+		{
+			base.Page_Load(sender, e);
+
+			// Opening a row in the grid navigates to this page for editing.
+			Master.CadastroConsulta.GridPanel.SearchConfig.UrlCadastroOperacao = "~/Cadastros/OrdemServico/FrmCad_OrdemServicoCampoOperacao.aspx";
+
+			Master.CadastroConsulta.PrepareGridFiltersAfterXml += PrepareGridFiltersAfterXml;
+			Master.CadastroConsulta.AferPrepareGrid += AfterPrepareGrid;
+		}
+
+		/// <summary>
+		/// Filters are added after the XML configuration is applied, so they follow the filters it
+		/// defines. Errors are shown as a notification instead of being thrown.
+		/// </summary>
+		private void PrepareGridFiltersAfterXml()
+		{
+			try
+			{
+				var filter = new OrdemServicoCampoVO();
+
+				Master.CadastroConsulta.GridPanel.InitFilters(filter);
+				// The company filter is added with the flag false, unlike the defaults used on the
+				// other listings.
+				Master.CadastroConsulta.GridPanel.AddFilter(() => filter.Empresa, "Empresa", false);
+
+			}
+			catch (Exception exception)
+			{
+				ControlUtils.ShowNotificationError(exception);
+			}
+		}
+
+		/// <summary>
+		/// The grid is sorted by company code and shows 100 rows per page. Its columns come from
+		/// the company and the company's legal-entity name.
+		/// </summary>
+		private void AfterPrepareGrid(ConsultaEventArgs args)
+		{
+			try
+			{
+				var filter = new OrdemServicoCampoVO();
+
+				Master.Master.Title = "Consulta de Grupos de Serviços";
+				args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => filter.Empresa.Id);
+				args.GridPanel.SearchConfig.EntityInstance = filter;
+				args.GridPanel.EntityType = filter.GetType();
+				args.GridPanel.HasPagination = true;
+				args.GridPanel.PageSize = 100;
+
+				args.GridPanel.SearchConfig.AddColumn(() => filter.Empresa.Id, new ColumnMetaData { Header = "Código", Width = 70, Alignment = Alignment.Left });
+				// The column path goes through Empresa, PessoaJuridica and Pessoa, so each of
+				// these must be reachable for the name to show.
+				args.GridPanel.SearchConfig.AddColumn(() => filter.Empresa.PessoaJuridica.Pessoa.NomeRazao, new ColumnMetaData {Header = "Empresa", Width = 500, Renderer = new TextRenderer()});
+			}
+			catch (Exception exception)
+			{
+				ControlUtils.ShowNotificationError(exception);
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace PelnoDex.Web.Cadastros.Pessoa
+{
+    
+    
+    public partial class FrmCad_PessoaEndereco
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace PelnoDex.Web.Cadastros.Pessoa.Tabelas
+{
+	public partial class FrmCad_PessoaFisicaEstadoCivilOperacao
+	{
+		protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlPrincipal;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCodigo;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescricao;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PCheckBox ckbRequerConjuge;
+	}
+}

@@ -1,0 +1,9 @@
+namespace PelnoDex.Web.Cadastros.Produto
+{
+    public partial class FrmCad_FormacaoPreco
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.Grids.UcConsulta GridConsulta;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden HiddenPreFilters;
+    }
+}

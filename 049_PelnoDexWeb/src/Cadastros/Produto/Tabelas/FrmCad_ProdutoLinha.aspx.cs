@@ -1,0 +1,79 @@
+using System;
+using System.Linq.Expressions;
+using Veltatec.Base.Utils;
+using Veltatec.Data.Framework;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.Filtering;
+using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Data.Utils;
+using Veltatec.Domain;
+using Veltatec.Domain.Contracts.Criteria;
+using Veltatec.Domain.Contracts.Criteria.Filter;
+using Veltatec.Domain.Contracts.Criteria.Operators;
+using Veltatec.Domain.Contracts.Criteria.Order.Enumeration;
+using Veltatec.Domain.Contracts.Criteria.Projection;
+using Veltatec.Domain.Contracts.Fields;
+using Veltatec.Mobile.Coletor.Domain;
+using PelnoDex.Domain;
+using Ext.Net;
+using PelnoDex.Business;
+using PelnoDex.Business.Cadastro.Endereco;
+using PelnoDex.Business.Estoque;
+using PelnoDex.Business.Operacoes.Generic;
+using PelnoDex.Business.Sistema;
+using PelnoDex.Business.Vendas;
+using PelnoDex.Business.Visao;
+using PelnoDex.Core;
+using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Domain.Entities.Cadastro.Produto.Model;
+using PelnoDex.Domain.Entities.Operacao;
+using PelnoDex.Domain.Entities.Picker;
+using PelnoDex.Web.Gui.Configurations;
+using PelnoDex.Web.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.UI.Entity.Controls;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
+using PelnoDex.Web.UI.Entity.Controls.PickerFields;
+using PelnoDex.Web.UI.Entity.Controls.Trees.Nodes;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
+using PelnoDex.Web.UI.Rendering;
+using ActionType = PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ActionType;
+using ColumnMetaData = PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData;
+using Image = Ext.Net.Image;
+using PelnoDex.Domain.Entities.Cadastro.Produto.Fieed;
+
+namespace PelnoDex.Web.Cadastros.Produto.Tabelas
+{
+    public partial class FrmCad_ProdutoLinha : WPCadastro
+    {
+        #region Propriedades
+
+        /// <summary>
+        /// Typed access to the list master. The grid for product lines is set up entirely by the
+        /// base page and its configuration, since this class adds nothing more.
+        /// </summary>
+        public new WMCadastro Master
+        {
+            get { return (WMCadastro)base.Master; }
+        }
+
+        #endregion
+
+        #region Eventos de Página
+
+        /// <summary>
+        /// Only the base behaviour runs here. Unlike the group page, no filters, columns or
+        /// attachment actions are added.
+        /// </summary>
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            base.Page_Load(sender, e);
+        }
+
+
+        #endregion Eventos de Página
+    }
+}

@@ -1,0 +1,15 @@
+namespace PelnoDex.Web.Cadastros.Produto.Tabelas
+{
+    public partial class FrmCad_ProdutoMarcaOperacao
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlPrincipal;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCodigo;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescricao;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PDateBox txtDataAlteracao;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtComissaoNaVendaPercentual;
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelnoDex.Web.Cadastros.Tabelas
+{
+    public partial class FrmCad_PaisOperacao
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlPrincipal;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCodigo;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtNome;
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelnoDex.Web.Cadastros.Veiculo
+{
+    /// <summary>
+    /// Classe FrmCad_Veiculo
+    /// </summary>
+    public partial class FrmCad_Veiculo
+    {
+    
+    }
+}

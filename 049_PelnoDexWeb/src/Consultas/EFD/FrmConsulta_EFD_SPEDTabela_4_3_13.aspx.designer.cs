@@ -1,0 +1,16 @@
+namespace PelnoDex.Web.Consultas.EFD {
+    
+    
+    public partial class FrmConsulta_EFD_SPEDTabela_4_3_13 {
+        
+        /// <summary>
+        /// Master property.
+        /// </summary>
+        public new PelnoDex.Web.Gui.Master.Pages.WMCadastro Master {
+            get {
+                return ((PelnoDex.Web.Gui.Master.Pages.WMCadastro)(base.Master));
+            }
+        }
+
+    }
+}

@@ -1,0 +1,27 @@
+using PelnoDex.Business.Operacoes.Cadastros.Fiscal;
+using PelnoDex.Business.Operacoes.Fiscal;
+using PelnoDex.Business.Operacoes.Fiscal.UnidadeCaixa;
+using PelnoDex.Business.Operacoes.Receita.UnidadeExecutora;
+using PelnoDex.Domain.Entities.Operacoes.Fiscal;
+using PelnoDex.Web.Controllers.Generic;
+using PelnoDex.Web.Error;
+using PelnoDex.Web.Models.NotaFiscal;
+using PelnoDex.Web.Util.NotaFiscal;
+using PelnoDex.Web.ViewModels.Operacoes.NotaFiscal;
+using System.Security.AccessControl;
+using System.Web.Http;
+
+namespace PelnoDex.Web.Controllers.NotaFiscal
+{
+    public class NotaFiscalPropriaController : UcGridPanelBaseController
+    {
+        [HttpPost]
+        public IHttpActionResult GetNotaFiscalPropriaInfos([FromBody] NotaFiscalPropriaInfosRequestViewModel notaFiscalPropriaInfosRequestViewModel)
+        {
+            // The request body is passed on without checks in this method; a missing or unreadable
+            // body binds as null.
+            var response = NotaFiscalPropriaUtils.GetNotaFiscalPropriaInfos(notaFiscalPropriaInfosRequestViewModel);
+            return Json(response);
+        }
+    }
+}

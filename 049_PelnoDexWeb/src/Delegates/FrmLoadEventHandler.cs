@@ -1,0 +1,9 @@
+using PelnoDex.Web.Arguments;
+
+namespace PelnoDex.Web.Delegates
+{
+    /// <summary>
+    /// Argumentos do Evento Load do Formulário de Operação de Cadastro
+    /// </summary>
+    public delegate void FrmLoadEventHandler(FrmLoadEventArgs args);
+}

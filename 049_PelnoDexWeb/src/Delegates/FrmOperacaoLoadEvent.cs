@@ -1,0 +1,10 @@
+using PelnoDex.Core.Util;
+using PelnoDex.Web.Arguments;
+
+namespace PelnoDex.Web.Delegates
+{
+    /// <summary>
+    /// Argumentos do Evento Load do Formulário de Operação de Cadastro
+    /// </summary>
+    public delegate void FrmOperacaoLoadEventHandler(FrmOperacaoLoadEventArgs args);
+}

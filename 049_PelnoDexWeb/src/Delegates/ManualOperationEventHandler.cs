@@ -1,0 +1,9 @@
+using PelnoDex.Web.Arguments;
+
+namespace PelnoDex.Web.Delegates
+{
+    /// <summary>
+    /// Manipulador do evento de Cadastro Manual
+    /// </summary>
+    public delegate void ManualOperationEventHandler(ManualOperationEventArgs args);
+}

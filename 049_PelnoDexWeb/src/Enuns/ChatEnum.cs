@@ -1,0 +1,14 @@
+namespace PelnoDex.Web.Enuns
+{
+    /// <summary>
+    /// Mixes target kinds (Usuario, Grupo) with positions (Top, Bottom). Values are implicit, so
+    /// reordering changes them.
+    /// </summary>
+    public enum ChatEnum
+    {
+        Usuario,
+        Grupo,     
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,42 @@
+namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos {
+    
+    
+    public partial class UcCadTabelaPrecoRegiao {
+        
+        /// <summary>
+        /// Controle entityDependenciesGrid.
+        /// </summary>
+        /// <remarks>
+        /// Campo gerado automaticamente.
+        /// Para modificar, mova a declaração do campo do arquivo do designer para o arquivo code-behind.
+        /// </remarks>
+        protected global::PelnoDex.Web.Gui.UserControls.Generic.UcCadGridUnpersistent entityDependenciesGrid;
+        
+        /// <summary>
+        /// Controle CompositeField1.
+        /// </summary>
+        /// <remarks>
+        /// Campo gerado automaticamente.
+        /// Para modificar, mova a declaração do campo do arquivo do designer para o arquivo code-behind.
+        /// </remarks>
+        protected global::Ext.Net.CompositeField CompositeField1;
+        
+        /// <summary>
+        /// Controle txtRegiao.
+        /// </summary>
+        /// <remarks>
+        /// Campo gerado automaticamente.
+        /// Para modificar, mova a declaração do campo do arquivo do designer para o arquivo code-behind.
+        /// </remarks>
+        protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtRegiao;
+        
+        /// <summary>
+        /// Controle txtRegiaoDescricao.
+        /// </summary>
+        /// <remarks>
+        /// Campo gerado automaticamente.
+        /// Para modificar, mova a declaração do campo do arquivo do designer para o arquivo code-behind.
+        /// </remarks>
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtRegiaoDescricao;
+    }
+}

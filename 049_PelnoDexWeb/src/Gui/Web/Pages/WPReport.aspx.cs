@@ -1,0 +1,6 @@
+namespace PelnoDex.Web.Gui.Web.Pages
+{
+    public partial class WPReport : WPGenerica
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using Kendo.Mvc.UI;
+using PelnoDex.Domain.Entities.Base;
+using PelnoDex.Domain.Repositories.Base;
+using PelnoDex.Web.UI.Entity.Controls.Grids;
+using System.Web;
+using System.Web.Mvc;
+
+namespace PelnoDex.Web.MVC.Filters
+{
+    /// <summary>
+    /// Placeholder action filter that does nothing in either phase.
+    /// </summary>
+    public class GridFilterAttribute : FilterAttribute, IActionFilter
+    {
+        public void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+        }
+
+        public void OnActionExecuted(ActionExecutedContext filterContext)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace PelnoDex.Web.Models
+{
+    public class PageViewModel
+    {
+        public PageViewModel() { }
+    }
+}

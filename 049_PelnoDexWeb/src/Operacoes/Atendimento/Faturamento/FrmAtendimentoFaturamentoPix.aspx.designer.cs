@@ -1,0 +1,29 @@
+namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
+{
+	public partial class FrmAtendimentoFaturamentoPix
+	{
+		protected global::PelnoDex.Web.UI.Entity.Controls.PPanel PPanel1;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PButton btnVoltar;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlBarCode;
+
+		protected global::System.Web.UI.HtmlControls.HtmlImage imgBarCode;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PPanel formPanel;
+
+		protected global::Ext.Net.CompositeField CompositeField5;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtContaBancaria;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtContaBancariaDescricao;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PLabel lblChave;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PLabel lblValorRestante;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtValor;
+
+		protected global::PelnoDex.Web.UI.Entity.Controls.PFormButton btnConfirmar;
+	}
+}

@@ -1,0 +1,11 @@
+namespace PelnoDex.Web.Operacoes.Calsalio
+{
+    public partial class FrmContratoCalsalio
+    {
+        protected global::Ext.Net.BorderLayout layoutPrincipal1;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel PPanel1;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.Grids.UcConsulta consulta;
+    }
+}

@@ -1,0 +1,27 @@
+namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
+{
+    public partial class FrmInserirDuplicatas
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel PPanel1;
+
+        protected global::Ext.Net.BorderLayout BorderLayout1;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel Panel3;
+
+        protected global::PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro.UcDuplicataParcelaPagar GridDuplicataParcelasPagar;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlDuplicata;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtValorParcela;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PDateBox txtDataVencimento;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtNumeroDocumento;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtReferenciaParcela;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextArea txtObservacoesParcela;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PButton btnAlterar;
+    }
+}

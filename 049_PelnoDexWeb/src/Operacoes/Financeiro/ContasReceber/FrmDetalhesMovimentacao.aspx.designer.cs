@@ -1,0 +1,15 @@
+namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
+{
+    public partial class FrmDetalhesMovimentacao
+    {
+        protected global::Ext.Net.Viewport viewPort1;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel panelDetalhes;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PButton btnVoltar;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlTipos;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTreePanel treePanelMovimentacoes;
+    }
+}

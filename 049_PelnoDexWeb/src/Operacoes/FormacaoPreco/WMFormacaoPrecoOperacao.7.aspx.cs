@@ -1,0 +1,217 @@
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using Veltatec.Data.Framework;
+using Veltatec.Data.SqlBuilder;
+using PelnoDex.Business.Cadastro.Fornecedor.ListaPreco;
+using PelnoDex.Business.Cadastro.Produto;
+using PelnoDex.Business.Cadastro.Produto.ClassificacaoTributaria;
+using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Web.UI.Entity.Extensions;
+using PelnoDex.Web.UI.Entity.Master.Pages;
+using PelnoDex.Domain.Entities.Cadastro.Produto.ClassificacaoTributaria;
+using PelnoDex.Business.Cadastro.Empresa.Filial;
+using PelnoDex.Domain.Shared.TabelaFixa;
+
+namespace PelnoDex.Web.Operacoes.FormacaoPreco
+{
+    public partial class WMFormacaoPrecoOperacao : WMGenericClass
+    {
+        /// <summary>
+        /// Each field below is bound to a server control declared in the markup under the same ID.
+        /// A field renamed here without the markup leaves that field null, and the first
+        /// SetTextValue on it throws. Fields ending in Anterior hold the previous price breakdown.
+        /// The three ending in AtualDisplayNovo repeat current values in the new-calculation area.
+        /// </summary>
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCompraAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrasDespesasEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrasDespesasEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescontoEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescontoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtIcmsDesoneradoEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtIcmsDesoneradoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPautaEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsStEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStCreditoEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStCreditoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFcpStEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsEntradaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteFaturamentoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostosFaturamentoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrosFaturamentoEntradaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEfetivoDeCompraAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCustoAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaSimplesSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostoRendaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostoRendaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCsllPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCsllValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCppPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCppValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPautaSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsStSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsSaidaPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsSaidaValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCustoFuncionalPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCustoFuncionalValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtComissaoPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtComissaoValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroAtacadoPercentualAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroAtacadoValorAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoVendaAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtQtdeMinimaPrecoAtacadoAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoAtacadoAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEquilibrioFiscalAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEquilibrioAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMarkUpAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMarkUpPrecoCompraAnterior;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCompraAtualDisplayNovo;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCustoAtualDisplayNovo;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoVendaAtualDisplayNovo;
+
+        /// <summary>
+        /// Copies the stored price formation into the read-only "previous" fields and into the
+        /// three current-value displays. Nothing is read from the controls or written back to
+        /// formacaoPreco, so calling it again just overwrites the same fields. formacaoPreco is
+        /// dereferenced with no null check, so a caller with no earlier formation must not call
+        /// this method.
+        /// </summary>
+        private void CarregarFormacaoPrecoAnterior(FormacaoPrecoVO formacaoPreco)
+        {
+            // The same PrecoCompra goes both here and into txtPrecoCompraAtualDisplayNovo. Staff
+            // then see the previous purchase price in the old column and as the starting point of
+            // the new calculation.
+            txtPrecoCompraAnterior.SetTextValue(formacaoPreco.PrecoCompra);
+            // The AtualDisplayNovo fields are set from the same stored formation as the Anterior
+            // fields, not from a new calculation. Until something else writes to them, the
+            // "current" figures equal the previous ones. For example, PrecoCusto 12.50 shows 12.50
+            // in both txtPrecoCustoAnterior and txtPrecoCustoAtualDisplayNovo.
+            txtPrecoCompraAtualDisplayNovo.SetTextValue(formacaoPreco.PrecoCompra);
+            txtPrecoCustoAtualDisplayNovo.SetTextValue(formacaoPreco.PrecoCusto);
+            txtPrecoVendaAtualDisplayNovo.SetTextValue(formacaoPreco.PrecoVenda);
+            // The percentage fields are all filled first, then the value fields from 132 on. Each
+            // assignment touches only its own control, so the order carries no dependency. The
+            // split into two blocks is only grouping, and a new field can go in either block.
+            txtFreteEntradaPercentualAnterior.SetTextValue(formacaoPreco.FreteValorEntradaPercentual);
+            txtOutrasDespesasEntradaPercentualAnterior.SetTextValue(formacaoPreco.OutrasDespesasEntradaPercentual);
+            txtDescontoEntradaPercentualAnterior.SetTextValue(formacaoPreco.DescontoValorEntradaPercentual);
+            txtAliquotaIcmsEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIcmsEntradaPercentual);
+            txtIcmsDesoneradoEntradaPercentualAnterior.SetTextValue(formacaoPreco.IcmsDesoneradoEntradaPercentual);
+            txtAliquotaIcmsStCreditoEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStCreditoEntradaPercentual);
+            txtAliquotaReducaoIcmsEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsEntradaPercentual);
+            txtAliquotaIcmsStEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStEntradaPercentual);
+            txtMvaEntradaPercentualAnterior.SetTextValue(formacaoPreco.MvaEntradaPercentual);
+            txtAliquotaIpiEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIpiEntradaPercentual);
+            txtAliquotaPisEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaPisEntradaPercentual);
+            txtAliquotaCofinsEntradaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaCofinsEntradaPercentual);
+            txtAliquotaSimplesSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaSimplesSaidaPercentual);
+            // The control names for income tax, CSLL, CPP, simples and commission drop the "Saida"
+            // found in the property names. For example, txtImpostoRendaPercentualAnterior is
+            // filled from ImpostoRendaSaidaPercentual.
+            txtImpostoRendaPercentualAnterior.SetTextValue(formacaoPreco.ImpostoRendaSaidaPercentual);
+            txtAliquotaCsllPercentualAnterior.SetTextValue(formacaoPreco.AliquotaCsllSaidaPercentual);
+            txtAliquotaCppPercentualAnterior.SetTextValue(formacaoPreco.AliquotaCppSaidaPercentual);
+            txtAliquotaIcmsSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIcmsSaidaPercentual);
+            txtAliquotaReducaoIcmsSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsSaidaPercentual);
+            txtAliquotaIcmsStSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStSaidaPercentual);
+            txtMvaSaidaPercentualAnterior.SetTextValue(formacaoPreco.MvaSaidaPercentual);
+            txtAliquotaIpiSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaIpiSaidaPercentual);
+            txtAliquotaPisSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaPisSaidaPercentual);
+            txtAliquotaCofinsSaidaPercentualAnterior.SetTextValue(formacaoPreco.AliquotaCofinsSaidaPercentual);
+            txtCustoFuncionalPercentualAnterior.SetTextValue(formacaoPreco.CustoFuncionalPercentual);
+            txtComissaoPercentualAnterior.SetTextValue(formacaoPreco.ComissaoSaidaPercentual);
+            txtLucroPercentualAnterior.SetTextValue(formacaoPreco.LucroPercentual);
+            txtLucroAtacadoPercentualAnterior.SetTextValue(formacaoPreco.LucroAtacadoPercentual);
+            txtFreteEntradaValorAnterior.SetTextValue(formacaoPreco.FreteValorEntradaValor);
+            txtOutrasDespesasEntradaValorAnterior.SetTextValue(formacaoPreco.OutrasDespesasEntradaValor);
+            txtDescontoEntradaValorAnterior.SetTextValue(formacaoPreco.DescontoValorEntradaValor);
+            txtAliquotaIcmsEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaIcmsEntradaValor);
+            txtIcmsDesoneradoEntradaValorAnterior.SetTextValue(formacaoPreco.IcmsDesoneradoEntradaValor);
+            txtAliquotaIcmsStCreditoEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStCreditoEntradaValor);
+            txtAliquotaReducaoIcmsEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsEntradaValor);
+            // Pauta, FCP-ST and reduced ICMS-ST have only a value field and no percentage field.
+            // This holds for both the entry and the exit side, so no line for them appears in the
+            // percentage block.
+            txtAliquotaReducaoIcmsStEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsStEntradaValor);
+            txtAliquotaIcmsStEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStEntradaValor);
+            txtMvaEntradaValorAnterior.SetTextValue(formacaoPreco.MvaEntradaValor);
+            txtPautaEntradaValorAnterior.SetTextValue(formacaoPreco.PautaEntradaValor);
+            txtFcpStEntradaValorAnterior.SetTextValue(formacaoPreco.FcpStEntradaValor);
+            txtAliquotaIpiEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaIpiEntradaValor);
+            txtAliquotaPisEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaPisEntradaValor);
+            txtAliquotaCofinsEntradaValorAnterior.SetTextValue(formacaoPreco.AliquotaCofinsEntradaValor);
+            // The three Faturamento fields on the entry side are value-only as well. They show
+            // freight, taxes and other amounts from the previous formation, with no percentage
+            // beside them.
+            txtFreteFaturamentoEntradaValorAnterior.SetTextValue(formacaoPreco.FreteFaturamentoEntradaValor);
+            txtImpostosFaturamentoEntradaValorAnterior.SetTextValue(formacaoPreco.ImpostosFaturamentoEntradaValor);
+            txtOutrosFaturamentoEntradaValorAnterior.SetTextValue(formacaoPreco.OutrosFaturamentoEntradaValor);
+            txtPrecoEfetivoDeCompraAnterior.SetTextValue(formacaoPreco.PrecoEfetivoDeCompra);
+            // PrecoCusto is the cost price of the previous formation. It is shown here and,
+            // through line 103, again in the new-calculation area.
+            txtPrecoCustoAnterior.SetTextValue(formacaoPreco.PrecoCusto);
+            txtImpostoRendaValorAnterior.SetTextValue(formacaoPreco.ImpostoRendaSaidaValor);
+            txtAliquotaCsllValorAnterior.SetTextValue(formacaoPreco.AliquotaCsllSaidaValor);
+            txtAliquotaCppValorAnterior.SetTextValue(formacaoPreco.AliquotaCppSaidaValor);
+            txtAliquotaIcmsSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaIcmsSaidaValor);
+            txtAliquotaReducaoIcmsSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsSaidaValor);
+            txtAliquotaReducaoIcmsStSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaReducaoIcmsStSaidaValor);
+            txtAliquotaIcmsStSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaIcmsStSaidaValor);
+            txtMvaSaidaValorAnterior.SetTextValue(formacaoPreco.MvaSaidaValor);
+            txtPautaSaidaValorAnterior.SetTextValue(formacaoPreco.PautaSaidaValor);
+            txtAliquotaIpiSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaIpiSaidaValor);
+            txtAliquotaPisSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaPisSaidaValor);
+            txtAliquotaCofinsSaidaValorAnterior.SetTextValue(formacaoPreco.AliquotaCofinsSaidaValor);
+            txtCustoFuncionalValorAnterior.SetTextValue(formacaoPreco.CustoFuncionalValor);
+            txtComissaoValorAnterior.SetTextValue(formacaoPreco.ComissaoSaidaValor);
+            txtLucroValorAnterior.SetTextValue(formacaoPreco.LucroValor);
+            txtLucroAtacadoValorAnterior.SetTextValue(formacaoPreco.LucroAtacadoValor);
+            txtPrecoVendaAnterior.SetTextValue(formacaoPreco.PrecoVenda);
+            // QtdeMinimaPrecoAtacado goes through the same SetTextValue as the money and
+            // percentage fields, even though it is a quantity. How it is formatted depends on
+            // SetTextValue and on the control.
+            txtQtdeMinimaPrecoAtacadoAnterior.SetTextValue(formacaoPreco.QtdeMinimaPrecoAtacado);
+            txtPrecoAtacadoAnterior.SetTextValue(formacaoPreco.PrecoAtacado);
+            // Both break-even prices come straight from the stored formation and are not
+            // recomputed on this page. They show exactly what was saved, even if the tax rates
+            // have changed since.
+            txtPrecoEquilibrioAnterior.SetTextValue(formacaoPreco.PrecoEquilibrio);
+            txtPrecoEquilibrioFiscalAnterior.SetTextValue(formacaoPreco.PrecoEquilibrioFiscal);
+            // Both mark-up displays are filled from the same MarkUpPercentual.
+            // txtMarkUpPrecoCompraAnterior does not get a separate purchase-price mark-up from
+            // this method. Any difference between the two controls comes only from how the markup
+            // formats them.
+            txtMarkUpAnterior.SetTextValue(formacaoPreco.MarkUpPercentual);
+            txtMarkUpPrecoCompraAnterior.SetTextValue(formacaoPreco.MarkUpPercentual);
+        }
+    }
+}

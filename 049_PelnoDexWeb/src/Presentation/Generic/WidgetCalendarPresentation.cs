@@ -1,0 +1,18 @@
+using PelnoDex.Web.UI.Entity.Presentation.Field;
+using System;
+
+namespace PelnoDex.Web.Presentation.Generic
+{
+    public class WidgetCalendarPresentation
+    {
+        /// <summary>
+        /// Data
+        /// </summary>
+        public DateTime DateTime
+        {
+            // Date shown by the calendar widget.
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Veltatec.Base.Utils;
+using System.Web.UI;
+using Ext.Net.Utilities;
+using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
+using System.Web.UI.HtmlControls;
+using PelnoDex.WebUtils;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
+
+
+using FastReport;
+using PelnoDex.Domain.Entities.Sistema.Relatorio;
+using PelnoDex.Business.Reports;
+using PelnoDex.Core;
+using PelnoDex.Web.Util;
+using PelnoDex.Web.Recursos;
+
+
+using Veltatec.Serialization;
+using Veltatec.Serialization.Serializers;
+using PelnoDex.Business.Impl;
+using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
+using PelnoDex.Business.Operacoes.Financeiro;
+using PelnoDex.Domain.Entities.Cadastro.Financeiro;
+using Veltatec.Data.Framework;
+using PelnoDex.Business.Enums;
+using FastReport.Data;
+using PelnoDex.Business.System.Operacoes;
+using Veltatec.Data.SqlBuilder;
+using System.Data.SqlClient;
+using PelnoDex.Core.Session;
+using Ext.Net;
+
+namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Boleto
+{
+    public static partial class ContasReceberBoletoReportUtils
+    {
+        /// <summary>
+        /// Validates the selected bank slips and opens the print page in a new tab named after the
+        /// first slip's customer.
+        /// </summary>
+        public static void OpenContasReceberBoletos(Page page, List<String> primaryKeyList, string tabId)
+        {
+            IList<BoletoParcelaReceberVW> boletoParcelaReceberList = GetBoletosSelecionados(primaryKeyList);
+            
+            DocumentoSituacaoVO documentoSituacaoAberto = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.Aberto);
+            // All slips must be open and carry a Nosso Número; the first failure throws and no tab
+            // is opened.
+            foreach (var boletoParcelaReceber in boletoParcelaReceberList)
+            {
+                if (boletoParcelaReceber.DocumentoParcelaReceber.Situacao.Id != documentoSituacaoAberto.Id)
+                {
+                    throw new Exception("Todos os boletos devem estar em aberto.");
+                }
+
+                // Verificar se o NN foi preenchido
+                if (String.IsNullOrEmpty(boletoParcelaReceber.NossoNumero))
+                {
+                    throw new Exception("Todos os boletos devem conter o Nosso Número informado.");
+                }
+            }
+
+            StringBuilder ids = new StringBuilder();
+            foreach (var boletoParcelaReceber in boletoParcelaReceberList)
+            {
+                // Keys are joined with ';', e.g. "5;7;9", and the trailing separator is removed
+                // below.
+                ids.Append(boletoParcelaReceber.PrimaryKey).Append(";");
+            }
+
+            // With an empty selection the builder is empty, so this Remove throws, as does the [0]
+            // index further down.
+            ids.Remove(ids.Length - 1, 1);
+
+            // The key list travels encrypted in the query string rather than as plain ids.
+            var queryString = String.Format("?Boletos={0}", EncryptUtils.Encrypt(ids.ToString()));
+            var url = ControlUtils.ResolveUrl(page, "~/Operacoes/Financeiro/ContasReceber/Boleto/FrmLoadPrintBoleto.aspx", queryString);
+
+            ControlUtils.Call(ControlUtils.AddTab("parent." + tabId, "Cliente" + FormaterUtils.FormatString(boletoParcelaReceberList[0].DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id), "Impressão Boleto", url));
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using Ext.Net.Utilities;
+using Veltatec.Base.Utils;
+using System.Xml.Xsl;
+using PelnoDex.Business.System.Operacoes;
+using PelnoDex.Domain.Entities.Sistema.Relatorio;
+using PelnoDex.Core;
+using PelnoDex.Business.Reports;
+using PelnoDex.Business.Enums;
+using FastReport;
+using PelnoDex.Web.Util;
+using Ext.Net;
+using System.Web.UI;
+using PelnoDex.Chat;
+using Veltatec.Web.Services.Lib.Controls.FastReports;
+using PelnoDex.Domain.Entities.Cadastro.Sistema;
+using PelnoDex.WebUtils;
+using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
+using PelnoDex.Business.Sistema.Permissoes.Pessoa;
+using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
+using PelnoDex.Domain.Entities.Cadastro.Financeiro;
+using PelnoDex.Core.Session;
+using FastReport.Data;
+using FastReport.Export.Email;
+using System.Net.Mail;
+using System.Net.Mime;
+using Veltatec.Base.Utils.Enums;
+using PelnoDex.Forca_Venda.Web.Services;
+using PelnoDex.Web.Recursos.Promocao;
+using PelnoDex.Domain.Entities.Cadastro.Promocao;
+using PelnoDex.Web.Util.Crystal;
+
+namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro
+{
+    /// <summary>
+    /// Static helpers that print the cash-register closing report in a report tab.
+    /// </summary>
+    public static class FinanceiroReportUtils
+    {
+        /// <summary>
+        /// Opens the closing report for one register opening, titled with its id. Registradora and
+        /// Empresa must be loaded, or building the parameters throws.
+        /// </summary>
+        public static void PrintEncerramentoTab(Page page, string tabId, RegistradoraAberturaVO registradoraAbertura)
+        {
+            IDictionary<string, ParameterItem> parameterList = new Dictionary<string, ParameterItem>();
+            parameterList.Add("cEmpresa", new ParameterItem()
+            {
+                Type = typeof(string).ToString(),
+                Value = FormaterUtils.FormatInteger(registradoraAbertura.Registradora.Empresa.Id)
+            });
+
+            // Both parameters are passed as formatted integer strings, since every parameter item
+            // here is typed as string.
+            parameterList.Add("cRegistradoraAbertura", new ParameterItem()
+            {
+                Type = typeof(string).ToString(),
+                Value = FormaterUtils.FormatInteger(registradoraAbertura.Id)
+            });
+
+            // Report 164 must exist in the report cache; a missing key throws KeyNotFoundException
+            // before any tab opens.
+            var relatorio = Repository.RelatoriosById[164];
+
+            ReportUtils.PrintReportTab(page, tabId, "Impressão Fechamento - " + registradoraAbertura.Id, relatorio, parameterList, true, false);
+        }
+    }
+}

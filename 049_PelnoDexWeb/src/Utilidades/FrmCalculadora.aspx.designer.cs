@@ -1,0 +1,82 @@
+using Ext.Net;
+using PelnoDex.Web.UI.Entity.Controls;
+using System.Web.UI.HtmlControls;
+
+namespace PelnoDex.Web.Utilidades
+{
+    public partial class FrmCalculadora
+    {
+        protected HtmlForm form1;
+        protected ResourceManager ResourceManager1;
+        protected PTabPanel tabPanelPrincipal;
+        protected PPanel pnlCalculadora;
+        protected BorderLayout BorderLayout1;
+        protected PTextBox txtCalc;
+        protected PPanel PPanel1;
+        protected PImageButton btnCalcZerar;
+        protected PImageButton btnCalcDividir;
+        protected PImageButton btnCalcMultiplicar;
+        protected PImageButton btnCalcBackSpace;
+        protected PImageButton btnCalcNum7;
+        protected PImageButton btnCalcNum8;
+        protected PImageButton btnCalcNum9;
+        protected PImageButton btnCalcDiminuir;
+        protected PImageButton btnCalcNum4;
+        protected PImageButton btnCalcNum5;
+        protected PImageButton btnCalcNum6;
+        protected PImageButton btnCalcSomar;
+        protected PImageButton btnCalcNum1;
+        protected PImageButton btnCalcNum2;
+        protected PImageButton btnCalcNum3;
+        protected PImageButton btnCalcPercentagem;
+        protected PImageButton btnCalcNum0;
+        protected PImageButton btnCalcDecimal;
+        protected PImageButton btnCalcNegativoPositivo;
+        protected PImageButton btnCalcCalcular;
+        protected PPanel PPanel2;
+        protected TreePanel trpFitaDetalhe;
+        protected PPanel Panel1;
+        protected PLabel PLabel1;
+        protected PPanel pnlJuros;
+        protected PPanel PPanel3;
+        protected PCheckBox chJurosComposto;
+        protected PTextBox txtValorCalcJuros;
+        protected PTextBox txtTaxa;
+        protected PDateBox txtDtInicial;
+        protected PDateBox txtDtFinal;
+        protected PButton btnCalcularJuros;
+        protected PPanel PPanel4;
+        protected PLabel PLabel2;
+        protected PLabel lblQtdDias;
+        protected PLabel PLabel3;
+        protected PLabel lblTotalDesc;
+        protected PLabel PLabel5;
+        protected PLabel lblTotalLiq;
+        protected PPanel pnlFinanciamento;
+        protected PPanel PPanel5;
+        protected PTextBox txtValorFinanciamento;
+        protected PTextBox txtTaxaFinanciamento;
+        protected PTextBox txtQtdParcelasFinanciamento;
+        protected PButton btnCalcularFinanciamento;
+        protected PPanel PPanel6;
+        protected PLabel PLabel4;
+        protected PLabel lblValorParcelaFinanciamento;
+        protected PLabel PLabel7;
+        protected PLabel lblTotalJurosFinanciamento;
+        protected PLabel PLabel11;
+        protected PLabel lblTotalComJurosFinanciamento;
+        protected PPanel pnlInvestimento;
+        protected PPanel PPanel7;
+        protected PTextBox txtValorInvestimento;
+        protected PTextBox txtTaxaInvestimento;
+        protected PTextBox txtQtdParcelasInvestimento;
+        protected PButton PButton1;
+        protected PPanel PPanel8;
+        protected PLabel PLabel6;
+        protected PLabel lblTotalCapitalInvestimento;
+        protected PLabel p;
+        protected PLabel lblTotalJurosInvestimento;
+        protected PLabel PLabel12;
+        protected PLabel lblTotalComJurosInvestimento;
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelnoDex.Fiscal.EnumsFiscal {
+    public enum TipoOperacaoFiscal {
+        EntradaAquisicao = 0,
+        SaidaPrestacao = 1,
+    }
+}

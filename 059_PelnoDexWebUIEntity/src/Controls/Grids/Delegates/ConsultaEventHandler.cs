@@ -1,0 +1,6 @@
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
+
+namespace PelnoDex.Web.UI.Entity.Controls.Grids.Delegates
+{
+    public delegate void ConsultaEventHandler(ConsultaEventArgs args);
+}

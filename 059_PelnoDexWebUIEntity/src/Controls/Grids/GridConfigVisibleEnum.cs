@@ -1,0 +1,8 @@
+namespace PelnoDex.Web.UI.Entity.Controls.Grids
+{
+    public enum GridConfigVisibleEnum
+    {
+        Show,
+        Hidden
+    }
+}

@@ -1,0 +1,6 @@
+using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
+
+namespace PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates
+{
+    public delegate void CriteriaEventHandler(CriteriaEventArgs args);
+}
