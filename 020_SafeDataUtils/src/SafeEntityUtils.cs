@@ -177,7 +177,7 @@ namespace Safe.Data.Utils {
 		private static DbConnectionInfo MakeConnectionInfo(string serverName, string databaseName) {
 			// User, password, provider and the timeout and isolation properties are shared by all
 			// companies; only server and database vary.
-			var config = ConfigurationEnviroment.CurrentConfiguration;
+			var config = ConfigurationEnvironment.CurrentConfiguration;
 			if (config == null) {
 				throw new Exception("Ambiente [CurrentConfiguration] não está configurado.");
 			}
@@ -185,7 +185,7 @@ namespace Safe.Data.Utils {
 			// The MsSql template receives server, database, user and password in that order, so
 			// the placeholders must follow that order.
 			var connectionString = String.Format(
-				DatabaseTypeEnum.MsSql.ConnectionString(),
+				DatabaseTypeEnum.MssqlServer.ConnectionString(),
 				serverName, databaseName, config.User, config.Password);
 
 			return new DbConnectionInfo() {

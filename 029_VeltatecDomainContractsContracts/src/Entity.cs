@@ -36,9 +36,9 @@ namespace Veltatec.Domain.Contracts.Contracts
             // Configuration is looked up by the assembly of the concrete subclass, not of this
             // base; when none is registered it stays null and every key text returns null.
             var asmName = GetType().Assembly.GetName().Name;
-            if (ConfigurationEnviroment.ConfigurationsByAssembly.ContainsKey(asmName))
+            if (ConfigurationEnvironment.ConfigurationsByAssembly.ContainsKey(asmName))
             {
-                Configuration = ConfigurationEnviroment.ConfigurationsByAssembly[asmName];
+                Configuration = ConfigurationEnvironment.ConfigurationsByAssembly[asmName];
             }
         }
 
@@ -84,7 +84,7 @@ namespace Veltatec.Domain.Contracts.Contracts
                 // A key made only of dialect null markers and pipes counts as unset and yields
                 // null instead of a text like "|".
                 return string.IsNullOrEmpty(
-                    result.Replace(ConfigurationEnviroment.UniversalDialect.GetNullValue, string.Empty)
+                    result.Replace(ConfigurationEnvironment.UniversalDialect.GetNullValue, string.Empty)
                         .Replace("|", string.Empty))
                     ? null
                     : result;
@@ -115,7 +115,7 @@ namespace Veltatec.Domain.Contracts.Contracts
                     return CompositeKeys;
                 }
 
-                return string.IsNullOrEmpty(result.Replace(ConfigurationEnviroment.UniversalDialect.GetNullValue, string.Empty).Replace("|", string.Empty)) ? null : result;
+                return string.IsNullOrEmpty(result.Replace(ConfigurationEnvironment.UniversalDialect.GetNullValue, string.Empty).Replace("|", string.Empty)) ? null : result;
             }
         }
 
@@ -137,7 +137,7 @@ namespace Veltatec.Domain.Contracts.Contracts
                 }
 
                 return string.IsNullOrEmpty(
-                    result.Replace(ConfigurationEnviroment.UniversalDialect.GetNullValue, string.Empty)
+                    result.Replace(ConfigurationEnvironment.UniversalDialect.GetNullValue, string.Empty)
                         .Replace("|", string.Empty))
                     ? null
                     : result;
@@ -175,7 +175,7 @@ namespace Veltatec.Domain.Contracts.Contracts
                 result = $"{result}{first.Value.FieldValue}" + "|";
 
                 return string.IsNullOrEmpty(
-                    result.Replace(ConfigurationEnviroment.UniversalDialect.GetNullValue, string.Empty)
+                    result.Replace(ConfigurationEnvironment.UniversalDialect.GetNullValue, string.Empty)
                         .Replace("|", string.Empty))
                     ? null
                     : result;

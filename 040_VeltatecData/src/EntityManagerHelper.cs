@@ -168,6 +168,14 @@ namespace Veltatec.Data
             return EntityManagerFactory.CreateEntityManager(configuration, connectionInfo);
         }
 
+        /// <summary>
+        /// An entity manager of the current configuration.
+        /// </summary>
+        public static IEntityManager NewEm()
+        {
+            return CreateEntityManager(ConfigurationEnvironment.CurrentConfiguration);
+        }
+
         public static IEntityManager CreateEntityManager(IManagedEntity entity, string connectionString)
         {
             return CreateEntityManager(entity.GetType(), connectionString);

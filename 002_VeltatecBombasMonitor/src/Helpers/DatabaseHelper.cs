@@ -20,7 +20,7 @@ namespace Veltatec.Bombas.Monitor.Helpers
 
         public static void ConfigureDatabase(IAplicacao aplicacao, string serverName, string databaseName)
         {
-            Veltatec.Data.Framework.Cfg.ConfigurationEnviroment.ClearAllConfigurations();
+            Veltatec.Data.Framework.Cfg.ConfigurationEnvironment.ClearAllConfigurations();
 
             Type entity;
             if (aplicacao is SafeIntegrator)
@@ -54,16 +54,16 @@ namespace Veltatec.Bombas.Monitor.Helpers
 
                 if (entity == typeof(PdvEntity))
                 {
-                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MySQL, MySqlClientFactory.Instance, "root", "<mysql-password>", null);
+                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, "root", "<mysql-password>", null);
                 }
                 else
                 {
-                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.SQLSERVER, SqlClientFactory.Instance, "sa", "<sqlserver-password>", null);
+                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MssqlServer, SqlClientFactory.Instance, "sa", "<sqlserver-password>", null);
                 }
             }
             catch
             {
-                Veltatec.Data.Framework.Cfg.ConfigurationEnviroment.ClearAllConfigurations();
+                Veltatec.Data.Framework.Cfg.ConfigurationEnvironment.ClearAllConfigurations();
                 throw;
             }
         }
@@ -87,7 +87,7 @@ namespace Veltatec.Bombas.Monitor.Helpers
                 throw new XmlException(ex.Message);
             }
 
-            if (Veltatec.Data.Framework.Cfg.ConfigurationEnviroment.Configurations.Count == 0)
+            if (Veltatec.Data.Framework.Cfg.ConfigurationEnvironment.Configurations.Count == 0)
             {
                 throw new XmlException("Bando de dados do Sistema Gestor não configurado.");
             }

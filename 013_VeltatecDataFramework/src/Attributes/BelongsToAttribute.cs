@@ -1,9 +1,9 @@
-using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.Mapping;
 using Veltatec.Data.Framework.Models;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;

@@ -1,4 +1,3 @@
-using Veltatec.Base.Util.Collections;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Dialect;
 using System.Collections.Generic;

@@ -307,6 +307,14 @@ public class DetachedCriteria
 	}
 
 	/// <summary>
+	/// T only names the entity the criteria are about; the criteria are the same as New's.
+	/// </summary>
+	public static DetachedCriteria New<T>(params Expression<Func<bool>>[] expressions)
+	{
+		return New(expressions);
+	}
+
+	/// <summary>
 	/// Same as New, but a later OR group is joined to the AND group with AND instead of OR.
 	/// </summary>
 	public static DetachedCriteria NewAnd(params Expression<Func<bool>>[] expressions)

@@ -17,6 +17,14 @@ public static class ExpressionList
 		return expressions;
 	}
 
+	/// <summary>
+	/// T only names the entity the selectors belong to, for the reader; the list is the same.
+	/// </summary>
+	public static ICollection<Expression<Func<object>>> New<T>(params Expression<Func<object>>[] expressions)
+	{
+		return expressions;
+	}
+
 	public static Expression<Func<object>>[] NewArray(params Expression<Func<object>>[] expressions)
 	{
 		return expressions;

@@ -435,7 +435,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// delegate. A subtree that reads the parameter cannot be compiled. That failure, and any
         /// exception thrown by the evaluated code, surfaces as this exception.
         /// </summary>
-        public static object FindValue(Expression expression)
+        public static object FindValue(this Expression expression)
         {
             try
             {

@@ -5,7 +5,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using System.Collections.Generic;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Metadata.Attribute;
 
 namespace Veltatec.Data.Framework.Criteria
 {

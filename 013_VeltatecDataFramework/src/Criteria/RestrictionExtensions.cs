@@ -283,7 +283,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="rightAliasProperty"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, object leftAliasProperty, object leftProperty, QueryCommand rightQuery, object rightAliasProperty, object rightProperty)
+        public static bool EqProperty(this QueryCommand leftQuery, object leftAliasProperty, object leftProperty, QueryCommand rightQuery, object rightAliasProperty, object rightProperty)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }
@@ -297,7 +297,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="rightAliasProperty"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, object leftAliasProperty, object leftProperty, QueryCommand rightQuery, string rightAliasProperty, object rightProperty)
+        public static bool EqProperty(this QueryCommand leftQuery, object leftAliasProperty, object leftProperty, QueryCommand rightQuery, string rightAliasProperty, object rightProperty)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }
@@ -311,7 +311,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="rightAliasProperty"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, object leftAliasProperty, string leftProperty, QueryCommand rightQuery, string rightAliasProperty, object rightProperty)
+        public static bool EqProperty(this QueryCommand leftQuery, object leftAliasProperty, string leftProperty, QueryCommand rightQuery, string rightAliasProperty, object rightProperty)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }
@@ -325,7 +325,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="rightAliasProperty"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, string leftAliasProperty, string leftProperty, QueryCommand rightQuery, string rightAliasProperty, string rightProperty)
+        public static bool EqProperty(this QueryCommand leftQuery, string leftAliasProperty, string leftProperty, QueryCommand rightQuery, string rightAliasProperty, string rightProperty)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }
@@ -337,7 +337,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="rightQuery"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, object leftProperty, QueryCommand rightQuery, object rightProperty)
+        public static bool EqProperty(this QueryCommand leftQuery, object leftProperty, QueryCommand rightQuery, object rightProperty)
         {
             // With four arguments, ProcessEqProperty takes the path without alias properties.
             throw new Exception("Not to be used directly - use inside QueryOver expression");
@@ -350,7 +350,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="leftProperty"></param>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static bool EqProperty(QueryCommand leftQuery, object leftAliasProperty, object leftProperty, object value)
+        public static bool EqProperty(this QueryCommand leftQuery, object leftAliasProperty, object leftProperty, object value)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }

@@ -1,4 +1,3 @@
-using Veltatec.Data.Framework.Criteria.Lambda;
 using System;
 using System.Linq.Expressions;
 using Enum = Veltatec.Data.Framework.Enum;

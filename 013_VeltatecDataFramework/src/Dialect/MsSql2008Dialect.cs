@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Enums;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Enums;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;

@@ -7,11 +7,8 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Data;
-using Veltatec.Data.Framework.Entity;
 using Veltatec.Data.Framework.Enum;
-using Veltatec.Data.Framework.Exception;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Model;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 

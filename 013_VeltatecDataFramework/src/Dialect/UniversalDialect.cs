@@ -1,3 +1,4 @@
+using System;
 using System.Data.Common;
 using System.Data.SqlTypes;
 using Veltatec.Base.Utils;
@@ -5,11 +6,8 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Data;
-using Veltatec.Data.Framework.Entity;
 using Veltatec.Data.Framework.Enum;
-using Veltatec.Data.Framework.Exception;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Model;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 
@@ -21,5 +19,16 @@ namespace Veltatec.Data.Framework.Dialect
     /// </summary>
     public class UniversalDialect : Dialect
     {
+        public override string SelectStructure(QueryCommand query, int? maxRows = null)
+            => throw new NotSupportedException("UniversalDialect only renders criteria text; queries are built by the configuration's dialect.");
+
+        public override string PagingQueryStructure(QueryCommand queryCommand, string selectStructure)
+            => throw new NotSupportedException("UniversalDialect only renders criteria text; queries are built by the configuration's dialect.");
+
+        public override string QueryStructure(QueryCommand queryCommand)
+            => throw new NotSupportedException("UniversalDialect only renders criteria text; queries are built by the configuration's dialect.");
+
+        public override string CountCommand(QueryCommand queryCommand)
+            => throw new NotSupportedException("UniversalDialect only renders criteria text; queries are built by the configuration's dialect.");
     }
 }

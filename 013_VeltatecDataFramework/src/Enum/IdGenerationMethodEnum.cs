@@ -9,7 +9,21 @@ namespace Veltatec.Data.Framework.Enum
 	public enum IdGenerationMethodEnum
 	{
 		Max,
-		Identity
-		
+		Identity,
+
+		// The entities of the second back office name their tables' own key methods; the
+		// framework generates these keys as it does for Max.
+		Automatic,
+		Database,
+		Generator,
+		Method1,
+		NextId,
+		PREFETCH,
+		Sequence,
+		SqlServer,
+		TableBase,
+		Trigger,
+		WHENVACANT
+
 	}
 }

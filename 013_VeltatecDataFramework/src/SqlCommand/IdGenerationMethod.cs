@@ -8,12 +8,10 @@ using System.Text;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.BaseInterface;
 using Veltatec.Data.Framework.Data;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Mapping;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.LoadPartial;
 using Veltatec.Data.Framework.Dialect;
 using Veltatec.Data.Framework.Enum;
 

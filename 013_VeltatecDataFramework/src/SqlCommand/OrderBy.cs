@@ -86,6 +86,13 @@ namespace Veltatec.Data.Framework.SqlCommand {
             return new OrderBy(orderByExpression);
         }
 
+        /// <summary>
+        /// T only names the entity of the ordered field.
+        /// </summary>
+        public static OrderBy New<T>(Expression<Func<object>> orderByExpression) {
+            return New(orderByExpression);
+        }
+
         public static OrderBy[] NewArray(params string[] accessPaths) {
             OrderBy[] array = new OrderBy[accessPaths.Length];
 

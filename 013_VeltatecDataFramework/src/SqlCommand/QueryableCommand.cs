@@ -7,7 +7,6 @@ using System.Text;
 
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.BaseInterface;
 using Veltatec.Data.Framework.Data;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Args;

@@ -369,7 +369,7 @@ namespace Veltatec.Data.Framework.Util
         }
         #endregion
 
-        public static bool IsEntityClass(Type type)
+        public static bool IsEntityClass(this Type type)
         {
             // True when the type is IManagedEntity itself or implements it.
             return type.GetInterfaces().Any(item => item == typeof(IManagedEntity)) || type == typeof(IManagedEntity);

@@ -76,7 +76,7 @@ namespace Veltatec.Data.Framework.Util {
             return keyValues.First().Value.Property;
         }
 
-        public static TableAttribute GetTableAttribute(Type type) {
+        public static TableAttribute GetTableAttribute(this Type type) {
             return ConfigurationEnvironment.ConfigurationsByAssembly[type.Assembly.GetName().Name].Mappings[type].Table;
         }
 
@@ -89,7 +89,7 @@ namespace Veltatec.Data.Framework.Util {
         /// table of the last mapping reached. Any failure in the lookup, including a missing key,
         /// gives null.
         /// </summary>
-        public static TableAttribute GetTableAttribute(string accessPath) {
+        public static TableAttribute GetTableAttribute(this string accessPath) {
             if (string.IsNullOrEmpty(accessPath)) return null;
 
             try {
@@ -129,7 +129,7 @@ namespace Veltatec.Data.Framework.Util {
             }
         }
 
-        public static ColumnAttribute GetColumnAttribute(Expression<Func<object>> expression) {
+        public static ColumnAttribute GetColumnAttribute(this Expression<Func<object>> expression) {
             if (expression == null) return null;
 
             try {
@@ -155,7 +155,7 @@ namespace Veltatec.Data.Framework.Util {
             }
         }
 
-        public static ColumnAttribute GetColumnAttribute(String accessPath) {
+        public static ColumnAttribute GetColumnAttribute(this String accessPath) {
             if (string.IsNullOrEmpty(accessPath)) return null;
 
             try {

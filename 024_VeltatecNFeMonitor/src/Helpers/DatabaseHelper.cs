@@ -156,7 +156,7 @@ namespace Veltatec.NFe.Monitor.Helpers
             var password = config.Password;
             var server = config.Server;
 
-            var connectionString = string.Format(DatabaseTypeEnum.SqlServer.ConnectionString(), server, database, user, password);
+            var connectionString = string.Format(DatabaseTypeEnum.MssqlServer.ConnectionString(), server, database, user, password);
 
             var dbProviderFactory = config.DbProviderFactory;
             var databaseCommandTimeout = config.GetProperty("database.command_timeout");
@@ -257,7 +257,7 @@ namespace Veltatec.NFe.Monitor.Helpers
                 assembly,
                 serverName,
                 databaseName,
-                DatabaseTypeEnum.SqlServer,
+                DatabaseTypeEnum.MssqlServer,
                 dbProviderFactory,
                 username,
                 password,

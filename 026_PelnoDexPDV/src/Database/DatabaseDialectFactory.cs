@@ -11,11 +11,11 @@ namespace PelnoDex.PDV.Database
     {
         public static IDatabaseDialect CreateDatabaseDialect(DatabaseTypeEnum databaseType)
         {
-            if (databaseType == DatabaseTypeEnum.FirebirdSql || databaseType == DatabaseTypeEnum.FirebirdSqlEmbedded)
+            if (databaseType == DatabaseTypeEnum.Firebird || databaseType == DatabaseTypeEnum.FirebirdEmbedded)
             {
                 return new FirebirdDatabaseDialect();
             }
-            else if (databaseType == DatabaseTypeEnum.PostgreSql)
+            else if (databaseType == DatabaseTypeEnum.Postgres)
             {
                 return new PostgresDatabaseDialect();
             }

@@ -50,7 +50,7 @@ namespace PelnoDex.PDV.Database
 
         public override DbProviderFactory DbProviderFactory => FirebirdClientFactory.Instance;
 
-        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.FirebirdSql;
+        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.Firebird;
 
         public override void StartDatabase(Action<string> onShowStatus)
         {

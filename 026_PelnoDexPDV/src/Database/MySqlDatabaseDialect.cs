@@ -69,7 +69,7 @@ namespace PelnoDex.PDV.Database
 
         public override DbProviderFactory DbProviderFactory => MySql.Data.MySqlClient.MySqlClientFactory.Instance;
 
-        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.MYSQL;
+        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.MySql;
 
         /// <summary>
         /// Asks the server for its datadir; any failure, no row or a NULL value all yield an empty

@@ -41,7 +41,7 @@ namespace PelnoDex.PDV.Database
 
         public override DbProviderFactory DbProviderFactory => Npgsql.NpgsqlFactory.Instance;
 
-        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.POSTGRES;
+        public override DatabaseTypeEnum DatabaseType => DatabaseTypeEnum.Postgres;
 
         /// <summary>
         /// Starts the server if pg_ctl status shows it stopped, initialising the data folder first

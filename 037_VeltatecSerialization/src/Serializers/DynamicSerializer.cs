@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
-using LoggingUtils = Veltatec.Base.Utils.LoggingUtils;
 
 namespace Veltatec.Serialization.Serializers
 {

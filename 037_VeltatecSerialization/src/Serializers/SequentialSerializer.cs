@@ -26,6 +26,16 @@ namespace Veltatec.Serialization.Serializers
             return (T)(object)this.Deserialize<IEntity>(data, new EntityTextSerializerConfig());
         }
         
+        /// <summary>
+        /// The runtime type picks the generic form, so the fields are read in the entity's order.
+        /// </summary>
+        public object Deserialize(string data, Type objectType)
+        {
+            return GetType().GetMethod(nameof(Deserialize), new[] { typeof(string), typeof(EntityTextSerializerConfig) })
+                .MakeGenericMethod(objectType)
+                .Invoke(this, new object[] { data, new EntityTextSerializerConfig() });
+        }
+
         public string Serialize<T>(T entity, EntityTextSerializerConfig entityTextSerializerConfig) where T : IEntity
         {
             if (entityTextSerializerConfig == null)

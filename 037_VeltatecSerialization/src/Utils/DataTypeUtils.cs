@@ -1,5 +1,3 @@
-using Veltatec.Base.Attributes;
-using Veltatec.Base.Caching;
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using Veltatec.Serialization.Serializers;

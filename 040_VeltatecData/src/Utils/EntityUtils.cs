@@ -92,7 +92,7 @@ namespace Veltatec.Data.Utils
             {
                 var att = ManagedEntityUtils.GetColumnAttribute(k.Value.Child);
                 var path = k.Value.MemberAccessPath;
-                var flt = new Filter("", ManagedEntityUtils.ParseDeclaringPath(path), att, FilterUtils.GetPropertyDefaultOperation(att.Property), JunctionEnum.Conjunction);
+                var flt = new Filter("", ManagedEntityUtils.ParseDeclaringPath(path), att, FilterUtils.GetPropertyDefaultOperation(att.Property), JunctionEnum.AND);
                 // Values are matched to key properties by position, so the serialized order must
                 // follow the order in which the key dictionary enumerates. Each text value is
                 // converted to the property's CLR type before it is used as a filter value.
@@ -133,7 +133,7 @@ namespace Veltatec.Data.Utils
             var val = ExpressionProcessor.FindValue(((BinaryExpression)(expression.Body)).Right);
 
             Dictionary<string, Filter> filters = new Dictionary<string, Filter>();
-            Filter flt = new Filter("", declarator, att, FilterUtils.GetPropertyDefaultOperation(att.Property), JunctionEnum.Conjunction);
+            Filter flt = new Filter("", declarator, att, FilterUtils.GetPropertyDefaultOperation(att.Property), JunctionEnum.AND);
             flt.Value = new object[] { ConvertUtils.ConvertType(val, att.Property.PropertyType) };
             filters.Add(flt.Name, flt);
 

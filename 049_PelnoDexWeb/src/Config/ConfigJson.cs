@@ -41,7 +41,7 @@ namespace PelnoDex.Web.Config
         /// from the file never changes it.
         /// </summary>
         [JsonIgnore]
-        public DatabaseTypeEnum DataBaseDialectEnum { get; set; } = DatabaseTypeEnum.MSSQLSERVER;
+        public DatabaseTypeEnum DataBaseDialectEnum { get; set; } = DatabaseTypeEnum.MssqlServer;
 
         private static string GetJsonFileName()
         {

@@ -69,7 +69,7 @@ namespace PelnoDex.PDV.Web.Data
             var user = configuration.User;
             var password = configuration.Password;
             // The format string is filled in the order server, database, user, password.
-            var connectionString = string.Format(DatabaseTypeEnum.SQLServer.ConnectionString(), serverName, databaseName, user, password);
+            var connectionString = string.Format(DatabaseTypeEnum.MssqlServer.ConnectionString(), serverName, databaseName, user, password);
             var factory = configuration.DbProviderFactory;
             var connection = factory.CreateConnection();
             connection.ConnectionString = connectionString;

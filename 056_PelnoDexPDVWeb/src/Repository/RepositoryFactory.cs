@@ -189,7 +189,7 @@ namespace PelnoDex.PDV.Web.Repository
 
 		private static DbConnection CreateConnection(string serverName, string databaseName)
 		{
-			Configuration configuration = ConfigurationEnviroment.CurrentConfiguration;
+			Configuration configuration = ConfigurationEnvironment.CurrentConfiguration;
 
 			if (string.IsNullOrEmpty(serverName))
 			{
@@ -204,7 +204,7 @@ namespace PelnoDex.PDV.Web.Repository
 			var userName = configuration.User;
 			var password = configuration.Password;
 
-			var connectionString = string.Format(AttributesExtension.ConnectionString(DatabaseTypeEnum.SqlServer), serverName, databaseName, userName, password);
+			var connectionString = string.Format(AttributesExtension.ConnectionString(DatabaseTypeEnum.MssqlServer), serverName, databaseName, userName, password);
 
 			DbProviderFactory dbFactory = configuration.DbProviderFactory;
 

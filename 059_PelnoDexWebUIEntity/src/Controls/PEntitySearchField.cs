@@ -881,7 +881,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
                     var operatorEnum = (OperatorEnum)preFilterSerialized["Operator"];
                     filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), operatorEnum, JunctionEnum.AND, preFilterValue, MatchModeEnum.Start);
                 } else {
-                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), OperatorEnum.Equals, JunctionEnum.AND, preFilter.Value, MatchModeEnum.Start);
+                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), OperatorEnum.Equal, JunctionEnum.AND, preFilter.Value, MatchModeEnum.Start);
                 }
 
                 conjunction.Add(filter.GetExpression());

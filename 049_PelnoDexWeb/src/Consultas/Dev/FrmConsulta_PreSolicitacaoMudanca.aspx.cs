@@ -32,7 +32,7 @@ namespace PelnoDex.Web.Consultas.Dev
             Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Operacao.Usuario, "Solicitante");
             // The date filter starts at today's date with no time part, so by default only today's
             // requests are listed; the value is read on each load.
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, OperatorEnum.Equals, "Data", false, new object[] { DateTime.Now.Date }, "Data");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, OperatorEnum.Equal, "Data", false, new object[] { DateTime.Now.Date }, "Data");
         }
 
         private void AfterPrepareGrid(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)

@@ -31,7 +31,7 @@ namespace PelnoDex.Web.Consultas.Dev
             Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.UsuarioSolicitacao, "Solicitante");
             // The date filter starts at today's date with no time part, so by default only
             // requests for today are listed.
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataHoraSolicitacao, Veltatec.Data.Framework.Enum.OperatorEnum.Equals, "Data", false, new object[] { DateTime.Now.Date }, "Data");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataHoraSolicitacao, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Data", false, new object[] { DateTime.Now.Date }, "Data");
         }
 
         private void AfterPrepareGrid(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)

@@ -30,7 +30,7 @@ namespace PelnoDex.Web.Consultas.Evento
 
             // The third argument is true for the first filter on each page that has it.
             Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.IngressoTipo, "Tipo", true);
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataLimite, OperatorEnum.Equals, "Data");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataLimite, OperatorEnum.Equal, "Data");
         }
 
         private void AfterPrepareGrid(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)

@@ -2016,7 +2016,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.Atendimento.CanalVenda, "Canal de Venda");
             }
 
-            GridConsulta.GridPanel.AddFilter(() => entityInstance.DataHora, OperatorEnum.Equals, "Data", false, new object[] { DateTime.Now });
+            GridConsulta.GridPanel.AddFilter(() => entityInstance.DataHora, OperatorEnum.Equal, "Data", false, new object[] { DateTime.Now });
             GridConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado");
 
             if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("OrdemServico"))

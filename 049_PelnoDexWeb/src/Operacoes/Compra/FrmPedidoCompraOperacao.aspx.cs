@@ -2406,7 +2406,7 @@ namespace PelnoDex.Web.Operacoes.Compra
             ProdutoFornecedorVW entityInstance = new ProdutoFornecedorVW();
             gridProdutosFornecedor.InitFilters(entityInstance, false, false, false);
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Produto, "Produto", true);
-            gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Id, OperatorEnum.Equals, "Embalagem");
+            gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Id, OperatorEnum.Equal, "Embalagem");
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Descricao, OperatorEnum.Contains, "Descrição");
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Ean, OperatorEnum.Contains, "EAN");
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.ProdutoUnidade, "Unidade");

@@ -23,7 +23,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Financeiro
             AddColumnWithFilter(() => entity.Descricao, DataGridViewAutoSizeColumnMode.Fill);
             // The pre-filter is added with the columns, so a search here never lists a cost centre
             // whose IsDebito is false.
-            AddPreFilter(() => entity.IsDebito, true, JunctionEnum.And);
+            AddPreFilter(() => entity.IsDebito, true, JunctionEnum.AND);
 
             return base.Consultar();
         }

@@ -125,7 +125,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Financeiro
                 {
                     // Filtering DataHoraEncerramento against null keeps only openings that have
                     // not been closed.
-                    AddPreFilter(() => entity.DataHoraEncerramento, null, JunctionEnum.And);
+                    AddPreFilter(() => entity.DataHoraEncerramento, null, JunctionEnum.AND);
                 }
                 else
                     RemovePreFilter(() => entity.DataHoraEncerramento);

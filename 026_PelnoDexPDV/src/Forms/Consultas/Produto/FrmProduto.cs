@@ -61,7 +61,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
 
                 // The group pre-filter is registered before Consultar, so it is combined with the
                 // filters Consultar adds.
-                frm.AddPreFilter(() => entity.GrupoId, grupoId, Veltatec.Data.Framework.Enum.JunctionEnum.And);
+                frm.AddPreFilter(() => entity.GrupoId, grupoId, Veltatec.Data.Framework.Enum.JunctionEnum.AND);
                 frm.EfetuarConsultaOnFormShown = true;
 
                 // An empty string from Consultar means the user cancelled or F9 search is
@@ -274,14 +274,14 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
             var tabelaPrecoId = GetTabelaPrecoId();
             if (tabelaPrecoId.HasValue)
             {
-                AddPreFilter(() => entity.TabelaPrecoId, tabelaPrecoId.Value, Veltatec.Data.Framework.Enum.JunctionEnum.And);
+                AddPreFilter(() => entity.TabelaPrecoId, tabelaPrecoId.Value, Veltatec.Data.Framework.Enum.JunctionEnum.AND);
             }
 
             // While the checkbox is unchecked, only products with partial stock above zero are
             // listed.
             if (!chkProdutoEstoqueInsuficiente.Checked)
             {
-                AddPreFilter(() => entity.EstoqueParcial, 0, Veltatec.Data.Framework.Enum.OperatorEnum.Maior, Veltatec.Data.Framework.Enum.JunctionEnum.And);
+                AddPreFilter(() => entity.EstoqueParcial, 0, Veltatec.Data.Framework.Enum.OperatorEnum.Maior, Veltatec.Data.Framework.Enum.JunctionEnum.AND);
             }
 
             // SetCriteria turns the typed text into id, EAN, description and reference filters.
@@ -668,7 +668,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
                 // Unchecking adds the "stock above zero" pre-filter, and checking removes it.
                 if (!chk.Checked)
                 {
-                    AddPreFilter(() => entity.EstoqueParcial, 0, Veltatec.Data.Framework.Enum.OperatorEnum.Maior, Veltatec.Data.Framework.Enum.JunctionEnum.And);
+                    AddPreFilter(() => entity.EstoqueParcial, 0, Veltatec.Data.Framework.Enum.OperatorEnum.Maior, Veltatec.Data.Framework.Enum.JunctionEnum.AND);
                 }
                 else
                 {

@@ -52,7 +52,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
             gridPanel.InitFilters(entity);
 
             gridPanel.AddFilter(() => entity.Produto, header: "Produto");
-            gridPanel.AddFilter(() => entity.Id, OperatorEnum.Equals, "Embalagem");
+            gridPanel.AddFilter(() => entity.Id, OperatorEnum.Equal, "Embalagem");
             gridPanel.AddFilter(() => entity.Descricao, OperatorEnum.Contains, "Descrição");
             gridPanel.AddFilter(() => entity.Ean, OperatorEnum.Contains, "EAN");
             gridPanel.AddFilter(() => entity.ProdutoUnidade, header: "Unidade");

@@ -599,11 +599,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
             // The state filter starts on Agendado, so by default the grid opens showing scheduled
             // deliveries only.
             this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", true, new Object[] { EntregaEstadoEnum.Agendado }, null, false, null, false);
-            this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataEntrega, OperatorEnum.Equals, "Dt. Retirada", false, null, "DtEntrega", false, null, false);
-            this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataConcluido, OperatorEnum.Equals);
-            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataAgendado, OperatorEnum.Equals, "Data Agendado", false, null, "DtAgend", false, false);
-            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataSaidaEntrega, OperatorEnum.Equals, "Data Envio", false, null, "DtEnvio", false, false);
-            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataCancelado, OperatorEnum.Equals, "Data Cancelado", false, null, "DtCancel", false, false);
+            this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataEntrega, OperatorEnum.Equal, "Dt. Retirada", false, null, "DtEntrega", false, null, false);
+            this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataConcluido, OperatorEnum.Equal);
+            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataAgendado, OperatorEnum.Equal, "Data Agendado", false, null, "DtAgend", false, false);
+            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataSaidaEntrega, OperatorEnum.Equal, "Data Envio", false, null, "DtEnvio", false, false);
+            this.GridConsulta.GridPanel.AddFilterExtra(() => entityInstance.DataCancelado, OperatorEnum.Equal, "Data Cancelado", false, null, "DtCancel", false, false);
 
             // Applied last, after all filters exist, so the per-user company control can act on
             // the full filter set.

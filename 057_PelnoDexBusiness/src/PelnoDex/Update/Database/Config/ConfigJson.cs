@@ -72,7 +72,7 @@ namespace PelnoDex.Update.Database.Config
         /// <summary>
         /// Controla o Tipo de Banco de Dados que essa aplicação web utiliza.
         /// </summary>
-        public DatabaseTypeEnum DataBaseDialectEnum { get; set; } = DatabaseTypeEnum.SQLServer;
+        public DatabaseTypeEnum DataBaseDialectEnum { get; set; } = DatabaseTypeEnum.MssqlServer;
         #endregion
 
         #region Private
