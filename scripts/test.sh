@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds everything and runs every test (starts the local MariaDB first).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+bash scripts/mariadb.sh
+dotnet build PelnoDex.slnx -c Release
+dotnet test PelnoDex.slnx -c Release --no-build
