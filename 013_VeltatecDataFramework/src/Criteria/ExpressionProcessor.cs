@@ -489,7 +489,7 @@ namespace Veltatec.Data.Framework.Criteria
 
             // special case for enums
             if (type.IsEnum)
-                return Enum.ToObject(type, value);
+                return System.Enum.ToObject(type, value);
 
             // special case for primitive types - helps with types like ushort
             if (type.IsPrimitive)

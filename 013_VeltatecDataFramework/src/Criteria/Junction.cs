@@ -35,6 +35,12 @@ public abstract class Junction : AbstractExpression
 		return this;
 	}
 
+	public Junction Add(IEnumerable<AbstractExpression> criterions)
+	{
+		criteria.AddRange(criterions);
+		return this;
+	}
+
 	public Junction Add(params Expression<Func<bool>>[] expressions)
 	{
 		foreach (Expression<Func<bool>> expression in expressions)

@@ -4,6 +4,7 @@ namespace Veltatec.Data.Framework.Filtering
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using Veltatec.Data.Framework.Attributes;
+    using Veltatec.Data.Framework.Cfg;
     using Veltatec.Data.Framework.Enum;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Framework.Criteria;

@@ -285,7 +285,7 @@ namespace Veltatec.Data.Framework.Manager
         /// -  运行脚本
         /// </summary>
         public int ExecuteStatement(string script, IEnumerable<DbParameter> parameters, CommandType commandType) {
-            return DataModule.ExecuteStatement(this, script, parameters, commandType);
+            return DataModule.ExecuteStatement(this, script, parameters, commandType, false);
         }
 
         /// <summary>

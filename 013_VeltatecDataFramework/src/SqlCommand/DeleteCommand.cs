@@ -92,7 +92,7 @@ namespace Veltatec.Data.Framework.SqlCommand
                 foreach (var child in criteria.Conjunction.Criteria)
                 {
                     child.EntityManager = EntityManager;
-                    child.ResolveCriteriaAliases(null);
+                    child.ResolveCriteriaAliases((string)null);
                 }
             }
 
@@ -101,7 +101,7 @@ namespace Veltatec.Data.Framework.SqlCommand
                 foreach (var child in criteria.Disjunction.Criteria)
                 {
                     child.EntityManager = EntityManager;
-                    child.ResolveCriteriaAliases(null);                    
+                    child.ResolveCriteriaAliases((string)null);                    
                 }
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
+using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using System.Linq;

@@ -281,7 +281,7 @@ namespace Veltatec.Data.Framework.SqlCommand
                     IMapping mapping = EntityManager.Configuration.Mappings[this.Type];
                     if (EntityManager.Configuration.IsApplyMd5 && mapping.ColumnNameToColumn.ContainsKey("MD5"))
                     {
-                        EntityManager.SetEntityRowMd5<IManagedEntity>(EntityInstance, isCallingManager: false);
+                        EntityManager.SetEntityRowMd5<IManagedEntity>(EntityInstance, false);
                     }
                     EntityInstance.GetType().GetProperty("IsLoaded").SetValue(EntityInstance, true, null);
 

@@ -31,7 +31,7 @@ namespace Veltatec.Data.Framework.Util
         /// </summary>
         private const string FILTER_SUFFIX_PATTERN = "\\w+___\\w+";
 
-        public static OperatorEnum GetPropertyDefaultOperation(PropertyInfo property, MatchModeEnum matchMode = MatchModeEnum.START)
+        public static OperatorEnum GetPropertyDefaultOperation(this PropertyInfo property, MatchModeEnum matchMode = MatchModeEnum.START)
         {
             TypeCode typeCode = Type.GetTypeCode(property.PropertyType);
             switch (typeCode)

@@ -405,7 +405,7 @@ namespace Veltatec.Data.Framework.Util {
             var result = from member in (from exp in expressions select exp.Body)
                          select member is UnaryExpression ? ((MemberExpression)((UnaryExpression)member).Operand).Member : ((MemberExpression)member).Member;
 
-            var propertyInfoList = result.Cast<PropertyInfo>().ToArray();
+            var propertyInfoList = Enumerable.Cast<PropertyInfo>(result).ToArray();
 
             if (typeof(T) != type)
                 throw ExceptionHelper.ThrowException("The type used is wrong. Type used: '{0}'. Type required '{1}'.", typeof(T).Name, type);
@@ -421,7 +421,7 @@ namespace Veltatec.Data.Framework.Util {
             var result = from member in (from exp in expressions select exp.Body)
                          select member is UnaryExpression ? ((MemberExpression)((UnaryExpression)member).Operand).Member : ((MemberExpression)member).Member;
             
-            return result.Cast<PropertyInfo>().ToArray();
+            return Enumerable.Cast<PropertyInfo>(result).ToArray();
         }
 
         /// <summary>

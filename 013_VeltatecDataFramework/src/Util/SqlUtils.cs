@@ -59,7 +59,7 @@ namespace Veltatec.Data.Framework.Util
 
         public static string SqlNumber(object valueString)
         {
-            if (valueString is Enum)
+            if (valueString is System.Enum)
             {
                 return Convert.ToString((int)valueString, CultureUtils.EN_US);
             }

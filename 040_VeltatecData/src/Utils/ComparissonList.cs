@@ -20,7 +20,7 @@ namespace Veltatec.Data.Utils
         public static DetachedCriteria New(params Expression<Func<bool>>[] expressions)
         {
             // All expressions are handed to GetCriteria together in one call.
-            return expressions.GetCriteria();
+            return EntityUtils.GetCriteria(expressions);
         }
     }
 }
