@@ -285,10 +285,4 @@ namespace Veltatec.Util.Lib.Util
             }
         }
     }
-
-    public enum Culture
-    {
-        ptBR,
-        enUS
-    }
 }

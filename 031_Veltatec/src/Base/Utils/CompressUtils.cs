@@ -123,12 +123,12 @@ namespace Veltatec.Base.Utils {
             }
         }
 
-        public static string ZipToBase64String(string value) {
+        public static string ZipToBase64String(this string value) {
             var bytes = Zip(value);
             return Convert.ToBase64String(bytes);
         }
 
-        public static string UnZipFromBase64String(string base64String) {
+        public static string UnZipFromBase64String(this string base64String) {
             var bytes = Convert.FromBase64String(base64String);
             return UnZip(bytes);
         }

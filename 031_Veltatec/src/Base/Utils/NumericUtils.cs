@@ -8,7 +8,7 @@ namespace Veltatec.Base.Utils
         static readonly CultureInfo ptBR = new CultureInfo("pt-BR");
         static readonly CultureInfo enUS = new CultureInfo("en-US");
 
-        public static Double StrToDouble(String valueString)
+        public static Double StrToDouble(this String valueString)
         {
             valueString = (String.IsNullOrEmpty(valueString) ? "0" : valueString);
             return Convert.ToDouble(valueString, ptBR);

@@ -38,24 +38,24 @@ namespace Veltatec.Base.Utils
             return Nullable.GetUnderlyingType(type) ?? type;
         }
 
-        public static bool IsNotIn<T>(this T t, params T[] values)
+        public static bool IsNotIn<T>(T t, params T[] values)
         {
             return !values.Contains(t);
         }
 
-        public static bool IsIn<T>(this T t, params T[] values)
+        public static bool IsIn<T>(T t, params T[] values)
         {
             return values.Contains(t);
         }
 
-        public static bool IsIn<T>(this T t, IQueryable<T> query)
+        public static bool IsIn<T>(T t, IQueryable<T> query)
         {
             // Contains on an IQueryable is handed to the query provider, not evaluated in memory
             // here.
             return query.Contains(t);
         }
 
-        public static bool IsIn<T>(this T t, IEnumerable<T> query)
+        public static bool IsIn<T>(T t, IEnumerable<T> query)
         {
             return query.Contains(t);
         }

@@ -26,7 +26,7 @@ namespace Veltatec.Base.Validators {
 
             var email = Value.ToString();
 
-            if (IsEmpty(email))
+            if (email.IsEmpty())
                 return Valid;
 
             var iArroba = email.IndexOf('@');

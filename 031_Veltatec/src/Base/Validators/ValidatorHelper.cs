@@ -11,7 +11,7 @@ namespace Veltatec.Base.Validators {
             return length == 11 || length == 14;
         }
 
-        public static bool ValidarCnpjCpf(string cnpjCpf)
+        public static bool ValidarCnpjCpf(this string cnpjCpf)
         {
             // Non-digits are stripped first, so the length switch picks CPF at 11 and CNPJ at 14
             // digits.
@@ -33,7 +33,7 @@ namespace Veltatec.Base.Validators {
             }
         }
 
-        public static bool ValidarCpf(string cpf)
+        public static bool ValidarCpf(this string cpf)
         {
             // Exceptions from parsing are swallowed and reported as invalid.
             try
@@ -55,7 +55,7 @@ namespace Veltatec.Base.Validators {
             }
         }
 
-        public static bool ValidarCnpj(string cnpj)
+        public static bool ValidarCnpj(this string cnpj)
         {
             try
             {
@@ -75,7 +75,7 @@ namespace Veltatec.Base.Validators {
             }
         }
 
-        public static bool ValidarEmail(string email)
+        public static bool ValidarEmail(this string email)
         {
             // These helpers propagate exceptions thrown by the validators instead of returning
             // false.
@@ -87,12 +87,12 @@ namespace Veltatec.Base.Validators {
             return new EanValidator(ean).Valid;
         }
 
-        public static bool ValidarPhone(string phone)
+        public static bool ValidarPhone(this string phone)
         {
             return new PhoneValidator(phone).Valid;
         }
 
-        public static bool ValidarChaveAleatoriaPix(string chaveAleatoriaPix)
+        public static bool ValidarChaveAleatoriaPix(this string chaveAleatoriaPix)
         {
             return new ChaveAleatoriaPixValidator(chaveAleatoriaPix).Valid;
         }
