@@ -62,6 +62,43 @@ namespace Veltatec.Data.Framework.Criteria
             _customMethodCallProcessors = new Dictionary<string, Func<MethodCallExpression, AbstractExpression>>();
 
         /// <summary>
+        /// The markers of RestrictionExtensions, each with the builder of its restriction.
+        /// </summary>
+        static ExpressionProcessor()
+        {
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNull(null), RestrictionExtensions.ProcessIsNull);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike((object)null, (object)null), RestrictionExtensions.ProcessIsLike);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike(null, (string)null), RestrictionExtensions.ProcessIsLike);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike(null, (string)null, MatchMode.Exact), RestrictionExtensions.ProcessIsLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike(null, (object)null, MatchMode.Exact), RestrictionExtensions.ProcessIsLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike<object>(null, null, MatchMode.Exact), RestrictionExtensions.ProcessIsLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsLike(null, null, MatchMode.Exact, null), RestrictionExtensions.ProcessIsLikeMatchModeEscapeChar);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike((object)null, (object)null), RestrictionExtensions.ProcessIsNotLike);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike(null, (string)null), RestrictionExtensions.ProcessIsNotLike);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike(null, (string)null, MatchMode.Exact), RestrictionExtensions.ProcessIsNotLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike(null, (object)null, MatchMode.Exact), RestrictionExtensions.ProcessIsNotLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike<object>(null, null, MatchMode.Exact), RestrictionExtensions.ProcessIsNotLikeMatchMode);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsNotLike(null, null, MatchMode.Exact, null), RestrictionExtensions.ProcessIsNotLikeMatchModeEscapeChar);
+            RegisterCustomMethodCall(() => RestrictionExtensions.In<object>(null), RestrictionExtensions.ProcessIn);
+            RegisterCustomMethodCall(() => RestrictionExtensions.NotIn<object>(null), RestrictionExtensions.ProcessNotIn);
+            RegisterCustomMethodCall(() => RestrictionExtensions.InSubSelect<object>(null, null), RestrictionExtensions.ProcessInSubSelect);
+            RegisterCustomMethodCall(() => RestrictionExtensions.NotInSubSelect<object>(null, null), RestrictionExtensions.ProcessNotInSubSelect);
+            RegisterCustomMethodCall(() => RestrictionExtensions.IsValueInSubSelect(null, null), RestrictionExtensions.ProcessIsValueInSubSelect);
+            RegisterCustomMethodCall(() => RestrictionExtensions.Between<object>(null, null, null), RestrictionExtensions.ProcessBetween);
+            RegisterCustomMethodCall(() => RestrictionExtensions.CompareDateTime(null), RestrictionExtensions.ProcessCompareDateTime);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (object)null, (object)null, null, (object)null, (object)null), RestrictionExtensions.ProcessEqProperty);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (object)null, (object)null, null, (string)null, (object)null), RestrictionExtensions.ProcessEqPropertyDynamic);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (object)null, (string)null, null, (string)null, (object)null), RestrictionExtensions.ProcessEqPropertyDynamicAccessPath);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (string)null, (string)null, null, (string)null, (string)null), RestrictionExtensions.ProcessEqPropertyAccessPath);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (object)null, null, (object)null), RestrictionExtensions.ProcessEqProperty);
+            RegisterCustomMethodCall(() => RestrictionExtensions.EqProperty(null, (object)null, (object)null, (object)null), RestrictionExtensions.ProcessEqDynamic);
+            RegisterCustomMethodCall(() => RestrictionExtensions.GtProperty(null, null), RestrictionExtensions.ProcessGtProperty);
+            RegisterCustomMethodCall(() => RestrictionExtensions.GeProperty(null, null), RestrictionExtensions.ProcessGeProperty);
+            RegisterCustomMethodCall(() => RestrictionExtensions.LtProperty(null, null), RestrictionExtensions.ProcessLtProperty);
+            RegisterCustomMethodCall(() => RestrictionExtensions.LeProperty(null, null), RestrictionExtensions.ProcessLeProperty);
+        }
+
+        /// <summary>
         /// Each of these builds one restriction on the first field Configuration.GetField maps the
         /// member to. First throws InvalidOperationException when nothing is mapped.
         /// </summary>

@@ -33,6 +33,24 @@ namespace Veltatec.Data.Framework.Dialect
             get { return true; }
         }
 
+        public override bool HasOutputParameter
+        {
+            get { return false; }
+        }
+
+        public override string IdentityCommand
+        {
+            get { return "SELECT LAST_INSERT_ID()"; }
+        }
+
+        /// <summary>
+        /// MySQL reports a unique or primary key violation as "Duplicate entry '...' for key '...'".
+        /// </summary>
+        public override bool IsMessageErrorKeyViolated(string msg)
+        {
+            return msg.StartsWith("Duplicate entry") || base.IsMessageErrorKeyViolated(msg);
+        }
+
         #region ISqlTag Members
 
         /// <summary>
@@ -179,7 +197,14 @@ namespace Veltatec.Data.Framework.Dialect
         public override string QueryStructure(QueryCommand queryCommand)
         {
             // With SkipRows 0, both the inner select and the outer query get the same LIMIT, which
-            // is harmless; with SkipRows above zero only the outer query limits.
+            // is harmless. MariaDB drops the ORDER BY of a derived table, so a skipped page limits
+            // the ordered select itself.
+            if (queryCommand.SkipRows > 0)
+            {
+                return string.Format("{0} LIMIT {1} OFFSET {2}", SelectStructure(queryCommand),
+                    queryCommand.MaxRows > 0 ? queryCommand.MaxRows.ToString() : "18446744073709551615", queryCommand.SkipRows);
+            }
+
             var sql = PagingQueryStructure(queryCommand, SelectStructure(queryCommand, queryCommand.MaxRows));
 
             return sql;

@@ -37,7 +37,7 @@ namespace Veltatec.Data.Framework.SqlCommand {
                 string primaryKeyFieldName = mapping.PrimaryKeyColumn.Column.Name;
                 string tableName = mapping.Table.Name;
 
-                string commandStr = "SELECT SCOPE_IDENTITY()";
+                string commandStr = entityManager.Configuration.Dialect.IdentityCommand;
 
                 return Convert.ToDouble(DataModule.ExecuteScalar(entityManager, commandStr));
 

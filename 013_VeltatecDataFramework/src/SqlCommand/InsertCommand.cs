@@ -104,7 +104,7 @@ namespace Veltatec.Data.Framework.SqlCommand {
 
         /// <summary>
         /// An explicit key already set on the entity wins. Otherwise Max and any unknown method
-        /// read the highest key, and Identity reads SCOPE_IDENTITY. Returns null when the entity
+        /// read the highest key, and Identity reads the dialect's identity query. Returns null when the entity
         /// has no incremental key.
         /// </summary>
         private object GetIncrementalKeyValue() {

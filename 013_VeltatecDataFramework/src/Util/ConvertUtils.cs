@@ -50,7 +50,7 @@ namespace Veltatec.Data.Framework.Util
         /// DateTime.MinValue), otherwise null. Nullable targets never get here, because boxed
         /// values match their underlying type first.
         /// </summary>
-        public static object ConvertType(object value, Type type)
+        public static object ConvertType(this object value, Type type)
         {
             // Check null values and handle nullable
             if ((value == null || value is string && ((string)value).Length == 0) && type.IsValueType)

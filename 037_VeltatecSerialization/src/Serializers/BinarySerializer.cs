@@ -1,4 +1,3 @@
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using System;
 using System.IO;

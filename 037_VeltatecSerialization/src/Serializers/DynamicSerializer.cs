@@ -1,4 +1,3 @@
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
