@@ -19,4 +19,17 @@ namespace PelnoDex.Fiscal
         [CampoSped(Tipo = TipoCampo.Numerico)]
         public int LineCount { get; set; }
     }
+
+    /// <summary>
+    /// Closing record of a block whose line count is also read and set as QTD_LIN; the count is
+    /// written once, as LineCount.
+    /// </summary>
+    public class ClosingRecordBase : BlockTotalRecord
+    {
+        public int QTD_LIN
+        {
+            get { return LineCount; }
+            set { LineCount = value; }
+        }
+    }
 }

@@ -69,28 +69,28 @@ namespace PelnoDex.Fiscal.SpedFiscal
             Contador9900 = new Dictionary<string, int>();
             ContadorPorBloco = new Dictionary<string, int>();
 
-            Bloco_0 = new Registros.Bloco0();
-            Bloco_B = new Registros.BlocoB();
-            Bloco_C = new Registros.BlocoC();
-            Bloco_D = new Registros.BlocoD();
-            Bloco_E = new Registros.BlocoE();
-            Bloco_G = new Registros.BlocoG();
-            Bloco_H = new Registros.BlocoH();
-            Bloco_K = new Registros.BlocoK();
-            Bloco_1 = new Registros.Bloco1();
-            Bloco_9 = new Registros.Bloco9();
+            Bloco_0 = new Bloco0();
+            Bloco_B = new BlocoB();
+            Bloco_C = new BlocoC();
+            Bloco_D = new BlocoD();
+            Bloco_E = new BlocoE();
+            Bloco_G = new BlocoG();
+            Bloco_H = new BlocoH();
+            Bloco_K = new BlocoK();
+            Bloco_1 = new Bloco1();
+            Bloco_9 = new Bloco9();
         }
 
-        public Registros.Bloco0 Bloco_0 { get; }
-        public Registros.BlocoB Bloco_B { get; set; }
-        public Registros.BlocoC Bloco_C { get; set; }
-        public Registros.BlocoD Bloco_D { get; set; }
-        public Registros.BlocoE Bloco_E { get; }
-        public Registros.BlocoG Bloco_G { get; set; }
-        public Registros.BlocoH Bloco_H { get; }
-        public Registros.BlocoK Bloco_K { get; }
-        public Registros.Bloco1 Bloco_1 { get; }
-        public Registros.Bloco9 Bloco_9 { get; }
+        public Bloco0 Bloco_0 { get; }
+        public BlocoB Bloco_B { get; set; }
+        public BlocoC Bloco_C { get; set; }
+        public BlocoD Bloco_D { get; set; }
+        public BlocoE Bloco_E { get; }
+        public BlocoG Bloco_G { get; set; }
+        public BlocoH Bloco_H { get; }
+        public BlocoK Bloco_K { get; }
+        public Bloco1 Bloco_1 { get; }
+        public Bloco9 Bloco_9 { get; }
 
         #endregion
 

@@ -33,7 +33,7 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
 		public string UNID_INV { get; set; }
 
 		[CampoSped(Tamanho = 2, Tipo = TipoCampo.Numerico, Descricao = "Tipo do item – Atividades Industriais, Comerciais e Serviços")]
-		public TipoItem TIPO_ITEM { get; set; }
+		public EnumsFiscal.TipoItemFiscal TIPO_ITEM { get; set; }
 
 		/// <summary>
 		/// Exactly 8 characters when present.

@@ -59,7 +59,7 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
         /// Campo 05 – COD_SIT - Código da situação do documento fiscal, conforme a Tabela 4.1.2
         /// </summary>
         [CampoSped(Tamanho = 2, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Descricao = "Código da situação do documento fiscal, conforme a Tabela 4.1.2")]
-        public SituacaoDocto COD_SIT { get; set; }
+        public EnumsFiscal.SituacaoDoctoFiscal COD_SIT { get; set; }
 
         /// <summary>
         /// Campo 06 – SER - Série do documento fiscal

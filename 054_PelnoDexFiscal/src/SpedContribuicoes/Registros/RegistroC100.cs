@@ -72,7 +72,7 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
         /// 3 - Escrituração extemporânea de documento cancelado
         /// </summary>
         [CampoSped(Tamanho = 2, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Descricao = "Código da situação do documento fiscal, conforme a Tabela 4.1.2")]
-        public SituacaoDocto COD_SIT { get; set; }
+        public EnumsFiscal.SituacaoDoctoFiscal COD_SIT { get; set; }
 
         /// <summary>
         /// Campo 07 – SER - Série do documento fiscal

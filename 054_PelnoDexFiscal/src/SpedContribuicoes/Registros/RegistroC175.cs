@@ -1,6 +1,5 @@
 namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
 {
-    using Base;
     using Fiscal.Enums;
     using Fiscal.Attributes;
 

@@ -1,7 +1,6 @@
 namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
 {
     using System;
-    using Base;
     using Fiscal.Enums;
     using Fiscal.Attributes;
 

@@ -92,7 +92,7 @@ public class PurchaseInvoiceRecord: Registro
     /// The situation is an enum written as a two-digit number, not free text.
     /// </summary>
     [CampoSped(Tamanho = 2, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Descricao = "Código da situação do documento fiscal, conforme a Tabela 4.1.2")]
-    public Enums.SituacaoDocto DocumentSituation { get; set; }
+    public EnumsFiscal.SituacaoDoctoFiscal DocumentSituation { get; set; }
     [CampoSped(Tamanho = 4, Descricao = "Série do documento fiscal")]
     public string? DocumentSeries { get; set; }
     [CampoSped(Tamanho = 3, Descricao = "Subsérie do documento fiscal")]

@@ -51,7 +51,7 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
         /// Código da situação do documento fiscal, conforme a Tabela 4.1.2
         /// </summary>
         [CampoSped(Tamanho = 2, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Descricao = "Código da situação do documento fiscal, conforme a Tabela 4.1.2")]
-        public SituacaoDocto COD_SIT { get; set; }
+        public EnumsFiscal.SituacaoDoctoFiscal COD_SIT { get; set; }
         /// <summary>
         /// Série do documento fiscal
         /// </summary>

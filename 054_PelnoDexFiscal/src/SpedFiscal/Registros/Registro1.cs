@@ -1,6 +1,6 @@
 using System;
 using PelnoDex.Fiscal.Attributes;
-using static PelnoDex.Fiscal.EnumsFiscal;
+using PelnoDex.Fiscal.EnumsFiscal;
 
 namespace PelnoDex.Fiscal.SpedFiscal.Registros
 {
@@ -350,7 +350,7 @@ namespace PelnoDex.Fiscal.SpedFiscal.Registros
 
     #region REGISTRO_9990
     [Registro("ENCERRAMENTO DO BLOCO 9")]
-    public class Registro9990 : BlockTotalRecord
+    public class Registro9990 : ClosingRecordBase
     {
         internal Registro9990()
         {

@@ -1,5 +1,5 @@
 using PelnoDex.Fiscal.Attributes;
-using static PelnoDex.Fiscal.EnumsFiscal;
+using PelnoDex.Fiscal.EnumsFiscal;
 
 namespace PelnoDex.Fiscal.SpedFiscal.Registros
 {

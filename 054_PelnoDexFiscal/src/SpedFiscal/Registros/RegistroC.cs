@@ -1,6 +1,6 @@
 using System;
 using PelnoDex.Fiscal.Attributes;
-using static PelnoDex.Fiscal.EnumsFiscal;
+using PelnoDex.Fiscal.EnumsFiscal;
 
 namespace PelnoDex.Fiscal.SpedFiscal.Registros
 {
