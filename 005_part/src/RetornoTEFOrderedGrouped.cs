@@ -1,4 +1,3 @@
-using Veltatec.Core;
 
 /// <summary>
 /// One grouped card-payment entry from the funds transfer terminal, used when summarising sale

@@ -2,6 +2,7 @@ using Veltatec.Api.Client.Consts;
 using Veltatec.Api.Client.Dtos.Cliente;
 using Veltatec.Api.Client.Dtos.Empresa;
 using Veltatec.Api.Client.Dtos.Financeiro;
+using Veltatec.Api.Shared.Utils;
 using Veltatec.Base.Utils;
 using Newtonsoft.Json;
 using System;
@@ -133,7 +134,7 @@ namespace Veltatec.Api.Client.Helpers
                 // A new client per call with a five-second limit, so a slow server gives failure
                 // instead of a long wait.
                 client.Timeout = TimeSpan.FromSeconds(5);
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
                 try
                 {
                     using (HttpResponseMessage response = (await client.GetAsync(requestUri, cancellationToken)))
@@ -182,7 +183,7 @@ namespace Veltatec.Api.Client.Helpers
             var json = JsonConvert.SerializeObject(obj);
             using (var client = new HttpClient())
             {
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
                 var buffer = Encoding.UTF8.GetBytes(json);
                 using (var byteArrayContent = new ByteArrayContent(buffer))
                 {

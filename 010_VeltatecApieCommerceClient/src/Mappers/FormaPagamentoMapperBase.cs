@@ -5,12 +5,11 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// The dictionary is static, so each concrete subclass shares it with every other subclass of
-    /// this base.
+    /// Each concrete subclass fills its own dictionary.
     /// </summary>
     public abstract class FormaPagamentoMapperBase : IFormaPagamentoMapper
     {
-        protected static IReadOnlyDictionary<string, FormaPagamentoPedido> MapDict { get; set; }
+        protected IReadOnlyDictionary<string, FormaPagamentoPedido> MapDict { get; set; }
 
         public virtual FormaPagamentoPedido Map(string platformPayment)
         {

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// As with the payment base, one static map is shared by all subclasses.
+    /// As with the payment base, each subclass fills its own map.
     /// </summary>
     public abstract class StatusMapperBase : IStatusMapper
     {
-        protected static IReadOnlyDictionary<string, StatusPedido> MapDict { get; set; }
+        protected IReadOnlyDictionary<string, StatusPedido> MapDict { get; set; }
 
         public virtual StatusPedido Map(string platformStatus)
         {

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// Fills the shared map only if no mapper has filled it yet, so whichever mapper is built first
-    /// decides the contents.
+    /// Payment map of the VipCommerce platform.
     /// </summary>
     public class VipCommerceFormaPagamentoMapper : FormaPagamentoMapperBase
     {

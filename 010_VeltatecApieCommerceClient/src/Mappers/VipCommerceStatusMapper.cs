@@ -5,8 +5,7 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// Fills the shared status map only when it is still empty, so whichever subclass is
-    /// constructed first wins for every later instance.
+    /// Status map of the VipCommerce platform.
     /// </summary>
     public class VipCommerceStatusMapper : StatusMapperBase
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// Uses the same first-wins static map as the other payment mapper.
+    /// Payment map of the ZeDelivery platform.
     /// </summary>
     public class ZeDeliveryFormaPagamentoMapper : FormaPagamentoMapperBase
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace Veltatec.Api.eCommerce.Client.Mappers
 {
     /// <summary>
-    /// The first mapper constructed fixes the shared map for all later instances.
+    /// Status map of the ZeDelivery platform.
     /// </summary>
     public class ZeDeliveryStatusMapper : StatusMapperBase
     {

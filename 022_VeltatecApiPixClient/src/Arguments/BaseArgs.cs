@@ -18,5 +18,18 @@ namespace Veltatec.Api.Pix.Client.Arguments
         /// </summary>
         [JsonIgnore]
         public string Cnpj { get; }
+
+        /// <summary>
+        /// Resource of the Pix API that these arguments are posted to.
+        /// </summary>
+        public string Resource => this switch
+        {
+            GeraCobrancaArgs _ => "createcob",
+            ConsultaCobrancaArgs _ => "statuscob",
+            EstornaCobrancaArgs _ => "devolcob",
+            CriaClientArgs _ => "createclient",
+            CriaAccountArgs _ => "createaccount",
+            _ => null
+        };
     }
 }

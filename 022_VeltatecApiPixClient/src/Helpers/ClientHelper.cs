@@ -2,6 +2,7 @@ using Veltatec.Api.Pix.Client.Arguments;
 using Veltatec.Api.Pix.Client.Consts;
 using Veltatec.Api.Pix.Client.Models;
 using Veltatec.Api.Pix.Client.Results;
+using Veltatec.Api.Shared.Utils;
 using Veltatec.Base.Utils;
 using Newtonsoft.Json;
 using System;
@@ -317,7 +318,7 @@ namespace Veltatec.Api.Pix.Client.Helpers
             {
                 // Timeout is in seconds, 2 by default, so a slow host is reported as unavailable.
                 client.Timeout = TimeSpan.FromSeconds(timeout);
-                string requestUri = UriUtils.CombineUris(urlBase, resource);
+                string requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
 
                 try
                 {
@@ -358,7 +359,7 @@ namespace Veltatec.Api.Pix.Client.Helpers
             // short.
             using (var client = new HttpClient())
             {
-                string requestUri = UriUtils.CombineUris(urlBase, resource);
+                string requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
 
                 var buffer = Encoding.UTF8.GetBytes(json);
                 using (var byteArrayContent = new ByteArrayContent(buffer))

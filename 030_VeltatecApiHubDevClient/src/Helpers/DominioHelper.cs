@@ -21,7 +21,7 @@ namespace Veltatec.Api.HubDev.Client.Helpers
                 chaveIntegracao = integrationKey ,
                 idSend = idSend,
                 nameFile = nameFile,
-                fileBase64 = xml.ZipToBase64String(),
+                fileBase64 = xml?.ZipToBase64String(),
                 boxeFile = boxeFile.ToString().ToLower()
             };
             

@@ -27,7 +27,7 @@ namespace Veltatec.Api.Shared.Utils
                 // HttpClient default.
                 client.Timeout = TimeSpan.FromSeconds(2);
 
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
                 try
                 {
                     using (var request = new HttpRequestMessage(HttpMethod.Head, requestUri))
@@ -60,7 +60,7 @@ namespace Veltatec.Api.Shared.Utils
                 if (timeout != null)
                     client.Timeout = timeout.Value;
 
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
 
 
                 // Body is sent as UTF-8 bytes with an explicit application/json content type.
@@ -104,7 +104,7 @@ namespace Veltatec.Api.Shared.Utils
                 if (timeout != null)
                     client.Timeout = timeout.Value;
 
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
 
 
                 var buffer = Encoding.UTF8.GetBytes(json);
@@ -184,7 +184,7 @@ namespace Veltatec.Api.Shared.Utils
             {
                 client.Timeout = timeout;
 
-                var requestUri = UriUtils.CombineUris(urlBase, resource);
+                var requestUri = UriUtils.CombineUris(ApiUrlUtils.Resolve(urlBase), resource);
 
                 try
                 {

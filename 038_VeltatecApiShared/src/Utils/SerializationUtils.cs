@@ -11,7 +11,7 @@ namespace Veltatec.Api.Shared.Utils
     /// </summary>
     public static class SerializationUtils
     {
-        public static string ObjectToJson(object obj) => JsonConvert.SerializeObject(obj);
+        public static string ObjectToJson(this object obj) => JsonConvert.SerializeObject(obj);
 
         /// <summary>
         /// Null or empty input returns default instead of letting the parser throw.

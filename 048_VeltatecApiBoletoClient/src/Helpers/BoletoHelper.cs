@@ -2,6 +2,7 @@ using Veltatec.Api.Boleto.Client.Arguments;
 using Veltatec.Api.Boleto.Client.Exceptions;
 using Veltatec.Api.Boleto.Client.Models;
 using Veltatec.Api.Boleto.Client.Results;
+using Veltatec.Api.Shared.Helpers;
 using Veltatec.Api.Shared.Utils;
 using Veltatec.Base.Utils;
 using System;

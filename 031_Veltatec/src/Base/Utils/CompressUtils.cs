@@ -123,7 +123,7 @@ namespace Veltatec.Base.Utils {
             }
         }
 
-        public static string ZipToBase64String(string value) {
+        public static string ZipToBase64String(this string value) {
             var bytes = Zip(value);
             return Convert.ToBase64String(bytes);
         }
