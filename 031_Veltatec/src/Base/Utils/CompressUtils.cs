@@ -128,7 +128,7 @@ namespace Veltatec.Base.Utils {
             return Convert.ToBase64String(bytes);
         }
 
-        public static string UnZipFromBase64String(string base64String) {
+        public static string UnZipFromBase64String(this string base64String) {
             var bytes = Convert.FromBase64String(base64String);
             return UnZip(bytes);
         }
