@@ -35,7 +35,7 @@ namespace ApiServers
 
         public ApiServer(int port, string dataFile = null)
         {
-            HubDev = new HubDevApi(dataFile ?? Path.Combine(Path.GetDirectoryName(typeof(ApiServer).Assembly.Location), "consultas.xml"));
+            HubDev = new HubDevApi(dataFile ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "consultas.xml"));
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             // Resource names are matched with their case: the Pix "createclient" and the boleto
             // "createClient" are different resources.

@@ -54,14 +54,17 @@ namespace ApiServers
             var idePedido = (string)req["IdePedido"];
             var cnpj = Docs.Digits((string)req["Cnpj"]);
             var provider = (string)req["Provider"];
-            var pedidos = _pedidos.Values
-                .Where(p => p.Cnpj == cnpj && p.Provider == provider && (string.IsNullOrEmpty(idePedido) || (string)p.Dados["idePedido"] == idePedido))
-                .ToList();
-            if (!string.IsNullOrEmpty(idePedido) && pedidos.Count == 0)
-                return Falha("Pedido não encontrado.");
-
             lock (_pedidos)
-                return new { status = 1, json = Docs.ZipToBase64(JsonConvert.SerializeObject(pedidos.Select(p => p.Dados))) };
+            {
+                var pedidos = _pedidos.Values
+                    .Where(p => p.Cnpj == cnpj && p.Provider == provider && (string.IsNullOrEmpty(idePedido) || (string)p.Dados["idePedido"] == idePedido))
+                    .Select(p => p.Dados)
+                    .ToList();
+                if (!string.IsNullOrEmpty(idePedido) && pedidos.Count == 0)
+                    return Falha("Pedido não encontrado.");
+
+                return new { status = 1, json = Docs.ZipToBase64(JsonConvert.SerializeObject(pedidos)) };
+            }
         }
 
         private object Confirmar(JObject req)
