@@ -1,3 +1,5 @@
+using Veltatec.Base.Logger;
+
 namespace PelnoDex.Update.Database.Log
 {
     /// <summary>

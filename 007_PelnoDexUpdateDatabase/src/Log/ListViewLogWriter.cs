@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Veltatec.Base.Logger;
 
 namespace PelnoDex.Update.Database.Log
 {

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Veltatec.Base.Logger;
 
 namespace PelnoDex.Update.Database.Log
 {

@@ -952,7 +952,7 @@ using System.Xml.Serialization;
         if (!StringUtils.IsEmpty(this.Computed))
         {
           //Computed column
-          script = string.Format("{0} AS {1},\n", this.Mapping.Configuration.Dialect.GetColumnQuoted(name), this.Computed);
+          script = this.Mapping.Configuration.Dialect.GetComputedColumnScript(this.Mapping.Configuration.Dialect.GetColumnQuoted(name), GetColumnTypeScript(), this.Computed) + ",\n";
         }
         else
         {
@@ -977,7 +977,7 @@ using System.Xml.Serialization;
       // Identity is emitted either through the incremental key's generation method or the Identity
       // flag.
       if (IncrementalKey?.GenerationMethod == IdGenerationMethodEnum.Identity || this.Identity)
-        return " IDENTITY(1, 1)";
+        return this.Mapping.Configuration.Dialect.IdentityScript;
       return "";
     }
     #endregion GetColumnCreateScript
@@ -1010,6 +1010,10 @@ using System.Xml.Serialization;
         if (!IsDefaultLiteral)
         {
           _default = DbTypeUtils.GetSqlStringValue(_default, null, DbType.Object);
+        }
+        else
+        {
+          _default = this.Mapping.Configuration.Dialect.GetDefaultLiteral(Convert.ToString(_default));
         }
         if (_default != null)
         {
@@ -1102,7 +1106,7 @@ using System.Xml.Serialization;
             throw new Exception("Unsuported property type.");
         }
 
-      return columnType;
+      return this.Mapping.Configuration.Dialect.GetColumnType(columnType);
     }
 
     public string GetColumnOnlyType()

@@ -334,6 +334,43 @@ namespace Veltatec.Data.Framework.Dialect
             return "";
         }
 
+        #region Column DDL
+
+        /// <summary>
+        /// The column scripts write T-SQL types (NVARCHAR(60), VARCHAR(MAX), BIT, NUMERIC(15,2));
+        /// a dialect of another server gives its own form of them.
+        /// </summary>
+        public virtual string GetColumnType(string columnType)
+        {
+            return columnType;
+        }
+
+        /// <summary>
+        /// Clause that makes a column number itself on insert.
+        /// </summary>
+        public virtual string IdentityScript
+        {
+            get { return " IDENTITY(1, 1)"; }
+        }
+
+        /// <summary>
+        /// A column computed by the server from the given expression, e.g. "Total AS (A + B)".
+        /// </summary>
+        public virtual string GetComputedColumnScript(string quotedName, string columnType, string computed)
+        {
+            return string.Format("{0} AS {1}", quotedName, computed);
+        }
+
+        /// <summary>
+        /// A default written as SQL (IsDefaultLiteral), e.g. GETDATE().
+        /// </summary>
+        public virtual string GetDefaultLiteral(string value)
+        {
+            return value;
+        }
+
+        #endregion
+
         /// <summary>
         /// Returns the SQL fragment appended after an INSERT to read back the generated key into
         /// the output parameter. It returns null when there is no parameter, or when the key

@@ -277,6 +277,56 @@ namespace Veltatec.Data.Framework.Dialect
         #endregion
 
 
+        #region Column DDL
+
+        /// <summary>
+        /// MySQL form of the T-SQL column types: MAX text and binary become LONGTEXT and LONGBLOB,
+        /// N-types plain ones (the server's character set is unicode), BIT the TINYINT(1) that the
+        /// driver reads as a boolean, NUMERIC DECIMAL.
+        /// </summary>
+        public override string GetColumnType(string columnType)
+        {
+            switch (columnType)
+            {
+                case "VARCHAR(MAX)":
+                case "NVARCHAR(MAX)":
+                    return "LONGTEXT";
+                case "VARBINARY(MAX)":
+                    return "LONGBLOB";
+                case "BIT":
+                    return "TINYINT(1)";
+            }
+
+            if (columnType.StartsWith("NVARCHAR") || columnType.StartsWith("NCHAR"))
+                return columnType.Substring(1);
+
+            if (columnType.StartsWith("NUMERIC"))
+                return "DECIMAL" + columnType.Substring("NUMERIC".Length);
+
+            return columnType;
+        }
+
+        public override string IdentityScript
+        {
+            get { return " AUTO_INCREMENT"; }
+        }
+
+        /// <summary>
+        /// MySQL names the type of a generated column, e.g. "Total DECIMAL(16,2) AS ((A + B))", and
+        /// quotes the names of the expression with backticks, not brackets.
+        /// </summary>
+        public override string GetComputedColumnScript(string quotedName, string columnType, string computed)
+        {
+            return string.Format("{0} {1} AS ({2})", quotedName, columnType, computed.Replace('[', '`').Replace(']', '`'));
+        }
+
+        public override string GetDefaultLiteral(string value)
+        {
+            return value == "GETDATE()" ? "CURRENT_TIMESTAMP" : value;
+        }
+
+        #endregion
+
         #region "Scalar de ID"
 
         /// <summary>
