@@ -1,5 +1,3 @@
-using Veltatec.Base.Exceptions;
-using Veltatec.Base.Serialization;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using System.Collections.Generic;

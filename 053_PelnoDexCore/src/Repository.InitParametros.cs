@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Core.Enums;
-using PelnoDex.Domain.Database;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;

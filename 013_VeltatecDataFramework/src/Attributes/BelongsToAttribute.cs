@@ -45,6 +45,10 @@ namespace Veltatec.Data.Framework.Attributes {
 			IsNullable = false;
 		}
 
+		public BelongsToAttribute(string name) : this() {
+			Name = name;
+		}
+
 		/// <summary>
 		/// Gets the foreign column.
 		/// </summary>

@@ -4,6 +4,10 @@ namespace Veltatec.Data.Framework.Attributes
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public class TableAttribute : BaseAttribute
     {
+        public TableAttribute() { }
+
+        public TableAttribute(string name) { Name = name; }
+
         public Type Type { get; set; }
 
         public string Name { get; set; }

@@ -1,14 +1,11 @@
 using System;
 
-using Veltatec.Base.Extensions;
 
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Enums;
 
 using Newtonsoft.Json;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.CalreLia.Enums;

@@ -1,7 +1,6 @@
 using Veltatec.Data.Framework.Attributes;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Enums;
 
 namespace PelnoDex.Domain.Entities.Dev
 {

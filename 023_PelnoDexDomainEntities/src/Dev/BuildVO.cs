@@ -1,7 +1,6 @@
 using Veltatec.Data.Framework.Attributes;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Release;

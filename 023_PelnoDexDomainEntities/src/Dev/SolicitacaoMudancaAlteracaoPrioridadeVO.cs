@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Enums.MapaVocacional;
 
 
 using System;

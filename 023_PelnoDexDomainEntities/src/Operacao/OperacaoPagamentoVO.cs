@@ -4,7 +4,6 @@ using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.CreditoCliente;
 using System;
 
 namespace PelnoDex.Domain.Entities.Operacao

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.CreditoCliente;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using Veltatec.Domain.Contracts;

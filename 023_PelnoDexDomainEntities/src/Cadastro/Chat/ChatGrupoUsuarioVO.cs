@@ -1,5 +1,4 @@
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Attributes.Association;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Models.NFe.NFeAutorizacao;
 
 namespace PelnoDex.Domain.Entities.Cadastro.EFD
 {

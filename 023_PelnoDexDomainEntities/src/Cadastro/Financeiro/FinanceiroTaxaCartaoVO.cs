@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Enumeradores.Base;
 
 namespace PelnoDex.Domain.Entities.Cadastro.Financeiro
 {

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Contabilidade;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Contabilidade;
 
 namespace PelnoDex.Domain.Entities.Cadastro.Produto
 {

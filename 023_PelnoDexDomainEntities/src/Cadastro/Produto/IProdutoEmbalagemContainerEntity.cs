@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Domain.Contracts.Extensions;
 
 namespace PelnoDex.Domain.Entities.Cadastro.Produto {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Interfaces;
 using Veltatec.Domain.Contracts;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

@@ -1,6 +1,7 @@
 using System;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
+using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Enums.Promocao;
 

@@ -1,4 +1,3 @@
-using Veltatec.Data.ActiveRecords;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;

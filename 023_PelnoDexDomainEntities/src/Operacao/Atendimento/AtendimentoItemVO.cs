@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.CacheProvider;
 using Veltatec.Data.Framework.Collections;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;

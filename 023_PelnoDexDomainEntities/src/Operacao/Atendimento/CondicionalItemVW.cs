@@ -1,5 +1,4 @@
 using Veltatec.Data.Framework.Attributes;
-using PelnoDex.Domain.Entities.Operacao.Venda;
 
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento
 {

@@ -13,7 +13,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Seguranca;
 
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento
 {

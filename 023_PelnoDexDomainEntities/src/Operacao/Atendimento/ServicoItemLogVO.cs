@@ -4,7 +4,6 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 
 

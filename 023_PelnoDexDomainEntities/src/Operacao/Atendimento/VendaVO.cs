@@ -11,17 +11,12 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.DocumentoSaida;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.MovimentoParcela;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro.Financeiro;
-using PelnoDex.Domain.Enums.Operacional.Financeiro.Cartao;
-using PelnoDex.Domain.Enums.Operacional.Financeiro.PromissoriaTitulo;
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento
 {
     [Table(Name = "TbOpr_Venda", Description = "Tabela de Venda")]

@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Enums.Operacional.Financeiro.GeracaoMeioPagamento;
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento
 {
     /// <summary>

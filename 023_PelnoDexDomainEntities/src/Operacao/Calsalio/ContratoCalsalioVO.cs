@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Extensions;
 using System.Data;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Generic;

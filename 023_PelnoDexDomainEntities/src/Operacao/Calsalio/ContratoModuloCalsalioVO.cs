@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Extensions;
 
 namespace PelnoDex.Domain.Entities.Operacao.Calsalio
 {

@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;

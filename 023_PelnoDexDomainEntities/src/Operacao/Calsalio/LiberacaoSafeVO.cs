@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using Veltatec.Base.Utils;

@@ -8,7 +8,6 @@ using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Enums.EFD;

@@ -7,7 +7,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Contracts;
@@ -15,7 +14,6 @@ using PelnoDex.Domain.Enums.Compra;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Domain.Entities.Cadastro.Comercial;
 using PelnoDex.Domain.Entities.Upload;
 #endregion
 

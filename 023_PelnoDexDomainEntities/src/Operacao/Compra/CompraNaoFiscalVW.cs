@@ -10,7 +10,6 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Enums.Compra;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Domain.Entities.Cadastro.Comercial;
 #endregion
 namespace PelnoDex.Domain.Entities.Operacao.Compra {
 	/// <summary>

@@ -2,12 +2,10 @@
 using System;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Comercial;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.Financeiro;
 #endregion
 
 namespace PelnoDex.Domain.Entities.Operacao.Compra {

@@ -6,7 +6,6 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Compra;
-using PelnoDex.Domain.Enums.Comercial;
 #endregion
 
 namespace PelnoDex.Domain.Entities.Operacao.Compra {
@@ -119,7 +118,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Compra {
 			get { return this.ValorTotalBruto - this.DescontoProdutoValor; }
 		}
 		
-		[Column(Name = "Tipo", Header = "Tipo", Description = "Tipo do Item", Default = PedidoCompraItemTipoEnum.Normal)]
+		[Column(Name = "Tipo", Header = "Tipo", Description = "Tipo do Item", Default = PedidoCompraItemTipoEnum.Cadastrado)]
 		public PedidoCompraItemTipoEnum Tipo { get; set; }
 
 		#endregion

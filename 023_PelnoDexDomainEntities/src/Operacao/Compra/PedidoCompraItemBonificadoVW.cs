@@ -1,15 +1,11 @@
 #region Usings
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Norma;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Transporte;
-using PelnoDex.Domain.Entities.Cadastro.Transporte.Favorito;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Compra;
-using PelnoDex.Domain.Enums.Operacao.Cfop;
 #endregion
 
 namespace PelnoDex.Domain.Entities.Operacao.Compra {

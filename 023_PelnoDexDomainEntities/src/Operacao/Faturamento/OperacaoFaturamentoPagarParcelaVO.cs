@@ -1,19 +1,13 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Executor;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Domain.Contracts.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaPagar;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaReceber;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Generic.NotaFiscal;
 using PelnoDex.Domain.Enums.Financeiro;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Enumerators;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

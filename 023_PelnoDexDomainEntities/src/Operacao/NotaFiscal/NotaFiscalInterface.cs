@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Documento;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Contabilidade.Contabilizacao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;
 using PelnoDex.Domain.Enums.Estoque;

@@ -1,7 +1,5 @@
 using System;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Caching;
-using PelnoDex.Domain.Data;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Caching;
 using Veltatec.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Caixa;
 using PelnoDex.Domain.Contracts;
 
 namespace PelnoDex.Domain.Entities.Operacao.PostoCombustivel

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Caching;
 using Veltatec.Domain.Contracts;
 using PelnoDex.Domain.Contracts;
 

@@ -3,11 +3,9 @@ using Newtonsoft.Json;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Metadata;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Attributes;
 using PelnoDex.Domain.Enums.Servico.Ralbeto;
 
 namespace PelnoDex.Domain.Entities.Operacao.Ralbeto

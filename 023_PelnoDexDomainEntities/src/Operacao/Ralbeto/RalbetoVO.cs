@@ -1,6 +1,5 @@
 using System;
 using System.Transactions;
-using PelnoDex.Domain.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

@@ -7,7 +7,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Metadata;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Sistema.Preferencia;
 
 namespace PelnoDex.Domain.Entities.Sistema.Usuario
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Safe.Domain.Contracts;
-using Veltatec.Data.Framework.Interface;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Enum;
 

@@ -17,7 +17,7 @@ namespace Safe.Domain.Entities.Operacao.Venda
         /// </summary>
         [IncrementalKey(GenerationMethod = IdGenerationMethodEnum.NextId)]
         [Column(Name = "Cod", Header = "Código")]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
         /// <summary>
         /// IP is mapped under the header "Atendimento" and is kept as the name stands.
         /// </summary>

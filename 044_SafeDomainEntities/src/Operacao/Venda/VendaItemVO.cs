@@ -14,7 +14,7 @@ namespace Safe.Domain.Entities.Operacao.Venda
     {
         [IncrementalKey(GenerationMethod = IdGenerationMethodEnum.NextId)]
         [Column(Name = "Cod", Header = "Cod")]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
         /// <summary>
         /// The property is named Venda but maps to the column Codigo, linking each item to its
         /// sale.

@@ -13,7 +13,7 @@ namespace Safe.Domain.Entities.Operacao.Venda
     {
         [IncrementalKey(GenerationMethod = IdGenerationMethodEnum.NextId)]
         [Column(Name = "Cod", Header = "Cod")]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
         [Column(Name = "Venda", Header = "Venda")]
         public double? Venda { get; set; }
         [Column(Name = "OS", Header = "OS")]

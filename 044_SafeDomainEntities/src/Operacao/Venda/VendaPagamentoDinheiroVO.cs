@@ -14,7 +14,7 @@ namespace Safe.Domain.Entities.Operacao.Venda
     {
         [IncrementalKey(GenerationMethod = IdGenerationMethodEnum.NextId)]
         [Column(Name = "Cod", Header = "Cod")]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
         [Column(Name = "NumeroDocumento", Header = "Nr Doc", Length = 30)]
         public string NumeroDocumento { get; set; }
         [Column(Name = "Venda", Header = "Venda", IsNullable = true)]

@@ -1,5 +1,4 @@
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Attributes.Association;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using System;
 using System.Linq.Expressions;

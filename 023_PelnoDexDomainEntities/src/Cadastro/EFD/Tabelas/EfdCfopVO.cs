@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Tools;
 using PelnoDex.Domain.Contracts;
 
 namespace PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas

@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Vendas.Produtos;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Enums.Atendimento.Distribuidora;

@@ -6,14 +6,10 @@ using System.Data;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Vendas.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Formatacao;
-using PelnoDex.Domain.Enums.Operacao.Atendimento.Conferencia;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Encomendas;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega;
 

@@ -9,8 +9,6 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Atendimento.Distribuidora;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Vendas.CRM;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Encomendas;
 
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora
 {

@@ -42,7 +42,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega
         /// client.
         /// </summary>
         [BelongsTo(Name = "cCliente", ForeignKey = "cCliente", Description = "Código do Cliente", Lazy = false, IsNullable = true)]
-        public Cliente Cliente { get; set; }
+        public Cadastro.Cliente.ClienteVO Cliente { get; set; }
 
         [Index]
         [Column(Name = "Estado", Header = "Estado", Description = "Estado da Entrega")]

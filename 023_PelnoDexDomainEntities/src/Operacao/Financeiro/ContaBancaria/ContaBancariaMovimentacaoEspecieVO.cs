@@ -1,9 +1,7 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Domain.Contracts.Attributes;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -12,9 +10,7 @@ using PelnoDex.Domain.Entities.Upload;
 using System;
 using System.Linq;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Domain.Contracts.Attributes.ModelView;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.TarefaMultipla;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria
 {

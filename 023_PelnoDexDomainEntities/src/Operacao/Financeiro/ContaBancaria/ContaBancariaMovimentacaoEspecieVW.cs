@@ -1,13 +1,9 @@
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Domain.Contracts.Attributes.ModelView;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
-using PelnoDex.Domain.Contracts.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Integracao.Online.InfoCash.Formacao;
-using PelnoDex.Domain.Entities.Operacao.Contabil;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;

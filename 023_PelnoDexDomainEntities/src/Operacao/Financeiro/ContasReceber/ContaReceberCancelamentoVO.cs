@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Administracao.Financeiro;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber
 {

@@ -6,18 +6,13 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Operacao.Comercial.VendaPublica;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Debito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Transferencia;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Carta;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Documento;
 using PelnoDex.Domain.Entities.Upload;
 using System;
 

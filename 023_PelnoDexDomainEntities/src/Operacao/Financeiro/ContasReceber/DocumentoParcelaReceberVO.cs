@@ -9,13 +9,10 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Utils;
 using System;
 using System.Linq;
-using PelnoDex.Domain.Extensions;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Contracts;
-using PelnoDex.Domain.Proxies.Interceptors;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
 

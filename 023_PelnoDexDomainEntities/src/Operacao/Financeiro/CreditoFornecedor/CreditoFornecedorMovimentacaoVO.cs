@@ -1,16 +1,11 @@
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Commum.Extensions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Domain.Contracts.Attributes.Entity.Manager;
-using Veltatec.Domain.Contracts.Contracts.Messages.Notifications;
-using Veltatec.Domain.Contracts.Event.ValidEntity;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Missing.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;

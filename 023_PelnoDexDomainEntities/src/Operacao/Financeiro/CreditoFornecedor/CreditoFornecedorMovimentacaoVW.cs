@@ -1,10 +1,8 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Domain.Contracts.Attributes.View;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Missing.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Administracao.Financeiro;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor
 {

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.InterfaceTemplate;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento

@@ -2,22 +2,11 @@ using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using Veltatec.Util;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
-using PelnoDex.Domain.Enums.Operacao.Entities.Generic;
-using PelnoDex.Domain.Enums.PessoaCadastro;
-using PelnoDex.Domain.Cotacao;
-using PelnoDex.Domain.Entities.Cliente;
-using PelnoDex.Domain.Entities.Fornecedor;
-using PelnoDex.Domain.Entities.Motorista;
-using PelnoDex.Domain.Entities.Administradora;
-using PelnoDex.Domain.Entities.Proprietario;
-using PelnoDex.Domain.Enum.Financeiro;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento
 {

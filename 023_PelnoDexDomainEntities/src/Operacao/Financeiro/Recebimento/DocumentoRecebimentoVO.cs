@@ -3,17 +3,13 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
-using PelnoDex.Domain.Entities.Operacao.Entrega;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using System;
-using Veltatec.Data.Framework.SqlCommand.Hql;
-using PelnoDex.Domain.Entities.Operacao.Retorno;
 using Veltatec.Util;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Operacao.Eventos;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento
 {

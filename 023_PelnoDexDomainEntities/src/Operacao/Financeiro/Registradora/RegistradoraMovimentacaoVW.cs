@@ -11,8 +11,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using System.Linq.Expressions;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Domain.Entities.Cadastro.Legislacao;
 using PelnoDex.Domain.Entities.Upload;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora 

@@ -1,6 +1,5 @@
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Enums.Operacao;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 

@@ -1,13 +1,11 @@
 using System;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Business.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using Veltatec.Data.Framework.Attributes;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.Virtual;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Criteria;

@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Enumerators;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Contracts;
@@ -10,7 +9,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Enums.Cadastro;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using System;
 using System.Linq;
@@ -82,7 +80,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Agua
         [Column(Name = "DataLancamento", Header = "DataLancamento")]
         public DateTime DataLancamento { get; set; }
 
-        [Column(Name = "Estado", Header = "Estado NFe", Default = NotaFiscalAguaEstado.Digitacao)]
+        [Column(Name = "Estado", Header = "Estado NFe", Default = NotaFiscalAguaEstado.Incompleta)]
         public NotaFiscalAguaEstado Estado { get; set; }
 
         [Column(Name = "EstadoDescricao", Header = "Descrição do Estado NFe", IsNullable = true)]

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Entrada;
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor
 {

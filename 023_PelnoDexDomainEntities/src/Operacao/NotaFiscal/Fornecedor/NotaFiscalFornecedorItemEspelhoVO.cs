@@ -1,6 +1,5 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
-using Veltatec.Domain.Contracts.Entity;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor

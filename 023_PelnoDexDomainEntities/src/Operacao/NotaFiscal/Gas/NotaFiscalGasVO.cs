@@ -6,14 +6,12 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Enums.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Newtonsoft.Json;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Generic;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas

@@ -2,7 +2,6 @@ using System;
 
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using Veltatec.Base.Entities;
 
 using Veltatec.Data.Framework.Attributes;
 

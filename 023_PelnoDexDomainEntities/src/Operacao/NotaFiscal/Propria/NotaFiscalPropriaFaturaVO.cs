@@ -1,14 +1,10 @@
 using System;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Attributes;
-using PelnoDex.Domain.Interfaces.Operacao;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
-using Veltatec.Domain.Contracts.Contracts.Core;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Enums.Cadastro.Moeda;
-using PelnoDex.Domain.Enums.Operacao.ContasAPagarAReceber;
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria
 {

@@ -1,11 +1,8 @@
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Domain.Contracts.Contracts.Persistence;
-using Veltatec.Domain.Contracts.Contracts.Core;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
-using PelnoDex.Domain.Attribute;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 

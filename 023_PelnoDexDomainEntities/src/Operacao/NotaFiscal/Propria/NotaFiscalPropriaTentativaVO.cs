@@ -1,7 +1,6 @@
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Estoque.Entrada;
 using System;
 using System.Data;
 

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -13,17 +12,7 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Data.Framework.Criteria;
-using PelnoDex.Domain.Entities.Fiscal.ProcessoFiscal;
-using PelnoDex.Utils.Helpers.Validator;
 using System.Data;
-using PelnoDex.Domain.Enum.Operacao;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Compra;
-using Veltatec.Base.Util.Validation.Validate;
-using PelnoDex.Domain.Entities.Bancos;
-using Veltatec.Base.Util.Validation.DependencyInjection;
-using PelnoDex.Utils.Helpers;
-using Veltatec.Base.Util;
-using Veltatec.Base.Api;
 
 [Table(Name=@"TbOpr_NotaFiscalPropria", Description=@"Tabela de Notas Fiscais de Proprias")]
 	/// <summary>

@@ -2,7 +2,6 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Views;
 
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte

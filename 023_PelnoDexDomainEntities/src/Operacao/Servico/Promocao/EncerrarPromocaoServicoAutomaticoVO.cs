@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Attributes;
 
 namespace PelnoDex.Domain.Entities.Operacao.Servico.Promocao
 {

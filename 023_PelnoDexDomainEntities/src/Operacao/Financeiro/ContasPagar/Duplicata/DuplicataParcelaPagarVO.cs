@@ -1,5 +1,4 @@
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Enumerators;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata

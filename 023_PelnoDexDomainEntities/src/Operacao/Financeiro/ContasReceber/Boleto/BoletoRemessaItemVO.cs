@@ -16,7 +16,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto {
         /// </summary>
         [IncrementalKey]
         [Column( Name = "cBoletoRemessaItem", Header = "Código", Description = "Código da Remessa" )]
-        public override Nullable<double> Id { get; protected set; }
+        public Nullable<double> Id { get; protected set; }
 
         [BelongsTo( Name = "cBoletoRemessa", ForeignKey = "cBoletoRemessa", Description = "Código da Remessa", Lazy = true)]
         public BoletoRemessaVO Remessa { get; set; }

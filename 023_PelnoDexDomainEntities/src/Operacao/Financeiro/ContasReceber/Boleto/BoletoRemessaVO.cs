@@ -15,7 +15,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto {
 
         [IncrementalKey]
         [Column( Name = "cBoletoRemessa", Header = "Código", Description = "Código da Remessa" )]
-        public override Nullable<double> Id { get; protected set; }
+        public Nullable<double> Id { get; protected set; }
 
         /// <summary>
         /// The cedente is part of the composite key, tying every remessa to one cedente.

@@ -14,7 +14,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto {
 
         [IncrementalKey]
         [Column( Name = "cBoletoRetornoItem", Header = "Código", Description = "Código do Item de Retorno" )]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
 
         [BelongsTo( Name = "cBoletoRetorno", ForeignKey = "cBoletoRetorno", Description = "Código do Retorno", Lazy = true )]
         public BoletoRetornoVO Retorno { get; set; }

@@ -14,7 +14,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto {
 
         [IncrementalKey]
         [Column( Name = "cBoletoRetorno", Header = "Código", Description = "Código da Retorno" )]
-        public override double? Id { get; protected set; }
+        public double? Id { get; protected set; }
 
         [CompositeKeyPart]
         [BelongsTo( Name = "cCedente", ForeignKey = "cCedente", Description = "Código do Cedente", Lazy = true )]

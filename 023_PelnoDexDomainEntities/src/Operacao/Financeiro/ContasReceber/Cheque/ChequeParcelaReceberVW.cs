@@ -3,11 +3,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque
 	using System.ComponentModel;	
 
 	using Veltatec.Data.Framework.Attributes;
-	using Veltatec.Json.Convertion.Converter.Standards;
-	using Veltatec.Data.Contracts.Criteria;
 	using Veltatec.Data.Framework.SqlCommand;
 
-	using DTO = Veltatec.Common.Transfer;
 
 	using PelnoDex.Domain.Contracts;
 	using PelnoDex.Domain.Entities.Cadastro.CRM;

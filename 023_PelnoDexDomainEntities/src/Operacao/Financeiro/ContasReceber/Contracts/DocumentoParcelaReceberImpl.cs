@@ -1,11 +1,8 @@
 namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Contracts
 {
 	using Veltatec.Data.Framework.Attributes;
-	using Veltatec.Json.Convertion.Converter.Standards;
-	using Veltatec.Data.Contracts.Criteria;
 	using Veltatec.Data.Framework.SqlCommand;
 
-	using DTO = Veltatec.Common.Transfer;
 
     using PelnoDex.Domain.Contracts;
 

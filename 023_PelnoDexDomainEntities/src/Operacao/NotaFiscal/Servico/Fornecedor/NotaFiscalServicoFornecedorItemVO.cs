@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Producao.Veiculo;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;

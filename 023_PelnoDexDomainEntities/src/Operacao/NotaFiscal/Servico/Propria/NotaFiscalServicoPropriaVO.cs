@@ -1,19 +1,14 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Collections;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.DEO.RestraintsCache;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Enums.Base;
-using PelnoDex.Domain.Enums.Operacao;
 using System;
 using System.Data;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Pessoa;
 
 namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria
 {
