@@ -123,8 +123,8 @@ namespace PelnoDex.Domain.Entities.Dev
             // Both conditions are combined: company and operation id must match the outer row, so
             // operations with the same id under another company never match.
             return query.Where(DetachedCriteria.New(
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => solicitacaoHistorico.Operacao.Empresa.Id),
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => solicitacaoHistorico.Operacao.Id)));
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, solicitacaoHistorico.Operacao.Empresa.Id),
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, solicitacaoHistorico.Operacao.Id)));
         }
 
         /// <summary>

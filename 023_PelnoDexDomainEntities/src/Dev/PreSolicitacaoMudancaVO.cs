@@ -140,8 +140,8 @@ namespace PelnoDex.Domain.Entities.Dev
             // Both equalities must hold: the file's operation must match the outer row on company
             // and on id, so equal ids in different companies stay apart.
             return query.Where(DetachedCriteria.New(
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => solicitacao.Operacao.Empresa.Id),
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => solicitacao.Operacao.Id)));
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, solicitacao.Operacao.Empresa.Id),
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, solicitacao.Operacao.Id)));
         }
         #endregion
 

@@ -212,10 +212,10 @@ namespace PelnoDex.Domain.Entities.Dev
                     DetachedCriteria.New(
                         () => RestrictionExtensions.EqProperty(
                             query,
-                            () => arquivoOperacao.Operacao.Empresa.Id,
+                            arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id,
                             fatherQuery,
                             accessPathReference,
-                            () => solicitacao.Operacao.Empresa.Id
+                            solicitacao.Operacao.Empresa.Id
                             )
                         )
                     )
@@ -223,10 +223,10 @@ namespace PelnoDex.Domain.Entities.Dev
                     DetachedCriteria.New(
                         () => RestrictionExtensions.EqProperty(
                             query,
-                            () => arquivoOperacao.Operacao.Id,
+                            arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id,
                             fatherQuery,
                             accessPathReference,
-                            () => solicitacao.Operacao.Id
+                            solicitacao.Operacao.Id
                             )
                         )
                     )

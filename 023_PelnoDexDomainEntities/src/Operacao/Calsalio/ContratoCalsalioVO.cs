@@ -75,12 +75,12 @@ namespace PelnoDex.Domain.Entities.Operacao.Calsalio
 
             var query = QueryCommand.OfSub(arquivoOperacao)
                .Select(() => arquivoOperacao.Operacao.Id)
-              .Max();
+              .Max(1);
 
             // Both conditions are needed. Matching on operation Id alone could pick up files from
             // another company that shares the same operation code.
-            return query.Where(DetachedCriteria.New().EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => contratoCalsalioVO.Operacao.Empresa.Id))
-                        .Where(DetachedCriteria.New().EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => contratoCalsalioVO.Operacao.Id));
+            return query.Where(DetachedCriteria.New(() => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, contratoCalsalioVO.Operacao.Empresa.Id)))
+                        .Where(DetachedCriteria.New(() => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, contratoCalsalioVO.Operacao.Id)));
         }
 
         public override string DefaultText

@@ -182,11 +182,11 @@ namespace PelnoDex.Domain.Entities.Operacao.Compra {
 			var query = QueryCommand.OfSub(arquivoOperacao)
 				.Select(() => arquivoOperacao.Operacao.Id).Max(1);
 
-			// The company condition is tied to the outer query; the operation condition compares
-			// against a local instance's path. Both must hold for a row to count.
+			// Both conditions are tied to the outer query: the company and the operation id must
+			// match those of the outer row.
 			return query.Where(
-				DetachedCriteria.New(()=> query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference + ".Operacao.Empresa.Id")).
-				And(()=> query.EqProperty(() => arquivoOperacao.Operacao.Id, () => compraNaoFiscal.Operacao.Id))
+				DetachedCriteria.New(()=> query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, compraNaoFiscal.Operacao.Empresa.Id),
+				()=> query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, compraNaoFiscal.Operacao.Id))
 			);
 		}
 		

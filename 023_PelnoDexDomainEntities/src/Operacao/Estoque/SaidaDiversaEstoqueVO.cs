@@ -98,7 +98,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Estoque
             ArquivoOperacaoVO arquivoOperacao = new ArquivoOperacaoVO();
             // Takes the maximum operation Id over matching attachment rows, so the result is null
             // when the operation has no attachments.
-            QueryCommand query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max();
+            QueryCommand query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
             // Matches on both company and operation Id, since operation Ids are only unique within
             // a company.
             QueryCommand qr = query.Where(DetachedCriteria.New(

@@ -88,9 +88,9 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Conferencia
                 query
                     .Where(
                             DetachedCriteria.New(
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => entregaVO.Operacao.Empresa.Id),
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, entregaVO.Operacao.Empresa.Id),
                                 
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => entregaVO.Operacao.Id)
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, entregaVO.Operacao.Id)
                             )
                         );
         }

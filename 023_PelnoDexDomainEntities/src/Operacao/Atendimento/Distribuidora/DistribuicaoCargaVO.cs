@@ -93,8 +93,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora
                     query
                       .Where(
                          DetachedCriteria.New(
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => this.Operacao.Empresa.Id),
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => this.Operacao.Id)
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, this.Operacao.Empresa.Id),
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, this.Operacao.Id)
                               )
                       );
 

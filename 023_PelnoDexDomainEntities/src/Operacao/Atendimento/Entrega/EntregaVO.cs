@@ -164,7 +164,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega
             var arquivoOperacao = new ArquivoOperacaoVO();
             var entregaVO = new EntregaVO();
 
-            var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max();
+            var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
             // Both conditions must hold: the company and the operation id of the file must match
             // those of the outer delivery's operation. Matching on the id alone would cross
             // companies.

@@ -197,7 +197,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria
 
             return query.Where(
                 DetachedCriteria.New(
-                    () => query.EqProperty(centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, this.RegistroFinanceiro.Id)
+                    () => query.EqProperty(centroCustoRateio.RegistroFinanceiro, centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, this.RegistroFinanceiro.Id)
                 )
             );
         }
@@ -214,8 +214,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria
 
             return query.Where(
                 DetachedCriteria.New(
-                    () => query.EqProperty(arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, this.Operacao.Empresa.Id),
-                    () => query.EqProperty(arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, this.Operacao.Id)
+                    () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, this.Operacao.Empresa.Id),
+                    () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, this.Operacao.Id)
                 )
             );
         }

@@ -202,7 +202,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Credito
                 // column.
                 var query = QueryCommand
                     .OfSub(arquivoOperacao)
-                    .Select(() => arquivoOperacao.Operacao.Id).Max();
+                    .Select(() => arquivoOperacao.Operacao.Id).Max(1);
 
                 // Both conditions tie the subquery to the outer row: the company id and the
                 // operation id of the attachment's operation must equal those of this movement's

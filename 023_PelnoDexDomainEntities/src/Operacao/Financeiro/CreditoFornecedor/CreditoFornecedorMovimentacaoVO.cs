@@ -157,7 +157,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor
                 // whichever alias the father query gives this entity.
                 query.Where(DetachedCriteria.New(() => RestrictionExtensions.EqProperty(
                         query,
-                        centroCustoRateio.RegistroFinanceiro.Id,
+                        centroCustoRateio.RegistroFinanceiro, centroCustoRateio.RegistroFinanceiro.Id,
                         fatherQuery,
                         accessPathReference,
                         creditoMovimentacaoVO.RegistroFinanceiro.Id)));
@@ -192,14 +192,14 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor
                 query.Where(DetachedCriteria.New(
                         () => RestrictionExtensions.EqProperty(
                             query,
-                            arquivoOperacao.Operacao.Empresa.Id,
+                            arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id,
                             fatherQuery,
                             accessPathReference,
                             creditoMovimentacaoVO.Operacao.Empresa.Id),
 
                         () => RestrictionExtensions.EqProperty(
                             query,
-                            arquivoOperacao.Operacao.Id,
+                            arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id,
                             fatherQuery,
                             accessPathReference,
                             creditoMovimentacaoVO.Operacao.Id)

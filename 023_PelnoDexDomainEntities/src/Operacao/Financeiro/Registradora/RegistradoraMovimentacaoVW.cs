@@ -135,7 +135,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora
                 // The subquery is correlated to the outer row by the financial record id, so it
                 // yields a value only when some cost allocation row references this movement's
                 // financial record. A null record id on the outer row matches nothing.
-                return query.Where(DetachedCriteria.New(() => query.EqProperty(centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.RegistroFinanceiro.Id)));
+                return query.Where(DetachedCriteria.New(() => query.EqProperty(centroCustoRateio.RegistroFinanceiro, centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.RegistroFinanceiro.Id)));
             }
             catch
             {
@@ -157,7 +157,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora
                 // Both conditions are required: the attachment must belong to the same operation
                 // id and the same company id as the outer row. Dropping the company match could
                 // pick up files from another company's operation with that id.
-                return query.Where(DetachedCriteria.New(() => query.EqProperty(arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.Operacao.Empresa.Id), () => query.EqProperty(arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.Operacao.Id)));
+                return query.Where(DetachedCriteria.New(() => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.Operacao.Empresa.Id), () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, registradoraMovimentacaoVW.Operacao.Id)));
             }
             catch
             {

@@ -226,7 +226,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria
                 // The correlation is on RegistroFinanceiro.Id. When the outer row has no financial
                 // record, nothing matches and the result stays null.
                 var result = query.Where(DetachedCriteria.New(
-                     () => RestrictionExtensions.EqProperty(query, () => centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, () => tesourariaMovimentacaoEspecieVO.RegistroFinanceiro.Id)));
+                     () => RestrictionExtensions.EqProperty(query, centroCustoRateio.RegistroFinanceiro, centroCustoRateio.RegistroFinanceiro.Id, fatherQuery, accessPathReference, tesourariaMovimentacaoEspecieVO.RegistroFinanceiro.Id)));
 
                 return result;
             }
@@ -254,8 +254,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria
                 // The match uses both the company and the operation Id. Both parts of the
                 // operation's identity have to line up with the outer row.
                 var result = query.Where(DetachedCriteria.New(
-                     () => RestrictionExtensions.EqProperty(query, () => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => tesourariaMovimentacaoEspecieVO.Operacao.Empresa.Id),
-                     () => RestrictionExtensions.EqProperty(query, () => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => tesourariaMovimentacaoEspecieVO.Operacao.Id)));
+                     () => RestrictionExtensions.EqProperty(query, arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, tesourariaMovimentacaoEspecieVO.Operacao.Empresa.Id),
+                     () => RestrictionExtensions.EqProperty(query, arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, tesourariaMovimentacaoEspecieVO.Operacao.Id)));
 
                 return result;
             }

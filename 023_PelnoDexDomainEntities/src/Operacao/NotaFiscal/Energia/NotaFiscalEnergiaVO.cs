@@ -222,7 +222,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Energia
                 // are never read.
                 var arquivoUpload = new ArquivoOperacaoVO();
                 var notaFiscal = new NotaFiscalEnergiaVO();
-                var query = QueryCommand.OfSub(arquivoUpload).Select(() => arquivoUpload.Operacao.Id).Max();
+                var query = QueryCommand.OfSub(arquivoUpload).Select(() => arquivoUpload.Operacao.Id).Max(1);
                 // Both conditions must hold, tying each file to the outer query through
                 // accessPathReference.
                 result = query.Where(DetachedCriteria.New(

@@ -85,7 +85,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor
 
 			// Max() over no matching rows yields NULL, which is why PrimeiroAnexo is a nullable
 			// Double.
-			Veltatec.Data.Framework.SqlCommand.QueryCommand query = Veltatec.Data.Framework.SqlCommand.QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max();
+			Veltatec.Data.Framework.SqlCommand.QueryCommand query = Veltatec.Data.Framework.SqlCommand.QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
 
 			// Both conditions must hold; the company test keeps operations with the same id but a
 			// different company from matching.

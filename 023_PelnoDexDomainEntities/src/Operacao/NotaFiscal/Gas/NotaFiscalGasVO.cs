@@ -193,7 +193,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas
                 // Max() keeps the result to one value per outer row, as a scalar subquery needs.
                 var query = QueryCommand.OfSub(arquivoOperacao)
                     .Select(() => arquivoOperacao.Operacao.Id)
-                    .Max();
+                    .Max(1);
 
                 // accessPathReference is the path of this entity inside the outer query, so the
                 // correlation still works when the invoice is reached through a join.

@@ -511,7 +511,7 @@ using System.Data;
             try
             {        
                 var arquivoOperacao = new ArquivoOperacaoVO();
-                var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max();
+                var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
 				// This instance is never persisted or read for data. It only supplies typed
 				// property paths (Operacao.Empresa.Id, Operacao.Id) that EqProperty resolves
 				// against the outer query through accessPathReference.

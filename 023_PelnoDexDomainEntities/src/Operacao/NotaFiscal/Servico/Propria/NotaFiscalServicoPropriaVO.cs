@@ -202,7 +202,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria
                             .Select
                             (
                                 () => arquivoOperacao.Operacao.Id
-                            ).Max();
+                            ).Max(1);
 
                 // Both conditions are passed to one DetachedCriteria, so a file row must match the
                 // invoice's operation on company and id together.
