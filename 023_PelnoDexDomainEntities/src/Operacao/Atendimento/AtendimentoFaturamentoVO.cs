@@ -72,7 +72,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento
         [Column(Name = "IsGerado", Header = "Gerado?", Default = false), Index()]
         public bool IsGerado { get; set; }
 
-        [BelongsTo(Name = "cRedeCartao", ForeignKey = "cRedeCartao", IsNullable = true)]
+        [BelongsTo(Name = "cRedeCartao", ForeignKey = "cOperadoraCartao", IsNullable = true)]
         public FinanceiroRedeCartaoVO RedeCartao { get; set; }
 
         [BelongsTo(Name = "cBandeiraCartao", ForeignKey = "cBandeiraCartao", IsNullable = true)]
