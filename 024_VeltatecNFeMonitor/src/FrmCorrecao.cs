@@ -237,7 +237,7 @@ namespace Veltatec.NFe.Monitor
                 // The load chooses the ERP branch through SistemaGestor, while the comparison
                 // chooses it through IsZenteBex. Both must agree for the column names to match
                 // the loaded table.
-                if (Preferences.SistemaGestor == Integrator.Lib.Enums.ApplicationType.Erp)
+                if (Preferences.SistemaGestor == Integrator.Lib.Enums.ApplicationType.PelnoDex)
                 {
                     nfTable = GetDataTableElretec(dataInicial, dataFinal, serie, numero, somenteAutorizda);
                     if (nfTable.Rows.Count > 0)

@@ -18,7 +18,7 @@ namespace PelnoDex.PDV.Web
 
             container.RegisterType<IDbContext, DbContext>();
 
-            if (Preferences.ApplicationType == ApplicationType.SafeCash)
+            if (Preferences.ApplicationType == ApplicationType.Safe)
             {
                 container.RegisterType<IAbastecimentoRepository, AbastecimentoSafeRepository>();
                 container.RegisterType<IAtendimentoRepository, AtendimentoSafeRepository>();

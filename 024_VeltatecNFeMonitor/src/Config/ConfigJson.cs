@@ -319,7 +319,7 @@ namespace Veltatec.NFe.Monitor.Config
         /// by EnumUtils.
         /// </summary>
         public static ApplicationType GetSistemaGestor(this ConfigJson configJson) => EnumUtils.GetEnumByName<ApplicationType>(configJson.SistemaGestor);
-        public static bool IsZenteBex(this ConfigJson configJson) => configJson.GetSistemaGestor() == ApplicationType.VeltatecApplication;
-        public static bool IsSafeErp(this ConfigJson configJson) => configJson.GetSistemaGestor() == ApplicationType.SafeApplication;
+        public static bool IsZenteBex(this ConfigJson configJson) => configJson.GetSistemaGestor() == ApplicationType.PelnoDex;
+        public static bool IsSafeErp(this ConfigJson configJson) => configJson.GetSistemaGestor() == ApplicationType.Safe;
     }
 }

@@ -91,7 +91,7 @@ namespace Veltatec.NFe.Monitor.Forms
             cmbSistemaGestor.Items.Clear();
             // Only these two back-office systems can be chosen, even though the enum has more
             // values.
-            foreach (ApplicationType app in EnumUtils.GetValues<ApplicationType>().Where(app => app.In(ApplicationType.PAFEcf, ApplicationType.Gegagetm)))
+            foreach (ApplicationType app in EnumUtils.GetValues<ApplicationType>().Where(app => app.In(ApplicationType.PelnoDex, ApplicationType.Safe)))
             {
                 // Each item's Index holds the enum's numeric value, and GetSelectedItem relies on
                 // it to rebuild the enum.

@@ -15,7 +15,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             switch (Preferences.SistemaGestor)
             {
 
-                case Veltatec.Integrator.Lib.Enums.ApplicationType.SafeAccounter:
+                case Veltatec.Integrator.Lib.Enums.ApplicationType.Safe:
                     return new SafeIntegrator();
 
                 case Veltatec.Integrator.Lib.Enums.ApplicationType.PelnoDex:

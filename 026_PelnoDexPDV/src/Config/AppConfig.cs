@@ -1029,7 +1029,7 @@ namespace PelnoDex.PDV.Config
             /// </summary>
             public static string UsuarioLogadoNome => IsVendedorLogado ? vendedorLogadoNome : operadorLogadoNome;
             public static bool IsSistemaGestorSafe => SistemaGestor == ApplicationType.Safe;
-            public static bool IsSistemaGestorZenteBex => SistemaGestor == ApplicationType.ZENTEBEX;
+            public static bool IsSistemaGestorZenteBex => SistemaGestor == ApplicationType.PelnoDex;
             #endregion
 
             #region --- Private Methods ---

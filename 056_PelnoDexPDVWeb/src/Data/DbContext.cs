@@ -32,7 +32,7 @@ namespace PelnoDex.PDV.Web.Data
 
             switch (Preferences.ApplicationType)
             {
-                case ApplicationType.SAFE:
+                case ApplicationType.Safe:
                     // The empty-registry check short-circuits before the key lookup.
                     if (SafeEntityUtils.Databases.Count != 0 && SafeEntityUtils.Databases.ContainsKey(empresaId))
                     {

@@ -14,7 +14,7 @@ namespace PelnoDex.PDV.Web.Exporter
             switch (exporterType)
             {
                 case Veltatec.Integrator.Lib.Enums.ApplicationType.PelnoDex: return new PelnoDexExporter();
-                case Veltatec.Integrator.Lib.Enums.ApplicationType.SafeServices: return new SafeExporter();
+                case Veltatec.Integrator.Lib.Enums.ApplicationType.Safe: return new SafeExporter();
             }
             // Any application type without a case here fails immediately. A new management system
             // needs its own case.
