@@ -563,7 +563,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
 
             // Under Simples, CSOSN 101 and 102 force the POS and ICMS rates to zero. Other CSOSN
             // values keep the rates the service returned.
-            if (regimeFiscalId == (double)EfdRegimeFiscalEnum.Simples)
+            if (regimeFiscalId == (double)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
             {
                 switch (calreliaRegraTributaria.Csosn)
                 {
@@ -597,7 +597,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
 
             // Under Simples, PIS/COFINS output CST "01" or "06" is replaced with "49". The input
             // CST and the rates are left as returned.
-            if (_regimeFiscalId == (double)EfdRegimeFiscalEnum.Simples)
+            if (_regimeFiscalId == (double)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
             {
                 switch (piscofins.cstSai)
                 {
@@ -731,10 +731,10 @@ namespace PelnoDex.Business.Integracoes.CalreLia
         {
             switch (efdRegimeFiscal?.Id)
             {
-                case (double)EfdRegimeFiscalEnum.Simples:
+                case (double)EfdRegimeFiscalEnum.SIMPLES_NACIONAL:
                     return 1;
-                case (double)EfdRegimeFiscalEnum.SimplesExcessoReceita:
-                case (double)EfdRegimeFiscalEnum.Normal:
+                case (double)EfdRegimeFiscalEnum.LUCRO_PRESUMIDO:
+                case (double)EfdRegimeFiscalEnum.LUCRO_REAL:
                     return 3;
             }
             throw new CalreLiaException("Regime Fiscal inválido.");
@@ -749,11 +749,11 @@ namespace PelnoDex.Business.Integracoes.CalreLia
         {
             switch (efdRegimeFiscal.Id)
             {
-                case (double)EfdRegimeFiscalEnum.Simples:
+                case (double)EfdRegimeFiscalEnum.SIMPLES_NACIONAL:
                     return "S";
-                case (double)EfdRegimeFiscalEnum.SimplesExcessoReceita:
+                case (double)EfdRegimeFiscalEnum.LUCRO_PRESUMIDO:
                     return "P";
-                case (double)EfdRegimeFiscalEnum.Normal:
+                case (double)EfdRegimeFiscalEnum.LUCRO_REAL:
                     return "R";
             }
             return "R";
@@ -1063,7 +1063,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
             regraTributaria.AliquotaIcmsEcfSaida = calreliaRegraTributaria.AliquotaIcmsPdv;
 
             //CST-ICMS
-            if (_regimeFiscal.Id == (double)EfdRegimeFiscalEnum.Simples && !String.IsNullOrEmpty(calreliaRegraTributaria.Csosn))
+            if (_regimeFiscal.Id == (double)EfdRegimeFiscalEnum.SIMPLES_NACIONAL && !String.IsNullOrEmpty(calreliaRegraTributaria.Csosn))
             //Pedido pelo fiscal, sempre que regime for Simples irá utilizar CST da tabela CSOSN
             {
                 regraTributaria.CstIcmsEntrada = EfdBusiness.BuildCstIcms(calreliaRegraTributaria.Csosn);
