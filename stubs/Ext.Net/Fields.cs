@@ -1,0 +1,486 @@
+// Stand-in for Ext.NET 1.x form fields: each keeps its value, renders a labelled plain input named by its
+// UniqueID and reads its posted value back on post back.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Web;
+using System.Web.UI;
+using Ext.Net.UX;
+
+namespace Ext.Net
+{
+    public class Field : Component, IPostBackDataHandler
+    {
+        public virtual object Value
+        {
+            get => ViewState["Value"];
+            set => ViewState["Value"] = value;
+        }
+
+        public virtual string FieldLabel { get; set; }
+        public bool AllowBlank { get; set; } = true;
+        public string BlankText { get; set; }
+        public bool ReadOnly { get; set; }
+        public bool EnableKeyEvents { get; set; }
+        public bool ValidateOnBlur { get; set; } = true;
+        public bool ValidateOnEvent { get; set; } = true;
+        public bool SelectOnFocus { get; set; }
+        public ItemsCollection<Plugin> Plugins { get; } = new ItemsCollection<Plugin>();
+
+        public event ComponentDirectEvent.DirectEventHandler SpecialKey
+        {
+            add => DirectEvents.SpecialKey.Event += value;
+            remove => DirectEvents.SpecialKey.Event -= value;
+        }
+
+        public virtual void Clear()
+        {
+            Value = null;
+            AddScript("{0}.clear();", ClientID);
+        }
+
+        public void ClearInvalid()
+        {
+            AddScript("{0}.clearInvalid();", ClientID);
+        }
+
+        protected virtual string HtmlInputType => "text";
+
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Input;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            base.AddAttributesToRender(writer);
+            writer.AddAttribute(HtmlTextWriterAttribute.Type, HtmlInputType);
+            writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            writer.AddAttribute(HtmlTextWriterAttribute.Value, Convert.ToString(Value));
+            if (ReadOnly)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.ReadOnly, "readonly");
+            }
+        }
+
+        public override void RenderBeginTag(HtmlTextWriter writer)
+        {
+            if (!string.IsNullOrEmpty(FieldLabel))
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.For, ClientID);
+                writer.RenderBeginTag(HtmlTextWriterTag.Label);
+                writer.WriteEncodedText(FieldLabel + (LabelSeparator ?? ":"));
+                writer.RenderEndTag();
+            }
+            base.RenderBeginTag(writer);
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            Page?.RegisterRequiresPostBack(this);
+        }
+
+        protected virtual bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            string posted = postCollection[postDataKey];
+            if (posted == null || posted == Convert.ToString(Value))
+            {
+                return false;
+            }
+            Value = posted;
+            return true;
+        }
+
+        protected virtual void RaisePostDataChangedEvent() { }
+
+        bool IPostBackDataHandler.LoadPostData(string postDataKey, NameValueCollection postCollection) => LoadPostData(postDataKey, postCollection);
+
+        void IPostBackDataHandler.RaisePostDataChangedEvent() => RaisePostDataChangedEvent();
+    }
+
+    public class TextFieldBase : Field
+    {
+        /// <summary>The field's text; Value is the same text.</summary>
+        public virtual string Text
+        {
+            get => (string)ViewState["Text"] ?? "";
+            set => ViewState["Text"] = value;
+        }
+
+        public override object Value
+        {
+            get => Text;
+            set => Text = value == null ? null : Convert.ToString(value);
+        }
+
+        public virtual int MaxLength { get; set; }
+        public string EmptyText { get; set; }
+        public string MaskRe { get; set; }
+        public string Regex { get; set; }
+        public string RegexText { get; set; }
+        public InputType InputType { get; set; }
+
+        public bool IsEmpty => string.IsNullOrEmpty(Text);
+
+        protected override string HtmlInputType => InputType == Net.InputType.Password ? "password" : "text";
+
+        public void SelectText()
+        {
+            AddScript("{0}.selectText();", ClientID);
+        }
+
+        public void SelectText(int? start, int? end)
+        {
+            AddScript("{0}.selectText({1},{2});", ClientID, JSON.Serialize(start), JSON.Serialize(end));
+        }
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            base.AddAttributesToRender(writer);
+            if (MaxLength > 0)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Maxlength, MaxLength.ToString());
+            }
+        }
+    }
+
+    public class TextField : TextFieldBase { }
+
+    public class FieldTrigger
+    {
+        public string IconCls { get; set; }
+    }
+
+    public class TriggerField : TextField
+    {
+        public ItemsCollection<FieldTrigger> Triggers { get; } = new ItemsCollection<FieldTrigger>();
+        public bool HideTrigger { get; set; }
+        public TriggerIcon TriggerIcon { get; set; }
+
+        public event ComponentDirectEvent.DirectEventHandler TriggerClick
+        {
+            add => DirectEvents.TriggerClick.Event += value;
+            remove => DirectEvents.TriggerClick.Event -= value;
+        }
+    }
+
+    public class ListItem
+    {
+        public ListItem() { }
+
+        public ListItem(string text) : this(text, text) { }
+
+        public ListItem(string text, string value)
+        {
+            Text = text;
+            Value = value;
+        }
+
+        public string Text { get; set; }
+        public string Value { get; set; }
+    }
+
+    /// <summary>A select of its items; Value and Text are those of the selected item.</summary>
+    public class ComboBox : TriggerField
+    {
+        public ItemsCollection<ListItem> Items { get; } = new ItemsCollection<ListItem>();
+        public bool Editable { get; set; } = true;
+
+        public event ComponentDirectEvent.DirectEventHandler DirectSelect
+        {
+            add => DirectEvents.Select.Event += value;
+            remove => DirectEvents.Select.Event -= value;
+        }
+
+        public int SelectedIndex
+        {
+            get
+            {
+                for (int i = 0; i < Items.Count; i++)
+                {
+                    if (Items[i].Value == Text)
+                    {
+                        return i;
+                    }
+                }
+                return -1;
+            }
+            set => Text = value >= 0 && value < Items.Count ? Items[value].Value : null;
+        }
+
+        public ListItem SelectedItem => SelectedIndex >= 0 ? Items[SelectedIndex] : new ListItem();
+
+        public void SelectByIndex(int index)
+        {
+            SelectedIndex = index;
+            AddScript("{0}.selectByIndex({1});", ClientID, index);
+        }
+
+        public void AddItem(string text, object value)
+        {
+            Items.Add(new ListItem(text, Convert.ToString(value)));
+            AddScript("{0}.addItem({1},{2});", ClientID, JSON.Serialize(text), JSON.Serialize(value));
+        }
+
+        public void RemoveByValue(object value)
+        {
+            string v = Convert.ToString(value);
+            for (int i = Items.Count - 1; i >= 0; i--)
+            {
+                if (Items[i].Value == v)
+                {
+                    Items.RemoveAt(i);
+                }
+            }
+            AddScript("{0}.removeByValue({1});", ClientID, JSON.Serialize(value));
+        }
+
+        public void SetInitValue(object value)
+        {
+            Text = Convert.ToString(value);
+        }
+
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Select;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            if (ID != null)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            }
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            foreach (ListItem item in Items)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Value, item.Value);
+                if (item.Value == Text)
+                {
+                    writer.AddAttribute(HtmlTextWriterAttribute.Selected, "selected");
+                }
+                writer.RenderBeginTag(HtmlTextWriterTag.Option);
+                writer.WriteEncodedText(item.Text ?? "");
+                writer.RenderEndTag();
+            }
+        }
+    }
+
+    public class DateField : TriggerField
+    {
+        protected override string HtmlInputType => "date";
+    }
+
+    public class TimeField : ComboBox
+    {
+        public int Increment { get; set; } = 15;
+
+        public TimeSpan SelectedTime
+        {
+            get => TimeSpan.TryParse(Text, out TimeSpan t) ? t : TimeSpan.Zero;
+            set => Text = value.ToString(@"hh\:mm");
+        }
+    }
+
+    public class TextArea : TextFieldBase
+    {
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Textarea;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            if (ID != null)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            }
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            writer.WriteEncodedText(Text ?? "");
+        }
+    }
+
+    public class HtmlEditor : TextArea
+    {
+        public string[] FontFamilies { get; set; }
+    }
+
+    /// <summary>Read-only text shown in a span (nothing is posted back).</summary>
+    public class DisplayField : TextFieldBase
+    {
+        public string DataIndex { get; set; }
+
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Span;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            if (ID != null)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            }
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            writer.WriteEncodedText(Text ?? "");
+        }
+    }
+
+    public class Hidden : TextFieldBase
+    {
+        protected override string HtmlInputType => "hidden";
+    }
+
+    public class Checkbox : Field
+    {
+        public bool Checked
+        {
+            get => (bool?)ViewState["Checked"] ?? false;
+            set => ViewState["Checked"] = value;
+        }
+
+        public override object Value
+        {
+            get => Checked;
+            set => Checked = value is bool b ? b : Convert.ToString(value) == "on" || string.Equals(Convert.ToString(value), "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        public string BoxLabel { get; set; }
+        public string BoxLabelStyle { get; set; }
+
+        protected override string HtmlInputType => "checkbox";
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            base.AddAttributesToRender(writer);
+            if (Checked)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Checked, "checked");
+            }
+        }
+
+        public override void RenderEndTag(HtmlTextWriter writer)
+        {
+            base.RenderEndTag(writer);
+            if (!string.IsNullOrEmpty(BoxLabel))
+            {
+                writer.WriteEncodedText(BoxLabel);
+            }
+        }
+
+        /// <summary>An unchecked box posts nothing: on a post back its absence means unchecked.</summary>
+        protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            bool posted = postCollection[postDataKey] != null;
+            bool changed = posted != Checked;
+            Checked = posted;
+            return changed;
+        }
+    }
+
+    public class Radio : Checkbox
+    {
+        protected override string HtmlInputType => "radio";
+    }
+
+    public class RadioGroup : Field
+    {
+        public ItemsCollection<Radio> Items => items ?? (items = new ItemsCollection<Radio>(this));
+        private ItemsCollection<Radio> items;
+
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Div;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            if (ID != null)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            }
+        }
+    }
+
+    public class FileUploadField : TextField
+    {
+        protected override string HtmlInputType => "file";
+
+        public HttpPostedFile PostedFile => Context?.Request.Files[UniqueID];
+
+        public bool HasFile => PostedFile != null && PostedFile.ContentLength > 0;
+
+        public Stream FileContent => PostedFile?.InputStream;
+
+        public event ComponentDirectEvent.DirectEventHandler DirectFileSelected
+        {
+            add => DirectEvents.FileSelected.Event += value;
+            remove => DirectEvents.FileSelected.Event -= value;
+        }
+    }
+
+    /// <summary>Several fields shown on one line under one label.</summary>
+    public class CompositeField : Field
+    {
+        public ItemsCollection<Component> Items => items ?? (items = new ItemsCollection<Component>(this));
+        private ItemsCollection<Component> items;
+        public bool CombineErrors { get; set; }
+
+        protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Div;
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            if (ID != null)
+            {
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            }
+        }
+    }
+
+    public class DatePicker : Field
+    {
+        public DateTime SelectedDate
+        {
+            get => DateTime.TryParse(Convert.ToString(Value), out DateTime d) ? d : DateTime.MinValue;
+            set => Value = value.ToString("yyyy-MM-dd");
+        }
+
+        protected override string HtmlInputType => "date";
+    }
+
+    public class Label : Component
+    {
+        public Label() : base(HtmlTextWriterTag.Span) { }
+
+        public Label(string text) : this()
+        {
+            Text = text;
+        }
+
+        public virtual string Text { get; set; }
+        public Icon Icon { get; set; }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            writer.WriteEncodedText(Text ?? "");
+            base.RenderContents(writer);
+        }
+    }
+
+    public class Image : Component
+    {
+        public Image() : base(HtmlTextWriterTag.Img) { }
+
+        public string ImageUrl { get; set; }
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            base.AddAttributesToRender(writer);
+            writer.AddAttribute(HtmlTextWriterAttribute.Src, ResolveUrl(ImageUrl ?? ""));
+        }
+    }
+}
+
+namespace Ext.Net
+{
+    /// <summary>A client-side plugin of a field, kept as its options.</summary>
+    public class Plugin { }
+}
