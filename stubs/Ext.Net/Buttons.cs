@@ -55,10 +55,7 @@ namespace Ext.Net
         }
     }
 
-    public class Button : ButtonBase
-    {
-        public string FieldLabel { get; set; }
-    }
+    public class Button : ButtonBase { }
 
     public class ImageButton : Button
     {

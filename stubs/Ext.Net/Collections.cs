@@ -1,13 +1,12 @@
 // Stand-in for Ext.NET 1.x item collections: lists of child components or configs, owned by a control.
 // A collection of controls adds each one to its owner's Controls, so it renders inside it.
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Web.UI;
 
 namespace Ext.Net
 {
-    public class ItemsCollection<T> : Collection<T>
+    public class ItemsCollection<T> : List<T>
     {
         private readonly Control owner;
 
@@ -21,7 +20,13 @@ namespace Ext.Net
         /// <summary>The first item (null when empty).</summary>
         public T Primary => Count > 0 ? this[0] : default(T);
 
-        public void AddRange(IEnumerable<T> items)
+        public new void Add(T item)
+        {
+            base.Add(item);
+            Attach(item);
+        }
+
+        public new void AddRange(IEnumerable<T> items)
         {
             foreach (T item in items.ToList())
             {
@@ -29,42 +34,46 @@ namespace Ext.Net
             }
         }
 
-        public void ForEach(System.Action<T> action)
+        public new void Insert(int index, T item)
         {
-            foreach (T item in this.ToList())
-            {
-                action(item);
-            }
+            base.Insert(index, item);
+            Attach(item);
         }
 
-        protected override void InsertItem(int index, T item)
+        public void AddAt(int index, T item) => Insert(index, item);
+
+        public new bool Remove(T item)
         {
-            base.InsertItem(index, item);
+            Detach(item);
+            return base.Remove(item);
+        }
+
+        public new void RemoveAt(int index)
+        {
+            Detach(this[index]);
+            base.RemoveAt(index);
+        }
+
+        public new void Clear()
+        {
+            ForEach(Detach);
+            base.Clear();
+        }
+
+        private void Attach(T item)
+        {
             if (owner != null && item is Control control && control.Parent != owner)
             {
                 owner.Controls.Add(control);
             }
         }
 
-        protected override void RemoveItem(int index)
+        private void Detach(T item)
         {
-            if (owner != null && this[index] is Control control)
+            if (owner != null && item is Control control && control.Parent == owner)
             {
                 owner.Controls.Remove(control);
             }
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (T item in this)
-            {
-                if (owner != null && item is Control control)
-                {
-                    owner.Controls.Remove(control);
-                }
-            }
-            base.ClearItems();
         }
     }
 }

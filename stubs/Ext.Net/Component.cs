@@ -29,6 +29,7 @@ namespace Ext.Net
         public virtual string IconCls { get; set; }
         public virtual string Html { get; set; }
         public virtual string StyleSpec { get; set; }
+        public virtual string FieldLabel { get; set; }
         public HideMode HideMode { get; set; }
         public string Margins { get; set; }
         public int Padding { get; set; }
@@ -152,7 +153,10 @@ namespace Ext.Net
 
         protected void AddScript(string format, params object[] args)
         {
-            X.AddScript(string.Format(format, args));
+            if (!ScriptingSuspended)
+            {
+                X.AddScript(string.Format(format, args));
+            }
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)

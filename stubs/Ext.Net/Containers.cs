@@ -66,6 +66,11 @@ namespace Ext.Net
             Mode = mode;
         }
 
+        public LoadConfig(string url, LoadMode mode, bool noCache) : this(url, mode)
+        {
+            NoCache = noCache;
+        }
+
         public string Url { get; set; }
         public LoadMode Mode { get; set; }
         public bool ShowMask { get; set; }
@@ -73,6 +78,7 @@ namespace Ext.Net
         public bool NoCache { get; set; }
         public string Cls { get; set; }
         public ParameterCollection Params { get; } = new ParameterCollection();
+        public ParameterCollection ConfigOptions { get; } = new ParameterCollection();
     }
 
     public class PanelBase : ContainerBase
@@ -177,6 +183,7 @@ namespace Ext.Net
         public bool Maximizable { get; set; }
         public bool Minimizable { get; set; }
         public bool Maximized { get; set; }
+        public bool Resizable { get; set; } = true;
     }
 
     public class TabPanel : PanelBase

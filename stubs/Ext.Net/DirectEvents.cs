@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Web;
 
 namespace Ext.Net
@@ -22,6 +23,11 @@ namespace Ext.Net
             Mode = mode;
         }
 
+        public Parameter(string name, string value, bool encode) : this(name, value, ParameterMode.Value)
+        {
+            Encode = encode;
+        }
+
         public string Name { get; set; }
         public string Value { get; set; }
         public ParameterMode Mode { get; set; }
@@ -30,7 +36,23 @@ namespace Ext.Net
 
     public class ParameterCollection : List<Parameter>
     {
-        public Parameter this[string name] => Find(p => p.Name == name);
+        public ParameterCollection() { }
+
+        public ParameterCollection(IEnumerable<Parameter> parameters) : base(parameters) { }
+
+        /// <summary>The value of the named parameter (null when absent).</summary>
+        public string this[string name] => Find(p => p.Name == name)?.Value;
+
+        public void Add(string name, string value, string defaultValue)
+        {
+            Add(new Parameter(name, value ?? defaultValue));
+        }
+
+        /// <summary>The parameters as a JS object: Raw values as script, Value values quoted.</summary>
+        public string ToJson()
+        {
+            return "{" + string.Join(",", this.Select(p => JSON.Serialize(p.Name) + ":" + (p.Mode == ParameterMode.Raw ? p.Value : JSON.Serialize(p.Value)))) + "}";
+        }
     }
 
     /// <summary>The extra parameters as the server sees them: the value of a Value parameter, the posted value of a
@@ -40,14 +62,17 @@ namespace Ext.Net
         public DirectEventArgs(ParameterCollection extraParams)
         {
             NameValueCollection form = HttpContext.Current?.Request.Form;
-            ExtraParams = new NameValueCollection();
+            ExtraParams = new ParameterCollection();
             foreach (Parameter p in extraParams)
             {
-                ExtraParams[p.Name] = p.Mode == ParameterMode.Value ? p.Value : form?[p.Name];
+                ExtraParams.Add(new Parameter(p.Name, p.Mode == ParameterMode.Value ? p.Value : form?[p.Name]));
             }
         }
 
-        public NameValueCollection ExtraParams { get; }
+        public ParameterCollection ExtraParams { get; }
+
+        /// <summary>Set to false by a handler to report a failure to the client.</summary>
+        public bool Success { get; set; } = true;
     }
 
     public class ComponentDirectEvent
@@ -66,10 +91,30 @@ namespace Ext.Net
 
         public bool HasHandlers => Event != null;
 
+        public bool HandlerIsNotEmpty => HasHandlers;
+
+        public EventConfirmation Confirmation { get; } = new EventConfirmation();
+
+        public EventMask EventMask { get; } = new EventMask();
+
         internal void Raise(object sender)
         {
             Event?.Invoke(sender, new DirectEventArgs(ExtraParams));
         }
+    }
+
+    /// <summary>A question asked before the event is sent.</summary>
+    public class EventConfirmation
+    {
+        public bool ConfirmRequest { get; set; }
+        public string Title { get; set; }
+        public string Message { get; set; }
+    }
+
+    public class EventMask
+    {
+        public bool ShowMask { get; set; }
+        public string Msg { get; set; }
     }
 
     /// <summary>The direct events of a component, by client event name.</summary>

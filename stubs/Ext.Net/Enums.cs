@@ -1,7 +1,7 @@
 // Stand-in for Ext.NET 1.x: the option enums the project sets.
 namespace Ext.Net
 {
-    public enum Icon { None, Accept, Add, ApplicationEdit, ApplicationSideListOk, Calculator, Cancel, Clock, Delete, Information, Tick, TelephoneAuthentication, WorldAdd }
+    public enum Icon { None, Error, Exclamation, OK, Accept, Add, ApplicationEdit, ApplicationSideListOk, Calculator, Cancel, Clock, Delete, Information, Tick, TelephoneAuthentication, WorldAdd }
 
     public enum Alignment { Left, Center, Right, Stretch }
 

@@ -18,7 +18,6 @@ namespace Ext.Net
             set => ViewState["Value"] = value;
         }
 
-        public virtual string FieldLabel { get; set; }
         public bool AllowBlank { get; set; } = true;
         public string BlankText { get; set; }
         public bool ReadOnly { get; set; }
@@ -26,6 +25,9 @@ namespace Ext.Net
         public bool ValidateOnBlur { get; set; } = true;
         public bool ValidateOnEvent { get; set; } = true;
         public bool SelectOnFocus { get; set; }
+
+        /// <summary>Set once the posted value has been read in this request.</summary>
+        public bool HasLoadPostData { get; set; }
         public ItemsCollection<Plugin> Plugins { get; } = new ItemsCollection<Plugin>();
 
         public event ComponentDirectEvent.DirectEventHandler SpecialKey
@@ -121,6 +123,13 @@ namespace Ext.Net
 
         public bool IsEmpty => string.IsNullOrEmpty(Text);
 
+        /// <summary>The text as typed, before any formatting (here the same text).</summary>
+        public string RawValue
+        {
+            get => Text;
+            set => Text = value;
+        }
+
         protected override string HtmlInputType => InputType == Net.InputType.Password ? "password" : "text";
 
         public void SelectText()
@@ -148,6 +157,7 @@ namespace Ext.Net
     public class FieldTrigger
     {
         public string IconCls { get; set; }
+        public string TriggerCls { get; set; }
     }
 
     public class TriggerField : TextField
@@ -273,6 +283,7 @@ namespace Ext.Net
 
     public class TimeField : ComboBox
     {
+        public string Format { get; set; }
         public int Increment { get; set; } = 15;
 
         public TimeSpan SelectedTime
@@ -309,6 +320,13 @@ namespace Ext.Net
     /// <summary>Read-only text shown in a span (nothing is posted back).</summary>
     public class DisplayField : TextFieldBase
     {
+        public DisplayField() { }
+
+        public DisplayField(Config config) { }
+
+        /// <summary>The options given at construction.</summary>
+        public class Config { }
+
         public string DataIndex { get; set; }
 
         protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Span;
@@ -329,11 +347,30 @@ namespace Ext.Net
 
     public class Hidden : TextFieldBase
     {
+        public Hidden() { }
+
+        public Hidden(Config config) { }
+
+        /// <summary>The options given at construction.</summary>
+        public class Config { }
+
         protected override string HtmlInputType => "hidden";
     }
 
     public class Checkbox : Field
     {
+        public Checkbox() { }
+
+        public Checkbox(bool @checked)
+        {
+            Checked = @checked;
+        }
+
+        public Checkbox(bool @checked, string boxLabel) : this(@checked)
+        {
+            BoxLabel = boxLabel;
+        }
+
         public bool Checked
         {
             get => (bool?)ViewState["Checked"] ?? false;

@@ -38,7 +38,10 @@ namespace Ext.Net
 
     public class CheckColumn : Column { }
 
-    public class NumberColumn : Column { }
+    public class NumberColumn : Column
+    {
+        public string Format { get; set; }
+    }
 
     public class ImageCommand
     {

@@ -38,7 +38,10 @@ namespace Ext.Net
         public BorderLayoutRegion Center { get; }
     }
 
-    public class LayoutColumn : ContainerBase { }
+    /// <summary>An item of a layout (a column, a cell).</summary>
+    public class LayoutItem : ContainerBase { }
+
+    public class LayoutColumn : LayoutItem { }
 
     public class ColumnLayout : ContainerBase
     {
@@ -46,7 +49,7 @@ namespace Ext.Net
         private ItemsCollection<LayoutColumn> columns;
     }
 
-    public class Cell : ContainerBase
+    public class Cell : LayoutItem
     {
         public string CellCls { get; set; }
         public int RowSpan { get; set; }

@@ -69,7 +69,7 @@ namespace Ext.Net
         public string Text { get; set; }
         public Icon Icon { get; set; }
         public string CommandName { get; set; }
-        public JFunction Handler { get; set; }
+        public string Handler { get; set; }
 
         public MenuCollection Menu => menu ?? (menu = new MenuCollection(this));
         private MenuCollection menu;
@@ -104,7 +104,6 @@ namespace Ext.Net
         public ItemsCollection<Component> Component => component ?? (component = new ItemsCollection<Component>(this));
         private ItemsCollection<Component> component;
 
-        public string FieldLabel { get; set; }
     }
 
     public class MenuSeparator : BaseMenuItem { }

@@ -81,12 +81,12 @@ namespace Ext.Net
 
     public class SlideIn : Fx
     {
-        public string Anchor { get; set; }
+        public AnchorPoint Anchor { get; set; }
     }
 
     public class SlideOut : Fx
     {
-        public string Anchor { get; set; }
+        public AnchorPoint Anchor { get; set; }
     }
 
     public class NotificationConfig : XControl
@@ -98,6 +98,7 @@ namespace Ext.Net
         public bool AutoHide { get; set; } = true;
         public bool Closable { get; set; } = true;
         public bool CloseVisible { get; set; }
+        public bool BringToFront { get; set; }
         public int HideDelay { get; set; }
         public NotificationAlignConfig AlignCfg { get; set; }
         public Fx ShowFx { get; set; }

@@ -31,6 +31,11 @@ namespace Ext.Net
         public ItemsCollection<RecordField> Fields { get; } = new ItemsCollection<RecordField>();
     }
 
+    public class ReaderCollection : ItemsCollection<JsonReader>
+    {
+        public JsonReader Reader => Primary;
+    }
+
     public class SortInfo
     {
         public string Field { get; set; }
@@ -70,7 +75,7 @@ namespace Ext.Net
 
         public object DataSource { get; set; }
 
-        public ItemsCollection<JsonReader> Reader { get; } = new ItemsCollection<JsonReader>();
+        public ReaderCollection Reader { get; } = new ReaderCollection();
         public ItemsCollection<PageProxy> Proxy { get; } = new ItemsCollection<PageProxy>();
         public ParameterCollection BaseParams { get; } = new ParameterCollection();
         public SortInfo SortInfo { get; } = new SortInfo();

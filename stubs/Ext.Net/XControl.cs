@@ -24,6 +24,21 @@ namespace Ext.Net
 
         public bool IsDynamic { get; set; }
 
+        public string UniqueName => UniqueID;
+
+        /// <summary>While suspended, changes made on the server queue no client script.</summary>
+        protected bool ScriptingSuspended { get; private set; }
+
+        public void SuspendScripting()
+        {
+            ScriptingSuspended = true;
+        }
+
+        public void ResumeScripting()
+        {
+            ScriptingSuspended = false;
+        }
+
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
