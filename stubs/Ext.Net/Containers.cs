@@ -257,6 +257,7 @@ namespace Ext.Net
         public string DisplayMsg { get; set; }
         public string EmptyMsg { get; set; }
         public bool HideRefresh { get; set; }
+        public string StoreID { get; set; }
     }
 
     public class StatusBar : Toolbar

@@ -132,6 +132,13 @@ namespace Ext.Net
 
         protected override string HtmlInputType => InputType == Net.InputType.Password ? "password" : "text";
 
+        /// <summary>Sets the value on the server and in the browser.</summary>
+        public void SetValue(object value)
+        {
+            Value = value;
+            AddScript("{0}.setValue({1});", ClientID, JSON.Serialize(Text));
+        }
+
         public void SelectText()
         {
             AddScript("{0}.selectText();", ClientID);

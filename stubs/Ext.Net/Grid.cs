@@ -169,6 +169,14 @@ namespace Ext.Net
             SelectedRows.AddRange(value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(id => new SelectedRow(id)));
         }
 
+        /// <summary>Replaces the selection with the given rows.</summary>
+        public void SetSelection(IEnumerable<SelectedRow> rows)
+        {
+            List<SelectedRow> copy = rows.ToList();
+            SelectedRows.Clear();
+            SelectedRows.AddRange(copy);
+        }
+
         public void ClearSelections()
         {
             SelectedRows.Clear();

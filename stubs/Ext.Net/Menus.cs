@@ -12,6 +12,7 @@ namespace Ext.Net
         public bool EnableScrolling { get; set; }
         public bool MonitorResize { get; set; }
         public ShadowMode Shadow { get; set; }
+        public bool AllowOtherMenus { get; set; }
 
         protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Ul;
     }

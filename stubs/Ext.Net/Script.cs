@@ -127,3 +127,9 @@ namespace Ext.Net
         public string ErrorMessage { get; set; }
     }
 }
+
+namespace Ext.Net
+{
+    /// <summary>The base of the JSON converters a control's data is written with.</summary>
+    public abstract class ExtJsonConverter : Newtonsoft.Json.JsonConverter { }
+}

@@ -19,7 +19,7 @@ namespace PelnoDex.Web.UI.Rendering
             if (enm != null)
             {
                 // When no label is found, the enum's own ToString text is used.
-                var text = EnumStrings.GetEnumString(enm);
+                var text = EnumUtils.Description(enm);
                 return string.Format(@"{0}", text ?? obj);
             }
 

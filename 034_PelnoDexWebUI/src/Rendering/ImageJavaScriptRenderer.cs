@@ -1,4 +1,3 @@
-using PelnoDex.Web.UI.Extensions;
 using PelnoDex.Web.UI.Rendering;
 
 namespace PelnoDex.Web.UI.Rendering

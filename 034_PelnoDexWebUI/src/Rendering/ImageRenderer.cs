@@ -27,7 +27,7 @@ namespace PelnoDex.Web.UI.Rendering
         {
             // Float is turned into its Description text, for example Left gives "left".
             return string.Format("<div class=\\'{0}\\' style=\\'float: {3}; margin-left: 0px; margin-right: 5px;{2}\\'></div>{1}",
-                ImageClass, Renderer.Renderize(obj), ImageStyle, EnumStrings.GetEnumString(Float));
+                ImageClass, Renderer.Renderize(obj), ImageStyle, EnumUtils.Description(Float));
         }
 
         public override string ClientRendererFunction()

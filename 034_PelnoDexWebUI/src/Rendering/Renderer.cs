@@ -1,7 +1,6 @@
 using System;
 using System.Dynamic;
 using Veltatec.Base.Utils;
-using PelnoDex.Web.UI.Extensions;
 using PelnoDex.Web.UI.Utils;
 
 namespace PelnoDex.Web.UI.Rendering

@@ -1,4 +1,3 @@
-using PelnoDex.Web.UI.Extensions;
 
 namespace PelnoDex.Web.UI.Rendering
 {

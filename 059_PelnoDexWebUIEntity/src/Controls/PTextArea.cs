@@ -1,5 +1,6 @@
 using System;
 using Ext.Net;
+using Ext.Net.UX;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Veltatec.Base;

@@ -14,6 +14,7 @@ using Ext.Net.UX;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using Component = Ext.Net.Component;
+using Parameter = Ext.Net.Parameter;
 
 #endregion
 

@@ -5,6 +5,7 @@ using System.Web.UI.WebControls;
 using Veltatec.Base.Utils;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
+using Panel = Ext.Net.Panel;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
 #endregion

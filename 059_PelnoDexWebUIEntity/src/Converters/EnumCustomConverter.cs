@@ -2,6 +2,7 @@ using System;
 using Veltatec.Base.Utils;
 using Ext.Net;
 using Newtonsoft.Json;
+using JsonReader = Newtonsoft.Json.JsonReader;
 
 namespace PelnoDex.Web.UI.Entity.Converters
 {
@@ -11,7 +12,7 @@ namespace PelnoDex.Web.UI.Entity.Converters
         [System.ComponentModel.Description("")]
         public override bool CanConvert(Type valueType)
         {
-            return typeof(Enum).IsAssignableFrom(valueType);
+            return typeof(System.Enum).IsAssignableFrom(valueType);
         }
 
         [System.ComponentModel.Description("")]
@@ -19,7 +20,7 @@ namespace PelnoDex.Web.UI.Entity.Converters
         {
             // Uses the registered enum string when one exists; otherwise falls back to the
             // member's ToString name.
-            var enumValue = EnumStrings.GetEnumString((Enum)value) as string ;
+            var enumValue = EnumUtils.Description((System.Enum)value) as string ;
             var finalValue = $"{enumValue ?? value}";
 
             writer.WriteValue(finalValue);

@@ -1106,9 +1106,9 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             return (T)ConvertUtils.ConvertType(field.SelectedItem.Value, typeof(T).GetPureType());
         }
 
-        public static void FillFromEnum<T>(this PComboBox field) where T : Enum
+        public static void FillFromEnum<T>(this PComboBox field) where T : System.Enum
         {
-            foreach (T enumItem in Enum.GetValues(typeof(T)))
+            foreach (T enumItem in System.Enum.GetValues(typeof(T)))
             {
                 // Items get the enum's integer value as text. The description falls back to the
                 // enum type name when it is null.
@@ -1130,7 +1130,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             field.SelectedIndex = 0;
         }
 
-        public static void FillFromEnumNull<T>(this PComboBox field) where T : Enum
+        public static void FillFromEnumNull<T>(this PComboBox field) where T : System.Enum
         {
             // The empty entry, with a null value, is added before the enum items so that it takes
             // index 0 and becomes the selection.

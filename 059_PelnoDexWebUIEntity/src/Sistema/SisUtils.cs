@@ -88,8 +88,8 @@ namespace PelnoDex.Web.UI.Entity.Sistema
         /// <param name="page"></param>
         public static void SetSessionEmpresa(EmpresaVO empresa, Page page)
         {
-            SetSession(SessionNameEnum.IdEmpresa, empresa.Id.ToString(), page);
-            SetSession(SessionNameEnum.NomeEmpresa, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, page);
+            SetSession(SessionNameEnum.EmpresaCodigo, empresa.Id.ToString(), page);
+            SetSession(SessionNameEnum.EmpresaNome, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, page);
         }
         
         /// <summary>
@@ -100,11 +100,11 @@ namespace PelnoDex.Web.UI.Entity.Sistema
         /// <param name="page"></param>
         public static void SetSessionEmpresaUsuario(EmpresaVO empresa, UsuarioVO usuario, Page page)
         {
-            SetSession(SessionNameEnum.UsuarioId, usuario.Id.ToString(), page);
+            SetSession(SessionNameEnum.UsuarioCodigo, usuario.Id.ToString(), page);
             SetSession(SessionNameEnum.UsuarioLogin, usuario.Login, page);
             SetSession(SessionNameEnum.UsuarioNome, usuario.Nome, page);
-            SetSession(SessionNameEnum.IdEmpresa, empresa.Id.ToString(), page);
-            SetSession(SessionNameEnum.NomeEmpresa, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, page);
+            SetSession(SessionNameEnum.EmpresaCodigo, empresa.Id.ToString(), page);
+            SetSession(SessionNameEnum.EmpresaNome, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, page);
         }
 
 
@@ -116,11 +116,11 @@ namespace PelnoDex.Web.UI.Entity.Sistema
         /// <param name="session"></param>
         public static void SetSessionEmpresaUsuario(EmpresaVO empresa, UsuarioVO usuario, HttpSessionState session)
         {
-            SetSession(SessionNameEnum.UsuarioId, usuario.Id.ToString(), session);
+            SetSession(SessionNameEnum.UsuarioCodigo, usuario.Id.ToString(), session);
             SetSession(SessionNameEnum.UsuarioLogin, usuario.Login, session);
             SetSession(SessionNameEnum.UsuarioNome, usuario.Nome, session);
-            SetSession(SessionNameEnum.IdEmpresa, empresa.Id.ToString(), session);
-            SetSession(SessionNameEnum.NomeEmpresa, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, session);
+            SetSession(SessionNameEnum.EmpresaCodigo, empresa.Id.ToString(), session);
+            SetSession(SessionNameEnum.EmpresaNome, empresa.PessoaJuridica.Pessoa.ApelidoFantasia, session);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
     using Veltatec.Data.Framework.Util;
     using Veltatec.Serialization.Serializers;
     using Ext.Net;
+    using JsonReader = Ext.Net.JsonReader;
     using PelnoDex.Web.UI.Controls;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -22,110 +23,15 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
     /// Controle que herda de GridPanel (http://docs.sencha.com/ext-js/4-1/#!/api/Ext.grid.Panel) e acrescenta
     /// algumas funcionalidades.
     /// </summary>
-    [ToolboxData(@"<{0}:UcGridPanel runat=""server"" />")]
     public partial class UcGridPanel : PGridPanel
     {
-        public const string GET_GRID_DATA_DEFAULT_API_URL = "api/UcGridPanelBase/GetGridData";
-
-        public const string ACCESS_PATH = "accessPath";
-
-        protected bool hasFilterAll = false;
 
         #region Properties
-
-        /// <summary>
-        /// Tipo da entidade que será carregada no GridPanel.
-        /// </summary>
-        public Type EntityType { get; set; }
-
-        /// <summary>
-        /// Hidden com os filtros para utilizar em caso de PostBack.
-        /// </summary>
-        public PHidden HiddenFilters { get; set; }
-
-        /// <summary>
-        /// Hidden com os filtros para utilizar em caso de PostBack.
-        /// </summary>
-        public PHidden HiddenPreFilters { get; set; }
-
-        /// <summary>
-        /// TextBox com o filtro que se aplica a todas as colunas do GridPanel.
-        /// </summary>
-        public PTextBox TxtFiltroTodos { get; set; }
-
-        /// <summary>
-        /// Objeto com as configurações de pesquisa para serem utilizadas pelo controlador no GetGridData.
-        /// </summary>
-        public SearchConfig SearchConfig { get; set; }
-
-        /// <summary>
-        /// ComboBox de limite de página para atualizar dados do PagingToolBar através do ChangeRecordsPerPage
-        /// </summary>
-        public ComboBox PagingComboBox { get; set; }
-
-        /// <summary>
-        /// ToolBar com Paginação do GridPanel.
-        /// </summary>
-        public PagingToolbar PagingToolbar { get; set; }
-
-        /// <summary>
-        /// Caso o componente seja paginado, o Grid espera a seguinte configuração:
-        /// - Botão de exportar para Excel <ext:Button runat="server" ID="btnXls">;
-        /// - TextBox com para pesquisa global <sc:PTextBox ID="txtFiltroTodos"/>.
-        /// </summary>
-        public bool HasPagination { get; set; }
-
-        /// <summary>
-        /// Id da página que o Grid está inserido.
-        /// </summary>
-        public int PageId { get; set; }
-
-        /// <summary>
-        /// Id do menu que o Grid está inserido.
-        /// </summary>
-        public int MenuId { get; set; }
 
         /// <summary>
         /// Verifica se o Grid foi carregado.
         /// </summary>
         public bool IsDataControlsReady { get; set; }
-
-        /// <summary>
-        /// Verifica se os dados do Grid já foram carregados através do GetGridData.
-        /// </summary>
-        public bool AlreadyLoaded { get; set; }
-
-        /// <summary>
-        /// Verifica se os filtros obrigatórios que precisam conter pelo menos 1 no conjunto foi contemplado.
-        /// Utilizado para o componente de Paginação.
-        /// </summary>
-        protected bool HasFiltersAtLeastOne { get; set; }
-
-        /// <summary>
-        /// Tamanho da página para utilizar no Paginador, caso a propriedade HasPagination seja TRUE.
-        /// </summary>
-        public int? PageSize { get; set; }
-
-        /// <summary>
-        /// Botão com os filtros.
-        /// </summary>
-        public PButton BtnFilters { get; set; }
-
-        /// <summary>
-        /// Seleção de linhas a serem exportadas.
-        /// </summary>
-        public RowSelectionModel RowSelecionModel { get; set; }
-
-        /// <summary>
-        /// Store principal do UcGridPanel
-        /// </summary>
-        public Store StorePrimary 
-        { 
-            get
-            {
-                return this.Store.Primary;
-            }
-        }
 
         #endregion
 

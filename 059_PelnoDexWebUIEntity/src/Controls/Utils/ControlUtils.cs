@@ -178,8 +178,8 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
         public static void AddDirectEventWithLoading(this ComponentDirectEvent componentDirectEvent, Component component, ComponentDirectEvent.DirectEventHandler directEventHandler)
         {
             componentDirectEvent.Event += directEventHandler;
-            componentDirectEvent.Before += "blockScreen(); " + component.Disable();
-            componentDirectEvent.Success += component.Enable() + " " + ExtHelper.UnblockScreen();
+            componentDirectEvent.Before += "blockScreen(); " + ExtHelper.Disable(component);
+            componentDirectEvent.Success += ExtHelper.Enable(component) + " " + ExtHelper.UnblockScreen();
         }
 
         public static string GetWindowConsultaMaximized(Page page, string title, string webForm, int width, int height, string inputSearchResult, string inputSearchResultDescription)

@@ -69,7 +69,7 @@ namespace PelnoDex.Web.UI.Entity.Master.Pages
                 null
             );
 
-            PreRequisiteEmpresa.Text = SisUtils.GetSession(SessionNameEnum.EmpresaLogada, Page);
+            PreRequisiteEmpresa.Text = SisUtils.GetSession(SessionNameEnum.EmpresaCodigo, Page);
         }
 
         protected override void OnInit(System.EventArgs e)
