@@ -17,5 +17,11 @@ namespace Ext.Net
     }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class DirectMethodAttribute : Attribute { }
+    public class DirectMethodAttribute : Attribute
+    {
+        /// <summary>The client namespace the method is called under.</summary>
+        public string Namespace { get; set; }
+
+        public bool ShowMask { get; set; }
+    }
 }

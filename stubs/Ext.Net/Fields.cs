@@ -10,8 +10,13 @@ using Ext.Net.UX;
 
 namespace Ext.Net
 {
+    /// <summary>The direct events of a field.</summary>
+    public class FieldDirectEvents : ComponentDirectEvents { }
+
     public class Field : Component, IPostBackDataHandler
     {
+        protected override ComponentDirectEvents CreateDirectEvents() => new FieldDirectEvents();
+
         public virtual object Value
         {
             get => ViewState["Value"];

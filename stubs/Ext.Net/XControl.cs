@@ -54,7 +54,10 @@ namespace Ext.Net
         protected virtual void PageLoadComplete(object sender, EventArgs e) { }
 
         /// <summary>The server-side events of this control, raised by a post back.</summary>
-        public ComponentDirectEvents DirectEvents { get; } = new ComponentDirectEvents();
+        public ComponentDirectEvents DirectEvents => directEvents ?? (directEvents = CreateDirectEvents());
+        private ComponentDirectEvents directEvents;
+
+        protected virtual ComponentDirectEvents CreateDirectEvents() => new ComponentDirectEvents();
 
         /// <summary>The client-side handlers of this control (kept as script text).</summary>
         public ComponentListeners Listeners { get; } = new ComponentListeners();
