@@ -40,7 +40,7 @@ namespace Ext.Net
             string script = Listeners.Click.Handler;
             if (DirectEvents.Click.HasHandlers)
             {
-                script += ";" + PostBackScript("Click");
+                script = string.IsNullOrEmpty(script) ? PostBackScript("Click") : script + ";" + PostBackScript("Click");
             }
             if (!string.IsNullOrEmpty(script))
             {

@@ -86,7 +86,7 @@ namespace Ext.Net
             string script = Listeners.Click.Handler;
             if (DirectEvents.Click.HasHandlers)
             {
-                script += ";" + PostBackScript("Click");
+                script = string.IsNullOrEmpty(script) ? PostBackScript("Click") : script + ";" + PostBackScript("Click");
             }
             writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
             if (!string.IsNullOrEmpty(script))
