@@ -26,15 +26,6 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
     public partial class UcGridPanel : PGridPanel
     {
 
-        #region Properties
-
-        /// <summary>
-        /// Verifica se o Grid foi carregado.
-        /// </summary>
-        public bool IsDataControlsReady { get; set; }
-
-        #endregion
-
         #region Methods
 
         /// <summary>
