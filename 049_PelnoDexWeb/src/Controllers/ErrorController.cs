@@ -14,7 +14,6 @@ using PelnoDex.Domain.Entities.Support;
 using PelnoDex.Domain.Entities.Cadastro.Relatorio;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Data.Framework.SqlQuery;
-using Veltatec.Data.SqlBuilder.Command;
 using Veltatec.Base;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;

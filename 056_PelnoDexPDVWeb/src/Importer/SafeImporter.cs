@@ -13,8 +13,6 @@ namespace PelnoDex.PDV.Web.Importer
     using Veltatec.Data.Criteria;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
-    using Veltatec.Data.SqlBuilder.Criteria;
-    using Veltatec.Data.SqlBuilder.Sql;
     using Veltatec.Domain.Entities;
     using Veltatec.NFe.Contract;
     using Veltatec.NFe.Contract.servidorTef;

@@ -4,7 +4,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.DataType;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.SqlBuilder.Persistence.Provider;
 using Veltatec.Data.Utils;
 using Veltatec.Security;
 using PelnoDex.Business;

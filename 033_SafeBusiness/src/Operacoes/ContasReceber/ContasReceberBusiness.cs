@@ -5,7 +5,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.SqlBuilder;
-using Safe.Business.Extensions;
+using PelnoDex.Business.Extensions;
 using Safe.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;

@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Business.Services.Surface;
-using Veltatec.Data.SqlBuilder.Builder;
 using Veltatec.Domain.Exceptions;
 using Veltatec.Domain.Filters;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;

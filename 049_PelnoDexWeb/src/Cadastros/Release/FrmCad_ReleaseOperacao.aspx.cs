@@ -9,7 +9,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.SqlBuilder.Builder;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Dev;

@@ -2,7 +2,6 @@ using System.Web.Mvc;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Query;
-using Veltatec.Data.SqlBuilder.Extensions;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.UI;
 using PelnoDex.Core.Delegate.Operations;

@@ -5,7 +5,6 @@ using Veltatec.Business.Facade;
 using Veltatec.Data;
 using Veltatec.Data.Expressions;
 using Veltatec.Data.Framework.Query;
-using Veltatec.Data.SqlBuilder.Extensions;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.UI;
 using PelnoDex.Business.JObj.Interfaces;

@@ -96,7 +96,6 @@ using Veltatec.Business.Enumerators;
 using Veltatec.Business.Model.Vavi;
 using Veltatec.Business.Service.Vavi;
 using Veltatec.Data.Framework.Util.Builders;
-using Veltatec.Data.SqlBuilder.Interfaces;
 using Veltatec.MegaApi;
 using Veltatec.Mobile.Coletor.Domain;
 using Veltatec.NFe.Adapter.Common;

@@ -61,7 +61,6 @@ using Veltatec.Api.Client.CodeFirst;
 using Veltatec.Api.Client;
 using Veltatec.Serialization;
 using PelnoDex.Domain.Entities.Operacao.WorkFlow;
-using Veltatec.Data.SqlBuilder.Items;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Operacao.DocumentoFiscal;
 using PelnoDex.WebUtils.Enums;

@@ -2,7 +2,6 @@ using Veltatec.Base.DateTimeUtils;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.SqlBuilder.Filters;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Cadastros.Calsalio;
 using PelnoDex.Domain.Contracts;

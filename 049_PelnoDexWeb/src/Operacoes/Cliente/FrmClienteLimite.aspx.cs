@@ -5,8 +5,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.SqlBuilder.Configuration;
-using Veltatec.Data.SqlBuilder.QueryProcessor;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Enums;
 using Ext.Net;

@@ -19,7 +19,6 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Servico.Promocao;
 using PelnoDex.Domain.Enums.Promocao;
 using PelnoDex.Business.Cadastros.Sistema;
-using Veltatec.Data.SqlBuilder.Comparison;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
@@ -519,10 +518,10 @@ namespace PelnoDex.Business.Cadastros.Produto
             PromocaoItemVO promocaoItem = new PromocaoItemVO();
 
             DBSelectQuery query = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(Aggregate.AGG_COUNT, DBField.Field(() => promocaoItem.Id)))
+                .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => promocaoItem.Id)))
                 .From(promocaoItem)
-                .WhereField(promocaoItem.TableAttribute.Name, () => promocaoItem.Promocao.Id, CompareOp.CMP_EQUAL, DBConst.Int32(promocao.Id))
-                .AndWhere(promocaoItem.TableAttribute.Name, () => promocaoItem.Estado, CompareOp.CMP_EQUAL, DBConst.Int32(PromocaoItemEstadoEnum.Aguardando));
+                .WhereField(promocaoItem.TableAttribute.Name, () => promocaoItem.Promocao.Id, Compare.Equal, DBConst.Int32(promocao.Id))
+                .AndWhere(promocaoItem.TableAttribute.Name, () => promocaoItem.Estado, Compare.Equal, DBConst.Int32(PromocaoItemEstadoEnum.Aguardando));
 
             string sql = query.ToSQLString((em).DatabaseSqlBuilder(), false);
 

@@ -4,6 +4,7 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder.Query;
+using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;

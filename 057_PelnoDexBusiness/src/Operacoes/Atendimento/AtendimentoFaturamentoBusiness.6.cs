@@ -23,8 +23,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoProduto)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -37,9 +37,9 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             // A null flag adds no condition, so rows are counted whatever their IsConfirmado
             // value; true or false restricts the sum to rows with that value.
@@ -47,14 +47,14 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 // The flag is compared as an Int32 constant, matching a column stored as a number
                 // rather than a boolean.
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
                 // Same rule as IsConfirmado: applied only when a value is given, and combined with
                 // AND, so passing both flags requires both to match.
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             // The SQL text is produced by the builder of this entity manager's database, so the
@@ -88,8 +88,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoProduto)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -102,18 +102,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -139,8 +139,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoServico)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -153,18 +153,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -189,8 +189,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoServico)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -203,18 +203,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -248,17 +248,17 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                                 DBField.Field(() => atendimentoFaturamento.AcrescimoValor)),
                             DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
-            .WhereField(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-            .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id)); ;
+            .WhereField(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+            .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id)); ;
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());

@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.SqlBuilder.Expressions;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Arguments;

@@ -3,7 +3,6 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.SqlBuilder.Statements.Subselect;
 using Veltatec.Data.Utils;
 using Newtonsoft.Json;
 using PelnoDex.Business.Cadastros.Cliente;

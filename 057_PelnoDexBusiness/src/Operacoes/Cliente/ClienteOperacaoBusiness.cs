@@ -8,6 +8,8 @@ using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Entities.Operacao.Cliente;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using Veltatec.Data.SqlBuilder.Query;
+using Veltatec.Data.SqlBuilder;
+using DBFunctionEnum = Veltatec.Data.SqlBuilder.Function;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;

@@ -7,7 +7,6 @@ using Veltatec.Data;
 using Veltatec.Data.Domain.Base;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Schema;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Manager.Criteria;
 using Veltatec.Data.Framework.Manager.SchemaManager;

@@ -5,7 +5,6 @@ using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.SqlBuilder.Components;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Business;
 using Veltatec.NFe.Client;

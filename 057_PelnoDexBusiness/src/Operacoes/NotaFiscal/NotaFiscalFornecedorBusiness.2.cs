@@ -7,6 +7,8 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
+using Veltatec.Data.SqlBuilder;
+using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Serialization;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Extensions;

@@ -11,8 +11,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.SqlBuilder.Impl.Basic;
-using Veltatec.Data.SqlBuilder.Impl.Builder;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.CalreLia.Client.Services;
 using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeCancel;

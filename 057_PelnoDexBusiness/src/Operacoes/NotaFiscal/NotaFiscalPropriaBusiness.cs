@@ -7,7 +7,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Expression;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Operator;
-using Veltatec.Data.SqlBuilder.GenericDAO.Support;
 using Veltatec.CalreLia.Client;
 using Veltatec.CalreLia.Model;
 using Veltatec.NFe.Model;

@@ -7,6 +7,8 @@ using Veltatec.Data.Framework.Function;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
+using DBAggregateFunction = Veltatec.Data.SqlBuilder.AggregateFunction;
+using DBCommonFunction = Veltatec.Data.SqlBuilder.Function;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Interfaces;

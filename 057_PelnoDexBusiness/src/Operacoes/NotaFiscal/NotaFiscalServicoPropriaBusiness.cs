@@ -5,7 +5,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Query.Order;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts;
 using PelnoDex.Business.Administracao.Pessoas;

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Data.SqlBuilder.Utils;
 using PelnoDex.Business.Cadastro.Supervisao;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;

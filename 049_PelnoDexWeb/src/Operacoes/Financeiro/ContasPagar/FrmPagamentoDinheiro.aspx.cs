@@ -11,7 +11,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Framework.Util;
-    using Veltatec.Data.SqlBuilder.Enum;
     using Veltatec.Data.Utils;
     using log4net;
     using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;

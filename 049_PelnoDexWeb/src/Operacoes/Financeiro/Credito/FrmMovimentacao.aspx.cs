@@ -46,7 +46,6 @@ using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.SqlBuilder.Utils;
 using Veltatec.Data.Transaction;
 using Veltatec.Data.Transaction.Exceptions;
 using Veltatec.Data.Utils;

@@ -2,7 +2,6 @@ using Veltatec.Data.Framework.Connections;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.SqlCommandExecutors;
-using Veltatec.Data.SqlBuilder.Builders;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Atendimento;

@@ -37,7 +37,6 @@ using PelnoDex.Business.Service;
 using PelnoDex.Web.Services.Gui.Controls.Pagination;
 using PelnoDex.Domain.Entities.Consultas.Cadastros.NotaFiscal.Entrada;
 using PelnoDex.Web.Utils;
-using Veltatec.Data.SqlBuilder.Sql.Expressions;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Framework.SpecialCriterias;
 using Veltatec.NFe.Client;

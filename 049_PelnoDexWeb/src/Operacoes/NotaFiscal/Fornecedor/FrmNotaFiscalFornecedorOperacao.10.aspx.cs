@@ -14,7 +14,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Common;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Veltatec.Data.SqlBuilder.Extensions;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Cadastro.Pessoa;
 using PelnoDex.Business.Cadastro.Produto;

@@ -28,7 +28,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.SqlBuilder.EntityManager;
 using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas {

@@ -9,7 +9,6 @@ using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.SqlBuilder.Queries.Joins;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Mobile.Gourmet.Web.Parcelamento;

@@ -12,7 +12,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Framework.SqlCommand;
     using Veltatec.Data.Framework.SqlCommand.Query;
-    using Veltatec.Data.SqlBuilder.Expressions;
     using Veltatec.Data.Utils;
     using Veltatec.Domain.Contracts;
     using Veltatec.Domain.Exceptions;

@@ -24,12 +24,7 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.SqlBuilder.Util;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Common;
-using Veltatec.Data.SqlBuilder.ConstantValues;
-using Veltatec.Data.SqlBuilder.Enum;
-using Veltatec.Data.SqlBuilder.Extends;
 using Veltatec.Data.Utils;
 
 using PelnoDex.Business.Extensions;

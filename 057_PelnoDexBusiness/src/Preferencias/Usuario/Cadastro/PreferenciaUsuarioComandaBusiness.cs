@@ -7,7 +7,6 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Usuario;
 using Veltatec.Data.Framework.Executor;
-using Veltatec.Data.SqlBuilder.Builder.Visitor;
 using PelnoDex.Resources;
 using Veltatec.Data.Utils;
 using EU = Veltatec.Base.Utils.ConvertibleUtils;

@@ -8,7 +8,6 @@ using Veltatec.Data;
 using Veltatec.Data.Expressions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Query;
-using Veltatec.Data.SqlBuilder.Extensions;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;

@@ -37,7 +37,6 @@ using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Veltatec.Data.SqlBuilder.Generator.SqlServer;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data;
 using Veltatec.Data.Utils;

@@ -21,6 +21,7 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
+using SqlFunction = Veltatec.Data.SqlBuilder.Function;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Repositories.Query;
 using Veltatec.Domain.Contracts.Services;

@@ -12,7 +12,6 @@ using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Factories;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.SqlBuilder.Util;
 using Veltatec.Data.Utils;
 using Veltatec.CalreLia.Client.Service;
 using Veltatec.CalreLia.Client.Service.Cedente;

@@ -2,7 +2,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using System;
 
-namespace Safe.Business.Extensions
+namespace PelnoDex.Business.Extensions
 {
     public static class DBDatabaseExtension
     {

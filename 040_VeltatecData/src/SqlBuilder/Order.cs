@@ -1,0 +1,10 @@
+namespace Veltatec.Data.SqlBuilder
+{
+    public enum Order
+    {
+        Ascending,
+        Descending,
+
+        Desc = Descending,
+    }
+}
