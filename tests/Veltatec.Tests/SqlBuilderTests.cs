@@ -138,20 +138,22 @@ namespace Veltatec.Tests
         }
 
         [Fact]
-        public void AggregatesPerGroup()
+        public void AggregatesPerGroupAndFieldsAfterGroupByGroup()
         {
             DBSelectQuery query = DBQuery.Select()
                 .Field(DBField.Field(() => venda.Grupo.Id))
                 .Field(DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => venda.Valor)))
                 .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => venda.Id)))
                 .Field(DBAggregate.Aggregate(AggregateFunction.Max, DBField.Field(() => venda.Data)))
+                .Field(DBFunction.Year(DBField.Field(() => venda.Data)))
                 .From(venda)
                 .GroupBy(DBField.Field(() => venda.Grupo.Id))
+                .Field(DBFunction.Year(DBField.Field(() => venda.Data)))
                 .OrderBy(DBField.Field(() => venda.Grupo.Id));
 
             object[][] rows = Rows(query);
-            Assert.Equal(new object[] { 1, 38.50m, 3L, new DateTime(2024, 3, 1) }, rows[0]);
-            Assert.Equal(new object[] { 2, 47.25m, 2L, new DateTime(2024, 2, 10, 18, 45, 0) }, rows[1]);
+            Assert.Equal(new object[] { 1, 38.50m, 3L, new DateTime(2024, 3, 1), 2024 }, rows[0]);
+            Assert.Equal(new object[] { 2, 47.25m, 2L, new DateTime(2024, 2, 10, 18, 45, 0), 2024 }, rows[1]);
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace Veltatec.Data.SqlBuilder.Query
         readonly List<KeyValuePair<DBClause, Order>> orderBy = new List<KeyValuePair<DBClause, Order>>();
         Part last;
         int? top;
+        bool grouping;
 
         internal bool Distinct { get; set; }
 
@@ -56,9 +57,12 @@ namespace Veltatec.Data.SqlBuilder.Query
             return this;
         }
 
+        /// <summary>
+        /// A field of the select list, or, once GroupBy has begun the GROUP BY list, of that list.
+        /// </summary>
         public DBSelectQuery Field(DBClause field)
         {
-            return Add(fields, new Part { Clause = field });
+            return grouping ? GroupBy(field) : Add(fields, new Part { Clause = field });
         }
 
         public DBSelectQuery Field(Expression<Func<object>> field, string table = null)
@@ -241,6 +245,7 @@ namespace Veltatec.Data.SqlBuilder.Query
         public DBSelectQuery GroupBy(DBClause field)
         {
             groupBy.Add(field);
+            grouping = true;
             return this;
         }
 
