@@ -57,10 +57,10 @@ namespace Veltatec.Tests
     }
 
     /// <summary>
-    /// Two groups and five sales in a database of their own, mapped by the test assembly's
-    /// configuration.
+    /// Two groups and five sales in a database of their own, dropped at the end, mapped by the test
+    /// assembly's configuration.
     /// </summary>
-    public class SqlBuilderFixture
+    public class SqlBuilderFixture : IDisposable
     {
         public const string Database = "test_veltatec_sqlbuilder";
 
@@ -84,6 +84,15 @@ namespace Veltatec.Tests
         public IEntityManager NewEm()
         {
             return EntityManagerHelper.CreateEntityManager(typeof(VendaSqb), $"Server={MariaDb.Server}; Database={Database}; Uid={MariaDb.User}; Pwd={MariaDb.Password}");
+        }
+
+        public void Dispose()
+        {
+            using (var em = NewEm())
+            {
+                em.OpenConnection();
+                em.ExecuteStatement($"DROP DATABASE `{Database}`");
+            }
         }
     }
 
