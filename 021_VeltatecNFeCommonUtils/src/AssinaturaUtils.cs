@@ -118,7 +118,7 @@ namespace Veltatec.NFe.Common.Utils
             return GetCertificadoFromXml(LoadXml(xml));
         }
 
-        public static string GetCnpjFromCertificado (X509Certificate2 certificado)
+        public static string GetCnpjFromCertificado (this X509Certificate2 certificado)
         {
             var extensions = certificado.Extensions.GetEnumerator();
             while (extensions.MoveNext())

@@ -19,7 +19,10 @@ namespace Veltatec.NFe.Common.Utils
             reference.AddTransform(env);
             var c14 = new XmlDsigC14NTransform();
             reference.AddTransform(c14);
+            // NF-e signatures are RSA-SHA1 with a SHA-1 digest; set here since newer frameworks default to SHA-256.
+            reference.DigestMethod = SignedXml.XmlDsigSHA1Url;
             signedXml.AddReference(reference);
+            signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA1Url;
             var keyInfo = new KeyInfo();
             // The certificate is embedded in KeyInfo, which is what GetCertificadoFromXml later
             // reads back.

@@ -112,17 +112,17 @@ namespace Veltatec.NFe.Resource.Helpers
 
                     // The origin row crossed with the destination column gives the interstate
                     // rate, for example row SP, column RJ.
-                    if (dt.Columns.Contains(ufDestino) && ConvertibleUtils.TryParse(row[dt.Columns[ufDestino]], ref aliquota))
+                    if (dt.Columns.Contains(ufDestino) && ConvertibleUtils.TryParse(row[dt.Columns[ufDestino]], out aliquota))
                     {
                         aliquotaIcmsInterestadualNacional = aliquota;
                     }
 
-                    if (dt.Columns.Contains("EX") && ConvertibleUtils.TryParse(row[dt.Columns["EX"]], ref aliquota))
+                    if (dt.Columns.Contains("EX") && ConvertibleUtils.TryParse(row[dt.Columns["EX"]], out aliquota))
                     {
                         aliquotaIcmsInterestadualImportada = aliquota;
                     }
 
-                    if (dt.Columns.Contains("FCP") && ConvertibleUtils.TryParse(row[dt.Columns["FCP"]], ref aliquota))
+                    if (dt.Columns.Contains("FCP") && ConvertibleUtils.TryParse(row[dt.Columns["FCP"]], out aliquota))
                     {
                         aliquotaFcp = aliquota;
                     }
@@ -134,7 +134,7 @@ namespace Veltatec.NFe.Resource.Helpers
                     decimal aliquota = 0;
                     // The destination row crossed with its own column gives that state's internal
                     // rate.
-                    if (dt.Columns.Contains(ufDestino) && ConvertibleUtils.TryParse(row[dt.Columns[ufDestino]], ref aliquota))
+                    if (dt.Columns.Contains(ufDestino) && ConvertibleUtils.TryParse(row[dt.Columns[ufDestino]], out aliquota))
                     {
                         aliquotaIcmsUfDestino = aliquota;
                     }

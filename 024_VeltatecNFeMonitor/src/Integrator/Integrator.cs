@@ -25,6 +25,7 @@ using Veltatec.NFe.Monitor.Enums;
 using Veltatec.NFe.Monitor.Helpers;
 using Veltatec.NFe.Monitor.Utils;
 using Veltatec.NFe.Util.Utils;
+using Veltatec.NFe.Common.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,6 @@ using System.Linq;
 using System;
 using System.Text;
 using System.Xml;
-using Veltatec.NFe.Model.InfNFe.Produtos;
 
 namespace Veltatec.NFe.Util.Utils
 {
@@ -92,7 +91,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="chave">Chave de acesso da NF-e</param>
         /// <returns>Número randomico da chave.</returns>
-        public static string GetNumeroRandomicoFromChave(string chave)
+        public static string GetNumeroRandomicoFromChave(this string chave)
         {
             // Key layout used by these getters: cUF 0-1, AAMM 2-5, CNPJ 6-19, modelo 20-21, série
             // 22-24, número 25-33, tpEmis 34, código 35-42, DV 43.
@@ -144,7 +143,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="chave">Chave de acesso da NF-e</param>
         /// <returns>Série da NF-e de acordo com a chave de acesso da NF-e.</returns>
-        public static string GetSerieFromChave(string chave)
+        public static string GetSerieFromChave(this string chave)
         {
             return GetValueFromChave(chave, 22, 3);
         }
@@ -154,7 +153,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="chave">Chave de acesso da NF-e</param>
         /// <returns>Número da NF-e de acordo com a chave de acesso da NF-e.</returns>
-        public static string GetNumeroFromChave(string chave)
+        public static string GetNumeroFromChave(this string chave)
         {
             return GetValueFromChave(chave, 25, 9);
         }
@@ -164,7 +163,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="chave">Chave de acesso da NF-e</param>
         /// <returns>Tipo de emissão da NF-e de acordo com a chave de acesso da NF-e.</returns>
-        public static TipoEmissao? GetTipoEmissaoFromChave(string chave)
+        public static TipoEmissao? GetTipoEmissaoFromChave(this string chave)
         {
             // An empty result means the key was too short; it is returned as null rather than
             // passed to the enum lookup.
@@ -278,12 +277,12 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="chave">Chave da nota.</param>
         /// <returns>Retorna Chave de Acesso preenchida.</returns>
-        public static string GerarChaveAcessoNFeEmissaoNormal(string chave)
+        public static string GerarChaveAcessoNFeEmissaoNormal(this string chave)
         {
             var tipoEmissao = GetTipoEmissaoFromChave(chave);
             // A key that already has normal emission is returned as is; any other type, or an
             // unreadable one, is rebuilt.
-            if (tipoEmissao is TipoEmissao.TipoEmissaoNormal)
+            if (tipoEmissao is TipoEmissao.Normal)
                 return chave;
 
             var aamm = GetAnoMesFromChave(chave);
@@ -876,7 +875,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="xMotivo">Mensagem recebida no retorno da consulta: string com start " [chNFe:" e end "]"</param>
         /// <returns>Chave da NFe em uma consulta.</returns>
-        public static string GetChaveFromMotivo(string xMotivo)
+        public static string GetChaveFromMotivo(this string xMotivo)
         {
             string result;
 
@@ -909,7 +908,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="xMotivo">Mensagem recebida no retorno da consulta: string com start "[nRec:" e end "]"</param>
         /// <returns>Número do recibo em uma consulta.</returns>
-        public static string GetNumeroReciboFromMotivo(string xMotivo)
+        public static string GetNumeroReciboFromMotivo(this string xMotivo)
         {
             string result;
 
@@ -939,7 +938,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="xMotivo">Mensagem recebida no retorno da consulta: start "[nProt:" e end "]"</param>
         /// <returns>Número do protocolo em uma consulta.</returns>
-        public static string GetNumeroProtocoloFromMotivo(string xMotivo)
+        public static string GetNumeroProtocoloFromMotivo(this string xMotivo)
         {
             string result;
 
@@ -999,7 +998,7 @@ namespace Veltatec.NFe.Util.Utils
         /// <param name="xMotivo">Mensagem recebida na consulta retornada pela SEFAZ.</param>
         /// <param name="xml">XML do Documento a ser obtido o código do produto.</param>
         /// <returns>Informações obtidas na consulta retornada pela SEFAZ.</returns>
-        public static string GetProdutoIdFromMotivo(string xMotivo, string xml)
+        public static string GetProdutoIdFromMotivo(this string xMotivo, string xml)
         {
             string cProd = null;
 
@@ -1032,7 +1031,7 @@ namespace Veltatec.NFe.Util.Utils
         /// </summary>
         /// <param name="obj"><see cref="Type"/>.</param>
         /// <returns>Nome da TAG RAIZ do XML.</returns>
-        public static string GetRootAttributeName<T>(T obj)
+        public static string GetRootAttributeName<T>(this T obj)
         {
             // The runtime type is used, so a derived object reports its own root name.
             return GetRootAttributeName(obj.GetType());

@@ -140,7 +140,7 @@ namespace Veltatec.NFe.Util.Utils
 
         private static IEnumerable<string> GetParentsNames(XElement element)
         {
-            return element.FromHierarchy(nextItem => nextItem.Parent).Select(el => GetName(el));
+            return EnumerableUtils.FromHierarchy(element, nextItem => nextItem.Parent).Select(el => GetName(el));
         }
 
         public override string ToString()

@@ -92,7 +92,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://hom.nfe.fazenda.gov.br/NFeRecepcaoEvento4/NFeRecepcaoEvento4.asmx", "nfeRecepcaoEventoNF")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.AmbienteNacional, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.AN, ModeloDocumento.NFe);
 
 			// Production registers distribution (NFeDistribuicaoDFe) in addition to event
 			// reception. GetMetodoPadrao has no case for it, so its method name must be given here
@@ -105,16 +105,16 @@ namespace Veltatec.NFe.Url.Urls
                     "https://www1.nfe.fazenda.gov.br/NFeDistribuicaoDFe/NFeDistribuicaoDFe.asmx",
                     "nfeDistDFeInteresse")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.AmbienteNacional, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.AN, ModeloDocumento.NFe);
 
 			#region SVRS
 			// SVRS-served states get one entry per service in tiposServicos, with URLs chosen by
 			// model and environment in GetUrlSVRS.
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Acre, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Acre, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.AC, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.AC, ModeloDocumento.NFe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Amapa, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Amapa, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.AP, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.AP, ModeloDocumento.NFe, ref tiposServicos);
 			#endregion
 
 			#region AM, BA, GO, MT, MS, MA, PA, PR, PE
@@ -135,7 +135,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://homnfe.sefaz.am.gov.br/services2/services/NfeRetAutorizacao4")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Amazonas, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.AM, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -152,7 +152,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.am.gov.br/services2/services/NfeRetAutorizacao4")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Amazonas, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.AM, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -170,7 +170,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://hnfe.sefaz.ba.gov.br/webservices/NFeRetAutorizacao4/NFeRetAutorizacao4.asmx")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Bahia, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.BA, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -188,7 +188,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.ba.gov.br/webservices/NFeRetAutorizacao4/NFeRetAutorizacao4.asmx")
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Bahia, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.BA, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -205,7 +205,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://homolog.sefaz.go.gov.br/nfe/services/NFeRetAutorizacao4?wsdl"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Goias, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.GO, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -222,7 +222,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.go.gov.br/nfe/services/NFeRetAutorizacao4?wsdl"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Goias, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.GO, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -239,7 +239,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://homologacao.sefaz.mt.gov.br/nfews/v2/services/NfeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MatoGrosso, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MT, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -256,7 +256,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.mt.gov.br/nfews/v2/services/NfeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MatoGrosso, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MT, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -273,7 +273,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://hom.nfe.sefaz.ms.gov.br/ws/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MatoGrossoDoSul, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MS, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -290,16 +290,16 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.ms.gov.br/ws/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MatoGrossoDoSul, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MS, ModeloDocumento.NFe);
 
 			// Maranhão NFe goes through SVAN, whose fixed service list lives in
 			// FillSVANUrlDictionary rather than in tiposServicos. Maranhão NFC-e is mapped to SVRS
 			// further down.
-			FillSVANUrlDictionary(TipoAmbiente.Homologacao, Estado.Maranhao, ModeloDocumento.NFe);
-			FillSVANUrlDictionary(TipoAmbiente.Producao, Estado.Maranhao, ModeloDocumento.NFe);
+			FillSVANUrlDictionary(TipoAmbiente.Homologacao, Estado.MA, ModeloDocumento.NFe);
+			FillSVANUrlDictionary(TipoAmbiente.Producao, Estado.MA, ModeloDocumento.NFe);
 			
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Para, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Para, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.PA, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.PA, ModeloDocumento.NFe, ref tiposServicos);
 
 			urls = new List<UrlArg>
 			{
@@ -317,7 +317,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://homologacao.nfe.sefa.pr.gov.br/nfe/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Parana, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.PR, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -335,7 +335,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefa.pr.gov.br/nfe/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Parana, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.PR, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -352,7 +352,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfehomolog.sefaz.pe.gov.br/nfe-service/services/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Pernambuco, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.PE, ModeloDocumento.NFe);
 
 			urls = new List<UrlArg>
 			{
@@ -369,28 +369,28 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RetAutorizacao,
 					"https://nfe.sefaz.pe.gov.br/nfe-service/services/NFeRetAutorizacao4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Pernambuco, ModeloDocumento.NFe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.PE, ModeloDocumento.NFe);
 			#endregion
 
 			#region RN, RO, TO
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RioGrandeDoNorte, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RioGrandeDoNorte, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RN, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RN, ModeloDocumento.NFe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Rondonia, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Rondonia, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RO, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RO, ModeloDocumento.NFe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Tocantins, ModeloDocumento.NFe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Tocantins, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.TO, ModeloDocumento.NFe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.TO, ModeloDocumento.NFe, ref tiposServicos);
 			#endregion
 
 			#region NFC-e
 			// NFC-e entries reuse the state enum values, but the model part of the key keeps them
 			// apart from the NFe entries above. The SVRS NFC-e URLs come from the nfce hosts.
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Acre, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Acre, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.AC, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.AC, ModeloDocumento.NFCe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Amapa, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Amapa, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.AP, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.AP, ModeloDocumento.NFCe, ref tiposServicos);
 
 			urls = new List<UrlArg>
 			{
@@ -407,7 +407,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://homnfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Amazonas, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.AM, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -424,11 +424,11 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://nfce.sefaz.am.gov.br/nfce-services/services/RecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Amazonas, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.AM, ModeloDocumento.NFCe);
 
 			// Bahia NFC-e is served by SVRS, while Bahia NFe above uses the state's own hosts.
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Bahia, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Bahia, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.BA, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.BA, ModeloDocumento.NFCe, ref tiposServicos);
 
 			// Goiás NFC-e points at the same hosts as Goiás NFe. Only the key's model part
 			// differs.
@@ -447,7 +447,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://homolog.sefaz.go.gov.br/nfe/services/NFeRecepcaoEvento4?wsdl"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Goias, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.GO, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -464,7 +464,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://nfe.sefaz.go.gov.br/nfe/services/NFeRecepcaoEvento4?wsdl"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Goias, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.GO, ModeloDocumento.NFCe);
 			
 			urls = new List<UrlArg>
 			{
@@ -481,7 +481,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://homologacao.sefaz.mt.gov.br/nfcews/services/RecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MatoGrosso, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MT, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -498,7 +498,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://nfce.sefaz.mt.gov.br/nfcews/services/RecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MatoGrosso, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MT, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -515,7 +515,7 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://hom.nfce.sefaz.ms.gov.br/ws/NFeRecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MatoGrossoDoSul, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.MS, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -532,13 +532,13 @@ namespace Veltatec.NFe.Url.Urls
 				new UrlArg(TipoServico.RecepcaoEvento,
 					"https://nfce.sefaz.ms.gov.br/ws/NFeRecepcaoEvento4"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MatoGrossoDoSul, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.MS, ModeloDocumento.NFCe);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Maranhao, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Maranhao, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.MA, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.MA, ModeloDocumento.NFCe, ref tiposServicos);
 			
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Para, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Para, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.PA, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.PA, ModeloDocumento.NFCe, ref tiposServicos);
 
 			urls = new List<UrlArg>
 			{
@@ -556,7 +556,7 @@ namespace Veltatec.NFe.Url.Urls
 					"https://homologacao.nfce.sefa.pr.gov.br/nfce/NFeRecepcaoEvento4",
 					"nfeRecepcaoEventoNF"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.Parana, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Homologacao, Estado.PR, ModeloDocumento.NFCe);
 
 			urls = new List<UrlArg>
 			{
@@ -574,20 +574,20 @@ namespace Veltatec.NFe.Url.Urls
 					"https://nfce.sefa.pr.gov.br/nfce/NFeRecepcaoEvento4",
 					"nfeRecepcaoEventoNF"),
 			};
-			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.Parana, ModeloDocumento.NFCe);
+			FillNFeDictionary(urls, TipoAmbiente.Producao, Estado.PR, ModeloDocumento.NFCe);
 
 			// Pernambuco NFC-e goes to SVRS, although its NFe entries use the state's own hosts.
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Pernambuco, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Pernambuco, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.PE, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.PE, ModeloDocumento.NFCe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RioGrandeDoNorte, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RioGrandeDoNorte, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RN, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RN, ModeloDocumento.NFCe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Rondonia, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Rondonia, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.RO, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.RO, ModeloDocumento.NFCe, ref tiposServicos);
 
-			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.Tocantins, ModeloDocumento.NFCe, ref tiposServicos);
-			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.Tocantins, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Homologacao, Estado.TO, ModeloDocumento.NFCe, ref tiposServicos);
+			FillSVRSUrlDictionary(TipoAmbiente.Producao, Estado.TO, ModeloDocumento.NFCe, ref tiposServicos);
 			#endregion
 		}
 

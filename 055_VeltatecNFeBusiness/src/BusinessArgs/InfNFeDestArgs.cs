@@ -1,4 +1,5 @@
 using Veltatec.NFe.Model.InfNFe;
+using Destinatario = Veltatec.NFe.Model.InfNFe.Destinatario;
 
 namespace Veltatec.NFe.Business.BusinessArgs
 {

@@ -41,8 +41,8 @@ using Veltatec.NFe.Model.Servicos.Recepcao.Retorno;
 using Veltatec.NFe.Model.Servicos.Status;
 using Veltatec.NFe.Model.Servicos.Consulta;
 using Veltatec.NFe.RT;
-using Veltatec.NFe.Url.Entities;
 using Veltatec.NFe.Util.Utils;
+using Veltatec.NFe.Common.Utils;
 
 namespace Veltatec.NFe.Business.Helpers
 {
@@ -126,7 +126,7 @@ namespace Veltatec.NFe.Business.Helpers
             // formatting is not kept byte for byte.
             var nfe = SerializerUtils.XmlDeserialize<Veltatec.NFe.Model.NFe>(nfeXml);
             var enviNfe = new EnviNFe(versaoServicoDesc, idLote, indSinc, nfe);
-            var isPr = uf == Estado.Pr;
+            var isPr = uf == Estado.PR;
             // For Paraná the serializer receives a true flag, so the output for that state differs
             // from all others.
             var doc = SerializerUtils.XmlSerialize(enviNfe, isPr);
@@ -1703,7 +1703,7 @@ namespace Veltatec.NFe.Business.Helpers
 
             // NF-e issued in Bahia always receives an extra authorized-download CNPJ. The entry is
             // added to the caller's list when one is passed.
-            if (mod == ModeloDocumento.NFe && estado == Estado.Ba)
+            if (mod == ModeloDocumento.NFe && estado == Estado.BA)
             {
                 autXml.Add(new autXML
                 {

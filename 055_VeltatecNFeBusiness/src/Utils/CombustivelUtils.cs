@@ -81,7 +81,7 @@ namespace Veltatec.NFe.Business.Utils
             }
         }
 
-        public static bool IsProdAnpGlp(string cProdANP)
+        public static bool IsProdAnpGlp(this string cProdANP)
         {
             return cProdANP == COD_ANP_GLP;
         }

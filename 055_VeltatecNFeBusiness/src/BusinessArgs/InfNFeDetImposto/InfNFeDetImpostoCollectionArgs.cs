@@ -7,6 +7,8 @@ using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Compartilhado.InformacoesIbsC
 using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Compartilhado.Tipos;
 using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Estadual;
 using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Federal;
+using InformacoesIbs = Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Compartilhado.InformacoesIbsCbs.InformacoesIbs;
+using InformacoesCbs = Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Compartilhado.InformacoesIbsCbs.InformacoesCbs;
 
 namespace Veltatec.NFe.Business.BusinessArgs.InfNFeDetImposto
 {

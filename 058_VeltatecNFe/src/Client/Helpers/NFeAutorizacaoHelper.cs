@@ -51,7 +51,7 @@ namespace Veltatec.NFe.Client.Helpers
 
             // The submission is always sent with IndicadorSincronizacao.Sim. The reply may still
             // carry only a receipt (103), so the receipt path below is needed as well.
-            IRetEnviNFe retEnviNFe = (await service.NFeAutorizacaoAsync(idLote, IndicadorSincronizacao.Sim, xml, modelo, certificado, timeout, cancellationToken).ConfigureAwait(false)).RetornoServico;
+            IRetEnviNFe retEnviNFe = (await service.NFeAutorizacaoAsync(idLote, IndicadorSincronizacao.Sincrono, xml, modelo, certificado, timeout, cancellationToken).ConfigureAwait(false)).RetornoServico;
 
             ProtNFe protNFe;
             switch (retEnviNFe.cStat)

@@ -23,7 +23,7 @@ namespace Veltatec.NFe.Client.Helpers
 
         public static string GetConsultaWsdl(this ISefazServico service, string modelo)
         {
-            return GetWsdlUrl(service, TipoServico.ConsultaProtocolo, modelo);
+            return GetWsdlUrl(service, TipoServico.Consulta, modelo);
         }
 
         public static string GetAutorizacaoWsdlUrl(this ISefazServico service, string modelo)

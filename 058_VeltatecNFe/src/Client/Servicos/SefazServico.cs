@@ -413,7 +413,7 @@ namespace Veltatec.NFe.Client.Servicos
             // The final argument is false, matching the other envelopes except inutilização.
             var consStatServXml = XmlDocumentHelper.GetConsStatServXml((int)Ambiente, Estado, VersaoStatusServico, GetType(), ServerPath, false);
 
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeStatusServico, Estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.StatusServico, Estado, modelo);
             var servico = new NFeStatusServico4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, Estado, VersaoStatusServico, certificado, timeout);
 
             return (consStatServXml, servico);
@@ -480,7 +480,7 @@ namespace Veltatec.NFe.Client.Servicos
 
             var enviNFeXml = XmlDocumentHelper.GetEnviNFeXml(Estado, VersaoAutorizacao, idLote, indSinc, nfeXml, GetType(), ServerPath, false);
 
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeAutorizacao, Estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.Autorizacao, Estado, modelo);
             var servico = new NFeAutorizacao4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, Estado, VersaoAutorizacao, certificado, timeout);
             // The key is read from the signed XML only to name the log files; it does not affect
             // the request.
@@ -542,7 +542,7 @@ namespace Veltatec.NFe.Client.Servicos
         private (XmlNode nfeDadosMsg, INFeServico servico) PrepareNFeRetAutorizacao(string nRec, string modelo, X509Certificate2 certificado, int timeout)
         {
             var consReciNFeXml = XmlDocumentHelper.GetConsReciNFeXml(VersaoAutorizacao, (int)Ambiente, nRec, GetType(), ServerPath, false);
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeRetAutorizacao, Estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.RetAutorizacao, Estado, modelo);
             var servico = new NFeRetAutorizacao4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, Estado, VersaoAutorizacao, certificado, timeout);
             return (consReciNFeXml, servico);
         }
@@ -622,7 +622,7 @@ namespace Veltatec.NFe.Client.Servicos
             var modelo = NFeUtils.GetModeloFromChave(chNFe);
             var consSitNFeXml = XmlDocumentHelper.GetConsSitNFeXml(VersaoConsultaProtocolo, (int)Ambiente, chNFe, GetType(), ServerPath, false);
 
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeConsultaProtocolo, Estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.Consulta, Estado, modelo);
             var servico = new NFeConsultaProtocolo4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, Estado, VersaoConsultaProtocolo, certificado, timeout);
 
             return (consSitNFeXml, servico, modelo);
@@ -668,7 +668,7 @@ namespace Veltatec.NFe.Client.Servicos
             // also receives the certificate.
             var inutNFeXml = XmlDocumentHelper.GetInutNFeXml(VersaoInutilizacao, (int)Ambiente, Estado, cnpj, modelo, serie, nNFIni, nNFFin, xJust, certificado, GetType(), ServerPath, true);
 
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeInutilizacao, Estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.Inutilizacao, Estado, modelo);
             var servico = new NFeInutilizacao4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, Estado, VersaoInutilizacao, certificado, timeout);
             XmlNode nfeDadosMsg = inutNFeXml;
             // The log name comes from the Id in the built XML, so it is available before the
@@ -717,7 +717,7 @@ namespace Veltatec.NFe.Client.Servicos
         /// </summary>
         private (INFeServico servico, string numId) PrepareNFeRecepcaoEvento(XmlDocument envEventoXml, string modelo, VersaoServico versaoServico, Estado estado, X509Certificate2 certificado, int timeout)
         {
-            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.NFeRecepcaoEvento, estado, modelo);
+            var nfeServiceUrl = NFeServiceUrl.GetNFeServiceUrl((int)Ambiente, TipoServico.RecepcaoEvento, estado, modelo);
             var servico = new NFeRecepcaoEvento4(nfeServiceUrl.Url, nfeServiceUrl.Metodo, estado, versaoServico, certificado, timeout);
 
             // The event Id read from the envelope names both log files.

@@ -1,0 +1,22 @@
+using System.Xml;
+
+namespace Veltatec.NFe.Client.Results
+{
+    /// <summary>
+    /// Resultado do cancelamento de uma NF-e.
+    /// </summary>
+    public class NFeRecepcaoEventoCancelamentoResult
+    {
+        public int cStat { get; set; }
+        public string xMotivo { get; set; }
+        public string chNFe { get; set; }
+        public string nProt { get; set; }
+        public XmlDocument ProcEventoNFeCancelamentoXml { get; set; }
+        public string Mensagem { get; set; }
+
+        public override string ToString()
+        {
+            return $"{this.cStat} - {this.xMotivo}";
+        }
+    }
+}
