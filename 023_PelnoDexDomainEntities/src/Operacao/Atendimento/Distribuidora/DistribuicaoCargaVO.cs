@@ -9,8 +9,6 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Atendimento.Distribuidora;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Vendas.CRM;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Encomendas;
 
 namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora
 {
@@ -95,8 +93,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora
                     query
                       .Where(
                          DetachedCriteria.New(
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => this.Operacao.Empresa.Id),
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => this.Operacao.Id)
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, this.Operacao.Empresa.Id),
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, this.Operacao.Id)
                               )
                       );
 
