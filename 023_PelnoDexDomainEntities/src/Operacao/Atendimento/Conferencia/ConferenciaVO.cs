@@ -6,14 +6,10 @@ using System.Data;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Vendas.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Formatacao;
-using PelnoDex.Domain.Enums.Operacao.Atendimento.Conferencia;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Encomendas;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega;
 
@@ -92,9 +88,9 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Conferencia
                 query
                     .Where(
                             DetachedCriteria.New(
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, () => entregaVO.Operacao.Empresa.Id),
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, entregaVO.Operacao.Empresa.Id),
                                 
-                                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, () => entregaVO.Operacao.Id)
+                                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, entregaVO.Operacao.Id)
                             )
                         );
         }

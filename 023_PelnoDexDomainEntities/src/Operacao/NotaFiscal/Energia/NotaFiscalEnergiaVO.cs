@@ -1,19 +1,14 @@
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Formula;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Serialization.Json.Converters;
 using Veltatec.Data.Framework.SqlCommand;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Movimento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
-using PelnoDex.Domain.Enums.Aguas;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using System;
 using System.Linq;
@@ -227,7 +222,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Energia
                 // are never read.
                 var arquivoUpload = new ArquivoOperacaoVO();
                 var notaFiscal = new NotaFiscalEnergiaVO();
-                var query = QueryCommand.OfSub(arquivoUpload).Select(() => arquivoUpload.Operacao.Id).Max();
+                var query = QueryCommand.OfSub(arquivoUpload).Select(() => arquivoUpload.Operacao.Id).Max(1);
                 // Both conditions must hold, tying each file to the outer query through
                 // accessPathReference.
                 result = query.Where(DetachedCriteria.New(
