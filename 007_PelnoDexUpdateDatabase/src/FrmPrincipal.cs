@@ -192,7 +192,7 @@ namespace PelnoDex.Update.Database
             }
             else
             {
-                var sqlClientFactory = System.Data.SqlClient.SqlClientFactory.Instance;
+                var sqlClientFactory = UpdaterConfig.DbProviderFactory;
                 // The configuration is registered before the preference and repository
                 // initialisation that follow.
                 EntityManagerHelper.AddConfiguration("PelnoDex", UpdaterConfig.Assembly, UpdaterConfig.ServerName, UpdaterConfig.DataBaseName,

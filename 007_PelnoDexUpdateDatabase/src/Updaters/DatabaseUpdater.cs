@@ -24,6 +24,13 @@ namespace PelnoDex.Update.Database.Updaters
     {
         private const string PRIMARY_KEY_NAME = "PRIMARY";
 
+        /// <summary>
+        /// Begins the scripts of tables and fields: when strict, InnoDB refuses a table whose widest
+        /// possible row passes its page limit, as some of the ERP's wide tables do; otherwise it
+        /// checks the rows written.
+        /// </summary>
+        private const string NOT_STRICT = "SET STATEMENT innodb_strict_mode = OFF FOR ";
+
         private readonly Configuration configuration;
         private readonly DatabaseUpdaterArgs args;
         private volatile bool isStopped;
@@ -113,13 +120,14 @@ namespace PelnoDex.Update.Database.Updaters
                         GetResourcesDataBulkScript();
                     }
 
-                    foreach (DataRow dataRow in VerificarBancoDeDados().Rows)
+                    var pending = VerificarBancoDeDados();
+                    UpdateLogger.Log("ATUALIZANDO BANCO DE DADOS: " + pending.Rows.Count + " PENDENCIAS");
+                    foreach (DataRow dataRow in pending.Rows)
                     {
                         if (isStopped)
                             return;
 
-                        ExecuteLogged(GetScript((string)dataRow["Tipo"], (string)dataRow["Tabela"], (string)dataRow["Campo"]),
-                            dataRow["Tipo"] + " " + dataRow["Tabela"] + " " + dataRow["Campo"]);
+                        ExecuteLogged(GetScript((string)dataRow["Tipo"], (string)dataRow["Tabela"], (string)dataRow["Campo"]));
                     }
 
                     if (isStopped)
@@ -176,8 +184,13 @@ namespace PelnoDex.Update.Database.Updaters
         /// Reads the mappings into the three dictionaries, with the create scripts of tables and
         /// indexes and the definitions of the fields.
         /// </summary>
-        public void GenerateScripts(bool isLogTables)
+        public void GenerateScripts(bool isLog)
         {
+            if (isLog)
+            {
+                UpdateLogger.Log("GERANDO SCRIPTS");
+            }
+
             DictionaryTableMetaData.Clear();
             DictionaryFieldMetaData.Clear();
             DictionaryIndexMetaData.Clear();
@@ -185,11 +198,6 @@ namespace PelnoDex.Update.Database.Updaters
             foreach (var mapping in Tables)
             {
                 var tableName = mapping.Table.Name;
-                if (isLogTables)
-                {
-                    UpdateLogger.Log("GERANDO SCRIPTS " + tableName);
-                }
-
                 var fields = new Dictionary<string, FieldMetadata>();
                 var definitions = new List<string>();
                 foreach (var column in Configuration.GetColumns(mapping.Type))
@@ -215,7 +223,7 @@ namespace PelnoDex.Update.Database.Updaters
                 var table = new TableMetadata
                 {
                     TableName = tableName,
-                    Script = "CREATE TABLE " + Quote(tableName) + " (\n  " + string.Join(",\n  ", definitions) + "\n)"
+                    Script = NOT_STRICT + "CREATE TABLE " + Quote(tableName) + " (\n  " + string.Join(",\n  ", definitions) + "\n)"
                 };
                 table.FillTableChave();
                 DictionaryTableMetaData[tableName] = table;
@@ -313,7 +321,7 @@ namespace PelnoDex.Update.Database.Updaters
                 {
                     foreach (var field in DictionaryFieldMetaData[table.TableName].Values)
                     {
-                        var alter = "ALTER TABLE " + Quote(table.TableName) + (fields.ContainsKey(field.FieldDictKey) ? " MODIFY COLUMN " : " ADD COLUMN ");
+                        var alter = NOT_STRICT + "ALTER TABLE " + Quote(table.TableName) + (fields.ContainsKey(field.FieldDictKey) ? " MODIFY COLUMN " : " ADD COLUMN ");
                         if (!fields.ContainsKey(field.FieldDictKey) || GetDatabaseField(fields[field.FieldDictKey], field).FieldChave != field.FieldChave)
                         {
                             field.Script = alter + columnDefinitions[field.FieldDictKey];
@@ -447,13 +455,13 @@ namespace PelnoDex.Update.Database.Updaters
 
         private void DropInvalidIndexes(Func<string, bool> isOfKind)
         {
+            UpdateLogger.Log("REMOVENDO INDICES INVALIDOS");
             foreach (var index in ReadIndexes().Values.Where(x => DictionaryIndexMetaData.ContainsKey(x.TableName) && isOfKind(x.IndexName)))
             {
                 var mapped = DictionaryIndexMetaData[index.TableName];
                 if (!mapped.ContainsKey(index.IndexDictKey) || mapped[index.IndexDictKey].IndexChave != index.IndexChave ||
                     indexColumns[index.IndexDictKey] != index.Script)
                 {
-                    UpdateLogger.Log("REMOVENDO INDICE " + index.TableName + "." + index.IndexName);
                     Execute("ALTER TABLE " + Quote(index.TableName) + (index.IsPrimaryKey ? " DROP PRIMARY KEY" : " DROP INDEX " + Quote(index.IndexName)));
                 }
             }
@@ -465,6 +473,7 @@ namespace PelnoDex.Update.Database.Updaters
         /// </summary>
         public void DropChecks()
         {
+            UpdateLogger.Log("REMOVENDO CHECKS INVALIDOS");
             var checks = Query("SELECT TABLE_NAME, CONSTRAINT_NAME FROM information_schema.CHECK_CONSTRAINTS WHERE CONSTRAINT_SCHEMA = DATABASE()");
             foreach (DataRow row in checks.Rows)
             {
@@ -472,7 +481,7 @@ namespace PelnoDex.Update.Database.Updaters
                 var name = (string)row["CONSTRAINT_NAME"];
                 if (DictionaryIndexMetaData.ContainsKey(table) && !DictionaryIndexMetaData[table].ContainsKey((table + "|" + name).ToUpper()))
                 {
-                    ExecuteLogged("ALTER TABLE " + Quote(table) + " DROP CONSTRAINT " + Quote(name), "REMOVENDO CHECK " + table + "." + name);
+                    ExecuteLogged("ALTER TABLE " + Quote(table) + " DROP CONSTRAINT " + Quote(name));
                 }
             }
         }
@@ -484,10 +493,10 @@ namespace PelnoDex.Update.Database.Updaters
 
         public void DropForeignKeys()
         {
+            UpdateLogger.Log("REMOVENDO CHAVES ESTRANGEIRAS");
             foreach (var foreignKey in ReadForeignKeys())
             {
-                ExecuteLogged("ALTER TABLE " + Quote(foreignKey.Key) + " DROP FOREIGN KEY " + Quote(foreignKey.Value),
-                    "REMOVENDO CHAVE ESTRANGEIRA " + foreignKey.Value);
+                ExecuteLogged("ALTER TABLE " + Quote(foreignKey.Key) + " DROP FOREIGN KEY " + Quote(foreignKey.Value));
             }
         }
 
@@ -497,6 +506,7 @@ namespace PelnoDex.Update.Database.Updaters
         /// </summary>
         public void CreateForeignKeys()
         {
+            UpdateLogger.Log("CRIANDO CHAVES ESTRANGEIRAS");
             var existing = new HashSet<string>(ReadForeignKeys().Select(x => x.Value), StringComparer.OrdinalIgnoreCase);
             foreach (var mapping in Tables)
             {
@@ -516,7 +526,7 @@ namespace PelnoDex.Update.Database.Updaters
 
                     ExecuteLogged("ALTER TABLE " + Quote(mapping.Table.Name) + " ADD CONSTRAINT " + Quote(name) +
                         " FOREIGN KEY (" + belongsTo.GetColumnNameListScript().TrimEnd(',') + ") REFERENCES " + Quote(foreign.Table.Name) +
-                        " (" + GetKeyColumns(foreign.Type) + ")", "CRIANDO CHAVE ESTRANGEIRA " + name);
+                        " (" + GetKeyColumns(foreign.Type) + ")");
                 }
             }
         }
@@ -542,9 +552,10 @@ namespace PelnoDex.Update.Database.Updaters
 
         public void DropViews()
         {
+            UpdateLogger.Log("REMOVENDO VIEWS");
             foreach (var view in Views)
             {
-                ExecuteLogged("DROP VIEW IF EXISTS " + Quote(view.Table.Name), "REMOVENDO VIEW " + view.Table.Name);
+                ExecuteLogged("DROP VIEW IF EXISTS " + Quote(view.Table.Name));
             }
         }
 
@@ -554,6 +565,7 @@ namespace PelnoDex.Update.Database.Updaters
         /// </summary>
         public void CreateViews()
         {
+            UpdateLogger.Log("CRIANDO VIEWS");
             var pending = Views.Select(x => new SqlSimpleScript { Script = GetViewScript(x), Message = x.Table.Name }).ToList();
             while (pending.Count > 0)
             {
@@ -563,7 +575,6 @@ namespace PelnoDex.Update.Database.Updaters
                     try
                     {
                         Execute(view.Script);
-                        UpdateLogger.Log("CRIANDO VIEW " + view.Message);
                     }
                     catch (Exception ex)
                     {
@@ -846,9 +857,6 @@ namespace PelnoDex.Update.Database.Updaters
             using (var em = EntityManagerHelper.CreateEntityManager(configuration))
             {
                 em.OpenConnection();
-                // When strict, InnoDB refuses a table whose widest possible row passes its page
-                // limit, as some of the ERP's wide tables do; otherwise it checks the rows written.
-                em.ExecuteStatement("SET SESSION innodb_strict_mode = OFF");
                 em.ExecuteStatement(sql);
                 em.CloseConnection();
             }
@@ -857,12 +865,11 @@ namespace PelnoDex.Update.Database.Updaters
         /// <summary>
         /// Runs one script; a failure goes to UpdateLogger and the update goes on.
         /// </summary>
-        private void ExecuteLogged(string sql, string message)
+        private void ExecuteLogged(string sql)
         {
             try
             {
                 Execute(sql);
-                UpdateLogger.Log(message);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,6 @@
+using System.Data.Common;
 using System.Reflection;
+using MySql.Data.MySqlClient;
 using Veltatec.Data.Framework.Enum;
 
 namespace PelnoDex.Update.Database.Forms.Config
@@ -26,5 +28,12 @@ namespace PelnoDex.Update.Database.Forms.Config
         public static string ServerUser { get; set; }
 
         public static string ServerPassword { get; set; }
+
+        /// <summary>
+        /// The client of the database server: MySQL's for MySql, else SQL Server's.
+        /// </summary>
+        public static DbProviderFactory DbProviderFactory => DataBaseDialect == DatabaseTypeEnum.MySql
+            ? (DbProviderFactory)MySqlClientFactory.Instance
+            : System.Data.SqlClient.SqlClientFactory.Instance;
     }
 }

@@ -182,7 +182,8 @@ namespace PelnoDex.Update.Database.Forms.Updates
                 DataPropertyName = "IsAplicado",
                 ReadOnly = true,
                 SortMode = DataGridViewColumnSortMode.NotSortable,
-                FlatStyle = FlatStyle.Popup,
+                // Mono's check box cell refuses Popup.
+                FlatStyle = FlatStyle.Flat,
                 Width = 20,
             });
 
