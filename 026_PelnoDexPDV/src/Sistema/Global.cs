@@ -3,7 +3,6 @@ using System.Threading;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Panels.Menus;
 using PelnoDex.PDV.Config;
-using PelnoDex.PDV.Sistema.Watchdog;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using ACBrFramework.BAL;
 using ACBrFramework.LCB;

@@ -20,7 +20,7 @@ namespace PelnoDex.PDV.Forms.Venda
     using PelnoDex.PDV.Gui.Forms;
     using PelnoDex.PDV.Gui.Helpers;
     using PelnoDex.PDV.ModelUi.Exceptions;
-    using PelnoDex.PDV.Sistema.Global;
+    using PelnoDex.PDV.Sistema;
     using PelnoDex.PDV.Utils;
     using PelnoDex.PDV.Wrapper.Business;
     using PelnoDex.PDV.Wrapper.Extensions;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Sistema.Global;
+using PelnoDex.PDV.Sistema;
 using ControlUtils = Veltatec.Win.UI.Utils.ControlUtils;
 
 namespace PelnoDex.PDV.Gui.Forms

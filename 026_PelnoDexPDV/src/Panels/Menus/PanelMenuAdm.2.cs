@@ -38,6 +38,7 @@ namespace PelnoDex.PDV.Panels.Menus
     {
         #region ENVIAR NFC-e / NF-e - SEFAZ
 
+#if false // Another version's EmitirNFe (picks sales from a grid through FrmMain.SelectedARow, which exists nowhere); PanelMenuAdm.5.cs's is built.
         /// <summary>
         /// Esse método recria as NFC-e / NF-e das Vendas que não contém NFC-e que foram finalizadas Vendidas
         /// </summary>
@@ -178,6 +179,7 @@ namespace PelnoDex.PDV.Panels.Menus
                 SendData.PordeEnviar = true;
             }
         }
+#endif
 
         #endregion
 

@@ -787,24 +787,14 @@ public partial class PanelMenuAdm : PanelGenericoVenda
 
     private void EmitirNFeClick()
     {
-        if (!FrmVendaOpcoesEmissaoNFe.SelecionaOpcoesEmissaoNFe(out int opcaoEmissaData, out int opcaoEmisaoSelecao, out DateTime dataInicial, out DateTime dataFinal))
+        if (!FrmVendaOpcoesEmissaoNFe.SelecionaOpcoesEmissaoNFe(out NFeOpcaoEmissaoData? opcaoEmissaData, out NFeOpcaoEmissaoSelecao? opcaoEmisaoSelecao, out DateTime? dataInicial, out DateTime? dataFinal))
         {
             return;
         }
 
         RunTask(async () =>
         {
-            // Selection mode sends the chosen NFC-e ids. Otherwise the date range is used. The
-            // results are not checked here.
-            if (opcaoEmisaoSelecao == FrmVendaOpcoesEmissaoNFe.OPCAO_EMIT_SEL)
-            {
-                string strIDS = FrmVendaOpcoesEmissaoNFe.ListaNFCe();
-                bool IsOk = await SendData.GerarNotaFiscalConsumidorProcess(strIDS, true);
-            }
-            else
-            {
-                var retorno = await SendData.GerarNotaFiscalConsumidorProcess(dataInicial, dataFinal, true);
-            }
+            await EmitirNFe(opcaoEmissaData, opcaoEmisaoSelecao, dataInicial, dataFinal);
         }, 0.5);
     }
 

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Gui.Forms;
-using PelnoDex.PDV.Sistema.Global;
+using PelnoDex.PDV.Sistema;
 
 namespace PelnoDex.PDV.Forms.Consultas.Financeiro
 {

@@ -3,7 +3,7 @@ using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Gui.Forms;
-using PelnoDex.PDV.Sistema.Global;
+using PelnoDex.PDV.Sistema;
 
 namespace PelnoDex.PDV.Forms.Consultas.Financeiro
 {

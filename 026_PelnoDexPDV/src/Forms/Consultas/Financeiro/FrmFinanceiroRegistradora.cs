@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Gui.Forms;
-using PelnoDex.PDV.Sistema.Global;
+using PelnoDex.PDV.Sistema;
 
 namespace PelnoDex.PDV.Forms.Consultas.Financeiro
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Gui.Forms;
-using PelnoDex.PDV.Sistema.Global;
+using PelnoDex.PDV.Sistema;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Criteria;
 

@@ -1,0 +1,14 @@
+namespace PelnoDex.PDV.Enums
+{
+    /// <summary>
+    /// Data-sync menu actions.
+    /// </summary>
+    public enum MenuDataSyncItemEnum
+    {
+        Envio,
+        RecebimentoParcial,
+        RecebimentoTotal,
+        RecebimentoPorDemanda,
+        RecebimentoPorHorarioAgendado
+    }
+}
