@@ -6,6 +6,7 @@ using System;
 using System.Data.Common;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Veltatec.Domain.Contracts.Contracts;
 
 namespace Veltatec.Data
@@ -135,6 +136,7 @@ namespace Veltatec.Data
             }
         }
 
+        [OverloadResolutionPriority(1)]
         public static IEntityManager CreateEntityManager(IManagedEntity entity,
                                                          DbConnectionInfo connectionInfo = null)
         {
@@ -153,6 +155,7 @@ namespace Veltatec.Data
             return CreateEntityManager(entity.GetType(), connectionInfo);
         }
 
+        [OverloadResolutionPriority(1)]
         public static IEntityManager CreateEntityManager(Type type,
                                                          DbConnectionInfo connectionInfo = null)
         {
@@ -161,6 +164,11 @@ namespace Veltatec.Data
             // on the dictionary lookup.
             var configuration = ConfigurationEnvironment.ConfigurationsByAssembly[type.Assembly.GetName().Name];
             return EntityManagerFactory.CreateEntityManager(configuration, connectionInfo);
+        }
+
+        public static IEntityManager CreateEntityManager<T>()
+        {
+            return CreateEntityManager(typeof(T));
         }
 
         public static IEntityManager CreateEntityManager(Configuration configuration, DbConnectionInfo connectionInfo = null)

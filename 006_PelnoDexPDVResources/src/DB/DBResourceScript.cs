@@ -101,13 +101,13 @@ namespace PelnoDex.PDV.Resources.DB
         /// <returns></returns>
         public static IDBResourceScript CreateDBResourceScript(DBResourceScriptType dbResourceScriptType)
         {
-            if (dbResourceScriptType == DBResourceScriptType.FirebirdResourceScript)
+            if (dbResourceScriptType == DBResourceScriptType.FirebirdSql)
                 return new Firebird.FirebirdDBResourceScript();
 
-            if (dbResourceScriptType == DBResourceScriptType.PostgresResourceScript)
+            if (dbResourceScriptType == DBResourceScriptType.PostgreSql)
                 return new Postgres.PostgresDBResourceScript();
 
-            if (dbResourceScriptType == DBResourceScriptType.MySqlResourceScript)
+            if (dbResourceScriptType == DBResourceScriptType.MySql)
                 return new MySql.MySqlDBResourceScript();
 
             // Only the three listed dialects are handled. GetType().Name gives the enum's type

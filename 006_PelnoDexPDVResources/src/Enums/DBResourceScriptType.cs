@@ -5,8 +5,8 @@ namespace PelnoDex.PDV.Resources.Enums
     /// </summary>
     public enum DBResourceScriptType
     {
-        FirebirdResourceScript,
-        PostgresResourceScript,
-        MySqlResourceScript,
+        FirebirdSql,
+        PostgreSql,
+        MySql,
     }
 }

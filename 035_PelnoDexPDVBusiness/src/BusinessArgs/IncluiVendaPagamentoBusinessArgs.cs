@@ -3,7 +3,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.Messages.Geral;
 using System.Collections.Generic;
 
 namespace PelnoDex.PDV.Business.BusinessArgs

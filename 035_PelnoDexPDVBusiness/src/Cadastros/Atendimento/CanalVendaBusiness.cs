@@ -5,18 +5,13 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.NFe.Util.Util;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Domain.Entities.Fiscal;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
-using PelnoDex.PDV.Domain.Entities.Operacao.Pedido;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.Messages.Geral;
 using System.Linq.Expressions;
 
 namespace PelnoDex.PDV.Business.Cadastros.Atendimento

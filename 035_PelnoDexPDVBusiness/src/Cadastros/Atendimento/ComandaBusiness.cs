@@ -14,13 +14,8 @@ using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Enums;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Resources.Messages.Geral;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoal;
-using Veltatec.NFe.Util.Util;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.PDV.Domain.Entities.Routines;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using Veltatec.Domain.Contracts.Contracts;
 

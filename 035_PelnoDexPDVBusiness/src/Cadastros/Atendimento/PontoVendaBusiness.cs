@@ -9,8 +9,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Resources.Messages.Geral;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Fiscal;
 using Veltatec.Base.Utils;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Domain.Contracts.Contracts;
@@ -18,13 +16,8 @@ using System.Linq.Expressions;
 using PelnoDex.PDV.Business.BusinessArgs;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework;
-using Veltatec.NFe.Util.Util;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoal;
-using PelnoDex.PDV.Domain.Entities.Cadastro.NFe;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.Pedido;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro;
-using st = Veltatec.Data.Framework.SqlCommand.SqlString;
 
 #endregion
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PelnoDex.PDV.Business.Cadastros.Fiscais;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.PDV.Domain.Entities;

@@ -10,16 +10,13 @@ using Veltatec.Base.Utils;
 using PelnoDex.PDV.Business.BusinessArgs;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using Veltatec.Base.Exceptions;
 using System.Linq;
 using Veltatec.Data.Framework.Util;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
-using Veltatec.Business.Exception;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Business.Operacoes.Venda;
-using PelnoDex.PDV.Domain.Rest.Request;
 
 namespace PelnoDex.PDV.Business.Cadastros.Pessoa
 {

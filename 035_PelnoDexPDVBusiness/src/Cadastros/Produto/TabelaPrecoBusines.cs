@@ -25,7 +25,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                 var parametro = new SistemaEmpresaParametroVO();
                 // Only the first parameter row is read; the third argument caps the query at one
                 // row.
-                parametro = em.Query(parametro, ExpressionList.New<SistemaEmpresaParametroVO>(() => parametro.TabelaPrecoPadraoId), 1).ToArray().FirstOrDefault();
+                parametro = em.Query(parametro, ExpressionList.New<SistemaEmpresaParametroVO>(() => parametro.TabelaPrecoPadraoId), 1).ToArray<SistemaEmpresaParametroVO>().FirstOrDefault();
                 // With no parameter row, or a null TabelaPrecoPadraoId, table id 1 is used.
                 var tabelaPrecoId = parametro?.TabelaPrecoPadraoId ?? 1;
 
@@ -38,7 +38,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
 
                 // The returned table has only Descricao and ClienteId loaded; Id is not in the
                 // select list.
-                return tabelasPreco.ToArray().FirstOrDefault();
+                return tabelasPreco.ToArray<TabelaPrecoVO>().FirstOrDefault();
             }
         }
 
@@ -130,7 +130,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                        () => tabelaPrecoVO.ClienteId == cliente.Id))
                     .Max(1);
 
-                return taelasPreco.ToArray().FirstOrDefault();
+                return taelasPreco.ToArray<TabelaPrecoVO>().FirstOrDefault();
             }
         }
 
@@ -153,7 +153,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                     .Where(DetachedCriteria.New<TabelaPrecoVO>(
                         () => tabelaPrecoVO.PlanoId == formaPagamento.Id));
 
-                return tabelasPreco.ToArray();
+                return tabelasPreco.ToArray<TabelaPrecoVO>();
             }
         }
 
@@ -168,7 +168,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                              ExpressionList.New<TabelaPrecoVO>(() => tabelaPreco.Id, () => tabelaPreco.Descricao, () => tabelaPreco.PlanoId),
                              DetachedCriteria.New<TabelaPrecoVO>(
                                 () => tabelaPreco.PlanoId != null));
-            return q.ToArray();
+            return q.ToArray<TabelaPrecoVO>();
         }
     }
 }

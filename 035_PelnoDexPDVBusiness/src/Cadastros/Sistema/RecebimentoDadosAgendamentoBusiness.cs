@@ -1,6 +1,5 @@
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Sistema;
-using PelnoDex.PDV.Domain.Entities.Operacao.EntregaFutura;
 using PelnoDex.PDV.Domain.Enums;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;

@@ -1,4 +1,3 @@
-using Veltatec.Base.Identifiers;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
@@ -12,7 +11,6 @@ using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Abastecimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Abastecimento;
-using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Movimento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
@@ -257,7 +255,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                                                    OrderByDesc.New(() => abastecimentoAfericaoManual.Id),
                                                    0,
                                                    1)
-                                             .ToArray()
+                                             .ToArray<AbastecimentoVO>()
                                              .FirstOrDefault();
 
                     if (abastecimentoManual != null)
@@ -325,7 +323,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
 
                     // isOnlyModified restricts the UPDATE to the column named in Set. An Id that
                     // matches no row updates nothing and raises no error.
-                    UpdateCommand update = UpdateCommand.Update(em, abastecimento, isOnlyModified: true).Set(() => abastecimento.IsBloqueado).Where(DetachedCriteria.New(() => abastecimento.Id == abastecimentoId));
+                    UpdateCommand update = UpdateCommand.Update(em, abastecimento).Set(() => abastecimento.IsBloqueado).Where(DetachedCriteria.New(() => abastecimento.Id == abastecimentoId));
                     update.Execute();
 
                     em.CommitTransaction();
@@ -478,7 +476,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                                          OrderByDesc.New(() => abastecimento.Encerrante),
                                          0,
                                          1)
-                               .ToArray()
+                               .ToArray<AbastecimentoVO>()
                                .FirstOrDefault();
 
             return abastecimento?.Encerrante;
@@ -501,7 +499,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                                                               () => encerranteLeituraFinal.RegistradoraAbertura.Id == abertura.Id),
                                          0,
                                          1)
-                               .ToArray()
+                               .ToArray<AbastecimentoEncerranteLeituraFinalVO>()
                                .FirstOrDefault();
 
             return encerranteLeituraFinal?.Encerrante ?? Decimal.Zero;

@@ -12,7 +12,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

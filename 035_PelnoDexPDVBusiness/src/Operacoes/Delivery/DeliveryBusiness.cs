@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -50,7 +49,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Delivery
                 expressions,
                 DetachedCriteria.New(() => pedidoAceito.IdePedido == idePedido),
                 0,
-                2).ToArray();
+                2).ToArray<PedidoAceitoVO>();
             return result;
         }
 
@@ -107,7 +106,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Delivery
                                          () => pedidoAceito.DataHora == venda.DeliveryData,
                                          () => pedidoAceito.Provider == venda.DeliveryProvider),
                 0,
-                2).ToArray();
+                2).ToArray<PedidoAceitoVO>();
             // Unlike lookup by order code, a duplicate linked to a sale is not deleted here. It
             // throws with a user message, because the sale depends on the row.
             if (result.Length > 1)

@@ -29,7 +29,6 @@ namespace PelnoDex.PDV.Business.Operacoes.ECF
     using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
     using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
     using PelnoDex.PDV.Domain.Enums;
-    using PelnoDex.PDV.Resources.Lang;
 
     public static class ComprovanteNaoFiscalBusiness
     {

@@ -7,36 +7,21 @@ using System.Linq.Expressions;
 using PelnoDex.PDV.Domain.Contracts;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Entities;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
-using Veltatec.Data.Exceptions;
-using Veltatec.Domain.Contracts.Constants;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Domain.Contracts.Enum;
-using Veltatec.NFe.Util.UF;
-using PelnoDex.PDV.Domain.Entities.Seguranca;
-using PelnoDex.PDV.Domain.Entities.Administracao;
 using PelnoDex.PDV.Domain.Entities.Cadastro;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Sistema;
-using PelnoDex.PDV.Domain.Entities.Cadastro.TabelaPreco;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Tributacao;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Unidade;
 using PelnoDex.PDV.Domain.Entities.Operacao.Epharma;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.Simulador;
-using PelnoDex.PDV.Domain.Entities.Posicao;
 using PelnoDex.PDV.Resources;
-using PelnoDex.PDV.Domain.Entities.Resources;
-using Veltatec.Business;
 
 namespace PelnoDex.PDV.Business.Operacoes.Epharma
 {

@@ -1,10 +1,7 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.BusinessArgs;
-using Veltatec.Business.Operacoes.Financeiro.ContasReceber;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Sql.Dialect;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Business.BusinessArgs;
@@ -14,7 +11,6 @@ using PelnoDex.PDV.Business.Operacoes.ECF;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.PDV.Domain.Entities.Operacao.Administracao;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
@@ -68,13 +64,13 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
                 Disjunction disjunction = Restrictions.Disjunction();
 
                 Conjunction conjunctionA = Restrictions.Conjunction();
-                conjunctionA.Add<Boolean>(() => contasReceber.Valor > 0);
-                conjunctionA.Add<Boolean>(() => contasReceber.ValorPago <= 0);
+                conjunctionA.Add(() => contasReceber.Valor > 0);
+                conjunctionA.Add(() => contasReceber.ValorPago <= 0);
                 disjunction.Add(conjunctionA);
 
                 Conjunction conjunctionB = Restrictions.Conjunction();
-                conjunctionB.Add<Boolean>(() => contasReceber.ValorRefaturado > 0);
-                conjunctionB.Add<Boolean>(() => contasReceber.BaixaId != null);
+                conjunctionB.Add(() => contasReceber.ValorRefaturado > 0);
+                conjunctionB.Add(() => contasReceber.BaixaId != null);
                 disjunction.Add(conjunctionB);
 
                 criteria.Conjunction.Add(disjunction);
@@ -82,8 +78,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             else
             {
                 // Normal mode returns only positive-value entries that have no settlement link.
-                criteria.Add<Boolean>(() => contasReceber.Valor > 0);
-                criteria.Add<Boolean>(() => contasReceber.BaixaId == null);
+                criteria.Add(() => contasReceber.Valor > 0);
+                criteria.Add(() => contasReceber.BaixaId == null);
             }
 
             // Entries are ordered by due date, with ties broken by Id, so oldest installments come

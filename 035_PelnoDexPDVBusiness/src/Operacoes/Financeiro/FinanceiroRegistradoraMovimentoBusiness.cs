@@ -429,7 +429,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             var abertura = new FinanceiroRegistradoraAberturaVO();
 
             var aberturaArray = em.Query(abertura, expressionsUsed,
-                DetachedCriteria.New(() => abertura.Encerrada == true), OrderByDesc.New(() => abertura.Id), start: 0, limit: 1).ToArray<FinanceiroRegistradoraAberturaVO>();
+                DetachedCriteria.New(() => abertura.Encerrada == true), OrderByDesc.New(() => abertura.Id), skip: 0, max: 1).ToArray<FinanceiroRegistradoraAberturaVO>();
 
             return aberturaArray.FirstOrDefault();
         }
@@ -440,7 +440,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
                 var abertura = new FinanceiroRegistradoraAberturaVO();
                 abertura = em.Query(abertura, ExpressionList.New(() => abertura.Registradora.Id, () => abertura.Operador.Id, () => abertura.DataHoraAbertura,
                                                                  () => abertura.SaldoInicial, () => abertura.IpAbertura),
-                    DetachedCriteria.New(() => abertura.Registradora.Id == operador.Registradora.Id, () => abertura.Operador.Id == operador.Id, () => abertura.Encerrada == true), OrderByDesc.New(() => abertura.Id), start: 0, limit: 1).ToArray<FinanceiroRegistradoraAberturaVO>().FirstOrDefault();
+                    DetachedCriteria.New(() => abertura.Registradora.Id == operador.Registradora.Id, () => abertura.Operador.Id == operador.Id, () => abertura.Encerrada == true), OrderByDesc.New(() => abertura.Id), skip: 0, max: 1).ToArray<FinanceiroRegistradoraAberturaVO>().FirstOrDefault();
 
                 // With no earlier closed session a placeholder with only the operator and register
                 // is returned, so callers never get null.
@@ -466,7 +466,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             var abertura = new FinanceiroRegistradoraAberturaVO();
 
             var aberturaArray = em.Query(abertura, expressionsUsed,
-                DetachedCriteria.New(() => abertura.Encerrada == false), OrderByDesc.New(() => abertura.Id), start: 0, limit: 1).ToArray<FinanceiroRegistradoraAberturaVO>();
+                DetachedCriteria.New(() => abertura.Encerrada == false), OrderByDesc.New(() => abertura.Id), skip: 0, max: 1).ToArray<FinanceiroRegistradoraAberturaVO>();
 
             return aberturaArray.FirstOrDefault();
         }
@@ -640,7 +640,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
 
             using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
             {
-                using (var dataReader = DataUtils.ExecuteProcedureReader(em, "SpOpr_FinanceiroRegistradoraAberturaOuEncerramentoExportar"))
+                using (var dataReader = DataUtils.ExecuteProcedureReader(em, "SpOpr_FinanceiroRegistradoraAberturaOuEncerramentoExportar", null))
                 {
                     while (dataReader.Read())
                     {
@@ -673,7 +673,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             {
                 var aberturaVO = new FinanceiroRegistradoraAberturaVO();
                 var queryCmd = em.Query(aberturaVO, ExpressionList.New(() => aberturaVO.Id),
-                    DetachedCriteria.New(() => aberturaVO.Id == aberturaId, () => aberturaVO.Exportada == false), start:0, limit:1);
+                    DetachedCriteria.New(() => aberturaVO.Id == aberturaId, () => aberturaVO.Exportada == false), skip: 0, max: 1);
                 return DataUtils.Any(em, queryCmd);
             }
         }
@@ -684,7 +684,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             {
                 var aberturaVO = new FinanceiroRegistradoraAberturaVO();
                 var queryCmd = em.Query(aberturaVO, ExpressionList.New(() => aberturaVO.Id), DetachedCriteria.New(() => aberturaVO.Exportada == false), 
-                    OrderByDesc.New(() => aberturaVO.Id), start: 0, limit: 1);
+                    OrderByDesc.New(() => aberturaVO.Id), skip: 0, max: 1);
 
                 var aberturaArray = queryCmd.ToArray<FinanceiroRegistradoraAberturaVO>();
                 
@@ -701,7 +701,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
                     () => encerramentoVO.Abertura.Exportada == true, 
                     () => encerramentoVO.Exportado == false);
                 var queryCmd = em.Query(encerramentoVO, ExpressionList.New(() => encerramentoVO.Abertura.Id), 
-                    detachedCriteria, OrderByDesc.New(() => encerramentoVO.Abertura.Id), start: 0, limit: 1);
+                    detachedCriteria, OrderByDesc.New(() => encerramentoVO.Abertura.Id), skip: 0, max: 1);
 
                 var encerramentoArray = queryCmd.ToArray<FinanceiroRegistradoraEncerramentoVO>();
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Veltatec.Business.Framework;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.PDV.Domain.Constantes;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
@@ -13,7 +11,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.Strings;
 
 namespace PelnoDex.PDV.Business.Operacoes.Generic
 {

@@ -1,9 +1,7 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacoes.PreVenda;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.DbUtil;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
@@ -15,7 +13,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Domain.Toolkits.Fiscal;
 using System;
 using System.Collections.Generic;
 using System.Linq;

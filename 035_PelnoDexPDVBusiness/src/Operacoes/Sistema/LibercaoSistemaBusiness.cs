@@ -1,5 +1,4 @@
 using Veltatec.Data;
-using Veltatec.Data.Framework.Expressions.Fluent;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.PDV.Domain.Contracts;
@@ -65,7 +64,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Sistema
                                                 () => liberacao.Contrato)
                                         .OrderBy(OrderByDesc.New(() => liberacao.Id))
                                         .Max(1)
-                                        .ToArray()
+                                        .ToArray<SistemaLiberacaoVO>()
                                         .FirstOrDefault();
             }
 

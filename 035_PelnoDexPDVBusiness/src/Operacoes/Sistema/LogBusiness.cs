@@ -1,12 +1,10 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacoes.Empresa.Atribuicao;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.PDV.Domain.Entities.Administrativo.Empresa.Atribuicao;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
@@ -330,7 +328,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Sistema
                     DetachedCriteria.New(() => (int)log.TipoLog == (int)SistemaLogTipoEnum.EnvioDadosMotivoFalha),
                     0,
                     1)
-                .ToArray();
+                .ToArray<SistemaLogVO>();
 
                 return logs.FirstOrDefault();
             }

@@ -1,12 +1,10 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacoes.Empresa.Atribuicao;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Domain.Entities.Administrativo.Empresa.Atribuicao;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;

@@ -7,7 +7,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Resources.Exceptions;
 using PelnoDex.PDV.Resources.Utils;
 
 namespace PelnoDex.PDV.Business.Operacoes.Venda

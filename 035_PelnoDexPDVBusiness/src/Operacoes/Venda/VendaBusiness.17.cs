@@ -4,16 +4,11 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using Veltatec.NFe.SemPapel.Core.Domain.Enuns;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Domain.Entities.Operacao.Caixa;
-using PelnoDex.PDV.Domain.Entities.Operacao.Nfce;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Sistema;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.Operacoes.Venda;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -188,7 +183,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                 () => vendaPagamentoParcela.VendaPagamento.FormaPagamento.Id == vendaPagamento.FormaPagamento.Id
             );
 
-            var query = em.Query(vendaPagamentoParcela, properties, criteria, startAtRow: 0, maxRows: 1);
+            var query = em.Query(vendaPagamentoParcela, properties, criteria, skip: 0, max: 1);
 
             var result = DataUtils.Any(em, query);
 
@@ -245,8 +240,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                         () => vendaItem.Venda.Id == venda.Id,
                         () => vendaItem.Cancelado == false
                     ),
-                    startAtRow: 0,
-                    maxRows: 1
+                    skip: 0,
+                    max: 1
                 );
 
                 var result = DataUtils.Any(em, query);

@@ -4,27 +4,13 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using Icodes.Veltatec.NFe.Util;
 using PelnoDex.PDV.Business.Cadastros.Produto;
 using PelnoDex.PDV.Domain;
-using PelnoDex.PDV.Domain.Constants;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Fiscal;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Forma;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Operacao;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Pdv;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Domain.Entities.Fiscal;
-using PelnoDex.PDV.Domain.Entities.Operacao.EntregaDelivery;
-using PelnoDex.PDV.Domain.Entities.Operacao.Parcela;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.Pix;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Domain.ModelDto;
-using PelnoDex.PDV.Domain.ModelDto.Venda;
-using PelnoDex.PDV.Domain.Utils;
 using PelnoDex.PDV.Resources;
 using System;
 using System.Collections.Generic;
@@ -94,7 +80,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
 
                 // Cancelled items are filtered in the query, so this is the newest non-cancelled
                 // item, or null when there is none.
-                vendaItemResult = query.ToArray().FirstOrDefault();
+                vendaItemResult = query.ToArray<VendaItemVO>().FirstOrDefault();
             }
 
             return vendaItemResult;
@@ -171,9 +157,9 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                     DetachedCriteria.New(
                         () => vendaItemAbastecimento.VendaItem.Venda.Id == venda.Id,
                         () => vendaItemAbastecimento.VendaItem.Cancelado == false),
-                    skip: 0, take: 1);
+                    skip: 0, max: 1);
 
-                return query.ToArray().FirstOrDefault();
+                return query.ToArray<VendaItemAbastecimentoVO>().FirstOrDefault();
             }
         }
 

@@ -8,18 +8,13 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
-using PelnoDex.PDV.Domain.Entities.Operacao.CX;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
-using Veltatec.Data.Framework.Core;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Resources.Globalization;
 using Veltatec.Data;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.Payloads;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Faturamento;
 
 namespace PelnoDex.PDV.Business.Operacoes.Venda
 {

@@ -6,60 +6,14 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Business.BusinessResult;
 using PelnoDex.PDV.Business.Cadastros.Atendimento;
-using PelnoDex.PDV.Business.Cadastros.Caixa;
-using PelnoDex.PDV.Business.Cadastros.Comum;
-using PelnoDex.PDV.Business.Cadastros.Endereco;
-using PelnoDex.PDV.Business.Cadastros.Funcionario;
-using PelnoDex.PDV.Business.Cadastros.Loja;
 using PelnoDex.PDV.Business.Cadastros.Produto;
-using PelnoDex.PDV.Business.Comum;
-using PelnoDex.PDV.Business.Main;
 using PelnoDex.PDV.Business.Operacoes.Atendimento;
-using PelnoDex.PDV.Business.Operacoes.Caixa;
-using PelnoDex.PDV.Business.Operacoes.Configuracao;
-using PelnoDex.PDV.Business.Operacoes.Delivery.Sincronizador;
-using PelnoDex.PDV.Business.Operacoes.Estoque;
-using PelnoDex.PDV.Business.Operacoes.Impressao.ViewStrategy;
-using PelnoDex.PDV.Business.Operacoes.Tef;
-using PelnoDex.PDV.Business.Operacoes.Venda.FormaPagamento;
-using PelnoDex.PDV.Business.Operacoes.Venda.ViewStrategy;
-using PelnoDex.PDV.Business.Siteng.ReducaoZ;
-using PelnoDex.PDV.Business.Siteng.Venda;
-using PelnoDex.PDV.Domain.Constants;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Domain.DTO.Comum;
-using PelnoDex.PDV.Domain.DTO.EpharmaBeneficio;
-using PelnoDex.PDV.Domain.DTO.EpharmaPrescritorSubsidio;
-using PelnoDex.PDV.Domain.DTO.Impressao.Walkaround;
-using PelnoDex.PDV.Domain.DTO.Nfe;
-using PelnoDex.PDV.Domain.DTO.SalesStatistics;
-using PelnoDex.PDV.Domain.DTO.SearchResult;
-using PelnoDex.PDV.Domain.DTO.Siteng.Venda;
-using PelnoDex.PDV.Domain.DTO.Sng.Venda.CampanhaFidelidadeVenda;
-using PelnoDex.PDV.Domain.DTO.Venda;
-using PelnoDex.PDV.Domain.DTO.Venda.QrCodePix;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Comum;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Endereco;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Estabelecimento;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Funcionario;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Loja;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Domain.Entities.Comum;
-using PelnoDex.PDV.Domain.Entities.Operacao.Caixa;
-using PelnoDex.PDV.Domain.Entities.Operacao.Configuracao;
-using PelnoDex.PDV.Domain.Entities.Operacao.Delivery.Pedido;
-using PelnoDex.PDV.Domain.Entities.Operacao.Fiscal.MDFe.Emitente;
-using PelnoDex.PDV.Domain.Entities.Operacao.Loja;
-using PelnoDex.PDV.Domain.Entities.Operacao.Siteng.Venda;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.Campanha.Desconto;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.Modelo;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.QrCodePix;
-using PelnoDex.PDV.Domain.Entities.Sng.VendaFidelidade;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Resources.ResEntities;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -175,7 +129,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                             max: 1 //Verifica apeanas se existe algum
                 );
 
-            return cmd.Any(em);
+            return em.Any(cmd);
         }
         /// <summary>
         /// #4273 - Verifica se venda contém ficha no nome do produto
@@ -204,7 +158,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                     )
                 )
                 .Max(1);
-            return cmd.Any(em);
+            return em.Any(cmd);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Net;
 using Dapper;
 using Veltatec.Base.Utils;
-using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.LambdaSqlCommand;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
@@ -12,12 +11,10 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.VendaPagamento;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using static PelnoDex.PDV.Domain.Entities.Cadastro.Cliente.ClienteVO;
 
 namespace PelnoDex.PDV.Business.Operacoes.Venda
 {
@@ -333,7 +330,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             }
             var identificacaoConsumidorVO = new VendaIdentificaConsumidorVO();
             expressions = expressions ?? ExpressionList.New(() => identificacaoConsumidorVO);
-            VendaIdentificaConsumidorVO[] vendaIdentificaConsumidorVO = em.Query(identificacaoConsumidorVO, expressions, DetachedCriteria.New(() => identificacaoConsumidorVO.VendaId == venda.Id), 0, 1).ToArray();
+            VendaIdentificaConsumidorVO[] vendaIdentificaConsumidorVO = em.Query(identificacaoConsumidorVO, expressions, DetachedCriteria.New(() => identificacaoConsumidorVO.VendaId == venda.Id), 0, 1).ToArray<VendaIdentificaConsumidorVO>();
             return vendaIdentificaConsumidorVO.FirstOrDefault();
         }
 

@@ -108,7 +108,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         .OrderBy(OrderByDesc.New(() => venda.Id))
         .Max(1);
 
-      return dvQuery.ToArray().FirstOrDefault();
+      return dvQuery.ToArray<VendaVO>().FirstOrDefault();
     }
 
     public static VendaVO GetUltmaVendaAbertaPorNumeroSerie(string numSerie)

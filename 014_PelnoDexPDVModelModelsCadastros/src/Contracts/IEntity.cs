@@ -1,0 +1,9 @@
+namespace PelnoDex.PDV.Model.Contracts
+{
+    /// <summary>
+    /// Marks a model exchanged between the PDV and its server.
+    /// </summary>
+    public interface IEntity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PelnoDex.PDV.Domain.Enums
+{
+    /// <summary>
+    /// Kind of a Scanntech promotion.
+    /// </summary>
+    public enum PromocaoScanntechTipoEnum
+    {
+    }
+}
