@@ -42,7 +42,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega
         /// client.
         /// </summary>
         [BelongsTo(Name = "cCliente", ForeignKey = "cCliente", Description = "Código do Cliente", Lazy = false, IsNullable = true)]
-        public Cliente Cliente { get; set; }
+        public Cadastro.Cliente.ClienteVO Cliente { get; set; }
 
         [Index]
         [Column(Name = "Estado", Header = "Estado", Description = "Estado da Entrega")]
@@ -164,7 +164,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega
             var arquivoOperacao = new ArquivoOperacaoVO();
             var entregaVO = new EntregaVO();
 
-            var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max();
+            var query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
             // Both conditions must hold: the company and the operation id of the file must match
             // those of the outer delivery's operation. Matching on the id alone would cross
             // companies.
