@@ -6,7 +6,6 @@ using System;
 using System.Data.Common;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Veltatec.Domain.Contracts.Contracts;
 
 namespace Veltatec.Data
@@ -136,7 +135,6 @@ namespace Veltatec.Data
             }
         }
 
-        [OverloadResolutionPriority(1)]
         public static IEntityManager CreateEntityManager(IManagedEntity entity,
                                                          DbConnectionInfo connectionInfo = null)
         {
@@ -155,7 +153,6 @@ namespace Veltatec.Data
             return CreateEntityManager(entity.GetType(), connectionInfo);
         }
 
-        [OverloadResolutionPriority(1)]
         public static IEntityManager CreateEntityManager(Type type,
                                                          DbConnectionInfo connectionInfo = null)
         {
@@ -164,6 +161,11 @@ namespace Veltatec.Data
             // on the dictionary lookup.
             var configuration = ConfigurationEnvironment.ConfigurationsByAssembly[type.Assembly.GetName().Name];
             return EntityManagerFactory.CreateEntityManager(configuration, connectionInfo);
+        }
+
+        public static IEntityManager CreateEntityManager()
+        {
+            return NewEm();
         }
 
         public static IEntityManager CreateEntityManager<T>()

@@ -360,7 +360,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="leftProperty"></param>
         /// <param name="rightProperty"></param>
         /// <returns></returns>
-        public static bool GtProperty(object leftProperty, object rightProperty)
+        public static bool GtProperty(this object leftProperty, object rightProperty)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }

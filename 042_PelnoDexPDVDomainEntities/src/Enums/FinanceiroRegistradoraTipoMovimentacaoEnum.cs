@@ -1,9 +1,11 @@
 namespace PelnoDex.PDV.Domain.Enums
 {
     /// <summary>
-    /// Kind of a cash register movement row.
+    /// Direction of a cash register movement: money in or money out.
     /// </summary>
     public enum FinanceiroRegistradoraTipoMovimentacaoEnum
     {
+        Credito = 0,
+        Debito = 1,
     }
 }

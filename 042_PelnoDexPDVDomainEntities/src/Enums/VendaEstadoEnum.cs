@@ -1,38 +1,38 @@
 namespace PelnoDex.PDV.Domain.Enums
 {
     /// <summary>
-    /// State of a sale in the local database.
+    /// State of a sale in the local database: open, closed here (to be sent), sent and confirmed by the back office (FINALIZADA), cancelled, or abandoned.
     /// </summary>
     public enum VendaEstadoEnum
     {
         Aberta = 0,
         Fechada = 1,
         Cancelada = 2,
-        AguardandoAutorizacao = 3,
+        FINALIZADA = 3,
         AGUARDANDO_FINALIZACAO_COM_CONFIRMACAO = 4,
-        Recebida = 5,
-        Pendente = 6,
-        PendenteConclusao = 7,
-        Abandonada = 8,
+        AguardandoAutorizacao = 5,
+        Recebida = 6,
+        Pendente = 7,
+        PendenteConclusao = 8,
         NFCeAutorizada = 9,
         NFeAutorizada = 10,
         NFCeErroAuditoria = 11,
         NFeErroAuditoria = 12,
         ErroEnvioSistemaGestor = 13,
-        Enviada = 14,
-        EnviarNFe = 15,
-        ReEnviar = 16,
-        Orcamento = 17,
-        SemEstoque = 18,
-        AutorizadoSaidaMercadoria = 19,
-        TEF_APROVADO = 20,
-        PAGA = 21,
-        Concluida = 22,
+        EnviarNFe = 14,
+        ReEnviar = 15,
+        Orcamento = 16,
+        SemEstoque = 17,
+        AutorizadoSaidaMercadoria = 18,
+        TEF_APROVADO = 19,
+        PAGA = 20,
+        Concluida = 21,
         EmAndamento = Aberta,
         EmAberto = Aberta,
         CANCELADA = Cancelada,
         Cancelado = Cancelada,
-        FINALIZADA = Fechada,
-        Finalizada = Fechada,
+        Finalizada = FINALIZADA,
+        Enviada = FINALIZADA,
+        Abandonada = AGUARDANDO_FINALIZACAO_COM_CONFIRMACAO,
     }
 }

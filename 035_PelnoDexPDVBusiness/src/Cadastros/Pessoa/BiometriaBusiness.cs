@@ -45,7 +45,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Pessoa
                     () => biometriaVO.PessoaId);
 
                 var criterias = DetachedCriteria.New(
-                    () => biometriaVO.PessoaTipo == (int)pessoaTipo);
+                    () => biometriaVO.PessoaTipo == pessoaTipo);
 
                 var fingers = manager.GetAllArray<BiometriaVO>(biometriaVO, expression, criterias);
 

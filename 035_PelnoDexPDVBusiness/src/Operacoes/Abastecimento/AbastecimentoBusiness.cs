@@ -551,7 +551,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
         /// </summary>
         public static void DeleteAllAbastecimentoTemp()
         {
-            new AbastecimentoTempVO().DeleteAllSingleOperation();
+            EntityUtils.DeleteAllSingleOperation(new AbastecimentoTempVO());
         }
 
         /// <summary>

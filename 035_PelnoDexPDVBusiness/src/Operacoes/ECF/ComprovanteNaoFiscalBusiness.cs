@@ -419,7 +419,7 @@ namespace PelnoDex.PDV.Business.Operacoes.ECF
 
             // Delivery services record no register movement here. The entry and the service
             // payment are still recorded.
-            if (!atendimento.IsEntrega())
+            if (!AtendimentoGourmetBusiness.IsEntrega(atendimento))
             {
                 foreach (var args in pagamentoArgsList)
                 {

@@ -1,4 +1,6 @@
 using Veltatec.Base.Utils;
+using Veltatec.Business.BusinessArgs;
+using Veltatec.Business.Operacoes.Financeiro.ContasReceber;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -98,7 +100,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
                 () => contasReceberVO
                 );
 
-            IList<FinanceiroContasReceberBaixaVW> collection = contasReceberVO.GetAll<FinanceiroContasReceberBaixaVW>(
+            IList<FinanceiroContasReceberBaixaVW> collection = Veltatec.Data.Framework.Extension.EntityManagerExtensions.GetAll<FinanceiroContasReceberBaixaVW>(contasReceberVO,
                 expressionsUsed,
                 DetachedCriteria.New(() => contasReceberVO.Operacao.Id == operacaoId)
                 );

@@ -392,7 +392,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
 
             // Grouped by cost centre group, then by movement Id within each group.
             return em.GetAllList<FinanceiroRegistradoraMovimentacaoVW>(movimentacao, OrderBy.NewArray(() => movimentacao.CentroCustoGrupo, () => movimentacao.RegistradoraMovimentacaoId), expressionsUsed,
-                DetachedCriteria.New(() => movimentacao.RegistradoraAberturaId == registradoraAberturaId, () => movimentacao.Tipo == MovimentoFinanceiroType.Credito)
+                DetachedCriteria.New(() => movimentacao.RegistradoraAberturaId == registradoraAberturaId, () => movimentacao.Tipo == FinanceiroRegistradoraTipoMovimentacaoEnum.Credito)
                 );
         }
         /// <summary>

@@ -85,7 +85,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
           // For model 65 the series is reduced to digits and falls back to the configured series
           // when empty. AlterarModeloVenda must set the sale's series and number, or the checks
           // that follow throw.
-          if (venda.Modelo.IsModelo65())
+          if (NFeUtils.IsModelo65(venda.Modelo))
           {
             var serie = StringUtils.OnlyNumber(venda.Serie ?? string.Empty);
             var numeroNf = venda.NumeroNf;
@@ -293,8 +293,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         return true;
       // Without a protocol, only model 65 issued offline with a status accepted for offline counts
       // as valid.
-      if (pNfe.Modelo.IsModelo65()
-        && pNfe.TipoEmissao.IsTipoEmissaoOffLine()
+      if (NFeUtils.IsModelo65(pNfe.Modelo)
+        && NFeUtils.IsTipoEmissaoOffLine(pNfe.TipoEmissao)
         && IsStatusQuePermiteOffline(pNfe.Status))
         return true;
       return false;

@@ -40,7 +40,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
 
                 // Only the newest item is fetched, so if the newest one is cancelled the method
                 // returns null rather than falling back to an earlier valid item.
-                var vendaItemResult = query.ToArray().FirstOrDefault();
+                var vendaItemResult = query.ToArray<VendaItemVO>().FirstOrDefault();
                 if (vendaItemResult?.Produto == null || vendaItemResult.Cancelado)
                     return null;
 

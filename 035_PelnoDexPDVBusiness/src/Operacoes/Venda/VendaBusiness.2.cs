@@ -12,6 +12,7 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Domain.Contracts;
+using PelnoDex.PDV.Resources.Globalization;
 using Veltatec.Data;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;

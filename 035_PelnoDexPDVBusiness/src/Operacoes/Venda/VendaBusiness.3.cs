@@ -8,6 +8,7 @@ using PelnoDex.PDV.Business.BusinessResult;
 using PelnoDex.PDV.Business.Cadastros.Atendimento;
 using PelnoDex.PDV.Business.Cadastros.Produto;
 using PelnoDex.PDV.Business.Operacoes.Atendimento;
+using PelnoDex.PDV.Domain.Constants;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
@@ -126,7 +127,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                             DetachedCriteria.New(
                                 () => vendaItemIngresso.VendaId == venda.Id
                             ),
-                            max: 1 //Verifica apeanas se existe algum
+                            skip: 0, max: 1 //Verifica apeanas se existe algum
                 );
 
             return em.Any(cmd);

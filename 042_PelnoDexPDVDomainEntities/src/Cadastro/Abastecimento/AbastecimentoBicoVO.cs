@@ -9,7 +9,7 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Abastecimento
     {
         [CompositeKeyPart]
         [Column(Name = "cAbastecimentoBico", Header = "Código")]
-        public double? Id { get; set; }
+        public double Id { get; set; }
 
         [Column(Name = "Descricao", Header = "Descricao", Length = 40, IsNullable = true)]
         public string Descricao { get; set; }

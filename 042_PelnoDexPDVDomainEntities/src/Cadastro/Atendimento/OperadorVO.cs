@@ -9,7 +9,7 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento
     {
         [CompositeKeyPart]
         [Column(Name = "cOperador", Header = "Código")]
-        public double? Id { get; set; }
+        public double Id { get; set; }
 
         [Column(Name = "Nome", Header = "Nome", Length = 60, IsNullable = true)]
         public string Nome { get; set; }

@@ -8,7 +8,7 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento
     {
         [CompositeKeyPart]
         [Column(Name = "cVendedor", Header = "Código")]
-        public double? Id { get; set; }
+        public double Id { get; set; }
 
         [Column(Name = "Descricao", Header = "Descricao", Length = 60, IsNullable = true)]
         public string Descricao { get; set; }

@@ -7,12 +7,19 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 
 namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 {
+    /// <summary>
+    /// Table services merged into a sale, kept for the sale's report after the services are gone.
+    /// </summary>
     [Table(Name = "TbOpr_AtendimentoMesclado", Description = "Atendimentos Mesclados")]
     public class AtendimentoMescladoVO : PdvEntity
     {
         [CompositeKeyPart]
         [Column(Name = "cVenda", Header = "Código")]
         public double VendaId { get; set; }
+
+        [CompositeKeyPart]
+        [Column(Name = "cAtendimentoMesclado", Header = "Código")]
+        public double Id { get; set; }
 
         [CompositeKeyPart]
         [Column(Name = "cAtendimento", Header = "Código")]
@@ -23,6 +30,9 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 
         [BelongsTo(Name = "cComanda", ForeignKey = "cComanda", Header = "Comanda", IsNullable = true, Lazy = false)]
         public ComandaVO Comanda { get; set; }
+
+        [BelongsTo(Name = "cLocalizacaoComanda", ForeignKey = "cLocalizacaoComanda", Header = "Localizacao Comanda", IsNullable = true, Lazy = false)]
+        public LocalizacaoComandaVO LocalizacaoComanda { get; set; }
 
         [BelongsTo(Name = "cVendedor", ForeignKey = "cVendedor", Header = "Vendedor", IsNullable = true, Lazy = false)]
         public VendedorVO Vendedor { get; set; }

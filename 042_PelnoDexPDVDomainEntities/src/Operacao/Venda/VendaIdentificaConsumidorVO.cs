@@ -55,6 +55,9 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         [Column(Name = "ObservacaoNF", Header = "Observacao N F", Length = 600, IsNullable = true)]
         public string ObservacaoNF { get; set; }
 
+        [Column(Name = "IsCadastrarAtualizarCliente", Header = "Cadastrar/Atualizar Cliente")]
+        public bool IsCadastrarAtualizarCliente { get; set; }
+
         public override string DefaultText
             => NomeRazao ?? base.DefaultText;
     }

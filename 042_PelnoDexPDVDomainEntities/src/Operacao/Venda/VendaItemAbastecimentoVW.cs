@@ -2,6 +2,7 @@ using Veltatec.Data.Framework.Attributes;
 using System;
 using System.Data;
 using PelnoDex.PDV.Domain.Contracts;
+using PelnoDex.PDV.Domain.Enums;
 
 namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 {
@@ -22,8 +23,8 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         [Column(Name = "cAbastecimentoOrigem", Header = "Abastecimento Origem Id", IsNullable = true)]
         public double? AbastecimentoOrigemId { get; set; }
 
-        [Column(Name = "cAbastecimentoBico", Header = "Bico Id", IsNullable = true)]
-        public double? BicoId { get; set; }
+        [Column(Name = "cAbastecimentoBico", Header = "Bico Id")]
+        public double BicoId { get; set; }
 
         [Column(Name = "BicoAlternativo", Header = "Bico Alternativo", IsNullable = true)]
         public string BicoAlternativo { get; set; }
@@ -39,5 +40,11 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 
         [Column(Name = "PrecoTotal", Header = "Preco Total")]
         public decimal PrecoTotal { get; set; }
+
+        [Column(Name = "VendaEstado", Header = "Estado da Venda")]
+        public VendaEstadoEnum VendaEstado { get; set; }
+
+        [Column(Name = "Cancelado", Header = "Item Cancelado")]
+        public bool Cancelado { get; set; }
     }
 }

@@ -1,0 +1,17 @@
+namespace Veltatec.Business.Operacoes.Evento
+{
+	/// <summary>
+	/// Event tickets sold at a point of sale.
+	/// </summary>
+	public static class EventoBusiness
+	{
+		/// <summary>
+		/// The barcode of one ticket: point of sale, sale, item and ticket number, each zero-padded,
+		/// so every ticket of every sale gets its own code.
+		/// </summary>
+		public static string GerarCodigoBarrasIngresso(double pontoVendaId, double vendaId, int vendaItemId, int numero)
+		{
+			return string.Format("{0:0000}{1:0000000000}{2:000}{3:0000}", pontoVendaId, vendaId, vendaItemId, numero);
+		}
+	}
+}

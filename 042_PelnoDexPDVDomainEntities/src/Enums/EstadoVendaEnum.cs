@@ -1,0 +1,10 @@
+namespace PelnoDex.PDV.Domain.Enums
+{
+    /// <summary>
+    /// Sale states as the list of sent sales reads them; VendaEnviada is VendaEstadoEnum.FINALIZADA.
+    /// </summary>
+    public enum EstadoVendaEnum
+    {
+        VendaEnviada = VendaEstadoEnum.FINALIZADA,
+    }
+}
