@@ -746,7 +746,7 @@ namespace Veltatec.Data.Framework.Util {
             return parseStr;
         }
 
-        public static object GetPropertyValue(IManagedEntity entity, string accessPath) {
+        public static object GetPropertyValue(this IManagedEntity entity, string accessPath) {
             List<string> propertyPath = ParseAccessPath(accessPath);
             IManagedEntity fatherEntity = entity;
             IManagedEntity childEntity = entity;

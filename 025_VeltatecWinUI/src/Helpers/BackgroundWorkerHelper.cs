@@ -31,7 +31,7 @@ namespace Veltatec.Win.UI.Helpers
             process.RunTask(owner, msg, action, opacity);
         }
 
-        public static void RunTask(IWin32Window owner, string msg, Action action, double opacity, out Action<string> showMessage)
+        public static void RunTask(IWin32Window owner, string msg, Action action, double opacity, ref Action<string> showMessage)
         {
             using var process = new BackgroundWorkerProcess();
 
@@ -48,7 +48,7 @@ namespace Veltatec.Win.UI.Helpers
             process.RunTask(owner, msg, function, opacity);
         }
 
-        public static void RunTask(IWin32Window owner, string msg, Func<Task> function, double opacity, out Action<string> showMessage)
+        public static void RunTask(IWin32Window owner, string msg, Func<Task> function, double opacity, ref Action<string> showMessage)
         {
             using var process = new BackgroundWorkerProcess();
 
@@ -63,7 +63,7 @@ namespace Veltatec.Win.UI.Helpers
             return process.RunTask(owner, msg, function, opacity);
         }
 
-        public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, double opacity, out Action<string> showMessage)
+        public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, double opacity, ref Action<string> showMessage)
         {
             using var process = new BackgroundWorkerProcess();
 
@@ -78,7 +78,7 @@ namespace Veltatec.Win.UI.Helpers
             return process.RunTask(owner, msg, function, opacity);
         }
 
-        public static T RunTask<T>(IWin32Window owner, string msg, Func<Task<T>> function, double opacity, out Action<string> showMessage)
+        public static T RunTask<T>(IWin32Window owner, string msg, Func<Task<T>> function, double opacity, ref Action<string> showMessage)
         {
             using var process = new BackgroundWorkerProcess();
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Gui;
 using Veltatec.Win.UI.Gui.Controls;
-using Veltatec.Base.Consts;
 using Veltatec.Base.Enums;
 using Veltatec.Win.UI.Utils;
 using Veltatec.Win.UI.Gui.CustomMessageBox;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Util.Lib.Enuns;
+using Veltatec.Base.Enums;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Constants;
 using Veltatec.Win.UI.Gui.Controls;

@@ -1,0 +1,11 @@
+namespace Veltatec.Util.Lib.Windows.Controls
+{
+    public partial class PTextBox
+    {
+        private double GetNumericValue()
+            => ToDouble();
+
+        private decimal GetDecimalValue()
+            => ToDecimal();
+    }
+}
