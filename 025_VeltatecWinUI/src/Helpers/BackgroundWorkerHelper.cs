@@ -25,7 +25,7 @@ namespace Veltatec.Win.UI.Helpers
             return process.RunTaskWithoutLoader(owner, function);
         }
 
-        public static void RunTask(IWin32Window owner, string msg, Action action, double opacity)
+        public static void RunTask(IWin32Window owner, string msg, Action action, double opacity = 0.5)
         {
             using var process = new BackgroundWorkerProcess();
             process.RunTask(owner, msg, action, opacity);
@@ -57,7 +57,7 @@ namespace Veltatec.Win.UI.Helpers
             process.RunTask(owner, msg, function, opacity);
         }
 
-        public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, double opacity)
+        public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, double opacity = 0.5)
         {
             using var process = new BackgroundWorkerProcess();
             return process.RunTask(owner, msg, function, opacity);

@@ -22,6 +22,9 @@ namespace Veltatec.Win.UI.Utils
         public static void ShowError(IWin32Window owner, Exception ex)
             => PMessageBox.ShowError(owner, ex);
 
+        public static void ShowError(string msg)
+            => PMessageBox.ShowError(msg);
+
         public static void ShowWarning(IWin32Window owner, string msg)
             => PMessageBox.ShowWarning(owner, msg);
 
@@ -129,6 +132,34 @@ namespace Veltatec.Win.UI.Utils
             return false;
         }
 
+        /// <summary>
+        /// Checks the text boxes inside the container; the first with a validation error is
+        /// warned about and focused.
+        /// </summary>
+        public static bool ValidarCamposNoContainer(this Control container)
+        {
+            foreach (Control control in container.Controls)
+            {
+                if (control is PTextBox textBox && textBox.Enabled && textBox.Visible)
+                {
+                    textBox.ValidateTextValue();
+
+                    if (!string.IsNullOrEmpty(textBox.ValidationError))
+                    {
+                        ShowWarning(container.FindForm(), textBox.ValidationError);
+                        textBox.Focus();
+                        return false;
+                    }
+                }
+                else if (!ValidarCamposNoContainer(control))
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
         private static string GetLabelText(string text)
             => (text ?? string.Empty).Replace("&", string.Empty).Trim().TrimEnd(':');
 
@@ -183,16 +214,12 @@ namespace Veltatec.Win.UI.Utils
                 .Invoke(control, new object[] { e });
         }
 
-        public static void CloseFormWhenEscapeKeyPress(this Form form, KeyEventArgs e)
-            => CloseFormWhenEscapeKeyPress(form, e, DialogResult.Cancel);
-
-        public static void CloseFormWhenEscapeKeyPress(this Form form, KeyEventArgs e, DialogResult dialogResult)
+        public static void CloseFormWhenEscapeKeyPress(this Form form, KeyPressEventArgs e, DialogResult dialogResult = DialogResult.Cancel)
         {
-            if (e.KeyCode != Keys.Escape)
+            if (e.KeyChar != (char)Keys.Escape)
                 return;
 
             e.Handled = true;
-            e.SuppressKeyPress = true;
             form.DialogResult = dialogResult;
             form.Close();
         }
@@ -205,7 +232,7 @@ namespace Veltatec.Win.UI.Utils
         /// Turns AutoSize on for the control and every container above it, so the form grows with
         /// its content.
         /// </summary>
-        public static void SetAutoSizeModelWhithAllParents(this Control control, AutoSizeMode autoSizeMode)
+        public static void SetAutoSizeModelWhithAllParents(this Control control, AutoSizeMode autoSizeMode = AutoSizeMode.GrowAndShrink)
         {
             for (var c = control; c != null; c = c.Parent)
             {
@@ -218,6 +245,12 @@ namespace Veltatec.Win.UI.Utils
                     case Panel panel: panel.AutoSizeMode = autoSizeMode; break;
                 }
             }
+        }
+
+        public static void ControlsChangeEnabled(this Control container, bool enabled)
+        {
+            foreach (Control control in container.Controls)
+                control.Enabled = enabled;
         }
 
         public static void SetMinimumSizeFromCurrentSize(this Control control)

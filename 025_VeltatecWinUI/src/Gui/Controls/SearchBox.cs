@@ -46,6 +46,9 @@ namespace Veltatec.Win.UI.Gui.Controls
         [Browsable(false)]
         public bool IsLoaded => entity != null;
 
+        [Browsable(false)]
+        public IEntity Entity => entity;
+
         /// <summary>
         /// Raised when the user loads an entity, by its code or through the lookup.
         /// </summary>
@@ -57,6 +60,12 @@ namespace Veltatec.Win.UI.Gui.Controls
         public event EventHandler<CustomSearchEventArgs> CustomSearch;
 
         public event EventHandler CleanedEntity;
+
+        /// <summary>
+        /// Raised when the lookup closes, with the id chosen there; a handler that sets Handled
+        /// loads it itself.
+        /// </summary>
+        public event EventHandler<FormSearchCloseEventArgs> FormSearchClose;
 
         public SearchBox()
         {
@@ -72,6 +81,37 @@ namespace Veltatec.Win.UI.Gui.Controls
         /// </summary>
         public void AddPreFilter(Expression<Func<object>> expression, object value)
             => preFiltros.Add((expression, value));
+
+        /// <summary>
+        /// The pre-filters as criteria, for searches the form makes itself.
+        /// </summary>
+        public Conjunction GetFiltersConjunction()
+        {
+            var conjunction = Restrictions.Conjunction();
+
+            foreach (var (campo, valor) in preFiltros)
+                conjunction.Add(CriteriaHelper.Restricao(campo, OperatorEnum.EQUAL, valor));
+
+            return conjunction;
+        }
+
+        /// <summary>
+        /// Clears the search box that raised an event and gives it the focus.
+        /// </summary>
+        public static void TryClearEntityWhitFocus(object sender)
+        {
+            if (sender is SearchBox searchBox)
+            {
+                searchBox.ClearEntity();
+                searchBox.Focus();
+            }
+        }
+
+        /// <summary>
+        /// Shows the entity of the code without raising FillEntity.
+        /// </summary>
+        public void LoadEntity(string codigo)
+            => LoadEntity(string.IsNullOrEmpty(codigo) ? null : Buscar(codigo));
 
         /// <summary>
         /// Shows the entity without raising FillEntity; null clears the box.
@@ -159,8 +199,11 @@ namespace Veltatec.Win.UI.Gui.Controls
                 id = consulta.Consultar(FindForm());
             }
 
-            if (!string.IsNullOrEmpty(id))
-                Carregar(id);
+            var args = new FormSearchCloseEventArgs(id);
+            FormSearchClose?.Invoke(this, args);
+
+            if (!args.Handled && !string.IsNullOrEmpty(args.Result))
+                Carregar(args.Result);
         }
 
         /// <summary>
@@ -202,8 +245,7 @@ namespace Veltatec.Win.UI.Gui.Controls
                 return args.Entity;
             }
 
-            var restricoes = preFiltros.Select(p => CriteriaHelper.Restricao(p.Campo, OperatorEnum.EQUAL, p.Valor)).ToList();
-            return EntityUtils.GetEntityByKeys<IEntity>(EntityType, EntityUtils.SerializeFirstKeyValue(codigo), restricoes);
+            return EntityUtils.GetEntityByKeys<IEntity>(EntityType, EntityUtils.SerializeFirstKeyValue(codigo), GetFiltersConjunction().Criteria);
         }
     }
 }

@@ -18,6 +18,8 @@ namespace Veltatec.Win.UI.Gui.Controls
         /// <summary>
         /// Width a row can take without a horizontal scroll bar.
         /// </summary>
+        public int Count => Controls.OfType<UcListItem>().Count();
+
         public int ContentWidth => ClientSize.Width - Padding.Horizontal - SystemInformation.VerticalScrollBarWidth;
 
         public UcContentListPanel()

@@ -22,6 +22,8 @@ namespace Veltatec.Win.UI.Gui.Controls
 
         public event EventHandler<EventArgs> Select;
 
+        protected VeltatecColorTheme Tema => VeltatecColorThemeEnviroment.Tema;
+
         public bool IsSelected
         {
             get => isSelected;
@@ -86,7 +88,7 @@ namespace Veltatec.Win.UI.Gui.Controls
             if (!isSelected)
                 return;
 
-            using (var pen = new Pen(VeltatecColorThemeEnviroment.Tema.MainColor, 2))
+            using (var pen = new Pen(Tema.MainColor, 2))
                 e.Graphics.DrawRectangle(pen, 1, 1, ClientSize.Width - 2, ClientSize.Height - 2);
         }
 

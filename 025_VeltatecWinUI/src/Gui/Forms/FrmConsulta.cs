@@ -228,32 +228,42 @@ namespace Veltatec.Win.UI.Gui.Forms
 
         #region Colunas e filtros
 
-        protected void AddColumn(Expression<Func<object>> expression, DataGridViewAutoSizeColumnMode autoSizeMode)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode)
             => AddColumn(expression, null, autoSizeMode, null, DataGridViewContentAlignment.MiddleLeft);
 
-        protected void AddColumn(Expression<Func<object>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, DataGridViewContentAlignment alignment)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, DataGridViewContentAlignment alignment)
             => AddColumn(expression, null, autoSizeMode, null, alignment);
 
-        protected void AddColumn(Expression<Func<object>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, string format, DataGridViewContentAlignment alignment)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, string format, DataGridViewContentAlignment alignment)
             => AddColumn(expression, null, autoSizeMode, format, alignment);
 
-        protected void AddColumn(Expression<Func<object>> expression, string headerText, DataGridViewAutoSizeColumnMode autoSizeMode, DataGridViewContentAlignment alignment)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, string headerText, DataGridViewAutoSizeColumnMode autoSizeMode, DataGridViewContentAlignment alignment)
             => AddColumn(expression, headerText, autoSizeMode, null, alignment);
 
-        protected void AddColumn(Expression<Func<object>> expression, string headerText, DataGridViewAutoSizeColumnMode autoSizeMode, string format, DataGridViewContentAlignment alignment)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, string headerText, DataGridViewAutoSizeColumnMode autoSizeMode, string format, DataGridViewContentAlignment alignment)
         {
-            DataGrid.AddColumn(expression, headerText, autoSizeMode, format, alignment);
-            colunas.Add(expression);
+            var campo = ComoObjeto(expression);
+            DataGrid.AddColumn(campo, headerText, autoSizeMode, format, alignment);
+            colunas.Add(campo);
         }
 
-        protected void AddColumn(Expression<Func<object>> expression, int width, string headerText)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, int width, string headerText)
             => AddColumn(expression, width, headerText, null, DataGridViewContentAlignment.MiddleLeft);
 
-        protected void AddColumn(Expression<Func<object>> expression, int width, string headerText, string format, DataGridViewContentAlignment alignment)
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, int width, string headerText, DataGridViewContentAlignment alignment)
+            => AddColumn(expression, width, headerText, null, alignment);
+
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, int width, string headerText, string format, DataGridViewContentAlignment alignment)
         {
             AddColumn(expression, headerText, DataGridViewAutoSizeColumnMode.None, format, alignment);
-            DataGrid.Columns[DataGrid.GetColumnName(expression)].Width = width;
+            DataGrid.Columns[DataGrid.GetColumnName(ComoObjeto(expression))].Width = width;
         }
+
+        /// <summary>
+        /// The lambda as the object-typed field selector the criteria and the grid take.
+        /// </summary>
+        private static Expression<Func<object>> ComoObjeto<TProperty>(Expression<Func<TProperty>> expression)
+            => expression as Expression<Func<object>> ?? Expression.Lambda<Func<object>>(Expression.Convert(expression.Body, typeof(object)));
 
         /// <summary>
         /// Column whose field is also searched by the typed text.
@@ -283,10 +293,11 @@ namespace Veltatec.Win.UI.Gui.Forms
         /// <summary>
         /// Field searched by the typed text; an empty header keeps it out of the label.
         /// </summary>
-        protected void AddFilter(Expression<Func<object>> expression, string headerText = null, string name = null)
+        protected void AddFilter<TProperty>(Expression<Func<TProperty>> expression, string headerText = null, string columnName = null)
         {
-            filtros.Add(expression);
-            AddFilterHeader(headerText ?? DataGridExtension.GetHeader(expression, DataGrid.GetColumnName(expression)));
+            var campo = ComoObjeto(expression);
+            filtros.Add(campo);
+            AddFilterHeader(headerText ?? DataGridExtension.GetHeader(campo, DataGrid.GetColumnName(campo)));
         }
 
         protected void AddFilterHeader(string headerText)
@@ -327,11 +338,11 @@ namespace Veltatec.Win.UI.Gui.Forms
                 preFiltros.Remove(chave);
         }
 
-        protected void SetOrder(Expression<Func<object>> expression, OrderByEnum order = OrderByEnum.ASC)
-            => ordem = new OrderBy(expression) { Order = order };
+        protected void SetOrder<TProperty>(Expression<Func<TProperty>> expression, OrderByEnum order = OrderByEnum.ASC)
+            => ordem = new OrderBy(ComoObjeto(expression)) { Order = order };
 
-        protected void HabilitarDesabilitarColuna(Expression<Func<object>> expression, bool visible)
-            => DataGrid.Columns[DataGrid.GetColumnName(expression)].Visible = visible;
+        protected void HabilitarDesabilitarColuna<TProperty>(Expression<Func<TProperty>> expression, bool visible)
+            => DataGrid.Columns[DataGrid.GetColumnName(ComoObjeto(expression))].Visible = visible;
 
         #endregion
 

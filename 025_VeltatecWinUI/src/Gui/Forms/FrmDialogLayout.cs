@@ -5,7 +5,7 @@ using Veltatec.Win.UI.Gui.UserControls.Bars;
 namespace Veltatec.Win.UI.Gui.Forms
 {
     /// <summary>
-    /// Layout shared by the dialog bases: a borderless form framed in silver, with the title bar on
+    /// Layout shared by the dialog bases: a borderless form with room for its frame, the title bar on
     /// top, the button bar at the bottom and the content panel filling the rest.
     /// </summary>
     internal static class FrmDialogLayout
@@ -46,7 +46,6 @@ namespace Veltatec.Win.UI.Gui.Forms
             form.Controls.Add(pnlMain);
             form.FormBorderStyle = FormBorderStyle.None;
             form.Padding = new Padding(1);
-            form.BackColor = Color.Silver;
             form.ShowInTaskbar = false;
             form.ClientSize = new Size(491, 300);
 

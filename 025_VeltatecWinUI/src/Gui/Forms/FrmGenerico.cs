@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Veltatec.Win.UI.Constants;
 using Veltatec.Win.UI.Theme;
+using Veltatec.Win.UI.Utils;
 
 namespace Veltatec.Win.UI.Gui.Forms
 {
@@ -26,6 +27,11 @@ namespace Veltatec.Win.UI.Gui.Forms
         protected bool createDefaultActionsKeys;
 
         /// <summary>
+        /// Colour of the one-pixel frame drawn around the form.
+        /// </summary>
+        protected Color borderColor = Color.Silver;
+
+        /// <summary>
         /// Whether the form hides the panel behind it while open; derived forms act on it.
         /// </summary>
         [Browsable(false)]
@@ -40,17 +46,41 @@ namespace Veltatec.Win.UI.Gui.Forms
         [Browsable(false)]
         protected VeltatecColorTheme Tema => VeltatecColorThemeEnviroment.Tema;
 
+        /// <summary>
+        /// Called with the theme once it has been applied to the form on load.
+        /// </summary>
+        protected Action<VeltatecColorTheme> AposAplicarTema;
+
         public FrmGenerico()
         {
             Font = new Font(Consts.FONT_NAME, Consts.CONTENT_FONT_SIZE);
             KeyPreview = true;
             StartPosition = FormStartPosition.CenterParent;
+            KeyPress += (sender, e) => OnFormKeyPress(sender, e);
+        }
+
+        /// <summary>
+        /// Keys typed on the form; Escape closes it with Cancel.
+        /// </summary>
+        public virtual void OnFormKeyPress(object sender, KeyPressEventArgs e)
+            => this.CloseFormWhenEscapeKeyPress(e);
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            using (var pen = new Pen(borderColor))
+                e.Graphics.DrawRectangle(pen, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
 
         protected override void OnLoad(EventArgs e)
         {
             if (createDefaultActionsKeys)
                 CreateDefaultActionsKeys();
+
+            VeltatecColorThemeHelper.AplicarTema(this);
+            borderColor = Tema.ContentBorderColor;
+            AposAplicarTema?.Invoke(Tema);
 
             base.OnLoad(e);
         }
