@@ -29,7 +29,6 @@ namespace PelnoDex.PDV.Business.Operacoes.ECF
     using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
     using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
     using PelnoDex.PDV.Domain.Enums;
-    using PelnoDex.PDV.Resources.Lang;
 
     public static class ComprovanteNaoFiscalBusiness
     {
@@ -420,7 +419,7 @@ namespace PelnoDex.PDV.Business.Operacoes.ECF
 
             // Delivery services record no register movement here. The entry and the service
             // payment are still recorded.
-            if (!atendimento.IsEntrega())
+            if (!AtendimentoGourmetBusiness.IsEntrega(atendimento))
             {
                 foreach (var args in pagamentoArgsList)
                 {
