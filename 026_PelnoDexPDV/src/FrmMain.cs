@@ -1,4 +1,3 @@
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Args;
@@ -31,7 +30,6 @@ using PelnoDex.PDV.Forms.Sistema;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using PelnoDex.PDV.Panels.Delivery;
-using PelnoDex.PDV.Panels.Financeiro;
 using PelnoDex.PDV.Panels.Menus;
 using PelnoDex.PDV.Panels.Venda;
 using PelnoDex.PDV.Sistema;

@@ -1,4 +1,3 @@
-using Veltatec.Util.Lib.Windows.Utils;
 using System.IO;
 
 namespace PelnoDex.PDV.Config

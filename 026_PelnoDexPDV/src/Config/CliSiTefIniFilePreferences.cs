@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Util.Lib.Windows.Utils;
 using System.IO;
 
 namespace PelnoDex.PDV.Config

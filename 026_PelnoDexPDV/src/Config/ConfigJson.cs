@@ -1,4 +1,3 @@
-using Veltatec.Base.Entities;
 using Veltatec.Base.Utils;
 using Veltatec.Util.Lib.Windows.Extensions;
 using Microsoft.CSharp.RuntimeBinder;

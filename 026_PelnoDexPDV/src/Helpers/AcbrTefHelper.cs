@@ -14,7 +14,6 @@ using PelnoDex.PDV.Business.Operacoes.ECF;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.BusinessResult;
 using PelnoDex.PDV.Config;
-using PelnoDex.PDV.Domain.Constants.Core;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;

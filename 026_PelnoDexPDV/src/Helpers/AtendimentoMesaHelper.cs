@@ -1,7 +1,6 @@
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Enums;
 using Veltatec.Data.Utils;
 using Veltatec.Win.UI.Enums;
 using Veltatec.Win.UI.Extensions;
@@ -24,8 +23,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Gui.UserControls.GridRow;
-using PelnoDex.PDV.Helpers.TempTables;
-using PelnoDex.PDV.Helpers.TempTables.Queries;
 using PelnoDex.PDV.Model.Enums;
 using PelnoDex.PDV.Model.Models.Cadastros.Produto;
 using PelnoDex.PDV.Model.Models.Operacoes.Atendimento;

@@ -1,4 +1,3 @@
-using Veltatec.Business.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Win.UI.Extensions;

@@ -21,7 +21,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Sistema;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Helpers.Operacoes;
 using PelnoDex.PDV.Model.Models.Cadastros.Atendimento;
 using PelnoDex.PDV.Model.Models.Cadastros.Cliente;
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;

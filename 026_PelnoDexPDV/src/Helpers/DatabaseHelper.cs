@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.Framework.Config;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Database;

@@ -1,5 +1,4 @@
 using FastReport;
-using FastReport.Data;
 using FastReport.WinForms.Utils;
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;

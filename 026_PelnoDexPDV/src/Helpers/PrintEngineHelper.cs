@@ -6,7 +6,6 @@ using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Epharma.Helpers;
-using PelnoDex.PDV.Helpers.Venda;
 using PelnoDex.PDV.Resources.Utils;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Domain.Entities.Operacao.Generic;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Domain.Enums.Attributes;
 using System;
 using System.Linq.Expressions;
 using System.Net;

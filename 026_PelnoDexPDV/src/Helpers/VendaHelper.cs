@@ -244,7 +244,7 @@ namespace PelnoDex.PDV.Helpers
 
             // The TEF state is set back to free only after the Pix refund and delivery
             // cancellation have been attempted and the callback has run.
-            FrmMain.EstadoVenda = OpenAC.Net.TEF.EstadoVenda.embLivre;
+            FrmMain.EstadoVenda = OpenAC.Net.TEF.EstadoVenda.Livre;
 
             FrmMain.InvokeIfRequired(form => form.PanelPdv.OnDepoisCancelaVenda());
         }

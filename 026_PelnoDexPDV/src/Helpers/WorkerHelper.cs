@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Util.Lib.Windows.Utils;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Extensions;
 using System;

@@ -1,8 +1,5 @@
 using Veltatec.Base;
 using Veltatec.Base.Utils;
-using Veltatec.Util.Base.Utils;
-using Veltatec.Util.Lib.Windows.Controls.CircularProgress;
-using Veltatec.Util.Lib.Windows.Utils;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -6,13 +6,11 @@ using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Gui.CustomMessageBox;
 using Veltatec.Win.UI.Helpers;
 using Veltatec.Win.UI.Utils;
-using PelnoDex.PDV.Business.Repositorios.Cadastro.Sistema;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Sistema;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;
-using PelnoDex.PDV.Shared.Utils;
 
 namespace PelnoDex.PDV.Forms.Config
 {

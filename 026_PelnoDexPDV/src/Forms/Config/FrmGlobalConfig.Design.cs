@@ -1,4 +1,3 @@
-using PelnoDex.PDV.Gui.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -6,9 +6,6 @@ namespace PelnoDex.PDV.Forms.Config
 {
     using ACBrFramework.LCB;
     using CIDBio;
-    using Veltatec.Api.eCommerce.Models.eCommerce;
-    using Veltatec.Api.TEF.Domain;
-    using Veltatec.Api.TEF.Models.CliSiTef;
     using Veltatec.Base;
     using Veltatec.Business;
     using Veltatec.Domain.Contracts;
@@ -19,28 +16,16 @@ namespace PelnoDex.PDV.Forms.Config
     using Veltatec.Pix.Provider.AF;
     using Veltatec.Pix.Provider.Shared;
     using Veltatec.Util.Lib.Windows.Controls;
-    using Veltatec.VipCommerce.Domain;
-    using Veltatec.VipCommerce.Models.Dominio;
-    using Veltatec.VipCommerce.Models.JsonWs.Shared;
     using MySql.Data.MySqlClient;
     using Npgsql;
     using PelnoDex.PDV.Business;
-    using PelnoDex.PDV.Business.Bio;
-    using PelnoDex.PDV.Business.Bio.Biometria;
-    using PelnoDex.PDV.Business.Sinc;
-    using PelnoDex.PDV.Comum;
     using PelnoDex.PDV.Database;
     using PelnoDex.PDV.Gui.Forms;
-    using PelnoDex.PDV.Gui.MessageBoxes;
     using PelnoDex.PDV.Model;
     using PelnoDex.PDV.Properties;
-    using PelnoDex.PDV.Reg;
-    using PelnoDex.PDV.SAT.Impl.Util;
-    using PelnoDex.PDV.Util;
     using System.ComponentModel;
     using System.Globalization;
     using System.Windows.Forms;
-    using Veltatec.Gerenciamento.Client;
 
     public partial class FrmGlobalConfig : FrmDialogConfirm
     {

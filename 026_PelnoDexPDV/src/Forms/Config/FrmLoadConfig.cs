@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Extensions;
 using Veltatec.NFe.Model.Enums;
 using Veltatec.NFe.SchemaXML.Utils;
 using Veltatec.Win.UI.Extensions;

@@ -6,7 +6,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Epharma.Enums;
 using PelnoDex.PDV.Epharma.Helpers;
 using PelnoDex.PDV.Epharma.Model;
-using PelnoDex.PDV.Forms.Epharma.Medicamentos;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using static PelnoDex.PDV.Sistema.Global;
@@ -21,7 +20,6 @@ using Veltatec.Win.UI.Extensions;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Business.Operacoes.Epharma;
 using PelnoDex.PDV.Epharma.Utils;
-using Veltatec.Business.Attach;
 
 namespace PelnoDex.PDV.Forms.Epharma
 {

@@ -8,7 +8,6 @@ namespace PelnoDex.PDV.Forms.MenuAdm
   using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
   using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
   using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
-  using PelnoDex.PDV.Domain.Entities.Rpt.VO;
   using PelnoDex.PDV.Forms.Consultas.Financeiro;
   using PelnoDex.PDV.Forms.Consultas.Operador;
   using PelnoDex.PDV.Gui.Forms;

@@ -3,7 +3,6 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.Util.Lib.Windows.Dialogs;
 using Veltatec.Win.UI.Args;
 using Veltatec.Win.UI.Gui.Controls;
 using PelnoDex.PDV.Business;

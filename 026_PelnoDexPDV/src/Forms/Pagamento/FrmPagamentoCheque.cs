@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Win.UI.Forms;
 using Veltatec.Win.UI.Gui;
 using Veltatec.Win.UI.Utils;
 using Veltatec.Util.Lib.Windows.Controls;

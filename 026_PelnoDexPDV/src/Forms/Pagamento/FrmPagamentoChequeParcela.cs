@@ -2,7 +2,6 @@ using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda.Faturamento;
 using PelnoDex.PDV.Gui.Forms;
 using System.Collections.Generic;
 using System.Windows.Forms;

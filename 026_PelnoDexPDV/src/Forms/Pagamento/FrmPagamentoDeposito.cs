@@ -6,7 +6,6 @@ using PelnoDex.PDV.Enums;
 using System;
 using System.Windows.Forms;
 using PelnoDex.PDV.Properties;
-using Veltatec.Win.UI.Gui.Controls.Base;
 
 namespace PelnoDex.PDV.Forms.Pagamento
 {

@@ -1,5 +1,4 @@
 using Veltatec.Api.Pix.Client.Results;
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
 using Veltatec.Pix.Extensions;

@@ -1,7 +1,3 @@
-using Veltatec.NFe.Model.Enums.DANFe;
-using Veltatec.Util.Lib.Extensions;
-using Veltatec.Util.Lib.Extensions.System;
-using Veltatec.Util.Lib.Extensions.System.Object.Formatting;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Gui.Forms;

@@ -1,16 +1,13 @@
 using System;
 using System.Windows.Forms;
 
-using PelnoDex.PDV.Analises;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Forms.Consultas.Venda;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Sistema;
-using PelnoDex.PDV.Util.Exceptions;
 
 using Veltatec.Win.UI.Utils;
-using PelnoDex.PDV.BLL.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Utils;
 

@@ -1,11 +1,9 @@
 namespace PelnoDex.PDV.Forms.Venda
 {
     using Veltatec.Base.Enums;
-    using Veltatec.Base.LogTask;
     using Veltatec.Base.Utils;
     using Veltatec.Business;
     using Veltatec.Data.Framework.Criteria;
-    using Veltatec.Domain.Contracts.Entities;
     using Veltatec.Util.Lib.Windows.Controls;
     using Veltatec.Win.UI.Utils;
     using PelnoDex.PDV.Business;
@@ -18,12 +16,8 @@ namespace PelnoDex.PDV.Forms.Venda
     using PelnoDex.PDV.Forms.Seguranca;
     using PelnoDex.PDV.Gui;
     using PelnoDex.PDV.Gui.Forms;
-    using PelnoDex.PDV.Gui.Helpers;
-    using PelnoDex.PDV.ModelUi.Exceptions;
     using PelnoDex.PDV.Sistema;
     using PelnoDex.PDV.Utils;
-    using PelnoDex.PDV.Wrapper.Business;
-    using PelnoDex.PDV.Wrapper.Extensions;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

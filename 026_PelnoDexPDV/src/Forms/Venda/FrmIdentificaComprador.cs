@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 
-using PelnoDex.PDV.Analises;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Forms.Consultas.Cliente;
@@ -13,7 +12,6 @@ using PelnoDex.PDV.Sistema;
 using PelnoDex.PDV.Utils;
 
 using Veltatec.Base.Utils;
-using Veltatec.Win.UI.PopUp;
 using Veltatec.Win.UI.Utils;
 
 namespace PelnoDex.PDV.Forms.Venda

@@ -6,7 +6,6 @@ using Veltatec.Win.UI.Args;
 using Veltatec.Win.UI.BusinessArgs;
 using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Produto;
-using PelnoDex.PDV.Business.Validacao.Produto;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
 using PelnoDex.PDV.Domain.Enums;

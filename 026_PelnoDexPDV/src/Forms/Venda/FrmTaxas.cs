@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Veltatec.Win.UI.Forms;
 using Veltatec.Win.UI.Properties;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV;

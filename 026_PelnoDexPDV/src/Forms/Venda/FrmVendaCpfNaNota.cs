@@ -1,5 +1,4 @@
 using Veltatec.Base.Enums;
-using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Gui.Forms;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Veltatec.Base.Exceptions;
 using System.Threading.Tasks;
 using PelnoDex.PDV.Gui.Forms;
 using System.ComponentModel;

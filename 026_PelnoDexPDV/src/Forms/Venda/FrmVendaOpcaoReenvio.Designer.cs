@@ -1,5 +1,4 @@
 using Veltatec.Util.Lib.Windows.Controls;
-using Veltatec.Win.UI.Controls;
 using System.Windows.Forms;
 
 namespace PelnoDex.PDV.Forms.Venda

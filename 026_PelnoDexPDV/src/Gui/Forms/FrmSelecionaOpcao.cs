@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Util.Lib.Windows.Fonts;
 using Veltatec.Win.UI.Utils;
 using System;
 using System.Collections.Generic;

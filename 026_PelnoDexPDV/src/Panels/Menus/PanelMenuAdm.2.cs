@@ -1,5 +1,3 @@
-using Veltatec.Base.Enums.Financeiro;
-using Veltatec.Base.Enums.Retaguarda;
 using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Gui.CustomMessageBox;
 using log4net;
@@ -21,10 +19,7 @@ using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Forms.TEF;
 using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Integrations.NFe;
-using PelnoDex.PDV.Schemas.PafNFCe;
 using PelnoDex.PDV.Utils;
-using Elretec.Util.WIN.Business;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

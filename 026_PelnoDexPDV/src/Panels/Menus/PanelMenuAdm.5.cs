@@ -11,7 +11,6 @@ namespace PelnoDex.PDV.Panels.Menus
 
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
-    using Veltatec.Domain.Contracts.Helper;
     using Veltatec.NFe.Client;
     using Veltatec.NFe.Impressao;
     using Veltatec.NFe.Model.InfNFe.Identificacao;
@@ -21,38 +20,22 @@ namespace PelnoDex.PDV.Panels.Menus
 
     using PelnoDex.PDV.Business.Cadastros.Pessoa;
     using PelnoDex.PDV.Business.Cadastros.Sistema;
-    using PelnoDex.PDV.Business.NFe;
-    using PelnoDex.PDV.Business.Operacoes.Cheque;
     using PelnoDex.PDV.Business.Operacoes.Epharma;
     using PelnoDex.PDV.Business.Operacoes.Financeiro;
-    using PelnoDex.PDV.Business.Operacoes.NFe;
-    using PelnoDex.PDV.Business.Operacoes.Pix;
     using PelnoDex.PDV.Business.Operacoes.Venda;
-    using PelnoDex.PDV.Client.EmailClient;
-    using PelnoDex.PDV.Client.EpharmaClient.PDV;
-    using PelnoDex.PDV.Client.KoffieClient;
-    using PelnoDex.PDV.Clients.EpharmaContext;
     using PelnoDex.PDV.Config;
-    using PelnoDex.PDV.Console;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
-    using PelnoDex.PDV.Domain.Entities.Operacao.Epharma.Venda.Pagamento;
     using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
     using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
     using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-    using PelnoDex.PDV.Domain.Entities.Vendaweb;
     using PelnoDex.PDV.Domain.Enums;
     using PelnoDex.PDV.Enums;
     using PelnoDex.PDV.Forms.Consultas.Venda;
     using PelnoDex.PDV.Forms.Seguranca;
     using PelnoDex.PDV.Gui.Panels;
-    using PelnoDex.PDV.Gui.Panels.Documentos.DocumentoNfe;
-    using PelnoDex.PDV.Gui.Panels.Operacoes.Venda;
     using PelnoDex.PDV.Helpers;
-    using PelnoDex.PDV.Models.Epharma;
-    using PelnoDex.PDV.Models.Epharma.PDV;
     using PelnoDex.PDV.Properties;
-    using PelnoDex.PDV.Shared.Enums;
 
     using MessageBox = Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox;
 

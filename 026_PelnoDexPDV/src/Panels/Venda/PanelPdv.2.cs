@@ -2,16 +2,12 @@ namespace PelnoDex.PDV.Panels.Venda
 {
     #region Imports
 
-    using Veltatec.Api.eCommerce.Client.Entities.Operacao.Venda;
     using Veltatec.Base.Utils;
-    using Veltatec.Base.Utils.Permissions;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Domain.Contracts.Contracts;
     using Veltatec.Integrator.Lib;
     using Veltatec.NFe.Model.Enums;
-    using Veltatec.NFe.SchemaXML.Nfe;
     using Veltatec.Pix.Api.Dicts.Responses;
-    using Veltatec.Serialization.Xml.Serializers;
     using Veltatec.Win.UI.Gui;
     using FastReport;
     using OpenAC.Net.TEF.CSTef.Rede2;
@@ -19,38 +15,25 @@ namespace PelnoDex.PDV.Panels.Venda
     using PelnoDex.PDV.Business.Operacoes.Venda;
     using PelnoDex.PDV.Config;
     using PelnoDex.PDV.Delivery.Helpers;
-    using PelnoDex.PDV.Domain.Entities.Camera;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-    using PelnoDex.PDV.Domain.Entities.Cadastro.Vendedor;
-    using PelnoDex.PDV.Domain.Entities.Nfe;
     using PelnoDex.PDV.Domain.Entities.Operacao.Abastecimento;
     using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
     using PelnoDex.PDV.Domain.Entities.Operacao.ZeDelivery;
-    using PelnoDex.PDV.Domain.Entities.Seguranca.Usuario;
     using PelnoDex.PDV.Domain.Enums;
-    using PelnoDex.PDV.Domain.Enums.TEFResult;
     using PelnoDex.PDV.Enums;
-    using PelnoDex.PDV.Epharma.Business;
     using PelnoDex.PDV.Epharma.Helpers;
     using PelnoDex.PDV.Epharma.Model;
     using PelnoDex.PDV.Forms.Consultas.Cliente;
     using PelnoDex.PDV.Forms.Consultas.Produto;
     using PelnoDex.PDV.Forms.Consultas.Venda;
-    using PelnoDex.PDV.Forms.Cupom;
-    using PelnoDex.PDV.Forms.DocumentoReferenciado;
     using PelnoDex.PDV.Forms.Epharma;
     using PelnoDex.PDV.Forms.Seguranca;
     using PelnoDex.PDV.Forms.Venda;
     using PelnoDex.PDV.Gui.Panels;
     using PelnoDex.PDV.Helpers;
-    using PelnoDex.PDV.Helpers.Avulso;
-    using PelnoDex.PDV.Helpers.Nfe;
-    using PelnoDex.PDV.Helpers.Venda;
-    using PelnoDex.PDV.Managers.Impressao.Cupom;
     using PelnoDex.PDV.Model.Printer;
-    using PelnoDex.PDV.Panels.Report;
     using System;
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;

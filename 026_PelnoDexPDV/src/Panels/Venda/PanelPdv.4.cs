@@ -12,7 +12,6 @@ namespace PelnoDex.PDV.Panels.Venda
 	using BusinessArgs;
 	using Domain.Entities.Cadastro.Atendimento;
 	using Domain.Entities.Cadastro.Cliente;
-	using Domain.Entities.Cadastro.Configuracao;
 	using Domain.Entities.Cadastro.Produto;
 	using Domain.Entities.Operacao.Abastecimento;
 	using Domain.Entities.Operacao.Venda;

@@ -25,8 +25,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Utils;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Gui.Internationalization;
-using PelnoDex.PDV.Gui.Skin;
 using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Forms.Seguranca;
 using PdvControlExtension = PelnoDex.PDV.Extensions.PdvControlExtension;

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Produto;
 using PelnoDex.PDV.Business.Operacoes.Venda;
-using PelnoDex.PDV.Business.Operacoes.ZeDelivery;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;

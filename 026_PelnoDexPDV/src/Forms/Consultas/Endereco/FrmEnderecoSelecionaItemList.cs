@@ -4,7 +4,6 @@ using Veltatec.Util.Lib.Windows.Controls;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Model.Models.Cadastros.Cliente;
-using PelnoDex.PDV.Shared.ExceptionTypes;
 using PelnoDex.PDV.Helpers;
 
 namespace PelnoDex.PDV.Forms.Consultas.Endereco

@@ -6,7 +6,6 @@ using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Business.Cadastros.Produto;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Forms.Cadastros.Produto;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Utils;

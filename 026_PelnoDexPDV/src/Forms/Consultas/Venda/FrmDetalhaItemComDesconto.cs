@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Veltatec.Data.Framework.Tools;
-using Veltatec.Domain.Contracts.Domain;
 using Veltatec.Util.Lib;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Extensions;

@@ -1,12 +1,10 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Manager.Impl;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Gui.Forms;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Business.Operacoes.Generic;
-using PelnoDex.PDV.Business.Operacoes.TEF;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.ContasReceber;

@@ -1,8 +1,6 @@
 using Veltatec.Win.UI.Gui.Controls;
 using Newtonsoft.Json;
-using PelnoDex.PDV.Resources.Control;
 using System.Collections.Generic;
-using PelnoDex.PDV.Resources.IoC;
 using PelnoDex.PDV.Gui.UserControls.GridRow;
 
 namespace PelnoDex.PDV.Gui.Panels.GridPanel

@@ -1,6 +1,4 @@
 using Veltatec.Win.UI.Gui.Controls;
-using PelnoDex.PDV.Resources.IoC;
-using Elretec.Util.UI.Extensions;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PelnoDex.PDV.Gui.UserControls.GridRow;

@@ -15,8 +15,6 @@ using PelnoDex.PDV.Forms.Venda;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Extensions;
-using Veltatec.Base.Utils.Extensions.Strings;
 using System.Linq.Expressions;
 
 namespace PelnoDex.PDV.Gui.UserControls.GridRow

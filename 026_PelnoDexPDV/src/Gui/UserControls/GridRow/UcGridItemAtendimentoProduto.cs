@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PelnoDex.PDV.Helpers;
 using Veltatec.Win.UI.Gui.Forms;
-using PelnoDex.PDV.Messages;
 
 namespace PelnoDex.PDV.Gui.UserControls.GridRow
 {
