@@ -30,6 +30,7 @@ using PelnoDex.PDV.Forms.Sistema;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using PelnoDex.PDV.Panels.Delivery;
+using PelnoDex.PDV.Panels.Financeiro;
 using PelnoDex.PDV.Panels.Menus;
 using PelnoDex.PDV.Panels.Venda;
 using PelnoDex.PDV.Sistema;
