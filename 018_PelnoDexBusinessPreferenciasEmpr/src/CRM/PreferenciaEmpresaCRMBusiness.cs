@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Core.Cache;
 using PelnoDex.Core;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.CRM;

@@ -3,22 +3,14 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.Core.Exceptions;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using System.Linq.Expressions;
-using Veltatec.Base.Utils.Preferencias.Models;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Domain.Common.Models;
-using PelnoDex.Domain.Entities.Enums.PessoasOperadoras;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas.Views;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias;
-using PelnoDex.Core.Utils.Ejb;
 
 namespace PelnoDex.Business.Preferencias.Empresa.Cadastro
 {

@@ -5,12 +5,10 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Veltatec.Base.Utils.Preferencias.Models;
 using Veltatec.Data.Framework.Util;
 
 namespace PelnoDex.Business.Preferencias.Empresa.Cadastro

@@ -1,24 +1,14 @@
 namespace PelnoDex.Business.Preferencias.Empresa.Cadastro {
-  using Veltatec.Data.Framework.Filter;
   using Veltatec.Base.Utils;
-  using PelnoDex.Domain.Enums.Cadastro.Pessoa;
   using PelnoDex.Domain.Entities.Cadastro.Atendimento;
   using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-  using Veltatec.Data.Framework.Context;
   using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-  using Veltatec.Data.Entity;
   using Veltatec.Data.Framework.Manager;
   using Veltatec.Data;
   using PelnoDex.Domain.Contracts;
   using Veltatec.Data.Utils;
-  using Veltatec.Base.Enum;
-  using PelnoDex.Domain.Entities.Cadastro.Financeiro.Tabelas;
   using System.Linq.Expressions;
-  using Veltatec.Base.Utils.Annotations;
-  using PelnoDex.Domain.Enums.Cadastro.Fiscal;
   using PelnoDex.Domain.Enums.Atendimento;
-  using PelnoDex.Domain.Entities.Cadastro.Atendimento.Tabelas;
-  using Veltatec.Data.Entity.EntityVO;
   using PelnoDex.Domain.Entities.Cadastro.Produto;
 
   /// <summary>

@@ -1,6 +1,5 @@
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using Veltatec.Data.Framework.Query.Clauses;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Manager;

@@ -1,19 +1,13 @@
 using System.Globalization;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Exceptions;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Query;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Preferencias.Tabelas;
-using PelnoDex.Preferencias;
-using PelnoDex.Preferencias.Util;
 
 namespace PelnoDex.Business.Preferencias.Empresa.Financeiro
 {

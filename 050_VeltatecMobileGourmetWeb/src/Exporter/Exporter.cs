@@ -1,5 +1,3 @@
-using Veltatec.Mobile.Gourmet.Shared.Services.Cadastros.Comanda;
-using Veltatec.Mobile.Gourmet.Shared.Services.Cadastros.Produto;
 using Veltatec.Mobile.Gourmet.Shared.Utils;
 using Veltatec.Web.Services.Lib;
 using System;

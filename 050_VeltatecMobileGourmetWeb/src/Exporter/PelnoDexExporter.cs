@@ -29,6 +29,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using PelnoDex.Domain.Enums.Atendimento;
+using Veltatec.Data.Framework.SqlCommand;
 
 namespace Veltatec.Mobile.Gourmet.Web.Exporter
 {

@@ -4,7 +4,6 @@ using Veltatec.Web.Services.Lib;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using System;
 using System.Linq;
-using PelnoDex.Domain.Helpers;
 using PelnoDex.Domain.Enums.Atendimento.Comanda;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;

@@ -163,7 +163,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                     {
                         atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado;
                         _entityManager.Save(atendimentoItem, () => atendimentoItem.Estado);
-                        AtendimentoBusiness.GerarLogItem(_entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelado, false);
+                        AtendimentoBusiness.GerarLogItem(_entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, false);
                     }
 
                     // Only the cancellation fields are saved, so the order's other columns are
@@ -242,7 +242,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                         {
                             atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado;
                             _entityManager.Save(atendimentoItem, () => atendimentoItem.Estado);
-                            AtendimentoBusiness.GerarLogItem(_entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelado, false);
+                            AtendimentoBusiness.GerarLogItem(_entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, false);
                         }
 
                         var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, canCreate: false);

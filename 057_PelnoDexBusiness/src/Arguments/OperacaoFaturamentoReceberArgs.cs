@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PelnoDex.Domain.Entities.Atendimento.Venda.Operacoes;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;

@@ -1,5 +1,4 @@
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Business.Guards;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Enums.Financeiro;
 

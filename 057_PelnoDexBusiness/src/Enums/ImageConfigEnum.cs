@@ -1,5 +1,4 @@
 using PelnoDex.Business.Attributes;
-using PelnoDex.Business.Enums.Seguranca;
 
 namespace PelnoDex.Business.Enums
 {

@@ -1,4 +1,3 @@
-using Veltatec.Data.Framework.Attributes.Tables;
 
 namespace PelnoDex.Business.Enums
 {

@@ -5,7 +5,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Queries;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -649,7 +648,7 @@ namespace PelnoDex.Business.Utils
             {
                 // Errors outside the per-message handling go to the service error log. Here
                 // empresa is null if the failure happened before the entry was read.
-                VeltatecServiceBusiness.SaveErrorLog(empresa, ServicoCodigoEnum.ENVIAR_EMAIL_AUTOMATICAMENTE, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(empresa, ServicoCodigoEnum.EmailServicoAutomatico, ex.Message);
             }
             return false;
         }

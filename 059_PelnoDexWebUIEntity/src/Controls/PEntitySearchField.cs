@@ -48,7 +48,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
     [ToolboxData("<{0}:PEntitySearchField runat=\"server\" />")]
     public class PEntitySearchField : TriggerField, IEntityControl {
         public OperatorEnum Operator = OperatorEnum.Contains;
-        public MatchModeEnum MatchMode = MatchModeEnum.Exact;
+        public MatchModeEnum MatchMode = MatchModeEnum.EXACT;
         public List<Expression<Func<object>>> SearchExpressionList { get; set; } = new List<Expression<Func<object>>>();
         private bool validate = true;
         public String _defaultId = "";
@@ -879,9 +879,9 @@ namespace PelnoDex.Web.UI.Entity.Controls {
                 if (preFilter.Value is Dictionary<string, object> preFilterSerialized) {
                     var preFilterValue = preFilterSerialized["Value"];
                     var operatorEnum = (OperatorEnum)preFilterSerialized["Operator"];
-                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), operatorEnum, JunctionEnum.AND, preFilterValue, MatchModeEnum.Start);
+                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), operatorEnum, JunctionEnum.AND, preFilterValue, MatchModeEnum.START);
                 } else {
-                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), OperatorEnum.Equal, JunctionEnum.AND, preFilter.Value, MatchModeEnum.Start);
+                    filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), OperatorEnum.Equal, JunctionEnum.AND, preFilter.Value, MatchModeEnum.START);
                 }
 
                 conjunction.Add(filter.GetExpression());
@@ -898,7 +898,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
             var conjunction = Restrictions.Conjunction();
             foreach (var preFilter in preFilters) {
                 var preFilterValue = preFilter.Value;
-                var filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), preFilterValue.Operator, JunctionEnum.AND, preFilterValue.Value, MatchModeEnum.Start);
+                var filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(preFilter.Key), ManagedEntityUtils.GetColumnAttribute(preFilter.Key), preFilterValue.Operator, JunctionEnum.AND, preFilterValue.Value, MatchModeEnum.START);
                 conjunction.Add(filter.GetExpression());
             }
 
@@ -1177,7 +1177,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
             var declaringPath = "";
             var parsedAccessPath = ManagedEntityUtils.ParseDeclaringPath(accessPath);
 
-            var filter = new Filter(declaringPath, parsedAccessPath, columnAttribute, operatorEnum ?? FilterUtils.GetPropertyDefaultOperation(columnAttribute.Property), JunctionEnum.AND, MatchModeEnum.Exact);
+            var filter = new Filter(declaringPath, parsedAccessPath, columnAttribute, operatorEnum ?? FilterUtils.GetPropertyDefaultOperation(columnAttribute.Property), JunctionEnum.AND, MatchModeEnum.EXACT);
 
             if (isRaw) {
                 filter.Value = new object[] { value };

@@ -395,7 +395,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
             var dataColumn = ManagedEntityUtils.GetColumnAttribute(expression);
             var accessPath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);
 
-            var filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(accessPath), dataColumn, FilterUtils.GetPropertyDefaultOperation(dataColumn.Property, MatchModeEnum.Exact));
+            var filter = new Filter("", ManagedEntityUtils.ParseDeclaringPath(accessPath), dataColumn, FilterUtils.GetPropertyDefaultOperation(dataColumn.Property, MatchModeEnum.EXACT));
             // The value is converted to the property type and wrapped in a single-element array.
             filter.Value = new object[] { ConvertUtils.ConvertType(value, dataColumn.Property.PropertyType) };
             var attributePath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);

@@ -9,7 +9,6 @@ using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System.Linq.Expressions;
-using Veltatec.Base.Util;
 using Veltatec.Base.Utils;
 
 namespace PelnoDex.Web.UI.Entity.Controls

@@ -173,7 +173,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
             set { SetControleDeDado(value); }
         }
 
-        private TextAlignment controlAlignment = TextAlignment.DEFAULT;
+        private TextAlignment controlAlignment = TextAlignment.Default;
 
         public TextAlignment ControlAlignment
         {
@@ -479,51 +479,51 @@ namespace PelnoDex.Web.UI.Entity.Controls
             switch (this.tipoDeDado)
             {
                 case DataType.CPF:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.CNPJ:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.CPF_CNPJ:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.CEP:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.DATE:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.TIME:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.DECIMAL_MONEY:
                     // The numeric types align right only when no explicit alignment was chosen. An
                     // explicit RIGHT is turned into LEFT by this branch, so after it runs the
                     // stored value is never DEFAULT.
-                    this.controlAlignment = TextAlignment.DEFAULT.Equals(this.controlAlignment) ? TextAlignment.RIGHT : TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Default.Equals(this.controlAlignment) ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.DECIMAL:
-                    this.controlAlignment = TextAlignment.DEFAULT.Equals(this.controlAlignment) ? TextAlignment.RIGHT : TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Default.Equals(this.controlAlignment) ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.DECIMAL_FLEX:
-                    this.controlAlignment = TextAlignment.DEFAULT.Equals(this.controlAlignment) ? TextAlignment.RIGHT : TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Default.Equals(this.controlAlignment) ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.INTEGER:
-                    this.controlAlignment = TextAlignment.DEFAULT.Equals(this.controlAlignment) ? TextAlignment.RIGHT : TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Default.Equals(this.controlAlignment) ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.ONLY_NUMBERS:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.ALPHANUMERIC:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
                 default:
-                    this.controlAlignment = TextAlignment.LEFT;
+                    this.controlAlignment = TextAlignment.Left;
                     break;
             }
 
             // Attributes.Add replaces any earlier style, including one set through AddAtributos.
-            if (this.controlAlignment.Equals(TextAlignment.RIGHT))
+            if (this.controlAlignment.Equals(TextAlignment.Right))
                 this.Attributes.Add("style", "text-align:right");
             else
                 this.Attributes.Add("style", "text-align:left");

@@ -38,7 +38,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
         private bool ignoreBlurEvent = false;
         private DataType tipoDeDado = default(DataType);
         private DataControl controleDeDado = DataControl.None;
-        private TextAlignment controlAlignment = TextAlignment.Undefined;
+        private TextAlignment controlAlignment = TextAlignment.Default;
         private string _toolTipText = null;
 
         #endregion
@@ -402,13 +402,13 @@ namespace PelnoDex.Web.UI.Entity.Controls
                     controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.MONEY:
-                    controlAlignment = controlAlignment == TextAlignment.Undefined ? TextAlignment.Right : TextAlignment.Left;
+                    controlAlignment = controlAlignment == TextAlignment.Default ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.DOUBLE:
-                    controlAlignment = controlAlignment == TextAlignment.Undefined ? TextAlignment.Right : TextAlignment.Left;
+                    controlAlignment = controlAlignment == TextAlignment.Default ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.INTEGER:
-                    controlAlignment = controlAlignment == TextAlignment.Undefined ? TextAlignment.Right : TextAlignment.Left;
+                    controlAlignment = controlAlignment == TextAlignment.Default ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 case DataType.NUMBER:
                     controlAlignment = TextAlignment.Left;
@@ -417,7 +417,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
                     controlAlignment = TextAlignment.Left;
                     break;
                 case DataType.DECIMAL:
-                    controlAlignment = controlAlignment == TextAlignment.Undefined ? TextAlignment.Right : TextAlignment.Left;
+                    controlAlignment = controlAlignment == TextAlignment.Default ? TextAlignment.Right : TextAlignment.Left;
                     break;
                 default:
                     controlAlignment = TextAlignment.Left;

@@ -1031,7 +1031,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 else if (tot.Cartao > 0)
                     formaId = ObterStrFormaPagamento(FormaPagamento.CartaoCredito);
                 else if (tot.Dinheiro > 0)
-                    formaId = ObterStrFormaPagamento(FormaPagamento.DinheiroEspecie);
+                    formaId = ObterStrFormaPagamento(FormaPagamento.Dinheiro);
                 else if (tot.Prazo > 0)
                     formaId = ObterStrFormaPagamento(FormaPagamento.CreditoLoja);
                 else if (tot.Cheque > 0)
@@ -1060,7 +1060,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 credloja = "CreditoLoja";
             }
 
-            var formaPagamentoEnum = FormaPagamento.Outros;
+            var formaPagamentoEnum = FormaPagamento.Outro;
             string credLoja = null;
 
             if (EnumUtils.TryGetEnumByValue<FormaPagamento>(formaId, out var formaPagamentoEnumTmp))
@@ -1069,7 +1069,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
             }
             // The free-text payment description is sent only for the "other" type and only from
             // Premium up; otherwise xPag gets null.
-            if (formaPagamentoEnum == FormaPagamento.Outros && pacoteLiberacao >= PacoteLiberacao.Premium)
+            if (formaPagamentoEnum == FormaPagamento.Outro && pacoteLiberacao >= PacoteLiberacao.Premium)
             {
                 //Para formas de pagamento OUTROS, somente PREMIUM e superior podem gravar o campo da descrição
                 credLoja = credloja;

@@ -3,15 +3,12 @@ using System.Web;
 
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Queries;
 using Veltatec.Base.Utils;
 
 using PelnoDex.Domain.Entities.Cadastro.Calsalio;
-using Veltatec.Domain.Contracts.Session;
 
 using System.IO;
 using System.Linq.Expressions;
-using PelnoDex.Core.Application;
 
 namespace PelnoDex.Business.Cadastros.Calsalio
 {

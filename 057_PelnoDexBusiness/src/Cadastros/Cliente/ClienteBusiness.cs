@@ -17,8 +17,8 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.CRM;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Queries;
 using System;
+using Veltatec.Data.SqlBuilder;
 
 namespace PelnoDex.Business.Cadastros.Cliente
 {

@@ -1,5 +1,4 @@
 using Veltatec.Data.Utils;
-using Veltatec.Data.Framework.Queries;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Base.Utils;
@@ -9,7 +8,6 @@ using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Arguments.EFD;
-using PelnoDex.Core.Sessions;
 
 namespace PelnoDex.Business.Cadastros.EFD
 {

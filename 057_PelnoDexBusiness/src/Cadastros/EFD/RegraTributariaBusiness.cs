@@ -3,7 +3,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Business.Arguments.EFD;
-using PelnoDex.Core.Sessions;
 
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;

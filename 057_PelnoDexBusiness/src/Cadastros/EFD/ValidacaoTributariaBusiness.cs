@@ -1,6 +1,5 @@
 using System;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Queries;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
@@ -8,7 +7,6 @@ using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Arguments.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
-using PelnoDex.Core.Sessions;
 
 namespace PelnoDex.Business.Cadastros.EFD
 {

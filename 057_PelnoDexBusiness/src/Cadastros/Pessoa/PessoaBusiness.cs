@@ -3,19 +3,15 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Core;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Preferencia.Geral;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Veltatec.Data.Framework.Manager.Exception;
 
 namespace PelnoDex.Business.Cadastros.Pessoa {
     public static class PessoaBusiness {

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 
-using Veltatec.Data.Framework.Queries;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;

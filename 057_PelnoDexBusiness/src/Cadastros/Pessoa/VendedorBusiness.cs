@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Core.Sessions;
 
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Base.Enumerables;
 using Veltatec.Base.Utils;
 using System.Linq.Expressions;
 

@@ -5,7 +5,6 @@ using Veltatec.Base;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Helper;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;

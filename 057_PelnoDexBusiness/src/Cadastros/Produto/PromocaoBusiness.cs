@@ -7,10 +7,8 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Produto;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Movimento;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -19,13 +17,12 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Servico.Promocao;
 using PelnoDex.Domain.Enums.Promocao;
 using PelnoDex.Business.Cadastros.Sistema;
-using Veltatec.Data.SqlBuilder.Comparison;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data;
 using Veltatec.Data.SqlBuilder;
+using PelnoDex.Domain.Entities.Cadastro.Promocao;
 
 namespace PelnoDex.Business.Cadastros.Produto
 {
@@ -152,7 +149,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                 (
                     Restrictions.Disjunction()
                     .Add(() => promocaoItemVO.Estado == PromocaoItemEstadoEnum.Aguardando)
-                    .Add(() => promocaoItemVO.Estado == PromocaoItemEstadoEnum.Ativo)
+                    .Add(() => promocaoItemVO.Estado == PromocaoItemEstadoEnum.Aberto)
                 )
                 .Add(() => promocaoItemVO.Promocao.Id != promocao.Id)
                 .Add(() => promocaoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Id)
@@ -178,7 +175,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                     .Add(conjuncao)
                     .Add(
                     Restrictions.Conjunction()
-                    .Add(() => promocaoItemVO.Estado == PromocaoItemEstadoEnum.Ativo)
+                    .Add(() => promocaoItemVO.Estado == PromocaoItemEstadoEnum.Aberto)
                     .Add(() => promocaoItemVO.Promocao.Id != promocao.Id)
                     .Add(() => promocaoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Id)
                     .Add(() => promocaoItemVO.Promocao.TabelaPreco.Id == promocao.TabelaPreco.Id)
@@ -273,7 +270,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                     // closing restores exactly this value. Example: sale price 10.00, promotional
                     // 8.50, so the original stored is 10.00 and the table then sells at 8.50.
                     promocaoItem.ValorOriginal = formacaoPreco.PrecoVenda;
-                    promocaoItem.Estado = PromocaoItemEstadoEnum.Ativo;
+                    promocaoItem.Estado = PromocaoItemEstadoEnum.Aberto;
                     promocaoItem.DataAberto = DateTime.Now;
                     promocaoItem.UsuarioAberto = usuario;
 
@@ -371,7 +368,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                     () => promocaoItemVO.Promocao.Id == promocao.Id,
                     () => promocaoItemVO.Estado != PromocaoItemEstadoEnum.Cancelado,
                     () => promocaoItemVO.Estado != PromocaoItemEstadoEnum.Encerrado,
-                    () => promocaoItemVO.Estado != PromocaoItemEstadoEnum.Inativo));
+                    () => promocaoItemVO.Estado != PromocaoItemEstadoEnum.Encerrado));
 
             promocao.MakeLoaded();
 
@@ -384,14 +381,14 @@ namespace PelnoDex.Business.Cadastros.Produto
             // The promotion log is created before the items so each item log can point to it.
             switch (estado)
             {
-                case PromocaoEstadoEnum.Cancelado:
+                case PromocaoEstadoEnum.Cancelada:
                     promocao.DataCancelada = DateTime.Now;
                     promocao.UsuarioCancelada = usuario;
 
                     em.Save(promocao, () => promocao.Estado, () => promocao.DataCancelada, () => promocao.UsuarioCancelada);
                     promocaoLog = PromocaoLog(em, promocao, usuario, oldPromocaoEstado, promocao.Estado, string.Format(LOG_PROMOCAO_CANCELAR, promocao.Descricao, promocao.Id, GetUsuarioNome(usuario)));
                     break;
-                case PromocaoEstadoEnum.Encerrado:
+                case PromocaoEstadoEnum.Encerrada:
                     promocao.DataEncerrada = DateTime.Now;
                     promocao.UsuarioEncerrada = usuario;
 
@@ -405,13 +402,13 @@ namespace PelnoDex.Business.Cadastros.Produto
                 PromocaoItemEstadoEnum oldPromocaoItemEstado = promocaoItem.Estado;
                 // Only active items have a promotional price on the table to undo; waiting items
                 // just change state.
-                if (promocaoItem.Estado == PromocaoItemEstadoEnum.Ativo)
+                if (promocaoItem.Estado == PromocaoItemEstadoEnum.Aberto)
                 {
                     erros += DesativarItem(em, promocaoItem, usuario);
                 }
                 promocaoItem.MakeLoaded();
 
-                if (estado == PromocaoEstadoEnum.Cancelado)
+                if (estado == PromocaoEstadoEnum.Cancelada)
                 {
                     promocaoItem.Estado = PromocaoItemEstadoEnum.Cancelado;
                     promocaoItem.DataCancelado = DateTime.Now;
@@ -423,7 +420,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                             promocaoItem.Promocao.Descricao, promocaoItem.Promocao.Id, GetUsuarioNome(usuario)), promocaoLog);
 
                 }
-                else if (estado == PromocaoEstadoEnum.Encerrado)
+                else if (estado == PromocaoEstadoEnum.Encerrada)
                 {
                     promocaoItem.Estado = PromocaoItemEstadoEnum.Encerrado;
                     promocaoItem.DataEncerrado = DateTime.Now;
@@ -538,7 +535,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                 .Select(() => promocaoFormaPagamentoVO.Id)
                 .Where
                 (() => promocaoFormaPagamentoVO.FormaPagamento.Id == formaPagamento.Id, () => promocaoFormaPagamentoVO.Promocao.Id == promocao.Id,
-                    () => promocaoFormaPagamentoVO.Estado == PromocaoFormaPagamentoEstadoEnum.Ativo)
+                    () => promocaoFormaPagamentoVO.Estado == PromocaoFormaPagamentoEstadoEnum.Valido)
                 .Max(1).ToList<PromocaoFormaPagamentoVO>().FirstOrDefault();
 
             return result;
@@ -644,7 +641,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             }
 
             PromocaoEstadoEnum oldPromocaoEstado = promocao.Estado;
-            promocao.Estado = PromocaoEstadoEnum.Ativo;
+            promocao.Estado = PromocaoEstadoEnum.Valida;
             promocao.UsuarioInicio = usuarioLogado;
             promocao.DataInicio = DateTime.Now;
             // Starting now moves the scheduled start to the actual start time, so later overlap

@@ -3,11 +3,7 @@ using PelnoDex.Business;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Lib;
 using Veltatec.Data.SqlBuilder;
-using PelnoDex.Domain.Views.VendaPresencial;
-using PelnoDex.Domain.Entities.Venda;
-using PelnoDex.Domain.Entities.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 
 namespace PelnoDex.Business.Cadastros.Produto

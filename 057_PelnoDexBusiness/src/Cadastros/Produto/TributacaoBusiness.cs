@@ -5,11 +5,9 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Exceptions;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -18,9 +16,7 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
-using PelnoDex.Domain.Entities.Operacao.Nota;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Domain.Enums.Nota;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Enums.Pessoa;
 
@@ -1413,7 +1409,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                 // The recipient object is changed in place, so the caller keeps the ISENTO value.
                 // Because it is no longer NAO_CONTRIBUINTE, the non-contributor rule is never
                 // picked for it.
-                destinatarioPessoa.IndicadorIe = PessoaIndicadorIeEnum.ISENTO;
+                destinatarioPessoa.IndicadorIe = PessoaIndicadorIeEnum.Isento;
             }
 
             // #29094-edição: Ignora o calreLia, pois a importação não deve setar a regra do calreLia, caso a EF tenha o módulo e a embalagem tenha regra calreLia.
@@ -1499,7 +1495,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             {
                 // A missing recipient is handled as a non-contributor, so the non-contributor rule
                 // can apply.
-                indicadorIe = PessoaIndicadorIeEnum.NAO_CONTRIBUINTE;
+                indicadorIe = PessoaIndicadorIeEnum.NaoContribuinte;
             }
             else
             {
@@ -1544,7 +1540,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             }
 
             // #29721-edição: Verifica se a pessoa compradora é não contribuinte.
-            if (regraTributaria.RegraTributariaNaoContribuinte != null && indicadorIe == PessoaIndicadorIeEnum.NAO_CONTRIBUINTE)
+            if (regraTributaria.RegraTributariaNaoContribuinte != null && indicadorIe == PessoaIndicadorIeEnum.NaoContribuinte)
             {
                 // Only NAO_CONTRIBUINTE selects this rule. ISENTO and contributors keep the
                 // package rule.

@@ -8,7 +8,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.CalreLia;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Pessoa;
-using Elretec.NET.Domain.Enums.EFD;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,16 +21,13 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using Veltatec.CalreLia.Model.Models;
-using Veltatec.CalreLia.Client.Exceptions;
 using PelnoDex.Domain.Entities.CalreLia.Enums;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using Veltatec.CalreLia.Client.Services;
 using PelnoDex.Business.Cadastros.EFD;
-using PelnoDex.Business.Operacoes.NotaFiscal.Fornecedor;
 
 namespace PelnoDex.Business.Integracoes.CalreLia
 {
@@ -716,7 +712,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
         {
             switch (indicadorIe)
             {
-                case PessoaIndicadorIeEnum.ContribuinteIcms:
+                case PessoaIndicadorIeEnum.ICMSPagamentoAVista:
                     return 1;
                 default:
                     return 0;
@@ -1785,7 +1781,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
         #region CreateAndSaveSaneamentoFiscal Methods
         public CalreLiaSaneamentoFiscalVO CreateAndSaveSaneamentoFiscal()
         {
-            return CreateAndSaveSaneamentoFiscal(CalreLiaTipoOperacaoSaneamentoEnum.Normal,
+            return CreateAndSaveSaneamentoFiscal(CalreLiaTipoOperacaoSaneamentoEnum.Completo,
                                                  null,
                                                  null);
         }
@@ -1841,7 +1837,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
             if (notaFiscalFornecedor.Operacao == null)
                 throw new Exception("Operação da Nota Fiscal de Fornecedor não carregada.");
 
-            CalreLiaSaneamentoFiscalVO calreliaSaneamentoFiscal = CreateAndSaveSaneamentoFiscal(CalreLiaTipoOperacaoSaneamentoEnum.NotaFiscal,
+            CalreLiaSaneamentoFiscalVO calreliaSaneamentoFiscal = CreateAndSaveSaneamentoFiscal(CalreLiaTipoOperacaoSaneamentoEnum.NotaFiscalFornecedor,
                                                                                               notaFiscalFornecedor.Operacao,
                                                                                               notaFiscalFornecedor);
 

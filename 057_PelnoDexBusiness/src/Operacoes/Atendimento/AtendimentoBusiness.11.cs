@@ -1,7 +1,6 @@
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Extensions;
@@ -16,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Text;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -273,7 +271,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             AtendimentoBusiness.AtualizarESalvarTotaisAtendimento(em, atendimentoItem.Atendimento);                 
 
             //Insere Log
-            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Incluir);
+            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Inclusao);
             // The log entry is generated after the item is saved, so it refers to the stored item.
             em.Save(atendimentoItemLog);
             
@@ -315,7 +313,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         public static void EditarAtendimentoItemCondicional(IEntityManager em, AtendimentoItemVO atendimentoItem, decimal quantidade, UsuarioVO usuario, EmpresaVO empresa)
         {           
             //Insere Log
-            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Alterar);
+            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Edicao);
             em.Save(atendimentoItemLog);
 
             // Editing a quantity drops any item-level discount, surcharge and other expenses: all

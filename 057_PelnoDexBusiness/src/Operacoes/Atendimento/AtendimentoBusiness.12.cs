@@ -8,46 +8,20 @@ using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.Movimento.Financeiro;
-using PelnoDex.Business.Operacoes.VendaAplicativo;
-using PelnoDex.Business.Preferencias.Cadastro;
-using PelnoDex.Business.Preferencias.Compartilhado.Format;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Relatorios.FastReport;
-using PelnoDex.Business.Schedulers.Atendimento;
-using PelnoDex.Core.Exceptions;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Auxiliary.Cliente;
-using PelnoDex.Domain.Entities.Auxiliary.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Sistema;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro;
-using PelnoDex.Domain.Enums.Cadastro.Cliente;
-using PelnoDex.Domain.Enums.Cadastro.Clientes;
-using PelnoDex.Domain.Enums.Cadastro.Fiscal;
-using PelnoDex.Domain.Enums.Contas;
-using PelnoDex.Domain.Enums.Cupom;
 using PelnoDex.Domain.Enums.Estoque;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Domain.Parse.Cadastro;
-using PelnoDex.Domain.Parse.Cadastro.Cliente;
-using PelnoDex.Domain.Parse.Cadastro.Fiscal;
-using PelnoDex.Domain.Parse.Fiscal;
-using PelnoDex.Domain.Parse.VendaAplicativo.Req;
-using PelnoDex.Fiscal.Operacoes.Nfce;
-using PelnoDex.Fiscal.Operacoes.Sat;
-using PelnoDex.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -92,7 +66,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .WhereField(atendimentoVO.TableAttribute.Name, () => atendimentoVO.Id, Compare.EqualTo, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoVO.TableAttribute.Name, () => atendimento.Empresa.Id, Compare.EqualTo, DBConst.Int32(atendimento.Empresa.Id))
                 .AndWhere(atendimentoVO.TableAttribute.Name, () => atendimentoVO.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoEstadoEnum.Aberto))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoItemEstadoEnum.Aberto))
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoItemEstadoEnum.Valido))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.ProdutoEmbalagem, Compare.EqualTo, DBConst.Int32(produtoEmbalagem.Id))
                 .AndWhere(atendimentoMesaPedido.TableAttribute.Name, () => atendimentoMesaPedido.IsEnviado, Compare.EqualTo, DBConst.Boolean(true))
                 .AndWhere(atendimentoMesaPedido.TableAttribute.Name, () => atendimentoMesaPedido.IsCancelado, Compare.EqualTo, DBConst.Boolean(false));
@@ -162,7 +136,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .AndWhere(atendimento.TableAttribute.Name, () => atendimentoItem.Atendimento.Comanda, Compare.IsNot, DBConst.Null())
                 .AndWhere(atendimento.TableAttribute.Name, () => atendimentoItem.Atendimento.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoEstadoEnum.Aberto))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.AtendimentoMesaPedido, Compare.IsNot, DBConst.Null())
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoItemEstadoEnum.Aberto))
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.EqualTo, DBConst.Int32(AtendimentoItemEstadoEnum.Valido))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.ProdutoEmbalagem, Compare.EqualTo, DBConst.Int32(produtoEmbalagem.Id));
 
             string sql = sqlSelect.ToSQLString(em.DatabaseSqlBuilder(), false);

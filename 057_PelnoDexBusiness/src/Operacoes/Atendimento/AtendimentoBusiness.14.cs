@@ -7,20 +7,10 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Enumerados;
-using PelnoDex.Domain.Contracts.Enumerados.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Enum;
-using PelnoDex.Utils;
-using PelnoDex.Business.SessionBusiness;
-using PelnoDex.Domain.Entities.Operacao.Orcamento;
-using PelnoDex.Domain.Entities.Operacao.PreVenda;
-using PelnoDex.Utils.Cadastros.Fiscais;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {

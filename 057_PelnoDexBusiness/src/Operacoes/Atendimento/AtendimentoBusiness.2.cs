@@ -4,19 +4,12 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Data.SqlClient;
 using Veltatec.Data.Framework;
-using Veltatec.Data.Framework.Connection;
 using Veltatec.Data.Framework.Extensions;
 using Veltatec.Data.Framework.Criteria;
 using Dapper;
 
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Seguranca.Usuario;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Business.Operacoes.Pedido;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Domain.Interfaces;
-using PelnoDex.Domain.Tools;
-using PelnoDex.Domain.Entities.Operacao.Historico;
 
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 

@@ -1,38 +1,25 @@
-using Veltatec.Business.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Expression;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.NFe.Model.Tags.infNFSe;
 using Veltatec.Serialization;
-using PelnoDex.Business.Cadastros.DocumentoFiscalEletronico;
 using PelnoDex.Business.Cadastros.EFD;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.Tabelas;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Operacoes.OrdemServico;
-using PelnoDex.Business.Operacoes.Servico;
-using PelnoDex.Business.Preferencias.DocumentoFiscalEletronico.BusinessRules;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Domain.Collections;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
-using PelnoDex.Domain.Entities.Cadastro.Fatura;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.DocumentoFiscalEletronico;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 using PelnoDex.Domain.Entities.Operacao.Servico;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Tabelas;
 using PelnoDex.Domain.Enums.Sistema;
-using PelnoDex.Preferencias.Financeiro;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,10 +80,10 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             atendimento.Empresa = empresa;
             atendimento.Cliente = cliente;
             atendimento.Vendedor = vendedor;
-            atendimento.Estado = AtendimentoEstadoEnum.EmAtendimento;
+            atendimento.Estado = AtendimentoEstadoEnum.Aberto;
             // A new atendimento always starts in service with its service-order state open,
             // whatever tipo is passed.
-            atendimento.OrdemServicoEstado = OrdemServicoEstadoEnum.Aberta;
+            atendimento.OrdemServicoEstado = OrdemServicoEstadoEnum.Aberto;
             atendimento.Tipo = atendimentoTipo;
             atendimento.Operacao = operacao;
             // DataHora, Hora and DataHoraAbertura each read the clock separately, so they can
@@ -153,7 +140,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // The DAV reuses the atendimento's empresa and operação instead of generating a new
             // operação, so both records stay linked to the same operação.
             dav.Empresa = atendimento.Empresa;
-            dav.Estado = DAVEstadoEnum.Aberta;
+            dav.Estado = DAVEstadoEnum.Pendente;
             dav.Operacao = atendimento.Operacao;
 
             // The DAV is saved before the atendimento is marked as concluded; under the wrapper

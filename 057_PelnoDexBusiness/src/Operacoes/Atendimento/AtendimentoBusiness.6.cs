@@ -10,30 +10,10 @@ using System.Linq;
 
 using Veltatec.Data;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Financeiro.Formas;
-using PelnoDex.Domain.Entities.Financeiro.Recebimentos;
-using PelnoDex.Domain.Entities.Operacao.Agendamento;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Business.Operacoes.OrdemServico;
-using PelnoDex.Business.Financeiro.Recebimento;
-using PelnoDex.Interface;
-using PelnoDex.Business.Operacoes.Agendamento;
-using PelnoDex.Business.Operacoes.Fechamento;
-using PelnoDex.Business.Fiscal.Fechamento;
-using PelnoDex.Business.Financeiro.Formas;
-using PelnoDex.Business.Sistema.Empresas;
-using PelnoDex.Interface.Negocio.Financeiro;
-using PelnoDex.Repository.Sistema;
-using PelnoDex.Domain.Entities.Sistema.Empresas;
 using System.Transactions;
-using PelnoDex.Domain.Entities.Operacao.Info;
-using PelnoDex.Business.Operacoes.Info;
 using Newtonsoft.Json;
 using Ext.Net;
-using PelnoDex.Business.Sistema.FichaPadrao;
-using PelnoDex.Database;
-using PelnoDex.Business.Operacoes.Atendimento.Splits;
-using PelnoDex.Business.Service;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -69,7 +49,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             // The second argument passed as false is handed to ToSQLString unchanged. The scalar
             // comes back as decimal, and because of Coalesce it is never NULL.
@@ -104,7 +84,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
@@ -247,7 +227,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
@@ -277,7 +257,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
@@ -331,7 +311,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
@@ -360,7 +340,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);

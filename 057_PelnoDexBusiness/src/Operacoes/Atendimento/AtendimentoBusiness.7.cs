@@ -1,29 +1,19 @@
 using Veltatec.Data;
-using Veltatec.Data.Framework.Entity;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Business.Operacoes.Atendimento.Exceptions;
-using PelnoDex.Business.Operacoes.Exceptions;
-using PelnoDex.Business.Operacoes.Financeiro.Movimentos;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Administracao.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Operacao.VeiculoWebsite;
-using PelnoDex.Domain.Entities.Venda;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Operacao;
 
-using PelnoDex.Fiscal.Operacao;
 
 using System;
 using System.Linq;
@@ -77,7 +67,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             // The SQL text comes from the dialect of the given manager, so the same query runs on
             // whichever database that manager is bound to.
@@ -129,7 +119,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
@@ -208,7 +198,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
@@ -252,7 +242,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
@@ -492,7 +482,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
@@ -537,7 +527,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
@@ -613,7 +603,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 

@@ -9,9 +9,7 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Operacao.Pedido;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Operacao.OrdemServico;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -26,7 +24,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(atendimentoItem)
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             // The query is rendered to SQL text for the dialect of the given manager's database,
             // so the same builder works across the supported databases.
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
@@ -57,7 +55,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(atendimentoItem)
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             decimal result = DataUtils.ExecuteScalar<decimal>(em, str);
             return result;
@@ -80,7 +78,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(atendimentoItem)
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             decimal result = DataUtils.ExecuteScalar<decimal>(em, str);
             return result;
@@ -108,7 +106,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(servicoItem)
             .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+            .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             Int32 result = DataUtils.ExecuteScalar<Int32>(em, str);
             return result;
@@ -132,7 +130,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(atendimentoItem)
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             Int32 result = DataUtils.ExecuteScalar<Int32>(em, str);
             return result;
@@ -173,7 +171,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(servicoItem)
             .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             Decimal result = DataUtils.ExecuteScalar<Decimal>(em, str);
             return result;
@@ -196,7 +194,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .From(atendimentoItem)
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             Decimal result = DataUtils.ExecuteScalar<Decimal>(em, str);
             return result;
@@ -228,7 +226,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             .InnerJoin(produto.TableAttribute.Name).On(DBField.Field(() => produto.Id, produto.TableAttribute.Name), Compare.Equal, DBField.Field(() => produtoEmbalagem.Id, produtoEmbalagem.TableAttribute.Name))
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+            .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
             String str = select.ToSQLString(em.DatabaseSqlBuilder());
             Decimal result = DataUtils.ExecuteScalar<Decimal>(em, str);
             return result;

@@ -1,86 +1,25 @@
-using Veltatec.Business.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Reflection.Enums;
 using Veltatec.Data.Utils;
-using Veltatec.CalreLia.Client.CalreLiaGofer;
-using Veltatec.NFe.Business.NFSeb.NFSe;
-using Veltatec.NFe.Client.NFeGofer;
-using Veltatec.NFe.Client.NFeLfGofer;
-using Veltatec.NFe.Client.NFSebGofer;
-using Veltatec.NFe.Model.NFe;
-using Veltatec.NFe.Model.NFSeb;
-using Veltatec.NFe.Util.NFeLf;
 using Veltatec.Serialization;
-using NReco.PdfGenerator;
-using PelnoDex.Business.Cadastro.Atendimento;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Cadastro.Seguranca;
-using PelnoDex.Business.Cadastro.Tabelas;
-using PelnoDex.Business.ConstructionServices.ServerCommunication.ElretecIServerCommunicationService;
-using PelnoDex.Business.CrossCutting.Utils;
-using PelnoDex.Business.Fiscal.NFe;
-using PelnoDex.Business.Fiscal.NFSeb;
-using PelnoDex.Business.Fiscal.NotasFiscais;
-using PelnoDex.Business.Financeiro.Receber;
-using PelnoDex.Business.Gerenciamento.Parametrizacao.Fiscal.Aliquota;
-using PelnoDex.Business.CalreLia;
 using PelnoDex.Business.Integracoes;
-using PelnoDex.Business.Integracoes.PMenu;
-using PelnoDex.Business.Integracoes.Rappi;
-using PelnoDex.Business.Integracoes.RappiPay;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.Imagens;
-using PelnoDex.Business.Operacoes.OrdemServico;
-using PelnoDex.Business.Operacoes.Pagamentos;
-using PelnoDex.Business.Operacoes.Primitives;
 using PelnoDex.Business.Utils;
-using PelnoDex.Core.Helpers;
-using PelnoDex.Core.Mobile;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Entities.Cadastro.Atendimento.Views;
-using PelnoDex.Domain.Entities.Cadastro.Caixa;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal.Views;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Views;
-using PelnoDex.Domain.Entities.Cadastro.Professor;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.CrossCutting.Integracao.CalreLia.Procedimentos;
-using PelnoDex.Domain.Entities.Database;
-using PelnoDex.Domain.Entities.Estoque;
-using PelnoDex.Domain.Entities.Financeiro.PagarReceber;
-using PelnoDex.Domain.Entities.Financeiro.Pagar;
-using PelnoDex.Domain.Entities.Financeiro.Receber;
-using PelnoDex.Domain.Entities.Fiscal;
-using PelnoDex.Domain.Entities.Fiscal.Views;
-using PelnoDex.Domain.Entities.Gerenciamento.Parametrizacao.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Produto;
-using PelnoDex.Domain.Entities.Producao;
-using PelnoDex.Domain.Entities.Seguranca;
-using PelnoDex.Domain.Entities.Usuario;
-using PelnoDex.Domain.Entities.Venda;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Fiscal.NFSeb;
-using PelnoDex.Domain.Enums.Producao;
-using PelnoDex.Domain.Enums.Seguranca;
 using PelnoDex.Fiscal;
-using PelnoDex.Fiscal.Enums.NFe.Output;
-using PelnoDex.Fiscal.Model.NFe.Output;
-using PelnoDex.Preferencia;
-using PelnoDex.Resources;
-using PelnoDex.Web.UI.Partial.Comum;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using System;
@@ -274,7 +213,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// </summary>
         private static void DuplicarOsCampos(IEntityManager em, AtendimentoVO atendimento, AtendimentoVO novoAtendimento)
         {
-            if (atendimento.Tipo == AtendimentoTipoEnum.ORDEM_DE_SERVICO)
+            if (atendimento.Tipo == AtendimentoTipoEnum.OrdemServico)
             {
                 AtendimentoVO at = new AtendimentoVO();
                 // FillEntity reads just these fifteen fields of the original order into a new
@@ -356,7 +295,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                     ExpressionList.New<AtendimentoVO>(() => filtroVenda.Id, () => filtroVenda.Empresa.Id),
                     DetachedCriteria.New<AtendimentoVO>(() => filtroVenda.Comanda.Id == comanda.Id,
                                                         () => filtroVenda.Empresa.Id == comanda.Empresa.Id,
-                                                        () => filtroVenda.Estado == AtendimentoEstadoEnum.ABERTO));
+                                                        () => filtroVenda.Estado == AtendimentoEstadoEnum.Aberto));
 
                 // The new order cannot match this search, because its Comanda is assigned only
                 // further below. The check must therefore stay before that assignment and the

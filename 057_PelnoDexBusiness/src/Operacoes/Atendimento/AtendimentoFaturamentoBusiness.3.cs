@@ -14,7 +14,6 @@ namespace PelnoDex.Business.Operacoes.Atendimento
     using PelnoDex.Business.Extensions;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
-    using PelnoDex.Domain.Entities.Operacao.Formulario;
     using PelnoDex.Domain.Enums.Financeiro;
     
     public static partial class AtendimentoFaturamentoBusiness
@@ -70,7 +69,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                                                           ,DBComparison.Equal(DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),  DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))
                                                           )
                                          )
-                               .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.DuplicataServico))
+                               .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Duplicata))
                                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
                                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 

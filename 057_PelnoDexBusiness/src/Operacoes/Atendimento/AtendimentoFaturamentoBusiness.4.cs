@@ -4,7 +4,6 @@ namespace PelnoDex.Business.Operacoes.Atendimento {
     using Veltatec.Data;
     using Veltatec.Data.Framework;
     using Veltatec.Data.Framework.Manager;
-    using Veltatec.Data.Framework.Manager.Connectivity;
     using Veltatec.Data.SqlBuilder;
     using Veltatec.Data.SqlBuilder.Query;
     using Veltatec.Data.Utils;

@@ -6,7 +6,6 @@ using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Operacao;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -236,7 +235,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name), DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))
                     )
                 )
-                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vales))
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
                 .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
                 .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 

@@ -5,7 +5,6 @@ using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Movimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
 

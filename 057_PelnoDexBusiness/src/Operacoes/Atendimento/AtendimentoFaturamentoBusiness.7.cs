@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PelnoDex.Domain.Entities.Cadastro.Empresas;
 using PelnoDex.Domain.Enums.Financeiro;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data;
 using PelnoDex.Business.Operacoes.Financeiro;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Sistema;
 

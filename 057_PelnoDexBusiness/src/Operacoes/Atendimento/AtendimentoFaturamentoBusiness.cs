@@ -4,47 +4,20 @@ using System.Linq;
 using System.Linq.Expressions;
 using Dapper;
 using Veltatec.Data;
-using Veltatec.Data.Control;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Records;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
-using Veltatec.Serialization.Model;
-using Veltatec.Business.Base;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Financeiro.Movimentacao;
-using PelnoDex.Domain.Entities.Financeiro.Resource.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.PDV;
-using PelnoDex.Domain.Entities.Operacao.PDV.Resource;
-using PelnoDex.Domain.Entities.Operacao.Processa.Resource;
-using PelnoDex.Domain.Entities.Recepcao.DetalheUsuario;
-using PelnoDex.Domain.Entities.Vendas.Orcamento;
-using PelnoDex.Domain.Entities.Vendas.Orcamento.Resource;
-using PelnoDex.Domain.Entities.Vendas.Pedido;
-using PelnoDex.Domain.Entities.Vendas.Pedido.Resource;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Financeiro.Resource.Plano;
-using PelnoDex.Domain.Enums.Operacao.Produto;
-using PelnoDex.Domain.Enums.PlanoPagamento;
-using PelnoDex.Domain.Enums.Sistema.Resource.Modulo;
-using PelnoDex.Domain.Enums.Sistema.Resource.Notificacao;
-using PelnoDex.Domain.Enums.Sistema.Resource.Preferencia;
-using PelnoDex.Domain.Enums.Sistema.Resource.SistemaLog;
-using PelnoDex.Domain.Enums.Vendas.Orcamento;
-using PelnoDex.Domain.Enums.Vendas.Pedido;
 using PelnoDex.Domain.Models.Operacoes.Atendimento;
-using PelnoDex.Domain.Models.Operacoes.PDV;
-using PelnoDex.Domain.Models.Operacoes.Processa;
-using PelnoDex.Domain.Models.PlanoPagamento;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
-    public static class AtendimentoFaturamentoBusiness
+    public static partial class AtendimentoFaturamentoBusiness
     {
         /// <summary>
         /// Fields selected by default for a billing row, including the visit and company keys it is
@@ -190,7 +163,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .InnerJoin(DBTable.Table(atendimento.TableAttribute.Name), DBComparison.All(
                   DBComparison.Equal(DBField.Field(() => atendimento.Id), DBField.Field(() => atendimentoFaturamento.Atendimento.Id, atendimentoFaturamento.TableAttribute.Name)),
                   DBComparison.Equal(DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name), DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.DINHEIRO))
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Dinheiro))
                 .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
                 .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 

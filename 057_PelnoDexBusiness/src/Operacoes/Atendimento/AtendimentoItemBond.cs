@@ -1,8 +1,5 @@
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Filters;
-using Veltatec.Business;
-using PelnoDex.Business.Cadastros.Produto.GradeProduto;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {

@@ -1,7 +1,5 @@
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Util;
-using PelnoDex.Domain.Filters;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 
 namespace PelnoDex.Business.Operacoes.Atendimento

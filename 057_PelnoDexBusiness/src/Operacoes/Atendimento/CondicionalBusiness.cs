@@ -9,7 +9,6 @@ using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts;
-using Veltatec.Domain.Entities.EntityCompleterBuilder;
 using Veltatec.Serialization;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;
@@ -19,23 +18,13 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Entities.Cadastro.Tributacao;
-using PelnoDex.Domain.Entities.Cadastro.Tributacao.ST.MVA;
-using PelnoDex.Domain.Entities.Configuracao;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
-using PelnoDex.Domain.Entities.Operacao.Fiscal.NFE;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.reports;
-using PelnoDex.Domain.Entities.Operacao.Suporte;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Generic;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Grade;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.FinanceiroNegociado;
-using PelnoDex.Domain.Entities.Configuracao.PrecificacaoComercial;
+using Veltatec.Data;
 
 namespace PelnoDex.Business.Operacoes.Atendimento {
     public static class CondicionalBusiness {
@@ -44,7 +33,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento {
                 throw new Exception("Não é possível mesclar condicionais de cliente diferentes");
             }
 
-            if (condicionalSelecionadas.Any(condicionalSelecionada => condicionalSelecionada.Estado == CondicionalEstadoEnum.Fechado)) {
+            if (condicionalSelecionadas.Any(condicionalSelecionada => condicionalSelecionada.Estado == CondicionalEstadoEnum.Concluido)) {
                 throw new Exception("Não é possível mesclar condicionais concluidas");
             }
 
@@ -151,7 +140,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento {
                 var condicional = EntityUtils.FillEntity(condicionalSelecionada, (string) null);
                 condicional.MakeLoaded();
                 condicional.AtendimentoDestinoUltimo = atendimentoDestino.Id;
-                condicional.Estado = CondicionalEstadoEnum.Fechado;
+                condicional.Estado = CondicionalEstadoEnum.Concluido;
                 em.Save(condicional);
             }
             return condicionalItemControleVWs;

@@ -47,7 +47,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
                     var atendimentoVO = Mesclar(em, empresa, usuario, cliente, vendedor, davList);
                     // The merged order is saved as DAV before the document is generated from it.
-                    atendimentoVO.Estado = AtendimentoEstadoEnum.DAV;
+                    atendimentoVO.Estado = AtendimentoEstadoEnum.EncerradoDAV;
                     em.Save(atendimentoVO);
                     mesclado = AtendimentoBusiness.GerarDAV(em, usuario, atendimentoVO);
 
@@ -86,7 +86,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
                     var atendimentoVO = Mesclar(em, empresa, usuario, cliente, vendedor, davList);
                     // The order state set here is set again to PreVenda inside GerarPreVenda.
-                    atendimentoVO.Estado = AtendimentoEstadoEnum.PreVenda;
+                    atendimentoVO.Estado = AtendimentoEstadoEnum.EncerradoPreVenda;
                     em.Save(atendimentoVO);
                     preVenda = PreVendaBusiness.GerarPreVenda(em, usuario, atendimentoVO);
 

@@ -2,16 +2,13 @@ using System;
 using System.Linq;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.CalreLia.Client.NotaFiscalTransporte.Servicos;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using Veltatec.Util;
-using PelnoDex.Core.WebServices.Controladores;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Utils.Integracao;
 using PelnoDex.Business.Preferencias.Empresa.OrdemServico;
 
 namespace PelnoDex.Business.Operacoes.Atendimento

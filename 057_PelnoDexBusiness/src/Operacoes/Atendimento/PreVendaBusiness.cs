@@ -53,7 +53,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             preVenda.MakeLoaded();
             preVenda.Atendimento.MakeLoaded();
 
-            preVenda.Estado = PreVendaEstadoEnum.Retornado;
+            preVenda.Estado = PreVendaEstadoEnum.Retornada;
             preVenda.DataHoraRetornado = DateTime.Now;
             preVenda.UsuarioRetornado = usuario;
 
@@ -185,7 +185,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             PreVendaVO preVenda = new PreVendaVO();
             preVenda.Atendimento = atendimento;
             preVenda.Empresa = atendimento.Empresa;
-            preVenda.Estado = PreVendaEstadoEnum.Normal;
+            preVenda.Estado = PreVendaEstadoEnum.Pendente;
 
             // The operation is saved before the pre-sale so the pre-sale can reference it.
             preVenda.Operacao = OperacaoBusiness.GerarOperacao(atendimento.Empresa, usuario, true);
@@ -203,7 +203,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             em.Save(preVenda.Operacao);
             em.Save(preVenda);
 
-            atendimento.Estado = AtendimentoEstadoEnum.PreVenda;
+            atendimento.Estado = AtendimentoEstadoEnum.EncerradoPreVenda;
 
             em.Save(atendimento, () => atendimento.Estado);
 
@@ -225,7 +225,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
             // Merged and returned pre-sales no longer count as valid, so a new one may be
             // generated after either.
-            if (preVendaList.Any(p => p.Estado != PreVendaEstadoEnum.Mesclado && p.Estado != PreVendaEstadoEnum.Retornado))
+            if (preVendaList.Any(p => p.Estado != PreVendaEstadoEnum.Mesclado && p.Estado != PreVendaEstadoEnum.Retornada))
                 return true;
 
             return false;

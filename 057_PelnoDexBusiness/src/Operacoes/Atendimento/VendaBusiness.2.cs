@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.SqlBuilder.Expressions;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Arguments;
@@ -10,7 +9,6 @@ using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Lancamentos;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
@@ -27,13 +25,8 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Lancamentos;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Fiscal;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Preferencia.Cadastro.Financeiro;
-using PelnoDex.Preferencia.Negocio.Financeiro;
 using System;
 using System.Linq;
 
@@ -112,7 +105,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // only args.
             args.OperacaoRecebimento = operacaoRecebimento;
 
-            RegistradoraMovimentacaoDocumentoVO movimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, $"VE{args.Venda.Id:0}", $"Venda [{args.Venda.Id}] Duplicata R${args.AtendimentoFaturamento.ValorPago:0.00}", FaturamentoTipoEnum.DUPLICATA);
+            RegistradoraMovimentacaoDocumentoVO movimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, $"VE{args.Venda.Id:0}", $"Venda [{args.Venda.Id}] Duplicata R${args.AtendimentoFaturamento.ValorPago:0.00}", FaturamentoTipoEnum.Duplicata);
             em.Save(movimentacaoDocumento);
             DuplicataReceberOperacaoInclusaoVO duplicataInclusaoElretec = new DuplicataReceberOperacaoInclusaoVO();
             // One inclusion record per operation and company; it is created only when none exists,
@@ -182,7 +175,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 duplicataParcelaReceber.OperacaoGeradora = operacaoRecebimento.Operacao;
                 duplicataParcelaReceber.CentroCusto = centroCusto;
                 duplicataParcelaReceber.DocumentoContratoReceber = documentoContrato;
-                duplicataParcelaReceber.Tipo = DocumentoTipoEnum.DUPLICATA;
+                duplicataParcelaReceber.Tipo = DocumentoTipoEnum.Duplicata;
                 duplicataParcelaReceber.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa);
                 (duplicataParcelaReceber as PelnoDexPersistableEntity).Persisted = true;
                 duplicataParcelaReceber.Observacoes = observacoes + " Parcela " + duplicataParcelaReceber.Parcela.ToString();
@@ -231,7 +224,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // Stored on args before the register document is generated, since that call receives
             // only args.
             args.OperacaoRecebimento = operacaoRecebimento;
-            RegistradoraMovimentacaoDocumentoVO movimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, $"VE{args.Venda.Id:0}", $"Venda [{args.Venda.Id}] Cartão R${args.AtendimentoFaturamento.ValorPago:0.00}", FaturamentoTipoEnum.CARTAO);
+            RegistradoraMovimentacaoDocumentoVO movimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, $"VE{args.Venda.Id:0}", $"Venda [{args.Venda.Id}] Cartão R${args.AtendimentoFaturamento.ValorPago:0.00}", FaturamentoTipoEnum.Cartao);
             em.Save(movimentacaoDocumento);
             CartaoReceberOperacaoInclusaoVO cartaoInclusaoElretec = new CartaoReceberOperacaoInclusaoVO();
             // One inclusion record per operation and company; it is created only when none exists,
@@ -305,7 +298,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 cartaoParcelaReceber.OperacaoGeradora = operacaoRecebimento.Operacao;
                 cartaoParcelaReceber.CentroCusto = centroCusto;
                 cartaoParcelaReceber.DocumentoContratoReceber = documentoContrato;
-                cartaoParcelaReceber.Tipo = DocumentoTipoEnum.CARTAO;
+                cartaoParcelaReceber.Tipo = DocumentoTipoEnum.Cartao;
                 cartaoParcelaReceber.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa);
                 (cartaoParcelaReceber as PelnoDexPersistableEntity).Persisted = true;
                 cartaoParcelaReceber.Observacoes = observacoes + " Parcela " + cartaoParcelaReceber.Parcela.ToString();

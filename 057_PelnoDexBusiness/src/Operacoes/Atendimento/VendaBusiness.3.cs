@@ -3,25 +3,15 @@ using System.Linq;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Repository;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Arguments;
-using PelnoDex.Business.Helpers;
-using PelnoDex.Business.Operacoes.Fiscal.NotaFiscalProduto;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cheque;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Operacoes.Venda;
-using PelnoDex.Business.Operacoes.Venda.Reserva;
-using PelnoDex.Business.Operacoes.Venda.Saida;
-using PelnoDex.Business.Operacoes.Venda.Troca;
-using PelnoDex.Business.Preferencia;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
-using PelnoDex.Business.Preferencias.Empresa.Venda;
-using PelnoDex.Business.Preferencias.Geral;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -34,16 +24,7 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Geral;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Domain.Enums.Operacao.Documento;
-using PelnoDex.Domain.Enums.Preferencia;
-using PelnoDex.Preferences.General.ItemPreference;
-using PelnoDex.Core.Resources;
-using PelnoDex.Preferencia;
-using PelnoDex.Preferencia.Configuracao.Preferencia;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
-using PelnoDex.Preferencias.Geral.ValePreference;
 
 
 
@@ -55,7 +36,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
    /// saves the receipt operation and the cash-register entry before the documents that point at
    /// them.
    /// </summary>
-   public static class VendaBusiness
+   public static partial class VendaBusiness
     {
 
 
@@ -95,7 +76,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
          // Stored on args so that the register entry built next, and the caller, can reach the
          // saved receipt operation.
          args.OperacaoRecebimento = opRecebVO;
-         RegistradoraMovimentacaoDocumentoVO registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Cheque R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaCheque);
+         RegistradoraMovimentacaoDocumentoVO registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Cheque R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Cheque);
          em.Save(registradoraMovimentacaoDocumento);
 
          ChequeReceberOperacaoInclusaoVO inclusaoChequeElretec = new ChequeReceberOperacaoInclusaoVO();
@@ -256,7 +237,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
          args.OperacaoRecebimento = opRecebVO;
 
          RegistradoraMovimentacaoDocumentoVO registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(
-             args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Boleto R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaBoleto);
+             args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Boleto R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Boleto);
          em.Save(registradoraMovimentacaoDocumento);
 
          BoletoReceberOperacaoInclusaoVO inclusaoBoletoElretec = new BoletoReceberOperacaoInclusaoVO();
@@ -390,12 +371,12 @@ namespace PelnoDex.Business.Operacoes.Atendimento
          {
             decimal valor = args.AtendimentoFaturamento.ValorPago * -1;
             registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(
-               args, 0.0M, valor, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Crédito R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaCredito);
+               args, 0.0M, valor, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Crédito R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Credito);
          }
          else
          {
             registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(
-                       args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Crédito R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaCredito);
+                       args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Crédito R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Credito);
          }
 
          
@@ -476,11 +457,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
          {
             decimal valor = args.AtendimentoFaturamento.ValorPago * -1;
             registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(
-               args, 0.0M, valor, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Vale R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaVale);
+               args, 0.0M, valor, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Vale R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Vale);
          }
          else
          {
-            registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Vale R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.VendaVale);
+            registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, String.Format("VE{0:0}", args.Venda.Id), String.Format("Venda [{0}] Vale R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Vale);
          }
 
          em.Save(registradoraMovimentacaoDocumento);

@@ -6,31 +6,20 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Cadastros.Cliente;
 using PelnoDex.Business.Cadastros.Financeiro;
-using PelnoDex.Business.Cadastros.NotaFiscal;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Cadastros.Veiculo;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Estoque;
-using PelnoDex.Business.EventoHandler;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Business.Localidade;
-using PelnoDex.Business.Operacoes.Atendimento.Venda;
-using PelnoDex.Business.Operacoes.Configuracoes;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Preferencias.Sistema.Servico;
-using PelnoDex.Business.Services.Atendimento;
-using PelnoDex.Business.Sped.EFD;
 using PelnoDex.Business.Utils;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Colaborador;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -46,10 +35,7 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.Tabelas;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Entities.Transgenia;
-using PelnoDex.Domain.Entities.Veiculo;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
 using System;
@@ -95,11 +81,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             if (args.AtendimentoFaturamento.ValorPago < 0)
             {
                 decimal valorPixTroco = args.AtendimentoFaturamento.ValorPago * -1;
-                registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, 0.00M, valorPixTroco, string.Format("VE{0:0}", args.Venda.Id), string.Format("Venda [{0}] Pix R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.PIX);
+                registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, 0.00M, valorPixTroco, string.Format("VE{0:0}", args.Venda.Id), string.Format("Venda [{0}] Pix R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Pix);
             }
             else
             {
-                registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, string.Format("VE{0:0}", args.Venda.Id), string.Format("Venda [{0}] Pix R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.PIX);
+                registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args, string.Format("VE{0:0}", args.Venda.Id), string.Format("Venda [{0}] Pix R${1:0.00}", args.Venda.Id, args.AtendimentoFaturamento.ValorPago), FaturamentoTipoEnum.Pix);
             }
 
             em.Save(registradoraMovimentacaoDocumentoVO);
@@ -141,7 +127,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             string documentoOrigemTroco = string.Format("VE{0:0}", args.Venda.Id);
 
             // Gerar o vale da troca da venda.
-            string valeGerado = string.Format("{0}{1:00}{2:0000000000}", TipoValeOrigemEnum.TROCO.ToInteger(), empresa.Id, args.Venda.Operacao.Id);
+            string valeGerado = string.Format("{0}{1:00}{2:0000000000}", TipoValeOrigemEnum.TrocoPDV.ToInteger(), empresa.Id, args.Venda.Operacao.Id);
             // valeGerado is the voucher code: the TROCO origin number, then the company id padded
             // to two digits, then the operation id padded to ten. Company 3 with operation 4521
             // gives the origin digits followed by "030000004521". A company id above 99 makes the
@@ -152,7 +138,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             em.Save(valeCredito, () => valeCredito.VendaGeradora, () => valeCredito.Persisted);
 
             // Gerar a movimentação da registradora do SAIDA DE VALOR PARA GERAR O VALE.
-            RegistradoraMovimentacaoDocumentoVO registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args.RegistradoraAberturaTroco, (OperacaoRecebimentoVO)null, venda.Operacao, valeCredito.Usuario, valeCredito.ValorVale * -1, FaturamentoTipoEnum.DINHEIRO, documentoOrigemTroco, descricaoTrocoVenda, (PessoaVO)null, 1);
+            RegistradoraMovimentacaoDocumentoVO registradoraMovimentacaoDocumentoVO = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(args.RegistradoraAberturaTroco, (OperacaoRecebimentoVO)null, venda.Operacao, valeCredito.Usuario, valeCredito.ValorVale * -1, FaturamentoTipoEnum.Dinheiro, documentoOrigemTroco, descricaoTrocoVenda, (PessoaVO)null, 1);
             registradoraMovimentacaoDocumentoVO.CentroCusto = args.CentroCusto;
             em.Save(registradoraMovimentacaoDocumentoVO);
 
@@ -447,7 +433,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             if (empresaVO.Endereco.Municipio.Sigla != cliente.Endereco.Municipio.Sigla)
             {
                 // A finalized sale always gets this fixed code, whatever the default rule says.
-                if (vendasFirst.Estado == VendaEstadoEnum.FINALIZADA)
+                if (vendasFirst.Estado == VendaEstadoEnum.Concluida)
                 {
                     return 6929.GetEntityByFirstKey<EfdCfopVO>();
                 }
@@ -465,7 +451,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             }
             else
             {
-                if (vendasFirst.Estado == VendaEstadoEnum.FINALIZADA)
+                if (vendasFirst.Estado == VendaEstadoEnum.Concluida)
                 {
                     // A finalized sale gets the fixed local code in the same way.
                     return 5929.GetEntityByFirstKey<EfdCfopVO>();

@@ -4,52 +4,30 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Business.Cadastros.EFD.Tabelas;
 using PelnoDex.Business.Cadastros.Financeiro;
-using PelnoDex.Business.Cadastros.Produto.UnidadeMedida;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Cadastros.Tabelas;
-using PelnoDex.Business.Cadastros.Usuario;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Operacoes.Atendimento.ECF;
-using PelnoDex.Business.Operacoes.Cadastros;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.Estoque.Saida;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Core.Web.UI;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Clientes.Contato;
-using PelnoDex.Domain.Entities.Cadastro.Colaborador;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.UnidadeMedida;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Estoque.Saida;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.ECF;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.Orcamento;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.Sistema;
-using PelnoDex.Domain.Operacao.Atendimento;
-using PelnoDex.Domain.Operacao.NotaFiscal;
-using PelnoDex.Fiscal.NF;
-using PelnoDex.Resources;
-using PelnoDex.Web.UI.Controles.Formulario;
-using PelnoDex.Web.UI.Util;
-using PelnoDex.Web.UI.Util.Controles;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -411,11 +389,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 {
                     if (args.Modelo.Id == "55")
                     {
-                        venda.PreVendaOrigem.Estado = PreVendaEstadoEnum.Faturado;
+                        venda.PreVendaOrigem.Estado = PreVendaEstadoEnum.ConcluidoVenda;
                     }
                     else if (args.Modelo.Id == "65")
                     {
-                        venda.PreVendaOrigem.Estado = PreVendaEstadoEnum.FaturadoCF;
+                        venda.PreVendaOrigem.Estado = PreVendaEstadoEnum.ConcluidoVendaECF;
                     }
 
                     em.Save(venda.PreVendaOrigem, () => venda.PreVendaOrigem.Estado);
@@ -460,7 +438,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
             // The header is saved once at the end with the Digitada state. Everything above runs
             // inside the caller's transaction.
-            cabecalho.Estado = NotaFiscalPropriaEstado.Digitada;
+            cabecalho.Estado = NotaFiscalPropriaEstado.Incompleta;
             cabecalho.Observacao = observacao;
 
             em.Save(cabecalho);

@@ -102,7 +102,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                     vendavendaEstornoVo.Operacao.Descricao = string.Format("Estorno de Venda: {0}", venda.DefaultText);
                     vendavendaEstornoVo.QuantidadeTotalDevolvida = 0;
                     vendavendaEstornoVo.ValorTotalDevolvido = 0;
-                    vendavendaEstornoVo.Estado = EstornoEstadoEnum.Aberta;
+                    vendavendaEstornoVo.Estado = EstornoEstadoEnum.Aberto;
                     vendavendaEstornoVo.UsuarioUltimaAlteracao = usuario;
                     vendavendaEstornoVo.DataUltimaAlteracao = DateTime.Now;
 
@@ -437,7 +437,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
         public static void CancelarVendaEstorno(IEntityManager em, VendaEstornoVO vendaEstorno, UsuarioVO usuario)
         {
-            vendaEstorno.Estado = EstornoEstadoEnum.Cancelada;
+            vendaEstorno.Estado = EstornoEstadoEnum.Cancelado;
             vendaEstorno.DataCancelamento = DateTime.Now;
             vendaEstorno.UsuarioCancelamento = usuario;
             // Only the three cancellation fields are saved. Other fields of the entity in memory

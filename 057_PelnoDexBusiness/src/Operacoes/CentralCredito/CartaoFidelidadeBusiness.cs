@@ -1,10 +1,7 @@
-using PelnoDex.Business.Preferencias.Empresa.Operacoes.Financeiro;
-using PelnoDex.Business.Util;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Preferencia.Empresa.Tabelas;
 using System;
 
 namespace PelnoDex.Business.Operacoes.CentralCredito

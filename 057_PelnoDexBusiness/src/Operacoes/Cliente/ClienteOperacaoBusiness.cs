@@ -20,6 +20,7 @@ using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Business.Preferencias.Empresa.Operacoes.CentralCredito;
 using PelnoDex.Domain.Enums.Financeiro;
 using Veltatec.Base.Utils;
+using Veltatec.Data.SqlBuilder;
 
 namespace PelnoDex.Business.Operacoes.Cliente
 {

@@ -657,7 +657,7 @@ namespace PelnoDex.Business.Operacoes.Compra
          if (compraNaoFiscal == null)
             return;
 
-         compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.CANCELADA;
+         compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Cancelada;
 
          // The cancellation date, time and user are copied from the transfer, so both documents
          // record the same cancellation.

@@ -4,55 +4,18 @@ using System.Data;
 
 using Veltatec.Domain.Contracts;
 using Veltatec.Data;
-using Veltatec.Data.Domain.Base;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Schema;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Manager.Criteria;
-using Veltatec.Data.Framework.Manager.SchemaManager;
-using Veltatec.Data.Framework.Manager.SchemaManager.Column;
-using Veltatec.Data.Framework.Manager.SchemaManager.Constraint;
-using Veltatec.Data.Framework.Manager.SchemaManager.Delta;
-using Veltatec.Data.Framework.Manager.SchemaManager.Extensions;
 using Veltatec.Data.Utils;
 
-using Veltatec.Serialization.Xml;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Base.Produto;
-using PelnoDex.Domain.Entities.Base.Calendario;
-using PelnoDex.Domain.Entities.Base.Precificacao;
-using PelnoDex.Domain.Entities.Base.Operacao;
-using PelnoDex.Domain.Entities.Base.Operacao.Fiscal;
-using PelnoDex.Domain.Entities.Base.Operacao.Fiscal.Util;
-using PelnoDex.Domain.Entities.Base.Operacao.Comercial;
-using PelnoDex.Domain.Entities.Base.Operacao.Compra;
-using PelnoDex.Domain.Entities.Base.Operacao.Gerencial;
-using PelnoDex.Domain.Entities.Base.Operacao.Estoque;
-using PelnoDex.Domain.Entities.Base.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Base.Sped;
-using PelnoDex.Domain.Entities.Base.Cadastro;
-using PelnoDex.Domain.Entities.Base.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Calendario;
-using PelnoDex.Domain.Entities.Contabilidade;
-using PelnoDex.Domain.Entities.Gerencial;
-using PelnoDex.Domain.Entities.Preferencia;
-using PelnoDex.Domain.Entities.Precificacao;
-using PelnoDex.Domain.Entities.Produto;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.Fiscal;
-using PelnoDex.Domain.Entities.Contabil;
 
-using Veltatec.Business;
-using PelnoDex.Business.FullUpload;
-using PelnoDex.Business.Produtos;
-using PelnoDex.Business.Operacoes.PreMovimentos;
 using PelnoDex.Business.Operacoes.Generic;
 using System.Data.Common;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Entities.Operacao.Compra;
-using PelnoDex.Business.Operacoes.Comercial;
 
 namespace PelnoDex.Business.Operacoes.Compra
 {

@@ -88,7 +88,7 @@ namespace PelnoDex.Business.Operacoes.Dev
         /// Registra a atividade (cria um novo registro, no caso de "em andamento"), faz a troca do estado da tarefa para "em andamento"
         /// </summary>
         /// <exception cref="Exception"></exception>
-        public static TarefaAtividadeVO IniciarAtividade(TarefaVO tarefa, UsuarioVO usuario, TarefaEstadoEnum estado = TarefaEstadoEnum.EM_ANDAMENTO, string observacao = null)
+        public static TarefaAtividadeVO IniciarAtividade(TarefaVO tarefa, UsuarioVO usuario, TarefaEstadoEnum estado = TarefaEstadoEnum.EmAtividade, string observacao = null)
         {
             TarefaAtividadeVO tarefaAtividade;
 
@@ -121,7 +121,7 @@ namespace PelnoDex.Business.Operacoes.Dev
         /// Registra a atividade (cria um novo registro, no caso de "em andamento"), faz a troca do estado da tarefa para "em andamento"
         /// </summary>
         /// <exception cref="Exception"></exception>
-        public static TarefaAtividadeVO IniciarAtividade(IEntityManager em, TarefaVO tarefa, UsuarioVO usuario, TarefaEstadoEnum estado = TarefaEstadoEnum.EM_ANDAMENTO, string observacao = null)
+        public static TarefaAtividadeVO IniciarAtividade(IEntityManager em, TarefaVO tarefa, UsuarioVO usuario, TarefaEstadoEnum estado = TarefaEstadoEnum.EmAtividade, string observacao = null)
         {
             try
             {

@@ -1,32 +1,17 @@
 using Newtonsoft.Json;
-using PelnoDex.Business.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Fiscal.SpedContribuicoes;
-using PelnoDex.Fiscal.SpedContribuicoes.Enums;
 using PelnoDex.Fiscal.SpedContribuicoes.Registros;
-using PelnoDex.Tributacao.Calculo;
-using PelnoDex.Tributacao.Contribuicoes;
-using PelnoDex.Tributacao.Icms;
-using PelnoDex.Tributacao.Ipi;
-using PelnoDex.Tributacao.Pis_Cofins;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Resources;
-using PelnoDex.Domain.Entities.CRM.SocialMedia;
 using PelnoDex.Fiscal.SpedFiscal.Registros;
 using PelnoDex.Fiscal.Enums;
-using PelnoDex.Fiscal.Icms;
-using PelnoDex.Tributacao.Dominio;
-using PelnoDex.Business.Operacoes.NotaFiscal.Fornecedor;
-using PelnoDex.Fiscal.Pis_Cofins;
-using PelnoDex.Business.Cadastro.Financeiro;
-using PelnoDex.Business.Cadastro.Produto;
 
 namespace PelnoDex.Business.Operacoes.EFD
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PelnoDex.Business.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -7,25 +6,11 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Fiscal.SpedFiscal;
 using PelnoDex.Fiscal.SpedFiscal.Registros;
-using PelnoDex.Tributacao.Calculo;
-using PelnoDex.Tributacao.Contribuicoes;
-using PelnoDex.Tributacao.Icms;
-using PelnoDex.Tributacao.Ipi;
-using PelnoDex.Tributacao.Pis_Cofins;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Resources;
-using PelnoDex.Domain.Entities.CRM.SocialMedia;
 using PelnoDex.Fiscal.Enums;
-using PelnoDex.Fiscal.Icms;
-using PelnoDex.Tributacao.Dominio;
-using PelnoDex.Business.Operacoes.NotaFiscal.Fornecedor;
-using PelnoDex.Fiscal.Pis_Cofins;
-using PelnoDex.Fiscal.SpedFiscal.Enums;
-using PelnoDex.Business.Cadastro.Financeiro;
-using PelnoDex.Business.Cadastro.Produto;
 
 namespace PelnoDex.Business.Operacoes.EFD
 {

@@ -1,4 +1,3 @@
-using PelnoDex.Business.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Fiscal.Enums;
 

@@ -1,5 +1,3 @@
-using Veltatec.Data.Framework.Entities;
-using Veltatec.Data.SqlBuilder.Expressions;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;

@@ -158,10 +158,10 @@ namespace PelnoDex.Business.Operacoes.Estoque
             DBSelectQuery query = DBQuery.Select().Field(DBFunction.Function(Function.Floor, DBAggregate.Aggregate(AggregateFunction.Sum,DBCalc.Minus(DBField.Field(() => vwEntradaSaida.Entradas, vwEntradaSaida.TableAttribute.Name),DBField.Field(() => vwEntradaSaida.Saidas, vwEntradaSaida.TableAttribute.Name))), DBConst.Decimal(0)))
             .From(vwEntradaSaida)
             .WhereField(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.Empresa.Id, Compare.Equal, DBConst.Int32(consultaCompletaArgs.Empresa.Id))            
-            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFE))
-            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFP))            
+            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFeFornecedor))
+            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFePropria))            
             .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.SaidaEstoque))
-            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EstoqueInicial))
+            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaEstoqueInicial))
             .AndWhereAny(
                 DBComparison.Compare(DBField.Field(() => vwEntradaSaida.DataHora), Compare.LessThan, DBConst.DateTime(dataInicial)),
                 DBComparison.Compare(DBField.Field(() => vwEntradaSaida.DataHora), Compare.Is, DBConst.Null()));

@@ -1,4 +1,3 @@
-using Veltatec.Base.Log;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -15,7 +14,6 @@ using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Domain.Util.Estoque;
 using System;
 using System.Collections.Generic;
 using System.Data;

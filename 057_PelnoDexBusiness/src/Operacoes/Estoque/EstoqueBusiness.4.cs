@@ -3,35 +3,14 @@ using System;
 using System.Data;
 using Dapper;
 using Veltatec.Base;
-using Veltatec.Business;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.CalreLia.Client;
-using Veltatec.CalreLia.Model.Abstrato;
 using Newtonsoft.Json;
-using PelnoDex.Business.Cadastro.Tabelas;
-using PelnoDex.Business.Cadastro.Tabelas.RelacionamentosClienteVariavelEntrega;
-using PelnoDex.Business.Cadastro.Tabelas.RelacionamentosPessoa;
-using PelnoDex.Business.Operacoes.Financas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Dashboard;
-using PelnoDex.Domain.Entities.Operacoes.Financas;
-using PelnoDex.Domain.Entities.Operacoes.Movimento;
-using PelnoDex.Domain.Entities.Operacoes.Movimento.VendasPDV;
-using PelnoDex.Domain.Entities.Operacoes.Movimento.WorkflowEntidades;
-using Veltatec.Serialization.Json.VeltatecJson;
-using PelnoDex.Domain.Entities.Operacoes.Outras;
-using PelnoDex.Domain.Entities.QueryObject.Financeiro;
-using PelnoDex.Domain.Entities.QueryObject.Operacoes.Estoque;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Financeiro.CobrancaIntegrada;
-using PelnoDex.Domain.Enums.Financeiro.CobrancaIntegrada.BancoBrasil;
-using PelnoDex.Domain.Enums.Financeiro.CobrancaIntegrada.BancoDoNordeste;
-using PelnoDex.Domain.Enums.PedidoVenda.Resumo;
 using System.Data.SqlClient;
 using System.Web;
 using System.Xml.Serialization;
-using PelnoDex.Business.Financeiro;
 
 namespace PelnoDex.Business.Operacoes.Estoque
 {

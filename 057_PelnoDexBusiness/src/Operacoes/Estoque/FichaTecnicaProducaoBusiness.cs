@@ -411,7 +411,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
         /// </summary>
         public static void CancelarFichaTecnicaProducaoOperacao(IEntityManager em, UsuarioVO usuario, FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao)
         {
-            fichaTecnicaProducaoOperacao.Estado = FichaTecnicaOperacaoEstadoEnum.Cancelado;
+            fichaTecnicaProducaoOperacao.Estado = FichaTecnicaOperacaoEstadoEnum.Cancelada;
             fichaTecnicaProducaoOperacao.UsuarioCancelamento = usuario;
             fichaTecnicaProducaoOperacao.DataCancelamento = DateTime.Now;
             em.Save(fichaTecnicaProducaoOperacao, () => fichaTecnicaProducaoOperacao.Estado, () => fichaTecnicaProducaoOperacao.UsuarioCancelamento, () => fichaTecnicaProducaoOperacao.DataCancelamento);

@@ -1,8 +1,5 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business;
-using Veltatec.Business.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Expression.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
@@ -10,7 +7,6 @@ using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.NFe.Business.Base;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Financeiro;
@@ -38,19 +34,18 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Vale;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Operacao;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
+using PelnoDex.Business.Enums;
 
 namespace PelnoDex.Business.Operacoes.FaturamentoPagar
 {

@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -10,7 +9,6 @@ using Veltatec.Data.Utils;
 using Newtonsoft.Json;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Exceptions;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
@@ -35,7 +33,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ValeCompra;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
@@ -603,7 +600,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 						};
 						GerarDebitoRegistradora(em, args);
 					}
-				} else if(operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.CreditoLoja)) {
+				} else if(operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Credito)) {
 					var registradoraPadraoVO = RegistradoraBusiness.GetRegistradoraPadrao(em, empresa, usuario);
 					if(registradoraPadraoVO is null) {
 						throw new Exception("Este usuário não possui registradora.");
@@ -660,7 +657,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 					IList<OperacaoFaturamentoReceberParcelaVO> operacaoFaturamentoParcelaList = em.GetAllList<OperacaoFaturamentoReceberParcelaVO>(operacaoFaturamentoParcela, ExpressionList.New(() => operacaoFaturamentoParcela), DetachedCriteria.New(() => operacaoFaturamentoParcela.OperacaoFaturamentoReceber.Id == operacaoFaturamento.Id, () => operacaoFaturamentoParcela.OperacaoFaturamentoReceber.Operacao.Id == operacaoFaturamento.Operacao.Id, () => operacaoFaturamentoParcela.OperacaoFaturamentoReceber.Operacao.Empresa.Id == operacaoFaturamento.Operacao.Empresa.Id));
 					// Types that match none of the branches below (Pix, for example) fall through
 					// without posting and without any flag being set.
-					if(operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.DuplicataReceber)) {
+					if(operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Duplicata)) {
 						FinanceiroCentroCustoVO centroCusto = operacaoFaturamento.FormaPagamento.CentroCusto;
 						OperacaoFaturamentoReceberArgs args = new OperacaoFaturamentoReceberArgs() {
 							Empresa = empresa,
@@ -1035,7 +1032,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				docParc.OperacaoGeradora = recebimento.Operacao;
 				docParc.CentroCusto = centroCusto;
 				docParc.DocumentoContratoReceber = duplicataContratoReceberVO;
-				docParc.Tipo = DocumentoTipoEnum.DuplicataReceber;
+				docParc.Tipo = DocumentoTipoEnum.Duplicata;
 				// The daily interest rate is read from company preferences once per parcel.
 				docParc.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa, false);
 				((PelnoDexPersistableEntity)docParc).Persisted = true;
@@ -1143,7 +1140,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				docParc.OperacaoGeradora = recebimento.Operacao;
 				docParc.CentroCusto = centroCusto;
 				docParc.DocumentoContratoReceber = documentoContratoReceberVO;
-				docParc.Tipo = DocumentoTipoEnum.CartaoCreditoReceber;
+				docParc.Tipo = DocumentoTipoEnum.Cartao;
 				docParc.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa, false);
 				((PelnoDexPersistableEntity)docParc).Persisted = true;
 				docParc.Observacoes = observacao + " Parcela " + docParc.Parcela.ToString();
@@ -1239,7 +1236,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				docParc.OperacaoGeradora = recebimento.Operacao;
 				docParc.CentroCusto = centroCusto;
 				docParc.DocumentoContratoReceber = chequeContratoReceberVO;
-				docParc.Tipo = DocumentoTipoEnum.ChequeReceber;
+				docParc.Tipo = DocumentoTipoEnum.Cheque;
 				docParc.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa, false);
 				((PelnoDexPersistableEntity)docParc).Persisted = true;
 				docParc.Observacoes = observacao + " Parcela " + docParc.Parcela.ToString();
@@ -1352,7 +1349,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				docParc.OperacaoGeradora = recebimento.Operacao;
 				docParc.CentroCusto = centroCusto;
 				docParc.DocumentoContratoReceber = boletoContratoReceberVO;
-				docParc.Tipo = DocumentoTipoEnum.BoletoReceber;
+				docParc.Tipo = DocumentoTipoEnum.Boleto;
 				docParc.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, args.Empresa, false);
 				((PelnoDexPersistableEntity)docParc).Persisted = true;
 				docParc.Observacoes = observacao + " Parcela " + docParc.Parcela.ToString();

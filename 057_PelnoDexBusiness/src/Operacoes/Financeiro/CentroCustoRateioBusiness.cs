@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Business.BusinessArgs;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Contracts;

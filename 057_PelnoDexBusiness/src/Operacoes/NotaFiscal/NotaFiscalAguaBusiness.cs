@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Agua;
-using PelnoDex.Resources;
 
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Criteria;
@@ -146,7 +145,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             notaFiscalAgua.Persisted = true;
 
             // Every invoice created here starts in the INICIADA state.
-            notaFiscalAgua.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalAguaEstado.INICIADA;
+            notaFiscalAgua.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalAguaEstado.Incompleta;
 
             // The operation is saved first because the invoice refers to it through
             // notaFiscalAgua.Operacao.

@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Cadastros.EFD.Tabelas;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Cadastros.Sistema;
@@ -11,7 +10,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Seguranca.Views;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.ECF;
@@ -20,7 +18,6 @@ using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Preferencia;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -368,7 +365,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             #region [...] - Cancelar ou Inutilizar
 
             //Se estiver emitida, cancela.
-            if (notaFiscalPropria.Estado == PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Emitida)
+            if (notaFiscalPropria.Estado == PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Autorizada)
             {
                 return NotaFiscalPropriaBusiness.CancelarNota(em, notaFiscalPropria, usuario, serverPath);
             }
@@ -810,7 +807,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // Only a finished sale is linked to its printer receipt number and the sequence of the
             // printer found by serial number.
-            if (venda.Estado == PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Finalizada)
+            if (venda.Estado == PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Concluida)
             {
                 // Declaração de variáveis
                 VendaEcfVO vendaEcf = new VendaEcfVO();

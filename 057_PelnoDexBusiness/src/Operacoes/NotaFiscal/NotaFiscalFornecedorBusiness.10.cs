@@ -6,28 +6,11 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.Database;
 using Veltatec.NFe.Model.Attributes;
 using Veltatec.NFe.Model.InfNFe.Detalhe;
 using PelnoDex.Domain.Entities;
-using PelnoDex.Domain.Entities.Cadastro.Parceiro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Operacoes.Nota_Fiscal;
-using PelnoDex.Domain.Entities.Operacoes.TituloReceber;
-using PelnoDex.Domain.Filters.Administracao;
-using PelnoDex.Domain.Transiente.Nota_Fiscal;
-using PelnoDex.PersistenceHandlers.Cadastro.Parceiro;
-using PelnoDex.PersistenceHandlers.Cadastro.Produto;
-using PelnoDex.Preferencia;
-using PelnoDex.Preferencia.Enums;
-using PelnoDex.Preferencia.Helpers;
-using PelnoDex.Preferencia.HTTP;
-using PelnoDex.PersistenceHandlers.Operacoes.Nota_Fiscal;
-using PelnoDex.Domain.Transiente;
-using PelnoDex.PersistenceHandlers.Operacoes.TituloReceber;
-using PelnoDex.Business.Operacoes.XML_Download;
-using PelnoDex.Resources;
 using Tag = Veltatec.NFe.Model.InfNFe.Transporte.Tag;
 
 #endregion

@@ -8,7 +8,6 @@ using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Model.InfNFe;
 using Veltatec.NFe.Model.InfNFe.Detalhe;
 using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Federal;
-using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.ICMS;
 using Veltatec.NFe.Util;
 using PelnoDex.Business.Cadastros.EFD;
 using PelnoDex.Business.Cadastros.Pessoa;

@@ -1,41 +1,24 @@
-using Veltatec.Base.PayAsYouGo;
-using Veltatec.Base.PayAsYouGo.Components;
 using Veltatec.Base.Utils;
-using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.SqlBuilder.Components;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Business;
 using Veltatec.NFe.Client;
 using Veltatec.NFe.Model;
 using Veltatec.NFe.Util;
-using PelnoDex.Business.Cadastros.NF;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Cte;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagar;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Devolucao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.Romaneio;
-using PelnoDex.Domain.Enums.Cadastro.Empresa.EFD.Tabelas;
-using PelnoDex.Domain.Enums.Cadastro.NF;
-using PelnoDex.Domain.Enums.DocumentoFiscal;
-using PelnoDex.Domain.Enums.ENotaFiscal;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Enums.NotaFiscal.Romaneio;
 using System;
 using System.Collections.Generic;
 
@@ -44,7 +27,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
     /// <summary>
     /// This class holds the reclassification flow for supplier invoices.
     /// </summary>
-    public static class NotaFiscalFornecedorBusiness
+    public static partial class NotaFiscalFornecedorBusiness
     {
         /// <summary>
         /// For each supplier item that has a tax reclassification, this issues an approved outgoing
@@ -269,7 +252,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaNFe.TotalNotaValor = NotaFiscalPropriaBusiness.GetTotalNotaValor(notaNFe);
                 // The note is stored directly as approved, and it carries the supplier invoice key
                 // so it can be traced back to the reclassification.
-                notaNFe.Estado = NotaFiscalPropriaEstado.Aprovada;
+                notaNFe.Estado = NotaFiscalPropriaEstado.Autorizada;
                 notaNFe.ReclassificacaoPrimaryKey = notaFiscalFornecedor.PrimaryKey;
                 em.Save(notaNFe);
 
@@ -436,7 +419,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaEntrada.TotalNotaValor = NotaFiscalPropriaBusiness.GetTotalNotaValor(notaEntrada);
                 // Like the outgoing note, this note is approved immediately and linked to the
                 // supplier invoice through ReclassificacaoPrimaryKey.
-                notaEntrada.Estado = NotaFiscalPropriaEstado.Aprovada;
+                notaEntrada.Estado = NotaFiscalPropriaEstado.Autorizada;
                 notaEntrada.ReclassificacaoPrimaryKey = notaFiscalFornecedor.PrimaryKey;
                 em.Save(notaEntrada);
 

@@ -1,6 +1,4 @@
 using Veltatec.Base.Enums;
-using Veltatec.Base.Log;
-using Veltatec.Base.Serialization;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -10,22 +8,17 @@ using Veltatec.Data.Utils;
 using Veltatec.Serialization;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Geral;
-using PelnoDex.Business.Operacoes.Constants;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor.Views;
-using PelnoDex.Domain.Entities.Preferencia;
-using PelnoDex.Fiscal.Modelo.Comprar;
-using PelnoDex.Preferencia.Preferencias;
-using PelnoDex.Core.Helpers.Geral;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Veltatec.Data.SqlBuilder;
+using Veltatec.Data.SqlBuilder.Query;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {

@@ -1,14 +1,10 @@
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Query;
-using Veltatec.Data.Util;
-using PelnoDex.Domain.Entities.Operacao.Auditoria.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using Veltatec.Data.Util.Response;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Entities.Operacao;
 using Veltatec.Data.Utils;
@@ -17,7 +13,6 @@ using PelnoDex.Business.Operacoes.Estoque;
 using Veltatec.Data;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities;
-using PelnoDex.Domain.Entities.Operacao.Enums;
 using System;
 using System.Linq;
 

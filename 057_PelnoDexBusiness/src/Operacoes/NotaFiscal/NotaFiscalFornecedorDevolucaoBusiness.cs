@@ -32,7 +32,6 @@ using System.Collections.Generic;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.Empresa;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Cadastros.Pessoa;
 
@@ -44,9 +43,7 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Entrada;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Compensacao;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -102,7 +99,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 				notaFiscalDevolucao.ValorTotalDevolvido = decimal.Zero;
 				// Only Pendente records are matched by GetNotaFiscalDevolucao. Setting this state
 				// is what lets the next call find and reuse this record.
-				notaFiscalDevolucao.Estado = DevolucaoEstadoEnum.Pendente;
+				notaFiscalDevolucao.Estado = DevolucaoEstadoEnum.Aberto;
 
 				
 				notaFiscalDevolucao.UsuarioUltimaAlteracao = usuario;
@@ -164,7 +161,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Modelo.Id == notaFiscalFornecedor.Modelo.Id
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Serie== notaFiscalFornecedor.Serie
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Empresa.Id == notaFiscalFornecedor.Empresa.Id
-				, () => (int)notaFiscalDevolucao.Estado == (int)DevolucaoEstadoEnum.Pendente
+				, () => (int)notaFiscalDevolucao.Estado == (int)DevolucaoEstadoEnum.Aberto
 			));
 		else
 			return (NotaFiscalFornecedorDevolucaoVO)EntityUtils.GetEntityByCriteria(em, notaFiscalDevolucao, expressions, DetachedCriteria.New
@@ -174,7 +171,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Modelo.Id == notaFiscalFornecedor.Modelo.Id
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Serie == notaFiscalFornecedor.Serie
 				, () => notaFiscalDevolucao.NotaFiscalFornecedor.Empresa.Id == notaFiscalFornecedor.Empresa.Id
-				, () => (int)notaFiscalDevolucao.Estado == (int)DevolucaoEstadoEnum.Pendente
+				, () => (int)notaFiscalDevolucao.Estado == (int)DevolucaoEstadoEnum.Aberto
 			));
 	}
 
@@ -841,7 +838,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 
 		// Only these four fields are written. A Concluida return no longer matches
 		// GetNotaFiscalDevolucao, so the next OperacaoDevolucao opens a new pending return.
-		notaFiscalFornecedorDevolucao.Estado = DevolucaoEstadoEnum.Concluida;
+		notaFiscalFornecedorDevolucao.Estado = DevolucaoEstadoEnum.Confirmado;
 		notaFiscalFornecedorDevolucao.DataUltimaAlteracao = DateTime.Now;
 		notaFiscalFornecedorDevolucao.UsuarioUltimaAlteracao = usuario;
 		notaFiscalFornecedorDevolucao.NotaPropriaPrimaryKey = notaPropria.PrimaryKey;

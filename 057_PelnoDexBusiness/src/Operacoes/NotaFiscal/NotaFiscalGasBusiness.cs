@@ -10,7 +10,6 @@ using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas;
-using PelnoDex.Domain.Entities.Pessoa.Juridica;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using System;
 using System.Linq;
@@ -126,7 +125,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             notaFiscalGas.Persisted = true;
 
             // A new invoice always starts in the editing state.
-            notaFiscalGas.Estado = NotaFiscalGasEstado.Edicao;
+            notaFiscalGas.Estado = NotaFiscalGasEstado.Incompleta;
 
             // The operation is saved before the invoice that refers to it, so it already exists
             // when the invoice row is written.

@@ -43,7 +43,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// present.
         /// </summary>
         public FinalidadeNFeEnum Finalidade { get; set; } = FinalidadeNFeEnum.Normal;
-        public PresencaCompradorEnum PresencaComprador { get; set; } = PresencaCompradorEnum.OperacaoPresencial;
+        public PresencaCompradorEnum PresencaComprador { get; set; } = PresencaCompradorEnum.Presencial;
         public bool IsPdv { get; set; }
         /// <summary>
         /// Defaults to true, so the PDV series check runs unless a caller turns it off explicitly.

@@ -7,11 +7,8 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using System.Xml.Serialization;
 using System.Net.NetworkInformation;
 
-using PelnoDex.Business.Cadastros.Fiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.Helpers;
 
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Produto;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 
 using Veltatec.Data;
@@ -20,37 +17,17 @@ using Veltatec.Data.Utils;
 
 
 
-using Veltatec.Business.Contracts;
 using Veltatec.NFe.Util;
 using Veltatec.NFe.Url;
 using Veltatec.NFe.Client.Servicos;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Results;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Produto;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.ControleFaturas;
-using PelnoDex.Domain.Criterias.Operacoes.NotaFiscal;
-using Veltatec.Business.Contracts.Operacoes.NotaFiscal;
-using Veltatec.Business.Operacoes.NotaFiscal;
-using PelnoDex.Domain.Criterias.Cadastro.Tabelas;
-using Veltatec.Business.Contracts.Operacoes;
-using PelnoDex.Business.Contracts.Operacoes;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Cadastros.Sistema.Empresa;
-using PelnoDex.Business.Contracts.Operacoes.Faturamento;
-using PelnoDex.Business.Operacoes.Faturamento;
-using PelnoDex.Domain.Criterias.Operacoes.Atendimento;
-using PelnoDex.Business.Operacoes.Atendimento.Produto;
-using Veltatec.CalreLia.Client.Models.Method;
-using Veltatec.CalreLia.Client.Client;
-using Veltatec.CalreLia.Client;
-using Veltatec.CalreLia.Client.Models.Request;
-using Veltatec.NFe.Model.Nfe;
 using System.Security.Cryptography.X509Certificates;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
@@ -118,7 +95,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 Int32 cStat = retorno.cStat;
                 if (NFeStatusHelper.IsInutilizada(cStat))
                 {
-                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.INUTILIZADA;
+                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.Inutilizada;
                     notaFiscalPropriaInutilizada.NumeroProtocoloInutilizacao = retorno.nProtInutNFe;
                     notaFiscalPropriaInutilizada.XmlInutilizacao = retorno.ProcInutNFe?.OuterXml;
                     // Motivo is appended to, not replaced, so repeated attempts accumulate their
@@ -134,7 +111,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 {
                     // The authority may report a number as already authorised instead of voided.
                     // In that case the note is stored as authorised, with that protocol.
-                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.AUTORIZADA;
+                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.Autorizada;
                     notaFiscalPropriaInutilizada.NumeroProtocolo = retorno.nProt;
                     notaFiscalPropriaInutilizada.Motivo += retorno.Mensagem;
                     em.Save(notaFiscalPropriaInutilizada, () => notaFiscalPropriaInutilizada.Estado, () => notaFiscalPropriaInutilizada.Motivo, () => notaFiscalPropriaInutilizada.NumeroProtocolo);
@@ -142,14 +119,14 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 }
                 else if (NFeStatusHelper.IsCancelada(cStat))
                 {
-                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.CANCELADA;
+                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.Cancelada;
                     notaFiscalPropriaInutilizada.NumeroProtocoloCancelamento = retorno.nProtEventoNFeCancelamento;
                     notaFiscalPropriaInutilizada.Motivo += retorno.Mensagem;
                     em.Save(notaFiscalPropriaInutilizada, () => notaFiscalPropriaInutilizada.Estado, () => notaFiscalPropriaInutilizada.Motivo, () => notaFiscalPropriaInutilizada.NumeroProtocoloCancelamento);
                 }
                 else if (NFeStatusHelper.IsDenegada(cStat))
                 {
-                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.DENEGADA;
+                    notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.Denegada;
                     notaFiscalPropriaInutilizada.NumeroProtocolo = retorno.nProtEventoNFeCancelamento;
                     notaFiscalPropriaInutilizada.Motivo += retorno.Mensagem;
                     em.Save(notaFiscalPropriaInutilizada, () => notaFiscalPropriaInutilizada.Estado, () => notaFiscalPropriaInutilizada.Motivo, () => notaFiscalPropriaInutilizada.NumeroProtocolo);
@@ -163,7 +140,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     // A note that is already INUTILIZADA does not raise. Any other note stops the
                     // loop with the service message, and notes handled in earlier iterations have
                     // already been passed to Save.
-                    if (notaFiscalPropriaInutilizada.Estado != NotaFiscalPropriaEstado.INUTILIZADA)
+                    if (notaFiscalPropriaInutilizada.Estado != NotaFiscalPropriaEstado.Inutilizada)
                     {
                         throw new Exception(retorno.Mensagem);
                     }
@@ -198,7 +175,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     // The record was loaded with a restricted set of fields, so it is marked
                     // loaded before its state is changed and saved.
                     notaFiscalPropriaDevolucao.MakeLoaded();
-                    notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.CANCELADO;
+                    notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.Cancelado;
                     // Stored in the server's local time.
                     notaFiscalPropriaDevolucao.DataCancelamento = DateTime.Now;
                     notaFiscalPropriaDevolucao.UsuarioCancelamento = usuario;
@@ -318,7 +295,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             // Stays A_VISTA when the order has no payment entries or all of them are A_VISTA. A
             // single entry of another type turns it into A_PRAZO.
-            TipoPagamentoEnum tipoPagamento = TipoPagamentoEnum.A_VISTA;
+            TipoPagamentoEnum tipoPagamento = TipoPagamentoEnum.Vista;
 
             foreach (AtendimentoFaturamentoVO atendimentoFaturamentoItem in atendimentoFaturamentoArray)
             {
@@ -351,7 +328,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                 if (operFaturamentoReceber.Tipo != FaturamentoTipoEnum.A_VISTA)
                 {
-                    tipoPagamento = TipoPagamentoEnum.A_PRAZO;
+                    tipoPagamento = TipoPagamentoEnum.Prazo;
                 }
 
                 AtendimentoFaturamentoParcelaVO atendimentoFaturamentoParcela = new AtendimentoFaturamentoParcelaVO();

@@ -11,88 +11,27 @@ using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Modelo.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
-using PelnoDex.Domain.Entities.Cadastro.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Fiscal.RegistroC500.Views;
-using PelnoDex.Domain.Entities.Fiscal.RegistroD500.Views;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Views;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Views;
 using PelnoDex.Domain.Entities.Operacao.Servico;
-using PelnoDex.Domain.Entities.Operacao.Servico.Views;
-using PelnoDex.Domain.Entities.Preferencia.Empresa.EFD.Views;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Domain.Enums.FiscalEscrita;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using PelnoDex.Domain.Entities.Financeiro.Factory;
-using PelnoDex.Domain.Enums.Comum;
 using Veltatec.NFe.Url;
-using PelnoDex.Domain.Entities.Operacao.Estoque.Tabelas;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Domain.Entities.Operacao.Estoque.Views;
-using Veltatec.NFe.Model.Entities;
-using PelnoDex.Domain.Entities.Fiscal.RegistroD100.Views;
-using PelnoDex.Domain.Entities.Financeiro.Views;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Business.Operacoes.NotaFiscal.Entidade;
-using Veltatec.SPED.EFDContribuicoes.Model.Surrogate.Bloco0.Registro0150;
 using Veltatec.NFe.Model;
-using PelnoDex.Business.Operacoes.NotaFiscal.Entidade.EFD;
-using PelnoDex.Domain.Entities.Operacao.Servico.Tabelas;
-using PelnoDex.Business.Operacao.NotaFiscal;
-using Veltatec.NFe.Client.Actions;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Phantom;
 using Veltatec.NFe.Client;
-using Veltatec.NFe.Client.Util.Registry;
-using Veltatec.NFe.Client.Actions.Distribuicao.DistribuicaoDFe;
-using Veltatec.NFe.Client.Parameter;
-using Veltatec.NFe.Client.Actions.Recepcao.RecepcaoEventoManifestacao;
-using Veltatec.Transmissao.NFe.Client.Util;
 using PelnoDex.Business.Preferencias.Empresa;
-using PelnoDex.Domain.Entities.Preferencia.Empresa.Views;
-using PelnoDex.Domain.Entities.Financeiro.Tabelas;
-using Veltatec.Validation;
-using Veltatec.Transmissao.NFe.Model;
-using PelnoDex.Business.Operacoes.Generic.Helper;
-using Veltatec.Business.Framework.Map;
-using PelnoDex.Domain.Entities.Fiscal.EFD.Phantom;
-using PelnoDex.Domain.Entities.Fiscal.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Fiscal.Enum;
-using PelnoDex.Domain.Entities.Fiscal.EFDvO;
-using PelnoDex.Domain.Entities.Operacao.Compra.Tabelas.Phantom;
-using PelnoDex.Domain.Entities.Operacao.Compra.Views;
-using PelnoDex.Domain.Entities.Operacao.Estoque.Phantom;
-using PelnoDex.Domain.Entities.Operacao.VendaDireta.Phantom;
-using Veltatec.NFe.Client.Actions.CienciaOperacao;
-using PelnoDex.Business.Cadastros.Sistema.Municipio;
-using PelnoDex.Domain.Entities.Fiscal.EFD.Phantom.EmissaoDocumentoFiscalEletronica;
-using PelnoDex.Domain.Entities.Preferencia.Empresa.PdvPaf.Tabelas;
-using PelnoDex.Business.Operacoes.NotaFiscal.CTe.Helper;
-using PelnoDex.NFe.Implementations.Util;
 using Veltatec.NFe.Util.Utils;
-using PelnoDex.Business.Preferencias.Empresa.EmailEnvio;
-using PelnoDex.Domain.Entities.Preferencia.Empresa.EmailEnvio.Tabelas;
-using PelnoDex.Resources;
-using PelnoDex.Business.Operacoes.NotaFiscal.Entidade.Validation.CTe;
 using Veltatec.Serialization;
 using System.IO.Compression;
-using Veltatec.CalreLia.Client.Entidade;
-using Veltatec.CalreLia.Model.Parameter.Result;
-using PelnoDex.Business.Gateways;
-using PelnoDex.Business.Gateways.NFe;
-using PelnoDex.Business.Gateways.NFe.Model;
-using PelnoDex.Fiscal.Exceptions;
-using PelnoDex.Business.Operacao.NotaFiscal.Helper;
-using PelnoDex.Business.Operacao.NotaFiscal.Validation;
-using PelnoDex.Business.Common.Impressao;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -282,7 +221,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             }
 
             // Every new invoice starts with no freight, whatever the arguments say.
-            notaFiscalPropria.TransportadoraModalidadeFrete = ModalidadeFreteEnum.Semfrete;
+            notaFiscalPropria.TransportadoraModalidadeFrete = ModalidadeFreteEnum.SemFrete;
 
             NotaFiscalPropriaVO notaFiscalPropria2 = new NotaFiscalPropriaVO();
             // The rows are sorted descending and limited to one, so this returns the highest

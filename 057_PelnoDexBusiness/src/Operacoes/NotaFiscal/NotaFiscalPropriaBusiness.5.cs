@@ -1,7 +1,6 @@
 #region Headers
 
 using Veltatec.Base.Utils;
-using Veltatec.Business;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -9,45 +8,16 @@ using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Client.Servicos;
-using Veltatec.NFe.Model.Enumerator;
 using Veltatec.NFe.Model.Servicos;
 using Veltatec.NFe.Util;
 using Veltatec.NFe.Url;
-using PelnoDex.Business.Estoque;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Financeiro.CaixaBanco.Movimento;
-using PelnoDex.Business.Financeiro.ContaPagarReceber.Baixa;
-using PelnoDex.Business.Financeiro.ContaPagarReceber.Definicao;
-using PelnoDex.Business.NFe;
-using PelnoDex.Business.Operacoes.NotaFiscal.NFe.Impressao;
-using PelnoDex.Business.Operacoes.NotaFiscal.NFe.Util;
-using PelnoDex.Business.Operacoes.NotaFiscal.NFe.Validacao;
-using PelnoDex.Business.Operacoes.NotaFiscal.Util;
-using PelnoDex.Business.Operacoes.NotaFiscal.Validacao;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Business.Preferencias.Sistema.Compra;
-using PelnoDex.Business.Preferencias.Sistema.Contas;
-using PelnoDex.Business.Preferencias.Sistema.Estoque;
-using PelnoDex.Business.Preferencias.Sistema.NFe;
-using PelnoDex.Business.Preferencias.Sistema.Venda;
-using PelnoDex.Business.Tabelas;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities;
-using PelnoDex.Domain.Entities.Base;
-using PelnoDex.Domain.Entities.Cadastro.DadosEmpresa;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Estoque.ControleInterno;
-using PelnoDex.Domain.Entities.Financeiro.CaixaBanco;
-using PelnoDex.Domain.Entities.Financeiro.CaixaBanco.Tabelas;
-using PelnoDex.Domain.Entities.Financeiro.ContaPagarReceber.Baixa;
-using PelnoDex.Domain.Entities.Financeiro.ContaPagarReceber.Definicao;
-using PelnoDex.Domain.Entities.Financeiro.ContaPagarReceber.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Tabelas;
-using PelnoDex.Domain.Enumerators.Operacao.NotaFiscal;
-using PelnoDex.Domain.Enumerators.Operacao.NotaFiscal.NFe;
-using PelnoDex.Preferencia;
 using PelnoDex.Web.UI;
 using System;
 using System.Data;
@@ -55,7 +25,6 @@ using System.Data.SqlClient;
 using System.Drawing.Printing;
 using System.Web;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.NFe;
 
 #endregion
 

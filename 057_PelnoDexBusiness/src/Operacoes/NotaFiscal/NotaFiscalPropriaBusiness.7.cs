@@ -57,7 +57,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 return;
 
             // Ignora caso já esteja autorizada
-            if (CollectionUtils.In(notaFiscalPropria.Estado, Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Aprovada, Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Contingencia) &&
+            if (CollectionUtils.In(notaFiscalPropria.Estado, Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Autorizada, Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Contingencia) &&
                 !string.IsNullOrEmpty(notaFiscalPropria.NumeroProtocolo))
                 return;
 
@@ -107,7 +107,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                 // Defaults to an in-state operation. Only the non-"65" branch below changes it, so
                 // a consumer invoice always goes out as in-state.
-                IdentificadorDestinoOperacao indicadorLocalDestinatario = IdentificadorDestinoOperacao.Estadual;
+                IdentificadorDestinoOperacao indicadorLocalDestinatario = IdentificadorDestinoOperacao.OperacaoInterna;
 
                 PessoaVW destinatarioPessoa = null;
                 if (notaFiscalPropria.DestinatarioPessoa != null)
@@ -212,17 +212,17 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     // CFOP is not marked out-of-state, so the result is in-state. An exterior CFOP
                     // always ends as foreign, whatever the states are.
                     if (empresa.Endereco.Municipio.Sigla != destinatarioPessoa.Endereco.Municipio.Sigla)
-                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.Interestadual;
+                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.OperacaoInterestadual;
 
                     // The CFOP flag wins over the address comparison, so the CFOP decides in-state
                     // versus interstate.
                     if (!notaFiscalPropria.Cfop.IsForaUF)
-                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.Estadual;
+                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.OperacaoInterna;
 
                     // Exterior CFOPs force the foreign destination. This later makes the recipient
                     // document come from the foreign ID.
                     if (notaFiscalPropria.Cfop.IsExterior)
-                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.Estrangeiro;
+                        indicadorLocalDestinatario = IdentificadorDestinoOperacao.OperacaoComExterior;
 
                     #endregion
                 }
@@ -269,7 +269,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // recipient is.
                 iDE.IndicaOperacaoConsumidorFinal = EnumUtils.GetValueAsString(IndicaConsumidorFinal.NaoNormal);
                 // A missing buyer-presence value falls back to the in-person operation.
-                iDE.IndicaPresencaComprador = EnumUtils.GetValueAsString(notaFiscalPropria.PresencaComprador ?? Domain.Enums.NotaFiscal.PresencaCompradorEnum.PresencaficaNaOperacaoPresencial);
+                iDE.IndicaPresencaComprador = EnumUtils.GetValueAsString(notaFiscalPropria.PresencaComprador ?? Domain.Enums.NotaFiscal.PresencaCompradorEnum.Presencial);
                 // The operation type is "0" for entry CFOPs and "1" for every other CFOP.
                 if (notaFiscalPropria.Cfop.IsEntrada)
                     iDE.TipoOperacao = "0";
@@ -346,7 +346,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     }
                     else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Cheque)
                         formaPag = FormaPagamento.CreditoLoja;
-                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.ChequePreDatado)
+                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Cheque)
                         formaPag = FormaPagamento.BoletoBancario;
                     else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Pix)
                         formaPag = FormaPagamento.PixEstatico;
@@ -494,7 +494,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 {
                     // Foreign operations send the person's foreign ID in the document field
                     // instead of a CPF/CNPJ.
-                    var notaEstrangeiro = indicadorLocalDestinatario == IdentificadorDestinoOperacao.Estrangeiro;
+                    var notaEstrangeiro = indicadorLocalDestinatario == IdentificadorDestinoOperacao.OperacaoComExterior;
                     if (notaEstrangeiro)
                         dest.CpfCnpj = destinatarioPessoa?.IdEstrangeiro;//Usado para passar a ID de estrangeiro cuando for nota com CFOPS de exterior.
                     else

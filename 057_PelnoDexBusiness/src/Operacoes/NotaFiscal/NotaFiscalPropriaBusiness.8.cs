@@ -4,25 +4,20 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Exceptions;
 using Veltatec.NFe;
 using Veltatec.NFe.Client;
 using Veltatec.NFe.Client.Results;
-using Veltatec.NFe.Model.Entities.NFe_v310.Email;
 using Veltatec.NFe.Url;
 using Veltatec.NFe.Util.Utils;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Sistema;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.Email;
-using PelnoDex.Business.Operacoes.NotaFiscal.Exceptions;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Business.Utils;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
-using PelnoDex.Domain.Entities.Cadastro.Sistema.Model;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Email;
@@ -279,14 +274,14 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // authorization date unsaved; only receipt, state and reason are persisted.
                 case NotaFiscalPropriaEstado.Rejeitada: // ERRO
                 case NotaFiscalPropriaEstado.NaoEnviada:
-                case NotaFiscalPropriaEstado.DenegadaPeloEmitente:
+                case NotaFiscalPropriaEstado.Denegada:
 
                     // salva NF
                     em.Save(notaFiscalPropria, () => notaFiscalPropria.NumeroRecibo, () => notaFiscalPropria.Estado, () => notaFiscalPropria.Motivo);
                     break;
 
                 // A duplicate denial stores protocol and XML but never triggers stock calculation.
-                case NotaFiscalPropriaEstado.DenegadaDuplicidade:
+                case NotaFiscalPropriaEstado.Denegada:
 
                     notaFiscalPropria.IsDuplicidadeNFe = false;
 
@@ -301,7 +296,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             // The XML is written to disk for any note holding a protocol except duplicate denials,
             // including states whose protocol was not saved above.
-            if (notaFiscalPropria.NumeroProtocolo != null && notaFiscalPropria.Estado != NotaFiscalPropriaEstado.DenegadaDuplicidade)
+            if (notaFiscalPropria.NumeroProtocolo != null && notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Denegada)
                 GravarDiscoXML(serverPath, notaFiscalPropria, isForEmail: false, isCancelamento: false);
 
             #endregion Ok ?

@@ -6,40 +6,21 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Mail;
 using System.Text;
-using Veltatec.Base.Database.Helpers;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.SqlBuilder.Impl.Basic;
-using Veltatec.Data.SqlBuilder.Impl.Builder;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.CalreLia.Client.Services;
-using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeCancel;
-using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeCCe;
-using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeCCe201;
-using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeManifestacaoDestinatario;
-using Veltatec.CalreLia.Model.Xml.Generated.procEventoNFeManifestacaoDestinatario201;
-using Veltatec.CalreLia.Model.Xml.Generated.procNFe;
-using Veltatec.CalreLia.Model.Xml.Generated.procNFe.Protocol;
-using Veltatec.CalreLia.Model.Xml.Generated.procNFe.Protocol.infProt;
-using Veltatec.CalreLia.Model.Xml.Generated.procInutNFe;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Client.Servicos;
-using Veltatec.NFe.Model.Services;
-using Veltatec.NFe.Model.Xml.Generated.procNFe;
-using Veltatec.NFe.Model.Xml.Helpers;
 using Veltatec.NFe.Url;
 using FastReport;
 using Newtonsoft.Json;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Operacoes.Email;
-using PelnoDex.Business.Operacoes.NotaFiscal.Nfse.Arquivo;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Utils;
-using PelnoDex.Domain.Entities.CTe;
 using PelnoDex.Domain.Entities.Cadastro.Contabilista;
 using PelnoDex.Domain.Entities.Cadastro.Contabilista.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -48,11 +29,7 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Email;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.NFe;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Fiscal.Propria;
-using PelnoDex.Fiscal.XsdResources.NFe400.Model;
-using PelnoDex.Preferencia.Model.Empresa.Pessoa.Juridica;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -204,15 +181,15 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             switch (notaFiscalPropria.Estado)
             {
-                case NotaFiscalPropriaEstado.AUTORIZADA:
+                case NotaFiscalPropriaEstado.Autorizada:
                     gravarDiscoXMLResult = GravarDiscoXMLAutorizada(serverPath, notaFiscalPropria, returnStream, ignoreIfFileExists);
                     break;
 
-                case NotaFiscalPropriaEstado.DENEGADA:
+                case NotaFiscalPropriaEstado.Denegada:
                     gravarDiscoXMLResult = GravarDiscoXMLDenegada(serverPath, notaFiscalPropria, returnStream, ignoreIfFileExists);
                     break;
 
-                case NotaFiscalPropriaEstado.CANCELADA:
+                case NotaFiscalPropriaEstado.Cancelada:
                     gravarDiscoXMLResult = GravarDiscoXMLCancelada(serverPath, notaFiscalPropria, returnStream, ignoreIfFileExists);
                     // When a list is passed, a cancelled note also writes its authorized XML, and
                     // that extra result is appended to the list. The returned value is still the
@@ -229,7 +206,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     }
                     break;
 
-                case NotaFiscalPropriaEstado.INUTILIZADA:
+                case NotaFiscalPropriaEstado.Inutilizada:
                     gravarDiscoXMLResult = GravarDiscoXMLInutilizada(serverPath, notaFiscalPropria, returnStream, ignoreIfFileExists);
                     break;
 
@@ -351,7 +328,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // throws before anything is saved, so the note keeps its previous state.
             if (CollectionUtils.In(cancelarNFeResult.cStat, 101, 151))
             {
-                notaFiscalPropria.Estado = NotaFiscalPropriaEstado.CANCELADA;
+                notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Cancelada;
                 notaFiscalPropria.NumeroProtocoloCancelamento = cancelarNFeResult.nProt;
                 notaFiscalPropria.XmlCancelamento = cancelarNFeResult.ProcEventoNFeCancelamentoXml?.OuterXml;
                 notaFiscalPropria.Motivo += cancelarNFeResult.Mensagem;
@@ -446,7 +423,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			// other status throws with the returned message.
 			if (NFeStatusHelper.IsInutilizada(inutilizarNFeResult.cStat))
 			{
-				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.INUTILIZADA;
+				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Inutilizada;
 				notaFiscalPropria.NumeroProtocoloInutilizacao = inutilizarNFeResult.nProtInutNFe;
 				notaFiscalPropria.XmlInutilizacao = inutilizarNFeResult.ProcInutNFe?.OuterXml;
 				notaFiscalPropria.Motivo += inutilizarNFeResult.Mensagem;
@@ -474,7 +451,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			}
 			else if (NFeStatusHelper.IsAutorizada(inutilizarNFeResult.cStat))
 			{
-				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.AUTORIZADA;
+				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Autorizada;
 				notaFiscalPropria.NumeroProtocolo = inutilizarNFeResult.nProt;
 				notaFiscalPropria.Motivo += inutilizarNFeResult.Mensagem;
 
@@ -487,7 +464,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			}
 			else if (NFeStatusHelper.IsCancelada(inutilizarNFeResult.cStat))
 			{
-				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.CANCELADA;
+				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Cancelada;
 				notaFiscalPropria.NumeroProtocoloCancelamento = inutilizarNFeResult.nProtEventoNFeCancelamento;
 				notaFiscalPropria.Motivo += inutilizarNFeResult.Mensagem;
 
@@ -500,7 +477,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			}
 			else if (NFeStatusHelper.IsDenegada(inutilizarNFeResult.cStat))
 			{
-				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.DENEGADA;
+				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Denegada;
 				notaFiscalPropria.NumeroProtocolo = inutilizarNFeResult.nProtEventoNFeCancelamento;
 				notaFiscalPropria.Motivo += inutilizarNFeResult.Mensagem;
 

@@ -84,7 +84,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // FormaPagamento as soon as any copied entry is not a post-dated cheque. It never
                 // switches back, so one non-cheque entry among many cheques still gives
                 // FormaPagamento.
-                if (operacaoFaturamentoReceberEntity.Tipo != FaturamentoTipoEnum.ChequePreDatado)
+                if (operacaoFaturamentoReceberEntity.Tipo != FaturamentoTipoEnum.Cheque)
                     tipoPagamento = TipoPagamentoEnum.FormaPagamento;
 
                 OperacaoFaturamentoPagarParcelaVO operacaoFaturamentoPagarParcelaVO = new OperacaoFaturamentoPagarParcelaVO();

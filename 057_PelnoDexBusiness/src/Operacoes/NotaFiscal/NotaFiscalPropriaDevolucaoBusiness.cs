@@ -19,7 +19,6 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.Produto;
-using PelnoDex.Domain.Linq;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
@@ -67,7 +66,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                             notaFiscalDevolucao.Operacao.Descricao = string.Format("Devolução em Nota Fiscal de Propria: {0}", notaFiscalPropria.DefaultText);
                             notaFiscalDevolucao.QuantidadeTotalDevolvida = decimal.Zero;
                             notaFiscalDevolucao.ValorTotalDevolvido = decimal.Zero;
-                            notaFiscalDevolucao.Estado = DevolucaoEstadoEnum.Operacao;
+                            notaFiscalDevolucao.Estado = DevolucaoEstadoEnum.Aberto;
                             notaFiscalDevolucao.UsuarioUltimaAlteracao = usuario;
                             notaFiscalDevolucao.DataUltimaAlteracao = DateTime.Now;
 
@@ -122,7 +121,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                                                                                                                        () => notaFiscalDevolucao.NotaFiscalPropria.Modelo.Id == notaFiscalPropria.Modelo.Id,
                                                                                                                        () => notaFiscalDevolucao.NotaFiscalPropria.Serie == notaFiscalPropria.Serie,
                                                                                                                        () => notaFiscalDevolucao.NotaFiscalPropria.Empresa.Id == notaFiscalPropria.Empresa.Id,
-                                                                                                                       () => notaFiscalDevolucao.Estado == DevolucaoEstadoEnum.Operacao));
+                                                                                                                       () => notaFiscalDevolucao.Estado == DevolucaoEstadoEnum.Aberto));
             }
             else
                 return em.GetEntityByCriteria<NotaFiscalPropriaDevolucaoVO>(notaFiscalDevolucao, expressions,
@@ -130,7 +129,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                                                                                                  () => notaFiscalDevolucao.NotaFiscalPropria.Modelo.Id == notaFiscalPropria.Modelo.Id,
                                                                                                  () => notaFiscalDevolucao.NotaFiscalPropria.Serie == notaFiscalPropria.Serie,
                                                                                                  () => notaFiscalDevolucao.NotaFiscalPropria.Empresa.Id == notaFiscalPropria.Empresa.Id,
-                                                                                                 () => notaFiscalDevolucao.Estado == DevolucaoEstadoEnum.Operacao));
+                                                                                                 () => notaFiscalDevolucao.Estado == DevolucaoEstadoEnum.Aberto));
         }
 
         public static string HasImpedimentoNotaFiscalDevolucao(NotaFiscalPropriaVO notaFiscalPropria)
@@ -777,7 +776,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // The grand total is computed from the totals just assigned on result, so it must come
             // after them.
             result.TotalNotaValor = NotaFiscalPropriaBusiness.GetTotalNotaValor(result);
-            result.Estado = NotaFiscalPropriaEstado.Nova;
+            result.Estado = NotaFiscalPropriaEstado.Incompleta;
             result.Observacao = observacao;
             
             em.Save(result);
@@ -787,7 +786,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // Concluida, and only its audit fields and the link to the new invoice are written.
             if (notaFiscalPropriaDevolucaoItemList == null)
             {
-                notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.Concluida;
+                notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.Confirmado;
                 notaFiscalPropriaDevolucao.DataUltimaAlteracao = DateTime.Now;
                 notaFiscalPropriaDevolucao.UsuarioUltimaAlteracao = usuario;
                 notaFiscalPropriaDevolucao.NotaPropriaPrimaryKey = result.PrimaryKey;

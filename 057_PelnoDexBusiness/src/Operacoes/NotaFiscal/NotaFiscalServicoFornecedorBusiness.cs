@@ -1,33 +1,19 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business;
-using Veltatec.Business.Exceptions;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Function;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Interfaces;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Resources.Operacoes;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Comum;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Fornecedor;
-using PelnoDex.Domain.Entities.Parametro;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Function;
-using PelnoDex.Domain.Resources.Operacoes.NotaFiscal;
-using PelnoDex.Domain.Resources.Operacoes.NotaFiscal.Servico.Fornecedor;
-using PelnoDex.Domain.View.Operacao.NotaFiscal;
-using PelnoDex.Fiscal.Entities.Servico;
-using PelnoDex.Preferencia;
-using PelnoDex.Preferencia.Administrativo.Empresa;
 using System;
 using System.Data;
 using System.Linq.Expressions;
@@ -151,7 +137,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             notaFiscalServicoFornecedor.Persisted = true;
 
             // Every new note starts in the EmDigitacao state, whatever the args hold.
-            notaFiscalServicoFornecedor.Estado = NotaFiscalServicoFornecedorEstado.EmDigitacao;
+            notaFiscalServicoFornecedor.Estado = NotaFiscalServicoFornecedorEstado.Incompleta;
 
             // The operation is saved before the note that points to it. Both saves use the
             // caller's entity manager, so they commit or roll back together with the caller's

@@ -10,7 +10,6 @@ using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Telecomunicacao;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.Operacao;
 using System;
 using System.Linq;
 
@@ -118,7 +117,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             // The invoice starts in the Aberta state.
             notaFiscalTelecomunicacao.Persisted = true;
-            notaFiscalTelecomunicacao.Estado = NotaFiscalTelecomunicacaoEstado.Aberta;
+            notaFiscalTelecomunicacao.Estado = NotaFiscalTelecomunicacaoEstado.Incompleta;
 
             // The operation is saved before the invoice, because the invoice refers to it.
             em.Save(notaFiscalTelecomunicacao.Operacao);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Veltatec.Base.Exceptions;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -9,7 +8,6 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Notificacao;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Domain.Enums.Cadastro.Seguranca;
 
 namespace PelnoDex.Business.Operacoes.Notificacao
 {

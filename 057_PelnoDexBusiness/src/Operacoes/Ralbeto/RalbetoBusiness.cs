@@ -4,14 +4,12 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Preferencias.Sistema.Servico;
-using PelnoDex.Business.Util;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Ralbeto;
 using PelnoDex.Domain.Enums.Servico.Ralbeto;
-using PelnoDex.Domain.Linq;
 using System;
 using Atend = global::PelnoDex.Domain.Entities.Operacao.Atendimento;
 using Cad = global::PelnoDex.Domain.Entities.Cadastro.Atendimento;
@@ -68,7 +66,7 @@ namespace PelnoDex.Business.Operacoes.Ralbeto
                 RalbetoFrom = ralbetoFrom,
                 RalbetoTo = destino,
                 UsuarioEnvio = usuario,
-                Estado = RalbetoEstadoEnum.Pendente,
+                Estado = RalbetoEstadoEnum.AEnviar,
                 IsErroEnvio = false,
             });
 
@@ -114,7 +112,7 @@ namespace PelnoDex.Business.Operacoes.Ralbeto
                 IsEnviado = false,
                 IsAutomatico = args.IsAutomatico,
                 IsErroEnvio = false,
-                Estado = RalbetoEstadoEnum.Pendente,
+                Estado = RalbetoEstadoEnum.AEnviar,
                 Funcao = args.Funcao
             };
 
@@ -214,7 +212,7 @@ namespace PelnoDex.Business.Operacoes.Ralbeto
             ralbetoVO.MakeLoaded();
             // DataEnviado also records the time of the failed attempt, not only successful sends.
             ralbetoVO.DataEnviado = DateTime.Now;
-            ralbetoVO.Estado = RalbetoEstadoEnum.ErroEnvio;
+            ralbetoVO.Estado = RalbetoEstadoEnum.Erro;
             ralbetoVO.IsErroEnvio = true;
             ralbetoVO.IsEnviado = false;
             ralbetoVO.Erro = erro;

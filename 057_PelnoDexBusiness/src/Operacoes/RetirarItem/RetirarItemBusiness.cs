@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.EntityUtilsMethods;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Business.Cadastros.Endereco;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Cadastros.Tabela;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.NotaFiscal;
@@ -31,7 +28,6 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.RetirarItem;
 using PelnoDex.Domain.Enums.Estoque.Retirada;
-using PelnoDex.Domain.Enums.Geral;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.RetirarItem;
 
@@ -587,7 +583,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 			notaFiscal.TotalNotaValor = NotaFiscalPropriaBusiness.GetTotalNotaValor(notaFiscal, totalProdutoLiquido);
 
 			// The invoice is stored as fully issued with a fixed note text and no further steps.
-			notaFiscal.Estado = (NotaFiscalPropriaEstado.EmitidaCompleta);
+			notaFiscal.Estado = (NotaFiscalPropriaEstado.Autorizada);
 			notaFiscal.Observacao = ("Nota de retirada de venda para entrega futura");
 			em.Save(notaFiscal);
 
@@ -714,7 +710,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 
 				var operacaoDescricao = "Operação de Cancelamento de Retirada";
 				var retirarOperacao = GerarRetirarOperacao(em, retirarOperacaoItem.Pessoa, retirarOperacaoItem.Empresa, usuario,
-					operacaoDescricao, RetiradaOperacaoEnum.CancelamentoRetirada, true);
+					operacaoDescricao, RetiradaOperacaoEnum.CanceladoRetirada, true);
 
 				var observacao = string.Format("Cancelamento deste Item à Retirar foi evetuado devido ao cancelamento da Venda [{0}] - [{1}]",
 					venda.Id, FormaterUtils.FormatDateTime(retirarOperacao.Data));

@@ -6,12 +6,10 @@ namespace PelnoDex.Business.Operacoes.Supervisao
     using System.Linq.Expressions;
 
 	using Veltatec.Base.Utils;
-	using Veltatec.Business.Service;
 	using Veltatec.Data.Framework.Criteria;
 	using Veltatec.Data.Framework.Manager;
 	using Veltatec.Data.Framework.Util;
     using Veltatec.Data.Utils;
-	using Veltatec.Serialization.Json;
 
     using Enums.Operacao.Liberacao;
 
@@ -38,7 +36,6 @@ namespace PelnoDex.Business.Operacoes.Supervisao
     using Domain.Entities.Operacao.Financeiro.Tesouraria;
     using Domain.Entities.Operacao.Generic;
     using Domain.Entities.Sistema.Supervisor;
-    using Preferencia.Supervisao;
     using Cliente;
 
     public static class SupervisorOperacaoLiberacaoBusiness

@@ -6,7 +6,6 @@ using Veltatec.Serialization.Serializers;
 using Veltatec.Base.Utils;
 
 using Veltatec.Data.Utils;
-using Veltatec.Data.Framework.Bibliotecas;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Enum;

@@ -4,7 +4,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Framework.Ext;
 using System;
 using System.Collections.Generic;
 using System.Linq;

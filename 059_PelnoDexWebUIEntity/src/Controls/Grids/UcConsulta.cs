@@ -17,7 +17,6 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
     using PelnoDex.Web.UI.Entity.Utils;
     using PelnoDex.Web.UI.Utils;
     using Veltatec.Base.Utils;
-    using Veltatec.Data.Framework.Config.Contracts;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Filtering;
     using Veltatec.Data.Framework.Util;

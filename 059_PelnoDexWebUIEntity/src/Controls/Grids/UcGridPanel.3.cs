@@ -10,7 +10,6 @@ using Veltatec.Data.Framework.Util;
 using Veltatec.Domain.Contracts.Contracts;
 using Newtonsoft.Json;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Filtering;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Rendering;
 using System;
@@ -558,7 +557,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             // The operator defaults from the property type, with MatchModeEnum.Anywhere used where
             // the default is a text match.
             return this.AddFilter(column, ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                            FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere), filterCollectionIndex, header, addToFilterAll,
+                                            FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY), filterCollectionIndex, header, addToFilterAll,
                                             initialValues, filterName, required, filterConfig: filterConfig,
                                             isFixed: isFixed, isCustom: isCustom, entityType: entityType);
         }
@@ -619,7 +618,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             var filterConfig = new FilterConfig { FilterType = filterType };
 
             return this.AddFilter(column, ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                        FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere), null, header, addToFilterAll,
+                                        FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY), null, header, addToFilterAll,
                                         initialValues, filterName, required, filterConfig: filterConfig, isFixed: isFixed);
         }
 
@@ -637,7 +636,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             var column = ManagedEntityUtils.GetColumnAttribute(expression);
 
             return this.AddFilter(column, ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                            FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere), null, header, isAddToFilterAll,
+                                            FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY), null, header, isAddToFilterAll,
                                             initialValues, filterName, required, url: url, filterConfig: filterConfig, isFixed: isFixed);
         }
 
@@ -654,7 +653,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
             return this.AddFilter(column,
                                     ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere),
+                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY),
                                     filterCollectionIndex: null,
                                     header,
                                     addToFilterAll,
@@ -680,7 +679,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
             return this.AddFilter(column,
                                    ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere),
+                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY),
                                     filterCollectionIndex: null,
                                     header,
                                     addToFilterAll,
@@ -757,7 +756,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
             return this.AddFilter(column,
                                     ExpressionProcessor.GetFullQualifiedAccessPath(expression),
-                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.Anywhere),
+                                    FilterUtils.GetPropertyDefaultOperation(column.Property, MatchModeEnum.ANY),
                                     filterCollectionIndex: null,
                                     header,
                                     isAddToFilterAll,

@@ -56,7 +56,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                 // isAddToFilterAll block near the end sets it.
                 if (filterConfig == null)
                 {
-                    filterConfig = new FilterConfig(FilterConfigEnum.Visible){IsAddOnFilterAll = isAddToFilterAll};
+                    filterConfig = new FilterConfig(FilterConfigEnum.Show){IsAddOnFilterAll = isAddToFilterAll};
                 }
 
                 ComponentMenuItem menuItem = new ComponentMenuItem();
@@ -107,7 +107,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                 }
                 else  //Se não existir perfil salvo, usa do acessPath do estatico
                 {
-                    if (filterConfig.Config == FilterConfigEnum.NotVisible)
+                    if (filterConfig.Config == FilterConfigEnum.Hidden)
                     {
                         menuItem.Hidden = true;
                         componentNotVisible = true;
@@ -281,7 +281,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                     {
                         var field = new CompositeField { Width = 150, LabelSeparator = "" };
                         field.ID = filterKey + Cfg.ConfigurationEnvironment.UniversalDialect.InternalAliasSeparator + "CompositeField";
-                        if (filterConfig.FilterType == FilterTypeEnum.Check)
+                        if (filterConfig.FilterType == FilterTypeEnum.CheckBox)
                         {
                             var checkBox = new PCheckBox();
                             checkBox.Width = 100;

@@ -9,7 +9,6 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
     using Veltatec.Serialization.Serializers;
     using Ext.Net;
     using JsonReader = Ext.Net.JsonReader;
-    using PelnoDex.Web.UI.Controls;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Entity.Utils;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Web.UI;
 
 using Ext.Net;
-using PelnoDex.Web.UI.Core.Utils;
 
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -24,7 +23,7 @@ using PelnoDex.Domain;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Web.UI.Core.Controls.Utils;
+using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.UI.Entity.Controls.Grids
 {

@@ -9,15 +9,11 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Veltatec.Data.Framework.Contracts.Services;
-using PelnoDex.Domain.Contracts.Services;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Utils;
 using System.Web.UI.WebControls;
 using Veltatec.Base;
-using PelnoDex.Web.UI.Entity.Utils.Filtering;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Constants;
 using Veltatec.Domain.Contracts.Contracts;
 
 namespace PelnoDex.Web.UI.Entity.Controls.Grids

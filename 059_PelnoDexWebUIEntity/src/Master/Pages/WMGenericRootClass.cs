@@ -13,7 +13,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Sistema;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Enum;
-using PelnoDex.Web.UI.Master.Pages;
 using PelnoDex.Web.UI.Utils;
 using System;
 using System.Collections.Generic;

@@ -65,7 +65,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Distribuidora
                                                       .InnerJoin(venda.TableAttribute.Name).On(DBField.Field(() => venda.Id, venda.TableAttribute.Name), Compare.Equal, DBField.Field(() => venda.Id, distribuicaoCargaItem.TableAttribute.Name)).And(DBField.Field(() => venda.Empresa.Id, venda.TableAttribute.Name), Compare.Equal, DBField.Field(() => venda.Empresa.Id, distribuicaoCargaItem.TableAttribute.Name))
                                                       .WhereField(distribuicaoCargaItem.TableAttribute.Name, () => distribuicaoCargaItem.DistribuicaoCarga.Id, Compare.Equal, DBConst.Int32(distribuicaoCarga.Id))
                                                       .AndWhere(distribuicaoCargaItem.TableAttribute.Name, () => distribuicaoCargaItem.DistribuicaoCarga.Empresa.Id, Compare.Equal, DBConst.Int32(distribuicaoCarga.Empresa.Id))
-                                                      .AndWhere(venda.TableAttribute.Name, () => venda.Estado, Compare.Equal, DBConst.Int32(VendaEstadoEnum.Cancelado));
+                                                      .AndWhere(venda.TableAttribute.Name, () => venda.Estado, Compare.Equal, DBConst.Int32(VendaEstadoEnum.Cancelada));
 
             string selectQueryString = selectQuery.ToSQLString(em.DatabaseSqlBuilder());
 

@@ -229,7 +229,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
                                             .Field(DBFunction.Coalesce(DBAggregate.Count(DBField.Field(() => entregaItem.Id)), DBConst.Decimal(0M)))
                                             .From(entregaItem)
                                             .WhereField(entregaItem.TableAttribute.Name, () => entregaItem.Entrega.Id, Compare.Equal, DBConst.Int32(entrega.Id))
-                                            .AndWhere(entregaItem.TableAttribute.Name, () => entregaItem.Estado, Compare.Equal, DBConst.Int32(EntregaItemEstadoEnum.NaoIniciada));
+                                            .AndWhere(entregaItem.TableAttribute.Name, () => entregaItem.Estado, Compare.Equal, DBConst.Int32(EntregaItemEstadoEnum.Pendente));
 
             var sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder(), false);
 
@@ -360,7 +360,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             entregaItemVO.Entrega = entregaVO;
             entregaItemVO.AtendimentoItem = atendimentoItemVO;
             entregaItemVO.Quantidade = quantidade;
-            entregaItemVO.Estado = EntregaItemEstadoEnum.NaoIniciada;
+            entregaItemVO.Estado = EntregaItemEstadoEnum.Pendente;
             entregaItemVO.DataIncluido = DateTime.Now;
             entregaItemVO.UsuarioIncluido = usuario;
 
@@ -405,8 +405,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             //Detached Criteria
             var detachedCriteria = DetachedCriteria.New(() => entregaItemVO.Entrega.Id == entregaVO.Id);
             // Items in state Entregue and items already Cancelada are left as they are.
-            detachedCriteria.AndDisjunction(() => entregaItemVO.Estado == EntregaItemEstadoEnum.NaoIniciada,
-                                            () => entregaItemVO.Estado == EntregaItemEstadoEnum.Enviada,
+            detachedCriteria.AndDisjunction(() => entregaItemVO.Estado == EntregaItemEstadoEnum.Pendente,
+                                            () => entregaItemVO.Estado == EntregaItemEstadoEnum.SaiuParaEntrega,
                                             () => entregaItemVO.Estado == EntregaItemEstadoEnum.Devolvida);
 
             var entregaItens = em.GetAllList(entregaItemVO,
@@ -453,7 +453,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             entregaItem.AtendimentoItem.IsEntrega = false;
 
             entregaItem.MakeLoaded();
-            entregaItem.Estado = EntregaItemEstadoEnum.Cancelada;
+            entregaItem.Estado = EntregaItemEstadoEnum.Cancelado;
             entregaItem.DataCancelado = DateTime.Now;
             entregaItem.UsuarioCancelado = usuario;
 
@@ -491,7 +491,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
         /// </summary>
         public static void EnviarEntrega(IEntityManager em, EntregaVO entrega, UsuarioVO usuario)
         {
-            entrega.Estado = EntregaEstadoEnum.Enviada;
+            entrega.Estado = EntregaEstadoEnum.SaiuParaEntrega;
             entrega.DataSaidaEntrega = DateTime.Now;
             entrega.UsuarioSaidaEntrega = usuario;
             em.Save(entrega,
@@ -528,7 +528,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
         /// </summary>
         public static void ConcluirEntrega(IEntityManager em, EntregaVO entrega, UsuarioVO usuario)
         {
-            entrega.Estado = EntregaEstadoEnum.Entregue;
+            entrega.Estado = EntregaEstadoEnum.Concluido;
             entrega.DataConcluido = DateTime.Now;
             entrega.UsuarioConcluido = usuario;
             em.Save(entrega,
@@ -565,7 +565,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
         /// </summary>
         public static void CancelarEntrega(IEntityManager em, EntregaVO entrega, UsuarioVO usuario)
         {
-            entrega.Estado = EntregaEstadoEnum.Cancelada;
+            entrega.Estado = EntregaEstadoEnum.Cancelado;
             entrega.DataCancelado = DateTime.Now;
             entrega.UsuarioCancelado = usuario;
             em.Save(entrega,
@@ -583,7 +583,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
 
             var entregaItens = em.GetAllList(entregaItemVO,
                                              ExpressionList.New(() => entregaItemVO.Id),
-                                             DetachedCriteria.New(() => entregaItemVO.Entrega.Id == entrega.Id, () => entregaItemVO.Estado == EntregaItemEstadoEnum.NaoIniciada));
+                                             DetachedCriteria.New(() => entregaItemVO.Entrega.Id == entrega.Id, () => entregaItemVO.Estado == EntregaItemEstadoEnum.Pendente));
 
             foreach (var entregaItem in entregaItens)
             {
@@ -599,7 +599,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             var entregaItens = em.GetAllList(entregaItemVO,
                                              ExpressionList.New(() => entregaItemVO.Id),
                                              DetachedCriteria.New(() => entregaItemVO.Entrega.Id == entrega.Id,
-                                                                  () => entregaItemVO.Estado == EntregaItemEstadoEnum.Enviada));
+                                                                  () => entregaItemVO.Estado == EntregaItemEstadoEnum.SaiuParaEntrega));
 
             foreach (var entregaItem in entregaItens)
             {
@@ -612,7 +612,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             // Only the Id was loaded by the query. Marking the item loaded lets the save update
             // just the listed columns.
             entregaItem.MakeLoaded();
-            entregaItem.Estado = EntregaItemEstadoEnum.Enviada;
+            entregaItem.Estado = EntregaItemEstadoEnum.SaiuParaEntrega;
             entregaItem.DataSaidaEntrega = DateTime.Now;
             entregaItem.UsuarioSaidaEntrega = usuario;
             em.Save(entregaItem,

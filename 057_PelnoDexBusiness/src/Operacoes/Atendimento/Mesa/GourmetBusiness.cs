@@ -17,19 +17,13 @@ using Newtonsoft.Json;
 
 using Veltatec.Base;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Exceptions;
 
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.SqlBuilder.Util;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Common;
-using Veltatec.Data.SqlBuilder.ConstantValues;
-using Veltatec.Data.SqlBuilder.Enum;
-using Veltatec.Data.SqlBuilder.Extends;
 using Veltatec.Data.Utils;
 
 using PelnoDex.Business.Extensions;
@@ -39,7 +33,6 @@ using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao;
@@ -49,7 +42,6 @@ using PelnoDex.Domain.Contracts;
 
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Preferencias.Empresa.Produto;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Enums.Atendimento;
@@ -61,9 +53,6 @@ using PelnoDex.Domain.Enums.Produto;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Serialization.Enums;
 using PelnoDex.Domain.Entities.Operacao.Evento;
-using PelnoDex.Domain.Entities.Evento.Views;
-using PelnoDex.Domain.Entities.Fiscal.Views;
-using PelnoDex.Domain.Enums.Operacao;
 
 namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
 {
@@ -139,7 +128,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                 atendimentoItem.Descricao = atendimentoItem.ProdutoEmbalagem.Descricao;
                 atendimentoItem.Ean = atendimentoItem.ProdutoEmbalagem.Ean;
                 atendimentoItem.PrecoCompra = produtoConsulta.ProdutoEmbalagem.PrecoCompra;
-                atendimentoItem.Estado = (isItemValido ? AtendimentoItemEstadoEnum.Ativo : AtendimentoItemEstadoEnum.Invalido);
+                atendimentoItem.Estado = (isItemValido ? AtendimentoItemEstadoEnum.Valido : AtendimentoItemEstadoEnum.Invalido);
                 var formacaoPreco = produtoConsulta;
                 atendimentoItem.PrecoCusto = formacaoPreco.PrecoCusto;
                 atendimentoItem.PrecoAtacado = formacaoPreco.PrecoAtacado;
@@ -225,7 +214,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
             atendimentoItem.Ean = atendimentoItem.ProdutoEmbalagem.Ean;
             atendimentoItem.PrecoCompra = produtoEmbalagemKit.ProdutoEmbalagem.PrecoCompra;
             atendimentoItem.AtendimentoKit = atendimentoKit;
-            atendimentoItem.Estado = (isItemValido? AtendimentoItemEstadoEnum.Ativo : AtendimentoItemEstadoEnum.Invalido);
+            atendimentoItem.Estado = (isItemValido? AtendimentoItemEstadoEnum.Valido : AtendimentoItemEstadoEnum.Invalido);
             atendimentoItem.PrecoCusto = formacaoPreco.PrecoCusto;
             atendimentoItem.PrecoAtacado = formacaoPreco.PrecoAtacado;
             atendimentoItem.PontoVenda = pontoVenda;
@@ -671,7 +660,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                         ProdutoAdicionalCategoriaItem = produtoAdicionalCategoriaItem,
                         ProdutoEmbalagemBase = produtoAdicionalCategoriaItem.ProdutoAdicional.ProdutoEmbalagemBase,
                         QtdeEmbalagem = produtoAdicionalCategoriaItem.ProdutoAdicional.QtdeEmbalagem,
-                        ProdutoAdicionalTipo = ProdutoAdicionalTipoEnum.Item,
+                        ProdutoAdicionalTipo = ProdutoAdicionalTipoEnum.Adicional,
                         Quantidade = param.quantidade,
                         Valor = precoAdicional,
                         ValorTotal = param.quantidade * precoAdicional
@@ -704,7 +693,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                         ProdutoAdicionalCategoriaItem = produtoAdicionalCategoriaItem,
                         ProdutoEmbalagemBase = produtoAdicionalCategoriaItem.ProdutoAdicional.ProdutoEmbalagemBase,
                         QtdeEmbalagem = produtoAdicionalCategoriaItem.ProdutoAdicional.QtdeEmbalagem,
-                        ProdutoAdicionalTipo = ProdutoAdicionalTipoEnum.Remocao,
+                        ProdutoAdicionalTipo = ProdutoAdicionalTipoEnum.Removedor,
                         Quantidade = 1,
                         Valor = -descontoRemovedor,
                         ValorTotal = -descontoRemovedor
@@ -867,7 +856,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
 
         public static byte[] Compress<T>(T obj)
         {
-            ISerializer<String> jsonSerializer = (ISerializer<String>)SerializerFactory.CreateSerializer(SerializationType.json);
+            ISerializer<String> jsonSerializer = (ISerializer<String>)SerializerFactory.CreateSerializer(SerializationType.Json);
             return CompressUtils.Zip(jsonSerializer.Serialize(obj));
         }
 
@@ -1024,9 +1013,9 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                 detachedCriteria.Add(() => atendimentoItemVO.Id == atendimentoItem.Id);
             }
 
-            if (impressaoComandaTipo != ImpressaoComandaTipoEnum.Conferencia)
+            if (impressaoComandaTipo != ImpressaoComandaTipoEnum.ComandaConferencia)
             {
-                detachedCriteria.Add(() => atendimentoItemVO.Estado == AtendimentoItemEstadoEnum.Ativo);
+                detachedCriteria.Add(() => atendimentoItemVO.Estado == AtendimentoItemEstadoEnum.Valido);
             }
 
             AtendimentoItemVO[] atendimentoItemArray = em.GetAllArray(
@@ -1129,7 +1118,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                 impressaoComandaPendente.QtdImpressa = 0;
             }
 
-            if (impressaoComandaTipo == ImpressaoComandaTipoEnum.Conferencia)
+            if (impressaoComandaTipo == ImpressaoComandaTipoEnum.ComandaConferencia)
             {
                 impressaoComandaPendente.IsFichaIndividual = false;
             }
@@ -1174,7 +1163,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                     item.Estado = AtendimentoItemEstadoEnum.Cancelado;
                     em.Save(item, () => item.Estado);
 
-                    var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Canceladoitem, true);
+                    var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, true);
                     em.Save(atendimentoItemLog);
                 }
             } 
@@ -1339,7 +1328,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
             if (isFinalizarPedido)
             {
                 MarcarAtendimentoMesaPedidoEnviado(em, incluirItemResult.AtendimentoMesaPedido);
-                AlterarEstadoAtendimentoItens(em, incluirItemResult.AtendimentoMesaPedido, AtendimentoItemEstadoEnum.Ativo);
+                AlterarEstadoAtendimentoItens(em, incluirItemResult.AtendimentoMesaPedido, AtendimentoItemEstadoEnum.Valido);
             }
 
             if (isFinalizarPedido)
@@ -1421,7 +1410,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
             atendimentoMesaPedido.DataEnvio = DateTime.Now;
             atendimentoMesaPedido.IsEnviado = true;
 
-            AlterarEstadoAtendimentoItens(em, atendimentoMesaPedido, AtendimentoItemEstadoEnum.Ativo);
+            AlterarEstadoAtendimentoItens(em, atendimentoMesaPedido, AtendimentoItemEstadoEnum.Valido);
             em.Save(atendimentoMesaPedido, () => atendimentoMesaPedido.DataEnvio, () => atendimentoMesaPedido.IsEnviado);
             CalcularTotaisAtendimento(em, atendimento, atendimentoMesaPedido);
 
@@ -1464,7 +1453,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                     return new ErrorReturn("Não existe atendimento aberto para esta mesa");
                 }
 
-                InserirImpressaoConferenciaPendente(em, impressoraPadrao, atendimento, null, ImpressaoComandaTipoEnum.ConferenciaMesa);
+                InserirImpressaoConferenciaPendente(em, impressoraPadrao, atendimento, null, ImpressaoComandaTipoEnum.ComandaConferencia);
 
             }
             catch (Exception ex)
@@ -1491,7 +1480,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                     impressaoComandaPendente.IsFichaIndividual = true;
                     impressaoComandaPendente.QtdImpressa = 0;
                 }
-                if (impressaoComandaTipo == ImpressaoComandaTipoEnum.Conferencia)
+                if (impressaoComandaTipo == ImpressaoComandaTipoEnum.ComandaConferencia)
                 {
                     impressaoComandaPendente.IsFichaIndividual = false;
                 }
@@ -1535,7 +1524,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                 atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado;
                 em.Save(atendimentoItem, () => atendimentoItem.Estado);
 
-                var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Canceladoitem, true);
+                var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, true);
                 em.Save(atendimentoItemLog);
             }
 
@@ -1580,7 +1569,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                     atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado;
                     em.Save(atendimentoItem, () => atendimentoItem.Estado);
 
-                    var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Canceladoitem, true);
+                    var atendimentoItemLog = AtendimentoBusiness.GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, true);
                     em.Save(atendimentoItemLog);
                 }
 
@@ -1667,7 +1656,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                                         .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento,
                                             Compare.Equal, DBConst.Int32(atendimento.Id))
                                         .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado,
-                                            Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                                            Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             var strSqlCommand = command.ToSQLString(em.DatabaseSqlBuilder(), false);
 

@@ -15,8 +15,6 @@ using Veltatec.Data;
 using PelnoDex.Business.Extensions;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.Framework.Manager.Convention;
-using Veltatec.Data.Framework.StatementInfo;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;

@@ -4,8 +4,6 @@ using System.Data.Common;
 using System.Linq;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
-using Veltatec.Business;
-using Veltatec.Business.BusinessArgs;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data;
 using Veltatec.Data.SqlBuilder;

@@ -5,19 +5,15 @@ using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Operacoes.Afaturar;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Operacoes.Financeiro.Recebimento;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Preferencias.Empresa.Relatorio;
 using PelnoDex.Business.Utils;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Operacao.Afaturar;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
@@ -29,15 +25,10 @@ using System.Linq;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Operacoes.Financeiro.Vale;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Filters.Ambientacao.Financeiro.Registradora;
-using PelnoDex.Domain.Filters.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
-using PelnoDex.Business.Helpers.Operacoes.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Cheque;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.Credito
 {

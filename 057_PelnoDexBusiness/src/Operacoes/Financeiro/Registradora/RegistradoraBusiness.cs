@@ -473,7 +473,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.CartaoDebito));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cartao));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -500,7 +500,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.DuplicataReceber));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Duplicata));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -527,7 +527,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.ChequePredatado));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cheque));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -554,7 +554,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.BoletoBancario));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Boleto));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -581,7 +581,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.ContaCredito));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Credito));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -608,7 +608,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                 .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
                     DBConst.Int32(abertura.Id.ToInteger()))
                 .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.ValeCredito));
+                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Vale));
             
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
@@ -901,7 +901,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.CartaoDebito));
+                    DBConst.Int32(FaturamentoTipoEnum.Cartao));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             // Here the type filter is the WHERE clause, so the criteria text is joined to it with
             // AND. Unlike the credit and debit totals, no join to the opening session table is
@@ -920,7 +920,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.ValeCredito));
+                    DBConst.Int32(FaturamentoTipoEnum.Vale));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
@@ -936,7 +936,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.ContaCredito));
+                    DBConst.Int32(FaturamentoTipoEnum.Credito));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
@@ -952,7 +952,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.ChequePredatado));
+                    DBConst.Int32(FaturamentoTipoEnum.Cheque));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
@@ -968,7 +968,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.BoletoBancario));
+                    DBConst.Int32(FaturamentoTipoEnum.Boleto));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
@@ -1000,7 +1000,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
                     DBConst.Decimal(0m)))
                 .From(movimentacao)
                 .Where(DBField.Field(() => movimentacao.Tipo), Compare.Equals,
-                    DBConst.Int32(FaturamentoTipoEnum.DuplicataReceber));
+                    DBConst.Int32(FaturamentoTipoEnum.Duplicata));
             comm = DBInnerJoinResolver.Resolve(comm, em.Configuration, criteria, movimentacao);
             var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 

@@ -13,7 +13,6 @@ using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Enums.EFD;
-using PelnoDex.Domain.Preferencias.Empresa;
 
 namespace PelnoDex.Business.Preferencias.Empresa.EFD
 {

@@ -5,13 +5,8 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Usuario;
-using Veltatec.Data.Framework.Executor;
-using Veltatec.Data.SqlBuilder.Builder.Visitor;
-using PelnoDex.Resources;
 using Veltatec.Data.Utils;
 using EU = Veltatec.Base.Utils.ConvertibleUtils;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.PDV;
 
 namespace PelnoDex.Business.Preferencias.Usuario.Cadastro
 {

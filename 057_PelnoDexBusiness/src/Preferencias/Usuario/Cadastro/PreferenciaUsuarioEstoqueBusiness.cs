@@ -4,9 +4,6 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.Estoque;
-using PelnoDex.Domain.Entities.Cadastro.Usuario;
-using PelnoDex.Domain.Entities.Wizard;
 using EU = Veltatec.Base.Utils.ConvertibleUtils;
 
 namespace PelnoDex.Business.Preferencias.Usuario.Cadastro

@@ -1,7 +1,6 @@
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using Veltatec.Base.Utils;
-using Veltatec.Data.DAO;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;

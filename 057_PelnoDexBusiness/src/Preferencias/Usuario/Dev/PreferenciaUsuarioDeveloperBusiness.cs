@@ -1,10 +1,8 @@
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using Veltatec.Base.Utils;
-using Veltatec.Data.DAO;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework;

@@ -17,22 +17,14 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Newtonsoft.Json;
 using Veltatec.Data.Utils;
-using PelnoDex.Web.UI.Entity.CustomAttributes;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Contracts.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Newtonsoft.Json.Serialization;
-using PelnoDex.Domain.Contracts.Constants;
 using Veltatec.Base;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entity.Auditing;
 using Ext.Net;
 using System.Web.UI.HtmlControls;
-using PelnoDex.Web.UI.Entity.Forms.Contexts;
-using Veltatec.Serialization.Pager;
-using PelnoDex.Domain.Entity.Contracts;
-using PelnoDex.Business.Services.CommandResults;
 
 namespace PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail
 {

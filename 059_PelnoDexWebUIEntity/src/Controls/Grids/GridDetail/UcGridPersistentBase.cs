@@ -6,23 +6,17 @@ using Ext.Net;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Converters;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Forms;
 using PelnoDex.Web.UI.Entity.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Attributes;
-using Veltatec.Data.Framework.Contracts.Mapping;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Enums;
 using Veltatec.Data.Framework.Mapping;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Entity.CustomAttributes;
-using PelnoDex.Web.UI.Entity.Controls.Masters;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Utils.Filtering;
 
 namespace PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail
 {

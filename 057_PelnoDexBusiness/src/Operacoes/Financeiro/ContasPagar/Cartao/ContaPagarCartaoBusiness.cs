@@ -4,8 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Domain.Contracts.Entity.Impl;
-using Veltatec.Domain.Contracts.Entity.Util;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Business.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -284,7 +282,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao {
         /// document type.
         /// </summary>
         public static decimal GetTotalJuros(DetachedCriteria criteria) {
-            return ContaPagarDocumentoParcelaBusiness.GetTotalJuros(criteria, DocumentoTipoEnum.CartaoCredito);
+            return ContaPagarDocumentoParcelaBusiness.GetTotalJuros(criteria, DocumentoTipoEnum.Cartao);
         }
 
         public static decimal GetTotalMulta(DetachedCriteria criteria) {

@@ -13,7 +13,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
 using PelnoDex.Business.Enums;
-using PelnoDex.Domain.Entities.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 

@@ -17,10 +17,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Interface.Financeiro.ContaBancaria;
-using PelnoDex.Domain.Interface.Financeiro.ContasPagar;
-using PelnoDex.Domain.Interface.Financeiro.Registradora;
-using PelnoDex.Domain.Interface.Financeiro.Tesouraria;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -18,8 +18,6 @@ using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Boleto;
 using PelnoDex.Domain.Entities.Operacao;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Contabil.TipoEspecie;
-using PelnoDex.Domain.Enumeracao;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento{
     public static partial class ContasPagarPagamentoBusiness {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Caixa;
 
 using System.Linq;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
@@ -10,30 +9,17 @@ using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Pagamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 
-using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria.Agencia.Talao.ChequeEmitido;
-using PelnoDex.Business.Operacoes.Financeiro.Cheque.Cheque.ChequeEmitido;
-using PelnoDex.Business.Operacoes.Financeiro.Caixa.Registradora;
-using PelnoDex.Business.Operacoes.Fiscal.Nfe.Validacao.Nota.Layout.N400;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria.Agencia.Talao.ChequeEmitido;
-using PelnoDex.Business.Operacoes.Financeiro.RegistroFinanceiro;
-using PelnoDex.Business.Operacoes.Financeiro.Cheque.Fornecedor.ChequeRecebido;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
-using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria.Agencia.Talao.DepositoRealizado;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Parcela;
-using PelnoDex.Business.Operacoes.Financeiro.Cheque.Fornecedor.FornecedorChequeRecebido;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Pagamento.Parcela;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Pagamento.AcrescimoDesconto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
@@ -42,14 +28,10 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
-using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento.Default;
-using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento.Parcela;
-using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.AcrescimoDesconto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Duplicata;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Boleto;
-using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.CreditoFornecedor;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
 {

@@ -21,7 +21,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
     /// Creates the replacement open installment for the unpaid remainder of a partly paid payable
     /// installment, along with its type-specific record.
     /// </summary>
-    public static class ContasPagarPagamentoBusiness
+    public static partial class ContasPagarPagamentoBusiness
     {
         /// <summary>
         /// valorRefaturado becomes both the total and the remaining value of the new installment.

@@ -8,35 +8,23 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
 	using System.Collections.Generic;
 
 	using Veltatec.Data;
-	using Veltatec.Data.Criterion;
 	using Veltatec.Data.Framework.Criteria;
 	using Veltatec.Domain.Contracts;
 
-	using PelnoDex.Business.Operacoes.Financeiro.Pagamento;
-	using PelnoDex.Business.Operacoes.Financeiro.Title;
 	using PelnoDex.Business.Operacoes.Financeiro.Registradora;
-	using PelnoDex.Business.Operacoes.Financeiro.Operacao;
 	using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 	using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 
-	using PelnoDex.Core.DomainObjects;
-	using PelnoDex.Core.InfraDomain.Configuration;
 
 	using PelnoDex.Domain.Contracts;
 	using PelnoDex.Domain.Entities;
-	using PelnoDex.Domain.Entities.Enum;
-	using PelnoDex.Domain.Entities.Exception;
-	using PelnoDex.Domain.Entities.NotaNFe;
 	using PelnoDex.Domain.Entities.Operacao;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro;
-	using PelnoDex.Domain.Entities.Operacao.Financeiro.Operacao;
-	using PelnoDex.Domain.Entities.Operacao.Financeiro.Title;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.CreditoFornecedor;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
-	using PelnoDex.Domain.Entities.Operacao.Financeiro.Configuracao;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;

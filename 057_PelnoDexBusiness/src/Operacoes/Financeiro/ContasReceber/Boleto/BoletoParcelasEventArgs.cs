@@ -1,8 +1,5 @@
 using PelnoDex.Business.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.NFe;
-using PelnoDex.Domain.Enumeradores;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
 {

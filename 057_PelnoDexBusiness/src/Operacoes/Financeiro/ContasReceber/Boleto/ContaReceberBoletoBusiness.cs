@@ -6,7 +6,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Generic.Domains.ReportDefinition.Contracts;
 using Veltatec.Serialization;
 using FastReport;
 using NReco.PdfGenerator;
@@ -15,13 +14,11 @@ using PelnoDex.Business.Cadastros.Financeiro;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Model;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
-using PelnoDex.Business.Operacoes.Financeiro.Recebimento;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
 using PelnoDex.Business.Utils;
@@ -48,6 +45,10 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Mail;
 using System.Web;
+using PelnoDex.Domain.Entities.Cadastro.Cliente;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
+using PelnoDex.Domain.Entities.Operacao;
+using Veltatec.Data;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
 {
@@ -1499,7 +1500,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
                 boletoParcelaReceber.DocumentoParcelaReceber.OperacaoGeradora = operacaoRecebimento.Operacao;
                 boletoParcelaReceber.DocumentoParcelaReceber.CentroCusto = centroCusto;
                 boletoParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContratoReceber;
-                boletoParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.ContaReceberBoleto;
+                boletoParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.Boleto;
                 // The company daily interest rate is copied onto each installment when it is
                 // created, so later rate changes do not affect it.
                 boletoParcelaReceber.DocumentoParcelaReceber.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(em, empresa, false);

@@ -6,15 +6,11 @@ using System.Linq.Expressions;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.ByPass;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Cliente;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Contas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Pessoa;
-using PelnoDex.Domain.Entities.Sistema.Estrutura;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -22,11 +18,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Repositories.Query;
-using Veltatec.Domain.Contracts.Services;
-using Veltatec.Domain.Contracts.Services.Client;
-using Veltatec.ObjectAssemble;
-using PelnoDex.Domain.Contracts.Services.Operacoes.Financeiro.ContasReceber.Recebimento;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
 {

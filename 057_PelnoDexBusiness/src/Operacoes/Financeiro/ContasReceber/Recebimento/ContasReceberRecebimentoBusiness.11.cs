@@ -6,34 +6,21 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Funcionario.Views;
-using PelnoDex.Domain.Entities.Generic;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Cancelamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria.Views;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora.Views;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria.Views;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria.Lote.Views;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria.Lote;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Letra;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Recibo;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recibo;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cheque;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Letra;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Venda;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 {

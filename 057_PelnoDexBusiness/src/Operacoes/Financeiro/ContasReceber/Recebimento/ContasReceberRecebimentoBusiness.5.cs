@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Veltatec.Data.Framework.CommandBuilders;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Domain.Base;
-using Veltatec.Data.Framework.Expressions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Model.Enums;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Operacoes.Fiscal;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
@@ -33,10 +29,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Entities.Operacao.Fiscal.Est;
-using PelnoDex.Domain.Entities.Parametrizacao.Comercial;
-using PelnoDex.Preferencia.Preferencias;
-using Elretec.Resources;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 {

@@ -2,9 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using PelnoDex.Annotations;
-using PelnoDex.Business.Operacoes.Caixa;
-using PelnoDex.Business.Operacoes.DocumentoFiscal;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
@@ -25,14 +22,10 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Operacao.Produto;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -232,7 +225,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             cartaoContratoValorTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_CARTAO,
+                                                                                            FaturamentoTipoEnum.Cartao,
                                                                                             string.Format("CA{0:0}", cartaoContrato.DocumentoContratoReceber.Id),
                                                                                             string.Format("Recebimento [{0}] R${1:0.00} em Cartão - {2} - {3} - {4}", recebimento.Operacao.Id, cartaoContratoValorTotal, FormaterUtils.FormatDateTime(DateTime.Now), cartaoContrato.DocumentoContratoReceber.Cliente.Pessoa.Id, cartaoContrato.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao),
                                                                                             cartaoContrato.DocumentoContratoReceber.Cliente.Pessoa,
@@ -272,7 +265,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             chequeContratoValorTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_CHEQUE,
+                                                                                            FaturamentoTipoEnum.Cheque,
                                                                                             string.Format("CH{0:0}", chequeContrato.DocumentoContratoReceber.Id),
                                                                                             string.Format("Recebimento [{0}] R${1:0.00} em Cheque - {2} - {3} - {4}", recebimento.Operacao.Id, chequeContratoValorTotal, FormaterUtils.FormatDateTime(DateTime.Now), chequeContrato.DocumentoContratoReceber.Cliente.Pessoa.Id, chequeContrato.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao),
                                                                                             chequeContrato.DocumentoContratoReceber.Cliente.Pessoa,
@@ -312,7 +305,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             boletoContratoValorTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_BOLETO,
+                                                                                            FaturamentoTipoEnum.Boleto,
                                                                                             string.Format("CH{0:0}", boletoContrato.DocumentoContratoReceber.Id),
                                                                                             string.Format("Recebimento [{0}] R${1:0.00} em Boleto - {2} - {3} - {4}", recebimento.Operacao.Id, boletoContratoValorTotal, FormaterUtils.FormatDateTime(DateTime.Now), boletoContrato.DocumentoContratoReceber.Cliente.Pessoa.Id, boletoContrato.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao),
                                                                                             boletoContrato.DocumentoContratoReceber.Cliente.Pessoa,
@@ -388,7 +381,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             pixSaldoTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_PIX,
+                                                                                            FaturamentoTipoEnum.Pix,
                                                                                             string.Format("Pix{0:0}", contaBancariaMovimentacaoPix.NumeroDocumento),
                                                                                             string.Format("Recebimento [{0}] R${1:0.00} em Pix - {2} - {3} - {4}", recebimento.Operacao.Id, pixSaldoTotal, FormaterUtils.FormatDateTime(DateTime.Now), contaBancariaMovimentacaoPix.Pessoa.Id, contaBancariaMovimentacaoPix.Pessoa.NomeRazao),
                                                                                             contaBancariaMovimentacaoPix.Pessoa,
@@ -421,7 +414,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             creditoSaldoTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_CREDITO,
+                                                                                            FaturamentoTipoEnum.Credito,
                                                                                             string.Format("CD{0:0}", creditoMovimentacao.NumeroDocumento),
                                                                                             string.Format("{0}Recebimento [{1}] R${2:0.00} em Crédito - {3} - {4} - {5}", prefixoTroco, recebimento.Operacao.Id, creditoSaldoTotal, FormaterUtils.FormatDateTime(DateTime.Now), creditoMovimentacao.Pessoa.Id, creditoMovimentacao.Pessoa.NomeRazao),
                                                                                             creditoMovimentacao.Pessoa,
@@ -458,7 +451,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                                                                                             recebimento.Operacao,
                                                                                             usuario,
                                                                                             debitoSaldoTotal,
-                                                                                            FaturamentoTipoEnum.RECEBIMENTO_VALE,
+                                                                                            FaturamentoTipoEnum.Vale,
                                                                                             string.Format("CD{0:0}", creditoMovimentacaoComVale.NumeroDocumento),
                                                                                             string.Format("Troco de Recebimento [{0}] R${1:0.00} em Vale - {2} - {3} - {4}", recebimento.Operacao.Id, debitoSaldoTotal, FormaterUtils.FormatDateTime(DateTime.Now), creditoMovimentacaoComVale.Pessoa.Id, creditoMovimentacaoComVale.Pessoa.NomeRazao),
                                                                                             creditoMovimentacaoComVale.Pessoa,

@@ -1,25 +1,18 @@
-using Veltatec.Business;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
-using PelnoDex.Domain.Entities.Operacao.Truficacao;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Domain.Contracts.Criteria;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Configuracao;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Convenio;
-using PelnoDex.Domain.Entities.Operacao.Entregas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
@@ -34,14 +27,13 @@ using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using Veltatec.Data.Framework.Extensions;
-using Veltatec.Base.Extensions;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 {
     /// <summary>
     /// Business rules for cancelling receivables payments.
     /// </summary>
-    public static class ContasReceberRecebimentoBusiness
+    public static partial class ContasReceberRecebimentoBusiness
     {
         /// <summary>
         /// Reverses a customer payment. All related movements and installments are loaded first,

@@ -7,9 +7,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Sistema.Empresa;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
-using PelnoDex.Domain.Enuns;
-using PelnoDex.Domain.Enuns.Comum;
-using PelnoDex.Domain.Enuns.Fiscal;
 
 namespace PelnoDex.Business.Preferencias.Usuario.Operacoes.CentralCredito
 {

@@ -4,7 +4,6 @@ using System.Web.UI;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Error;
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Newtonsoft.Json;
 using PelnoDex.Core;
