@@ -22,8 +22,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoProduto)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -36,9 +36,9 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             // A null flag adds no condition, so rows are counted whatever their IsConfirmado
             // value; true or false restricts the sum to rows with that value.
@@ -46,14 +46,14 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 // The flag is compared as an Int32 constant, matching a column stored as a number
                 // rather than a boolean.
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
                 // Same rule as IsConfirmado: applied only when a value is given, and combined with
                 // AND, so passing both flags requires both to match.
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             // The SQL text is produced by the builder of this entity manager's database, so the
@@ -87,8 +87,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoProduto)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -101,18 +101,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -138,8 +138,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoServico)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -152,18 +152,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Vale))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -188,8 +188,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             var dbSelect = DBQuery
             .Select()
             .Field(
-                DBFunction.Function(DBFunction.Type.Coalesce,
-                    DBAggregate.Aggregate(DBAggregate.Type.Sum,
+                DBFunction.Function(Function.Coalesce,
+                    DBAggregate.Aggregate(AggregateFunction.Sum,
                         DBField.Field(() => atendimentoFaturamento.ValorPagoServico)),
                     DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
@@ -202,18 +202,18 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         DBComparison.Equal(
                             DBField.Field(() => atendimento.Empresa.Id, atendimento.TableAttribute.Name),
                             DBField.Field(() => atendimentoFaturamento.Atendimento.Empresa.Id, atendimentoFaturamento.TableAttribute.Name))))
-                .WhereField(() => atendimentoFaturamento.Tipo, DBComparison.Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
+                .WhereField(() => atendimentoFaturamento.Tipo, Compare.Equal, DBConst.Const(FaturamentoTipoEnum.Pix))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+                .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id));
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());
@@ -247,17 +247,17 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                                 DBField.Field(() => atendimentoFaturamento.AcrescimoValor)),
                             DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
-            .WhereField(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Id))
-            .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, DBComparison.Compare.Equal, DBConst.Const(atendimento.Empresa.Id)); ;
+            .WhereField(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Id, Compare.Equal, DBConst.Const(atendimento.Id))
+            .AndWhere(atendimentoFaturamento.TableAttribute.Name, () => atendimentoFaturamento.Atendimento.Empresa.Id, Compare.Equal, DBConst.Const(atendimento.Empresa.Id)); ;
 
             if (isConfirmado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, DBComparison.Compare.Equal, DBConst.Int32(isConfirmado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsConfirmado, Compare.Equal, DBConst.Int32(isConfirmado));
             }
 
             if (isGerado.HasValue)
             {
-                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, DBComparison.Compare.Equal, DBConst.Int32(isGerado));
+                dbSelect = dbSelect.AndWhere(() => atendimentoFaturamento.IsGerado, Compare.Equal, DBConst.Int32(isGerado));
             }
 
             string sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder());

@@ -17,6 +17,7 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
+using SqlFunction = Veltatec.Data.SqlBuilder.Function;
 using Veltatec.Data.Utils;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
