@@ -110,7 +110,7 @@ namespace Veltatec.Data.Framework.Extension
         /// </summary>
         /// <param name="entityInstance">Any instance of managed entity used to retrieve database configuration to create entity manager</param>
         /// <param name="action">Action with, or not, operations using a entity manager instance</param>
-        public static void DoTransaction(IManagedEntity entityInstance, Action<IEntityManager> action) {
+        public static void DoTransaction(this IManagedEntity entityInstance, Action<IEntityManager> action) {
             // The configuration is chosen by the runtime type of the instance, not by T, so a
             // derived entity from another assembly selects that assembly's configuration.
             using (IEntityManager em = CreateEntityManager(entityInstance.GetType())) {
@@ -133,7 +133,7 @@ namespace Veltatec.Data.Framework.Extension
         /// </summary>
         /// <param name="type">Any type TypeOf of class inside assembly where <see cref="IManagedEntity"/> is declared</param>
         /// <param name="action">Action with, or not, operations using a entity manager instance</param>
-        public static void DoTransaction(Type type, Action<IEntityManager> action) {
+        public static void DoTransaction(this Type type, Action<IEntityManager> action) {
             using (IEntityManager em = CreateEntityManager(type)) {
                 try {
                     em.BeginTransaction();
@@ -152,7 +152,7 @@ namespace Veltatec.Data.Framework.Extension
         /// <param name="type">Any type TypeOf of class inside assembly where <see cref="IManagedEntity"/> is declared</param>
         /// <param name="action">Function with, or not, operations using a entity manager instance</param>
         /// <returns>A type T, the declared function</returns>
-        public static T DoTransaction<T>(Type type, Func<IEntityManager, T> action) {
+        public static T DoTransaction<T>(this Type type, Func<IEntityManager, T> action) {
             using (IEntityManager em = CreateEntityManager(type)) {
                 try {
                     em.BeginTransaction();
@@ -174,7 +174,7 @@ namespace Veltatec.Data.Framework.Extension
         /// <param name="entityInstance">Any instance of managed entity used to retrieve database configuration to create entity manager</param>
         /// <param name="action">Function with, or not, operations using a entity manager instance</param>
         /// <returns>A type T, the declared function</returns>
-        public static T DoTransaction<T>(IManagedEntity entityInstance, Func<IEntityManager, T> action) {
+        public static T DoTransaction<T>(this IManagedEntity entityInstance, Func<IEntityManager, T> action) {
             using (IEntityManager em = CreateEntityManager(entityInstance.GetType())) {
                 try {
                     em.BeginTransaction();

@@ -193,7 +193,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static T GetEntityByCriteria<T>(T entity, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static T GetEntityByCriteria<T>(this T entity, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             try
@@ -217,7 +217,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static T GetEntityByCriteria<T>(T entity, DetachedCriteria criteria)
+        public static T GetEntityByCriteria<T>(this T entity, DetachedCriteria criteria)
            where T : IManagedEntity
         {
             try
@@ -602,22 +602,22 @@ namespace Veltatec.Data.Utils
             return value.ToString();
         }
 
-        public static int Save(IManagedEntity entity)
+        public static int Save(this IManagedEntity entity)
         {
             return SaveSingleOperation(entity);
         }
 
-        public static int Save(IManagedEntity entity, params System.Linq.Expressions.Expression<System.Func<object>>[] expressions)
+        public static int Save(this IManagedEntity entity, params System.Linq.Expressions.Expression<System.Func<object>>[] expressions)
         {
             return SaveSingleOperation(entity, expressions);
         }
 
-        public static int SaveSingleOperation(IManagedEntity entity)
+        public static int SaveSingleOperation(this IManagedEntity entity)
         {
             return SaveSingleOperation(entity, new Expression<Func<object>>[0]);
         }
 
-        public static int SaveSingleOperation(IManagedEntity entity, params string[] accessPathList)
+        public static int SaveSingleOperation(this IManagedEntity entity, params string[] accessPathList)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -640,7 +640,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int SaveSingleOperation(IManagedEntity entity, params Expression<Func<object>>[] expressions)
+        public static int SaveSingleOperation(this IManagedEntity entity, params Expression<Func<object>>[] expressions)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -661,7 +661,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int SaveSingleOperation(IManagedEntity entity, ICollection<Expression<Func<object>>> expressions, DetachedCriteria criteria)
+        public static int SaveSingleOperation(this IManagedEntity entity, ICollection<Expression<Func<object>>> expressions, DetachedCriteria criteria)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -859,7 +859,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -875,7 +875,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -891,7 +891,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -907,7 +907,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -923,7 +923,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -939,7 +939,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<string> accessPathList, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<string> accessPathList, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -955,7 +955,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, OrderBy[] orderBy, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, OrderBy[] orderBy, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -971,7 +971,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, OrderBy orderBy, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, OrderBy orderBy, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -987,7 +987,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, OrderBy[] orderBy, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
+        public static IList<T> GetAll<T>(this T entity, OrderBy[] orderBy, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1003,7 +1003,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy orderBy, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy orderBy, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1019,7 +1019,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy[] orderBy, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy[] orderBy, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1035,7 +1035,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy[] orderBy, int skip, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria, OrderBy[] orderBy, int skip, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1051,7 +1051,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, OrderBy[] orderBy, int max)
+        public static IList<T> GetAll<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, OrderBy[] orderBy, int max)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1067,7 +1067,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static IList<T> GetAll<T>(T entity, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static IList<T> GetAll<T>(this T entity, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             // The boolean expressions are combined into one criteria. An empty array gives no
@@ -1075,7 +1075,7 @@ namespace Veltatec.Data.Utils
             return GetAll(entity, GetCriteria(expressions));
         }
 
-        public static IList<T> GetAll<T>(T entity, OrderBy orderBy, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static IList<T> GetAll<T>(this T entity, OrderBy orderBy, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1848,7 +1848,7 @@ namespace Veltatec.Data.Utils
             return allList.FirstOrDefault();
         }
 
-        public static T GetEntityByCriteria<T>(T entity, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)
+        public static T GetEntityByCriteria<T>(this T entity, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1857,7 +1857,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static T GetEntityByCriteria<T>(T entity, IEnumerable<string> accessPaths, DetachedCriteria criteria)
+        public static T GetEntityByCriteria<T>(this T entity, IEnumerable<string> accessPaths, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
