@@ -1404,7 +1404,7 @@ namespace PelnoDex.Business.Cadastros.Produto
         {   
             // Primeiro gera a nota e na tela de Gerenciar nota de recebimento (grid que lista os itens) cai na situação em que o campo da operação fica em branco.
             // Feito à alteração que verifica o campo operação ao carregar a lista, definido que pessoa destinatária (empresa) fica como isenta.
-            if (destinatarioPessoa != null && destinatarioPessoa.IndicadorIe == PessoaIndicadorIeEnum.DEFAULT)
+            if (destinatarioPessoa != null && destinatarioPessoa.IndicadorIe == default(PessoaIndicadorIeEnum))
             {
                 // The recipient object is changed in place, so the caller keeps the ISENTO value.
                 // Because it is no longer NAO_CONTRIBUINTE, the non-contributor rule is never

@@ -393,7 +393,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// </summary>
         public static void ExcluirAtendimentoItemCondicional(IEntityManager em, AtendimentoItemVO atendimentoItem, UsuarioVO usuario, EmpresaVO empresa)
         {
-            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Excluir);
+            AtendimentoItemLogVO atendimentoItemLog = GerarLogItem(em, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento);
             em.Save(atendimentoItemLog);
 
             // Only Valido items can move to Cancelado; cancelling an already cancelled item

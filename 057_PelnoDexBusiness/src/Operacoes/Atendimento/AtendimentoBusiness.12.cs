@@ -154,7 +154,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// <param name="vendedor">Entidade do Vendedor que será vinculado ao atendimento</param>
         /// <param name="verificarExisteAtendimento">Verifica se irá existir atendimento. O Padrão do valor é S - CRIAR Somente UM ATENDIMENTO POR VEZ</param>
         /// <returns>Retorna a entidade do Atendimento criado ou do Atendimento em Aberto do Vendedor</returns>
-        public static AtendimentoVO IniciarAtendimento(EmpresaVO empresa, UsuarioVO usuario, VendedorVO vendedor, bool verificarExisteAtendimento = true, AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Venda)
+        public static AtendimentoVO IniciarAtendimento(EmpresaVO empresa, UsuarioVO usuario, VendedorVO vendedor, bool verificarExisteAtendimento = true, AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Atendimento)
         {
             // Cliente Consumidor Geral
             ClienteVW clienteConsumidorGeral = PreferenciaEmpresaClienteBusiness.GetClienteConsumidorGeral(empresa);
@@ -199,7 +199,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // instead.
                 atendimento = EntityUtils.GetAll(atendimento, ExpressionList
                     .New(() => atendimento.Id, () => atendimento.Empresa.Id, () => atendimento.Estado, () => atendimento.Tipo), DetachedCriteria
-                    .New(() => atendimento.Empresa.Id == empresa.Id, () => atendimento.Vendedor.Id == vendedor.Id, () => atendimento.Estado == AtendimentoEstadoEnum.Aberto, () => atendimento.Tipo == AtendimentoTipoEnum.Venda, () => atendimento.ValorTotalBruto != 0), OrderByDesc.New(() => atendimento.Id), 1).FirstOrDefault();
+                    .New(() => atendimento.Empresa.Id == empresa.Id, () => atendimento.Vendedor.Id == vendedor.Id, () => atendimento.Estado == AtendimentoEstadoEnum.Aberto, () => atendimento.Tipo == AtendimentoTipoEnum.Atendimento, () => atendimento.ValorTotalBruto != 0), OrderByDesc.New(() => atendimento.Id), 1).FirstOrDefault();
             }
 
             // A new attendance is created only when reuse is disabled or no matching open sale

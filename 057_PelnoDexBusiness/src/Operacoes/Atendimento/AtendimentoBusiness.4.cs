@@ -37,7 +37,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// Grava um novo atendimento para uma empresa
         /// </summary>
         public static AtendimentoVO GravarNovoAtendimento(EmpresaVO empresa, UsuarioVO usuario, ClienteVO cliente, VendedorVO vendedor,
-            AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Balcao)
+            AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Atendimento)
         {
             AtendimentoVO atendimento;
             // Wraps the core overload in its own transaction. Any failure, including saving the
@@ -64,7 +64,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// Grava um novo atendimento para uma empresa
         /// </summary>
         public static AtendimentoVO GravarNovoAtendimento(IEntityManager em, EmpresaVO empresa, UsuarioVO usuario, ClienteVO cliente, 
-                                                          VendedorVO vendedor, AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Balcao,
+                                                          VendedorVO vendedor, AtendimentoTipoEnum atendimentoTipo = AtendimentoTipoEnum.Atendimento,
                                                           OperacaoVO operacao = null)
         {
             // If no operação is given, a new one is created and saved here, inside the caller's
@@ -148,7 +148,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             em.Save(dav);
 
             // Atualizo o atendimento para indicar que ele está concluído em um DAV.
-            atendimento.Estado = AtendimentoEstadoEnum.Concluido;
+            atendimento.Estado = AtendimentoEstadoEnum.EncerradoVenda;
             // Only the Estado column is written, so other fields of the in-memory atendimento that
             // differ from the stored row are not persisted by this call.
             em.Save(atendimento, () => atendimento.Estado);

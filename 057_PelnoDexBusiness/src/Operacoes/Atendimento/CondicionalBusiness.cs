@@ -43,7 +43,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento {
             var cliente = EntityUtils.FillEntity<ClienteVO>(condicionalSelecionadas.First().Atendimento.Cliente, ExpressionList.New(() => clienteVO.Id));
             var vendedorVO = new VendedorVO();
             var vendedor = EntityUtils.FillEntity<VendedorVO>(condicionalSelecionadas.First().Atendimento.Vendedor, ExpressionList.New(() => vendedorVO.Id));
-            var atendimentoDestino = AtendimentoBusiness.GravarNovoAtendimento(em, empresa, usuario, cliente, vendedor, AtendimentoTipoEnum.Padrao, null);
+            var atendimentoDestino = AtendimentoBusiness.GravarNovoAtendimento(em, empresa, usuario, cliente, vendedor, AtendimentoTipoEnum.Atendimento, null);
             // Carrega os itens de condicional em aberto na coleção.
             List<CondicionalItemControleVW> condicionalItens = GetCondicionalItens(em, condicionalSelecionadas, atendimentoDestino);
             // Every open record in the list must share the first record's customer. If the list is

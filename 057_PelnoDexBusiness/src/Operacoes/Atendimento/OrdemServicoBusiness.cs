@@ -74,7 +74,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
             // Runs after the common check, so a null atendimento fails with the selection message
             // instead of a NullReferenceException here.
-            if (atendimento.OrdemServicoEstado != OrdemServicoEstadoEnum.A_Liberar)
+            if (atendimento.OrdemServicoEstado != OrdemServicoEstadoEnum.Aberto)
             {
                 throw new Exception("Só é possível liberar uma ordem de serviço aberta.");
             }

@@ -373,11 +373,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // Atendimento
                 if (args.Modelo.Id == "55")
                 {
-                    venda.Atendimento.Estado = AtendimentoEstadoEnum.Faturado;
+                    venda.Atendimento.Estado = AtendimentoEstadoEnum.EncerradoVenda;
                 }
                 else if (args.Modelo.Id == "65")
                 {
-                    venda.Atendimento.Estado = AtendimentoEstadoEnum.FaturadoCF;
+                    venda.Atendimento.Estado = AtendimentoEstadoEnum.EncerradoVendaECF;
                 }
 
                 em.Save(venda.Atendimento, () => venda.Atendimento.Estado);

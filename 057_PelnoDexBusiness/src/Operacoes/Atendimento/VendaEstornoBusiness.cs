@@ -153,12 +153,12 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                                                                             DetachedCriteria.New(
                                                                                 Linq.ExpressionUtils.Expr(() => vendaEstorno.Venda.Atendimento.Id == venda.Atendimento.Id),
                                                                                 Linq.ExpressionUtils.Expr(() => vendaEstorno.Venda.Empresa.Id == venda.Empresa.Id),
-                                                                                Linq.ExpressionUtils.Expr(() => vendaEstorno.Estado == EstornoEstadoEnum.Aberta)));
+                                                                                Linq.ExpressionUtils.Expr(() => vendaEstorno.Estado == EstornoEstadoEnum.Aberto)));
 
             return EntityUtils.GetEntityByCriteria(em, vendaEstorno, expressions, DetachedCriteria.New(
                                                                             Linq.ExpressionUtils.Expr(() => vendaEstorno.Venda.Atendimento.Id == venda.Atendimento.Id),
                                                                             Linq.ExpressionUtils.Expr(() => vendaEstorno.Venda.Empresa.Id == venda.Empresa.Id),
-                                                                            Linq.ExpressionUtils.Expr(() => vendaEstorno.Estado == EstornoEstadoEnum.Aberta)));
+                                                                            Linq.ExpressionUtils.Expr(() => vendaEstorno.Estado == EstornoEstadoEnum.Aberto)));
         }
 
         /// <summary>

@@ -549,7 +549,7 @@ namespace PelnoDex.Business.Operacoes.Compra
              compraNaoFiscal.Empresa,
              compraNaoFiscal.Id,
              compraNaoFiscalItems.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-             new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.ENTRADA_ESTOQUE },
+             new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaEstoque },
              null,
              compraNaoFiscal.Data,
              null

@@ -160,7 +160,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
             .WhereField(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.Empresa.Id, Compare.Equal, DBConst.Int32(consultaCompletaArgs.Empresa.Id))            
             .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFeFornecedor))
             .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaNFePropria))            
-            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.SaidaEstoque))
+            .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.AjusteSaidaEstoque))
             .AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.CodigoTipo, Compare.Different, DBConst.Int32((int)TipoEntradaSaidaEnum.EntradaEstoqueInicial))
             .AndWhereAny(
                 DBComparison.Compare(DBField.Field(() => vwEntradaSaida.DataHora), Compare.LessThan, DBConst.DateTime(dataInicial)),
@@ -216,7 +216,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
 
             // Date limits are skipped for SaidaProdutosBaixados, so that type is always summed
             // over all dates.
-            if (consultaCompletaArgs.DataInicial.HasValue && tipoEntradaSaidaEnum != TipoEntradaSaidaEnum.SaidaProdutosBaixados)
+            if (consultaCompletaArgs.DataInicial.HasValue && tipoEntradaSaidaEnum != TipoEntradaSaidaEnum.SaidaDiversa)
             {
                 // This writes the truncated date back into the caller's args object, so the caller
                 // sees DataInicial at midnight after the call.
@@ -224,7 +224,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 query.AndWhere(vwEntradaSaida.TableAttribute.Name, () => vwEntradaSaida.DataHora, Compare.GreaterThanOrEqual, DBConst.DateTime((DateTime)consultaCompletaArgs.DataInicial));
             }
 
-            if (consultaCompletaArgs.DataFinal.HasValue && tipoEntradaSaidaEnum != TipoEntradaSaidaEnum.SaidaProdutosBaixados)
+            if (consultaCompletaArgs.DataFinal.HasValue && tipoEntradaSaidaEnum != TipoEntradaSaidaEnum.SaidaDiversa)
             {
                 // Widens DataFinal to the last tick of that day so movements at any time on the
                 // final date are included; for example 10/03 14:00 becomes 10/03 23:59:59.9999999.

@@ -412,7 +412,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             List<NotaFiscalInterface> notaFiscalInterfaceList = new List<NotaFiscalInterface>();
             NotaFiscalInterface notaFiscalInterface = new NotaFiscalInterface();
             notaFiscalInterface.NotaFiscalItemInterfaceList = new List<NotaFiscalItemInterface>();
-            notaFiscalInterface.TipoOperacaoFiscal = TipoOperacaoFicalEnum.DevolucaoVenda;
+            notaFiscalInterface.TipoOperacaoFiscal = TipoOperacaoFicalEnum.EstornoVendaEcf;
             EmpresaVW empresaVW = new EmpresaVW();
             notaFiscalInterface.Empresa = EmpresaBusiness.GetEmpresa(ConvertibleUtils.ToDouble(empresa.Id), em,
                                                                         ExpressionList.New(
@@ -791,7 +791,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             // The invoice is marked as validated only after every item and total has been stored.
             // Any exception along the way leaves it in the state it was started in.
-            notaFiscalPropria.Estado = Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Validada;
+            notaFiscalPropria.Estado = Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Gerada;
             em.Save(notaFiscalPropria);
 
             return notaFiscalPropria;

@@ -118,7 +118,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // Persisted and the EMPTY state are both set before the first save. The stored note
             // therefore starts in EMPTY.
             notaFiscalEnergia.Persisted = true;
-            notaFiscalEnergia.Estado = NotaFiscalEnergiaEstado.EMPTY;
+            notaFiscalEnergia.Estado = NotaFiscalEnergiaEstado.Incompleta;
             // The operation is saved first and the note second, so the note is stored after the
             // operation it points to. Both saves share em and its transaction.
             em.Save(notaFiscalEnergia.Operacao);

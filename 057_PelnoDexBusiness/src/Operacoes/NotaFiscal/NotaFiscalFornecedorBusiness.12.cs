@@ -311,7 +311,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                         // Only the state and the stock confirmation flag are saved, so the other
                         // columns of the invoice keep what is already stored.
-                        notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Nf9;
+                        notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Incompleta;
                         notaFiscalFornecedor.IsEstoqueConfirmado = false;
                         em.Save(notaFiscalFornecedor, () => notaFiscalFornecedor.Estado, () => notaFiscalFornecedor.IsEstoqueConfirmado);
 
@@ -353,7 +353,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     notaFiscalFornecedor.Empresa,
                     notaFiscalFornecedor.Operacao.Id,
                     items.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                    new[] { TipoOperacaoEstoqueEnum.Entrada },
+                    new[] { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe },
                     (EfdCfopVO)null,
                     notaFiscalFornecedor.DataLancamento);
             }
@@ -428,7 +428,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaFiscalFornecedor.Empresa,
                 notaFiscalFornecedor.Operacao.Id,
                 items.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                new[] { TipoOperacaoEstoqueEnum.Entrada },
+                new[] { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe },
                 (EfdCfopVO)null,
                 notaFiscalFornecedor.DataLancamento
                 );

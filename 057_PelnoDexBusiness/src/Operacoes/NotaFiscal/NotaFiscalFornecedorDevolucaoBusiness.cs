@@ -830,7 +830,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 		notaPropria.FcpStValor = NotaFiscalPropriaBusiness.GetTotalFcpSt(em, notaPropria);
 		notaPropria.TotalNotaValor = NotaFiscalPropriaBusiness.GetTotalNotaValor(notaPropria);
 		// The state and the observation are set last and saved with the totals in a single Save.
-		notaPropria.Estado = NotaFiscalPropriaEstado.FimdeProcessamento;
+		notaPropria.Estado = NotaFiscalPropriaEstado.Gerada;
 
 		notaPropria.Observacao = observacao;
 

@@ -326,7 +326,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // The receivable is saved before its instalments, which reference it.
                 em.Save(operFaturamentoReceber);
 
-                if (operFaturamentoReceber.Tipo != FaturamentoTipoEnum.A_VISTA)
+                if (operFaturamentoReceber.Tipo != FaturamentoTipoEnum.Dinheiro)
                 {
                     tipoPagamento = TipoPagamentoEnum.Prazo;
                 }

@@ -118,7 +118,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // Persisted and the Autorizada state are set before saving. An invoice created through
             // this path starts out authorized, with no intermediate state.
             notaFiscalServicoPropria.Persisted = true;
-            notaFiscalServicoPropria.Estado = NotaFiscalServicoPropriaEstado.Autorizada;
+            notaFiscalServicoPropria.Estado = NotaFiscalServicoPropriaEstado.Gerada;
 
             // The operation is saved before the invoice that references it, so the invoice row can
             // point at a stored operation.

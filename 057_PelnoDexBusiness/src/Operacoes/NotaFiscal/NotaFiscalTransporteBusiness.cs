@@ -213,7 +213,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaFiscalTransporte.RedespachoCpfCnpj = notaFiscalTransporte.RedespachoPessoa.CpfCnpj;
                 notaFiscalTransporte.RedespachoRgIe = notaFiscalTransporte.RedespachoPessoa.RgIe;
                 notaFiscalTransporte.Persisted = true;
-                notaFiscalTransporte.Estado = NotaFiscalTransporteEstado.EMO;
+                notaFiscalTransporte.Estado = NotaFiscalTransporteEstado.Incompleta;
             }
 
             // The operation is saved before the note, which references it.

@@ -410,7 +410,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                     throw new Exception("É necessário configurar um Cliente Consumidor para iniciar atendimentos.");
                 }
 
-                return AtendimentoBusiness.GravarNovoAtendimento(em, comanda.Empresa, usuario, cliente, vendedor, AtendimentoTipoEnum.Mesa);
+                return AtendimentoBusiness.GravarNovoAtendimento(em, comanda.Empresa, usuario, cliente, vendedor, AtendimentoTipoEnum.Atendimento);
             }
         }
 
