@@ -572,6 +572,12 @@ namespace Veltatec.Data.Utils
             }
         }
 
+        public static T FillEntity<T>(this T entity, params Expression<Func<object>>[] expressions)
+            where T : IManagedEntity
+        {
+            return FillEntity<T>(entity, (IEnumerable<Expression<Func<object>>>)expressions);
+        }
+
         public static T FillEntity<T>(this T entity, string primaryKey, ICollection<Expression<Func<object>>> expressions)
             where T : IManagedEntity
         {
@@ -827,7 +833,7 @@ namespace Veltatec.Data.Utils
         /// This overload opens no transaction. Atomicity depends on the transaction the caller has
         /// on em.
         /// </summary>
-        public static void SaveEntityCollection(IEntityManager em, IEnumerable<IManagedEntity> entities)
+        public static void SaveEntityCollection(this IEntityManager em, IEnumerable<IManagedEntity> entities)
         {
             try
             {

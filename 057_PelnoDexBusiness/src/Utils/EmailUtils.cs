@@ -2,6 +2,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Manager;
+using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;

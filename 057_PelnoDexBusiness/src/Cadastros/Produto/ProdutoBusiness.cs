@@ -1,3 +1,4 @@
+using PelnoDex.Resources;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;

@@ -125,7 +125,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             // Example: this one runs 10 to 20; another running 5 to 12 matches the third branch,
             // 12 to 25 the first, 12 to 18 the first as well. Ranges that only touch (another
             // ending exactly at 10) do not match.
-            Conjunction conjuncao = Restrictions.Conjunction()
+            Conjunction conjuncao = (Conjunction)Restrictions.Conjunction()
                 .Add(
                     (Restrictions.Disjunction()
                     .Add
@@ -171,7 +171,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             {
                 criteria = new DetachedCriteria
                 {
-                    Disjunction = Restrictions.Disjunction()
+                    Disjunction = (Disjunction)Restrictions.Disjunction()
                     .Add(conjuncao)
                     .Add(
                     Restrictions.Conjunction()
@@ -531,7 +531,7 @@ namespace PelnoDex.Business.Cadastros.Produto
         {
             PromocaoFormaPagamentoVO promocaoFormaPagamentoVO = new PromocaoFormaPagamentoVO();
 
-            var result = em.Of(promocaoFormaPagamentoVO)
+            var result = QueryCommand.Of(em, promocaoFormaPagamentoVO)
                 .Select(() => promocaoFormaPagamentoVO.Id)
                 .Where
                 (() => promocaoFormaPagamentoVO.FormaPagamento.Id == formaPagamento.Id, () => promocaoFormaPagamentoVO.Promocao.Id == promocao.Id,

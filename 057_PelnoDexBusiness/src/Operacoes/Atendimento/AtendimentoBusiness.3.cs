@@ -1,3 +1,4 @@
+using PelnoDex.Domain.Enums.Atendimento;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -400,7 +401,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             return em.GetAllList(atendimentoItemVO, expressionList,
                 Veltatec.Data.Utils.EntityUtils.GetCriteria(() => atendimentoItemVO.Atendimento.Empresa.Id == atendimento.Empresa.Id
                     , () => atendimentoItemVO.Atendimento.Id == atendimento.Id
-                    , () => atendimentoItemVO.Estado == PelnoDexConsts.ITEM_ESTADO_ATIVO));
+                    , () => atendimentoItemVO.Estado == AtendimentoItemEstadoEnum.Valido));
         }
 
         public static IList<AtendimentoItemVO> GetAtendimentoItems(AtendimentoVO atendimento)
@@ -426,7 +427,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             return em.GetAllList(servicoItemVO, GetServicoItemExpression(),
                 EntityUtils.GetCriteria(() => servicoItemVO.Atendimento.Empresa.Id == atendimento.Empresa.Id,
                     () => servicoItemVO.Atendimento.Id == atendimento.Id,
-                    () => servicoItemVO.Estado == PelnoDexConsts.ITEM_ESTADO_ATIVO));
+                    () => servicoItemVO.Estado == ServicoItemEstadoEnum.Valido));
         }
 
         public static IList<ServicoItemVO> GetServicoItems(AtendimentoVO atendimento)

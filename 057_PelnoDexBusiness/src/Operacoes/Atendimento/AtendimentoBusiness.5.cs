@@ -39,8 +39,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // line's price table together, so a packaging that is priced in another table
                 // still counts as missing here. The call returns null when no row matches.
                 formacaoPreco =
-                    formacaoPreco.GetEntityByCriteria(
-                        em, ExpressionList.New(
+                    em.GetEntityByCriteria(formacaoPreco,
+                        ExpressionList.New(
                             () => formacaoPreco.LucroAtacadoPercentual
                             , () => formacaoPreco.LucroPercentual
                             , () => formacaoPreco.ComissaoSaidaPercentual

@@ -16,7 +16,7 @@ using PelnoDex.Domain.Enums.Estoque;
 using PelnoDex.Domain.Enums.Financeiro;
 using System;
 using System.IO;
-using static PelnoDex.Business.Operacoes.Fiscal.NotaFiscalBusiness;
+using static PelnoDex.Business.Operacoes.NotaFiscal.NotaFiscalBusiness;
 
 namespace PelnoDex.Business.Operacoes.Estoque
 {

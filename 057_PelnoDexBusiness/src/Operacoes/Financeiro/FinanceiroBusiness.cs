@@ -1,3 +1,4 @@
+using Veltatec.Business.BusinessArgs;
 using System;
 using System.Collections.Generic;
 using System.Linq;

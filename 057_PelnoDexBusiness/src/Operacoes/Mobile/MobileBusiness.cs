@@ -12,7 +12,7 @@ using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Estoque;
 using System;
 using System.Linq;
-using static PelnoDex.Business.Operacoes.Fiscal.NotaFiscalBusiness;
+using static PelnoDex.Business.Operacoes.NotaFiscal.NotaFiscalBusiness;
 
 namespace PelnoDex.Business.Operacoes.Mobile
 {

@@ -11,7 +11,6 @@ using Veltatec.NFe.Model.InfNFe.Detalhe;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using Tag = Veltatec.NFe.Model.InfNFe.Transporte.Tag;
 
 #endregion
 

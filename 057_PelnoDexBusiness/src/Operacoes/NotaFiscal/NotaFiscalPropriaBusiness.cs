@@ -5,7 +5,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.CalreLia.Model;
 using Veltatec.NFe.Model;
-using VeltatecDateTime = Veltatec.Util.DateTime;
 using Veltatec.NFe.Url;
 using Veltatec.NFe.Util;
 using Veltatec.Serialization;

@@ -197,7 +197,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContaBancaria
             )
             .Max(1)
             ;
-            contaBancaria = qc.ToArray().FirstOrDefault();
+            contaBancaria = qc.ToArray<FinanceiroContaBancariaVO>().FirstOrDefault();
             // Throws instead of returning null when no account has a Pix key, so callers can
             // always rely on getting an account.
             if (contaBancaria == null)

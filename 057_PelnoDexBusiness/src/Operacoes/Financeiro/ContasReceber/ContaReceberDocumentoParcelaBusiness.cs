@@ -1,3 +1,5 @@
+using Veltatec.Business.Operacoes.Financeiro.ContasReceber;
+using Veltatec.Business.BusinessArgs;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Extension;

@@ -233,7 +233,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor
                 var tesourariaOperacaoInclusao = new CreditoFornecedorOperacaoInclusaoVO();
                 // At most one inclusion link is kept per operation and company. It is created only
                 // when the lookup finds none, so repeated entries on the same operation share it.
-                tesourariaOperacaoInclusao = tesourariaOperacaoInclusao.GetEntityByCriteria(em, () => tesourariaOperacaoInclusao.Operacao.Id == operacao.Id, () => tesourariaOperacaoInclusao.Operacao.Empresa.Id == operacao.Empresa.Id);
+                tesourariaOperacaoInclusao = em.GetEntityByCriteria(tesourariaOperacaoInclusao, () => tesourariaOperacaoInclusao.Operacao.Id == operacao.Id, () => tesourariaOperacaoInclusao.Operacao.Empresa.Id == operacao.Empresa.Id);
 
                 if (tesourariaOperacaoInclusao == null)
                 {

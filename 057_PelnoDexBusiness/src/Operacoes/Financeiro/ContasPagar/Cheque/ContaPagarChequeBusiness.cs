@@ -259,7 +259,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         {
             ChequeParcelaPagarVO chequeParcelaVO = new ChequeParcelaPagarVO();
 
-            Expression<Func<object>>[] expressionsList = ExpressionList.NewArray<object>(
+            Expression<Func<object>>[] expressionsList = ExpressionList.NewArray(
                 () => chequeParcelaVO,
                 () => chequeParcelaVO.DocumentoParcelaPagar.OperacaoGeradora,
                 () => chequeParcelaVO.DocumentoParcelaPagar.ValorCapitalTotal,
