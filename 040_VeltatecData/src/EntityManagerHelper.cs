@@ -163,6 +163,16 @@ namespace Veltatec.Data
             return EntityManagerFactory.CreateEntityManager(configuration, connectionInfo);
         }
 
+        public static IEntityManager CreateEntityManager()
+        {
+            return NewEm();
+        }
+
+        public static IEntityManager CreateEntityManager<T>()
+        {
+            return CreateEntityManager(typeof(T));
+        }
+
         public static IEntityManager CreateEntityManager(Configuration configuration, DbConnectionInfo connectionInfo = null)
         {
             return EntityManagerFactory.CreateEntityManager(configuration, connectionInfo);
