@@ -176,14 +176,15 @@ namespace PelnoDex.Business.Operacoes.EFD
         }
 
         /// <summary>
-        /// A cancelled, denied or voided invoice keeps only its model, situation, series, number and
-        /// key, as the layout asks.
+        /// A cancelled, denied or voided invoice keeps only its operation, issuer, model, situation,
+        /// series, number and key, as the layout asks.
         /// </summary>
         private static RegistroC100 GetRegistroC100(NotaFiscalPropriaVO nota)
         {
             RegistroC100 c100 = new RegistroC100
             {
                 IND_OPER = nota.IsEntrada ? TipoOperacaoFiscal.EntradaAquisicao : TipoOperacaoFiscal.SaidaPrestacao,
+                IND_EMIT = EmitenteFiscal.EmissaoPropria,
                 COD_MOD = nota.Modelo.Id,
                 COD_SIT = GetSituacao(nota.Estado),
                 SER = nota.Serie,
@@ -194,7 +195,6 @@ namespace PelnoDex.Business.Operacoes.EFD
             if (c100.COD_SIT != SituacaoDoctoFiscal.Regular)
                 return c100;
 
-            c100.IND_EMIT = EmitenteFiscal.EmissaoPropria;
             c100.COD_PART = nota.DestinatarioPessoa?.Id == null ? null : FormaterUtilsNumero(nota.DestinatarioPessoa.Id);
             c100.DT_DOC = nota.DataEmissao.Date;
             c100.DT_E_S = (nota.DataSaida ?? nota.DataEmissao).Date;
