@@ -1,4 +1,3 @@
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Args;
