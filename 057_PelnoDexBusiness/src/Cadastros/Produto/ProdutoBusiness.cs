@@ -1,3 +1,4 @@
+using PelnoDex.Resources;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
@@ -17,7 +18,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

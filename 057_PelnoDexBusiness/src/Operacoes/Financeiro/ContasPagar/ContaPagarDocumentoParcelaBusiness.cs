@@ -1,11 +1,10 @@
+using Veltatec.Business.BusinessArgs;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
-using Veltatec.Business;
-using Veltatec.Business.BusinessArgs;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data;
 using Veltatec.Data.SqlBuilder;
