@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Bombas.Monitor;
 using Veltatec.Util.Lib.Data;
-using Veltatec.Util.Lib.Utils;
 using Veltatec.Win.UI;
 using Veltatec.Win.UI.Theme;
 using System;

@@ -7,8 +7,8 @@ using System.Configuration;
 namespace Veltatec.Bombas.Monitor.Config
 {
     /// <summary>
-    /// Every setting lives in appSettings of the executable's config file; reads come from the
-    /// cached section, writes rewrite the file on disk.
+    /// Every setting lives in appSettings of the executable's config file; reads and writes go to
+    /// the file on disk.
     /// </summary>
     public static class Preferences
     {
@@ -35,6 +35,35 @@ namespace Veltatec.Bombas.Monitor.Config
             set
             {
                 SetValue("DataBaseName", value);
+            }
+        }
+
+        /// <summary>
+        /// Database user; absent, the user written in DatabaseHelper is taken.
+        /// </summary>
+        public static string DataBaseUser
+        {
+            get
+            {
+                return GetValue("DataBaseUser");
+            }
+
+            set
+            {
+                SetValue("DataBaseUser", value);
+            }
+        }
+
+        public static string DataBasePassword
+        {
+            get
+            {
+                return GetValue("DataBasePassword");
+            }
+
+            set
+            {
+                SetValue("DataBasePassword", value);
             }
         }
 
@@ -228,7 +257,7 @@ namespace Veltatec.Bombas.Monitor.Config
             // Modified mode writes only changed elements, and the process needs write access to
             // the executable's folder.
             config.Save(ConfigurationSaveMode.Modified);
-            // Without the refresh, GetValue keeps returning the value cached before the save.
+            // The refresh keeps ConfigurationManager.AppSettings in step for other readers.
             ConfigurationManager.RefreshSection("appSettings");
         }
 
@@ -237,7 +266,9 @@ namespace Veltatec.Bombas.Monitor.Config
         /// </summary>
         private static string GetValue(string name)
         {
-            return ConfigurationManager.AppSettings[name];
+            // Read from the file: under Mono, RefreshSection leaves the cached appSettings as they
+            // were, so a saved value would not be seen until the next start.
+            return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[name]?.Value;
         }
     }
 }

@@ -54,11 +54,11 @@ namespace Veltatec.Bombas.Monitor.Helpers
 
                 if (entity == typeof(PdvEntity))
                 {
-                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, "root", "<mysql-password>", null);
+                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, Preferences.DataBaseUser ?? "root", Preferences.DataBasePassword ?? "<mysql-password>", null);
                 }
                 else
                 {
-                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MssqlServer, SqlClientFactory.Instance, "sa", "<sqlserver-password>", null);
+                    Veltatec.Data.EntityManagerHelper.AddConfiguration(INTEGRATOR_DB, entity.Assembly, serverName, databaseName, DatabaseTypeEnum.MssqlServer, SqlClientFactory.Instance, Preferences.DataBaseUser ?? "sa", Preferences.DataBasePassword ?? "<sqlserver-password>", null);
                 }
             }
             catch

@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Util.Lib.Data;
-using Veltatec.Util.Lib.Utils;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;

@@ -57,7 +57,7 @@ namespace Veltatec.Bombas.Monitor.Integrator.AplicacaoIntegrator
                         PrecoTotal = args.TotalPagar,
                         VolumeTotal = args.Volume,
                         DataHora = args.DataHora,
-                        Estado = AbastecimentoEstadoEnum.PENDENTE,
+                        Estado = AbastecimentoEstadoEnum.Pendente,
                         CartaoID = args.IdentificacaoId,
                         Encerrante = args.Encerrante,
                         RegistroID = args.NumeroAbastecimento,

@@ -145,7 +145,7 @@ namespace Veltatec.Bombas.Monitor.Integrator.TecnologiaIntegrator
             if (e.Exception != null)
                 LogUtils.WriteLog(e.Metodo, e.Exception);
             else
-                LogUtils.WriteLog(e.Metodo, e.Erro);
+                LogUtils.WriteLog(e.Metodo, e.Erro, string.Empty);
 
             RespostaComandoError?.Invoke(this, e);
         }
