@@ -1,6 +1,5 @@
 using Veltatec.Data;
 using Veltatec.Integrator.Lib.Enums;
-using Veltatec.Integrator.Lib.MD;
 using System;
 
 namespace PelnoDex.PDV.Web.Config

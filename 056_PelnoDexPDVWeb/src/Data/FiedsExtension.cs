@@ -19,7 +19,7 @@ namespace PelnoDex.PDV.Web.Data
         /// <summary>
         /// Keys become field names and values their aliases; a null dictionary throws.
         /// </summary>
-        public static Fields From(IDictionary<string, string> dict)
+        public static Fields From(this IDictionary<string, string> dict)
         {
             var fields = New();
             foreach (var kvp in dict)

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using PelnoDex.PDV.Web.Results;
 using PelnoDex.PDV.Web.Utils;
 
 namespace PelnoDex.PDV.Web.Services
@@ -32,7 +33,7 @@ namespace PelnoDex.PDV.Web.Services
                 var empresaId = Convert.ToInt32(context.Request.Headers["Empresa"]);
                 var operadorId = Convert.ToDouble(context.Request.Headers["Operador"]);
 
-                var response = GetExporter().ChecarSeContemCargaOperador( empresaId, operadorId );
+                var response = ResponseModel<string>.ToJsonCompressedBase64StringOK( GetOperadorRepository( empresaId ).ChecarCarga( operadorId ) );
 
                 if ( !response.IsSuccessful )
                 {
@@ -41,8 +42,8 @@ namespace PelnoDex.PDV.Web.Services
                     return;
                 }
 
-                // On success the body is the exporter's Data. On failure only its Message is sent,
-                // with the exporter's own status code.
+                // On success the body is the load as zipped JSON in Base64. On failure only the
+                // Message is sent, with its own status code.
                 ResponseResult( context, response.StatusCode, response.Data );
             }
 			catch (Exception ex)

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using PelnoDex.PDV.Web.Results;
 using PelnoDex.PDV.Web.Utils;
 
 namespace PelnoDex.PDV.Web.Services
@@ -31,9 +32,10 @@ namespace PelnoDex.PDV.Web.Services
                 var empresaId = Convert.ToInt32(context.Request.Headers["Empresa"]);
                 var operadorId = Convert.ToDouble(context.Request.Headers["Operador"]);
 
-                // Confirmation goes through the importer, while the pending-load check in
-                // ChecaCargaOperador goes through the exporter with the same two header values.
-                var response = GetImporter().ConfirmarRecebimentoCargaOperador( empresaId, operadorId );
+                // Confirmation and the pending-load check in ChecaCargaOperador both go through
+                // the operator repository with the same two header values.
+                GetOperadorRepository( empresaId ).ConfirmarCarga( operadorId );
+                var response = ResponseModel<string>.OK( null );
 
                 if ( !response.IsSuccessful )
                 {

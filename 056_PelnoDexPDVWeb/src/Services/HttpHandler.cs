@@ -1,11 +1,14 @@
 using System;
 using System.Net;
 using System.Web;
+using System.Web.Http;
 using Veltatec.Integrator.Lib.Enums;
 using PelnoDex.PDV.Web.Config;
+using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Exporter;
 using PelnoDex.PDV.Web.Helpers;
 using PelnoDex.PDV.Web.Importer;
+using PelnoDex.PDV.Web.Repositories.Contracts;
 
 namespace PelnoDex.PDV.Web.Services
 {
@@ -99,6 +102,20 @@ namespace PelnoDex.PDV.Web.Services
 			exporter = exporter ?? (exporter = ExporterFactory.CreateExporter(Preferences.ApplicationType));
 
 			return exporter;
+		}
+
+		/// <summary>
+		/// The operator repository of the configured management system, as the Web API resolves it,
+		/// on a connection to the company's database.
+		/// </summary>
+		protected static IOperadorRepository GetOperadorRepository(int empresaId)
+		{
+			var repository = (IOperadorRepository)GlobalConfiguration.Configuration.DependencyResolver.GetService(typeof(IOperadorRepository));
+			var dbContext = new DbContext();
+			dbContext.CreateConnection(empresaId);
+			repository.Configure(dbContext.Connection, empresaId);
+
+			return repository;
 		}
 	}
 }

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="PelnoDex.PDV.Web.Global" Language="C#" %>

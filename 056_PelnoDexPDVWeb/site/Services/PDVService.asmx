@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="PDVService.asmx.cs" Class="PelnoDex.PDV.Web.Services.PDVService" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="StatusServidor.ashx.cs" Class="PelnoDex.PDV.Web.Services.StatusServidor" %>
