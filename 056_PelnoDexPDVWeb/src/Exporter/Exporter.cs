@@ -1,4 +1,3 @@
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Extensions;
@@ -9,7 +8,6 @@ using Veltatec.Integrator.Lib;
 using Veltatec.Api.Client;
 using PelnoDex.PDV.Web.Config;
 using Veltatec.Serialization.Serializers;
-using PelnoDex.PDV.Web.DbAccess;
 using PelnoDex.PDV.Web.Results;
 using PelnoDex.PDV.Web.Utils;
 using System;
@@ -18,7 +16,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Veltatec.Data.Utils;
-using Veltatec.Base.Utils.CsvHelper;
 
 namespace PelnoDex.PDV.Web.Exporter
 {

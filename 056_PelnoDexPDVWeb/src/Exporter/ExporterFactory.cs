@@ -1,4 +1,3 @@
-using PelnoDex.PDV.Web.Providers;
 using System;
 using System.Web;
 

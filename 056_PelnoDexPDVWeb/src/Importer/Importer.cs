@@ -2,18 +2,14 @@ using Veltatec.Api.Client.Dtos;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts;
 using Veltatec.Integrator.Lib.Enums;
-using Veltatec.NFe.Model.Classes.retEnvResult;
 using Veltatec.NFe.Model.Enums;
 using Veltatec.Serialization.Serializable;
 using Veltatec.Serialization.Serializers;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Clientes;
-using PelnoDex.PDV.Domain.Entities.Operacao.Caixa;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Entities.Operacao.ZeDelivery;
-using PelnoDex.PDV.Domain.Entities.Util.EndPoint;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Model.Models.Operacoes.Abastecimento;
 using PelnoDex.PDV.Model.Models.Operacoes.Atendimento;
@@ -25,9 +21,6 @@ using PelnoDex.PDV.Web.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Veltatec.Integrator.Lib.Extensions;
-using PelnoDex.PDV.Domain.Entities.Operacao.Produto;
-using PelnoDex.PDV.Domain.Entities.Operacao.Produto.EstoqueMovimento;
 using StringUtils = Veltatec.Base.Utils.StringUtils;
 
 namespace PelnoDex.PDV.Web.Importer

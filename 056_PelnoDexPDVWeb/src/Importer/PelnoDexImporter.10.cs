@@ -1,13 +1,7 @@
-using Veltatec.Base.Exception;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Serialization;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Definitions.Cadastro.Financeiro;
-using PelnoDex.Domain.Definitions.Cadastro.Mercadoria;
-using PelnoDex.Domain.Definitions.FactoryContainer;
-using PelnoDex.Domain.Enums.Cadastro.Fatura;
-using PelnoDex.Domain.Enums.Cadastro.Mercadoria;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;

@@ -24,7 +24,6 @@ namespace PelnoDex.PDV.Web.Importer
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
-    using PelnoDex.Domain.Entities.Cadastro.Financeiro.Registradora;
     using PelnoDex.PDV.Web.Utils;
     using static PelnoDex.PDV.Web.IntegratorBusiness.PelnoDexIntegratorBusiness;
     using PelnoDex.Business.Operacoes.Generic;
@@ -37,7 +36,6 @@ namespace PelnoDex.PDV.Web.Importer
     using Veltatec.Data;
     using Veltatec.Base.Utils;
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
-    using PelnoDex.Domain.Entities.Cadastro.Financeiro.Cheque;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
     using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 

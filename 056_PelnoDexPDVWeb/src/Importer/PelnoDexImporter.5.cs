@@ -9,7 +9,6 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Enums;
 using PelnoDex.PDV.Web.Results;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 

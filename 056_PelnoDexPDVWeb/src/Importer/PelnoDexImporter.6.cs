@@ -12,7 +12,6 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Relatorios;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using Veltatec.Base.Utils;
@@ -20,24 +19,16 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Business;
-using PelnoDex.Business.Integrator;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Preferencia;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Resources.Utils;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Seguranca;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Preferencia;
 using PelnoDex.PDV.Model.Models.Financeiro;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
-using PelnoDex.PDV.Web.Enums;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;
-using PelnoDex.PDV.Web.Auth;
 
 namespace PelnoDex.PDV.Web.Importer
 {

@@ -6,7 +6,6 @@ namespace PelnoDex.PDV.Web.Importer
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
-    using IntegratorBusiness;
     using log4net;
     using PelnoDex.Core;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;

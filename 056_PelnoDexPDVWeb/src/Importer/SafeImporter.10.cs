@@ -1,10 +1,7 @@
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.StringUtils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Entities;
 using PelnoDex.PDV.Domain.Contracts;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.PDV.Domain.Entities.Operacao.Abastecimento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
@@ -16,17 +13,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
-using Safe.Domain.Entities.Cadastro.Geral;
 using Safe.Domain.Entities.Operacao.Registradora;
-using Veltatec.Base.Utils.ValueHolder;
 using Safe.Domain.Entities.Cadastro.Abastecimento;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using Safe.Domain.Entities.Operacao.Abastecimento;
 using Safe.Domain.Entities.Operacao.Turno;
-using PelnoDex.PDV.Web.Components;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using Safe.Domain.Entities.Operacao.Frentista;
 
 namespace PelnoDex.PDV.Web.Importer {
     public partial class SafeImporter : Importer {

@@ -1,8 +1,6 @@
 #region Integrator
 
-using Veltatec.Api.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacao.Financeiro.ContasReceber;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.PDV.Domain.Contracts;

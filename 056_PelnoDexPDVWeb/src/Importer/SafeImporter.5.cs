@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelnoDex.PDV.Web.IntegratorBusiness;
-using PelnoDex.PDV.Web.Util;
 using Safe.Business;
 using Safe.Data;
 using Veltatec.Data.Framework;
@@ -14,19 +13,12 @@ using Safe.Data.Utils;
 using Veltatec.Data.Utils;
 using System.Linq.Expressions;
 using PelnoDex.PDV.Web.Config;
-using PelnoDex.Core.Entities.Usuarios;
-using PelnoDex.PDV.Domain.ValueObject;
 using PelnoDex.PDV.Model.Entities.Configuracao;
 using Safe.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Web.Results;
-using Safe.Domain.Entities.Arquivo;
-using PelnoDex.PDV.Web.Business;
 using PelnoDex.Business;
 
 using PelnoDex.PDV.Web.Repository;
-using Veltatec.Data.Framework.ConnectionProvider;
-using Safe.Domain.Entities.Financeiro;
-using Safe.Domain.Entities.Estoque;
 using Safe.Domain.Entities.Cadastro.Empresa;
 
 namespace PelnoDex.PDV.Web.Importer

@@ -10,7 +10,6 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Views;
 using PelnoDex.Domain.Entities.PDV;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using System.Collections.Generic;

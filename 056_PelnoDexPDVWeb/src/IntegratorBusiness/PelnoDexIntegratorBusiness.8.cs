@@ -1,34 +1,17 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Expression;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Operacao.Movimento;
-using PelnoDex.Domain.Enums.Cadastro.Produto;
-using Veltatec.Domain.Utils;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.UI;
-using PelnoDex.Domain.Enums.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Venda;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Preferencia.Vendas;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.ItemNotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Duplicatas;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.TrocaValeProduto;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
-using PelnoDex.PDV.View.Entities.Operacao.NFEBatch;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
-using PelnoDex.PDV.Domain.Enums.NfeBatchStatus;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.DCGNaoRecomendada;
-using PelnoDex.PDV.Domain.Common;
-using PelnoDex.Business.Plugin.Interface;
-using Veltatec.Base.Exceptions;
 
 namespace PelnoDex.PDV.Web.IntegratorBusiness
 {

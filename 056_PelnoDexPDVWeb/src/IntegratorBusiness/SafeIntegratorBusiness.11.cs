@@ -7,7 +7,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using PelnoDex.PDV.Domain.Entities.Integrador;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Model.Models.Operacoes.Liberacao;

@@ -5,7 +5,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.PDV.Model.Models.Operacoes.Atendimento;
-using PelnoDex.PDV.Web.Models.Operacoes.Atendimento;
 using Safe.Domain.Entities.Cadastro.Atendimento;
 using Safe.Domain.Entities.Cadastro.Cliente;
 using Safe.Domain.Entities.Cadastro.Empresa;

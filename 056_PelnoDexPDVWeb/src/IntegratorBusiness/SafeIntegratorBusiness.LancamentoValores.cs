@@ -8,7 +8,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using Safe.Domain.Entities.Cadastro.Atendimento;
 using Safe.Domain.Entities.Cadastro.Cliente;
 using Safe.Domain.Entities.Cadastro.Empresa;
-using Safe.Domain.Entities.Financeiro.Lancamento;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-using Veltatec.Util.Extensions;
 using PelnoDex.PDV.Model.Models.Cadastros.PostoCombustivel;
 using PelnoDex.PDV.Model.Models.Cadastros.Produto;
 using PelnoDex.PDV.Model.Models.Operacoes.Abastecimento;

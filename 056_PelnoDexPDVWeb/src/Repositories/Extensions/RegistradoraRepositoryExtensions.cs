@@ -1,7 +1,6 @@
 using PelnoDex.PDV.Model.Models.Cadastros.Financeiro;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repositories.Contracts;
-using PelnoDex.PDV.Web.Repositories.Seedwork;
 using System;
 using System.Collections.Generic;
 

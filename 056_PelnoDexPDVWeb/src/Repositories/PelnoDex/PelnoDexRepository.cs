@@ -5,8 +5,6 @@ using PelnoDex.PDV.Model.Contracts;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Web.Helpers;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Interfaces;
-using PelnoDex.Business.Interfaces.Infra;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using Veltatec.Base.Utils;
 

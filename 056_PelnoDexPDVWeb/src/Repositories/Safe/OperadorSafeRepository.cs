@@ -1,4 +1,3 @@
-using VeltatecIntegratorLib.Services;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using PelnoDex.PDV.Model.Results;
 using PelnoDex.PDV.Web.IntegratorBusiness;

@@ -1,12 +1,8 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Arquivo;
-    using Model.Models.Cadastros.Cliente;
     using System.Collections.Generic;
     using System.Data.Common;
     using System.Linq;
-    using Repository.Extensions;
 
     /// <summary>
     /// Client register repository. Returns clients as CSV from the client view, and addresses,

@@ -1,9 +1,6 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Financeiro;
-    using Extensions;
 
     /// <summary>
     /// Bank account repository. Accounts are exported as CSV, scoped to the current company.

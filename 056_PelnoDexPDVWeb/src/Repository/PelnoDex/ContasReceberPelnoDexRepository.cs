@@ -1,10 +1,6 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Financeiro;
-    using Model.Models.Operacoes.Financeiro;
-    using Extensions;
 
     /// <summary>
     /// Receivables repository. It exports holders and open receivable instalments as CSV.

@@ -1,9 +1,6 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Financeiro;
-    using Extensions;
 
     /// <summary>
     /// Payment form repository. Forms are exported as CSV and filtered by the current company.

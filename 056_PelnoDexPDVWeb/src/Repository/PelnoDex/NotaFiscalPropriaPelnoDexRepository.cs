@@ -4,7 +4,6 @@ namespace PelnoDex.PDV.Web.Repository.PelnoDex
     using System.Collections.Generic;
     using System.Data.Common;
     using System.Linq;
-    using Model.Models.Operacoes.NotaFiscalPropria;
 
     /// <summary>
     /// Own invoice repository. It reads the last issued number and the pending invoices per model,

@@ -1,11 +1,8 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Operador;
     using System.Collections.Generic;
     using System.Linq;
-    using Repository.Extensions;
 
     /// <summary>
     /// Operator repository. It provides operators as CSV or entities, plus each operator's load

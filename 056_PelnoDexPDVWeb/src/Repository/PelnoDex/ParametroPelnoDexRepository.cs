@@ -2,9 +2,6 @@ namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
     using System.Linq;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.Empresa;
-    using Repository.Extensions;
 
     /// <summary>
     /// Parameter repository. It exports company parameters as CSV and point-of-sale parameters as

@@ -4,7 +4,6 @@ namespace PelnoDex.PDV.Web.Repository.PelnoDex
     using System.Data.Common;
     using System.Reflection;
     using Veltatec.Base.Utils;
-    using Model.Contracts;
 
     /// <summary>
     /// Base class for all repositories of this ERP. It holds the database object names and the

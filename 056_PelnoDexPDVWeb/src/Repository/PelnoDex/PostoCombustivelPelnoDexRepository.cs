@@ -1,11 +1,7 @@
 namespace PelnoDex.PDV.Web.Repository.PelnoDex
 {
     using System.Data.Common;
-    using Model.DTOs.Csv;
-    using Model.Models.Cadastros.PostoCombustivel;
-    using Model.Models.Operacoes.Abastecimento;
     using System.Collections.Generic;
-    using Extensions;
 
     /// <summary>
     /// Fuel station repository. It covers nozzles and fillings for the current company.

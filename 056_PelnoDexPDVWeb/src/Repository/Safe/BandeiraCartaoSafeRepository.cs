@@ -7,7 +7,6 @@ using PelnoDex.PDV.Model.Models.Cadastros;
 using PelnoDex.PDV.Model.Models.Cadastros.Estoque;
 using PelnoDex.PDV.Model.Models.Cadastros.Financeiro;
 using PelnoDex.PDV.Model.Models.Cadastros.Pessoa;
-using PelnoDex.PDV.Tools.Extensions;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repository.Extensions;
 

@@ -8,7 +8,6 @@ using PelnoDex.PDV.Model.Models.Cadastros.Caixa;
 using PelnoDex.PDV.Model.Models.Cadastros.Estoque;
 using PelnoDex.PDV.Model.Models.Cadastros.Pessoa;
 using PelnoDex.PDV.Model.Models.Consultas.Operadores;
-using PelnoDex.PDV.Tools.Extensions;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repository.Extensions;
 

@@ -1,5 +1,4 @@
 using System.Data.Common;
-using Veltatec.Data.Exceptions;
 using PelnoDex.PDV.Model.DTOs.Csv;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro;
 using PelnoDex.PDV.Model.Models.Cadastros.Financeiro;

@@ -1,8 +1,4 @@
 using Dapper;
-using Veltatec.Base.Collections;
-using Veltatec.Base.Extensions;
-using PelnoDex.PDV.Domain.Contracts.Repositorios;
-using PelnoDex.PDV.Domain.Extensions;
 using PelnoDex.PDV.Model.DTOs.Csv;
 using PelnoDex.PDV.Model.Models.Cadastros.Arquivo;
 using PelnoDex.PDV.Model.Models.Cadastros.Produto;

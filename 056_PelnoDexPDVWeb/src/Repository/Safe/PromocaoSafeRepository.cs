@@ -1,5 +1,3 @@
-using Veltatec.Base.Collections;
-using Veltatec.Base.Extensions;
 using PelnoDex.PDV.Model.DTOs.Csv;
 using PelnoDex.PDV.Model.Models.Cadastros.Promocao;
 using PelnoDex.PDV.Web.Data;

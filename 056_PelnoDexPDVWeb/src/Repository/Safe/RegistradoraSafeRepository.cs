@@ -1,5 +1,4 @@
 using Dapper;
-using PelnoDex.PDV.Domain.Contracts.Repositorios;
 using PelnoDex.PDV.Model.DTOs.Csv;
 using PelnoDex.PDV.Model.Models.Cadastros.Financeiro;
 using PelnoDex.PDV.Web.Data;

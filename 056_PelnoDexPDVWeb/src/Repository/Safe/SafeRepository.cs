@@ -1,4 +1,3 @@
-using Veltatec.Base.Attributes;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Model.Models.Cadastros.Administrativo;
 using System;

@@ -1,5 +1,4 @@
 using Dapper;
-using Veltatec.Base.Collections;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Vale;
 using PelnoDex.PDV.Web.Data;
 using System.Collections.Generic;
