@@ -31,6 +31,19 @@ namespace PelnoDex.PDV.Web.Importer
 {
   public partial class PelnoDexImporter : Importer
   {
+    #region ImportarVenda
+
+    /// <summary>
+    /// A finished sale sent by the terminal (ExportarVenda) is imported as ImportarNFe imports it:
+    /// the invoice on the service record in the management system, then the stock.
+    /// </summary>
+    public override WsResult ImportarVenda(int empresaId, byte[] zippedEntitySerializableObjectCollection)
+    {
+      return ImportarNFe(empresaId, zippedEntitySerializableObjectCollection);
+    }
+
+    #endregion
+
     #region ImportarNFe
 
     /// <summary>

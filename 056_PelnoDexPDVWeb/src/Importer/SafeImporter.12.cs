@@ -25,7 +25,7 @@ namespace PelnoDex.PDV.Web.Importer
     /// public method lets the base importer unpack the payload first, then does its own work inside
     /// one transaction.
     /// </summary>
-    public class SafeImporter : Importer
+    public partial class SafeImporter : Importer
     {
         #region CancelarRecebimentos
 

@@ -27,7 +27,7 @@ namespace PelnoDex.PDV.Web.Importer
     /// its payments and the billing records are all written in one transaction, so either the whole
     /// sale lands or none of it does.
     /// </summary>
-    public class SafeImporter : Importer
+    public partial class SafeImporter : Importer
     {
         /// <summary>
         /// Returns the base result with Result replaced by a compressed VendaEnviadaResult pairing

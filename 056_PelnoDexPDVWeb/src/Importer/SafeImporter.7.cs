@@ -17,7 +17,7 @@ using Safe.Domain.Entities.Operacao.Venda;
 
 namespace PelnoDex.PDV.Web.Importer
 {
-    public class SafeImporter : Importer
+    public partial class SafeImporter : Importer
     {
         /// <summary>
         /// Imports one service-order sale from a store terminal into the back office. All writes

@@ -378,6 +378,15 @@ namespace PelnoDex.PDV.Web.Importer
             return wsResult;
         }
         /// <summary>
+        /// A finished sale sent by the terminal (ExportarVenda) is recorded as ImportarNFe records
+        /// it, against the sale or service order its type names.
+        /// </summary>
+        public override WsResult ImportarVenda(int empresaId, byte[] zippedEntitySerializableObjectCollection)
+        {
+            return ImportarNFe(empresaId, zippedEntitySerializableObjectCollection);
+        }
+
+        /// <summary>
         /// Records an invoice issued by the terminal against either a service order or a sale,
         /// depending on the sale type.
         /// </summary>

@@ -14,7 +14,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
     /// Base for ERP repositories: it holds the view and table names, loads SQL text from embedded
     /// resources and checks the license before guarded reads.
     /// </summary>
-    public class PelnoDexRepository : Repository
+    public class PelnoDexRepository : Contracts.Repository
     {
         #region Const 
 
