@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using PelnoDex.PDV.Model.Attributes;
 using PelnoDex.PDV.Model.Extensions;
+using Veltatec.Base.Utils;
 
 namespace PelnoDex.PDV.Web.Data.Extensions
 {
