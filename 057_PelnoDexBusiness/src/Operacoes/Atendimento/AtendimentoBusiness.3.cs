@@ -1,57 +1,18 @@
-using Veltatec.Base.Base.Exceptions;
-using Veltatec.Base.Helpers;
-using Veltatec.Base.NFe.Enum;
+using PelnoDex.Domain.Enums.Atendimento;
 using Veltatec.Base.Utils;
-using Veltatec.Base.XML;
-using Veltatec.Business.Base;
-using Veltatec.Communication;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Base;
-using Veltatec.Domain.Contracts.Services.Exceptions;
-using Veltatec.Domain.Core.ExpressionVisitor;
-using Veltatec.Domain.Query;
 using Veltatec.NFe.Business;
 using Veltatec.NFe.Client;
-using PelnoDex.Business.ArquivoDownload;
-using PelnoDex.Business.Cadastro.CodigoBarrasCep;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Cadastro.Empresa;
-using PelnoDex.Business.Cadastro.FormaPagamento;
-using PelnoDex.Business.Cadastro.Grade;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Fiscal.OperacaoFiscal;
-using PelnoDex.Business.Operacao.Entrega;
-using PelnoDex.Business.Operacao.EntregaFrota;
-using PelnoDex.Business.Operacao.OrdemServico;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Seguranca.Usuario;
-using PelnoDex.Business.Ti;
-using PelnoDex.Business.Util;
-using PelnoDex.DataAccess.PelnoDex.Operacoes.Atendimento;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Entities.Cadastro.BancoPortador;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.ProdutoGrade;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Query.Cadastro;
-using PelnoDex.Domain.Query.Operacao;
-using PelnoDex.Domain.Query.Operacao.Atendimento;
-using PelnoDex.Domain.Vo.Operacao.Atendimento;
-using PelnoDex.Domain.Vo.Operacao.Venda.RelVendaMinha;
-using PelnoDex.Preference;
-using PelnoDex.Service.Cadastro.CodigoBarrasCep;
-using PelnoDex.Service.Cadastro.FormaPagamento;
-using PelnoDex.Service.Operacao.Atendimento;
-using PelnoDex.Util.Report;
-using PelnoDex.Util.Report.Consts;
-using PelnoDex.Util.Utils;
-using PelnoDex.Web.UI.Controls;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -440,7 +401,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             return em.GetAllList(atendimentoItemVO, expressionList,
                 Veltatec.Data.Utils.EntityUtils.GetCriteria(() => atendimentoItemVO.Atendimento.Empresa.Id == atendimento.Empresa.Id
                     , () => atendimentoItemVO.Atendimento.Id == atendimento.Id
-                    , () => atendimentoItemVO.Estado == PelnoDexConsts.ITEM_ESTADO_ATIVO));
+                    , () => atendimentoItemVO.Estado == AtendimentoItemEstadoEnum.Valido));
         }
 
         public static IList<AtendimentoItemVO> GetAtendimentoItems(AtendimentoVO atendimento)
@@ -466,7 +427,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             return em.GetAllList(servicoItemVO, GetServicoItemExpression(),
                 EntityUtils.GetCriteria(() => servicoItemVO.Atendimento.Empresa.Id == atendimento.Empresa.Id,
                     () => servicoItemVO.Atendimento.Id == atendimento.Id,
-                    () => servicoItemVO.Estado == PelnoDexConsts.ITEM_ESTADO_ATIVO));
+                    () => servicoItemVO.Estado == ServicoItemEstadoEnum.Valido));
         }
 
         public static IList<ServicoItemVO> GetServicoItems(AtendimentoVO atendimento)

@@ -13,6 +13,7 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 using PelnoDex.Domain.Enums.Atendimento;
+using Veltatec.Data.SqlBuilder;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -38,8 +39,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // line's price table together, so a packaging that is priced in another table
                 // still counts as missing here. The call returns null when no row matches.
                 formacaoPreco =
-                    formacaoPreco.GetEntityByCriteria(
-                        em, ExpressionList.New(
+                    em.GetEntityByCriteria(formacaoPreco,
+                        ExpressionList.New(
                             () => formacaoPreco.LucroAtacadoPercentual
                             , () => formacaoPreco.LucroPercentual
                             , () => formacaoPreco.ComissaoSaidaPercentual
@@ -285,7 +286,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             // The query is rendered as SQL text for the database dialect of this entity manager
             // and then run as a scalar.
@@ -327,7 +328,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = qryTotalBruto.ToSQLString(em.DatabaseSqlBuilder(), false);
 
@@ -403,7 +404,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(servicoItem)
                 .WhereField(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Ativo));
+                .AndWhere(servicoItem.TableAttribute.Name, () => servicoItem.Estado, Compare.Equal, DBConst.Int32(ServicoItemEstadoEnum.Valido));
 
             string sql = qryTotalLiquido.ToSQLString(em.DatabaseSqlBuilder(), false);
 
@@ -442,7 +443,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 .From(atendimentoItem)
                 .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
                 .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
-                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Ativo));
+                .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
 
             string sql = qryTotalLiquido.ToSQLString(em.DatabaseSqlBuilder(), false);
 
