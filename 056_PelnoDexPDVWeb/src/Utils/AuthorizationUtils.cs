@@ -51,7 +51,7 @@ namespace PelnoDex.PDV.Web.Utils
             string username = decodedCredentials.Substring(0, separatorIndex);
             string password = decodedCredentials.Substring(separatorIndex + 1);
 
-            return username == "vertex" && EncryptUtils.Decrypt(password) == UsuarioBusiness.GetVeltatecPassword();
+            return username == "veltatec" && EncryptUtils.Decrypt(password) == UsuarioBusiness.GetVeltatecPassword();
         }
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using System.Text;
+using MySql.Data.MySqlClient;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.PDV.Web.Utils;
+using Tests.Shared;
+using Veltatec.Base.Utils;
+using Veltatec.Business.Cadastros.Seguranca;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Cfg;
+using Veltatec.Data.Framework.Enum;
+using Xunit;
+
+namespace PelnoDex.PDV.Web.Tests
+{
+    /// <summary>
+    /// The Basic authentication of the Web API routes: the PDV sends user "veltatec" with the
+    /// installation's support password, encrypted (PdvRestExtension.SetHttpBasicAuthenticator).
+    /// </summary>
+    public class AuthorizationTests
+    {
+        private const string ConfigName = "test_pdvweb_auth";
+
+        private static string Basic(string user, string password) =>
+            "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+
+        [Fact]
+        public void BasicAuth_RefusesAnythingButThePdvCredential()
+        {
+            // The support password is derived from the configured database password, as the site's is.
+            if (!ConfigurationEnvironment.Configurations.ContainsKey(ConfigName))
+                EntityManagerHelper.AddConfiguration(ConfigName, typeof(PelnoDexEntity).Assembly, MariaDb.Server, ConfigName,
+                    DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            var senha = EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword());
+
+            Assert.False(AuthorizationUtils.IsAuthenticated((string)null));
+            Assert.False(AuthorizationUtils.IsAuthenticated("Bearer " + senha));
+            Assert.False(AuthorizationUtils.IsAuthenticated(Basic("admin", senha)));
+            Assert.False(AuthorizationUtils.IsAuthenticated(Basic("veltatec", EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword() + "0"))));
+            Assert.True(AuthorizationUtils.IsAuthenticated(Basic("veltatec", senha)));
+        }
+    }
+}
