@@ -7,24 +7,18 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
-using PelnoDex.Business.Operacoes.NFe;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
-using PelnoDex.PDV.Domain.Entities.Operacao.Util;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Model.Models.Cadastro.NFe;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
 using PelnoDex.PDV.Web.IntegratorBusiness;
-using PelnoDex.PDV.Web.Models.Operacoes.VendaManual;
 using PelnoDex.PDV.Web.Results;
 using System;
 using System.Collections.Generic;
@@ -37,6 +31,19 @@ namespace PelnoDex.PDV.Web.Importer
 {
   public partial class PelnoDexImporter : Importer
   {
+    #region ImportarVenda
+
+    /// <summary>
+    /// A finished sale sent by the terminal (ExportarVenda) is imported as ImportarNFe imports it:
+    /// the invoice on the service record in the management system, then the stock.
+    /// </summary>
+    public override WsResult ImportarVenda(int empresaId, byte[] zippedEntitySerializableObjectCollection)
+    {
+      return ImportarNFe(empresaId, zippedEntitySerializableObjectCollection);
+    }
+
+    #endregion
+
     #region ImportarNFe
 
     /// <summary>
