@@ -6,9 +6,7 @@ using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.PDV.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.PDV.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Extensions;
@@ -23,7 +21,6 @@ using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Panels.Epharma;
 using PelnoDex.PDV.Sistema;
-using PelnoDex.PDV.Tef;
 using PelnoDex.PDV.Utils;
 using System;
 using System.ComponentModel;
@@ -787,24 +784,14 @@ public partial class PanelMenuAdm : PanelGenericoVenda
 
     private void EmitirNFeClick()
     {
-        if (!FrmVendaOpcoesEmissaoNFe.SelecionaOpcoesEmissaoNFe(out int opcaoEmissaData, out int opcaoEmisaoSelecao, out DateTime dataInicial, out DateTime dataFinal))
+        if (!FrmVendaOpcoesEmissaoNFe.SelecionaOpcoesEmissaoNFe(out NFeOpcaoEmissaoData? opcaoEmissaData, out NFeOpcaoEmissaoSelecao? opcaoEmisaoSelecao, out DateTime? dataInicial, out DateTime? dataFinal))
         {
             return;
         }
 
         RunTask(async () =>
         {
-            // Selection mode sends the chosen NFC-e ids. Otherwise the date range is used. The
-            // results are not checked here.
-            if (opcaoEmisaoSelecao == FrmVendaOpcoesEmissaoNFe.OPCAO_EMIT_SEL)
-            {
-                string strIDS = FrmVendaOpcoesEmissaoNFe.ListaNFCe();
-                bool IsOk = await SendData.GerarNotaFiscalConsumidorProcess(strIDS, true);
-            }
-            else
-            {
-                var retorno = await SendData.GerarNotaFiscalConsumidorProcess(dataInicial, dataFinal, true);
-            }
+            await EmitirNFe(opcaoEmissaData, opcaoEmisaoSelecao, dataInicial, dataFinal);
         }, 0.5);
     }
 

@@ -5,8 +5,6 @@ using PelnoDex.PDV.Model.Contracts;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Web.Helpers;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Interfaces;
-using PelnoDex.Business.Interfaces.Infra;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using Veltatec.Base.Utils;
 
@@ -16,7 +14,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
     /// Base for ERP repositories: it holds the view and table names, loads SQL text from embedded
     /// resources and checks the license before guarded reads.
     /// </summary>
-    public class PelnoDexRepository : Repository
+    public class PelnoDexRepository : Contracts.Repository
     {
         #region Const 
 

@@ -15,8 +15,6 @@ using Veltatec.Data;
 using PelnoDex.Business.Extensions;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Data.Framework.Manager.Convention;
-using Veltatec.Data.Framework.StatementInfo;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
@@ -199,7 +197,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContaBancaria
             )
             .Max(1)
             ;
-            contaBancaria = qc.ToArray().FirstOrDefault();
+            contaBancaria = qc.ToArray<FinanceiroContaBancariaVO>().FirstOrDefault();
             // Throws instead of returning null when no account has a Pix key, so callers can
             // always rely on getting an account.
             if (contaBancaria == null)
