@@ -392,7 +392,7 @@ namespace PelnoDex.Update.Database
             this.Controls.Add(this.menuStrip1);
             this.DoubleBuffered = true;
             this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.Icon = Resources.veltatec_icon_1;
+            this.Icon = Properties.Resources.veltatec_icon_1;
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "FrmPrincipal";
             this.ShowInTaskbar = true;

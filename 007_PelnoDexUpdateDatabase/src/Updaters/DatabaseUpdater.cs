@@ -25,9 +25,10 @@ namespace PelnoDex.Update.Database.Updaters
         private const string PRIMARY_KEY_NAME = "PRIMARY";
 
         /// <summary>
-        /// Begins the scripts of tables and fields: when strict, InnoDB refuses a table whose widest
-        /// possible row passes its page limit, as some of the ERP's wide tables do; otherwise it
-        /// checks the rows written.
+        /// When strict, InnoDB refuses to create or alter a table whose widest possible row passes
+        /// its page limit, as some of the ERP's wide tables do; otherwise it checks the rows
+        /// written. The scripts of the dictionaries begin with this (the form runs them on its own
+        /// connections); the other statements run on a session that is not strict.
         /// </summary>
         private const string NOT_STRICT = "SET STATEMENT innodb_strict_mode = OFF FOR ";
 
@@ -244,7 +245,7 @@ namespace PelnoDex.Update.Database.Updaters
             if (keys != "")
             {
                 // InnoDB clusters rows by the primary key and by no other index.
-                indexes.Add(NewIndex(mapping, PRIMARY_KEY_NAME, true, true, keys, "ALTER TABLE " + table + " ADD PRIMARY KEY (" + keys + ")"));
+                indexes.Add(NewIndex(mapping, PRIMARY_KEY_NAME, true, true, keys, NOT_STRICT + "ALTER TABLE " + table + " ADD PRIMARY KEY (" + keys + ")"));
             }
 
             var fields = mapping.Indexes.Values.ToDictionary(x => x.Name, x => x.Fields.Split(','));
@@ -268,13 +269,13 @@ namespace PelnoDex.Update.Database.Updaters
                 var columns = string.Join(",", index.Value.Select(x => Quote(x.Trim())));
                 var isUnique = uniques.Contains(index.Key);
                 indexes.Add(NewIndex(mapping, index.Key, isUnique, false, columns,
-                    "CREATE " + (isUnique ? "UNIQUE " : "") + "INDEX " + Quote(index.Key) + " ON " + table + " (" + columns + ")"));
+                    NOT_STRICT + "CREATE " + (isUnique ? "UNIQUE " : "") + "INDEX " + Quote(index.Key) + " ON " + table + " (" + columns + ")"));
             }
 
             foreach (var check in mapping.Checks.Values)
             {
                 indexes.Add(NewIndex(mapping, check.Name, false, false, "",
-                    "ALTER TABLE " + table + " ADD CONSTRAINT " + Quote(check.Name) + " CHECK (" + check.Body + ")"));
+                    NOT_STRICT + "ALTER TABLE " + table + " ADD CONSTRAINT " + Quote(check.Name) + " CHECK (" + check.Body + ")"));
             }
 
             return indexes;
@@ -857,6 +858,7 @@ namespace PelnoDex.Update.Database.Updaters
             using (var em = EntityManagerHelper.CreateEntityManager(configuration))
             {
                 em.OpenConnection();
+                em.ExecuteStatement("SET SESSION innodb_strict_mode = OFF");
                 em.ExecuteStatement(sql);
                 em.CloseConnection();
             }
