@@ -13,7 +13,7 @@ namespace Microsoft.Web.Administration
     /// applicationHost.config beside the program. A missing file is IIS's first state: the pool
     /// DefaultAppPool and the site "Default Web Site" with its root application.
     /// </summary>
-    public class ServerManager : IDisposable
+    public class ServerManager
     {
         private readonly string fileName;
         private readonly XDocument document;
@@ -42,10 +42,6 @@ namespace Microsoft.Web.Administration
         public void CommitChanges()
         {
             document.Save(fileName);
-        }
-
-        public void Dispose()
-        {
         }
     }
 
@@ -134,8 +130,6 @@ namespace Microsoft.Web.Administration
             this.element = element;
         }
 
-        public string Path => (string)element.Attribute("path");
-
         public string PhysicalPath => (string)element.Attribute("physicalPath");
     }
 
@@ -180,12 +174,6 @@ namespace Microsoft.Web.Administration
         {
             get => (string)element.Attribute("managedRuntimeVersion");
             set => element.SetAttributeValue("managedRuntimeVersion", value);
-        }
-
-        public bool Enable32BitAppOnWin64
-        {
-            get => (bool?)element.Attribute("enable32BitAppOnWin64") ?? false;
-            set => element.SetAttributeValue("enable32BitAppOnWin64", value);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Veltatec.Data.Framework.Cfg;
 using PelnoDex.Domain.Contracts;
@@ -10,14 +11,19 @@ namespace PelnoDex.Update.Database.Tests
     /// <summary>
     /// One update of an empty database from the ERP's entities.
     /// </summary>
-    public class ErpSchemaFixture
+    public class ErpSchemaFixture : IDisposable
     {
         public Configuration Configuration { get; }
 
         public ErpSchemaFixture()
         {
-            Configuration = Updater.NewDatabase("test_updater_erp", typeof(PelnoDexEntity).Assembly);
+            Configuration = Updater.NewDatabase(Updater.ERP_DATABASE, typeof(PelnoDexEntity).Assembly);
             Updater.Run();
+        }
+
+        public void Dispose()
+        {
+            Updater.DropDatabase(Updater.ERP_DATABASE);
         }
     }
 

@@ -8,6 +8,7 @@ using Veltatec.Base.Logger;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Enum;
+using PelnoDex.Domain.Contracts;
 using PelnoDex.Update.Database.Forms.Config;
 using PelnoDex.Update.Database.Updaters;
 using Xunit;
@@ -50,18 +51,31 @@ namespace PelnoDex.Update.Database.Tests
 
     public static class Updater
     {
+        public const string ERP_DATABASE = "test_updater_erp";
+
+        public const string ENTITIES_DATABASE = "test_updater_entities";
+
         /// <summary>
-        /// A new, empty database for the entities of the assembly, registered in the data framework.
+        /// Both entity assemblies are registered first: an ERP entity takes its configuration when
+        /// it is made, as the catalogue's are whichever test runs the catalogue steps first.
+        /// </summary>
+        static Updater()
+        {
+            foreach (var database in new[] { new { Name = ERP_DATABASE, Assembly = typeof(PelnoDexEntity).Assembly }, new { Name = ENTITIES_DATABASE, Assembly = typeof(GrupoTeste).Assembly } })
+            {
+                EntityManagerHelper.AddConfiguration(database.Assembly.GetName().Name, database.Assembly, MariaDb.Server, database.Name,
+                    DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            }
+        }
+
+        /// <summary>
+        /// A new database for the entities of the assembly, made of the given statements.
         /// </summary>
         public static Configuration NewDatabase(string database, Assembly assembly, params string[] statements)
         {
             MariaDb.Recreate(database, statements);
             UpdaterConfig.Assembly = assembly;
-            var name = assembly.GetName().Name;
-            return ConfigurationEnvironment.ConfigurationsByAssembly.ContainsKey(name)
-                ? ConfigurationEnvironment.ConfigurationsByAssembly[name]
-                : EntityManagerHelper.AddConfiguration(name, assembly, MariaDb.Server, database, DatabaseTypeEnum.MySql,
-                    MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            return ConfigurationEnvironment.ConfigurationsByAssembly[assembly.GetName().Name];
         }
 
         /// <summary>
@@ -73,6 +87,16 @@ namespace PelnoDex.Update.Database.Tests
             var logWriter = new ErrorLogWriter();
             new DatabaseUpdater(logWriter).Update().Wait();
             return logWriter.Errors.Where(x => x.Command != null).Select(x => x.LogMessage + ": " + x.Command).ToList();
+        }
+
+        public static void DropDatabase(string database)
+        {
+            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            using (var command = new MySqlCommand($"DROP DATABASE IF EXISTS `{database}`", connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         public static HashSet<string> Query(Configuration configuration, string sql)

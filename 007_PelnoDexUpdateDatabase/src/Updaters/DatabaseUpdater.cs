@@ -322,10 +322,11 @@ namespace PelnoDex.Update.Database.Updaters
                 {
                     foreach (var field in DictionaryFieldMetaData[table.TableName].Values)
                     {
-                        var alter = NOT_STRICT + "ALTER TABLE " + Quote(table.TableName) + (fields.ContainsKey(field.FieldDictKey) ? " MODIFY COLUMN " : " ADD COLUMN ");
-                        if (!fields.ContainsKey(field.FieldDictKey) || GetDatabaseField(fields[field.FieldDictKey], field).FieldChave != field.FieldChave)
+                        var isInDatabase = fields.TryGetValue(field.FieldDictKey, out var row);
+                        if (!isInDatabase || GetDatabaseField(row, field).FieldChave != field.FieldChave)
                         {
-                            field.Script = alter + columnDefinitions[field.FieldDictKey];
+                            field.Script = NOT_STRICT + "ALTER TABLE " + Quote(table.TableName) + (isInDatabase ? " MODIFY COLUMN " : " ADD COLUMN ") +
+                                columnDefinitions[field.FieldDictKey];
                             fieldRows.Add(new object[] { "Column", table.TableName, field.FieldName, false, "" });
                         }
                     }
@@ -602,7 +603,7 @@ namespace PelnoDex.Update.Database.Updaters
         /// with Tb for Vw), or from a table that table's [BelongsTo] joins; a column found in none
         /// of them reads NULL.
         /// </summary>
-        public string GetViewScript(IMapping view)
+        private string GetViewScript(IMapping view)
         {
             var columns = Configuration.GetColumns(view.Type).Keys;
             var source = GetViewSource(view);
