@@ -5,7 +5,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Cadastros.Seguranca;
+using Veltatec.Data.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PelnoDex.PDV.Config;
@@ -37,7 +37,7 @@ namespace PelnoDex.PDV.Extensions
         {
             // Replaces any earlier Authorization header on this client. The password is sent in
             // its encrypted form, not as plain text.
-            client.DefaultRequestHeaders.Authorization = GetBasicAuth("veltatec", EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword()));
+            client.DefaultRequestHeaders.Authorization = GetBasicAuth("veltatec", EncryptUtils.Encrypt(SenhaSuporteUtils.GetVeltatecPassword()));
         }
 
         /// <summary>

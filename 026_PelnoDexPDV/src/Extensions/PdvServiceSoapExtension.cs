@@ -1,5 +1,5 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Cadastros.Seguranca;
+using Veltatec.Data.Utils;
 using Veltatec.Serialization.Serializers;
 using PelnoDex.PDV.Data.Service;
 using PelnoDex.PDV.Exceptions;
@@ -16,12 +16,12 @@ namespace PelnoDex.PDV.Extensions
         /// <summary>
         /// empresaId is truncated by the int cast, for example 12.9 becomes 12, and a value outside
         /// the int range does not convert to the same number. The user name is fixed and the
-        /// password comes from UsuarioBusiness.
+        /// password comes from SenhaSuporteUtils.
         /// </summary>
         public static void SetUserCredentials(this PDVService service, double empresaId, string cnpj, string versao)
         {
             service.UserCredentialsValue.Usuario = "veltatec";
-            service.UserCredentialsValue.Senha = UsuarioBusiness.GetVeltatecPassword();
+            service.UserCredentialsValue.Senha = SenhaSuporteUtils.GetVeltatecPassword();
             service.UserCredentialsValue.Versao = versao;
             service.UserCredentialsValue.Cnpj = cnpj;
             service.UserCredentialsValue.Empresa = (int)empresaId;

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using Veltatec.Business;
-using Veltatec.Business.Cadastros.Seguranca;
+using Veltatec.Data.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -240,7 +240,7 @@ namespace PelnoDex.PDV.Forms.Seguranca
         #region Authenticate
 
         private bool AutenticarSuperUsuario(string usuario, string senha)
-            => senha == UsuarioBusiness.GetVeltatecPassword(usuario);
+            => senha == SenhaSuporteUtils.GetVeltatecPassword(usuario);
 
         private InvalidOperationException InvalidPessoaException()
             => new InvalidOperationException(string.Concat(
@@ -411,7 +411,7 @@ namespace PelnoDex.PDV.Forms.Seguranca
 
         private bool AutenticarOperadorOuUsuarioVeltatec(string senha, out OperadorVO operador, out VendedorVO vendedor)
         {
-            if (senha == ($"#{UsuarioBusiness.GetVeltatecPassword()}{GetSufixoDiaSemana()}"))
+            if (senha == ($"#{SenhaSuporteUtils.GetVeltatecPassword()}{GetSufixoDiaSemana()}"))
             {
                 operador = GetUltimaAberturaNaoEncerradaValida().Operador;
             }
@@ -924,7 +924,7 @@ namespace PelnoDex.PDV.Forms.Seguranca
                     if (pessoa.In(PessoaEnum.SuperUsuario, PessoaEnum.SuperUsuarioModoIntervencao))
                     {
                         txtUsuario.Text = "veltatec";
-                        txtSenha.Text = UsuarioBusiness.GetVeltatecPassword(txtUsuario.Text);
+                        txtSenha.Text = SenhaSuporteUtils.GetVeltatecPassword(txtUsuario.Text);
                         txtSenha.Focus();
                         txtSenha.SelectAll();
                     }

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -34,7 +32,7 @@ namespace Veltatec.Business.Cadastros.Seguranca
         /// </summary>
         public static string GetVeltatecPassword()
         {
-            return GetSenhaDerivada("veltatec");
+            return SenhaSuporteUtils.GetVeltatecPassword();
         }
 
         /// <summary>
@@ -42,7 +40,7 @@ namespace Veltatec.Business.Cadastros.Seguranca
         /// </summary>
         public static string GetVeltatecPassword(string login)
         {
-            return GetSenhaDerivada("veltatec", login);
+            return SenhaSuporteUtils.GetVeltatecPassword(login);
         }
 
         /// <summary>
@@ -93,22 +91,11 @@ namespace Veltatec.Business.Cadastros.Seguranca
         }
 
         /// <summary>
-        /// Eight digits of an HMAC-SHA1 over the parts, keyed with the database password of the
-        /// current configuration.
+        /// The derivation is shared with the PDV (SenhaSuporteUtils).
         /// </summary>
         private static string GetSenhaDerivada(params string[] partes)
         {
-            string chave = EntityManagerHelper.HasConfiguration() ? EntityManagerHelper.GetCurrentConfiguration()?.Password : null;
-
-            if (string.IsNullOrEmpty(chave))
-                throw new InvalidOperationException("Senha de suporte indisponível: o banco de dados não tem senha configurada.");
-
-            using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(chave)))
-            {
-                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(string.Join("|", partes)));
-
-                return (BitConverter.ToUInt32(hash, 0) % 100000000).ToString("00000000");
-            }
+            return SenhaSuporteUtils.GetSenhaDerivada(partes);
         }
 
         #endregion

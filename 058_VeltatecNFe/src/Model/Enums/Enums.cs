@@ -69,6 +69,7 @@ namespace Veltatec.NFe.Model.Enums
     /// </summary>
     public enum PacoteLiberacao
     {
+        [Description("PL_007")] PL_007 = 2,
         [Description("Fase 4")] Fase4 = 4,
         [Description("PL_009g")] PL_009g = 6,
         [Description("PL_009k")] PL_009k = 7,
