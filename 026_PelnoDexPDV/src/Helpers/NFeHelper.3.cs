@@ -25,7 +25,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
-using Veltatec.Base.Utils.ExceptionUtils;
 using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Domain.Entities.Operacao;
 using Veltatec.Data.Framework.Criteria;

@@ -17,7 +17,6 @@ using Veltatec.NFe.Util.Utils;
 using Veltatec.Serialization;
 using Veltatec.Win.UI;
 using Newtonsoft.Json.Linq;
-using OpenAC.Net.DFe.Core.Common;
 using PelnoDex.PDV.Args;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Config;

@@ -9,7 +9,11 @@ namespace Veltatec.Win.UI.Gui.Forms
         public enum PopUpPosition
         {
             Left,
-            Right
+            Right,
+            /// <summary>Under the control, left edges aligned (as Left).</summary>
+            UnderLeft,
+            /// <summary>Above the control, centred on it.</summary>
+            AboveCenter
         }
         private readonly Form form = new Form();
         private IWin32Window owner;
@@ -108,7 +112,13 @@ namespace Veltatec.Win.UI.Gui.Forms
             try
             {
                 point = control.PointToScreen(Point.Empty);
-                point.Y += control.Height;
+                if (position == PopUpPosition.AboveCenter)
+                {
+                    point.Y -= form.Height;
+                    point.X += (control.Width - form.Width) / 2;
+                }
+                else
+                    point.Y += control.Height;
                 if (position == PopUpPosition.Right)
                     point.X -= form.Width - control.Width;
 

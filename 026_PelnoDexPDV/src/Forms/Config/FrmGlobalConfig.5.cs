@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Veltatec.Base;
 using Veltatec.Base.Enums;
 using PelnoDex.PDV.Gui.Forms;
-using static Veltatec.Base.Enums.EnumerationConfiguracao.Config.Nfce;
 using PelnoDex.PDV.Utils;
 using PelnoDex.PDV.Shared;
 using Veltatec.Integrator.Lib;

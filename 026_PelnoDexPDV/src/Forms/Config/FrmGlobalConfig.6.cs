@@ -4,7 +4,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Integrator.Lib;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Win.UI.Utils;
-using OpenAC.Net.TEF.Common;
 using PelnoDex.PDV.Data;
 using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Sistema;

@@ -5,16 +5,12 @@ using Veltatec.Base.Utils;
 namespace PelnoDex.PDV.Forms.Config
 {
     using ACBrFramework.LCB;
-    using CIDBio;
     using Veltatec.Base;
     using Veltatec.Business;
     using Veltatec.Domain.Contracts;
     using Veltatec.Integrator.Lib;
     using Veltatec.NFe.Impressao.WinForms;
     using Veltatec.NFe.Model;
-    using Veltatec.Pix;
-    using Veltatec.Pix.Provider.AF;
-    using Veltatec.Pix.Provider.Shared;
     using Veltatec.Util.Lib.Windows.Controls;
     using MySql.Data.MySqlClient;
     using Npgsql;

@@ -6,7 +6,6 @@ using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using System;
-using static PelnoDex.PDV.Helpers.GuiHelper;
 
 namespace PelnoDex.PDV.Forms.Config
 {

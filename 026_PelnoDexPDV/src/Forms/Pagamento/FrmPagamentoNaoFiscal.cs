@@ -38,7 +38,6 @@ using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Sistema;
 
-using static Veltatec.Base.Exceptions.DomainException;
 
 namespace PelnoDex.PDV.Forms.Pagamento
 {

@@ -1,9 +1,6 @@
 using Veltatec.Api.Pix.Client.Results;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
-using Veltatec.Pix.Extensions;
-using Veltatec.Pix.Models.CobrancaModels;
-using Veltatec.Pix.Models.PayloadModels;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;

@@ -1,4 +1,3 @@
-using OpenAC.Net.TEF.Global;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Cadastros.Produto;

@@ -5,7 +5,6 @@ using PelnoDex.PDV.Sistema;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using static PelnoDex.PDV.Sistema.PdvConfigs;
 
 namespace PelnoDex.PDV.Forms.Sistema
 {

@@ -7,7 +7,6 @@ using Veltatec.Win.UI.Utils;
 using OpenAC.Net.Core.Extensions;
 using OpenAC.Net.TEF;
 using OpenAC.Net.TEF.Events;
-using OpenAC.Net.TEF.Gerenciadores;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.BusinessResult;
 using PelnoDex.PDV.Config;

@@ -36,6 +36,7 @@ namespace PelnoDex.PDV.Forms.Venda
     using Veltatec.Win.UI.Gui.Controls;
     using Veltatec.Win.UI.Gui.CustomMessageBox;
     using Veltatec.Win.UI.Gui.Forms;
+    using FrmGenerico = PelnoDex.PDV.Gui.Forms.FrmGenerico;
     using Veltatec.Win.UI.Theme;
 
     using OpenAC.Net.Balanca;

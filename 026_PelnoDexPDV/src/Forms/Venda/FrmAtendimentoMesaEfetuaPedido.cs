@@ -1,4 +1,3 @@
-using CIDBio.Operacoes.Models;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Domain.Contracts.Contracts;

@@ -23,8 +23,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using static Veltatec.Business.Manager.Core.Exceptions.ExceptionsMessages;
-using static VELTATEC.PDV.Core.Messages.GlobalResources;
 
 namespace PelnoDex.PDV.Forms.Venda
 {

@@ -2,8 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Gui.CustomMessageBox;
 using log4net;
 using OpenAC.Net.TEF;
-using OpenAC.Net.TEF.CIELO.VersaoAPIClient;
-using OpenAC.Net.TEF.VenditaSW;
 using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.BusinessResult;
 using PelnoDex.PDV.Business.Operacoes.Abastecimento;

@@ -1,6 +1,7 @@
 namespace PelnoDex.PDV.Panels.Menus
 {
     using System;
+    using DocumentoTipoEnum = PelnoDex.Domain.Enums.Financeiro.DocumentoTipoEnum;
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;

@@ -1,5 +1,4 @@
 using ACBrFramework.BAL;
-using ACBrFramework.PosPrinter;
 using Veltatec.Api.eCommerce.Client;
 using Veltatec.Api.Pix.Client;
 using Veltatec.Base.Utils;

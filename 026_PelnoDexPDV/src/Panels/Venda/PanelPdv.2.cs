@@ -7,10 +7,8 @@ namespace PelnoDex.PDV.Panels.Venda
     using Veltatec.Domain.Contracts.Contracts;
     using Veltatec.Integrator.Lib;
     using Veltatec.NFe.Model.Enums;
-    using Veltatec.Pix.Api.Dicts.Responses;
     using Veltatec.Win.UI.Gui;
     using FastReport;
-    using OpenAC.Net.TEF.CSTef.Rede2;
     using PelnoDex.PDV.Business.Operacoes.Delivery;
     using PelnoDex.PDV.Business.Operacoes.Venda;
     using PelnoDex.PDV.Config;

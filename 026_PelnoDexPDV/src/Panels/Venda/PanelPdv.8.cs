@@ -31,11 +31,7 @@ using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.BD;
-using CSuporteEmpresa = PelnoDex.PDV.Domain.Entities.Cadastro.Empresa.CSuporteEmpresa;
 using FormaterUtils = Veltatec.Base.Utils.FormaterUtils;
-using static Veltatec.NFe.Client.EmitirNfce;
-using ACBrFramework.Sped.Bloco0;
-using VendaItemVO = PelnoDex.PDV.Domain.Entities.Operacao.VendaItem.VendaItemVO;
 
 #endregion
 

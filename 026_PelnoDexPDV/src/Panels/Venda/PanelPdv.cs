@@ -37,7 +37,6 @@ using System.Runtime.CompilerServices;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Api.HubDev.Client;
 using Veltatec.Api.HubDev.Client.Models;
-using Veltatec.Pix.Services;
 
 namespace PelnoDex.PDV.Panels.Venda
 {

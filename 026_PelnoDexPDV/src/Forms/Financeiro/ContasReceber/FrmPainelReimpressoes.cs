@@ -14,6 +14,7 @@ using PelnoDex.PDV.Properties;
 using PelnoDex.PDV.Sistema;
 using PelnoDex.PDV.Shared;
 using PelnoDex.PDV.Utils;
+using FrmDialog = PelnoDex.PDV.Gui.Forms.FrmDialog;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
