@@ -63,6 +63,7 @@ namespace Veltatec.Windows.Tests
         {
             using (var form = new FrmClienteTeste())
             {
+                form.Show();
                 form.TxtPesquisa.Text = "MAR";
                 form.EfetuarConsulta(0);
 

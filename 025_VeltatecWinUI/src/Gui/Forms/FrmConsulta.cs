@@ -130,6 +130,8 @@ namespace Veltatec.Win.UI.Gui.Forms
             {
                 using (var em = EntityManagerHelper.CreateEntityManager(typeof(T)))
                 {
+                    em.OpenConnection();
+
                     var preFilters = Restrictions.Conjunction();
                     var filters = Restrictions.Disjunction();
 
@@ -145,12 +147,13 @@ namespace Veltatec.Win.UI.Gui.Forms
                     };
                     var campos = colunas.Concat(FieldList).ToList();
 
-                    if (skip == 0)
-                        DataGridPagination.TotalCount = em.Count(em.Query(Entity, campos, criteria));
-
                     var query = ordem == null
                         ? em.Query(Entity, campos, criteria, skip, DataGridPagination.PageWidth)
                         : em.Query(Entity, campos, criteria, ordem, skip, DataGridPagination.PageWidth);
+
+                    // The count covers every page of the query.
+                    if (skip == 0)
+                        DataGridPagination.TotalCount = em.Count(query);
 
                     DataGrid.DataSource = query.ToList<T>();
                 }
