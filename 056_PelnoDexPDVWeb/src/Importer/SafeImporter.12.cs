@@ -1,8 +1,6 @@
 #region Integrator
 
-using Veltatec.Api.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacao.Financeiro.ContasReceber;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.PDV.Domain.Contracts;
@@ -27,7 +25,7 @@ namespace PelnoDex.PDV.Web.Importer
     /// public method lets the base importer unpack the payload first, then does its own work inside
     /// one transaction.
     /// </summary>
-    public class SafeImporter : Importer
+    public partial class SafeImporter : Importer
     {
         #region CancelarRecebimentos
 

@@ -1,5 +1,3 @@
-using Veltatec.Base.Enums.Financeiro;
-using Veltatec.Base.Enums.Retaguarda;
 using Veltatec.Base.Utils;
 using Veltatec.Win.UI.Gui.CustomMessageBox;
 using log4net;
@@ -21,10 +19,7 @@ using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Forms.TEF;
 using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Integrations.NFe;
-using PelnoDex.PDV.Schemas.PafNFCe;
 using PelnoDex.PDV.Utils;
-using Elretec.Util.WIN.Business;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -38,6 +33,7 @@ namespace PelnoDex.PDV.Panels.Menus
     {
         #region ENVIAR NFC-e / NF-e - SEFAZ
 
+#if false // Another version's EmitirNFe (picks sales from a grid through FrmMain.SelectedARow, which exists nowhere); PanelMenuAdm.5.cs's is built.
         /// <summary>
         /// Esse método recria as NFC-e / NF-e das Vendas que não contém NFC-e que foram finalizadas Vendidas
         /// </summary>
@@ -178,6 +174,7 @@ namespace PelnoDex.PDV.Panels.Menus
                 SendData.PordeEnviar = true;
             }
         }
+#endif
 
         #endregion
 

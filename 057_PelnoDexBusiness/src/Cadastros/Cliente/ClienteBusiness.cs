@@ -4,6 +4,7 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder.Query;
+using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Extensions;
@@ -17,8 +18,8 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.CRM;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Queries;
 using System;
+using Veltatec.Data.SqlBuilder;
 
 namespace PelnoDex.Business.Cadastros.Cliente
 {

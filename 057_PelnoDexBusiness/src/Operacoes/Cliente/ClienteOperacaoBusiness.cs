@@ -8,6 +8,8 @@ using PelnoDex.Business.Extensions;
 using PelnoDex.Domain.Entities.Operacao.Cliente;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using Veltatec.Data.SqlBuilder.Query;
+using Veltatec.Data.SqlBuilder;
+using DBFunctionEnum = Veltatec.Data.SqlBuilder.Function;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -20,6 +22,7 @@ using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Business.Preferencias.Empresa.Operacoes.CentralCredito;
 using PelnoDex.Domain.Enums.Financeiro;
 using Veltatec.Base.Utils;
+using Veltatec.Data.SqlBuilder;
 
 namespace PelnoDex.Business.Operacoes.Cliente
 {

@@ -5,19 +5,13 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
-using Veltatec.Data.SqlBuilder.Query.Order;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts;
-using PelnoDex.Business.Administracao.Pessoas;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Administracao.Core;
-using PelnoDex.Domain.Entities.Administracao.Pessoas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria;
-using PelnoDex.Domain.Entities.Operacao.Produtos;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.Operacao;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
@@ -124,7 +118,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // Persisted and the Autorizada state are set before saving. An invoice created through
             // this path starts out authorized, with no intermediate state.
             notaFiscalServicoPropria.Persisted = true;
-            notaFiscalServicoPropria.Estado = NotaFiscalServicoPropriaEstado.Autorizada;
+            notaFiscalServicoPropria.Estado = NotaFiscalServicoPropriaEstado.Gerada;
 
             // The operation is saved before the invoice that references it, so the invoice row can
             // point at a stored operation.

@@ -13,7 +13,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
 using PelnoDex.Business.Enums;
-using PelnoDex.Domain.Entities.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 
@@ -260,7 +259,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         {
             ChequeParcelaPagarVO chequeParcelaVO = new ChequeParcelaPagarVO();
 
-            Expression<Func<object>>[] expressionsList = ExpressionList.NewArray<object>(
+            Expression<Func<object>>[] expressionsList = ExpressionList.NewArray(
                 () => chequeParcelaVO,
                 () => chequeParcelaVO.DocumentoParcelaPagar.OperacaoGeradora,
                 () => chequeParcelaVO.DocumentoParcelaPagar.ValorCapitalTotal,
