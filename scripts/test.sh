@@ -5,4 +5,5 @@ cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 bash scripts/mariadb.sh
 dotnet build PelnoDex.slnx -c Release
-dotnet test PelnoDex.slnx -c Release --no-build
+# The WinForms tests need a display: Xvfb gives them one.
+xvfb-run -a dotnet test PelnoDex.slnx -c Release --no-build
