@@ -59,7 +59,7 @@ namespace Veltatec.Win.UI.Gui.Controls
         /// </summary>
         public event EventHandler<CustomSearchEventArgs> CustomSearch;
 
-        public event EventHandler CleanedEntity;
+        public event EventHandler<SearchBoxCleaneEntityEventArgs> CleanedEntity;
 
         /// <summary>
         /// Raised when the lookup closes, with the id chosen there; a handler that sets Handled
@@ -138,8 +138,9 @@ namespace Veltatec.Win.UI.Gui.Controls
 
         public void ClearEntity()
         {
+            var anterior = entity;
             ReloadEntity(null);
-            CleanedEntity?.Invoke(this, EventArgs.Empty);
+            CleanedEntity?.Invoke(this, new SearchBoxCleaneEntityEventArgs(anterior));
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
