@@ -68,7 +68,7 @@ namespace Veltatec.Win.UI.Gui.Forms
             var fila = (form as IFrmGenerico)?.ToastQueue;
 
             // Placed above the toasts still open on the owner.
-            var acima = fila?.Where(t => !t.IsDisposed).Sum(t => t.Height + ESPACO) ?? 0;
+            var acima = fila?.Sum(t => t.Height + ESPACO) ?? 0;
             var area = form != null ? form.RectangleToScreen(form.ClientRectangle) : Screen.PrimaryScreen.WorkingArea;
 
             toast.Location = new Point(area.Left + margemX, area.Bottom - margemY - toast.Height - acima);
@@ -76,8 +76,12 @@ namespace Veltatec.Win.UI.Gui.Forms
             {
                 toast.timer.Dispose();
 
-                if (fila != null && fila.Count > 0 && fila.Peek() == toast)
-                    fila.Dequeue();
+                if (fila == null)
+                    return;
+
+                var abertos = fila.Where(t => t != toast).ToList();
+                fila.Clear();
+                abertos.ForEach(fila.Enqueue);
             };
 
             fila?.Enqueue(toast);
