@@ -1,7 +1,7 @@
 namespace PelnoDex.PDV.Domain.Enums
 {
     /// <summary>
-    /// Sale states as the list of sent sales reads them; VendaEnviada is VendaEstadoEnum.FINALIZADA.
+    /// Sale states as the list of sent sales reads them; VendaEnviada is a finished sale (VendaEstadoEnum.FINALIZADA).
     /// </summary>
     public enum EstadoVendaEnum
     {

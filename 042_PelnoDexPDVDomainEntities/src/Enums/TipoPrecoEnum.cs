@@ -1,16 +1,17 @@
 namespace PelnoDex.PDV.Domain.Enums
 {
     /// <summary>
-    /// Which price an item was sold at.
+    /// Which price an item was sold at: its normal sale price, or a price that carries a discount
+    /// of its own (wholesale, promotion, Scanntech, e-Pharma table).
     /// </summary>
     public enum TipoPrecoEnum
     {
         Nenhum = 0,
-        Normal = 1,
-        PrecoVenda = 2,
-        PrecoAtacado = 3,
-        Promocao = 4,
-        ScanntechPromocao = 5,
-        TabelaEpharma = 6,
+        PrecoAtacado = 1,
+        Promocao = 2,
+        ScanntechPromocao = 3,
+        TabelaEpharma = 4,
+        Normal = Nenhum,
+        PrecoVenda = Nenhum,
     }
 }

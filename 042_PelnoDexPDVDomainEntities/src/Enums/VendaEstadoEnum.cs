@@ -1,14 +1,13 @@
 namespace PelnoDex.PDV.Domain.Enums
 {
     /// <summary>
-    /// State of a sale in the local database: open, closed here (to be sent), sent and confirmed by the back office (FINALIZADA), cancelled, or abandoned.
+    /// State of a sale in the local database: open, finished, cancelled or abandoned, and the states of its fiscal document; a finished sale is in the back office once it has an IdGestor.
     /// </summary>
     public enum VendaEstadoEnum
     {
         Aberta = 0,
         Fechada = 1,
         Cancelada = 2,
-        FINALIZADA = 3,
         AGUARDANDO_FINALIZACAO_COM_CONFIRMACAO = 4,
         AguardandoAutorizacao = 5,
         Recebida = 6,
@@ -31,8 +30,9 @@ namespace PelnoDex.PDV.Domain.Enums
         EmAberto = Aberta,
         CANCELADA = Cancelada,
         Cancelado = Cancelada,
-        Finalizada = FINALIZADA,
-        Enviada = FINALIZADA,
+        FINALIZADA = Fechada,
+        Finalizada = Fechada,
+        Enviada = Fechada,
         Abandonada = AGUARDANDO_FINALIZACAO_COM_CONFIRMACAO,
     }
 }

@@ -202,7 +202,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             // DbType.Double.
             DataUtils.AddInputParameter(dbParameters, em, "@pVendaId", DbType.Double, (double)venda.Id.Value);
 
-            using (var reader = DataUtils.ExecuteProcedureReader(em, "SpOpr_HasVendeItemPrecoAtacado", dbParameters))
+            using (var reader = DataUtils.ExecuteProcedureReader(em, "SpOpr_HasVendaItemPrecoAtacado", dbParameters))
             {
                 while (reader.HasRows && reader.Read())
                 {

@@ -47,7 +47,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             DataUtils.AddInputParameter(parms, em, "@pVendaId", DbType.Double, venda.Id.Value);
 
             Boolean retorno = false;
-            using (var reader = DataUtils.ExecuteProcedureReader(em, "SpOpr_HasVendeItemPrecoAtacado", parms))
+            using (var reader = DataUtils.ExecuteProcedureReader(em, "SpOpr_HasVendaItemPrecoAtacado", parms))
             {
                 // Only the first row is read. If no row comes back, or the columns are DBNull, the
                 // method returns false and zero.

@@ -1,0 +1,8 @@
+CREATE TABLE IF NOT EXISTS TbCad_FinanceiroCentroCustoGst (
+  cCentroCusto DOUBLE NOT NULL,
+  Descricao VARCHAR(40) NULL,
+  IsCredito TINYINT(1) NOT NULL DEFAULT 0,
+  IsDebito TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (cCentroCusto)
+)
+GO

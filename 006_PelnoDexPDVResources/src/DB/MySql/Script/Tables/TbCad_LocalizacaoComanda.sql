@@ -1,0 +1,7 @@
+CREATE TABLE IF NOT EXISTS TbCad_LocalizacaoComanda (
+  cLocalizacaoComanda DOUBLE NOT NULL,
+  Descricao VARCHAR(40) NULL,
+  Numero INT NULL,
+  PRIMARY KEY (cLocalizacaoComanda)
+)
+GO

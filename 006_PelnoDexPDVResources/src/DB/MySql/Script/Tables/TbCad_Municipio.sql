@@ -1,0 +1,8 @@
+CREATE TABLE IF NOT EXISTS TbCad_Municipio (
+  cMunicipio DOUBLE NOT NULL,
+  Nome VARCHAR(60) NULL,
+  UF VARCHAR(2) NULL,
+  cPais INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (cMunicipio)
+)
+GO

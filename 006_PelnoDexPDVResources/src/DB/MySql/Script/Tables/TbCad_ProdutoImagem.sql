@@ -1,0 +1,6 @@
+CREATE TABLE IF NOT EXISTS TbCad_ProdutoImagem (
+  cProduto DOUBLE NOT NULL,
+  Imagem LONGBLOB NULL,
+  PRIMARY KEY (cProduto)
+)
+GO

@@ -1,0 +1,9 @@
+CREATE TABLE IF NOT EXISTS TbCad_Vendedor (
+  cVendedor DOUBLE NOT NULL,
+  Descricao VARCHAR(60) NULL,
+  Senha VARCHAR(100) NULL,
+  CartaoID VARCHAR(40) NULL,
+  CartaoRegistroId VARCHAR(40) NULL,
+  PRIMARY KEY (cVendedor)
+)
+GO

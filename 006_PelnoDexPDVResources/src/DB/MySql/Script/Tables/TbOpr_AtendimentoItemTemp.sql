@@ -1,0 +1,27 @@
+CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoItemTemp (
+  cAtendimento DOUBLE NOT NULL,
+  cAtendimentoItem INT NOT NULL,
+  cProduto DOUBLE NULL,
+  Ean VARCHAR(14) NULL,
+  Descricao VARCHAR(255) NULL,
+  PrecoVenda DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoUnitarioBruto DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoUnitarioLiquido DECIMAL(18,4) NOT NULL DEFAULT 0,
+  DescontoValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  AcrescimoValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  FreteValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  Quantidade DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoTotalBruto DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoTotalLiquido DECIMAL(18,4) NOT NULL DEFAULT 0,
+  IsCancelado TINYINT(1) NOT NULL DEFAULT 0,
+  IsKit TINYINT(1) NOT NULL DEFAULT 0,
+  cProdutoPrincipal DOUBLE NULL,
+  DataHora DATETIME NULL,
+  cVendedor DOUBLE NULL,
+  cPontoVenda DOUBLE NULL,
+  cAtendimentoMesaPedido DOUBLE NULL,
+  Observacao VARCHAR(255) NULL,
+  HasAdicional TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (cAtendimento, cAtendimentoItem)
+)
+GO

@@ -1,0 +1,9 @@
+CREATE TABLE IF NOT EXISTS TbOpr_EpharmaCopiaReceita (
+  cCopiaReceita DOUBLE NOT NULL,
+  cVenda DOUBLE NULL,
+  NSUHost VARCHAR(20) NULL,
+  Nome VARCHAR(100) NULL,
+  Imagem LONGBLOB NULL,
+  PRIMARY KEY (cCopiaReceita)
+)
+GO

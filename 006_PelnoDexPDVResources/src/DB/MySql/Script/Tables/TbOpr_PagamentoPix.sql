@@ -1,0 +1,17 @@
+CREATE TABLE IF NOT EXISTS TbOpr_PagamentoPix (
+  cPagamentoPix DOUBLE NOT NULL,
+  cOperacao DOUBLE NULL,
+  cOperacaoPagamento DOUBLE NULL,
+  cFormaPagamento DOUBLE NULL,
+  cCentroCusto DOUBLE NULL,
+  Valor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  ValorPagamento DECIMAL(18,4) NOT NULL DEFAULT 0,
+  IsPagamentoConcretizado TINYINT(1) NOT NULL DEFAULT 0,
+  Emissao DATETIME NULL,
+  cContaBancaria DOUBLE NULL,
+  DescricaoPagador VARCHAR(60) NULL,
+  IdePix VARCHAR(60) NULL,
+  IsPixEstornado TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (cPagamentoPix)
+)
+GO

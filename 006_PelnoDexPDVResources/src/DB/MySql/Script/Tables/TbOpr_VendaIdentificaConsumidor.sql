@@ -1,0 +1,21 @@
+CREATE TABLE IF NOT EXISTS TbOpr_VendaIdentificaConsumidor (
+  cVenda DOUBLE NOT NULL,
+  cCliente DOUBLE NULL,
+  NomeRazao VARCHAR(100) NULL,
+  CpfCnpj VARCHAR(14) NULL,
+  RgIe VARCHAR(20) NULL,
+  IeProdutor VARCHAR(20) NULL,
+  Endereco VARCHAR(100) NULL,
+  Numero VARCHAR(20) NULL,
+  Bairro VARCHAR(60) NULL,
+  Cep VARCHAR(8) NULL,
+  cMunicipio DOUBLE NULL,
+  Municipio VARCHAR(60) NULL,
+  UF VARCHAR(2) NULL,
+  Fone VARCHAR(20) NULL,
+  Email VARCHAR(100) NULL,
+  ObservacaoNF VARCHAR(600) NULL,
+  IsCadastrarAtualizarCliente TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (cVenda)
+)
+GO

@@ -1,0 +1,21 @@
+CREATE TABLE IF NOT EXISTS TbOpr_ZeDeliveryPedidoAceitoItem (
+  cPedidoAceitoItem DOUBLE NOT NULL,
+  cPedidoAceito DOUBLE NOT NULL,
+  cProduto DOUBLE NULL,
+  CodigoZeDelivery VARCHAR(255) NULL,
+  Ean VARCHAR(14) NULL,
+  Descricao VARCHAR(120) NULL,
+  Unidade VARCHAR(2) NULL,
+  PrecoVenda DECIMAL(18,4) NOT NULL DEFAULT 0,
+  Preco DECIMAL(18,4) NOT NULL DEFAULT 0,
+  Quantidade DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoTotal DECIMAL(18,4) NOT NULL DEFAULT 0,
+  DescontoValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  FreteValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  TaxaValor DECIMAL(18,4) NOT NULL DEFAULT 0,
+  PrecoTotalLiquido DECIMAL(18,4) NOT NULL DEFAULT 0,
+  cVenda DOUBLE NULL,
+  cVendaItem INT NULL,
+  PRIMARY KEY (cPedidoAceitoItem, cPedidoAceito)
+)
+GO

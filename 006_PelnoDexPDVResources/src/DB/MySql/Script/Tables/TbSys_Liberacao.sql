@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS TbSys_Liberacao (
+  cLiberacao DOUBLE NOT NULL,
+  DataHora DATETIME NULL,
+  IsBloqueado TINYINT(1) NOT NULL DEFAULT 0,
+  Mensagem VARCHAR(200) NULL,
+  Contrato VARCHAR(255) NULL,
+  Usuario VARCHAR(60) NULL,
+  PRIMARY KEY (cLiberacao)
+)
+GO
