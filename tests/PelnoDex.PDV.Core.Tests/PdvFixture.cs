@@ -54,7 +54,8 @@ namespace PelnoDex.PDV.Core.Tests
                 "INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'Padrão')",
                 "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao) VALUES (1, 1)",
                 "INSERT INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, IsPermiteDescontoNaVenda, DescontoMaximoPercentual, NCM) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.00, 1, 100, '10063021')",
-                "INSERT INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 10, 25.00)");
+                "INSERT INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 10, 25.00)",
+                "INSERT INTO TbSys_GlobalOperPreferences (NfceSerie, NfceUltimoNumero) VALUES ('1', '100')");
         }
 
         public static IEntityManager NewEm() => EntityManagerHelper.CreateEntityManager(typeof(PdvEntity));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
@@ -63,6 +64,33 @@ namespace PelnoDex.PDV.Core.Tests
             }
         }
 
+        /// <summary>
+        /// An open sale of the given quantity of rice paid in cash with the given amount.
+        /// </summary>
+        internal static VendaVO VendaPaga(decimal quantidade, decimal devido, decimal entregue)
+        {
+            var venda = IniciarVenda();
+            VenderArroz(venda, quantidade);
+            using (var em = PdvFixture.NewEm())
+            {
+                em.BeginTransaction();
+                VendaBusiness.IncluirVendaPagamento(new IncluiVendaPagamentoBusinessArgs
+                {
+                    EntityManager = em,
+                    Venda = venda,
+                    ValorDocumento = devido,
+                    ValorPagamento = entregue,
+                    QuantidadeParcelas = 1,
+                    FormaPagamento = FinanceiroFormaPagamentoBusiness.GetFormaPagamentoById(1),
+                    MeioPagamentoTroco = FinanceiroFormaPagamentoBusiness.GetFormaPagamentoById(1).MeioPagamento,
+                    ClienteConsumidorId = 1
+                });
+                em.CommitTransaction();
+            }
+
+            return venda;
+        }
+
         [Fact]
         public void SaleWithDiscountAndCashChange()
         {
@@ -96,6 +124,70 @@ namespace PelnoDex.PDV.Core.Tests
             Assert.Equal(VendaEstadoEnum.Fechada, finalizada.Estado);
             Assert.Equal(45m, finalizada.ValorTotal);
             Assert.Equal(5m, finalizada.DescontoValor);
+        }
+
+        [Fact]
+        public void CancelAnItem()
+        {
+            AbrirRegistradora();
+            var venda = IniciarVenda();
+            VenderArroz(venda, 1);
+            var item = VenderArroz(venda, 3);
+
+            VendaBusiness.CancelarVendaItem(venda, item, "SUPERVISOR");
+
+            Assert.Equal(25m, VendaBusiness.GetValorTotalBruto(PdvFixture.NewEm(), venda));
+        }
+
+        [Fact]
+        public void CancelASale()
+        {
+            AbrirRegistradora();
+            var venda = VendaPaga(1, 25m, 25m);
+            VendaBusiness.FinalizarVenda(venda);
+
+            VendaBusiness.CancelarVenda(venda, "SUPERVISOR", "Desistência");
+
+            var cancelada = VendaBusiness.GetVendaPorId(venda.Id.Value);
+            Assert.Equal(VendaEstadoEnum.Cancelada, cancelada.Estado);
+            Assert.Equal("Desistência", cancelada.MotivoCancelamento);
+        }
+
+        [Fact]
+        public void NfceNumbersFollowEachOther()
+        {
+            AbrirRegistradora();
+            var primeira = VendaPaga(1, 25m, 25m);
+            VendaBusiness.FinalizarVenda(primeira);
+            var nfe1 = NfeBusiness.IniciarNFe(primeira);
+
+            var segunda = VendaPaga(1, 25m, 25m);
+            VendaBusiness.FinalizarVenda(segunda);
+            var nfe2 = NfeBusiness.IniciarNFe(segunda);
+
+            Assert.Equal(double.Parse(nfe1.NumeroNf) + 1, double.Parse(nfe2.NumeroNf));
+            Assert.Equal(nfe2.NumeroNf, NfeBusiness.GetNfceUltimoNumero().ToString());
+        }
+
+        [Fact]
+        public void ExportListHoldsTheUnsentSales()
+        {
+            AbrirRegistradora();
+            var venda = VendaPaga(1, 25m, 25m);
+            VendaBusiness.FinalizarVenda(venda);
+
+            var pendentes = VendaBusiness.GetVendasAbertasOuNaoEnviadasIds();
+            Assert.Contains(venda.Id.Value, pendentes);
+
+            // The sync loop asks for the next unsent sale after the last one it sent.
+            var entidades = VendaBusiness.GetEntidadesDeVendaParaExportacao(venda.RegistradoraAbertura.Id, venda.Id - 1);
+            Assert.Equal(venda.Id, entidades.OfType<VendaVO>().Single().Id);
+            Assert.Contains(entidades, e => e is VendaItemVO);
+            Assert.Contains(entidades, e => e is VendaPagamentoVO);
+
+            venda.IdGestor = 9001;
+            VendaBusiness.ConfirmarEnvioVenda(venda, new double[0]);
+            Assert.DoesNotContain(venda.Id.Value, VendaBusiness.GetVendasAbertasOuNaoEnviadasIds());
         }
     }
 }
