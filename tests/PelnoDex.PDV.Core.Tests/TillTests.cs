@@ -71,6 +71,10 @@ namespace PelnoDex.PDV.Core.Tests
             var conferido = FecharRegistradora(14m);
             Assert.Equal(-1m, conferido.ValorDiferencaDinheiro);
             Assert.False(FinanceiroRegistradoraMovimentoBusiness.ContemAbertura(Operador(), null));
+
+            // The closed till waits for the back office: its closing is listed as not exported.
+            Assert.Contains(FinanceiroRegistradoraMovimentoBusiness.GetRegistradoraAberturaOuEncerramentoNaoExportados(),
+                r => r.IsEncerrada && !r.IsEncerramentoExportado);
         }
 
         [Fact]

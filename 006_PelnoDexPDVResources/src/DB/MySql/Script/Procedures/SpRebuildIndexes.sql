@@ -1,0 +1,25 @@
+DROP PROCEDURE IF EXISTS SpRebuildIndexes
+GO
+CREATE PROCEDURE SpRebuildIndexes()
+BEGIN
+  DECLARE fim INT DEFAULT 0;
+  DECLARE tabela VARCHAR(64);
+  DECLARE tabelas CURSOR FOR
+    SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES
+     WHERE TABLE_SCHEMA = DATABASE() AND TABLE_TYPE = 'BASE TABLE';
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET fim = 1;
+
+  OPEN tabelas;
+  analisar: LOOP
+    FETCH tabelas INTO tabela;
+    IF fim = 1 THEN
+      LEAVE analisar;
+    END IF;
+    SET @sql = CONCAT('ANALYZE TABLE `', tabela, '`');
+    PREPARE comando FROM @sql;
+    EXECUTE comando;
+    DEALLOCATE PREPARE comando;
+  END LOOP;
+  CLOSE tabelas;
+END
+GO
