@@ -15,6 +15,7 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         [Column(Name = "cAtendimento", Header = "Código")]
         public double? Id { get; set; }
 
+        [CompositeKeyPart]
         [Column(Name = "Tipo", Header = "Tipo")]
         public PreVendaTipoEnum Tipo { get; set; }
 

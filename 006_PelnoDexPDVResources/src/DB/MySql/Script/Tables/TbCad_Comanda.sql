@@ -4,6 +4,7 @@ CREATE TABLE IF NOT EXISTS TbCad_Comanda (
   Numero INT NULL,
   IsBloqueada TINYINT(1) NULL,
   IsEntrega TINYINT(1) NULL,
+  cEmpresa INT NULL,
   PRIMARY KEY (cComanda)
 )
 GO

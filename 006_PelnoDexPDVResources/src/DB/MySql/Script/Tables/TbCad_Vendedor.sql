@@ -4,6 +4,7 @@ CREATE TABLE IF NOT EXISTS TbCad_Vendedor (
   Senha VARCHAR(100) NULL,
   CartaoID VARCHAR(40) NULL,
   CartaoRegistroId VARCHAR(40) NULL,
+  cEmpresa INT NULL,
   PRIMARY KEY (cVendedor)
 )
 GO

@@ -1,6 +1,7 @@
 CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoFaturamTemp (
   cAtendimentoFaturamento DOUBLE NOT NULL,
   cAtendimento DOUBLE NOT NULL,
+  Tipo INT NOT NULL,
   cFormaPagamento DOUBLE NULL,
   Valor DECIMAL(18,4) NOT NULL DEFAULT 0,
   QtdeParcelas INT NOT NULL DEFAULT 0,
@@ -18,6 +19,6 @@ CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoFaturamTemp (
   TitularNome VARCHAR(60) NULL,
   TitularFone VARCHAR(15) NULL,
   ValeControle VARCHAR(50) NULL,
-  PRIMARY KEY (cAtendimentoFaturamento, cAtendimento)
+  PRIMARY KEY (cAtendimentoFaturamento, cAtendimento, Tipo)
 )
 GO

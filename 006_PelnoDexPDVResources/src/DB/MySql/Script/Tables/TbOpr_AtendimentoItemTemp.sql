@@ -1,5 +1,6 @@
 CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoItemTemp (
   cAtendimento DOUBLE NOT NULL,
+  Tipo INT NOT NULL,
   cAtendimentoItem INT NOT NULL,
   cProduto DOUBLE NULL,
   Ean VARCHAR(14) NULL,
@@ -22,6 +23,6 @@ CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoItemTemp (
   cAtendimentoMesaPedido DOUBLE NULL,
   Observacao VARCHAR(255) NULL,
   HasAdicional TINYINT(1) NOT NULL DEFAULT 0,
-  PRIMARY KEY (cAtendimento, cAtendimentoItem)
+  PRIMARY KEY (cAtendimento, Tipo, cAtendimentoItem)
 )
 GO

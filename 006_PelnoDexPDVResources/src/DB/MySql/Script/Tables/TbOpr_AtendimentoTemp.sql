@@ -1,6 +1,6 @@
 CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoTemp (
   cAtendimento DOUBLE NOT NULL,
-  Tipo INT NOT NULL DEFAULT 0,
+  Tipo INT NOT NULL,
   cVendedor DOUBLE NULL,
   cCliente DOUBLE NULL,
   cCanalVenda DOUBLE NULL,
@@ -14,6 +14,7 @@ CREATE TABLE IF NOT EXISTS TbOpr_AtendimentoTemp (
   cLocalizacaoComanda DOUBLE NULL,
   cEntregador DOUBLE NULL,
   NumeroIntegrantes INT NULL,
-  PRIMARY KEY (cAtendimento)
+  cEmpresa INT NULL,
+  PRIMARY KEY (cAtendimento, Tipo)
 )
 GO
