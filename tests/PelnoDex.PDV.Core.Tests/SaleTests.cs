@@ -65,12 +65,13 @@ namespace PelnoDex.PDV.Core.Tests
         }
 
         /// <summary>
-        /// An open sale of the given quantity of rice paid in cash with the given amount.
+        /// An open sale of the given quantity of rice, subtotalled, paid in cash with the given amount.
         /// </summary>
         internal static VendaVO VendaPaga(decimal quantidade, decimal devido, decimal entregue)
         {
             var venda = IniciarVenda();
             VenderArroz(venda, quantidade);
+            VendaBusiness.SubTotalizarVenda(venda, 0m, 0m, 0m);
             using (var em = PdvFixture.NewEm())
             {
                 em.BeginTransaction();
@@ -124,6 +125,16 @@ namespace PelnoDex.PDV.Core.Tests
             Assert.Equal(VendaEstadoEnum.Fechada, finalizada.Estado);
             Assert.Equal(45m, finalizada.ValorTotal);
             Assert.Equal(5m, finalizada.DescontoValor);
+        }
+
+        [Fact]
+        public void NoFinishWhilePaymentShort()
+        {
+            AbrirRegistradora();
+            var venda = VendaPaga(2, 30m, 30m);
+
+            Assert.Throws<InvalidOperationException>(() => VendaBusiness.FinalizarVenda(venda));
+            Assert.Equal(VendaEstadoEnum.Aberta, VendaBusiness.GetVendaPorId(venda.Id.Value).Estado);
         }
 
         [Fact]
