@@ -1,4 +1,3 @@
-using Veltatec.Data.Framework.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
