@@ -3,7 +3,6 @@ using Veltatec.NFe.Monitor.Args;
 using Veltatec.NFe.Monitor.Config;
 using Veltatec.NFe.Monitor.Delegates;
 using Veltatec.NFe.Monitor.Enums;
-using Veltatec.NFe.Monitor.Gui;
 using Veltatec.NFe.Monitor.Integrator;
 using Veltatec.NFe.Monitor.Panels;
 using Veltatec.Win.UI.Enums;

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Common;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Enums;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Client.Servicos;
 using Veltatec.NFe.Monitor.Config;

@@ -4,7 +4,6 @@ using Veltatec.Common.Utils;
 using Veltatec.NFe.Monitor.Config;
 using Veltatec.NFe.Monitor.Forms;
 using Veltatec.NFe.Monitor.Properties;
-using Veltatec.NFe.Monitor.Service;
 using Veltatec.NFe.Monitor.Utils;
 using Veltatec.NFe.SchemaXML.Utils;
 using log4net;

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Xml;
 using Veltatec.Base.Utils;
 using Veltatec.Integrator.Lib.Enums;
-using Veltatec.NFe.Monitor.Exceptions;
 using Veltatec.NFe.Monitor.Helpers;
 using Veltatec.NFe.Monitor.Utils;
 using Veltatec.Util.Lib.Windows.Extensions;
@@ -23,6 +22,10 @@ namespace Veltatec.NFe.Monitor.Config
     {
         public IList<Empresa> Empresas { get; private set; } = new List<Empresa>();
         public string ServidorBancoDados { get; set; }
+        /// <summary>
+        /// Name of a DatabaseTypeEnum member (MssqlServer or MySql); empty means SQL Server.
+        /// </summary>
+        public string TipoBancoDados { get; set; }
         public string UsuarioBancoDados { get; set; }
         public string SenhaBancoDados { get; set; }
         public string SistemaGestor { get; set; }

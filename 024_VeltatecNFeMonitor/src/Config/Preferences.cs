@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Enum;
 using Veltatec.Integrator.Lib.Enums;
-using Veltatec.NFe.Monitor.Exceptions;
 
 namespace Veltatec.NFe.Monitor.Config
 {
@@ -14,6 +14,8 @@ namespace Veltatec.NFe.Monitor.Config
         public static string UsuarioBancoDados => GetUsuarioBancoDados();
         public static string SenhaBancoDados => GetSenhaBancoDados();
         public static ApplicationType SistemaGestor => ConfigJson.GetInstance().GetSistemaGestor();
+        public static DatabaseTypeEnum TipoBancoDados => string.IsNullOrEmpty(ConfigJson.GetInstance().TipoBancoDados)
+            ? DatabaseTypeEnum.MssqlServer : EnumUtils.GetEnumByName<DatabaseTypeEnum>(ConfigJson.GetInstance().TipoBancoDados);
         
         public static IList<Empresa> Empresas => ConfigJson.GetInstance().Empresas;
         public static bool IsSafeErp => ConfigJson.GetInstance().IsSafeErp();

@@ -11,6 +11,7 @@ using Veltatec.Data.Framework.Extensions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Integrator.Lib.Enums;
 using Veltatec.NFe.Monitor.Config;
+using MySql.Data.MySqlClient;
 using PelnoDex.Domain.Contracts;
 using Safe.Data.Utils;
 using Safe.Domain.Contracts;
@@ -156,7 +157,7 @@ namespace Veltatec.NFe.Monitor.Helpers
             var password = config.Password;
             var server = config.Server;
 
-            var connectionString = string.Format(DatabaseTypeEnum.MssqlServer.ConnectionString(), server, database, user, password);
+            var connectionString = string.Format(Preferences.TipoBancoDados.ConnectionString(), server, database, user, password);
 
             var dbProviderFactory = config.DbProviderFactory;
             var databaseCommandTimeout = config.GetProperty("database.command_timeout");
@@ -250,14 +251,14 @@ namespace Veltatec.NFe.Monitor.Helpers
         /// </summary>
         private static void AddConfiguration(Assembly assembly, string serverName, string databaseName, string username, string password)
         {
-            var dbProviderFactory = SqlClientFactory.Instance;
+            var dbProviderFactory = Preferences.TipoBancoDados == DatabaseTypeEnum.MySql ? (DbProviderFactory)MySqlClientFactory.Instance : SqlClientFactory.Instance;
 
             EntityManagerHelper.AddConfiguration(
                 INTEGRATOR_DB,
                 assembly,
                 serverName,
                 databaseName,
-                DatabaseTypeEnum.MssqlServer,
+                Preferences.TipoBancoDados,
                 dbProviderFactory,
                 username,
                 password,

@@ -2,9 +2,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Integrator.Service;
 using Veltatec.NFe.Business.BusinessArgs;
-using Veltatec.NFe.Business.Dominio;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Client.Servicos;
@@ -35,7 +33,6 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Xml;
-using IEmpresa = Veltatec.NFe.Business.Dominio.IEmpresa;
 using Tarefa = Veltatec.NFe.Monitor.Enums.Tarefa;
 using Empresa_Config = Veltatec.NFe.Monitor.Config.Empresa;
 using Log4NetLogger = log4net.ILog;
@@ -703,7 +700,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             // number, is not sent again. Its result is fetched from the existing authorization, so
             // the same invoice is not submitted twice.
             if (estado.IsIn(new[] { NFeEstado.Gerado, 
-                        NFeEstado.Cancelado }) || 
+                        NFeEstado.Cancelada }) || 
                 !string.IsNullOrEmpty(args.NumeroRecibo))
             {
                 result = await NFeAutorizacaoHelper.RecuperarAutorizacaoNFeAsync(service, args, certificado).ConfigureAwait(false);

@@ -1,6 +1,3 @@
-using Veltatec.Integrator.Lib.Contracts.Interface;
-using Veltatec.Integrator.Lib.PelnoDex;
-using Veltatec.Integrator.Lib.Safe;
 using Veltatec.NFe.Monitor.Config;
 
 namespace Veltatec.NFe.Monitor.Integrator

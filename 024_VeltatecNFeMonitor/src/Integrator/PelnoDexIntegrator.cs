@@ -30,7 +30,6 @@ using Veltatec.NFe.Monitor.Helpers;
 using Veltatec.NFe.Monitor.Utils;
 using Veltatec.NFe.Util;
 using Veltatec.NFe.Util.Utils;
-using Veltatec.Util.Utils.Sped;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Operacoes.Notificacao;
@@ -400,7 +399,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         /// <summary>
         /// Sends the cancellation event and records the result. Exceptions are translated by kind.
         /// A network failure, or an InvalidOperationException from the client, puts the note back
-        /// in AguardandoCancelar and surfaces as a WebException, which the caller treats as
+        /// in ProntaParaEnvioCancelamento and surfaces as a WebException, which the caller treats as
         /// retryable. An NFeAbortException becomes an InvalidOperationException, which stops the
         /// whole pass.
         /// </summary>
@@ -432,7 +431,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                 }
                 else
                 {
-                    nfeElretec.Estado = NotaFiscalPropriaEstado.NFeAutorizada;
+                    nfeElretec.Estado = NotaFiscalPropriaEstado.Autorizada;
                     Save(database, nfeElretec, () => nfeElretec.Estado);
                 }
 
@@ -440,14 +439,14 @@ namespace Veltatec.NFe.Monitor.Integrator
             }
             catch (WebException)
             {
-                nfeElretec.Estado = NotaFiscalPropriaEstado.AguardandoCancelar;
+                nfeElretec.Estado = NotaFiscalPropriaEstado.ProntaParaEnvioCancelamento;
                 Save(database, nfeElretec, () => nfeElretec.Estado);
 
                 throw;
             }
             catch (InvalidOperationException ex)
             {
-                nfeElretec.Estado = NotaFiscalPropriaEstado.AguardandoCancelar;
+                nfeElretec.Estado = NotaFiscalPropriaEstado.ProntaParaEnvioCancelamento;
                 Save(database, nfeElretec, () => nfeElretec.Estado);
 
                 throw new WebException(ex.Message);
@@ -489,13 +488,13 @@ namespace Veltatec.NFe.Monitor.Integrator
 
                 var where = select.Where(DetachedCriteria.New(() => nfeElretecVO.Empresa.Id == empresaId
                        , () => nfeElretecVO.Modelo.Id == modelo
-                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.AguardandoCancelar
+                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.ProntaParaEnvioCancelamento
                        , () => nfeElretecVO.NumeroProtocolo != null
                 ));
 
                 var orderBy = where.OrderBy(OrderBy.New(() => nfeElretecVO.Serie));
                 // Max(5) caps each pass. The remaining notes are picked up on later runs, because
-                // each one leaves AguardandoCancelar once processed.
+                // each one leaves ProntaParaEnvioCancelamento once processed.
                 var max = orderBy.Max(5);
 
                 var result = max.ToArray<NotaFiscalPropriaVO>();
@@ -623,7 +622,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         /// Voids the number at the authority. The reply can reveal that the number was in fact
         /// authorized, cancelled or denied, so each outcome is stored with its own protocol field.
         /// Anything else is marked NFeRejeitada. Exception translation matches CancelarNFe, with
-        /// AguardandoInutilizar as the retry state.
+        /// ProntaParaEnvioInutilizacao as the retry state.
         /// </summary>
         private async Task<NFeInutilizacaoResult> InutilizarNFe(string database, NotaFiscalPropriaVO nfeElretec, string cnpj, ISefazServico service, X509Certificate2 certificado)
         {
@@ -669,7 +668,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                 }
                 else if (IsAutorizada(cStat))
                 {
-                    nfeElretec.Estado = NotaFiscalPropriaEstado.NFeAutorizada;
+                    nfeElretec.Estado = NotaFiscalPropriaEstado.Autorizada;
                     nfeElretec.NumeroProtocolo = retorno.nProt;
                     nfeElretec.Motivo = retorno.Mensagem;
 
@@ -685,7 +684,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                 }
                 else if (IsDenegada(cStat))
                 {
-                    nfeElretec.Estado = NotaFiscalPropriaEstado.NFeDenegada;
+                    nfeElretec.Estado = NotaFiscalPropriaEstado.Denegada;
                     nfeElretec.NumeroProtocolo = retorno.nProt;
                     nfeElretec.Motivo = retorno.Mensagem;
 
@@ -693,7 +692,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                 }
                 else
                 {
-                    nfeElretec.Estado = NotaFiscalPropriaEstado.NFeRejeitada;
+                    nfeElretec.Estado = NotaFiscalPropriaEstado.Rejeitada;
                     nfeElretec.Motivo = retorno.Mensagem;
 
                     Save(database, nfeElretec, () => nfeElretec.Estado, () => nfeElretec.Motivo);
@@ -703,14 +702,14 @@ namespace Veltatec.NFe.Monitor.Integrator
             }
             catch (WebException)
             {
-                nfeElretec.Estado = NotaFiscalPropriaEstado.AguardandoInutilizar;
+                nfeElretec.Estado = NotaFiscalPropriaEstado.ProntaParaEnvioInutilizacao;
                 Save(database, nfeElretec, () => nfeElretec.Estado);
 
                 throw;
             }
             catch (InvalidOperationException ex)
             {
-                nfeElretec.Estado = NotaFiscalPropriaEstado.AguardandoInutilizar;
+                nfeElretec.Estado = NotaFiscalPropriaEstado.ProntaParaEnvioInutilizacao;
                 Save(database, nfeElretec, () => nfeElretec.Estado);
 
                 throw new WebException(ex.Message);
@@ -745,7 +744,7 @@ namespace Veltatec.NFe.Monitor.Integrator
 
                 var where = select.Where(DetachedCriteria.New(() => nfeElretecVO.Empresa.Id == empresaId
                        , () => nfeElretecVO.Modelo.Id == modelo
-                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.AguardandoInutilizar
+                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.ProntaParaEnvioInutilizacao
                        , () => nfeElretecVO.NumeroProtocolo == null
                 ));
 
@@ -823,7 +822,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                         // skipped and stays flagged for the next run. If an exception is thrown
                         // instead, it is only logged and processing continues below with whatever
                         // XmlProcesso the note holds.
-                        if (retornoEnvio.Estado != NFeEstado.NormalAutorizada)
+                        if (retornoEnvio.Estado != NFeEstado.Autorizada)
                         {
                             continue;
                         }
@@ -1023,7 +1022,7 @@ namespace Veltatec.NFe.Monitor.Integrator
 
                 var where = select.Where(DetachedCriteria.New(() => nfeElretecVO.Empresa.Id == empresaId
                        , () => nfeElretecVO.Modelo.Id == modelo
-                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.NFeAutorizada
+                       , () => nfeElretecVO.Estado == NotaFiscalPropriaEstado.Autorizada
                        , () => nfeElretecVO.IsGravarXml == true
                        , () => nfeElretecVO.IsPDV == true
                 ));
@@ -1046,7 +1045,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         {
             var (cStat, xMotivo, dhRecbto) = GetAutorizacaoUsoNFeFromXml(nfeElretec.XmlProcesso);
 
-            nfeElretec.Estado = NotaFiscalPropriaEstado.NFeAutorizada;
+            nfeElretec.Estado = NotaFiscalPropriaEstado.Autorizada;
             nfeElretec.DataAutorizacao = dhRecbto;
             nfeElretec.Motivo = string.Format("{0} - {1} - {2}", dhRecbto, cStat, xMotivo);
             nfeElretec.IsGravarXml = false;
@@ -1071,14 +1070,14 @@ namespace Veltatec.NFe.Monitor.Integrator
                         em.BeginTransaction();
 
                         // The emission type from the key wins. Without a key, a note whose
-                        // previous attempt ended in ErroNoEnvio or ErroSemDefinicao is regenerated
+                        // previous attempt ended in ErroNaoCatalogado is regenerated
                         // as offline contingency. Everything else is Normal.
                         TipoEmissao pTipoEmissao()
                         {
                             var tipoEmissao = NFeUtils.GetTipoEmissaoFromChave(nfeElretec.Chave);
                             if (tipoEmissao != null) return tipoEmissao.Value;
 
-                            if (nfeElretec.Estado.In(NotaFiscalPropriaEstado.ErroNoEnvio, NotaFiscalPropriaEstado.ErroSemDefinicao))
+                            if (nfeElretec.Estado.In(NotaFiscalPropriaEstado.ErroNaoCatalogado))
                                 return TipoEmissao.ContingenciaOffLine;
 
                             return TipoEmissao.Normal;
@@ -1088,9 +1087,9 @@ namespace Veltatec.NFe.Monitor.Integrator
                         nfeElretec = nfeElretec.FillEntity(em);
                         var estado = nfeElretec.Estado;
                         NotaFiscalPropriaBusiness.GerarNFe(em, service, nfeElretec, (int)tipoEmissaoNFe, true, false);
-                        // If generation moved a note out of AguardandoGerarNFe, that state is
+                        // If generation moved a note out of ProntaParaEnvio, that state is
                         // restored and saved, so the note keeps its waiting state after this step.
-                        if (nfeElretec.Estado != estado && estado == NotaFiscalPropriaEstado.AguardandoGerarNFe)
+                        if (nfeElretec.Estado != estado && estado == NotaFiscalPropriaEstado.ProntaParaEnvio)
                         {
                             nfeElretec.Estado = estado;
                             em.Save(nfeElretec, () => nfeElretec.Estado);
@@ -1108,7 +1107,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             }
             catch (Exception ex)
             {
-                nfeElretec.Estado = NotaFiscalPropriaEstado.NFeRejeitada;
+                nfeElretec.Estado = NotaFiscalPropriaEstado.Rejeitada;
                 nfeElretec.Motivo = ex.Message;
 
                 Save(database, nfeElretec, () => nfeElretec.Estado, () => nfeElretec.Motivo);
@@ -1538,7 +1537,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         /// </summary>
         private void CalcularEstoqueAutorizacao(string database, NotaFiscalPropriaVO nfeElretec)
         {
-            if (nfeElretec.Estado == NotaFiscalPropriaEstado.NFeAutorizada)
+            if (nfeElretec.Estado == NotaFiscalPropriaEstado.Autorizada)
             {
                 CalcularEstoque(database, nfeElretec);
             }

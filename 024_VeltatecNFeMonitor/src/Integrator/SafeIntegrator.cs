@@ -1611,7 +1611,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                         em.BeginTransaction();
 
                         // CRIPTOGRAFAR O login DO USUÁRIO
-                        String login = AlphaUtils.Criptografa(usuarioReceptorMensagens);
+                        String login = NI10Utils.CriptografaSAFE(usuarioReceptorMensagens);
 
                         // RECUPERAR USUÁRIO
                         var usuario = new UsuarioVO();

@@ -13,8 +13,6 @@ using Veltatec.NFe.Impressao.Utils;
 using Veltatec.NFe.Impressao.WinForms.Utils;
 using Veltatec.NFe.Model.Enums;
 using Veltatec.NFe.Monitor.Config;
-using Veltatec.NFe.SchemaXML.NFe;
-using Veltatec.NFe.Util.Helpers;
 using FastReport;
 using FastReport.WinForms.Utils;
 using Safe.Business.Operacoes.NotaFiscalPropria;

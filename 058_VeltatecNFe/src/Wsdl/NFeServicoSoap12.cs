@@ -18,8 +18,9 @@ namespace Veltatec.NFe.Wsdl
     public abstract class NFeServicoSoap12 : INFeServico
     {
         /// <summary>
-        /// App setting with the base address (scheme, host, port) that replaces the address of
-        /// every SEFAZ URL, keeping its path; unset, the URL table is used as it is.
+        /// App setting (or environment variable) with the base address (scheme, host, port) that
+        /// replaces the address of every SEFAZ URL, keeping its path; unset, the URL table is used
+        /// as it is.
         /// </summary>
         public const string SefazUrlSetting = "Veltatec.NFe.SefazUrl";
 
@@ -49,7 +50,7 @@ namespace Veltatec.NFe.Wsdl
 
         private static string GetUrl(string url)
         {
-            var servidor = ConfigurationManager.AppSettings[SefazUrlSetting];
+            var servidor = ConfigurationManager.AppSettings[SefazUrlSetting] ?? Environment.GetEnvironmentVariable(SefazUrlSetting);
             if (string.IsNullOrEmpty(servidor) || string.IsNullOrEmpty(url))
                 return url;
 

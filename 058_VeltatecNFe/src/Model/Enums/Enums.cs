@@ -50,18 +50,20 @@ namespace Veltatec.NFe.Model.Enums
     }
 
     /// <summary>
-    /// Situação da NF-e no sistema emissor.
+    /// Situação da NF-e no sistema emissor. The numbers are those of the ERP's
+    /// NotaFiscalPropriaEstado, which NotaFiscalPropriaBusiness.GetEstado maps by value.
     /// </summary>
     public enum NFeEstado
     {
         [Description("Não emitida")] NaoEmitida = 0,
-        [Description("Enviada")] Enviada = 1,
-        [Description("Autorizada")] Autorizada = 2,
-        [Description("Cancelada")] Cancelada = 3,
-        [Description("Denegada")] Denegada = 4,
-        [Description("Inutilizada")] Inutilizada = 5,
-        [Description("Erro de autorização")] ErroAutorizacao = 6,
-        [Description("Erro não catalogado")] ErroNaoCatalogado = 7
+        [Description("Gerada")] Gerado = 1,
+        [Description("Enviada")] Enviada = 2,
+        [Description("Autorizada")] Autorizada = 3,
+        [Description("Erro de autorização")] ErroAutorizacao = 4,
+        [Description("Cancelada")] Cancelada = 5,
+        [Description("Inutilizada")] Inutilizada = 6,
+        [Description("Denegada")] Denegada = 11,
+        [Description("Erro não catalogado")] ErroNaoCatalogado = 999
     }
 
     /// <summary>
