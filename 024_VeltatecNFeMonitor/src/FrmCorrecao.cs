@@ -237,7 +237,7 @@ namespace Veltatec.NFe.Monitor
                 // The load chooses the ERP branch through SistemaGestor, while the comparison
                 // chooses it through IsZenteBex. Both must agree for the column names to match
                 // the loaded table.
-                if (Preferences.SistemaGestor == Integrator.Lib.Enums.ApplicationType.PelnoDex)
+                if (Preferences.SistemaGestor == Veltatec.Integrator.Lib.Enums.ApplicationType.PelnoDex)
                 {
                     nfTable = GetDataTableElretec(dataInicial, dataFinal, serie, numero, somenteAutorizda);
                     if (nfTable.Rows.Count > 0)
@@ -702,7 +702,7 @@ namespace Veltatec.NFe.Monitor
 			{
 				em.BeginTransaction();
 
-				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.ERRO;
+				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.ErroNaoCatalogado;
 				notaFiscalPropria.Motivo = situacao;
 				notaFiscalPropria.DataEmissao = emissao;
 				notaFiscalPropria.DataLancamento = emissao;

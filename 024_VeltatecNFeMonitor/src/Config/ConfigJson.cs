@@ -126,8 +126,8 @@ namespace Veltatec.NFe.Monitor.Config
 
                     // The MD5 values are only compared for equality, so any textual difference in
                     // the runtime XML, whitespace included, triggers a rewrite.
-                    var hashOutSideRuntime = EncryptUtils.EncryptMd5(value: outsideNode.OuterXml);
-                    var hashInsideRuntime = EncryptUtils.EncryptMd5(value: runtimeCongigNode.OuterXml);
+                    var hashOutSideRuntime = EncryptUtils.EncryptMd5(input: outsideNode.OuterXml);
+                    var hashInsideRuntime = EncryptUtils.EncryptMd5(input: runtimeCongigNode.OuterXml);
 
                     if (hashOutSideRuntime != hashInsideRuntime)
                     {
@@ -152,7 +152,7 @@ namespace Veltatec.NFe.Monitor.Config
         {
             try
             {
-                return config.GetValue(key: key, defaultValue: defaultValue);
+                return config.GetValue(key: key, defaltValue: defaultValue);
             }
             catch
             {

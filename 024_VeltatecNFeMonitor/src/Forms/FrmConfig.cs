@@ -64,22 +64,22 @@ namespace Veltatec.NFe.Monitor.Forms
 
             this.Title = "Configurações";
 
-            btnIncluir = new Util.Lib.Windows.Controls.PButton() { Text = "+" };
+            btnIncluir = new PButton() { Text = "+" };
             btnIncluir.Click += BtnIncluir_Click;
             bottomBar.AddButton(btnIncluir);
             btnIncluir.Width = 58;
 
-            btnExcluir = new Util.Lib.Windows.Controls.PButton() { Text = "-", Enabled = false };
+            btnExcluir = new PButton() { Text = "-", Enabled = false };
             btnExcluir.Click += BtnExcluir_Click;
             bottomBar.AddButton(btnExcluir);
             btnExcluir.Width = 58;
 
-            btnVoltar = new Util.Lib.Windows.Controls.PButton() { Text = "<", Enabled = false };
+            btnVoltar = new PButton() { Text = "<", Enabled = false };
             btnVoltar.Click += BtnVoltar_Click;
             bottomBar.AddButton(btnVoltar);
             btnVoltar.Width = 58;
 
-            btnAvancar = new Util.Lib.Windows.Controls.PButton() { Text = ">", Enabled = false };
+            btnAvancar = new PButton() { Text = ">", Enabled = false };
             btnAvancar.Click += BtnAvancar_Click;
             bottomBar.AddButton(btnAvancar);
             btnAvancar.Width = 58;

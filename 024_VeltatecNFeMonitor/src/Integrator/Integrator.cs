@@ -94,9 +94,9 @@ namespace Veltatec.NFe.Monitor.Integrator
         /// class, even for another company, never count as busy here. When several are busy, only
         /// the first one in start order is reported.
         /// </summary>
-        internal (bool contem, Tarefa? tarefaOcupada) ContemTarefaOcupada(TaskImpl sender)
+        internal (bool contem, Tarefa? tarefaOcupada) ContemTarefaOcupada(TaskImpl task)
         {
-            var taskOcupada = tasks.Find(t => t.IsTaskWorking && t.GetType() != sender.GetType());
+            var taskOcupada = tasks.Find(t => t.IsTaskWorking && t.GetType() != task.GetType());
             if(taskOcupada != null)
             {
                 return (true, taskOcupada.Tarefa);
@@ -1195,7 +1195,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         internal string GetEmpresaInfo(string database, int empresaId) => $"({database} - Empresa: {empresaId})"; 
         
 
-        internal void LogDebug(string message) => GetLogger().Debug(message);
+        internal void LogDebug(string msg) => GetLogger().Debug(msg);
         internal void LogInfo(string message) => GetLogger().Info(message);
         internal void LogInfoIniciandoTarefa(Tarefa tarefa, string database, int empresaId) => LogInfo("Iniciando tarefa " + tarefa.Description() + " " + GetEmpresaInfo(database, empresaId) + "...");
         internal void LogInfoTarefaIniciada(Tarefa tarefa, string database, int empresaId) => LogInfo("Tarefa " + tarefa.Description() + " iniciada " + GetEmpresaInfo(database, empresaId));

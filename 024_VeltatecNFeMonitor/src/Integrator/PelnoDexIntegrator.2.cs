@@ -1,15 +1,18 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.NFe.Client.Exceptions;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Client.Servicos;
 using Veltatec.NFe.Model.Enums;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Enums.NotaFiscal;
 
@@ -52,7 +55,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                             NotaFiscalPropriaEstado.Enviada, NotaFiscalPropriaEstado.ErroNaoCatalogado)
                 ));
 
-                var orderBy = where.OrderBy(OrderBy.New(() => nfeElretecVO.Serie, () => nfeElretecVO.Numero));
+                var orderBy = where.OrderBy(OrderBy.NewArray(() => nfeElretecVO.Serie, () => nfeElretecVO.Numero));
                 var max = orderBy.Max(5);
 
                 return max.ToArray<NotaFiscalPropriaVO>();
@@ -72,6 +75,14 @@ namespace Veltatec.NFe.Monitor.Integrator
             }
 
             return string.IsNullOrEmpty(nfeElretec.Xml) || nfeElretec.Estado != NotaFiscalPropriaEstado.Contingencia;
+        }
+
+        /// <summary>
+        /// The e-mail addresses of all the given people, in their order.
+        /// </summary>
+        private static IList<PessoaEmailVO> GetPessoaEmails(IEntityManager em, IEnumerable<PessoaVO> pessoas)
+        {
+            return pessoas.SelectMany(pessoa => GetPessoaEmails(em, pessoa)).ToList();
         }
 
         /// <summary>

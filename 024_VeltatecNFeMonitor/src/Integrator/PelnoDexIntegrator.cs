@@ -1584,7 +1584,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                     return;
                 }
 
-                var tipoOperacaoEstoqueEnumList = new[] { TipoOperacaoEstoqueEnum.VENDA };
+                var tipoOperacaoEstoqueEnumList = new[] { TipoOperacaoEstoqueEnum.Vendas };
                 var data = (DateTime?)nfeElretec.DataEmissao;
 
                 using (var em = CreateEntityManager(database))

@@ -13,7 +13,7 @@ namespace Veltatec.NFe.Monitor.Utils
             return GetLogger(methodBase.DeclaringType);
         }
 
-        public static ILog GetLogger<T>(T t) where T : class
+        public static ILog GetLogger<T>(this T t) where T : class
         {
             return LogManager.GetLogger(t.GetType());
         }

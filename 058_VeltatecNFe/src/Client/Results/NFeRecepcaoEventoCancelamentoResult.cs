@@ -7,6 +7,11 @@ namespace Veltatec.NFe.Client.Results
     /// </summary>
     public class NFeRecepcaoEventoCancelamentoResult
     {
+        /// <summary>
+        /// cStat -1 marks a result that got no reply from the service.
+        /// </summary>
+        public static NFeRecepcaoEventoCancelamentoResult Empty() => new NFeRecepcaoEventoCancelamentoResult() { cStat = -1, Mensagem = string.Empty };
+
         public int cStat { get; set; }
         public string xMotivo { get; set; }
         public string chNFe { get; set; }
