@@ -4,7 +4,7 @@ using Veltatec.Domain.Contracts.Contracts;
 namespace Veltatec.Win.UI.Args
 {
     /// <summary>
-    /// Entity a SearchBox held before it was cleared (null when it held none).
+    /// Entity a SearchBox held before it was cleared; null when it held none.
     /// </summary>
     public class SearchBoxCleaneEntityEventArgs : EventArgs
     {

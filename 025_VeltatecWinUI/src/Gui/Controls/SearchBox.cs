@@ -138,9 +138,9 @@ namespace Veltatec.Win.UI.Gui.Controls
 
         public void ClearEntity()
         {
-            IEntity cleaned = entity;
+            var anterior = entity;
             ReloadEntity(null);
-            CleanedEntity?.Invoke(this, new SearchBoxCleaneEntityEventArgs(cleaned));
+            CleanedEntity?.Invoke(this, new SearchBoxCleaneEntityEventArgs(anterior));
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
