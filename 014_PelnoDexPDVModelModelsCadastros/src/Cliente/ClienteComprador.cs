@@ -1,0 +1,12 @@
+using PelnoDex.PDV.Model.Contracts;
+
+namespace PelnoDex.PDV.Model.Models.Cadastros.Cliente
+{
+    /// <summary>
+    /// A buyer name used before with a phone number.
+    /// </summary>
+    public class ClienteComprador : Entity
+    {
+        public string Nome { get; set; }
+    }
+}
