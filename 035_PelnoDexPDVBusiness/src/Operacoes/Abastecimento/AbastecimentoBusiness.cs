@@ -321,7 +321,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                     AbastecimentoLeituraVO abastecimento = new AbastecimentoLeituraVO();
                     abastecimento.IsBloqueado = isBloqueado;
 
-                    // isOnlyModified restricts the UPDATE to the column named in Set. An Id that
+                    // The UPDATE writes only the column named in Set. An Id that
                     // matches no row updates nothing and raises no error.
                     UpdateCommand update = UpdateCommand.Update(em, abastecimento).Set(() => abastecimento.IsBloqueado).Where(DetachedCriteria.New(() => abastecimento.Id == abastecimentoId));
                     update.Execute();
