@@ -24,7 +24,6 @@ namespace FastReport
         private static readonly Regex Expressao = new Regex(@"\[([^\[\]]+)\]");
 
         private readonly Dictionary<string, DataTable> dados = new Dictionary<string, DataTable>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, object> parametros = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
         public Report()
         {
@@ -32,6 +31,16 @@ namespace FastReport
         }
 
         public List<ReportPage> Pages { get; } = new List<ReportPage>();
+
+        /// <summary>
+        /// The template's parameters and those set since; [name] in a text gives the value.
+        /// </summary>
+        public Data.ParameterCollection Parameters { get; } = new Data.ParameterCollection();
+
+        /// <summary>
+        /// The template's data connections with their tables.
+        /// </summary>
+        public Data.Dictionary Dictionary { get; } = new Data.Dictionary();
 
         internal List<PreparedPage> PreparedPages { get; private set; }
 
@@ -52,6 +61,32 @@ namespace FastReport
             PreparedPages = null;
 
             var raiz = XDocument.Load(stream).Root;
+            Parameters.Clear();
+            Dictionary.Connections.Clear();
+
+            foreach (var elemento in raiz.Elements("Dictionary").Elements())
+            {
+                if (elemento.Name.LocalName == "Parameter")
+                {
+                    Parameters.Add(new Data.Parameter { Report = this, Name = (string)elemento.Attribute("Name"), Expression = (string)elemento.Attribute("Expression"), Description = (string)elemento.Attribute("Description") });
+                }
+                else if (elemento.Name.LocalName.EndsWith("DataConnection"))
+                {
+                    var conexao = elemento.Name.LocalName == "XmlDataConnection" ? new Data.XmlDataConnection() : new Data.DataConnectionBase();
+                    conexao.Report = this;
+                    conexao.Name = (string)elemento.Attribute("Name");
+                    conexao.ConnectionString = (string)elemento.Attribute("ConnectionString");
+                    conexao.CommandTimeout = (int?)elemento.Attribute("CommandTimeout") ?? 30;
+                    foreach (var elementoTabela in elemento.Elements("TableDataSource"))
+                    {
+                        var tabela = new Data.TableDataSource { Report = this, Name = (string)elementoTabela.Attribute("Name"), SelectCommand = (string)elementoTabela.Attribute("SelectCommand") };
+                        foreach (var elementoParametro in elementoTabela.Elements("CommandParameter"))
+                            tabela.Parameters.Add(new Data.CommandParameter { Report = this, Name = (string)elementoParametro.Attribute("Name"), DefaultValue = (string)elementoParametro.Attribute("DefaultValue") });
+                        conexao.Tables.Add(tabela);
+                    }
+                    Dictionary.Connections.Add(conexao);
+                }
+            }
 
             foreach (var elementoPagina in raiz.Elements("ReportPage"))
             {
@@ -67,12 +102,12 @@ namespace FastReport
 
                 foreach (var elementoBanda in elementoPagina.Elements())
                 {
-                    var banda = new BandBase
-                    {
-                        Report = this,
-                        Name = (string)elementoBanda.Attribute("Name"),
-                        DataSource = (string)elementoBanda.Attribute("DataSource")
-                    };
+                    BandBase banda = elementoBanda.Name.LocalName == "ReportTitleBand" ? new ReportTitleBand()
+                        : elementoBanda.Name.LocalName == "PageFooterBand" ? (BandBase)new PageFooterBand() : new BandBase();
+                    banda.Height = (float?)elementoBanda.Attribute("Height") ?? 0f;
+                    banda.Report = this;
+                    banda.Name = (string)elementoBanda.Attribute("Name");
+                    banda.DataSource = (string)elementoBanda.Attribute("DataSource");
 
                     foreach (var elementoObjeto in elementoBanda.Elements())
                     {
@@ -102,7 +137,15 @@ namespace FastReport
             => dados[name] = data;
 
         public void SetParameterValue(string complexName, object value)
-            => parametros[complexName] = value;
+        {
+            var parametro = GetParameter(complexName);
+            if (parametro == null)
+                Parameters.Add(parametro = new Data.Parameter { Report = this, Name = complexName });
+            parametro.Value = value;
+        }
+
+        public Data.Parameter GetParameter(string complexName)
+            => Parameters.FindByName(complexName);
 
         public Base FindObject(string name)
             => Pages.SelectMany(p => p.Bands).SelectMany(b => b.Objects.Prepend((Base)b)).FirstOrDefault(o => o.Name == name);
@@ -124,7 +167,7 @@ namespace FastReport
                 var colunas = Math.Max(1, (int)((largura - 2 * MARGEM_MM) / 25.4f * 72f / (FONTE_PT * 0.6f)));
                 var linhas = new List<string>();
 
-                foreach (var banda in pagina.Bands)
+                foreach (var banda in pagina.Bands.SelectMany(b => b.Child == null ? new[] { b } : new[] { b, b.Child }))
                 {
                     var linhasDados = banda.DataSource != null && dados.TryGetValue(banda.DataSource, out var tabela)
                         ? tabela.Rows.Cast<DataRow>().ToList()
@@ -163,7 +206,7 @@ namespace FastReport
             var ponto = expressao.IndexOf('.');
 
             if (ponto < 0)
-                return parametros.TryGetValue(expressao, out var parametro) ? Convert.ToString(parametro) : string.Empty;
+                return Convert.ToString(GetParameter(expressao)?.Value);
 
             var nomeTabela = expressao.Substring(0, ponto);
             var nomeColuna = expressao.Substring(ponto + 1);
@@ -204,7 +247,7 @@ namespace FastReport
         public void Dispose()
         {
             dados.Clear();
-            parametros.Clear();
+            Parameters.Clear();
         }
     }
 

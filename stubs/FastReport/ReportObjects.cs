@@ -1,6 +1,7 @@
 // Stand-in for FastReport's report objects: pages, bands, text and picture objects of a template.
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace FastReport
 {
@@ -30,6 +31,36 @@ namespace FastReport
         public bool UnlimitedHeight { get; set; }
 
         internal List<BandBase> Bands { get; } = new List<BandBase>();
+
+        /// <summary>
+        /// The band printed first on the page, followed by its child.
+        /// </summary>
+        public ReportTitleBand ReportTitle
+        {
+            get => Bands.OfType<ReportTitleBand>().FirstOrDefault();
+            set => Trocar(ReportTitle, value, 0);
+        }
+
+        /// <summary>
+        /// The band printed last on the page.
+        /// </summary>
+        public PageFooterBand PageFooter
+        {
+            get => Bands.OfType<PageFooterBand>().FirstOrDefault();
+            set => Trocar(PageFooter, value, Bands.Count);
+        }
+
+        private void Trocar(BandBase antiga, BandBase nova, int posicao)
+        {
+            if (antiga != null)
+            {
+                posicao = Bands.IndexOf(antiga);
+                Bands.Remove(antiga);
+            }
+
+            if (nova != null)
+                Bands.Insert(System.Math.Min(posicao, Bands.Count), nova);
+        }
     }
 
     /// <summary>
@@ -40,6 +71,24 @@ namespace FastReport
         public string DataSource { get; set; }
 
         internal List<Base> Objects { get; } = new List<Base>();
+
+        /// <summary>
+        /// Height in report units (pixels).
+        /// </summary>
+        public float Height { get; set; }
+
+        /// <summary>
+        /// The band printed right after this one.
+        /// </summary>
+        public BandBase Child { get; set; }
+    }
+
+    public class ReportTitleBand : BandBase
+    {
+    }
+
+    public class PageFooterBand : BandBase
+    {
     }
 
     /// <summary>

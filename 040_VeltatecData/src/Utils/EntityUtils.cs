@@ -484,7 +484,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByKeys<T>(entityType, SerializeFirstKeyValue(value));
         }
 
-        public static T GetEntityByFirstKey<T>(object value)
+        public static T GetEntityByFirstKey<T>(this object value)
             where T : IManagedEntity
         {
             return GetEntityByKeys<T>(SerializeFirstKeyValue(value));
@@ -1852,6 +1852,18 @@ namespace Veltatec.Data.Utils
             }
 
             return allList.FirstOrDefault();
+        }
+
+        public static T GetEntityByCriteria<T>(this T entity, IEntityManager em, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(em, entity, expressions, criteria);
+        }
+
+        public static T GetEntityByCriteria<T>(this T entity, IEntityManager em, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(em, entity, criteria);
         }
 
         public static T GetEntityByCriteria<T>(this T entity, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)

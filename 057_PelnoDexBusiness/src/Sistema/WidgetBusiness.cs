@@ -171,8 +171,8 @@ namespace PelnoDex.Business.Sistema
             var MODULOS_POR_EMPRESA = Repository.ModulosPorEmpresa;
             var MENUS = Repository.Menus;
 
-            // The module lookup is keyed by the company primary key as a double.
-            if (!MODULOS_POR_EMPRESA[(double)empresa.PrimaryKey].Contains("Agenda"))
+            // The module lookup is keyed by the company primary key.
+            if (!MODULOS_POR_EMPRESA[empresa.PrimaryKey].Contains("Agenda"))
                 return null;
 
             MenuVO menuVO = MENUS[418d];
@@ -214,7 +214,7 @@ namespace PelnoDex.Business.Sistema
         /// </summary>
         public static WidgetResumoVendasConfigDTO GetWidgetResumoVendasJsonConfig(UsuarioVO usuario)
         {
-            string widgetName = nameof(PelnoDex.Web.Presentation.Generic.WidgetResumoVendas);
+            string widgetName = "WidgetResumoVendas";
             
             UsuarioConfigWidgetVO usuarioWidgetConfigVO = new UsuarioConfigWidgetVO();
             UsuarioConfigWidgetVO usuarioWidgetConfig = usuarioWidgetConfigVO.GetEntityByCriteria(

@@ -17,6 +17,7 @@ namespace PelnoDex.Business.Utils
     using Veltatec.Data.Utils;
     using Extensions;
     using PelnoDex.Domain.Contracts;
+    using PelnoDex.Domain.Enums.Operacao;
 
     /// <summary>
     /// Ferramentas para manipulao de imagem de itens
@@ -123,7 +124,7 @@ namespace PelnoDex.Business.Utils
 
             // Only the first row is fetched, with offset 0 and limit 1, and no order is given.
             // When several operations match, which one is used depends on the database.
-            var lstOperacaoCadastroItens = em.Query(operacaoCadastroItens, Veltatec.Data.Framework.Criteria.ExpressionList.New(() => operacaoCadastroItens.Operacao.Id), criterioOperacaoCadastroItens, 0, 1).ToArray();
+            var lstOperacaoCadastroItens = em.Query(operacaoCadastroItens, Veltatec.Data.Framework.Criteria.ExpressionList.New(() => operacaoCadastroItens.Operacao.Id), criterioOperacaoCadastroItens, 0, 1).ToArray<OperacaoCadastroVO>();
 
             if (lstOperacaoCadastroItens.Length == 0)
             {

@@ -7,6 +7,7 @@ using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Arguments.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
+using PelnoDex.Domain.Enums.Pessoa;
 
 namespace PelnoDex.Business.Cadastros.EFD
 {
@@ -48,14 +49,14 @@ namespace PelnoDex.Business.Cadastros.EFD
                 // The CST and the company's regime must agree both ways. A Simples Nacional CST
                 // needs a Simples Nacional company, and a company in that regime needs a Simples
                 // Nacional CST.
-                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
                 {
                     result.AddMensagem("ENTRADA: " +
                         String.Format("O CST ICMS é do regime fiscal Simples Nacional, o regime da empresa é {0}.",
                         args.RegimeFiscal.Descricao));
                 }
             }
-            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
             {
                 result.AddMensagem("ENTRADA: " +
                     String.Format("O CST ICMS não é do regime fiscal Simples Nacional, o regime da empresa é {0}.",
@@ -101,12 +102,12 @@ namespace PelnoDex.Business.Cadastros.EFD
 
             if (args.CstIcms.IsSimplesNacional)
             {
-                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
                 {
                     result.AddMensagem(prefix + String.Format("O CST ICMS é do regime fiscal Simples Nacional, o regime da empresa é {0}.", args.RegimeFiscal.Descricao));
                 }
             }
-            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
             {
                 result.AddMensagem(prefix + String.Format("O CST ICMS não é do regime fiscal Simples Nacional, o regime da empresa é {0}.", args.RegimeFiscal.Descricao));
             }
@@ -149,12 +150,12 @@ namespace PelnoDex.Business.Cadastros.EFD
 
             if (args.CstIcms.IsSimplesNacional)
             {
-                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+                if (args.RegimeFiscal.Id != (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
                 {
                     result.AddMensagem(prefix + String.Format("O CST ICMS é do regime fiscal Simples Nacional, o regime da empresa é {0}.", args.RegimeFiscal.Descricao));
                 }
             }
-            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscal.SIMPLES_NACIONAL)
+            else if (args.RegimeFiscal.Id == (int)EfdRegimeFiscalEnum.SIMPLES_NACIONAL)
             {
                 result.AddMensagem(prefix + String.Format("O CST ICMS não é do regime fiscal Simples Nacional, o regime da empresa é {0}.", args.RegimeFiscal.Descricao));
             }

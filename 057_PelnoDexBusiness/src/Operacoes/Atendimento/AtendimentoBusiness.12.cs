@@ -227,7 +227,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 // Five decimal places keep the percentage precise enough for the per-item shares
                 // to add back up to the value.
-                descontoPercentual = FinancialsUtils.GetPercentualValue(valorAtendimento, descontoValor, casasDecimais: 5);
+                descontoPercentual = FinancialsUtils.GetPercentualValue(valorAtendimento, descontoValor, decimals: 5);
             }
             else if (descontoValor == 0 && descontoPercentual > 0)
             {
@@ -303,7 +303,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         descontoRestante -= descontoItem;
 
                         // Efetua o altualiza desconto do item
-                        AtualizarDescontoFinalItemAtendimento(em, atendimentoItem, descontoItem);
+                        SetAtendimentoItemDesconto(em, atendimentoItem, descontoItem);
                     }
 
                     // Faz tratamento dos arredondamentos
@@ -345,7 +345,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         // DescontoValor plus the remainder, e.g. 3.33 + 0.01 = 3.34.
                         descontoRestante += atendimentoItem.DescontoValor;
 
-                        AtualizarDescontoFinalItemAtendimento(em, atendimentoItem, descontoRestante);
+                        SetAtendimentoItemDesconto(em, atendimentoItem, descontoRestante);
                     }
 
                     em.CommitTransaction();

@@ -187,7 +187,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         acrescimoRestante = acrescimoRestante - acrescimoProduto;
 
 
-                        AtualizarAtendimentoItemDescontoAcrescimoOutrasDespesasFinal(entityManager, atendimentoItem, acrescimoProduto);
+                        SetAtendimentoItemAcrescimo(entityManager, atendimentoItem, acrescimoProduto);
                     }
 
                     if (acrescimoRestante != 0)
@@ -214,7 +214,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         // 3.33, remainder 0.01, the helper gets 3.34.
                         acrescimoRestante += atendimentoItem.AcrescimoValor;
 
-                        AtualizarAtendimentoItemDescontoAcrescimoOutrasDespesasFinal(entityManager, atendimentoItem, acrescimoRestante);
+                        SetAtendimentoItemAcrescimo(entityManager, atendimentoItem, acrescimoRestante);
                     }
 
                     entityManager.CommitTransaction();
@@ -371,7 +371,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         outrasDespesasRestante = outrasDespesasRestante - outrasDespesasProduto;
 
 
-                        AtualizarAtendimentoItemOutrasDespesas(entityManager, atendimentoItem, outrasDespesasProduto);
+                        SetAtendimentoItemOutrasDespesas(entityManager, atendimentoItem, outrasDespesasProduto);
                     }
 
                     if (outrasDespesasRestante != 0)
@@ -393,7 +393,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         // so its current share is added to the remainder before the call.
                         outrasDespesasRestante += atendimentoItem.OutrasDespesasValor;
 
-                        AtualizarAtendimentoItemOutrasDespesas(entityManager, atendimentoItem, outrasDespesasRestante);
+                        SetAtendimentoItemOutrasDespesas(entityManager, atendimentoItem, outrasDespesasRestante);
                     }
 
                     entityManager.CommitTransaction();
@@ -451,7 +451,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         freteRestante = freteRestante - freteProduto;
 
 
-                        AtualizarAtendimentoItemFrete(entityManager, atendimentoItem, freteProduto);
+                        SetAtendimentoItemFrete(entityManager, atendimentoItem, freteProduto);
                     }
 
                     if (freteRestante != 0)
@@ -473,7 +473,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         // freight is added to the remainder before the call.
                         freteRestante += atendimentoItem.FreteValor;
 
-                        AtualizarAtendimentoItemFrete(entityManager, atendimentoItem, freteRestante);
+                        SetAtendimentoItemFrete(entityManager, atendimentoItem, freteRestante);
                     }
 
                     entityManager.CommitTransaction();

@@ -17,6 +17,7 @@ using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
+using System.Linq;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -142,7 +143,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             dav.DataHoraRetornado = DateTime.Now;
             dav.UsuarioRetornado = usuario;
 
-            dav.Atendimento.Estado = AtendimentoEstadoEnum.Retorno;
+            dav.Atendimento.Estado = AtendimentoEstadoEnum.Aberto;
             dav.Atendimento.DataHoraRetornado = DateTime.Now;
             dav.Atendimento.UsuarioRetornado = usuario;
 
@@ -208,6 +209,35 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             AtendimentoVO atendimento = AtendimentoBusiness.DuplicarAtendimento(em, empresa, usuario, clienteVW, dav.Atendimento.Vendedor, dav.Atendimento, false);
 
             AtendimentoBusiness.GerarDAV(em, usuario, atendimento);
+        }
+
+        /// <summary>
+        /// Opens one new order for the client and seller with a copy of every item of the DAVs'
+        /// orders; each DAV is then cancelled and its order closed without conclusion, as a merged
+        /// pre-sale is.
+        /// </summary>
+        private static AtendimentoVO Mesclar(IEntityManager em, EmpresaVO empresa, UsuarioVO usuario, ClienteVO cliente, VendedorVO vendedor, IList<DavVO> davList)
+        {
+            AtendimentoVO atendimentoDestino = AtendimentoBusiness.GravarNovoAtendimento(em, empresa, usuario, cliente, vendedor, davList.First().Atendimento.Tipo);
+
+            foreach (DavVO dav in davList)
+            {
+                foreach (var origItem in AtendimentoBusiness.GetAtendimentoItems(em, dav.Atendimento))
+                {
+                    origItem.MakeUnloaded();
+                    origItem.Id = null;
+                    origItem.Atendimento = atendimentoDestino;
+                    em.Save(origItem);
+                }
+
+                dav.MakeLoaded();
+                dav.Estado = DAVEstadoEnum.Cancelado;
+                dav.Atendimento.Estado = AtendimentoEstadoEnum.CanceladoSemConclusao;
+                em.Save(dav, () => dav.Estado);
+                em.Save(dav.Atendimento, () => dav.Atendimento.Estado);
+            }
+
+            return atendimentoDestino;
         }
     }
 }

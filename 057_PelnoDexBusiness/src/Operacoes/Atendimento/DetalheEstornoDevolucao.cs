@@ -50,7 +50,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
                 // Both processed states share the green colour; Recusado is red, and every other
                 // value, including pending, falls to blue.
-                if (Situacao == EstornoEstadoEnum.Processado || Situacao == EstornoEstadoEnum.ProcessadoParcialmente)
+                if (Situacao == EstornoEstadoEnum.Faturado || Situacao == EstornoEstadoEnum.FaturadoNfe)
                 {
                     situacao += new CustomTextRenderer()
                     {
@@ -60,7 +60,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         TextRenderer = new DoubleRenderer()
                     }.Print(Situacao.Description());
                 }
-                else if (Situacao == EstornoEstadoEnum.Recusado)
+                else if (Situacao == EstornoEstadoEnum.Cancelado)
                 {
                     situacao += new CustomTextRenderer()
                     {

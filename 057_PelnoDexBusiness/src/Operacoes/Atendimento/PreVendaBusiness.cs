@@ -58,7 +58,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             preVenda.UsuarioRetornado = usuario;
 
             AtendimentoVO atendimento = preVenda.Atendimento;
-            atendimento.Estado = AtendimentoEstadoEnum.Retorno;
+            atendimento.Estado = AtendimentoEstadoEnum.Aberto;
             atendimento.DataHoraRetornado = DateTime.Now;
             atendimento.UsuarioRetornado = usuario;
 
@@ -140,7 +140,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 preVenda.MakeLoaded();
 
                 preVenda.Estado = PreVendaEstadoEnum.Mesclado;
-                preVenda.Atendimento.Estado = AtendimentoEstadoEnum.Mesclado;
+                preVenda.Atendimento.Estado = AtendimentoEstadoEnum.CanceladoSemConclusao;
 
                 em.Save(preVenda, () => preVenda.Estado);
                 em.Save(preVenda.Atendimento, () => preVenda.Atendimento.Estado);

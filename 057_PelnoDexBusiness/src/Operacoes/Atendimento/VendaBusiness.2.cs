@@ -72,7 +72,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             }
             // The receipt operation is saved first because the register movement below points to
             // it.
-            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, valor, args.TipoOrigem, TipoOperacaoFinanceiraEnum.ENTRADA_REGISTRADORA);
+            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, valor, args.TipoOrigem, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
             operacaoRecebimento.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
             (operacaoRecebimento as PelnoDexPersistableEntity).Persisted = true;
             em.Save(operacaoRecebimento);
@@ -90,7 +90,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 throw new Exception("Centro de custo inválido para esta forma de pagamento.");
             }
-            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.DUPLICATA);
+            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber);
             operacaoRecebimento.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
             (operacaoRecebimento as PelnoDexPersistableEntity).Persisted = true;
             // When the payment form uses the maximum parcel count, the real number of parcels
@@ -210,7 +210,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 throw new Exception("Não é possível lançar parcelas de cartões sem configurar a rede do cartão.");
             }
-            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.CARTAO);
+            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber);
             operacaoRecebimento.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
             (operacaoRecebimento as PelnoDexPersistableEntity).Persisted = true;
             // When the payment form uses the maximum parcel count, the real number of parcels

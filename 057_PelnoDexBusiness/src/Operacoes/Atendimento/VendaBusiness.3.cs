@@ -60,7 +60,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             throw new Exception("Centro de custo inválido para esta forma de pagamento.");
          }
 
-         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.ChequeReceber, 0, 0);
+         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.InclusaoChequeReceber, 0, 0);
          opRecebVO.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
          opRecebVO.Persisted = true;
          // With UsaMaxParcelas, the instalment count comes from the generated instalment list and
@@ -224,7 +224,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
          // Each boleto below then gets the fully loaded cedente.
          args.Cedente = ContaReceberBoletoBusiness.CarregarCedente(args.Cedente.PrimaryKey);
 
-         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.BoletoReceber, 0, 0);
+         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber, 0, 0);
          opRecebVO.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
          opRecebVO.Persisted = true;
          if (args.AtendimentoFaturamento.FormaPagamento.UsaMaxParcelas)
@@ -329,7 +329,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             parcelaBoleto.Persisted = true;
             // The emission type is set before GerarBoleto, which fills in the slip for this
             // instalment.
-            parcelaBoleto.TipoEmissao = TipoEmissaoBoleto.BSC;
+            parcelaBoleto.TipoEmissao = TipoEmissaoBoleto.Propria;
 
             // Gera o boleto da parcela.
             ContaReceberBoletoBusiness.GerarBoleto(em, parcelaBoleto);
@@ -356,7 +356,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             throw new Exception("Centro de custo inválido para esta forma de pagamento.");
          }
 
-         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.VendaCredito, 0, 0);
+         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.Credito, 0, 0);
          opRecebVO.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
          opRecebVO.Persisted = true;
          em.Save(opRecebVO);
@@ -442,7 +442,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             throw new Exception("Vale inválido para esta forma de pagamento.");
          }
 
-         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.VendaVale, 0, 0);
+         OperacaoRecebimentoVO opRecebVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.Vale, 0, 0);
          opRecebVO.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
          opRecebVO.Persisted = true;
          em.Save(opRecebVO);
@@ -475,7 +475,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             args.AtendimentoFaturamento.ValorPago,
             financeiroCentroCusto,
             msg,
-            args.Venda.Id.FormatInteger(), true, Vale: Vale);
+            args.Venda.Id.FormatInteger(), true, vale: Vale);
 
          movimentacao.OperacaoRecebimento = opRecebVO;
          movimentacao.RegistradoraMovimentacaoDocumento = registradoraMovimentacaoDocumento;

@@ -66,7 +66,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             FinanceiroContaBancariaVO financeiroContaBancariaVO = args.ContaBancariaPix;
             // The receipt operation has to be saved and placed on args before the register entry
             // is built, because that entry is created from args.
-            OperacaoRecebimentoVO operacaoRecebimentoVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.RECEBIMENTO_PIX);
+            OperacaoRecebimentoVO operacaoRecebimentoVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Venda.Operacao, args.AtendimentoFaturamento.FormaPagamento, args.AtendimentoFaturamento.ValorPago, args.TipoOrigem, TipoOperacaoFinanceiraEnum.Pix);
             operacaoRecebimentoVO.QuantidadeParcelas = args.AtendimentoFaturamento.QtdParcelas;
             operacaoRecebimentoVO.Persisted = true;
 
@@ -132,7 +132,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // to two digits, then the operation id padded to ten. Company 3 with operation 4521
             // gives the origin digits followed by "030000004521". A company id above 99 makes the
             // code longer.
-            ValeCreditoVO valeCredito = CreditoBusiness.GerarValeCredito(em, empresa, usuario, venda.Operacao, pessoa, pessoa, totalValorVale, valeGerado, TipoOperacaoFinanceiraEnum.RECEBIMENTO_CREDITO_VALE_COMPRA, venda.Atendimento.ValorTotalLiquido);
+            ValeCreditoVO valeCredito = CreditoBusiness.GerarValeCredito(em, empresa, usuario, venda.Operacao, pessoa, pessoa, totalValorVale, valeGerado, TipoOperacaoFinanceiraEnum.Vale, venda.Atendimento.ValorTotalLiquido);
             valeCredito.VendaGeradora = venda;
             valeCredito.Persisted = true;
             em.Save(valeCredito, () => valeCredito.VendaGeradora, () => valeCredito.Persisted);

@@ -53,7 +53,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 DetachedCriteria.New(
                     () => vendaEstorno.Venda.Id == venda.Id,
                     () => vendaEstorno.Venda.Empresa.Id == venda.Empresa.Id,
-                    () => vendaEstorno.Estado != VendaEstornoEstado.Cancelado
+                    () => vendaEstorno.Estado != Domain.Enums.Atendimento.EstornoEstadoEnum.Cancelado
                     ));
             // Any open or concluded reversal blocks cancellation, because undoing payments and
             // stock here would conflict with what the reversal already moved.
@@ -66,7 +66,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // appended below as each kind of movement is undone.
             IList<TipoOperacaoEstoqueEnum> tipoOperacaoList = new List<TipoOperacaoEstoqueEnum>
                 {
-                    TipoOperacaoEstoqueEnum.VendaCancelada
+                    TipoOperacaoEstoqueEnum.VendaEstorno
                 };
 
             // cancelamento do retirar item
@@ -75,7 +75,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // Pickup is undone before the financial cancellation, and its pending stock update
                 // is then included in the recalculation.
                 RetirarItemBusiness.CancelarVendaRetirarItem(em, venda, usuario);
-                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.AtualizacaoEstoquePendente);
+                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.EntregaFuturaRetirada);
             }
 
             // cancelar as parcelas e os baixas individuais do tendimento gerado na venda
@@ -128,8 +128,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 // Both debit and credit movements of production sheets are recalculated, since
                 // cancelling a sheet reverses its consumption and its output.
-                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.FichaProducaoDebito);
-                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.FichaProducaoCredito);
+                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.FichaTecnicaSaida);
+                tipoOperacaoList.Add(TipoOperacaoEstoqueEnum.FichaTecnicaEntrada);
                 // pega os produtos e embalagens que vai sofrer o movimento de estoque
                 embalagemFilhaList.AddRange(
                     FichaTecnicaProducaoBusiness.GetFichaProducaoOperacaoItemList(em, venda.Empresa,

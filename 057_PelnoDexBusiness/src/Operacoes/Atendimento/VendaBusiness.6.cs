@@ -293,7 +293,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // The operation must be saved before the sale, which references it.
             venda.Operacao = OperacaoBusiness.GerarOperacao(atendimento.Empresa, usuario, true);
             venda.Operacao.Descricao = "Venda";
-            venda.Estado = VendaEstadoEnum.Aberta;
+            venda.Estado = VendaEstadoEnum.Concluida;
             venda.DataHora = DateTime.Now;
             // Date, time and timestamp each read the clock separately, so around midnight they can
             // disagree slightly.

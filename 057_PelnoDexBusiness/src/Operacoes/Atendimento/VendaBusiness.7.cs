@@ -208,8 +208,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             customTextRenderer.TextRenderer = new TextRenderer();
             situacao = situacao + customTextRenderer.Print("Estado: ");
 
-            if ((vendaEstado == VendaEstadoEnum.FaturamentoNaoRealizado) || (vendaEstado == VendaEstadoEnum.FaturamentoNaoConfirmado) || (vendaEstado == VendaEstadoEnum.FaturamentoNaoGerado) ||
-               (vendaEstado == VendaEstadoEnum.FaturamentoParcial))
+            if ((vendaEstado == VendaEstadoEnum.Concluida) || (vendaEstado == VendaEstadoEnum.PendenteEntrega) || (vendaEstado == VendaEstadoEnum.EmitidaECF) ||
+               (vendaEstado == VendaEstadoEnum.PendenteParcial))
             {
                 customTextRenderer = new CustomTextRenderer();
                 customTextRenderer.FontSize = fontSize;
@@ -218,8 +218,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 customTextRenderer.TextRenderer = new UnescapedTextRenderer();
                 situacao = situacao + customTextRenderer.Print(vendaEstado.Description());
             }
-            else if ((vendaEstado == VendaEstadoEnum.NotaFiscalProdutoNaoEmitida) || (vendaEstado == VendaEstadoEnum.NotaFiscalProdutoNaoConfirmada) ||
-                 (vendaEstado == VendaEstadoEnum.NotaFiscalProdutoSolicitadoEmissao) || (vendaEstado == VendaEstadoEnum.NotaFiscalProdutoEmitidaContingencia))
+            else if ((vendaEstado == VendaEstadoEnum.PendenteEntregaNFe) || (vendaEstado == VendaEstadoEnum.PendenteEntregaNFCe) ||
+                 (vendaEstado == VendaEstadoEnum.EmitidaNFe) || (vendaEstado == VendaEstadoEnum.EmitidaNFCe))
             {
                 customTextRenderer = new CustomTextRenderer();
                 customTextRenderer.FontSize = fontSize;

@@ -32,6 +32,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using PelnoDex.Business.Cadastros.Produto;
 
 namespace PelnoDex.Business.Operacoes.Atendimento
 {
@@ -56,7 +57,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             {
                 // There is no client address here, so only the in-state codes are used: 5929 for
                 // Orcamento, 5102 otherwise.
-                int cfopId = venda.Estado == VendaEstadoEnum.Orcamento ? 5929 : 5102;
+                int cfopId = venda.Estado == VendaEstadoEnum.EmitidaECF ? 5929 : 5102;
                 cfop = EntityUtils.GetEntityByFirstKey<EfdCfopVO>(em, cfopId);
             }
             else
@@ -116,7 +117,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         {
             ///////////////////////////////
             // NotaFiscalModelo
-            if (modelo == null || venda.First().Estado == VendaEstadoEnum.Orcamento)
+            if (modelo == null || venda.First().Estado == VendaEstadoEnum.EmitidaECF)
             {
                 modelo = new NotaFiscalModeloVO();
                 modelo = EntityUtils.GetEntityByCriteria<NotaFiscalModeloVO>(em, modelo, ExpressionList.New(() => modelo.Id), DetachedCriteria.New(() => modelo.Id == "55"));
@@ -163,12 +164,12 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 {
                     // The first sale's state decides the CFOP for all sales. An Orcamento sale
                     // takes 6929, otherwise 6102.
-                    int cfopId = venda.First().Estado == VendaEstadoEnum.Orcamento ? 6929 : 6102;
+                    int cfopId = venda.First().Estado == VendaEstadoEnum.EmitidaECF ? 6929 : 6102;
                     cfop = EntityUtils.GetEntityByFirstKey<EfdCfopVO>(em, cfopId);
                 }
                 else
                 {
-                    int cfopId = venda.First().Estado == VendaEstadoEnum.Orcamento ? 5929 : 5102;
+                    int cfopId = venda.First().Estado == VendaEstadoEnum.EmitidaECF ? 5929 : 5102;
                     cfop = EntityUtils.GetEntityByFirstKey<EfdCfopVO>(em, cfopId);
                 }
             }
@@ -291,7 +292,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // The note ends with this prefix, and the loop then appends the COO numbers. The check
             // looks only at the first sale's state, so when a later sale is a coupon but the first
             // is not, the numbers are appended with no prefix.
-            if (vendas.First().Estado == VendaEstadoEnum.Orcamento)
+            if (vendas.First().Estado == VendaEstadoEnum.EmitidaECF)
             {
                 observacao += "NF referente cupom fiscal COO ";
             }
@@ -304,7 +305,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // identified, or the whole call throws.
             foreach (VendaVO venda in vendas)
             {
-                if (venda.Estado == VendaEstadoEnum.Orcamento)
+                if (venda.Estado == VendaEstadoEnum.EmitidaECF)
                 {
                     VendaEcfVO vendaEcf = new VendaEcfVO();
                     vendaEcf = EntityUtils.GetEntityByCriteria<VendaEcfVO>(em, vendaEcf, ExpressionList.New(() => vendaEcf.NumeroCOO, () => vendaEcf.NumeroSerie), DetachedCriteria.New(() => vendaEcf.Venda.Id == venda.Id, () => vendaEcf.Empresa.Id == venda.Empresa.Id));
@@ -357,11 +358,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // to the invoice.
                 if (args.Modelo.Id == "55")
                 {
-                    venda.Estado = VendaEstadoEnum.NotaFiscalEmitida;
+                    venda.Estado = VendaEstadoEnum.EmitidaNFe;
                 }
                 else if (args.Modelo.Id == "65")
                 {
-                    venda.Estado = VendaEstadoEnum.CFNotaFiscalEmitida;
+                    venda.Estado = VendaEstadoEnum.EmitidaNFCe;
                 }
 
                 // Only the state and invoice link are written, so other changes to the sale object
@@ -444,6 +445,112 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             em.Save(cabecalho);
 
             return cabecalho;
+        }
+
+        /// <summary>
+        /// Adds one invoice item per sold item: the packaging's data, the quantity and the sold
+        /// values (discount, surcharge and freight included), with the taxes worked out from the
+        /// packaging's tax rule on the item's net value, as the pickup invoice does. The header
+        /// totals are left to the caller.
+        /// </summary>
+        public static void GerarNotaFiscalPropriaItems(IEntityManager em, NotaFiscalPropriaVO notaFiscal, IList<AtendimentoItemVO> atendimentoItems, EmpresaVO empresa, UsuarioVO usuario, VendaVO venda, bool isIgnorarCalreLia)
+        {
+            var produtoEmbalagemVO = new ProdutoEmbalagemVO();
+
+            foreach (AtendimentoItemVO atendimentoItem in atendimentoItems)
+            {
+                var produtoEmbalagem = atendimentoItem.ProdutoEmbalagem.FillEntity(em, ExpressionList.New(
+                    () => produtoEmbalagemVO.Id,
+                    () => produtoEmbalagemVO.Ean,
+                    () => produtoEmbalagemVO.Descricao,
+                    () => produtoEmbalagemVO.ProdutoUnidade.Sigla,
+                    () => produtoEmbalagemVO.Produto.Id,
+                    () => produtoEmbalagemVO.Produto.NCM.Id,
+                    () => produtoEmbalagemVO.Produto.NCM.Cest.Id,
+                    () => produtoEmbalagemVO.Produto.Cest.Id,
+                    () => produtoEmbalagemVO.RegraTributaria.Id));
+
+                var regraTributaria = produtoEmbalagem.RegraTributaria?.FillEntity(em, TributacaoBusiness.RegraTributariaExpressionList);
+
+                if (regraTributaria == null)
+                {
+                    throw new Exception(string.Format("Produto sem regra tributária. Produto {0:0}.", produtoEmbalagem.Produto.Id));
+                }
+
+                var notaFiscalItem = new NotaFiscalPropriaItemVO();
+                notaFiscalItem.NotaFiscalPropria = notaFiscal;
+                notaFiscalItem.ProdutoEmbalagem = produtoEmbalagem;
+                notaFiscalItem.Cfop = notaFiscal.Cfop;
+                notaFiscalItem.Descricao = produtoEmbalagem.Descricao;
+                notaFiscalItem.CodigoProduto = FormaterUtils.FormatString(produtoEmbalagem.Id);
+                notaFiscalItem.Unidade = produtoEmbalagem.ProdutoUnidade.Sigla;
+                notaFiscalItem.Ean = produtoEmbalagem.Ean;
+                notaFiscalItem.Ncm = produtoEmbalagem.Produto.NCM;
+                notaFiscalItem.Cest = produtoEmbalagem.Produto.Cest ?? produtoEmbalagem.Produto.NCM?.Cest;
+
+                notaFiscalItem.Quantidade = atendimentoItem.Quantidade;
+                notaFiscalItem.ValorUnitarioBruto = atendimentoItem.ValorUnitarioBruto;
+                notaFiscalItem.ValorTotalBruto = atendimentoItem.ValorTotalBruto;
+                notaFiscalItem.DescontoValor = atendimentoItem.DescontoValor;
+                notaFiscalItem.ValorTotalLiquido = atendimentoItem.ValorTotalLiquido;
+                notaFiscalItem.ValorUnitarioLiquido = MathUtils.Round(notaFiscalItem.ValorTotalLiquido / notaFiscalItem.Quantidade, 10);
+                notaFiscalItem.FreteValor = atendimentoItem.FreteValor;
+                notaFiscalItem.SeguroValor = 0;
+                notaFiscalItem.OutrasDespesas = atendimentoItem.OutrasDespesasValor + atendimentoItem.AcrescimoValor;
+
+                var args = new TributacaoArgs();
+                args.PrecoInicial = 0;
+                args.PrecoVendaSugerido = notaFiscalItem.ValorTotalLiquido;
+                args.Quantidade = notaFiscalItem.Quantidade;
+                args.PrecoFreteValor = notaFiscalItem.FreteValor;
+                args.PrecoOutrasDespesasValor = notaFiscalItem.OutrasDespesas;
+                args.PrecoDescontosValor = 0;
+                args.PrecoCstIcms = regraTributaria.CstIcmsSaida.Id;
+                args.PrecoIcmsPercentual = regraTributaria.AliquotaIcmsSaida;
+                args.PrecoReducaoIcmsPercentual = regraTributaria.AliquotaReducaoIcmsSaida;
+                args.PrecoReducaoIcmsStPercentual = regraTributaria.AliquotaReducaoIcmsStSaida;
+                args.PrecoIcmsCreditoStPercentual = regraTributaria.AliquotaIcmsStCreditoSaida;
+                args.PrecoIcmsStPercentual = regraTributaria.AliquotaIcmsStSaida;
+                args.PrecoMvaStPercentual = regraTributaria.MvaSaida;
+                args.PrecoPautaValor = regraTributaria.PautaSaida;
+                args.PrecoIpiPercentual = regraTributaria.AliquotaIpiSaida;
+                args.PrecoPisPercentual = regraTributaria.AliquotaPisSaida;
+                args.PrecoCofinsPercentual = regraTributaria.AliquotaCofinsSaida;
+                args.IsExcluirIcmsDaBaseCalculoPisCofins = PreferenciaEmpresaEFDBusiness.IsExcluirIcmsDaBaseCalculoPisCofins(em, notaFiscal.Empresa);
+                args.RegimeFiscal = PreferenciaEmpresaEFDBusiness.GetRegimeFiscal(empresa, false).Id;
+
+                var resultTributacao = TributacaoBusiness.CalcularValores(args);
+
+                notaFiscalItem.RegraTributaria = regraTributaria;
+                notaFiscalItem.CstIcms = regraTributaria.CstIcmsSaida;
+                notaFiscalItem.IcmsPercentual = regraTributaria.AliquotaIcmsSaida;
+                notaFiscalItem.ReducaoIcmsPercentual = regraTributaria.AliquotaReducaoIcmsSaida;
+                notaFiscalItem.BaseCalculoIcms = resultTributacao.PrecoBaseCalculoIcms;
+                notaFiscalItem.IcmsValor = resultTributacao.PrecoIcmsValor;
+                notaFiscalItem.ModalidadeSt = regraTributaria.ModalidadeStSaida;
+                notaFiscalItem.MvaPercentual = regraTributaria.MvaSaida;
+                notaFiscalItem.PautaValor = regraTributaria.PautaSaida;
+                notaFiscalItem.IcmsStPercentual = regraTributaria.AliquotaIcmsStSaida;
+                notaFiscalItem.ReducaoIcmsStPercentual = regraTributaria.AliquotaReducaoIcmsStSaida;
+                notaFiscalItem.BaseCalculoIcmsSt = resultTributacao.PrecoBaseCalculoIcmsSt;
+                notaFiscalItem.IcmsStValor = resultTributacao.PrecoCreditoIcmsStValor;
+                notaFiscalItem.BaseCalculoIpi = resultTributacao.PrecoBaseCalculoIpi;
+                notaFiscalItem.CstIpi = regraTributaria.CstIpiSaida;
+                notaFiscalItem.IpiPercentual = regraTributaria.AliquotaIpiSaida;
+                notaFiscalItem.IpiValor = resultTributacao.PrecoIpiValor;
+                notaFiscalItem.BaseCalculoPis = resultTributacao.PrecoBaseCalculoPis;
+                notaFiscalItem.CstPis = regraTributaria.CstPisSaida;
+                notaFiscalItem.PisPercentual = regraTributaria.AliquotaPisSaida;
+                notaFiscalItem.PisValor = resultTributacao.PrecoPisValor;
+                notaFiscalItem.BaseCalculoCofins = resultTributacao.PrecoBaseCalculoCofins;
+                notaFiscalItem.CstCofins = regraTributaria.CstCofinsSaida;
+                notaFiscalItem.CofinsPercentual = regraTributaria.AliquotaCofinsSaida;
+                notaFiscalItem.CofinsValor = resultTributacao.PrecoCofinsValor;
+                notaFiscalItem.ContaContabil = TributacaoBusiness.GetContaContabil(em, empresa, notaFiscalItem.Cfop);
+
+                notaFiscalItem.Persisted = true;
+                em.Save(notaFiscalItem);
+            }
         }
         #endregion MÉTODOS PÚBLICOS
     }

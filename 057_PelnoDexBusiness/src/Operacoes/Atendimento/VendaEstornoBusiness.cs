@@ -455,7 +455,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             notaFiscalPropriaDevolucao = EntityUtils.FillEntity(notaFiscalPropriaDevolucao, em, NotaFiscalPropriaBusiness.NotaFiscalPropriaExpressionList);
             // An approved note that is not authorised is cancelled. In every other state, the note
             // is voided (inutilizada) instead.
-            if (notaFiscalPropriaDevolucao.Estado == NotaFiscalPropriaEstado.AprovadoNaoAutorizada)
+            if (notaFiscalPropriaDevolucao.Estado == NotaFiscalPropriaEstado.Autorizada)
                 return NotaFiscalPropriaBusiness.CancelarNota(em, notaFiscalPropriaDevolucao, usuario, serverPath);
             return NotaFiscalPropriaBusiness.InutilizarNota(em, notaFiscalPropriaDevolucao, usuario, serverPath);
 

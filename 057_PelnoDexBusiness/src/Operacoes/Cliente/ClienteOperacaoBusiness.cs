@@ -225,7 +225,7 @@ namespace PelnoDex.Business.Operacoes.Cliente
             ClienteJurosPersonalizadoVO clienteJurosPersonalizadoAnterior = new ClienteJurosPersonalizadoVO();
 
             clienteJurosPersonalizadoAnterior = EntityUtils.GetEntityByCriteria<ClienteJurosPersonalizadoVO>(em, clienteJurosPersonalizadoAnterior,
-                                                children: ExpressionList.New(() => clienteJurosPersonalizadoAnterior.Percentual,
+                                                expressions: ExpressionList.New(() => clienteJurosPersonalizadoAnterior.Percentual,
                                                                     () => clienteJurosPersonalizadoAnterior.Bloqueado),
                                                 criteria: DetachedCriteria.New(
                                                                     () => clienteJurosPersonalizadoAnterior.Cliente.Id == cliente.Id,
@@ -254,7 +254,7 @@ namespace PelnoDex.Business.Operacoes.Cliente
             ClienteJurosPersonalizadoVW clienteJurosPersonalizadoAnterior = new ClienteJurosPersonalizadoVW();
 
             clienteJurosPersonalizadoAnterior = EntityUtils.GetEntityByCriteria<ClienteJurosPersonalizadoVW>(em, clienteJurosPersonalizadoAnterior,
-                                                children: ExpressionList.New(() => clienteJurosPersonalizadoAnterior.Percentual,
+                                                expressions: ExpressionList.New(() => clienteJurosPersonalizadoAnterior.Percentual,
                                                                             () => clienteJurosPersonalizadoAnterior.Bloqueado),
                                                 criteria: DetachedCriteria.New(
                                                                     () => clienteJurosPersonalizadoAnterior.Cliente.Id == cliente.Id)
@@ -280,7 +280,7 @@ namespace PelnoDex.Business.Operacoes.Cliente
             ClienteBloqueioLiberacaoVO clienteBloqueioLiberacaoAnterior = new ClienteBloqueioLiberacaoVO();
 
             clienteBloqueioLiberacaoAnterior = EntityUtils.GetEntityByCriteria<ClienteBloqueioLiberacaoVO>(em, clienteBloqueioLiberacaoAnterior,
-                                                children: ExpressionList.New(() => clienteBloqueioLiberacaoAnterior.Operacao.Id,
+                                                expressions: ExpressionList.New(() => clienteBloqueioLiberacaoAnterior.Operacao.Id,
                                                                             () => clienteBloqueioLiberacaoAnterior.Operacao.Empresa.Id,
                                                                             () => clienteBloqueioLiberacaoAnterior.Cliente.Id,
                                                                             () => clienteBloqueioLiberacaoAnterior.Bloqueado,
@@ -484,7 +484,7 @@ namespace PelnoDex.Business.Operacoes.Cliente
             ClienteLimiteVO clienteBloqueioLiberacaoAnterior = new ClienteLimiteVO();
 
             clienteBloqueioLiberacaoAnterior = EntityUtils.GetEntityByCriteria<ClienteLimiteVO>(clienteBloqueioLiberacaoAnterior,
-                                                children: ExpressionList.New(() => clienteBloqueioLiberacaoAnterior.ValorLimiteMensal),
+                                                expressions: ExpressionList.New(() => clienteBloqueioLiberacaoAnterior.ValorLimiteMensal),
                                                 criteria: DetachedCriteria.New(
                                                                     () => clienteBloqueioLiberacaoAnterior.Cliente.Id == cliente.Id,
                                                                     () => clienteBloqueioLiberacaoAnterior.DataEncerramento == null)

@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Dapper;
 
 namespace PelnoDex.Business.Operacoes.Estoque
 {
@@ -137,7 +138,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
         {
             try
             {
-                BalancoLog(em, estoqueBalanco, EstoqueBalancoEstadoEnum.Gerado, empresa, usuario);
+                BalancoLog(em, estoqueBalanco, EstoqueBalancoEstadoEnum.Aberto, empresa, usuario);
             }
             catch
             {
@@ -281,7 +282,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
             {
                 // The default operation types are the sale and return exits; callers pass a list
                 // to recalculate other types.
-                operacaoList = new List<TipoOperacaoEstoqueEnum>() { TipoOperacaoEstoqueEnum.SaidaVenda, TipoOperacaoEstoqueEnum.SaidaDevolucaoCompra, TipoOperacaoEstoqueEnum.SaidaDevolucaoCompraNaoFiscal, TipoOperacaoEstoqueEnum.SaidaDevolucaoProducao };
+                operacaoList = new List<TipoOperacaoEstoqueEnum>() { TipoOperacaoEstoqueEnum.VendasNF, TipoOperacaoEstoqueEnum.SaidaPropriaNFe, TipoOperacaoEstoqueEnum.SaidaPropriaNFeManual, TipoOperacaoEstoqueEnum.SaidaDiversa };
             }
 
             // Product ids are de-duplicated so each packaging is recalculated once even if it
@@ -334,7 +335,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
             {
                 // Miscellaneous exits default to the production exit type; no CFOP is passed for
                 // these.
-                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.SaidaProducao };
+                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.FichaTecnicaSaida };
             }
 
             ExecuteProcedureCalcularEstoque(em, saidaDiversaEstoque.Empresa, saidaDiversaEstoque.Id, saidaDiversaEstoqueItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(), operacaoList, null, dataInicial);
@@ -361,7 +362,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
             if (operacaoList == null)
             {
                 // Non-fiscal purchases default to the non-fiscal purchase entry type.
-                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaCompraNaoFiscal };
+                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.CompraNaoFiscal };
             }
 
             ExecuteProcedureCalcularEstoque(em, compraNaoFiscal.Empresa, compraNaoFiscal.Id, compraNaoFiscalItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(), operacaoList, null, dataInicial);
@@ -461,6 +462,119 @@ namespace PelnoDex.Business.Operacoes.Estoque
             }
 
             ExecuteProcedureCalcularEstoque(em, empresa, codigoOperacaoList, embalagemCodigoList, operacaoEstoqueEnumList, cfopList, dataHoraInicialList, dataHoraFinalList);
+        }
+
+
+        /// <summary>
+        /// Stock movement kinds whose quantity is read from its source table, each with the
+        /// ProdutoEstoque column it fills. The quantity is in the product's base unit (the
+        /// packaging's quantity times its factor), as in the stock-by-date query.
+        /// </summary>
+        private static readonly Dictionary<TipoOperacaoEstoqueEnum, KeyValuePair<string, string>> SQL_MOVIMENTACAO_ESTOQUE = new Dictionary<TipoOperacaoEstoqueEnum, KeyValuePair<string, string>>
+        {
+            { TipoOperacaoEstoqueEnum.Vendas, new KeyValuePair<string, string>("Vendas", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_AtendimentoItem I
+                INNER JOIN TbOpr_Venda V ON V.cAtendimento = I.cAtendimento AND V.cEmpresa = I.cEmpresa
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND I.Estado = 0 AND V.Estado <> 10
+                AND NOT EXISTS (SELECT 1 FROM TbOpr_VendaEcf VECF WHERE VECF.cVenda = V.cVenda AND VECF.cEmpresa = V.cEmpresa)") },
+            { TipoOperacaoEstoqueEnum.EntradaEstoque, new KeyValuePair<string, string>("EntradaEstoque", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_EntradaEstoque I
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem") },
+            { TipoOperacaoEstoqueEnum.SaidaEstoque, new KeyValuePair<string, string>("SaidasEstoque", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_SaidaEstoque I
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem") },
+            { TipoOperacaoEstoqueEnum.CompraNaoFiscal, new KeyValuePair<string, string>("CompraNaoFiscal", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_CompraNaoFiscalItem I
+                INNER JOIN TbOpr_CompraNaoFiscal C ON C.cEmpresa = I.cEmpresa AND C.cCompraNaoFiscal = I.cCompraNaoFiscal
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND C.IsEstoqueConfirmado = 1 AND C.Estado IN (1, 2)") },
+            { TipoOperacaoEstoqueEnum.VendaEstorno, new KeyValuePair<string, string>("VendaEstorno", @"
+                SELECT SUM(VEI.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_VendaEstornoItem VEI
+                INNER JOIN TbOpr_VendaEstorno VE ON VE.cEmpresa = VEI.cEmpresa AND VE.cOperacao = VEI.cOperacao
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = VEI.cProdutoEmbalagem
+                WHERE VEI.cEmpresa = @Empresa AND VEI.cProdutoEmbalagem = @ProdutoEmbalagem AND VE.Estado IN (2, 3)") },
+        };
+
+        /// <summary>
+        /// The current stock: what came in (the initial stock kept by the product register, supplier and own entry invoices, stock
+        /// entries, non-fiscal purchases, future-delivery credits, returns, consignment returns,
+        /// production output) less what went out.
+        /// </summary>
+        private const string SQL_ESTOQUE_ATUAL = @"
+            UPDATE TbCad_ProdutoEstoque SET EstoqueAtual =
+                EstoqueInicial + EntradasNFe + EntradasPropriaNFe + EntradaEstoque + CompraNaoFiscal + EntregaFuturaFaturamento
+                + VendaEstorno + CondicionalEntrada + FichaTecnicaEntrada + EntradasNFeManual
+                - SaidasNFe - SaidasECF - Vendas - SaidasEstoque - SaidaDiversa - CondicionalSaida - EntregaFuturaRetirada
+                - FichaTecnicaSaida - VendasNF - SaidasNFeManual
+            WHERE cEmpresa = @Empresa AND cProdutoEmbalagem = @ProdutoEmbalagem";
+
+        /// <summary>
+        /// Recalculates the stock of the packagings for the movement kinds given: each kind's
+        /// column is summed again from its source, then the current stock from all the columns.
+        /// The whole history of the packaging is summed, so the operations, CFOPs and dates that
+        /// name what changed need not narrow it. Kinds read from no source here keep their column.
+        /// </summary>
+        public static void ExecuteProcedureCalcularEstoque(IEntityManager em,
+                                                           EmpresaVO empresa,
+                                                           IEnumerable<double?> codigoOperacaoList,
+                                                           IEnumerable<double?> embalagemCodigoList,
+                                                           IEnumerable<TipoOperacaoEstoqueEnum> operacaoEstoqueEnumList,
+                                                           IEnumerable<EfdCfopVO> cfopList,
+                                                           IEnumerable<DateTime?> dataHoraInicialList,
+                                                           IEnumerable<DateTime?> dataHoraFinalList = null)
+        {
+            var tipos = operacaoEstoqueEnumList.Distinct().Where(x => SQL_MOVIMENTACAO_ESTOQUE.ContainsKey(x)).ToList();
+
+            foreach (var embalagemCodigo in embalagemCodigoList.Where(x => x.HasValue).Distinct())
+            {
+                var parametros = new { Empresa = empresa.Id, ProdutoEmbalagem = embalagemCodigo };
+
+                foreach (var tipo in tipos)
+                {
+                    var sql = SQL_MOVIMENTACAO_ESTOQUE[tipo];
+                    decimal quantidade = em.Connection.ExecuteScalar<decimal?>(sql.Value, parametros, em.Transaction) ?? 0;
+
+                    em.Connection.Execute("UPDATE TbCad_ProdutoEstoque SET " + sql.Key + " = @Quantidade WHERE cEmpresa = @Empresa AND cProdutoEmbalagem = @ProdutoEmbalagem",
+                        new { Quantidade = quantidade, Empresa = empresa.Id, ProdutoEmbalagem = embalagemCodigo }, em.Transaction);
+                }
+
+                em.Connection.Execute(SQL_ESTOQUE_ATUAL, parametros, em.Transaction);
+            }
+        }
+
+        /// <summary>
+        /// Recalculates the stock of every packaging of every company, for every movement kind.
+        /// </summary>
+        public static void ExecuteProcedureAtualizarEstoque()
+        {
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(Domain.Contracts.PelnoDexEntity)))
+            {
+                try
+                {
+                    em.BeginTransaction();
+
+                    var estoques = em.Connection.Query("SELECT cEmpresa, cProdutoEmbalagem FROM TbCad_ProdutoEstoque", null, em.Transaction).ToList();
+
+                    foreach (var empresaEstoques in estoques.GroupBy(x => (double)x.cEmpresa))
+                    {
+                        var empresa = new EmpresaVO();
+                        empresa.SetEntityId(empresaEstoques.Key);
+
+                        ExecuteProcedureCalcularEstoque(em, empresa, new double?[0], empresaEstoques.Select(x => (double?)x.cProdutoEmbalagem).ToList(),
+                            SQL_MOVIMENTACAO_ESTOQUE.Keys, new EfdCfopVO[0], new DateTime?[0]);
+                    }
+
+                    em.CommitTransaction();
+                }
+                catch
+                {
+                    em.RollbackTransaction();
+                    throw;
+                }
+            }
         }
 
         #endregion

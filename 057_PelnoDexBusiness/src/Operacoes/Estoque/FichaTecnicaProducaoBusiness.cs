@@ -457,12 +457,36 @@ namespace PelnoDex.Business.Operacoes.Estoque
             var produtoEmbalagemList = GetFichaProducaoOperacaoItemList(em, fichaTecnicaProducaoOperacao);
 
             var tipoOperacaoEstoqueEnumColection = new List<TipoOperacaoEstoqueEnum>();
-            tipoOperacaoEstoqueEnumColection.Add(TipoOperacaoEstoqueEnum.InsumoProducao);
-            tipoOperacaoEstoqueEnumColection.Add(TipoOperacaoEstoqueEnum.ProducaoImplantacao);
+            tipoOperacaoEstoqueEnumColection.Add(TipoOperacaoEstoqueEnum.FichaTecnicaSaida);
+            tipoOperacaoEstoqueEnumColection.Add(TipoOperacaoEstoqueEnum.FichaTecnicaEntrada);
 
             // Ids are deduplicated so a package used both as ingredient and product is
             // recalculated only once.
             EstoqueBusiness.ExecuteProcedureCalcularEstoque(em, fichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa, fichaTecnicaProducaoOperacao.ProducaoOperacao.Id, produtoEmbalagemList.Select(x => x.Id).Distinct(), tipoOperacaoEstoqueEnumColection, null, fichaTecnicaProducaoOperacao.Data, null);
+        }
+
+        /// <summary>
+        /// The packagings the production operations move: what they take in and what they give
+        /// out, each once.
+        /// </summary>
+        public static IEnumerable<ProdutoEmbalagemVO> GetFichaProducaoOperacaoItemList(IEntityManager em, EmpresaVO empresa, IEnumerable<FichaTecnicaProducaoOperacaoVO> fichaTecnicaProducaoOperacao)
+        {
+            var produtoEmbalagemList = new List<ProdutoEmbalagemVO>();
+
+            foreach (var operacao in fichaTecnicaProducaoOperacao)
+            {
+                var entrada = new FichaTecnicaProducaoOperacaoEntradaItemVO();
+                produtoEmbalagemList.AddRange(em.GetAllList(entrada, ExpressionList.New(() => entrada.ProdutoEmbalagem.Id),
+                    DetachedCriteria.New(() => entrada.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id == operacao.ProducaoOperacao.Id,
+                                         () => entrada.FichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id == empresa.Id)).Select(x => x.ProdutoEmbalagem));
+
+                var saida = new FichaTecnicaProducaoOperacaoSaidaItemVO();
+                produtoEmbalagemList.AddRange(em.GetAllList(saida, ExpressionList.New(() => saida.ProdutoEmbalagem.Id),
+                    DetachedCriteria.New(() => saida.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id == operacao.ProducaoOperacao.Id,
+                                         () => saida.FichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id == empresa.Id)).Select(x => x.ProdutoEmbalagem));
+            }
+
+            return produtoEmbalagemList.GroupBy(x => x.Id).Select(x => x.First()).ToList();
         }
     }
 }

@@ -526,7 +526,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
 
             // The payment operation is tagged FATA, the cash payment kind. It carries the signed
             // ValorFatura as entered, not the negated debit amount.
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATA);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
 
             // Persisted is set to true before saving, as is done for every new record in this
             // class.
@@ -595,7 +595,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 throw new Exception("Centro de custo inválido para esta forma de pagamento.");
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATA);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.TesourariaEspecie);
 
             operacaoPagamento.Persisted = true;
             em.Save(operacaoPagamento);
@@ -646,7 +646,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 throw new Exception("Centro de custo inválido para esta forma de pagamento.");
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATC);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.Credito);
 
             operacaoPagamento.Persisted = true;
             em.Save(operacaoPagamento);
@@ -702,7 +702,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 em.Save(duplicataInclusaoElretec);
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATDUP);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoDuplicataPagar);
 
             operacaoPagamento.Persisted = true;
 
@@ -839,7 +839,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 em.Save(cartaoInclusaoElretec);
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATCAR);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoCartaoPagar);
 
             operacaoPagamento.Persisted = true;
 
@@ -951,7 +951,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 em.Save(inclusaoChequeElretec);
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATCHE);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoChequePagar);
 
             operacaoPagamento.Persisted = true;
 
@@ -1081,7 +1081,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 em.Save(inclusaoBoletoElretec);
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATBOL);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoBoletoPagar);
 
             operacaoPagamento.Persisted = true;
 
@@ -1180,7 +1180,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 throw new Exception("Centro de custo inválido para esta forma de pagamento.");
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATC);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.Credito);
 
             operacaoPagamento.Persisted = true;
             em.Save(operacaoPagamento);
@@ -1216,7 +1216,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                 throw new Exception("Centro de custo inválido para esta forma de pagamento.");
             }
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATCF);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CreditoFornecedor);
 
             operacaoPagamento.Persisted = true;
             em.Save(operacaoPagamento);
@@ -1261,14 +1261,14 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
 
             // The voucher is generated before the payment operation that records it. Its
             // OperacaoOrigem is used later as the operation for the credit entry.
-            var valeCredito = CreditoBusiness.GerarValeCredito(em, args.Empresa, args.Usuario, args.Operacao, args.Pessoa, args.Pessoa, args.OperacaoFaturamentoPagar.ValorFatura, numero, TipoOperacaoFinanceiraEnum.VALFCR, 0, false, false, null, false);
+            var valeCredito = CreditoBusiness.GerarValeCredito(em, args.Empresa, args.Usuario, args.Operacao, args.Pessoa, args.Pessoa, args.OperacaoFaturamentoPagar.ValorFatura, numero, TipoOperacaoFinanceiraEnum.Vale, 0, false, false, null, false);
 
             valeCredito.Persisted = true;
             // Only the Persisted column is named in this save, so any other voucher fields must
             // already have been stored by GerarValeCredito.
             em.Save(valeCredito, () => valeCredito.Persisted);
 
-            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.FATCV);
+            var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(args.Operacao, args.OperacaoFaturamentoPagar.FormaPagamento, args.OperacaoFaturamentoPagar.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.Vale);
 
             operacaoPagamento.Persisted = true;
             em.Save(operacaoPagamento);

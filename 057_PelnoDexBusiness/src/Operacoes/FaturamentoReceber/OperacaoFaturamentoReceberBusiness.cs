@@ -744,7 +744,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			}
 
 			// The receipt is saved first because the movement below references it.
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.TesourariaEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.TesourariaEspecie, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			em.Save(recebimento);
 
@@ -760,7 +760,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 
 			// The operation id, formatted as an integer, is used as the document reference of the
 			// movement.
-			var movimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.Tesouraria, valorMovimentacao, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), isConfirmado: true, dataMovimentacao: null);
+			var movimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.Tesouraria, valorMovimentacao, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), persisted: true, dataParam: null);
 			// Only the link field is re-saved, since the movement was already stored by
 			// InserirMovimentacaoEspecie.
 			movimentacao.OperacaoRecebimento = recebimento;
@@ -791,7 +791,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				throw new Exception("Centro de custo inválido para esta forma de pagamento.");
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.RegistradoraEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.RegistradoraEspecie, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			em.Save(recebimento);
 
@@ -805,7 +805,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 
 			// The 0.00m argument is a second amount passed to the till movement alongside
 			// valorMovimentacao.
-			RegistradoraMovimentacaoEspecieVO movimentacao = RegistradoraBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.RegistradoraAbertura, valorMovimentacao, 0.00m, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), isConfirmado: true, dataMovimentacao: null);
+			RegistradoraMovimentacaoEspecieVO movimentacao = RegistradoraBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.RegistradoraAbertura, valorMovimentacao, 0.00m, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), persisted: true, dataParam: null);
 			movimentacao.OperacaoRecebimento = recebimento;
 			em.Save(movimentacao, ExpressionList.New(() => movimentacao.OperacaoRecebimento));
 
@@ -833,7 +833,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				throw new Exception("Centro de custo inválido para esta forma de pagamento.");
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CreditoLojaEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.Credito, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			em.Save(recebimento);
 
@@ -845,7 +845,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 
 			// The invoice value is passed with its own sign and is not negated here, unlike the
 			// cash postings.
-			var movimentacao = CreditoBusiness.InserirMovimentacao(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), isConfirmado: true, dataMovimentacao: null, valeCredito: null);
+			var movimentacao = CreditoBusiness.InserirMovimentacao(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), persisted: true, dataParam: null, vale: null);
 			movimentacao.OperacaoRecebimento = recebimento;
 			em.Save(movimentacao, ExpressionList.New(() => movimentacao.OperacaoRecebimento));
 
@@ -880,7 +880,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 
 			// The voucher amount is the negated invoice value, while the movement below uses the
 			// invoice value as is.
-			var valeCredito = CreditoBusiness.GerarValeCredito(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura * -1, numeroDocumento, TipoOperacaoFinanceiraEnum.SaidaValeCreditoDownload, 0.00m, false, false, date: null);
+			var valeCredito = CreditoBusiness.GerarValeCredito(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura * -1, numeroDocumento, TipoOperacaoFinanceiraEnum.Vale, 0.00m, false, false, dataParam: null);
 			((PelnoDexPersistableEntity)valeCredito).Persisted = true;
 			// Only Persisted is written on this save; it follows the voucher having been created
 			// by GerarValeCredito.
@@ -888,7 +888,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 
 			// The receipt uses the store-credit operation type, the same as the store-credit
 			// posting.
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CreditoLojaEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.Credito, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			em.Save(recebimento);
 
@@ -896,7 +896,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			registradoraMovimentacaoDocumento.OperacaoRecebimento = recebimento;
 			em.Save(registradoraMovimentacaoDocumento);
 
-			var movimentacao = CreditoBusiness.InserirMovimentacao(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), isConfirmado: true, dataMovimentacao: null, valeCredito: valeCredito);
+			var movimentacao = CreditoBusiness.InserirMovimentacao(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, args.OperacaoFaturamentoReceber.ValorFatura, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), persisted: true, dataParam: null, vale: valeCredito);
 			movimentacao.OperacaoRecebimento = recebimento;
 			em.Save(movimentacao, ExpressionList.New(() => movimentacao.OperacaoRecebimento));
 
@@ -922,14 +922,14 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				throw new Exception("Centro de custo inválido para esta forma de pagamento.");
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CreditoCreditoFornecedorEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CreditoFornecedor, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			em.Save(recebimento);
 
 			var valor = args.OperacaoFaturamentoReceber.ValorFatura;
 
 			// The supplier movement gets the negated invoice; an invoice of 50 posts -50.
-			var movimentacao = CreditoFornecedorBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, (valor * -1), centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), isConfirmado: true, dataMovimentacao: null);
+			var movimentacao = CreditoFornecedorBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Cliente.Pessoa, (valor * -1), centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), persisted: true, dataParam: null);
 			movimentacao.OperacaoRecebimento = recebimento;
 			em.Save(movimentacao, ExpressionList.New(() => movimentacao.OperacaoRecebimento));
 
@@ -969,7 +969,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(duplicataInclusaoElretec);
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.DuplicataReceberEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			// The instalment count and spacing are copied onto the receipt only when the payment
 			// method uses maximum instalments; otherwise the receipt keeps what
@@ -984,7 +984,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			// reading it from the database. The same instance is shared by the contract and all
 			// parcels.
 			DocumentoSituacaoVO situacao = new DocumentoSituacaoVO();
-			situacao.SetEntityId((int)DocumentoSituacaoEnum.Normal);
+			situacao.SetEntityId((int)DocumentoSituacaoEnum.Aberto);
 			situacao.MakeLoaded();
 
 			DocumentoContratoReceberVO duplicataContratoReceberVO = new DocumentoContratoReceberVO();
@@ -1085,7 +1085,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(chequeInclusaoElretec);
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.CartaoCreditoReceberEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			if(args.OperacaoFaturamentoReceber.FormaPagamento.UsaMaxParcelas) {
 				recebimento.QuantidadeParcelas = args.OperacaoFaturamentoReceberParcelaList.Count;
@@ -1094,7 +1094,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			em.Save(recebimento);
 
 			DocumentoSituacaoVO situacao = new DocumentoSituacaoVO();
-			situacao.SetEntityId((int)DocumentoSituacaoEnum.Normal);
+			situacao.SetEntityId((int)DocumentoSituacaoEnum.Aberto);
 			situacao.MakeLoaded();
 
 			DocumentoContratoReceberVO documentoContratoReceberVO = new DocumentoContratoReceberVO();
@@ -1186,7 +1186,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(inclusaoChequeElretec);
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.ChequeReceberEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoChequeReceber, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			if(args.OperacaoFaturamentoReceber.FormaPagamento.UsaMaxParcelas) {
 				recebimento.QuantidadeParcelas = args.OperacaoFaturamentoReceberParcelaList.Count;
@@ -1195,7 +1195,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			em.Save(recebimento);
 
 			DocumentoSituacaoVO situacao = new DocumentoSituacaoVO();
-			situacao.SetEntityId((int)DocumentoSituacaoEnum.Normal);
+			situacao.SetEntityId((int)DocumentoSituacaoEnum.Aberto);
 			situacao.MakeLoaded();
 
 			DocumentoContratoReceberVO chequeContratoReceberVO = new DocumentoContratoReceberVO();
@@ -1300,7 +1300,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(inclusaoBoletoElretec);
 			}
 
-			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.BoletoReceberEntradaFinalizacaoVenda, 0, 0);
+			OperacaoRecebimentoVO recebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(args.Operacao, args.OperacaoFaturamentoReceber.FormaPagamento, args.OperacaoFaturamentoReceber.ValorFatura, args.TipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber, 0, 0);
 			((PelnoDexPersistableEntity)recebimento).Persisted = true;
 			if(args.OperacaoFaturamentoReceber.FormaPagamento.UsaMaxParcelas) {
 				recebimento.QuantidadeParcelas = args.OperacaoFaturamentoReceberParcelaList.Count;
@@ -1309,7 +1309,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			em.Save(recebimento);
 
 			DocumentoSituacaoVO situacao = new DocumentoSituacaoVO();
-			situacao.SetEntityId((int)DocumentoSituacaoEnum.Normal);
+			situacao.SetEntityId((int)DocumentoSituacaoEnum.Aberto);
 			situacao.MakeLoaded();
 
 			DocumentoContratoReceberVO boletoContratoReceberVO = new DocumentoContratoReceberVO();
@@ -1359,7 +1359,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(docParc);
 
 				// args.Cedente is passed as fetched; a null default assignor is stored as is.
-				var boletoParcelaReceber = new BoletoParcelaReceberVO() { DocumentoParcelaReceber = docParc, Cedente = args.Cedente, BoletoContratoReceber = boletoContratoReceber, TipoEmissao = TipoEmissaoBoleto.Normal };
+				var boletoParcelaReceber = new BoletoParcelaReceberVO() { DocumentoParcelaReceber = docParc, Cedente = args.Cedente, BoletoContratoReceber = boletoContratoReceber, TipoEmissao = TipoEmissaoBoleto.Propria };
 				((PelnoDexPersistableEntity)boletoParcelaReceber).Persisted = true;
 				em.Save(boletoParcelaReceber);
 			}

@@ -329,7 +329,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
           nota.IsXmlImportado = true;
           // A mirror import never confirms stock. That stays a separate step.
           nota.IsEstoqueConfirmado = false;
-          nota.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalFornecedorEstado.Ok;
+          nota.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalFornecedorEstado.Gerada;
 
           // The header is saved after its items and before the commit, so everything lands in one
           // transaction.

@@ -110,7 +110,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				{
 					NfeParcelaArgs nfeParcelaArgs = new NfeParcelaArgs
 					{
-						DataVencimentoParcela = (item.dVenc.HasValue ? ConvertibleUtils.ToDateTime(item.dVenc) : DateTime.Now),
+						DataVencimentoParcela = (item.dVenc != default(DateTime) ? ConvertibleUtils.ToDateTime(item.dVenc) : DateTime.Now),
 						ValorParcela = item.vDup,
 						NumeroDocumento = item.nDup
 					};

@@ -21,6 +21,7 @@ using System.Data;
 using System.Linq;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
+using PelnoDex.Domain.Enums.NotaFiscal;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -100,7 +101,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         () => notaFiscalFornecedor.Modelo.Id == args.Modelo.Id,
                         () => notaFiscalFornecedor.Serie == args.Serie,
                         () => notaFiscalFornecedor.Numero == args.Numero,
-                        () => notaFiscalFornecedor.Estado != FaturamentoEstadoEnum.CANCELADO));
+                        () => notaFiscalFornecedor.Estado != NotaFiscalFornecedorEstado.Cancelada));
 
             if (notaFiscalFornecedor != null)
             {
@@ -168,7 +169,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         ExpressionList.New(() => notaFiscalFornecedorExistente.Numero),
                         EntityUtils.GetCriteria(
                             () => notaFiscalFornecedorExistente.Chave == args.Chave,
-                            () => notaFiscalFornecedorExistente.Estado != FaturamentoEstadoEnum.CANCELADO));
+                            () => notaFiscalFornecedorExistente.Estado != NotaFiscalFornecedorEstado.Cancelada));
 
                 if (notaFiscalFornecedorExistente != null)
                 {

@@ -11,6 +11,7 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using System;
 using static Veltatec.Data.Utils.EntityUtils;
+using Veltatec.Data.Utils;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -76,7 +77,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
     {
       NotaFiscalModeloVO modeloReturn = new NotaFiscalModeloVO();
 
-      modeloReturn = GetEntityByCriteria<NotaFiscalModeloVO>(em, modeloReturn, ExpressionList.New(() => modeloReturn.Id), DetachedCriteria.New(() => modeloReturn.Id == modelo));
+      modeloReturn = EntityUtils.GetEntityByCriteria<NotaFiscalModeloVO>(em, modeloReturn, ExpressionList.New(() => modeloReturn.Id), DetachedCriteria.New(() => modeloReturn.Id == modelo));
 
       return modeloReturn;
     }
@@ -112,7 +113,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
       EfdCfopVO cfopVO = new EfdCfopVO();
       double cfopDouble = cfop.ToDouble();
-      cfopVO = GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopDouble));
+      cfopVO = EntityUtils.GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopDouble));
 
       // If the converted code is not found, 5 and 6 codes fall back to one fixed incoming code
       // each. Any other code is looked up again unchanged and may still come back null.
@@ -121,16 +122,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         cfopVO = new EfdCfopVO();
         if (tipo is '5')
         {
-          cfopVO = GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == 1102));
+          cfopVO = EntityUtils.GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == 1102));
         }
         else if (tipo is '6')
         {
-          cfopVO = GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == 2102));
+          cfopVO = EntityUtils.GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == 2102));
         }
         else
         {
           double cfopValue = cfop.ToDouble();
-          cfopVO = GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopValue));
+          cfopVO = EntityUtils.GetEntityByCriteria<EfdCfopVO>(em, cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopValue));
         }
       }
       #endregion
@@ -142,7 +143,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
     {
       EfdCfopVO cfopVO = new EfdCfopVO();
       double cfopDouble = cfop.ToDouble();
-      cfopVO = GetEntityByCriteria<EfdCfopVO>(cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopDouble));
+      cfopVO = EntityUtils.GetEntityByCriteria<EfdCfopVO>(cfopVO, ExpressionList.New(() => cfopVO.Id, () => cfopVO.Descricao), DetachedCriteria.New(() => cfopVO.Id == cfopDouble));
       return cfopVO;
     }
 

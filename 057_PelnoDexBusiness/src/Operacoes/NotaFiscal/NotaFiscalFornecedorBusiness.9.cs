@@ -755,7 +755,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 					notaFiscalFornecedor.IsEstoqueConfirmado = false;
 					// The invoice always ends in data-entry state with stock not confirmed, even
 					// when it replaced a cancelled one.
-					notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Digitacao;
+					notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Incompleta;
 					notaFiscalFornecedor.Persisted = true;
 					em.Save(notaFiscalFornecedor);
 

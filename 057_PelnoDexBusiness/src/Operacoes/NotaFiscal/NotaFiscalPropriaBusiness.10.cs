@@ -311,7 +311,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                 operFaturamentoReceber.Tipo = atendimentoFaturamentoItem.Tipo;
 
-                operFaturamentoReceber.TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.NOTA_FISCAL;
+                operFaturamentoReceber.TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.NFPropria;
 
                 //Dados do cheque
                 operFaturamentoReceber.NumeroAutorizacao = atendimentoFaturamentoItem.NumeroAutorizacao;

@@ -407,5 +407,14 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             return detalhes;
         }
+
+        /// <summary>
+        /// Leaves the note for the NF-e monitor to send: it becomes ready to send.
+        /// </summary>
+        public static void AgendarNoMonitor(IEntityManager em, NotaFiscalPropriaVO notaFiscalPropria)
+        {
+            notaFiscalPropria.Estado = NotaFiscalPropriaEstado.ProntaParaEnvio;
+            em.Save(notaFiscalPropria, () => notaFiscalPropria.Estado);
+        }
     }
 }

@@ -267,7 +267,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 iDE.IndicadorLocalDestinatario = EnumUtils.GetValueAsString(indicadorLocalDestinatario);
                 // The final-consumer indicator is always sent as the same value, whatever the
                 // recipient is.
-                iDE.IndicaOperacaoConsumidorFinal = EnumUtils.GetValueAsString(IndicaConsumidorFinal.NaoNormal);
+                iDE.IndicaOperacaoConsumidorFinal = EnumUtils.GetValueAsString(IndicaConsumidorFinal.Normal);
                 // A missing buyer-presence value falls back to the in-person operation.
                 iDE.IndicaPresencaComprador = EnumUtils.GetValueAsString(notaFiscalPropria.PresencaComprador ?? Domain.Enums.NotaFiscal.PresencaCompradorEnum.Presencial);
                 // The operation type is "0" for entry CFOPs and "1" for every other CFOP.
@@ -331,9 +331,9 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                     if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Dinheiro)
                         formaPag = FormaPagamento.Dinheiro;
-                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Carne)
+                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Cheque)
                         formaPag = FormaPagamento.Cheque;
-                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.MensalLiquidacaoContaCorrente)
+                    else if (pagamento.Tipo == Domain.Enums.Financeiro.FaturamentoTipoEnum.Cartao)
                     {
                         // A null payment form makes the lifted comparison false, so the entry
                         // falls to credit card. Example: 3 days between installments and not
@@ -356,7 +356,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     // of the store-credit method when the form has none. In every other case xPag
                     // stays null.
                     if (formaPag == FormaPagamento.Outro)
-                        if (pacoteLiberacao >= PacoteLiberacao.Pacote003_SEFAZ_MT)
+                        if (pacoteLiberacao >= PacoteLiberacao.PL_009k)
                             xPag = pagamento.FormaPagamento?.Descricao ?? EnumUtils.Description(FormaPagamento.CreditoLoja);
 
                     // The description has special characters removed and is cut to the same
@@ -390,7 +390,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         decimal valorFatura = notaFiscalPropria.TotalNotaValor;
 
                         if (formaPag == FormaPagamento.Outro)
-                            if (pacoteLiberacao >= PacoteLiberacao.Pacote003_SEFAZ_MT)
+                            if (pacoteLiberacao >= PacoteLiberacao.PL_009k)
                                 xPag = EnumUtils.Description(FormaPagamento.CreditoLoja);
 
                         pags.detPag.Add(new detPag { tPag = formaPag, xPag = StringUtils.StrMax(StringUtils.RemoveSpecials(xPag), NFE_XML_XNOME_MAX_LENGTH), vPag = valorFatura });
@@ -961,7 +961,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         // earlier one.
                         if (CombustivelUtils.IsCstCombustivelSujeitoTributacaoMonofasica(cstIcms))
                         {
-                            if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(det.Produto, ref aliquota))
+                            if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(det.Produto, out aliquota))
                             {
                                 icmsIEA.adRemICMSRet = aliquota;
                             }
@@ -1021,7 +1021,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                             {
                                 pDevol = decimal.Zero,
                             };
-                            det.ImpostoDevolvido.IPI = new IPIDevolvido
+                            det.ImpostoDevolvido.IPI = new IPIDevol
                             {
                                 vIPIDevol = notaFiscalPropriaItem.IpiValor,
                             };
@@ -1059,7 +1059,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                                 // Rates come from the issuer and recipient states. When no rates
                                 // are found, the item gets no split group.
-                                if (AliquotaImcsInterestadualUtils.GetAliquotasIcms(ufEmitente, ufDestino, ref aliquotaFcpUfDestino, ref aliquotaIcmsUfDestino, ref aliquotaIcmsInterestadualBeneficiario, ref aliquotaIcmsInterestadualNaoBeneficiario))
+                                if (AliquotaImcsInterestadualUtils.GetAliquotasIcms(ufEmitente, ufDestino, out aliquotaFcpUfDestino, out aliquotaIcmsUfDestino, out aliquotaIcmsInterestadualBeneficiario, out aliquotaIcmsInterestadualNaoBeneficiario))
                                 {
                                     // Origin "0" uses the rate for the benefited case; any other
                                     // origin uses the other rate.
@@ -1171,7 +1171,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 vICMS.vICMSMonoRet = ToConvertido(vICMSMonoRet);
 
                 // vIPIDevol stays 0.00 unless some item carries returned IPI.
-                IEnumerable<IPIDevolvido> ipisDevol = dets.Where(x => x.ImpostoDevolvido?.IPI != null).Select(x => x.ImpostoDevolvido.IPI);
+                IEnumerable<IPIDevol> ipisDevol = dets.Where(x => x.ImpostoDevolvido?.IPI != null).Select(x => x.ImpostoDevolvido.IPI);
                 if (ipisDevol.Any())
                 {
                     vICMS.vIPIDevol = ipisDevol.Sum(x => x.vIPIDevol);
@@ -1360,6 +1360,24 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // certificate was found.
                 certificate?.Reset();
             }
+        }
+
+        /// <summary>
+        /// The person's IE indicator as the NF-e's: the codes are the same (1 contributor, 2
+        /// exempt, 9 not a contributor).
+        /// </summary>
+        private static IndicadorIeDestinatario ToConvertido(int indicadorIe)
+        {
+            return (IndicadorIeDestinatario)indicadorIe;
+        }
+
+        /// <summary>
+        /// A single-phase fuel total goes into the NF-e only when there is one; zero or none
+        /// leaves it out.
+        /// </summary>
+        private static decimal? ToConvertido(decimal? valor)
+        {
+            return valor > 0 ? valor : null;
         }
     }
 }

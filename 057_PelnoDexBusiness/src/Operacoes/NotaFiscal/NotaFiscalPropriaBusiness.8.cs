@@ -26,9 +26,12 @@ using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Estoque;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using FastReport;
+using Urls = Veltatec.NFe.Url.Urls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Veltatec.NFe.Business.BusinessArgs;
+using Veltatec.NFe.Client.Helpers;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -138,7 +141,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // already authorized, goes on to transmission.
             switch (notaFiscalPropria.Estado)
             {
-                case NotaFiscalPropriaEstado.Pendente: 
+                case NotaFiscalPropriaEstado.Incompleta: 
                     throw new Exception("Nota Fiscal incompleta.");
 
                 case NotaFiscalPropriaEstado.Inutilizada:
@@ -166,7 +169,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             var certificadoSerial = PreferenciaEmpresaEFDBusiness.GetCertificadoDigitalSerialNFe(em, empresa);
             // The certificate is searched without requiring validity, so an expired certificate
             // passes this step and only a missing serial number fails.
-            var certificado = SignUtils.FindCertificateBySerialNumber(certificadoSerial, isValid: false);
+            var certificado = SignUtils.FindCertificateBySerialNumber(certificadoSerial, validOnly: false);
 
             if (certificado == null)
                 throw new Exception("Certificado '" + certificadoSerial + "' inválido.");
@@ -175,6 +178,25 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             var service = CreateNFeService(em, empresa, serverPath);
 
             var tipoEmissao = (int)PreferenciaEmpresaEFDBusiness.GetTipoEmissaoNFe(em, empresa);
+
+            // Gera e assina o XML com o tipo de emissão corrente e o envia para autorização.
+            NFeAutorizacaoResult Transmitir()
+            {
+                GerarNFe(em, service, notaFiscalPropria, tipoEmissao);
+
+                var args = new EnviarNFeArgs
+                {
+                    Modelo = notaFiscalPropria.Modelo.Id,
+                    Serie = Convert.ToString(notaFiscalPropria.Serie),
+                    Numero = Convert.ToString(notaFiscalPropria.Numero),
+                    Chave = notaFiscalPropria.Chave,
+                    Emissao = notaFiscalPropria.DataEmissao,
+                    XmlNFe = notaFiscalPropria.Xml,
+                    NumeroRecibo = notaFiscalPropria.NumeroRecibo
+                };
+
+                return service.AutorizarNFeAsync(args, certificado).GetAwaiter().GetResult();
+            }
 
             // resultado
             NFeAutorizacaoResult result = Transmitir();
@@ -270,11 +292,10 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     CalcularEstoqueNotaPropria(em, notaFiscalPropria, notaFiscalPropriaItemList);
 
                     break;
-                // Rejected, unsent and issuer-denied notes keep their protocol, XML and
-                // authorization date unsaved; only receipt, state and reason are persisted.
+                // Rejected and unsent notes keep their protocol, XML and authorization date
+                // unsaved; only receipt, state and reason are persisted.
                 case NotaFiscalPropriaEstado.Rejeitada: // ERRO
-                case NotaFiscalPropriaEstado.NaoEnviada:
-                case NotaFiscalPropriaEstado.Denegada:
+                case NotaFiscalPropriaEstado.ErroNaoCatalogado:
 
                     // salva NF
                     em.Save(notaFiscalPropria, () => notaFiscalPropria.NumeroRecibo, () => notaFiscalPropria.Estado, () => notaFiscalPropria.Motivo);
@@ -297,7 +318,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // The XML is written to disk for any note holding a protocol except duplicate denials,
             // including states whose protocol was not saved above.
             if (notaFiscalPropria.NumeroProtocolo != null && notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Denegada)
-                GravarDiscoXML(serverPath, notaFiscalPropria, isForEmail: false, isCancelamento: false);
+                GravarDiscoXML(serverPath, notaFiscalPropria, returnStream: false, ignoreIfFileExists: false);
 
             #endregion Ok ?
         }
@@ -310,7 +331,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static void CalcularEstoqueNotaPropria(NotaFiscalPropriaVO notaFiscalPropria, IEnumerable<NotaFiscalPropriaItemVO> notaFiscalPropriaList)
         {
             // Opens its own transaction for callers that hold no entity manager.
-            EntityManagerExtensions.DoTransaction<PelnoDexEntity>(em => CalcularEstoqueNotaPropria(em, notaFiscalPropria, notaFiscalPropriaList));
+            typeof(PelnoDexEntity).DoTransaction(em => CalcularEstoqueNotaPropria(em, notaFiscalPropria, notaFiscalPropriaList));
         }
 
         /// <summary>
@@ -323,11 +344,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // The recalculation covers these four calculated operation types for every distinct
             // packaging on the note; duplicate packagings are collapsed by Distinct.
-            var tipoOperacaoEstoqueEnumList = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.Calculado_EntradaSaida };
+            var tipoOperacaoEstoqueEnumList = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.SaidaPropriaNFe };
 
-            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.Calculado_Entrada);
-            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.Calculado_EntradaVendaConsignado);
-            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.Calculado_EntradaConsignacao);
+            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.EntradaPropriaNFe);
+            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.SaidaPropriaNFeManual);
+            tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.EntradaPropriaNFeManual);
 
             EstoqueBusiness.ExecuteProcedureCalcularEstoque(
                  em,
@@ -411,8 +432,8 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             var report = ReportBusinessUtils.LoadReport(serverPath + "/Rpt", relatorio);
 
             // load parameters
-            report.SetParameterValue("QrCode", Urls.EnderecadorDanfeNfce.GetUrlQrCode(xMl, token, csc));
-            report.SetParameterValue("QrCodeUrlSearch", Urls.EnderecadorDanfeNfce.GetUrlConsulta(xMl));
+            report.SetParameterValue("QrCode", Urls.EnderecadorDanfeNfce.GetUrlQrCode(SerializerUtils.XmlDeserialize<Veltatec.NFe.Model.NFe>(xMl.OuterXml), token, csc));
+            report.SetParameterValue("QrCodeUrlSearch", Urls.EnderecadorDanfeNfce.GetUrlConsulta(SerializerUtils.XmlDeserialize<Veltatec.NFe.Model.NFe>(xMl.OuterXml)));
             report.SetParameterValue("ViaDestino", "Via Consumidor");
 
             report.SetParameterValue("cEmpresa", notaFiscalPropria.Empresa.Id);
@@ -474,8 +495,8 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // read without throwing, so missing values reach the QR code builder.
             if (notaFiscalPropria.Modelo.Id == "65") // NFCe
             {
-                var token = PreferenciaEmpresaEFDBusiness.GetToken(em, notaFiscalPropria.Empresa, throwException: false);
-                var csc = PreferenciaEmpresaEFDBusiness.GetCSC(em, notaFiscalPropria.Empresa, throwException: false);
+                var token = PreferenciaEmpresaEFDBusiness.GetToken(em, notaFiscalPropria.Empresa);
+                var csc = PreferenciaEmpresaEFDBusiness.GetCSC(em, notaFiscalPropria.Empresa);
 
                 return EnviarDANFCeEmail(em, usuario, serverPath, token, csc, destinatarioPessoa, notaFiscalPropria, notaFiscalPropria.DestinatarioEmail, isSendPdf);
             }
@@ -502,7 +523,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 try
                 {
                     // pega do disco
-                    var xml = GravarDiscoXML(serverPath, notaFiscalPropria, isForEmail: true, isCancelamento: false);
+                    var xml = GravarDiscoXML(serverPath, notaFiscalPropria, returnStream: true, ignoreIfFileExists: true);
 
                     // Assunto
                     // Corpo
@@ -529,7 +550,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     EmailUtils.AddAttachment(mailMessage, notaFiscalPropria.Chave + ".xml", xml.Stream, "text/xml");
 
                     // SendMail
-                    var email = EmailUtils.SendMail(em, notaFiscalPropria.Empresa, mailMessage, usuario, serverPath, isAutomatico: false);
+                    var email = EmailUtils.SendMail(em, notaFiscalPropria.Empresa, mailMessage, usuario, serverPath);
 
                     // A failed send is turned into an exception so it follows the same path as any
                     // other error and is recorded in the reason.

@@ -43,7 +43,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 Veltatec.Data.Framework.Criteria.DetachedCriteria.New(
                     () => operacaoFaturamentoPagar.Operacao.Id == vendaEstorno.Operacao.Id,
                     () => operacaoFaturamentoPagar.Operacao.Empresa.Id == vendaEstorno.Operacao.Empresa.Id));
-            TipoPagamentoEnum tipoPagamento = TipoPagamentoEnum.LancamentoContaBancaria;
+            TipoPagamentoEnum tipoPagamento = TipoPagamentoEnum.Vista;
 
             foreach (OperacaoFaturamentoPagarVO operacaoFaturamentoPagarEntity in operacaoFaturamentoPagarArray)
             {
@@ -61,7 +61,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 operacaoFaturamentoReceberEntity.ValorPago = operacaoFaturamentoPagarEntity.ValorPago * -1;
                 operacaoFaturamentoReceberEntity.ValorFatura = operacaoFaturamentoPagarEntity.ValorFatura * -1;
                 operacaoFaturamentoReceberEntity.Tipo = operacaoFaturamentoPagarEntity.Tipo;
-                operacaoFaturamentoReceberEntity.TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.DevolucaoVenda;
+                operacaoFaturamentoReceberEntity.TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.NFPropriaDevolucao;
                 operacaoFaturamentoReceberEntity.NumeroAutorizacao = operacaoFaturamentoPagarEntity.NumeroAutorizacao;
                 operacaoFaturamentoReceberEntity.NumeroDoc = operacaoFaturamentoPagarEntity.NumeroDoc;
                 operacaoFaturamentoReceberEntity.Banco = operacaoFaturamentoPagarEntity.Banco;
@@ -85,7 +85,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 // switches back, so one non-cheque entry among many cheques still gives
                 // FormaPagamento.
                 if (operacaoFaturamentoReceberEntity.Tipo != FaturamentoTipoEnum.Cheque)
-                    tipoPagamento = TipoPagamentoEnum.FormaPagamento;
+                    tipoPagamento = TipoPagamentoEnum.Prazo;
 
                 OperacaoFaturamentoPagarParcelaVO operacaoFaturamentoPagarParcelaVO = new OperacaoFaturamentoPagarParcelaVO();
                 // The instalments are filtered by operation, company and payable id, so only this
@@ -357,7 +357,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // The XML is written before the report is loaded. Its stream is attached after the
             // optional PDF, so the PDF, when present, comes first.
-            var bin = GravarDiscoXML(serverPath, notaFiscalPropria, isCancelamento: true, isInutilizacao: false);
+            var bin = GravarDiscoXML(serverPath, notaFiscalPropria, returnStream: true, ignoreIfFileExists: true);
             Report report = LoadDanfeNFCe(serverPath, notaFiscalPropria, token, csc);
             if (isSendPdf)
             {
@@ -376,7 +376,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // attachments, or with only the PDF.
             try
             {
-                var bin = GravarDiscoXML(serverPath, notaFiscalPropria, isCancelamento: true, isInutilizacao: false);
+                var bin = GravarDiscoXML(serverPath, notaFiscalPropria, returnStream: true, ignoreIfFileExists: true);
                 Report report = LoadDANFE(serverPath, notaFiscalPropria);
                 if (isSendPdf)
                 {

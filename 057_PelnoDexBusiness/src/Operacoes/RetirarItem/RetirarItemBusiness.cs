@@ -68,7 +68,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				var databaseItem = new AtendimentoItemVO();
 				databaseItem = atendimentoItem.FillEntity(
 					em,
-					injectValues: ExpressionList.New(
+					ExpressionList.New(
 						() => databaseItem.Atendimento.Cliente.Pessoa.Id,
 						() => databaseItem.Atendimento.Empresa.Id,
 						() => databaseItem.ProdutoEmbalagem.Id,
@@ -88,7 +88,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 					databaseItem.Atendimento.Cliente.Pessoa,
 					databaseItem.ProdutoEmbalagem,
 					databaseItem.Quantidade,
-					RetirarItemOperacaoEnum.Debito,
+					RetirarItemOperacaoEnum.Retirar,
 					true, observacao);
 			}
 		}
@@ -111,7 +111,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 			// The rule returned by the preference lookup is reloaded with the fields the tax
 			// calculation reads. Otherwise the rates and CST fields below could be missing.
 			regraTributariaEntregaFutura = regraTributariaEntregaFutura.FillEntity(
-				injectValues: TributacaoBusiness.RegraTributariaExpressionList);
+				TributacaoBusiness.RegraTributariaExpressionList);
 
 			// This is read once per invoice, not per item, because it depends only on the company.
 			var excluirIcmsDaBaseCalculoPisCofins = PreferenciaEmpresaEFDBusiness.IsExcluirIcmsDaBaseCalculoPisCofins(em, notaFiscalPropria.Empresa);
@@ -234,7 +234,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				throw new Exception("Regra Tributária para faturamento de vendas futuras não definida nas preferências");
 			}
 			regraTributariaEntregaFutura = regraTributariaEntregaFutura.FillEntity(
-				injectValues: TributacaoBusiness.RegraTributariaExpressionList);
+				TributacaoBusiness.RegraTributariaExpressionList);
 
 			foreach (var nfeItem in GetNotaFiscalPropriaItems(em, notaFiscalPropria))
 			{
@@ -382,7 +382,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 
 			var empresa = new EmpresaVW();
 			empresa = EmpresaBusiness.GetEmpresa(ConvertibleUtils.ToDouble(retirarOperacao.Empresa.Id), em,
-				injectValues: ExpressionList.New(() => empresa.Endereco.Municipio.Sigla));
+				ExpressionList.New(() => empresa.Endereco.Municipio.Sigla));
 
 			var serie = PreferenciaEmpresaEFDBusiness.GetSerieNFeVenda(em, empresa, false);
 
@@ -400,7 +400,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				throw new Exception("Regra Tributária para faturamento de vendas futuras não definida nas preferências");
 			}
 			regraTributariaEntregaFutura = regraTributariaEntregaFutura.FillEntity(
-				injectValues: TributacaoBusiness.RegraTributariaExpressionList);
+				TributacaoBusiness.RegraTributariaExpressionList);
 
 			// When the company's and the client's municipality acronyms differ, the rule's
 			// out-of-area CFOP is used, otherwise the local one. The comparison is on the acronym
@@ -433,7 +433,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				var produtoEmbalagemVO = new ProdutoEmbalagemVO();
 				// The package is reloaded with the fields the invoice item copies: EAN,
 				// description, unit, NCM with its CEST, the product's own CEST, and the tax rule.
-				retirarOperacaoItem.ProdutoEmbalagem = retirarOperacaoItem.ProdutoEmbalagem.FillEntity(em, injectValues: ExpressionList.New(
+				retirarOperacaoItem.ProdutoEmbalagem = retirarOperacaoItem.ProdutoEmbalagem.FillEntity(em, ExpressionList.New(
 					() => produtoEmbalagemVO.Id,
 					() => produtoEmbalagemVO.Ean,
 					() => produtoEmbalagemVO.Descricao,
@@ -485,7 +485,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				notaFiscalItem.SeguroValor = (0);
 				notaFiscalItem.OutrasDespesas = (0);
 				// The package's rule, not the future-delivery rule, drives these item taxes.
-				var regraTributaria = retirarOperacaoItem.ProdutoEmbalagem.RegraTributaria.FillEntity(em, injectValues: TributacaoBusiness.RegraTributariaExpressionList);
+				var regraTributaria = retirarOperacaoItem.ProdutoEmbalagem.RegraTributaria.FillEntity(em, TributacaoBusiness.RegraTributariaExpressionList);
 
 				// This check comes after FillEntity, so it only catches a null result from that
 				// call.
@@ -654,7 +654,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 				ExpressionList.New(() => retiradaOperacaoVO.Id),
 				DetachedCriteria.New(
 					() => retiradaOperacaoVO.IsConfirmado == false,
-					() => retiradaOperacaoVO.Estado == RetiradaOperacaoEnum.Nulo
+					() => retiradaOperacaoVO.Estado == RetiradaOperacaoEnum.Aberto
 				)
 			);
 
@@ -746,7 +746,7 @@ namespace PelnoDex.Business.Operacoes.RetirarItem
 
 					GerarRetirarOperacaoItem(em, retirarOperacao, retirarOperacaoItemVO2.Empresa, retirarOperacaoItemVO2.Pessoa,
 						retirarOperacaoItemVO2.ProdutoEmbalagem,
-						retirarOperacaoItemVO2.Quantidade, RetirarItemOperacaoEnum.Credito, false, observacao);
+						retirarOperacaoItemVO2.Quantidade, RetirarItemOperacaoEnum.CanceladoVenda, false, observacao);
 				}
 			}
 		}

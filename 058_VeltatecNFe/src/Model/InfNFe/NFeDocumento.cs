@@ -317,6 +317,36 @@ namespace Veltatec.NFe.Model.InfNFe.Detalhe
 namespace Veltatec.NFe.Model.InfNFe.Detalhe.DeclaracaoImportacao
 {
     /// <summary>
+    /// Via de transporte internacional da declaração de importação (tpViaTransp).
+    /// </summary>
+    public enum TipoViaTransporteInternacional
+    {
+        [XmlEnum("1")] Maritima = 1,
+        [XmlEnum("2")] Fluvial = 2,
+        [XmlEnum("3")] Lacustre = 3,
+        [XmlEnum("4")] Aerea = 4,
+        [XmlEnum("5")] Postal = 5,
+        [XmlEnum("6")] Ferroviaria = 6,
+        [XmlEnum("7")] Rodoviaria = 7,
+        [XmlEnum("8")] Conduto = 8,
+        [XmlEnum("9")] MeiosProprios = 9,
+        [XmlEnum("10")] EntradaSaidaFicta = 10,
+        [XmlEnum("11")] Courier = 11,
+        [XmlEnum("12")] EmMaos = 12,
+        [XmlEnum("13")] PorReboque = 13
+    }
+
+    /// <summary>
+    /// Forma de importação quanto a intermediação (tpIntermedio).
+    /// </summary>
+    public enum TipoIntermedio
+    {
+        [XmlEnum("1")] ContaPropria = 1,
+        [XmlEnum("2")] ContaOrdem = 2,
+        [XmlEnum("3")] Encomenda = 3
+    }
+
+    /// <summary>
     /// Declaração de importação.
     /// </summary>
     public class DI
@@ -326,10 +356,10 @@ namespace Veltatec.NFe.Model.InfNFe.Detalhe.DeclaracaoImportacao
         [XmlElement("xLocDesemb")] public string xLocDesemb { get; set; }
         [XmlElement("UFDesemb")] public string UFDesemb { get; set; }
         [XmlElement("dDesemb")] public string dDesemb { get; set; }
-        [XmlElement("tpViaTransp")] public int tpViaTransp { get; set; }
+        [XmlElement("tpViaTransp")] public TipoViaTransporteInternacional tpViaTransp { get; set; }
         [XmlIgnore] public decimal? vAFRMM { get; set; }
         [XmlElement("vAFRMM")] public string vAFRMMXml { get => XmlDec.Format(vAFRMM, XmlDec.D2); set => vAFRMM = XmlDec.Parse(value); }
-        [XmlElement("tpIntermedio")] public int tpIntermedio { get; set; }
+        [XmlElement("tpIntermedio")] public TipoIntermedio tpIntermedio { get; set; }
         [XmlElement("CNPJ")] public string CNPJ { get; set; }
         [XmlElement("UFTerceiro")] public string UFTerceiro { get; set; }
         [XmlElement("cExportador")] public string cExportador { get; set; }

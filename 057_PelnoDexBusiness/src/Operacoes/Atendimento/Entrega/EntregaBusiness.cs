@@ -20,6 +20,7 @@ using PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Atendimento.Entrega;
 using System;
+using PelnoDex.Domain.Enums.Atendimento;
 
 namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
 {
@@ -102,7 +103,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
             // The delivery date is the creation time. SalvarItemEntrega later copies it onto each
             // service item.
             entrega.DataEntrega = DateTime.Now;
-            entrega.Estado = EntregaEstadoEnum.NaoIniciada;
+            entrega.Estado = EntregaEstadoEnum.Incompleto;
 
             //Caso o cliente for o Consumidor Geral, pega o endereço e informações do atendimento
             if (ClienteBusiness.IsClienteConsumidor(venda.Atendimento.Cliente, clienteConsumidorGeral))
@@ -205,7 +206,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
                                                 .From(entrega)
                                                 .WhereField(entrega.TableAttribute.Name, () => entrega.Atendimento.Id, Compare.Equal, DBConst.Int32(venda.Atendimento.Id))
                                                 .AndWhere(entrega.TableAttribute.Name, () => entrega.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(venda.Atendimento.Empresa.Id))
-                                                .AndWhere(entrega.TableAttribute.Name, () => entrega.Estado, Compare.Equal, DBConst.Int32(EntregaEstadoEnum.NaoIniciada));
+                                                .AndWhere(entrega.TableAttribute.Name, () => entrega.Estado, Compare.Equal, DBConst.Int32(EntregaEstadoEnum.Incompleto));
 
                 var sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder(), false);
 
@@ -263,7 +264,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
                                                          DetachedCriteria.New(() => atendimentoItemVO.Atendimento.Id == venda.Atendimento.Id,
                                                                               () => atendimentoItemVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
                                                                               () => atendimentoItemVO.IsEntrega == true,
-                                                                              () => atendimentoItemVO.Estado == TipoAtendimentoItemEstadoEnum.Liberada));
+                                                                              () => atendimentoItemVO.Estado == AtendimentoItemEstadoEnum.Valido));
 
                     //Caso não haja item, cancela a operação
                     if (atendimentoItems.Count < 1)

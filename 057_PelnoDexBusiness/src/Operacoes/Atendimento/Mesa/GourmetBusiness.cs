@@ -53,6 +53,7 @@ using PelnoDex.Domain.Enums.Produto;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Serialization.Enums;
 using PelnoDex.Domain.Entities.Operacao.Evento;
+using PelnoDex.Domain.Enums.Operacao;
 
 namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
 {

@@ -144,7 +144,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar
 
             // Due dates are generated from now, or from primeiroVencimento when given, according
             // to the method's formula, spacing and monthly setting.
-            var datas = Veltatec.Business.Operacoes.Financeiro.ContasPagar.ContaPagarDocumentoParcelaBusiness.GetDatas(criteria, DateTime.Now, primeiroVencimento);
+            var datas = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(criteria, DateTime.Now, primeiroVencimento, null);
 
             // Overwrites the requested count with the schedule length; from here on the dates are
             // authoritative.

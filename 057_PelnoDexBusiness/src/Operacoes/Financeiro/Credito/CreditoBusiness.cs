@@ -451,7 +451,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
             ValeCreditoVW entity = new ValeCreditoVW();
             if (expressions == null)
             {
-                ExpressionList expressionsList = ExpressionList.New(() => entity.Id, () => entity.IdControle);
+                var expressionsList = ExpressionList.New(() => entity.Id, () => entity.IdControle);
                 expressions = expressionsList;
             }
 
@@ -605,7 +605,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
 
                     if (valeCredito != null)
                     {
-                        GravarValeLog(em, empresa, usuario, valeCredito, TipoOperacaoFinanceiraEnum.RecebimentoRecebido);
+                        GravarValeLog(em, empresa, usuario, valeCredito, TipoOperacaoFinanceiraEnum.Recebimento);
                     }
                     em.CommitTransaction();
                 }
@@ -642,7 +642,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
                         ExpressionList.New(() => atendimentoFaturamentoVO.ValeControle),
                         DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                         () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                        () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipoEnum.Vale,
+                        () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Vale,
                         () => atendimentoFaturamentoVO.IsTroco == isTroco));
                     foreach (AtendimentoFaturamentoVO atendimentoFaturamento in atendimentosFaturamento)
                     {
@@ -652,7 +652,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
                         () => valeCredito.IdControle),
                         DetachedCriteria.New(() => valeCredito.IdControle == atendimentoFaturamento.ValeControle));
                         TipoOperacaoFinanceiraEnum tipoOperacaoFinanceiraEnum = isTroco ?
-                            TipoOperacaoFinanceiraEnum.VendaTroco : TipoOperacaoFinanceiraEnum.VendaRecebida;
+                            TipoOperacaoFinanceiraEnum.VendaTroco : TipoOperacaoFinanceiraEnum.Venda;
                         GravarValeLog(em, empresa, usuario, valeCreditoVO, tipoOperacaoFinanceiraEnum);
                     }
 
@@ -693,7 +693,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
                     if (valeCredito != null)
                     {
                         GravarValeLog(em, empresa, usuario, valeCredito,
-                            TipoOperacaoFinanceiraEnum.RecebimentoRecebido);
+                            TipoOperacaoFinanceiraEnum.Recebimento);
                     }
                     em.CommitTransaction();
                 }
@@ -870,7 +870,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
 
             // Written in the caller's transaction, so the log entry commits or rolls back together
             // with the payout.
-            GravarValeLog(em, args.Empresa, args.Usuario, args.ValeCredito, TipoOperacaoFinanceiraEnum.ValePago);            
+            GravarValeLog(em, args.Empresa, args.Usuario, args.ValeCredito, TipoOperacaoFinanceiraEnum.PagamentoValeEmDinheiro);            
 
             return rregistradoraMovimentacaoEspecie;
         }

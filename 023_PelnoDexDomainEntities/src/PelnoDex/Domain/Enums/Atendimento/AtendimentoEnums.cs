@@ -127,7 +127,10 @@ namespace PelnoDex.Domain.Enums.Atendimento {
         [Description("Pré-Venda")] ConcluidoPreVenda = 1,
 
         /// <summary> Estado cancelado de DAV </summary>
-        [Description("Cancelado")] Cancelado = 2
+        [Description("Cancelado")] Cancelado = 2,
+
+        /// <summary> DAV devolvido ao balcão </summary>
+        [Description("Retornado")] Retornado = 3
     }
 
     /// <summary>
@@ -233,7 +236,10 @@ namespace PelnoDex.Domain.Enums.Atendimento {
         [Description("Cancelado")] Cancelado = 5,
 
         /// <summary> Estado retornada de pré-venda </summary>
-        [Description("Retornada")] Retornada = 6
+        [Description("Retornada")] Retornada = 6,
+
+        /// <summary> Pré-venda mesclada em outra </summary>
+        [Description("Mesclado")] Mesclado = 7
     }
 
     /// <summary>

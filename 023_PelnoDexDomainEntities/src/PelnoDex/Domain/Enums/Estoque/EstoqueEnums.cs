@@ -24,7 +24,10 @@ namespace PelnoDex.Domain.Enums.Estoque
         [Description("Válida")] Valida = 1,
 
         /// <summary> Estado cancelado do estoque </summary>
-        [Description("Cancelada")] Cancelada = 10
+        [Description("Cancelada")] Cancelada = 10,
+
+        /// <summary> Produção em processamento </summary>
+        [Description("Processando")] Processando = 2
     }
 
     /// <summary>

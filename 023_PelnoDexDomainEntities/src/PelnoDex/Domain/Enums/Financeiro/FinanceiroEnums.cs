@@ -31,6 +31,33 @@ namespace PelnoDex.Domain.Enums.Financeiro {
 
         /// <summary> Tipo de documento Cartão </summary>
         [Description("Cartão")] Cartao = 4,
+
+        /// <summary> Tipo de documento Dinheiro </summary>
+        [Description("Dinheiro")] Dinheiro = 5,
+
+        /// <summary> Tipo de documento Juros </summary>
+        [Description("Juros")] Juros = 6,
+
+        /// <summary> Tipo de documento Multa </summary>
+        [Description("Multa")] Multa = 7,
+
+        /// <summary> Tipo de documento ICMS </summary>
+        [Description("ICMS")] ICMS = 8,
+
+        /// <summary> Tipo de documento Confissão de Dívida </summary>
+        [Description("Confissão de Dívida")] Confissao = 9,
+
+        /// <summary> Tipo de documento Devolução de Crédito </summary>
+        [Description("Devolução de Crédito")] DevolucaoCredito = 10,
+
+        /// <summary> Tipo de documento Nota Promissória </summary>
+        [Description("Nota Promissória")] NotaPromissoria = 11,
+
+        /// <summary> Tipo de documento Duplicata (704) </summary>
+        [Description("Duplicata 704")] Duplicata704 = 12,
+
+        /// <summary> Tipo de documento Nota Promissória (704) </summary>
+        [Description("Nota Promissória 704")] NotaPromissoria704 = 13
     }
 
     /// <summary>
@@ -62,7 +89,22 @@ namespace PelnoDex.Domain.Enums.Financeiro {
         [Description("Vale")] Vale = 7,
            
         /// <summary> Tipo de faturamento pix</summary>
-        [Description("Pix")] Pix = 8
+        [Description("Pix")] Pix = 8,
+
+        /// <summary> Tipo de faturamento em transferência </summary>
+        [Description("Transferência")] Transferencia = 9,
+
+        /// <summary> Tipo de faturamento em depósito </summary>
+        [Description("Depósito")] Deposito = 10,
+
+        /// <summary> Tipo de faturamento em nota promissória </summary>
+        [Description("Nota Promissória")] NotaPromissoria = 11,
+
+        /// <summary> Tipo de faturamento em duplicata (704) </summary>
+        [Description("Duplicata 704")] Duplicata704 = 12,
+
+        /// <summary> Tipo de faturamento em nota promissória (704) </summary>
+        [Description("Nota Promissória 704")] NotasPromissoria704 = 13
     }
 
     /// <summary>

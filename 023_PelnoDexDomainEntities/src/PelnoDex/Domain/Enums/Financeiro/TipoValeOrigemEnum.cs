@@ -9,6 +9,7 @@ namespace PelnoDex.Domain.Enums.Financeiro
         TrocoPDV,
         Recebimento,
         Venda,
-        Manual
+        Manual,
+        Credito
     }
 }

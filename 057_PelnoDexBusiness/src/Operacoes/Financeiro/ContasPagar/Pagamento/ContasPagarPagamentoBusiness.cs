@@ -30,6 +30,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Boleto;
 	using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
+	using PelnoDex.Domain.Enums.Financeiro;
 
 
 	public static partial class ContasPagarPagamentoBusiness
@@ -285,7 +286,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
 				DetachedCriteria.New(
 					() => movimentacao.Operacao.Id == pagamento.Operacao.Id,
 					() => movimentacao.Operacao.Empresa.Id == pagamento.Operacao.Empresa.Id,
-					() => movimentacao.Tipo == AberturaFechamento.ABERTURA
+					() => movimentacao.Tipo == FaturamentoTipoEnum.Dinheiro
 				)
 			);
 		}

@@ -219,7 +219,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
             // the barcode fields unchanged.
             boletoBancario.Boleto.Valida();
             boletoBancario.MostrarComprovanteEntrega = false;
-            boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Bancario;
+            boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Propria;
             //Dados do codigoBarras
             boletoParcelaReceber.CodigoBarra = boletoBancario.Boleto.CodigoBarra.Codigo;
             // The digits-only line is stored for searching and comparison. The formatted version,
@@ -269,7 +269,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
             }
             else
             {
-                boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Bancario;
+                boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Propria;
                 GerarBoletoBancario(em, boletoParcelaReceber);
             }
         }
@@ -1466,7 +1466,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
                 em.Save(operacaoInclusao);
             }
 
-            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, valor, tipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.ContaReceberBoleto);
+            OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, valor, tipoOperacaoFinanceiraOrigem, TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber);
             operacaoRecebimento.QuantidadeParcelas = quantidadeParcelas;
             operacaoRecebimento.DiasEntreParcelas = formaPagamento.DiasEntreParcelas;
             operacaoRecebimento.Persisted = persisted;

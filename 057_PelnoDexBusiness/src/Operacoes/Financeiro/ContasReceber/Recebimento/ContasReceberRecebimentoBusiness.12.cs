@@ -12,6 +12,7 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Widget.View;
 using System.Collections.Generic;
+using PelnoDex.Domain.Enums.Financeiro;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 {
@@ -46,7 +47,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                     , DetachedCriteria.New(
                          () => registradoraMovimentacaoVO.Operacao.Id == operacao.Id
                         , () => registradoraMovimentacaoVO.Operacao.Empresa.Id == operacao.Empresa.Id
-                        , () => registradoraMovimentacaoVO.Tipo == TipoRegistradoraMovimentacaoEnum.Recebimento
+                        , () => registradoraMovimentacaoVO.Tipo == FaturamentoTipoEnum.Dinheiro
                     )
                 );
 
@@ -199,7 +200,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                     , DetachedCriteria.New(
                         () => duplicataParcelaVO.OperacaoGeradora.Id == operacao.Id
                         , () => duplicataParcelaVO.OperacaoGeradora.Empresa.Id == operacao.Empresa.Id
-                        , () => duplicataParcelaVO.Tipo == TipoParcelaEnum.Duplicata
+                        , () => duplicataParcelaVO.Tipo == DocumentoTipoEnum.Duplicata
                     )
                 );
             foreach (DocumentoParcelaReceberVO parcela in duplicataParcelaVOs)
@@ -234,7 +235,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                     , DetachedCriteria.New(
                          () => boletoParcelaVO.OperacaoGeradora.Id == operacao.Id
                         , () => boletoParcelaVO.OperacaoGeradora.Empresa.Id == operacao.Empresa.Id
-                        , () => boletoParcelaVO.Tipo == TipoParcelaEnum.Boleto
+                        , () => boletoParcelaVO.Tipo == DocumentoTipoEnum.Boleto
                     )
                 );
             foreach (DocumentoParcelaReceberVO parcela in boletoParcelaVOs)
@@ -269,7 +270,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                     , DetachedCriteria.New(
                          () => cartaoParcelaVO.OperacaoGeradora.Id == operacao.Id
                         , () => cartaoParcelaVO.OperacaoGeradora.Empresa.Id == operacao.Empresa.Id
-                        , () => cartaoParcelaVO.Tipo == TipoParcelaEnum.Cartao
+                        , () => cartaoParcelaVO.Tipo == DocumentoTipoEnum.Cartao
                     )
                 );
             foreach (DocumentoParcelaReceberVO parcela in cartaoParcelaVOs)
@@ -304,7 +305,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                     , DetachedCriteria.New(
                           () => chequeParcelaVO.OperacaoGeradora.Id == operacao.Id
                         , () => chequeParcelaVO.OperacaoGeradora.Empresa.Id == operacao.Empresa.Id
-                        , () => chequeParcelaVO.Tipo == TipoParcelaEnum.Cheque
+                        , () => chequeParcelaVO.Tipo == DocumentoTipoEnum.Cheque
                     )
                 );
             foreach (DocumentoParcelaReceberVO parcela in chequeParcelaVOs)

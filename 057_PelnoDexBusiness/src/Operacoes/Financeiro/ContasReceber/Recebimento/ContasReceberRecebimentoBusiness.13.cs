@@ -67,10 +67,10 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                 // Only instalments whose receipt did not originate from a boleto, card, cheque or
                 // cash receipt go on to the register lookup; those four origin types are skipped
                 // entirely.
-                if (!(parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.ContaReceberRecebimentoBoleto
-                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.ContaReceberRecebimentoCartao
-                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.ContaReceberRecebimentoChequeEspecie
-                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.ContaReceberRecebimentoEspecie))
+                if (!(parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber
+                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber
+                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.InclusaoChequeReceber
+                    || parcela.OperacaoRecebimento.TipoOperacaoFinanceiraOrigem == TipoOperacaoFinanceiraEnum.Recebimento))
                 {
                     var registradoraMovimentacaoDocumentoVO = new RegistradoraMovimentacaoDocumentoVO();
                     // Only the person and document number are loaded; they are copied onto the

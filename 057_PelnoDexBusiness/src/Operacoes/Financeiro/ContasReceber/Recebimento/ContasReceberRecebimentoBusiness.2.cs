@@ -18,6 +18,7 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PelnoDex.Domain.Enums.Financeiro;
 
 namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 {
@@ -227,7 +228,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
             return em.GetAllList(movimentacao, ExpressionList.New(() => movimentacao.Data, () => movimentacao.Hora, () => movimentacao.Saldo, () => movimentacao.RegistradoraAbertura.Registradora.Id,
                 () => movimentacao.RegistradoraAbertura.Registradora.Descricao, () => movimentacao.Observacao),
                 DetachedCriteria.New(() => movimentacao.Operacao.Id == recebimento.Operacao.Id, () => movimentacao.Operacao.Empresa.Id == recebimento.Operacao.Empresa.Id,
-                () => movimentacao.Tipo == RegistradoraMovimentacaoTipo.ENTRADA));
+                () => movimentacao.Tipo == FaturamentoTipoEnum.Dinheiro));
         }
 
         public static IList<RegistradoraMovimentacaoEspecieVO> GetRegistradoraMovimentacaoEspecie(IEntityManager em, OperacaoVO operacao,

@@ -2,6 +2,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
+using PelnoDex.Annotations;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
@@ -473,5 +474,16 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
         }
 
         #endregion
+
+        /// <summary>
+        /// A payment kind that becomes a register movement needs an open register session.
+        /// </summary>
+        private static void ValidarRegistradoraAbertura(DocumentoRecebimentoVO recebimento, RegistradoraAberturaVO registradoraAbertura, string tipo)
+        {
+            if (registradoraAbertura == null)
+            {
+                throw new Exception(string.Format("Não há registradora aberta para lançar o recebimento {0} em {1}.", recebimento.Operacao?.Id, tipo));
+            }
+        }
     }
 }

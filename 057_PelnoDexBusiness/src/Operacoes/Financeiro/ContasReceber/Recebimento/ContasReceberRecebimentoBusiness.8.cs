@@ -473,10 +473,10 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 
                     // The slip gets its assignor and a single-issue type before GerarBoleto fills
                     // in the slip data. It is saved only after that.
-                    boletoParcelaReceber.Cedente = GetCedente();
+                    boletoParcelaReceber.Cedente = PreferenciaEmpresaFinanceiroBusiness.GetCedentePadrao(em, parcelaReceber.Empresa);
 
                     boletoParcelaReceber.Persisted = true;
-                    boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Unica;
+                    boletoParcelaReceber.TipoEmissao = TipoEmissaoBoleto.Propria;
 
                     ContaReceberBoletoBusiness.GerarBoleto(
                         em,

@@ -7,6 +7,9 @@ namespace PelnoDex.Domain.Enums.Atendimento.Comanda
         /// <summary>O Que o atendimento lançou em comanda(198)</summary>
         Comanda = 198,
 
+        /// <summary>Itens novos do pedido: a mesma impressão da comanda (198)</summary>
+        Novo = Comanda,
+
         /// <summary>Enviado para o setor especifico O Que o atendimento lançou em comanda(236)</summary>
         ComandaIndividual = 236,
 

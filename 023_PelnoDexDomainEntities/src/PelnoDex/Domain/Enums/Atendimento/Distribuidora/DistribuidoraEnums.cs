@@ -26,6 +26,12 @@ namespace PelnoDex.Domain.Enums.Atendimento.Distribuidora {
         [Description("Edição")] Edicao = 1,
 
         /// <summary>Item foi excluído</summary>
-        [Description("Exclusão")] Exclusao = 2
+        [Description("Exclusão")] Exclusao = 2,
+
+        /// <summary> Item criado na empresa filial </summary>
+        [Description("Criado na Empresa Filial")] CriadoNaEmpresaFilial = 3,
+
+        /// <summary> Item da antiga venda, na reabertura da venda </summary>
+        [Description("Antiga Reabertura da Venda")] AntigaReaberturaDaVenda = 4
     }
 }

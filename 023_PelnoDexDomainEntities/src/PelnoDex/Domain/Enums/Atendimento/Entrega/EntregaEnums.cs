@@ -44,7 +44,10 @@ namespace PelnoDex.Domain.Enums.Atendimento.Entrega
         [Description("Saiu para Entrega")] SaiuParaEntrega = 3,
 
         /// <summary>Estado Incompleto de um item de uma Entrega </summary>
-        [Description("Incompleto")] Incompleto = 4
+        [Description("Incompleto")] Incompleto = 4,
+
+        /// <summary> Item devolvido na entrega </summary>
+        [Description("Devolvida")] Devolvida = 5
 
     }
 }
