@@ -46,6 +46,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetpFCPST(this ICMSBasico icms) => Valor(icms, "pFCPST");
         public static decimal GetvFCPST(this ICMSBasico icms) => Valor(icms, "vFCPST");
 
+        public static string GetCSOSN(this ICMSBasico icms)
+        {
+            object csosn = icms?.GetType().GetProperty("CSOSN")?.GetValue(icms);
+            return csosn == null ? null : ((int)csosn).ToString();
+        }
+
+        public static int? GetOrig(this ICMSBasico icms) => icms == null ? (int?)null : (int)icms.orig;
+        public static decimal GetpCredSN(this ICMSBasico icms) => Valor(icms, "pCredSN");
+        public static decimal GetvCredICMSSN(this ICMSBasico icms) => Valor(icms, "vCredICMSSN");
+
         public static string GetCST(this PISBasico pis) => Cst(pis);
         public static decimal GetvBC(this PISBasico pis) => Valor(pis, "vBC");
         public static decimal GetpPIS(this PISBasico pis) => Valor(pis, "pPIS");

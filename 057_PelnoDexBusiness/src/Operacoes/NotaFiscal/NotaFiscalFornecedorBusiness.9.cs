@@ -37,6 +37,8 @@ using PelnoDex.Domain.Enums.Pessoa;
 using Dapper;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Enums;
+using PelnoDex.Business.Exceptions;
+using Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Estadual;
 
 namespace PelnoDex.Business.Operacoes.NotaFiscal
 {
@@ -113,9 +115,9 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 							em.Save(pessoaFisica);
 						}
 
-						FornecedorVO fornecedor = new FornecedorVO();
-						fornecedor.Pessoa = pessoa;
-						em.Save(fornecedor);
+						FornecedorVO fornecedorNovo = new FornecedorVO();
+						fornecedorNovo.Pessoa = pessoa;
+						em.Save(fornecedorNovo);
 
 						PessoaEnderecoVO enderecoPadrao = new PessoaEnderecoVO();
 						enderecoPadrao.Pessoa = pessoa;
@@ -125,7 +127,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 						enderecoPadrao.Descricao = StringUtils.Left(infNFe.emit.enderEmit.xLgr, 60);
 						enderecoPadrao.Numero = StringUtils.Left(infNFe.emit.enderEmit.nro, 10);
 						enderecoPadrao.Padrao = true;
-						enderecoPadrao.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, infNFe.emit.enderEmit.cMun);
+						enderecoPadrao.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, ConvertibleUtils.ToDouble(infNFe.emit.enderEmit.cMun));
 						enderecoPadrao.Bairro = PessoaBusiness.GetOrCadastraBairroByNome(em, infNFe.emit.enderEmit.xBairro);
 						enderecoPadrao.EnderecoTipo = PessoaBusiness.GetEnderecoTipoByCodigo(em, (double)EnderecoTipoEnum.Comercial);
 						em.Save(enderecoPadrao);
@@ -188,7 +190,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 						enderecoEmitenteNew.Descricao = StringUtils.Left(infNFe.emit.enderEmit.xLgr, 60);
 						enderecoEmitenteNew.Numero = StringUtils.Left(infNFe.emit.enderEmit.nro, 10);
 						enderecoEmitenteNew.Padrao = true;
-						enderecoEmitenteNew.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, infNFe.emit.enderEmit.cMun);
+						enderecoEmitenteNew.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, ConvertibleUtils.ToDouble(infNFe.emit.enderEmit.cMun));
 						enderecoEmitenteNew.Bairro = PessoaBusiness.GetOrCadastraBairroByNome(em, infNFe.emit.enderEmit.xBairro);
 						enderecoEmitenteNew.EnderecoTipo = PessoaBusiness.GetEnderecoTipoByCodigo(em, (double)EnderecoTipoEnum.Comercial);
 						em.Save(enderecoEmitenteNew);
@@ -211,7 +213,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 								() => enderecoEmitente.Numero);
 						}
 						if (enderecoEmitente.Municipio == null) {
-							enderecoEmitente.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, infNFe.emit.enderEmit.cMun);
+							enderecoEmitente.Municipio = PessoaBusiness.GetMunicipioByIBGE(em, ConvertibleUtils.ToDouble(infNFe.emit.enderEmit.cMun));
 							em.Save(enderecoEmitente,
 								() => enderecoEmitente.Municipio);
 						}
@@ -479,7 +481,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 							throw new Exception("Esta NFe possui serviços (ISSQN). Portante não pode ser importada como uma Nota Fiscal de Fornecedor.");
 						}
 
-						TipoICMS tipoICMS = impostoNFe.ICMS?.TipoICMS;
+						ICMSBasico tipoICMS = impostoNFe.ICMS?.TipoICMS;
 						if (!isDesconsiderarIcmsDesoneradoNoCalculo) {
 							notaFiscalFornecedorItem.IcmsDesoneradoValor = ConvertibleUtils.ToDecimal(tipoICMS?.GetvICMSDeson() ?? 0);
 						}
@@ -789,5 +791,32 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				}
 			}
 		}
-	}
+	
+
+        /// <summary>
+        /// The CST (or the Simples Nacional CSOSN) of an imported NF-e's ICMS group, as the
+        /// company's CST table holds it: three digits.
+        /// </summary>
+        private static EfdCstIcmsVO GetCstIcms(IEntityManager em, ICMSBasico icms)
+        {
+            return EfdBusiness.GetCstIcms(em, StringUtils.PadLeftZero(icms?.GetCST() ?? icms?.GetCSOSN(), 3));
+        }
+
+        /// <summary>
+        /// The entry's CST is the one the supplier's ICMS group carries.
+        /// </summary>
+        public static EfdCstIcmsVO GetCstIcmsEntradaByImpostoICMSNFe(IEntityManager em, ICMSBasico icms)
+        {
+            return GetCstIcms(em, icms);
+        }
+
+        /// <summary>
+        /// A Simples Nacional supplier gives the credit rate and value; the base is the value the
+        /// rate was applied on (value over rate). Without a rate there is no base.
+        /// </summary>
+        public static decimal CalcularBaseICMS(det detalheNFe, decimal pCredSN, decimal vCredICMSSN)
+        {
+            return pCredSN > 0 ? MathUtils.Round(vCredICMSSN * 100 / pCredSN, 2) : 0m;
+        }
+    }
 }

@@ -103,6 +103,7 @@ namespace Veltatec.NFe.Model.InfNFe
         [XmlAttribute("Id")] public string Id { get; set; }
         [XmlElement("ide")] public ide ide { get; set; }
         [XmlElement("emit")] public emit emit { get; set; }
+        [XmlElement("avulsa")] public avulsa avulsa { get; set; }
         [XmlElement("dest")] public dest dest { get; set; }
         [XmlElement("autXML")] public List<autXML> autXML { get; set; }
         [XmlElement("det")] public List<det> det { get; set; }
@@ -113,6 +114,15 @@ namespace Veltatec.NFe.Model.InfNFe
         [XmlElement("infAdic")] public infAdic infAdic { get; set; }
         [XmlElement("compra")] public compra compra { get; set; }
         [XmlElement("infRespTec")] public infRespTec infRespTec { get; set; }
+    }
+    /// <summary>
+    /// Fisco emitente da NF-e avulsa.
+    /// </summary>
+    public class avulsa
+    {
+        [XmlElement("CNPJ")] public string CNPJ { get; set; }
+        [XmlElement("xOrgao")] public string xOrgao { get; set; }
+        [XmlElement("UF")] public string UF { get; set; }
     }
     /// <summary>
     /// Pessoas autorizadas a obter o XML.
@@ -148,6 +158,13 @@ namespace Veltatec.NFe.Model.InfNFe.Identificacao
         [XmlElement("nNF")] public long nNF { get; set; }
         [XmlElement("dhEmi")] public string dhEmi { get; set; }
         [XmlElement("dhSaiEnt")] public string dhSaiEnt { get; set; }
+        /// <summary>
+        /// Data de emissão, data e hora de saída do leiaute 2.00, que leiautes seguintes trocaram
+        /// por dhEmi e dhSaiEnt.
+        /// </summary>
+        [XmlElement("dEmi")] public string dEmi { get; set; }
+        [XmlElement("dSaiEnt")] public string dSaiEnt { get; set; }
+        [XmlElement("hSaiEnt")] public string hSaiEnt { get; set; }
         [XmlElement("tpNF")] public int tpNF { get; set; }
         [XmlElement("idDest")] public IdentificadorDestinoOperacao idDest { get; set; }
         [XmlElement("cMunFG")] public string cMunFG { get; set; }
@@ -441,10 +458,22 @@ namespace Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao
         [XmlElement("ICMS")] public ICMS ICMS { get; set; }
         [XmlElement("IPI")] public IPI IPI { get; set; }
         [XmlElement("II")] public II II { get; set; }
+        [XmlElement("ISSQN")] public ISSQN ISSQN { get; set; }
         [XmlElement("PIS")] public PIS PIS { get; set; }
         [XmlElement("COFINS")] public COFINS COFINS { get; set; }
         [XmlElement("ICMSUFDest")] public ICMSUFDest ICMSUFDest { get; set; }
         [XmlElement("IBSCBS")] public IBSCBS IBSCBS { get; set; }
+    }
+    /// <summary>
+    /// ISSQN do item de serviço.
+    /// </summary>
+    public class ISSQN
+    {
+        [XmlElement("vBC")] public string vBC { get; set; }
+        [XmlElement("vAliq")] public string vAliq { get; set; }
+        [XmlElement("vISSQN")] public string vISSQN { get; set; }
+        [XmlElement("cMunFG")] public string cMunFG { get; set; }
+        [XmlElement("cListServ")] public string cListServ { get; set; }
     }
 }
 
@@ -464,6 +493,10 @@ namespace Veltatec.NFe.Model.InfNFe.Detalhe.Tributacao.Estadual
     {
         [XmlElement("orig")] public OrigemMercadoria orig { get; set; }
         public abstract string GetCST();
+        /// <summary>
+        /// Grupo do Simples Nacional (CSOSN).
+        /// </summary>
+        [XmlIgnore] public bool IsSimplesNacional => GetType().Name.StartsWith("ICMSSN");
         public virtual decimal? GetqBCMonoRet() => null;
         public virtual decimal? GetvICMSMonoRet() => null;
     }
