@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using FastReport.Export;
@@ -21,6 +22,11 @@ namespace FastReport
         internal const float FONTE_PT = 8f;
         internal const float LINHA_PT = 10f;
 
+        /// <summary>
+        /// Width of a character in report units (pixels at 96 per inch).
+        /// </summary>
+        internal const float PIXELS_CARACTERE = FONTE_PT * 0.6f * 96f / 72f;
+
         private static readonly Regex Expressao = new Regex(@"\[([^\[\]]+)\]");
 
         private readonly Dictionary<string, DataTable> dados = new Dictionary<string, DataTable>(StringComparer.OrdinalIgnoreCase);
@@ -28,6 +34,7 @@ namespace FastReport
         public Report()
         {
             Report = this;
+            Dictionary = new Data.Dictionary(this);
         }
 
         public List<ReportPage> Pages { get; } = new List<ReportPage>();
@@ -40,7 +47,7 @@ namespace FastReport
         /// <summary>
         /// The template's data connections with their tables.
         /// </summary>
-        public Data.Dictionary Dictionary { get; } = new Data.Dictionary();
+        public Data.Dictionary Dictionary { get; }
 
         internal List<PreparedPage> PreparedPages { get; private set; }
 
@@ -136,6 +143,17 @@ namespace FastReport
         public void RegisterData(DataTable data, string name)
             => dados[name] = data;
 
+        /// <summary>
+        /// Nulls print as they are (empty) rather than as the type's default.
+        /// </summary>
+        public bool ConvertNulls { get; set; } = true;
+
+        /// <summary>
+        /// The data source registered under the name, for a band's DataSource.
+        /// </summary>
+        public string GetDataSource(string alias)
+            => dados.ContainsKey(alias) ? alias : null;
+
         public void SetParameterValue(string complexName, object value)
         {
             var parametro = GetParameter(complexName);
@@ -173,11 +191,32 @@ namespace FastReport
                         ? tabela.Rows.Cast<DataRow>().ToList()
                         : new List<DataRow> { null };
 
+                    if (banda is DataBand dataBand)
+                        linhasDados = Ordenar(linhasDados, dataBand.Sort);
+
                     foreach (var linhaDados in linhasDados)
                     {
+                        // Objects placed by width print side by side in one line, each in its
+                        // own width; the others each in lines of their own.
+                        var colocados = banda.Objects.OfType<ReportComponentBase>().Where(o => o.Width > 0 && (o is TextObject || o is LineObject)).ToList();
+
+                        if (colocados.Count > 0)
+                        {
+                            var linha = new StringBuilder();
+                            foreach (var objeto in colocados.OrderBy(o => o.Left))
+                            {
+                                var caracteres = Math.Max(1, (int)(objeto.Width / PIXELS_CARACTERE));
+                                var texto = objeto is TextObject textObject ? Texto(textObject, banda.DataSource, linhaDados) : new string('-', caracteres);
+                                texto = texto.Length > caracteres ? texto.Substring(0, caracteres) : texto;
+                                linha.Append(objeto is TextObject t && t.HorzAlign == HorzAlign.Right ? texto.PadLeft(caracteres) : texto.PadRight(caracteres)).Append(' ');
+                            }
+                            linhas.AddRange(Quebrar(linha.ToString().TrimEnd(), colunas));
+                            continue;
+                        }
+
                         foreach (var texto in banda.Objects.OfType<TextObject>())
                         {
-                            var valor = Expressao.Replace(texto.Text, m => Avaliar(m.Groups[1].Value, banda.DataSource, linhaDados));
+                            var valor = Texto(texto, banda.DataSource, linhaDados);
 
                             foreach (var linha in valor.Replace("\r", string.Empty).Split('\n'))
                                 linhas.AddRange(Quebrar(linha, colunas));
@@ -201,24 +240,96 @@ namespace FastReport
             return PreparedPages.Count > 0;
         }
 
+        /// <summary>
+        /// The text with its expressions filled; a text that is one expression prints the value
+        /// through the text's format, or its NullValue when there is no value.
+        /// </summary>
+        private string Texto(TextObject texto, string fonteBanda, DataRow linhaDados)
+        {
+            var unica = Expressao.Match(texto.Text ?? string.Empty);
+
+            if (unica.Success && unica.Length == texto.Text.Length)
+            {
+                var valor = Valor(unica.Groups[1].Value, fonteBanda, linhaDados);
+
+                if (valor == null || valor == DBNull.Value)
+                    return texto.NullValue ?? string.Empty;
+
+                return texto.Format != null ? texto.Format.FormatValue(valor) : Convert.ToString(valor);
+            }
+
+            return Expressao.Replace(texto.Text ?? string.Empty, m => Avaliar(m.Groups[1].Value, fonteBanda, linhaDados));
+        }
+
         private string Avaliar(string expressao, string fonteBanda, DataRow linhaBanda)
+            => Convert.ToString(Valor(expressao, fonteBanda, linhaBanda));
+
+        /// <summary>
+        /// The rows ordered by the sorts' [table.column] expressions, the first sort first.
+        /// </summary>
+        private static List<DataRow> Ordenar(List<DataRow> linhas, List<Sort> ordens)
+        {
+            IOrderedEnumerable<DataRow> ordenadas = null;
+
+            foreach (var ordem in ordens)
+            {
+                var coluna = ordem.Expression.Trim('[', ']');
+                coluna = coluna.Substring(coluna.IndexOf('.') + 1);
+                Func<DataRow, object> chave = linha => linha == null || !linha.Table.Columns.Contains(coluna) ? null : linha[coluna];
+
+                ordenadas = ordenadas == null
+                    ? (ordem.Descending ? linhas.OrderByDescending(chave) : linhas.OrderBy(chave))
+                    : (ordem.Descending ? ordenadas.ThenByDescending(chave) : ordenadas.ThenBy(chave));
+            }
+
+            return ordenadas?.ToList() ?? linhas;
+        }
+
+        /// <summary>
+        /// A total's value: its function over the values of its expression in every row of the
+        /// expression's table.
+        /// </summary>
+        private object Totalizar(Data.Total total)
+        {
+            var expressao = total.Expression.Trim('[', ']');
+            var ponto = expressao.IndexOf('.');
+
+            if (ponto < 0 || !dados.TryGetValue(expressao.Substring(0, ponto), out var tabela))
+                return 0m;
+
+            var valores = tabela.Rows.Cast<DataRow>().Select(r => r[expressao.Substring(ponto + 1)]).Where(v => v != DBNull.Value).Select(Convert.ToDecimal).ToList();
+
+            switch (total.TotalType)
+            {
+                case Data.TotalType.Count: return valores.Count;
+                case Data.TotalType.Min: return valores.Count == 0 ? 0m : valores.Min();
+                case Data.TotalType.Max: return valores.Count == 0 ? 0m : valores.Max();
+                case Data.TotalType.Avg: return valores.Count == 0 ? 0m : valores.Average();
+                default: return valores.Sum();
+            }
+        }
+
+        private object Valor(string expressao, string fonteBanda, DataRow linhaBanda)
         {
             var ponto = expressao.IndexOf('.');
 
             if (ponto < 0)
-                return Convert.ToString(GetParameter(expressao)?.Value);
+            {
+                var total = Dictionary.Totals.FirstOrDefault(t => t.Name == expressao);
+                return total != null ? Totalizar(total) : GetParameter(expressao)?.Value;
+            }
 
             var nomeTabela = expressao.Substring(0, ponto);
             var nomeColuna = expressao.Substring(ponto + 1);
 
             if (!dados.TryGetValue(nomeTabela, out var tabela) || !tabela.Columns.Contains(nomeColuna))
-                return string.Empty;
+                return null;
 
             var linha = string.Equals(nomeTabela, fonteBanda, StringComparison.OrdinalIgnoreCase) && linhaBanda != null
                 ? linhaBanda
                 : tabela.Rows.Cast<DataRow>().FirstOrDefault();
 
-            return linha == null ? string.Empty : Convert.ToString(linha[nomeColuna]);
+            return linha?[nomeColuna];
         }
 
         private static IEnumerable<string> Quebrar(string linha, int colunas)

@@ -25,6 +25,12 @@ namespace Veltatec.Data.Framework.Enum
 		GREATER_EQUAL_AND_LESS,
 		GREATER_AND_LESS_EQUAL,
 		DEFAULT,
+		/// <summary>
+		/// Outside the range: below its start or above its end.
+		/// </summary>
+		NOT_GREATER_EQUAL_AND_LESS_EQUAL,
+		NotBetween = NOT_GREATER_EQUAL_AND_LESS_EQUAL,
+		DateNotBetween = NOT_GREATER_EQUAL_AND_LESS_EQUAL,
 
 		// Other spellings that the pages use for the operators above.
 		Equal = EQUAL,

@@ -183,6 +183,10 @@ namespace Veltatec.Data.Framework.Extensions
                             curExpression = Restrictions.And(gteqExp, lteqExp);
                             curExpression.TableName = filter.Column.Table.Name;
                             break;
+                        case OperatorEnum.NOT_GREATER_EQUAL_AND_LESS_EQUAL:
+                            curExpression = Restrictions.Or(Restrictions.Lt(alias, filter.Name, filter.Value.Get(0)), Restrictions.Gt(alias, filter.Name, filter.Value.Get(1)));
+                            curExpression.TableName = filter.Column.Table.Name;
+                            break;
                     }
                 }
                 return curExpression;

@@ -6,6 +6,7 @@ namespace Veltatec.Data.Framework.Filtering
 	public enum FilterConfigEnum
 	{
 		Show,
-		Hidden
+		Hidden,
+		Extra
 	}
 }

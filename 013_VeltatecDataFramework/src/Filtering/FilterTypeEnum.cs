@@ -8,6 +8,8 @@ namespace Veltatec.Data.Framework.Filtering
        ByDataType,
        IsNull,
        IsEnumNotAll,
-       CheckBox
+       CheckBox,
+       Select,
+       SelectRequired
     }
 }

@@ -197,6 +197,14 @@ namespace Veltatec.Data.Framework.Filtering
             TableAlias = propertyAlias;
         }
 
+        /// <summary>
+        /// A filter joined to the others with AND.
+        /// </summary>
+        public Filter(string filterTitle, string propertyAlias, ColumnAttribute column, OperatorEnum operation)
+            : this(filterTitle, propertyAlias, column, operation, JunctionEnum.AND)
+        {
+        }
+
 
         public Filter(string filterTitle, string propertyAlias, ColumnAttribute column, OperatorEnum operation, JunctionEnum junction, object value, MatchModeEnum matchMode = MatchModeEnum.START)
             : this(filterTitle, propertyAlias, column, operation, junction, matchMode)

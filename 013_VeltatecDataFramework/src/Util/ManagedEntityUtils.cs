@@ -54,7 +54,7 @@ namespace Veltatec.Data.Framework.Util {
             return ConfigurationEnvironment.ConfigurationsByAssembly[type.Assembly.GetName().Name].Mappings[type].PrimaryKeyColumn;
         }
 
-        public static PropertyInfo GetFirstKeyProperty(IManagedEntity entity) {
+        public static PropertyInfo GetFirstKeyProperty(this IManagedEntity entity) {
             var keyValues = Configuration.GetIncrementalKeyField(entity);
 
             if (keyValues.Count > 0) {
@@ -669,7 +669,7 @@ namespace Veltatec.Data.Framework.Util {
         /// Returns every segment but the last, so A.B.C gives A.B. A path of one segment gives an
         /// empty string.
         /// </summary>
-        public static string ParseDeclaringPath(string accessPath) {
+        public static string ParseDeclaringPath(this string accessPath) {
             var delimiter = ConfigurationEnvironment.UniversalDialect.InternalAliasSeparator;
             var parse = Regex.Split(accessPath, delimiter);
 
@@ -841,11 +841,11 @@ namespace Veltatec.Data.Framework.Util {
             return GetAccessPaths(entityInstance, entityInstance.Configuration.Mappings[entityInstance.GetType()].ColumnNameToColumn.Values);
         }
 
-        public static String[] GetAccessPathsPrimaryKey(IManagedEntity entityInstance) {
+        public static String[] GetAccessPathsPrimaryKey(this IManagedEntity entityInstance) {
             return GetAccessPaths(entityInstance, Configuration.GetKeyColumnsDictionary(entityInstance.GetType()).Values);
         }
 
-        public static string[] GetAccessPathsPrimaryKeyPrimitive(IManagedEntity entityInstance) {
+        public static string[] GetAccessPathsPrimaryKeyPrimitive(this IManagedEntity entityInstance) {
             var entityKeyProperties = Configuration.GetKeyProperties(entityInstance.GetType());
             return entityKeyProperties.AsEnumerable().Select(x => x.Value.MemberAccessPath).ToArray();
         }

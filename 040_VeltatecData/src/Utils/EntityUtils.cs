@@ -1854,6 +1854,30 @@ namespace Veltatec.Data.Utils
             return allList.FirstOrDefault();
         }
 
+        public static T GetEntityByCriteria<T>(this T entity, Expression<Func<object>> expression, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(entity, new[] { expression }, criteria);
+        }
+
+        public static IList<T> GetAll<T>(this T entity, Expression<Func<object>> expression1, Expression<Func<object>> expression2, Expression<Func<object>> expression3, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetAll<T>(entity, new[] { expression1, expression2, expression3 }, criteria);
+        }
+
+        public static int Count<T>(this T entity, Expression<Func<object>> expression, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return Count<T>(entity, new[] { expression }, criteria);
+        }
+
+        public static T FillEntity<T>(this T entity, string primaryKey, IEnumerable<Expression<Func<object>>> expressions)
+            where T : IManagedEntity
+        {
+            return FillEntity<T>(entity, primaryKey, expressions.ToList());
+        }
+
         public static T GetEntityByCriteria<T>(this T entity, IEntityManager em, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)
             where T : IManagedEntity
         {

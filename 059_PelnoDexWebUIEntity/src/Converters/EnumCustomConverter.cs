@@ -31,7 +31,7 @@ namespace PelnoDex.Web.UI.Entity.Converters
         {
             // Parsing ignores case and accepts what Enum.Parse accepts: member names,
             // comma-separated flags, or numeric text.
-            return Enum.Parse(objectType, reader.Value.ToString(), true);
+            return System.Enum.Parse(objectType, reader.Value.ToString(), true);
         }
     }
 }

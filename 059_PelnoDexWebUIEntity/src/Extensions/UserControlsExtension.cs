@@ -46,7 +46,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             ControlUtils.EfetuaConsultaOnTriggerTextBox(triggerField.Parent, sender as PEntitySearchField, triggerField.DefaultTextControl, preRequisite);
         }
 
-        public static void TriggerFieldConsultaClick_Event(object sender, DirectEventArgs e)
+        public static void TriggerFieldConsultaClick_Event(this object sender, DirectEventArgs e)
         {
             var triggerField = sender as PEntitySearchField;
 
@@ -1122,7 +1122,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
 
         public static void FillFromEnum(this PComboBox field, Type enumType)
         {
-            foreach (var enumItem in Enum.GetValues(enumType))
+            foreach (System.Enum enumItem in System.Enum.GetValues(enumType))
             {
                 field.Items.Add(new ListItem(enumItem.Description() ?? enumType.ToString(), ConvertibleUtils.ToInteger(enumItem).FormatString()));
             }

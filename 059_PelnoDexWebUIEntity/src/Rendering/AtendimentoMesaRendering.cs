@@ -15,7 +15,7 @@ namespace PelnoDex.Web.UI.Entity.Rendering
         public static Renderer EstadoRenderer(AtendimentoItemVO entityInstance)
         {
             // Pending items show nothing; every other state shows the red cross.
-            if (entityInstance.Estado == AtendimentoItemEstadoEnum.Pendente)
+            if (entityInstance.Estado == AtendimentoItemEstadoEnum.Valido)
             {
                 return new EmptyRenderer();
             }

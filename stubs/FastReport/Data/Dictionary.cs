@@ -57,8 +57,52 @@ namespace FastReport.Data
     {
     }
 
+    public enum TotalType
+    {
+        Sum,
+        Min,
+        Max,
+        Avg,
+        Count
+    }
+
+    /// <summary>
+    /// A total of an expression over the rows of the band that evaluates it, printed with
+    /// [name] where PrintOn is.
+    /// </summary>
+    public class Total : Base
+    {
+        public BandBase Evaluator { get; set; }
+        public BandBase PrintOn { get; set; }
+        public TotalType TotalType { get; set; }
+        public string Expression { get; set; }
+    }
+
     public class Dictionary
     {
+        private readonly Report report;
+
+        internal Dictionary(Report report)
+        {
+            this.report = report;
+        }
+
         public List<DataConnectionBase> Connections { get; } = new List<DataConnectionBase>();
+
+        public List<Total> Totals { get; } = new List<Total>();
+
+        /// <summary>
+        /// The table becomes a data source of the report under the name.
+        /// </summary>
+        public void RegisterData(System.Data.DataTable data, string name, bool enabled)
+        {
+            report.RegisterData(data, name);
+        }
+
+        public void Clear()
+        {
+            Connections.Clear();
+            Totals.Clear();
+        }
     }
 }

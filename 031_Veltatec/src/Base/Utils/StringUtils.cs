@@ -414,5 +414,17 @@ namespace Veltatec.Base.Utils
             }
             return builder.ToString();
         }
+
+        /// <summary>
+        /// The text with its first letter in lower case, as JSON property names are written:
+        /// "NomeRazao" becomes "nomeRazao".
+        /// </summary>
+        public static string ToCamelCase(this string value)
+        {
+            if (string.IsNullOrEmpty(value) || !char.IsUpper(value[0]))
+                return value;
+
+            return char.ToLowerInvariant(value[0]) + value.Substring(1);
+        }
     }
 }

@@ -895,7 +895,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             {
                 this.GridPanel.DirectEvents.RowDblClick.Before += ExtHelper.BlockScreen();
 
-                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetUsuarioLogado(this.Page)))
+                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
                 {
                     if (this.EditarCadastro != null)
                     {

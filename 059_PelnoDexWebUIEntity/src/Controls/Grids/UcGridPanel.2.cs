@@ -561,5 +561,17 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             ImprimirRegistros(e, dataTable, columnDictionary);
         }
         #endregion
+
+        /// <summary>
+        /// A report parameter the page gives a value for takes that value.
+        /// </summary>
+        private void AtribuirParametroAdicional(FastReport.Data.Parameter reportParameter, IDictionary<string, string> parameters)
+        {
+            if (parameters.TryGetValue(reportParameter.Name, out var valor))
+            {
+                reportParameter.Clear();
+                reportParameter.Value = valor;
+            }
+        }
     }
 }

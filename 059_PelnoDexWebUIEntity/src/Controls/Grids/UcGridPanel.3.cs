@@ -341,7 +341,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                             this.AddFilter(
                                 column,
                                 filterXml.AccessPath,
-                                (OperatorEnum)Enum.Parse(typeof(OperatorEnum), filterXml.Operation),
+                                (OperatorEnum)System.Enum.Parse(typeof(OperatorEnum), filterXml.Operation),
                                 this.curretFilterCollectionIndex,
                                 filterXml.Header,
                                 addToFilterAll);

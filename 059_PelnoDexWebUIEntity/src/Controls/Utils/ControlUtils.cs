@@ -37,6 +37,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
     using PelnoDex.Web.UI.Validation;
     using System.Net.Http;
     using Veltatec.Base.Enums;
+    using PelnoDex.Web.UI.Utils;
     #endregion
 
     public static class ControlUtils
@@ -103,7 +104,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
         public static string MessageBoxScript(string mensagem, string parent = null)
         {
             string sufix = StringUtils.IsEmpty(parent) ? "" : ".";
-            return string.Format("{0}{1}window.alert('{2}');", parent, sufix, mensagem.ToJavaScript());
+            return string.Format("{0}{1}window.alert('{2}');", parent, sufix, mensagem.EscapeString());
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids.Columns
 
         public string ConfigLabel { get; set; }
 
-        public Rendering.Renderer Renderer { get; set; }
+        public PelnoDex.Web.UI.Rendering.Renderer Renderer { get; set; }
 
         public Alignment Alignment { get; set; }
 
@@ -73,7 +73,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids.Columns
             this.Alignment = Alignment.Center;
             this.Style = "";
             this.Sortable = true;
-            this.Renderer = new Rendering.Renderer();
+            this.Renderer = new PelnoDex.Web.UI.Rendering.Renderer();
             this.LoadInQuery = true;
             this.Locked = false;
         }
