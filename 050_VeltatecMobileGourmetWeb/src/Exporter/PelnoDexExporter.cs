@@ -163,7 +163,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                     // Both flags are read once per call and copied onto every tab. All rows in one
                     // response carry the same values.
                     var isBloqueadoVendaClienteConsumidorEmpresa = PreferenciaEmpresaComandaBusiness.IsBloqueadoVendaClienteConsumidor(em, empresa);
-                    var isPermitidoIdentificarCliente = PreferenciaUsuarioComandaBusiness.IsPermitidoIdentificarCliente(em, usuarioLogado);
+                    var isPermitidoIdentificarCliente = PreferenciaUsuarioComandaBusiness.IsPermitidoIdentificarCliente(em, empresa, usuarioLogado);
 
                     foreach (var item in comandas)
                     {
@@ -381,7 +381,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                     {
                         element = comanda.ToComandaDto();
                         element.IsBloqueadoVendaClienteConsumidor = PreferenciaEmpresaComandaBusiness.IsBloqueadoVendaClienteConsumidor(em, empresa);
-                        element.IsPermitidoIdentificarCliente = PreferenciaUsuarioComandaBusiness.IsPermitidoIdentificarCliente(em, usuarioLogado);
+                        element.IsPermitidoIdentificarCliente = PreferenciaUsuarioComandaBusiness.IsPermitidoIdentificarCliente(em, empresa, usuarioLogado);
                         count = 1;
                     }
                 }
@@ -418,8 +418,8 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
 
                     // These start empty, so a missing tab or atendimento still returns two empty
                     // lists rather than null.
-                    var atendimentoItens = new List<AtendimentoItemVO>();
-                    var atendimentosItensAdicionais = new List<AtendimentoItemAdicionalVO>();
+                    IList<AtendimentoItemVO> atendimentoItens = new List<AtendimentoItemVO>();
+                    IList<AtendimentoItemAdicionalVO> atendimentosItensAdicionais = new List<AtendimentoItemAdicionalVO>();
                     // Items appear only while the atendimento is EM_ABERTO, are not cancelled, and
                     // belong to an order. Sent orders are visible to every waiter. Unsent ones are
                     // visible only to the waiter who owns them.
@@ -443,9 +443,9 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                         ).Where(DetachedCriteria.New(
                             () => atendimentoItem.Atendimento.Id == comanda.Atendimento.Id,
                             () => atendimentoItem.Atendimento.Empresa.Id == empresaId,
-                            () => atendimentoItem.Atendimento.Estado == AtendimentoEstadoEnum.EM_ABERTO,
+                            () => atendimentoItem.Atendimento.Estado == AtendimentoEstadoEnum.Aberto,
                             () => atendimentoItem.AtendimentoMesaPedido.Id != default(double?),
-                            () => atendimentoItem.Estado != AtendimentoItemEstadoEnum.CANCELADO
+                            () => atendimentoItem.Estado != AtendimentoItemEstadoEnum.Cancelado
                         ).Add(
                             Restrictions.Disjunction()
                                 .Add(
@@ -503,8 +503,8 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                         ).Where(DetachedCriteria.New(
                             () => atendimentoItemAdicional.AtendimentoItem.Atendimento.Id == comanda.Atendimento.Id,
                             () => atendimentoItemAdicional.AtendimentoItem.Atendimento.Empresa.Id == empresaId,
-                            () => atendimentoItemAdicional.AtendimentoItem.Estado != AtendimentoItemEstadoEnum.CANCELADO,
-                            () => atendimentoItemAdicional.AtendimentoItem.Atendimento.Estado == AtendimentoEstadoEnum.EM_ABERTO,
+                            () => atendimentoItemAdicional.AtendimentoItem.Estado != AtendimentoItemEstadoEnum.Cancelado,
+                            () => atendimentoItemAdicional.AtendimentoItem.Atendimento.Estado == AtendimentoEstadoEnum.Aberto,
                             () => atendimentoItemAdicional.AtendimentoItem.AtendimentoMesaPedido.Id != default(double?)
                         ).Add(
                             Restrictions.Disjunction()
@@ -595,7 +595,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
 
                 // The image location is built from the current request URL. This needs a live
                 // HttpContext, so the method cannot run outside a request.
-                var imagemItem = ImagemUtils.GetImagemItem(HttpContext.Current.Request.Url, grupoId, ImageConfigEnum.ProdutoGrupo);
+                var imagemItem = ImagemUtils.GetImagemItem(HttpContext.Current.Request.Url, grupoId, ImageConfigEnum.GrupoGourmet);
 
                 if (!string.IsNullOrEmpty(imagemItem))
                 {
@@ -749,7 +749,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                     return retorno;
                 }
 
-                var imagemItem = ImagemUtils.GetImagemItem(HttpContext.Current.Request.Url, produtoId, ImageConfigEnum.Produto);
+                var imagemItem = ImagemUtils.GetImagemItem(HttpContext.Current.Request.Url, produtoId, ImageConfigEnum.ProdutoGourmet);
 
                 if (!string.IsNullOrEmpty(imagemItem))
                 {
@@ -942,9 +942,9 @@ namespace Veltatec.Mobile.Gourmet.Web.Exporter
                     UsuarioVO usuario = GourmetBusiness.GetUsuarioLogado(em, empresaId, vendedorId);
                     Dictionary<string, bool> preferencias = new Dictionary<string, bool>
                     {
-                        ["AcessarMapaMesa"] = PreferenciaUsuarioComandaBusiness.IsPermitidoAcessarMapaComanda(em, usuario),
-                        ["AcessarValidacaoIngresso"] = PreferenciaUsuarioComandaBusiness.IsPermitidoAcessarValidacaoIngressos(em, usuario),
-                        ["GourmetHabilitarVendaRapida"] = PreferenciaUsuarioComandaBusiness.IsGourmetHabilitarVendaRapida(em, usuario),
+                        ["AcessarMapaMesa"] = PreferenciaUsuarioComandaBusiness.IsPermitidoAcessarMapaComanda(em, empresa, usuario),
+                        ["AcessarValidacaoIngresso"] = PreferenciaUsuarioComandaBusiness.IsPermitidoAcessarValidacaoIngressos(em, empresa, usuario),
+                        ["GourmetHabilitarVendaRapida"] = PreferenciaUsuarioComandaBusiness.IsGourmetHabilitarVendaRapida(em, empresa, usuario),
                         ["PedirLocalizacaoAoAbrirComanda"] = PreferenciaEmpresaComandaBusiness.IsPedirLocalizacaoAoAbrirComanda(em, empresa)
                     };
 

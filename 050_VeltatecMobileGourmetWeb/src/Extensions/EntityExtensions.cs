@@ -86,8 +86,8 @@ namespace Veltatec.Mobile.Gourmet.Web.Extensions
                 Unidade = vo.Unidade,
                 ProdutoId = vo.Produto,
                 GrupoId = vo.Grupo,
-                EstoqueAtual = vo.EstoqueAtual.GetValueOrDefault(),
-                PrecoVenda = vo.PrecoVenda.GetValueOrDefault(),
+                EstoqueAtual = (decimal)vo.EstoqueAtual.GetValueOrDefault(),
+                PrecoVenda = (decimal)vo.PrecoVenda.GetValueOrDefault(),
                 Checksum = vo.Arquivo?.Checksum,
                 ProdutoAdicionalCategoriaId = vo.ProdutoAdicionalCategoria,
                 PermiteQtdFracionada = vo.PermiteQtdFracionadaNaVenda

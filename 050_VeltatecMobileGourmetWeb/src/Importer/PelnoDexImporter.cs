@@ -16,7 +16,6 @@ using System.Threading;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Mobile.Gourmet.Web.Extensions;
 using static Veltatec.Data.EntityManagerHelper;
-using static Veltatec.Web.Services.Lib.WsModels;
 
 namespace Veltatec.Mobile.Gourmet.Web.Importer
 {
@@ -153,7 +152,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                     // the base call.
                     if (atendimento == null) return MakeErrorResult("Atendimento inválido.");
                     
-                    var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, canCreate: false);
+                    var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, false, isGerarSeNaoExistir: false);
                     if (atendimentoMesaPedido == null) return MakeErrorResult("Pedido inválido.");
 
                     var atendimentoItemList = GourmetBusiness.GetAtendimentoItems(_entityManager, atendimentoMesaPedido);
@@ -245,7 +244,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                             AtendimentoBusiness.GerarLogItem(_entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento, false);
                         }
 
-                        var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, canCreate: false);
+                        var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, false, isGerarSeNaoExistir: false);
                         // This check comes after the item was already changed, and on this path
                         // the method returns without committing.
                         if (atendimentoMesaPedido == null) return MakeErrorResult("Não existe pedido aberto para este atendimento.");
@@ -292,7 +291,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                     if (atendimento == null)
                         return MakeErrorResult("Não existe atendimento aberto para esta comanda.");
 
-                    var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, canCreate: false);
+                    var atendimentoMesaPedido = GourmetBusiness.GetAtendimentoMesaPedido(_entityManager, empresa, usuario, vendedor, atendimento, null, false, isGerarSeNaoExistir: false);
                     if (atendimentoMesaPedido == null)
                         return MakeErrorResult("Não existe comanda aberta para este atendimento.");
 
@@ -300,7 +299,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Importer
                     atendimentoMesaPedido.IsEnviado = true;
                     // Items move to Gerado in the same transaction that marks the order as sent,
                     // so both are rolled back together on failure.
-                    GourmetBusiness.AlterarEstadoAtendimentoItens(_entityManager, atendimentoMesaPedido, AtendimentoItemEstadoEnum.Gerado);
+                    GourmetBusiness.AlterarEstadoAtendimentoItens(_entityManager, atendimentoMesaPedido, AtendimentoItemEstadoEnum.Valido);
                     _entityManager.Save(atendimentoMesaPedido, () => atendimentoMesaPedido.DataEnvio, () => atendimentoMesaPedido.IsEnviado);
 
                     GourmetBusiness.CalcularTotaisAtendimento(_entityManager, atendimento, atendimentoMesaPedido);

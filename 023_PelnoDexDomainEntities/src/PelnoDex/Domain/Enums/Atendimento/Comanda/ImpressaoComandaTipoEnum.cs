@@ -10,6 +10,9 @@ namespace PelnoDex.Domain.Enums.Atendimento.Comanda
         /// <summary>Itens novos do pedido: a mesma impressão da comanda (198)</summary>
         Novo = Comanda,
 
+        /// <summary>Itens novos impressos automaticamente ao enviar o pedido: a mesma impressão da comanda (198)</summary>
+        Automatica = Comanda,
+
         /// <summary>Enviado para o setor especifico O Que o atendimento lançou em comanda(236)</summary>
         ComandaIndividual = 236,
 
