@@ -137,7 +137,7 @@ namespace PelnoDex.Business.Operacoes.EFD
         /// The company's own invoices whose document date (or authorization date, as asked) falls
         /// in the period, in number order.
         /// </summary>
-        private static IList<NotaFiscalPropriaVO> GetNotasFiscaisProprias(SpedIcmsArgs args)
+        internal static IList<NotaFiscalPropriaVO> GetNotasFiscaisProprias(SpedIcmsArgs args)
         {
             NotaFiscalPropriaVO nota = new NotaFiscalPropriaVO();
             double? empresaId = args.Empresa.Id;
@@ -156,7 +156,7 @@ namespace PelnoDex.Business.Operacoes.EFD
                 .OrderBy(x => x.Modelo.Id).ThenBy(x => x.Serie).ThenBy(x => x.Numero).ToList();
         }
 
-        private static IList<NotaFiscalPropriaItemVO> GetNotaFiscalPropriaItens(NotaFiscalPropriaVO nota)
+        internal static IList<NotaFiscalPropriaItemVO> GetNotaFiscalPropriaItens(NotaFiscalPropriaVO nota)
         {
             NotaFiscalPropriaItemVO item = new NotaFiscalPropriaItemVO();
 
@@ -166,7 +166,8 @@ namespace PelnoDex.Business.Operacoes.EFD
                     () => item.OutrasDespesas, () => item.Origem, () => item.CstIcms.Id, () => item.Cfop.Id,
                     () => item.BaseCalculoIcms, () => item.IcmsPercentual, () => item.IcmsValor, () => item.ValorReducaoIcms,
                     () => item.BaseCalculoIcmsSt, () => item.IcmsStValor, () => item.IpiValor, () => item.PisValor, () => item.CofinsValor,
-                    () => item.CstIpi.Id, () => item.CstPis.Id, () => item.CstCofins.Id),
+                    () => item.CstIpi.Id, () => item.CstPis.Id, () => item.CstCofins.Id,
+                    () => item.BaseCalculoPis, () => item.PisPercentual, () => item.BaseCalculoCofins, () => item.CofinsPercentual),
                 DetachedCriteria.New(
                     () => item.NotaFiscalPropria.Numero == nota.Numero,
                     () => item.NotaFiscalPropria.Serie == nota.Serie,
@@ -211,7 +212,7 @@ namespace PelnoDex.Business.Operacoes.EFD
             return c100;
         }
 
-        private static SituacaoDoctoFiscal GetSituacao(NotaFiscalPropriaEstado estado)
+        internal static SituacaoDoctoFiscal GetSituacao(NotaFiscalPropriaEstado estado)
         {
             switch (estado)
             {
@@ -286,12 +287,12 @@ namespace PelnoDex.Business.Operacoes.EFD
         /// <summary>
         /// The goods' origin digit followed by the CST (or CSOSN) of the item.
         /// </summary>
-        private static string GetCstIcms(NotaFiscalPropriaItemVO item)
+        internal static string GetCstIcms(NotaFiscalPropriaItemVO item)
         {
             return ((int)item.Origem).ToString() + (item.CstIcms?.Id ?? string.Empty);
         }
 
-        private static string FormaterUtilsNumero(double? value)
+        internal static string FormaterUtilsNumero(double? value)
         {
             return value == null ? null : Convert.ToInt64(value).ToString();
         }
