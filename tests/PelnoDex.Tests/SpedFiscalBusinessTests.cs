@@ -6,6 +6,7 @@ using PelnoDex.Business.Operacoes.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Fiscal.EnumsFiscal;
+using Contribuicoes = PelnoDex.Fiscal.Enums;
 using Xunit;
 
 namespace PelnoDex.Tests
@@ -31,8 +32,11 @@ namespace PelnoDex.Tests
             };
         }
 
-        [Fact]
-        public void MonthFileCarriesTheOwnInvoicesAndTheIcmsAssessment()
+        /// <summary>
+        /// Sale invoice 101 (authorized, November) with two items taxed at 18% and one with ICMS
+        /// charged before (CST 60); 102 cancelled in the month; 103 of December.
+        /// </summary>
+        private void SemearNotasDeNovembro()
         {
             fixture.Execute(
                 "DELETE FROM TbOpr_NotaFiscalPropriaItem", "DELETE FROM TbOpr_NotaFiscalPropria",
@@ -54,6 +58,12 @@ namespace PelnoDex.Tests
                 "'2026-11-20 15:00:00', NULL, '2026-11-20 15:01:00', 5, 0, NULL, 30.00, 30.00, 0, 0, 0, 0, 0, 9)",
                 "INSERT INTO TbOpr_NotaFiscalPropria VALUES (103, 1, '55', '1', NULL, '2026-12-01 08:00:00', NULL, NULL, 3, 0, NULL, " +
                 "10.00, 10.00, 0, 0, 0, 0, 0, 9)");
+        }
+
+        [Fact]
+        public void MonthFileCarriesTheOwnInvoicesAndTheIcmsAssessment()
+        {
+            SemearNotasDeNovembro();
 
             var sped = SpedFiscalBusiness.GerarSPED(new SpedIcmsArgs
             {
@@ -105,6 +115,55 @@ namespace PelnoDex.Tests
             Assert.Contains("|9900|C190|2|", linhas);
             Assert.Equal("|9990|" + Bloco('9').Length + "|", linhas[linhas.Length - 2]);
             Assert.Equal("|9999|" + linhas.Length + "|", linhas.Last());
+        }
+
+        [Fact]
+        public void ContributionsFileCarriesTheInvoicesAndThePisCofinsDueLessTheCreditCarriedIn()
+        {
+            SemearNotasDeNovembro();
+
+            var sped = SpedContribuicoesBusiness.GerarSpedContribuicoes(Empresa(), new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), 0.50m, 0m,
+                Contribuicoes.CodIncidenciaTributaria.NaoCumulativo, null, null, null,
+                new SpedContribuicoesArgs { VersaoLayout = Contribuicoes.VersaoLeiauteContribuicoes.Versao006, TipoEscrituracao = Contribuicoes.TipoEscrituracao.Original });
+
+            var c100 = sped.Bloco_C.RegistroC001.RegistroC010.Single().RegistroC100;
+            Assert.Equal(new[] { "101", "102" }, c100.Select(x => x.NUM_DOC));
+            Assert.Equal(0.98m, c100[0].VL_PIS);
+            Assert.Equal(4.50m, c100[0].VL_COFINS);
+            Assert.Null(c100[1].VL_PIS);
+
+            // The PIS credit carried in is taken from the month's PIS; the COFINS is due whole
+            var m001 = sped.Bloco_M.RegistroM001;
+            Assert.Equal(0.98m, m001.RegistroM200.VL_TOT_CONT_NC_PER);
+            Assert.Equal(0.48m, m001.RegistroM200.VL_TOT_CONT_REC);
+            Assert.Equal(4.50m, m001.RegistroM600.VL_TOT_CONT_REC);
+        }
+
+        [Fact]
+        public void SintegraFileHasTheCompanyOneRecordPerInvoiceAndRateAndTheTotals()
+        {
+            SemearNotasDeNovembro();
+            fixture.Execute("ALTER TABLE TbCad_Pessoa ADD COLUMN IF NOT EXISTS CpfCnpj VARCHAR(14) NULL, ADD COLUMN IF NOT EXISTS RgIe VARCHAR(20) NULL",
+                "UPDATE TbCad_Pessoa SET CpfCnpj = '12345678909', RgIe = NULL WHERE cPessoa = 7");
+
+            var empresa = Empresa();
+            empresa.Endereco.Descricao = "Rua das Flores";
+            empresa.Endereco.Numero = "100";
+            empresa.Endereco.Cep = "80000-000";
+            string[] linhas = SintegraBusiness.GerarSintegra(empresa, new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), 3, 1)
+                .Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.All(linhas, l => Assert.Equal(126, l.Length));
+            Assert.Equal(new[] { "10", "11", "50", "50", "50", "90" }, linhas.Select(l => l.Substring(0, 2)));
+            Assert.StartsWith("10" + "11222333000181" + "901234567     " + "Mercado Exemplo Ltda", linhas[0]);
+            Assert.EndsWith("2026110120261130" + "331", linhas[0]);
+            // Invoice 101 at 18%: CFOP 5102, total 150,00, base 150,00, ICMS 27,00; the cancelled
+            // 102 keeps its number with situation S and no values
+            Assert.Equal("50" + "00012345678909" + "ISENTO        " + "20261110" + "PR" + "55" + "1  " + "000101" + "5102" + "P"
+                + "0000000015000" + "0000000015000" + "0000000002700" + "0000000000000" + "0000000000000" + "1800" + "N", linhas[2]);
+            Assert.EndsWith("N", linhas[3]);
+            Assert.EndsWith("S", linhas[4]);
+            Assert.Equal("90" + "11222333000181" + "901234567     " + "50" + "00000003" + "99" + "00000006", linhas[5].Substring(0, 50));
         }
     }
 }

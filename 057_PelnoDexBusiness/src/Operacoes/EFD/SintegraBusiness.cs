@@ -118,16 +118,18 @@ namespace PelnoDex.Business.Operacoes.EFD
                     if (destinatario != null)
                         destinatario = EntityUtils.FillEntity(destinatario, ExpressionList.New(() => destinatario.CpfCnpj, () => destinatario.RgIe));
 
-                    foreach (var grupo in SpedFiscalBusiness.GetNotaFiscalPropriaItens(nota).GroupBy(x => new { Cfop = x.Cfop?.Id, x.IcmsPercentual }))
+                    // An invoice without items (a cancelled one) still gets its record.
+                    foreach (var grupo in SpedFiscalBusiness.GetNotaFiscalPropriaItens(nota).GroupBy(x => new { Cfop = x.Cfop?.Id, x.IcmsPercentual }).DefaultIfEmpty())
                     {
-                        decimal total = grupo.Sum(i => i.ValorTotalLiquido + i.FreteValor + i.SeguroValor + i.OutrasDespesas + i.IcmsStValor + i.IpiValor);
-                        decimal baseIcms = grupo.Sum(i => i.BaseCalculoIcms);
+                        var itens = grupo ?? Enumerable.Empty<NotaFiscalPropriaItemVO>();
+                        decimal total = itens.Sum(i => i.ValorTotalLiquido + i.FreteValor + i.SeguroValor + i.OutrasDespesas + i.IcmsStValor + i.IpiValor);
+                        decimal baseIcms = itens.Sum(i => i.BaseCalculoIcms);
 
                         registros.Add("50" + Numero(destinatario?.CpfCnpj, 14) + Texto(StringUtils.IsEmpty(destinatario?.RgIe) ? "ISENTO" : TratarStringNumerica(destinatario.RgIe), 14)
                             + nota.DataEmissao.ToString("yyyyMMdd") + Texto(nota.DestinatarioUF ?? endereco.Municipio.Sigla, 2) + nota.Modelo.Id + Texto(nota.Serie, 3)
-                            + Numero(SpedFiscalBusiness.FormaterUtilsNumero(nota.Numero), 6) + Numero(SpedFiscalBusiness.FormaterUtilsNumero(grupo.Key.Cfop), 4) + "P"
-                            + Valor(isCancelada ? 0m : total, 13) + Valor(isCancelada ? 0m : baseIcms, 13) + Valor(isCancelada ? 0m : grupo.Sum(i => i.IcmsValor), 13)
-                            + Valor(0m, 13) + Valor(isCancelada ? 0m : Math.Max(total - baseIcms, 0m), 13) + Valor(grupo.Key.IcmsPercentual, 4) + (isCancelada ? "S" : "N"));
+                            + Numero(SpedFiscalBusiness.FormaterUtilsNumero(nota.Numero), 6) + Numero(SpedFiscalBusiness.FormaterUtilsNumero(grupo?.Key.Cfop), 4) + "P"
+                            + Valor(isCancelada ? 0m : total, 13) + Valor(isCancelada ? 0m : baseIcms, 13) + Valor(isCancelada ? 0m : itens.Sum(i => i.IcmsValor), 13)
+                            + Valor(0m, 13) + Valor(isCancelada ? 0m : Math.Max(total - baseIcms, 0m), 13) + Valor(grupo?.Key.IcmsPercentual ?? 0m, 4) + (isCancelada ? "S" : "N"));
                     }
                 }
 

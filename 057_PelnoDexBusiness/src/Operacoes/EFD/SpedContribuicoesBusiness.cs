@@ -130,7 +130,7 @@ namespace PelnoDex.Business.Operacoes.EFD
                 if (c100.COD_SIT != PelnoDex.Fiscal.EnumsFiscal.SituacaoDoctoFiscal.Regular)
                     continue;
 
-                IList<NotaFiscalPropriaItemVO> itens = SpedFiscalBusiness.GetNotaFiscalPropriaItens(nota);
+                IList<NotaFiscalPropriaItemVO> itens = SpedFiscalBusiness.GetNotaFiscalPropriaItens(nota, args.IsPreencherC170ParaTodasNFs);
                 c100.COD_PART = nota.DestinatarioPessoa?.Id == null ? null : SpedFiscalBusiness.FormaterUtilsNumero(nota.DestinatarioPessoa.Id);
                 c100.DT_DOC = nota.DataEmissao.Date;
                 c100.DT_E_S = (nota.DataSaida ?? nota.DataEmissao).Date;

@@ -156,18 +156,24 @@ namespace PelnoDex.Business.Operacoes.EFD
                 .OrderBy(x => x.Modelo.Id).ThenBy(x => x.Serie).ThenBy(x => x.Numero).ToList();
         }
 
-        internal static IList<NotaFiscalPropriaItemVO> GetNotaFiscalPropriaItens(NotaFiscalPropriaVO nota)
+        /// <summary>
+        /// The items of the invoice; with the PIS/COFINS bases and rates when asked.
+        /// </summary>
+        internal static IList<NotaFiscalPropriaItemVO> GetNotaFiscalPropriaItens(NotaFiscalPropriaVO nota, bool isComPisCofins = false)
         {
             NotaFiscalPropriaItemVO item = new NotaFiscalPropriaItemVO();
-
-            return EntityUtils.GetAll(item, ExpressionList.New(
+            var expressoes = ExpressionList.New(
                     () => item.Id, () => item.CodigoProduto, () => item.Descricao, () => item.Quantidade, () => item.Unidade,
                     () => item.ValorTotalLiquido, () => item.DescontoValor, () => item.FreteValor, () => item.SeguroValor,
                     () => item.OutrasDespesas, () => item.Origem, () => item.CstIcms.Id, () => item.Cfop.Id,
                     () => item.BaseCalculoIcms, () => item.IcmsPercentual, () => item.IcmsValor, () => item.ValorReducaoIcms,
                     () => item.BaseCalculoIcmsSt, () => item.IcmsStValor, () => item.IpiValor, () => item.PisValor, () => item.CofinsValor,
-                    () => item.CstIpi.Id, () => item.CstPis.Id, () => item.CstCofins.Id,
-                    () => item.BaseCalculoPis, () => item.PisPercentual, () => item.BaseCalculoCofins, () => item.CofinsPercentual),
+                    () => item.CstIpi.Id, () => item.CstPis.Id, () => item.CstCofins.Id);
+
+            if (isComPisCofins)
+                expressoes = expressoes.Concat(ExpressionList.New(() => item.BaseCalculoPis, () => item.PisPercentual, () => item.BaseCalculoCofins, () => item.CofinsPercentual)).ToList();
+
+            return EntityUtils.GetAll(item, expressoes,
                 DetachedCriteria.New(
                     () => item.NotaFiscalPropria.Numero == nota.Numero,
                     () => item.NotaFiscalPropria.Serie == nota.Serie,
