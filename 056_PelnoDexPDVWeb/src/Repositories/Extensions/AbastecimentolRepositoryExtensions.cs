@@ -1,7 +1,6 @@
 using PelnoDex.PDV.Model.Models.Cadastros.PostoCombustivel;
 using PelnoDex.PDV.Model.Models.Cadastros.Produto;
 using PelnoDex.PDV.Model.Models.Operacoes.Abastecimento;
-using PelnoDex.PDV.Model.Models.Operacoes.Abastecimento.Requests;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using System;

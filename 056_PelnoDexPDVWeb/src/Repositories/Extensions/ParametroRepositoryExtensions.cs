@@ -4,8 +4,9 @@ using System.Linq;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;
+using PelnoDex.PDV.Model.Models.Cadastros.Sistema;
 using static PelnoDex.PDV.Web.Data.QueryExtension;
-using static PelnoDex.PDV.Web.Models.Extensions.ModelExtension;
+using static PelnoDex.PDV.Web.Repositories.Extensions.ModelExtension;
 
 namespace PelnoDex.PDV.Web.Repositories.Extensions
 {

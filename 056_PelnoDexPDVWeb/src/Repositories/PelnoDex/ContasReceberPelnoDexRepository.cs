@@ -1,5 +1,4 @@
 using PelnoDex.PDV.Model.Models.Cadastros.Financeiro;
-using PelnoDex.PDV.Model.Models.Contracts;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro;
 using PelnoDex.PDV.Model.Results;
 using PelnoDex.PDV.Web.Repositories.Contracts;

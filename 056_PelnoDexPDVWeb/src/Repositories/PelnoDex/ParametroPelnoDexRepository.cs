@@ -1,4 +1,5 @@
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;
+using PelnoDex.PDV.Model.Models.Cadastros.Sistema;
 using PelnoDex.PDV.Model.Results;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Web.Repositories.Extensions;

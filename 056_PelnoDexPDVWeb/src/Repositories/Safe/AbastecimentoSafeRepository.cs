@@ -21,10 +21,10 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
         public CsvResult AbastecimentosCsv(IList<double> abastecimentoIds)
         {
             ValidarLiberacao("PostoCombustivel");
-            return GetCsvResult<PelnoDex.PDV.Model.Models.Operacoes.Abastecimento.Abastecimento>(this.AbastecimentoCsvQquery(VW_LEITURA_BICO_PDV, abastecimentoIds));
+            return GetCsvResult<global::PelnoDex.PDV.Model.Models.Operacoes.Abastecimento.Abastecimento>(this.AbastecimentoCsvQquery(VW_LEITURA_BICO_PDV, abastecimentoIds));
         }
 
-        public IList<PelnoDex.PDV.Model.Models.Operacoes.Abastecimento.AbastecimentoDto> AbastecimentosDtos()
+        public IList<global::PelnoDex.PDV.Model.Models.Operacoes.Abastecimento.AbastecimentoDto> AbastecimentosDtos()
         {
             ValidarLiberacao("PostoCombustivel");
             return this.GetAbastecimentosDto(VW_LEITURA_BICO_PDV);

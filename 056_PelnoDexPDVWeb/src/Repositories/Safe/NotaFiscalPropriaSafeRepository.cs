@@ -1,5 +1,4 @@
 using PelnoDex.PDV.Model.Models.Operacoes.NotaFiscalPropria;
-using PelnoDex.PDV.Model.Models.Operacoes.NotaFiscalPropria.NfceContigencia;
 using PelnoDex.PDV.Model.Results;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Web.IntegratorBusiness;
