@@ -59,5 +59,12 @@ namespace PelnoDex.PDV.Domain.Enums
         VendaDescontoItemMaior = 51,
         VendaProduto = 52,
         VendaReceberCheque = 53,
+        LiberarPassarProduto = 54,
+        LiberarAlterarPreco = 55,
+        DescontoPorItem = 56,
+        SupervisorAliquotaItem = 57,
+        SubstituirProduto = 58,
+        CancelarPagamentoNFCe = 59,
+        CancelarItemTodosOsItens = 60,
     }
 }

@@ -28,7 +28,7 @@ namespace PelnoDex.PDV.Web.Controllers
                 // Only the context is validated because this controller has no repository.
                 ValidateResquest(DbContext);
 
-                return Ok(DateTime.Now.FormatDateTimeZone());
+                return Ok(((DateTime?)DateTime.Now).FormatDateTimeZone());
             }
             catch (Exception e)
             {

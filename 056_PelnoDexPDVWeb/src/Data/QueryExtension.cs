@@ -123,6 +123,24 @@ namespace PelnoDex.PDV.Web.Data
             return query;
         }
 
+        /// <summary>
+        /// The column comes from a parameterless expression over the model, e.g.
+        /// () => model.DataHora.AsDate() compares the date part of DataHora.
+        /// </summary>
+        public static Query<T> WhereAndGe<T, TProp>(this Query<T> query, Expression<Func<TProp>> expression,
+            TProp value) where T : IEntity
+        {
+            query.Where.AndGe(expression.GetMemberName(), value);
+            return query;
+        }
+
+        public static Query<T> WhereAndLe<T, TProp>(this Query<T> query, Expression<Func<TProp>> expression,
+            TProp value) where T : IEntity
+        {
+            query.Where.AndLe(expression.GetMemberName(), value);
+            return query;
+        }
+
         public static Query<T> WhereAndLe<T, TProp>(this Query<T> query, string field, TProp value) where T : IEntity
         {
             query.Where.AndLe(field, value);
@@ -217,6 +235,22 @@ namespace PelnoDex.PDV.Web.Data
             query.OrderBy.Desc(expressions);
             return query;
         }
+
+        /// <summary>
+        /// A further ascending order key after OrderBy.
+        /// </summary>
+        public static Query<T> Then<T>(this Query<T> query, params Expression<Func<T, object>>[] expressions)
+            where T : IEntity
+        {
+            query.OrderBy.Asc(expressions);
+            return query;
+        }
+
+        /// <summary>
+        /// Marks a date-time column to be compared by its date part only (CAST(column AS DATE));
+        /// it is read inside query expressions, never run.
+        /// </summary>
+        public static DateTime AsDate(this DateTime value) => value.Date;
 
         /// <summary>
         /// Stored as given; no range check is made on the value.

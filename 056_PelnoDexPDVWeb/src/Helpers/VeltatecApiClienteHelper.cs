@@ -15,7 +15,7 @@ namespace PelnoDex.PDV.Web.Helpers
         {
             try
             {
-                var (res, cliente) = TaskUtils.Run(async () => await ClienteHelper.ChecarCadastroCliente(cpfCnpj));
+                var (res, cliente) = TaskUtils.Run(async () => await ClientHelper.ChecarCadastroCliente(cpfCnpj));
 
                 if (!res)
                 {
@@ -52,7 +52,7 @@ namespace PelnoDex.PDV.Web.Helpers
         {
             try
             {
-                var (res, boletos) = TaskUtils.Run(async () => await ClienteHelper.ChecarFinenceiroCliente(empresa, cpfCnpj));
+                var (res, boletos) = TaskUtils.Run(async () => await ClientHelper.ChecarFinenceiroCliente(empresa, cpfCnpj));
 
                 if (!res)
                 {

@@ -55,14 +55,12 @@ using System.Xml.Serialization;
 using PelnoDex.Business.Operacoes.Calsalio;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
-using PelnoDex.PDV.Model.VendaHelpers;
 using PelnoDex.Business.Enums.Operacao;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using Unity;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.PDV.Model.Models.AplicativoCliente;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.PDV.Domain.Entities;
 using PelnoDex.PDV.Model.Models.Cadastros.Arquivo;
@@ -109,7 +107,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 .Where(DetachedCriteria.New(() => contaBancariaVO.Empresa.Id == empresaId, () => contaBancariaVO.ChavePix != null, () => contaBancariaVO.ChavePix != string.Empty))
                 .OrderBy(OrderBy.New(() => contaBancariaVO.Id))
                 .Max(1)
-                .ToArray()
+                .ToArray<FinanceiroContaBancariaVO>()
                 .FirstOrDefault();
             }
 
@@ -469,7 +467,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                     // is never given without a named supervisor.
                     if (supervisorOperacaoLiberacao.UsuarioResposta != null)
                     {
-                        var situacao = supervisorOperacaoLiberacao.Liberada ? LiberacaoRemotaSupervisorSituacaoEnum.Aprovada : LiberacaoRemotaSupervisorSituacaoEnum.Negada;
+                        var situacao = supervisorOperacaoLiberacao.Liberada ? LiberacaoRemotaSupervisorSituacaoEnum.Autorizada : LiberacaoRemotaSupervisorSituacaoEnum.Negada;
                         retorno.Situacao = situacao;
                         retorno.SupervisorId = supervisorOperacaoLiberacao.UsuarioResposta.Id;
                         retorno.SupervisorNome = supervisorOperacaoLiberacao.UsuarioResposta.Nome;

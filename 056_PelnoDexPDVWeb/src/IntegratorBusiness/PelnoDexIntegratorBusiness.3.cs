@@ -426,7 +426,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                     () => mensagemNFeProconElretec.Observacao
                 ),
                 query,
-                OrderBy.New(() => mensagemNFeProconElretec.Id), 0, 1).ToArray().FirstOrDefault();
+                OrderBy.New(() => mensagemNFeProconElretec.Id), 0, 1).ToArray<MensagemNFeVO>().FirstOrDefault();
 
             return mensagemNFeProconElretec;
         }

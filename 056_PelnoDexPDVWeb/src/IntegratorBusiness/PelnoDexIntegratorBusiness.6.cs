@@ -1,3 +1,4 @@
+using VendaVO = PelnoDex.Domain.Entities.Operacao.Atendimento.VendaVO;
 using Dapper;
 using Veltatec.Base.Validators;
 using Veltatec.Data.Framework;

@@ -192,7 +192,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             }
 
             // Forma pagamento DINHEIRO PADRAO
-            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Dinheiro == true), 0, 1).ToArray().FirstOrDefault();
+            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Dinheiro == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>().FirstOrDefault();
 
             return formaPagamento;
         }
@@ -215,7 +215,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             }
 
             // Forma pagamento VALE PADRAO
-            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Vale == true), 0, 1).ToArray().FirstOrDefault();
+            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Vale == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>().FirstOrDefault();
 
             return formaPagamento;
         }
@@ -238,7 +238,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             }
 
             // Forma pagamento CREDITO PADRAO
-            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Credito == true), 0, 1).ToArray().FirstOrDefault();
+            formaPagamento = em.Query(formaPagamento, expressions, DetachedCriteria.New(() => formaPagamento.MeioPagamento.Credito == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>().FirstOrDefault();
 
             return formaPagamento;
         }
@@ -351,7 +351,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
             // Only one row is read, and FirstOrDefault yields null when nothing matches, which
             // leads to the insert below.
-            redeCartao = em.Query(redeCartao, redeCartaoCriteria, orderBy, 0, 1).ToArray().FirstOrDefault();
+            redeCartao = em.Query(redeCartao, redeCartaoCriteria, orderBy, 0, 1).ToArray<FinanceiroRedeCartaoVO>().FirstOrDefault();
 
             // The new network takes the reported name as both description and network key, so the
             // next call with the same name finds it instead of inserting a duplicate.
@@ -442,7 +442,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 OrderBy.New(() => bandeiraCartao.ChaveTEF)
             );
 
-            bandeiraCartao = em.Query(bandeiraCartao, bandeiraCartaoCriteria, orderBy, 0, 1).ToArray().FirstOrDefault();
+            bandeiraCartao = em.Query(bandeiraCartao, bandeiraCartaoCriteria, orderBy, 0, 1).ToArray<FinanceiroBandeiraCartaoVO>().FirstOrDefault();
 
             // The new brand stores the administradora name as both Descricao and ChaveTEF, so a
             // later prefix lookup for the same name returns this row.

@@ -22,6 +22,11 @@ namespace PelnoDex.PDV.Web.Data.Extensions
             {
                 return constantExpression.Value.ToString();
             }
+            if (expression is LambdaExpression dateExpression &&
+                dateExpression.Body is MethodCallExpression call && call.Method.Name == nameof(QueryExtension.AsDate))
+            {
+                return $"CAST({GetMemberName(call.Arguments[0])} AS DATE)";
+            }
             switch (expression.NodeType)
             {
                 case ExpressionType.Lambda:

@@ -18,7 +18,7 @@ namespace PelnoDex.PDV.Web.Repositories.Extensions
         /// </summary>
         static Query<T> ParametroCsvQuery<T>(this T model, string tableName, int? empresaId) where T : EmpresaParametro
         {
-            var query = Of(model, tableName)
+            var query = model.Of(tableName)
                 .Select(m => m.Id,
                         m => m.Razao,
                         m => m.Fantasia,

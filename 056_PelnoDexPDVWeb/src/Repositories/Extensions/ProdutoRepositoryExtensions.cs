@@ -266,7 +266,7 @@ namespace PelnoDex.PDV.Web.Repositories.Extensions
 
             // The returned action is meant to be run on each loaded row before it is written. It
             // cleans only Descricao and leaves the other selected columns as they are.
-            return (query, entity => entity.RemoveInvalidChars(property: () => entity.Descricao));
+            return (query, entity => entity.RemoveInvalidChars(() => entity.Descricao));
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace PelnoDex.PDV.Web.Repositories.Extensions
             var query = model.ProdutoMarcaCsvQuery<ProdutoMarca>(tableName);
 
             // Same per-row cleanup of Descricao as for groups.
-            return (query, entity => entity.RemoveInvalidChars(property: () => entity.Descricao));
+            return (query, entity => entity.RemoveInvalidChars(() => entity.Descricao));
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace PelnoDex.PDV.Web.Repositories.Extensions
             var query = model.ProdutoSecaoCsvQuery<ProdutoSecao>(tableName);
 
             // Same per-row cleanup of Descricao as for groups and brands.
-            return (query, entity => entity.RemoveInvalidChars(property: () => entity.Descricao));
+            return (query, entity => entity.RemoveInvalidChars(() => entity.Descricao));
         }
 
         /// <summary>

@@ -125,7 +125,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
         /// </summary>
         protected static String GetSelectTextFromResource<T>(T model) where T : IEntity
         {
-            var resourceName = Repository.GetModelName(model) + ".sql";
+            var resourceName = Contracts.Repository.GetModelName(model) + ".sql";
             return GetSelectTextFromResource(resourceName);
         }
 

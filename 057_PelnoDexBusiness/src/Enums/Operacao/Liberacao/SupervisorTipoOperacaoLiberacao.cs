@@ -217,6 +217,16 @@ namespace PelnoDex.Business.Enums.Operacao.Liberacao
         /// <summary>
         /// Inclusão de movimentação na registradora
         /// </summary>
-        InclusaoMovimentacaoRegistradora = 51
+        InclusaoMovimentacaoRegistradora = 51,
+
+        Cancelamento = 52,
+        RegistrarCapturarCodigoProduto = 53,
+        AlterarPreco = 54,
+        PermitirInformarDescontoNoItem = 55,
+        AlterarAliquotaItem = 56,
+        SubstituirProduto = 57,
+        CancelarPagamentoNFCe = 58,
+        CancelarItensTodosOsItens = 59,
+        Outro = 60
     }
 }
