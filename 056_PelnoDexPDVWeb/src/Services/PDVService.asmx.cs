@@ -13,7 +13,7 @@ namespace PelnoDex.PDV.Web.Services
     /// SOAP service do PDV — expõe métodos de importação/exportação de dados entre o servidor e as estações PDV locais.
     /// </summary>
 
-    [WebService(Namespace = "http://www.calsalio.com.br/")]
+    [WebService(Namespace = "http://www.vendorsoft.example/")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
     [ToolboxItem(false)]
     public class PDVService : GenericService

@@ -13,7 +13,7 @@ namespace PelnoDex.PDV.Web.Utils
 
             if (assembly != null)
             {
-                return Veltatec.Base.Utils.AssemblyUtils.GetVersion(assembly, true);
+                return Veltatec.Base.Utils.AssemblyUtils.GetVersion(assembly, false);
             }
 
             return string.Empty;
