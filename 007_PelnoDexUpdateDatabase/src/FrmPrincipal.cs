@@ -192,7 +192,7 @@ namespace PelnoDex.Update.Database
             }
             else
             {
-                var sqlClientFactory = System.Data.SqlClient.SqlClientFactory.Instance;
+                var sqlClientFactory = UpdaterConfig.DbProviderFactory;
                 // The configuration is registered before the preference and repository
                 // initialisation that follow.
                 EntityManagerHelper.AddConfiguration("PelnoDex", UpdaterConfig.Assembly, UpdaterConfig.ServerName, UpdaterConfig.DataBaseName,
@@ -392,7 +392,7 @@ namespace PelnoDex.Update.Database
             this.Controls.Add(this.menuStrip1);
             this.DoubleBuffered = true;
             this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.Icon = Resources.veltatec_icon_1;
+            this.Icon = Properties.Resources.veltatec_icon_1;
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "FrmPrincipal";
             this.ShowInTaskbar = true;

@@ -4,14 +4,14 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
 {
     /// <summary>
-    /// A sales channel an attendance comes from.
+    /// A sales channel of the company.
     /// </summary>
     public class CanalVenda : Entity
     {
+        [Column("cEmpresa")]
+        public int EmpresaId { get; set; }
         [Column("cCanalVenda")]
         public double Id { get; set; }
         public string Descricao { get; set; }
-
-        public override string ToString() => this.Descricao ?? base.ToString();
     }
 }

@@ -4,7 +4,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
 {
     /// <summary>
-    /// A tab (comanda) of one company: its number, whether it is locked and whether it is for delivery.
+    /// A tab (comanda) of table service or delivery.
     /// </summary>
     public class Comanda : Entity
     {
@@ -16,7 +16,5 @@ namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
         public int? Numero { get; set; }
         public bool? IsBloqueada { get; set; }
         public bool? IsEntrega { get; set; }
-
-        public override string ToString() => this.Descricao ?? base.ToString();
     }
 }

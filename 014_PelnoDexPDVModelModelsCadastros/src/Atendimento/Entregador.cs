@@ -4,14 +4,14 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
 {
     /// <summary>
-    /// A delivery person.
+    /// A delivery courier.
     /// </summary>
     public class Entregador : Entity
     {
+        [Column("cEmpresa")]
+        public int EmpresaId { get; set; }
         [Column("cEntregador")]
         public double Id { get; set; }
         public string Nome { get; set; }
-
-        public override string ToString() => this.Nome ?? base.ToString();
     }
 }

@@ -4,7 +4,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
 {
     /// <summary>
-    /// A place (table) of one company where a tab is served.
+    /// Where a tab is (table, area).
     /// </summary>
     public class LocalizacaoComanda : Entity
     {
@@ -14,7 +14,5 @@ namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
         public double Id { get; set; }
         public string Descricao { get; set; }
         public int? Numero { get; set; }
-
-        public override string ToString() => this.Descricao ?? base.ToString();
     }
 }

@@ -4,14 +4,14 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Atendimento
 {
     /// <summary>
-    /// A point of sale (counter, room) an attended item is served from.
+    /// A point of sale of the company (counter, bar, kitchen).
     /// </summary>
     public class PontoVenda : Entity
     {
+        [Column("cEmpresa")]
+        public int EmpresaId { get; set; }
         [Column("cPontoVenda")]
         public double Id { get; set; }
         public string Descricao { get; set; }
-
-        public override string ToString() => this.Descricao ?? base.ToString();
     }
 }

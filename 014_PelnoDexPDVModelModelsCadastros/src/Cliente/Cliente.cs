@@ -5,8 +5,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Cliente
 {
     /// <summary>
-    /// A customer as the PDV keeps it (TbCad_Cliente): address, contact, credit limit and open
-    /// receivables summary, and the sale restrictions.
+    /// A customer with its main address and its credit situation in the back office.
     /// </summary>
     public class Cliente : Entity
     {

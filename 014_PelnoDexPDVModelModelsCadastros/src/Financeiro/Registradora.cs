@@ -4,7 +4,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Financeiro
 {
     /// <summary>
-    /// A cash register (till) of one company.
+    /// A cash register of the company.
     /// </summary>
     public class Registradora : Entity
     {

@@ -4,7 +4,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Financeiro
 {
     /// <summary>
-    /// A treasury of one company, where tills' money is handed in.
+    /// A treasury of the company, where withdrawals go.
     /// </summary>
     public class Tesouraria : Entity
     {

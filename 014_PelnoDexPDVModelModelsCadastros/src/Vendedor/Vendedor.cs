@@ -4,7 +4,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Vendedor
 {
     /// <summary>
-    /// A salesperson of one company, with the password and the card that identify them at the PDV.
+    /// A salesperson of the company, as the PDV receives it.
     /// </summary>
     public class Vendedor : Entity
     {

@@ -467,7 +467,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                     // is never given without a named supervisor.
                     if (supervisorOperacaoLiberacao.UsuarioResposta != null)
                     {
-                        var situacao = supervisorOperacaoLiberacao.Liberada ? LiberacaoRemotaSupervisorSituacaoEnum.Autorizada : LiberacaoRemotaSupervisorSituacaoEnum.Negada;
+                        var situacao = supervisorOperacaoLiberacao.Liberada ? LiberacaoRemotaSupervisorSituacaoEnum.Aprovada : LiberacaoRemotaSupervisorSituacaoEnum.Negada;
                         retorno.Situacao = situacao;
                         retorno.SupervisorId = supervisorOperacaoLiberacao.UsuarioResposta.Id;
                         retorno.SupervisorNome = supervisorOperacaoLiberacao.UsuarioResposta.Nome;

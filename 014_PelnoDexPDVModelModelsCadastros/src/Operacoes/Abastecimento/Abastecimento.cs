@@ -5,8 +5,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.Abastecimento
 {
     /// <summary>
-    /// A fueling read from a pump nozzle, as the PDV keeps it (TbOpr_AbastecimentoTemp): volume,
-    /// prices, the totalizer reading and whether it is locked.
+    /// A fuel dispensing read from the pump by the back office, loaded into the PDV's pending dispensings.
     /// </summary>
     public class Abastecimento : Entity
     {
@@ -17,7 +16,7 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.Abastecimento
         [Column("cAbastecimentoOrigem")]
         public double OrigemId { get; set; }
         [Column("cAbastecimentoBico")]
-        public double? BicoId { get; set; }
+        public double BicoId { get; set; }
         [Column("cVendedor")]
         public double? VendedorId { get; set; }
         public DateTime DataHora { get; set; }

@@ -5,8 +5,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.Financeiro
 {
     /// <summary>
-    /// An open receivable installment of a customer, as the PDV keeps it
-    /// (TbOpr_FinanceiroContasReceber).
+    /// An open receivable title of a customer.
     /// </summary>
     public class ContasReceber : Entity
     {

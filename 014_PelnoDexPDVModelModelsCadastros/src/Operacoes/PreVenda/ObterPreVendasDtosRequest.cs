@@ -3,8 +3,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// The filters of the pre-sale list: one pre-sale, a seller, a customer and a date range, each
-    /// optional.
+    /// The filter of the pre-sales the PDV asks the back office for.
     /// </summary>
     public class ObterPreVendasDtosRequest
     {

@@ -5,14 +5,14 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// A pre-sale (or an order launched in the back office, told apart by Tipo) as the PDV keeps
-    /// it (TbOpr_AtendimentoTemp).
+    /// A pre-sale (or order, quote) of the back office, loaded into the PDV's service records.
     /// </summary>
     public class PreVenda : Entity
     {
+        [Column("cEmpresa")]
+        public int EmpresaId { get; set; }
         [Column("cAtendimento")]
         public double Id { get; set; }
-        public int Tipo { get; set; }
         [Column("cVendedor")]
         public double? VendedorId { get; set; }
         [Column("cCliente")]
@@ -26,5 +26,6 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         [Column("cDav")]
         public double? DavId { get; set; }
         public decimal FreteValor { get; set; }
+        public int Tipo { get; set; }
     }
 }

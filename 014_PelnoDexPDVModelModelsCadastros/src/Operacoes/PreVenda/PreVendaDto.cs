@@ -5,8 +5,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// A pre-sale as listed for the operator to pick: its kind (Tipo), seller, customer, date,
-    /// total and payment form.
+    /// A pre-sale as the PDV lists them for the operator to pick.
     /// </summary>
     public class PreVendaDto : Entity
     {

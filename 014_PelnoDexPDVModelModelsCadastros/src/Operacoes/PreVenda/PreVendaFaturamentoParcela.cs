@@ -5,7 +5,7 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// An installment of a pre-sale payment (TbOpr_AtendimentoFatParcTemp).
+    /// An instalment of a pre-sale payment.
     /// </summary>
     public class PreVendaFaturamentoParcela : Entity
     {
@@ -15,6 +15,7 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         public double AtendimentoFaturamentoId { get; set; }
         [Column("cAtendimento")]
         public double AtendimentoId { get; set; }
+        public int Tipo { get; set; }
         public DateTime Emissao { get; set; }
         public DateTime Vencimento { get; set; }
         public decimal Valor { get; set; }
@@ -22,6 +23,5 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         public string NumeroDocumento { get; set; }
         [Column("cPortador")]
         public double? PortadorId { get; set; }
-        public int Tipo { get; set; }
     }
 }

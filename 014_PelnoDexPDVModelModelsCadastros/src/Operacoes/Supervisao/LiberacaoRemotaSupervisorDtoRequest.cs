@@ -1,12 +1,10 @@
-using PelnoDex.PDV.Model.Contracts;
 
 namespace PelnoDex.PDV.Model.Models.Operacoes.Supervisao
 {
     /// <summary>
-    /// A PDV operator's request that a supervisor release an operation remotely: who asks, why,
-    /// and the credential the operation needs.
+    /// An operator's request that a supervisor grant a permission from the back office.
     /// </summary>
-    public class LiberacaoRemotaSupervisorDtoRequest : Entity
+    public class LiberacaoRemotaSupervisorDtoRequest
     {
         public double OperadorId { get; set; }
         public string OperadorNome { get; set; }
