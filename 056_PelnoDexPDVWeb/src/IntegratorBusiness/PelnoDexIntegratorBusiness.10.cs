@@ -8,6 +8,9 @@ using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Business.Enums.Operacao.Liberacao;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.NotaFiscal;
+using PelnoDex.Business.Operacoes.Estoque;
+using PelnoDex.Domain.Enums.Estoque;
+using Veltatec.Data;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -231,8 +234,8 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             // Only model "55" leaves the sale closed and the service back in selling state. Any
             // other model leaves the sale waiting for SAT authorisation and marks the service as
             // abandoned for CFCe.
-            AtendimentoEstadoEnum estadoAtendimento = notaFiscalPropriaElretec.Modelo.Id == "55" ? AtendimentoEstadoEnum.EmVenda : AtendimentoEstadoEnum.AbandonadoCfce;
-            VendaEstadoEnum estadoVenda = notaFiscalPropriaElretec.Modelo.Id == "55" ? VendaEstadoEnum.Encerrada : VendaEstadoEnum.AguardandoAutorizacaoSat;
+            AtendimentoEstadoEnum estadoAtendimento = notaFiscalPropriaElretec.Modelo.Id == "55" ? AtendimentoEstadoEnum.EncerradoVendaNFe : AtendimentoEstadoEnum.EncerradoVendaNFCe;
+            VendaEstadoEnum estadoVenda = notaFiscalPropriaElretec.Modelo.Id == "55" ? VendaEstadoEnum.EmitidaNFe : VendaEstadoEnum.EmitidaNFCe;
 
             vendaElretec.Atendimento.Estado = estadoAtendimento;
             // The service state is saved before the sale, and the sale is then linked to this
@@ -361,11 +364,17 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 // The three-second wait lets the sale close before stock is recalculated.
                 await Task.Delay(3000);
 
-                foreach (var item in venda.Itens)
+                // The packages the sale's items moved are recalculated as sales, or as an own
+                // invoice's exit when one was issued.
+                using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
                 {
-                    // Recalculation runs per item and per package unit. It is marked as having an
-                    // own invoice only when one was passed in.
-                    EstoqueBusiness.ExecuteProcedureCalcularEstoque(item.Produto.Id, venda.Atendimento.Empresa.Id, item.UnidadeEmbalagem.Id, item.UnidadeEmbalagem.Sigla, isComNotaFiscalPropria: notaFiscalPropria != null);
+                    var atendimentoItem = new AtendimentoItemVO();
+                    var embalagens = em.GetAllList<AtendimentoItemVO>(atendimentoItem,
+                            ExpressionList.New(() => atendimentoItem.ProdutoEmbalagem.Id),
+                            DetachedCriteria.New(() => atendimentoItem.Atendimento.Id == venda.Atendimento.Id))
+                        .Select(x => x.ProdutoEmbalagem?.Id).Distinct().ToList();
+                    var tipo = notaFiscalPropria != null ? TipoOperacaoEstoqueEnum.SaidaPropriaNFe : TipoOperacaoEstoqueEnum.Vendas;
+                    EstoqueBusiness.ExecuteProcedureCalcularEstoque(em, venda.Atendimento.Empresa, venda.Atendimento.Id, embalagens, new[] { tipo }, null, venda.Data);
                 }
             });
         }

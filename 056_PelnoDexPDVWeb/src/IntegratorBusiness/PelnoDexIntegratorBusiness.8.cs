@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Web;
 using System.Web.UI;
 using PelnoDex.Domain.Entities.Operacao.Generic;
+using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;

@@ -256,6 +256,45 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
         }
 
         /// <summary>
+        /// The own invoice of a PDV sale, from the NF-e the PDV issued: the company of the
+        /// attendance, and the model, series, number, key and date of the PDV's NF-e. A resend finds
+        /// the invoice already started for that NF-e and updates it. The authorised XML and its
+        /// protocol are kept only when the XML was checked valid.
+        /// </summary>
+        public static NotaFiscalPropriaVO IniciarNotaFiscalPropria(IEntityManager em,
+            PelnoDex.Domain.Entities.Operacao.Atendimento.VendaVO vendaElretec,
+            PelnoDex.Domain.Entities.Operacao.Atendimento.AtendimentoVO atendimentoElretec,
+            VendaVO vendaPdv, PelnoDex.PDV.Domain.Entities.Operacao.NFe.NfeVO nfePdv,
+            NotaFiscalPropriaArgs args, bool isXmlValido)
+        {
+            args.Empresa = atendimentoElretec.Empresa;
+            args.Modelo = EntityUtils.NewLoaded<PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaFiscalModeloVO>(nfePdv.Modelo);
+            args.Serie = nfePdv.Serie;
+            args.Numero = nfePdv.NumeroNf.ToDouble();
+            args.Chave = nfePdv.Chave;
+            args.DataEmissao = vendaPdv.DataHora;
+            args.IsPdv = true;
+
+            var notaFiscalPropria = GetNotaFiscalPropriaByNFePdv(em, atendimentoElretec.Empresa.Id.Value, nfePdv);
+            notaFiscalPropria = IniciarOuAtualizarNotaFiscalPropria(em, args, notaFiscalPropria);
+
+            if (isXmlValido)
+            {
+                notaFiscalPropria.Xml = nfePdv.XmlNFe;
+                notaFiscalPropria.XmlProcesso = nfePdv.XmlProcessoNFe;
+                notaFiscalPropria.NumeroRecibo = nfePdv.NumeroRecibo;
+                notaFiscalPropria.NumeroProtocolo = nfePdv.NumeroProtocolo;
+                em.Save(notaFiscalPropria,
+                    () => notaFiscalPropria.Xml,
+                    () => notaFiscalPropria.XmlProcesso,
+                    () => notaFiscalPropria.NumeroRecibo,
+                    () => notaFiscalPropria.NumeroProtocolo);
+            }
+
+            return notaFiscalPropria;
+        }
+
+        /// <summary>
         /// The order of these deletes matters. Item logs point to items, so they go before the
         /// items. Receivable installments go before their receivable. The invoice row itself is not
         /// deleted here.
