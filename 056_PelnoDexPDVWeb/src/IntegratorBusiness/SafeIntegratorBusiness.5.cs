@@ -6,6 +6,7 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using Safe.Domain.Entities.Cadastro.Atendimento;
 using Safe.Domain.Entities.Operacao.Atendimento;
 using Safe.Domain.Entities.Operacao.Venda;
+using VendaVO = Safe.Domain.Entities.Operacao.Venda.VendaVO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

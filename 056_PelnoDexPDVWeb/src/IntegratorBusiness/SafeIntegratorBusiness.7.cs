@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.PDV.Model.Enum;
 using PelnoDex.PDV.Web.Config;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using Safe.Business.Operacoes.Venda;
