@@ -14,11 +14,22 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace PelnoDex.PDV.Web.IntegratorBusiness
 {
     public static partial class SafeIntegratorBusiness
     {
+        /// <summary>
+        /// The customer fields an identification compares and rewrites.
+        /// </summary>
+        private static IEnumerable<Expression<Func<object>>> GetClienteExpressions()
+        {
+            var cliente = new ClienteSafeVO();
+            return ExpressionList.New(() => cliente.Id, () => cliente.NomeRazao, () => cliente.CpfCnpj,
+                () => cliente.RgIe, () => cliente.InscricaoProdutor);
+        }
+
         public static ClienteSafeVO CadastrarClienteSeNaoExistir(IEntityManager em, PdvVendaVO vendaSafe, AtendimentoIdentificaConsumidor atendimentoIdentificaConsumidor, string usuario)
         {
             var clienteId = atendimentoIdentificaConsumidor.ClienteId;
@@ -390,7 +401,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
             var clienteConsumidorId = GetClienteConsumidorId(em);
             // A new sale starts on the default consumer, until a customer is identified.
-            var venda = GerarNovaVenda(em, clienteConsumidorId, vendedor.Id.Value, usuario);
+            var venda = GerarNovaVenda(em, clienteConsumidorId, vendedor.Id.Value, usuario, null, null);
 
             if (atendimentoMesa == null)
             {

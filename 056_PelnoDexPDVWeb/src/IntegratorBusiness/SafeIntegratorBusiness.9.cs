@@ -115,7 +115,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
             // Returns null when nothing matches; among several matches, which one comes first is
             // not ordered here.
-            return em.Query(pagamentoPrazo, expressions, exp, 0, 1).ToArray().FirstOrDefault();
+            return em.Query(pagamentoPrazo, expressions, exp, 0, 1).ToArray<PdvVendaPagamentoPrazoVO>().FirstOrDefault();
         }
 
         public static String FormatNumeroDocumentoIdOrigemPdv(PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO vendaPdv)

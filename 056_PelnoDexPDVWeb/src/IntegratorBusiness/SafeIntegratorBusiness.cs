@@ -179,7 +179,7 @@ public static partial class SafeIntegratorBusiness
 
 		// Two rows are enough to detect a duplicate without reading every match.
 		var results = em.Query(cliente, expressions, sql,
-			OrderBy.New(() => cliente.Id), maxResults: 2
+			OrderBy.New(() => cliente.Id), 0, 2
 		).ToArray<ClienteSafeVO>();
 
 		if (results.Length > 1)
