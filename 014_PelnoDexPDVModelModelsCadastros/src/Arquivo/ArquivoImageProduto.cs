@@ -3,7 +3,7 @@ using PelnoDex.PDV.Model.Attributes;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Arquivo
 {
     /// <summary>
-    /// A product's image file, found by the product it shows.
+    /// A product's image.
     /// </summary>
     public class ArquivoImageProduto : ArquivoImage
     {

@@ -3,8 +3,7 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Operacoes.NotaFiscalPropria
 {
     /// <summary>
-    /// Invoices of one model and series still pending in the back office: how many, and for how
-    /// many days.
+    /// Invoices of one model and series issued at the PDVs that the back office still waits for, and how old the oldest is.
     /// </summary>
     public class NFePendenteDtoResult : Entity
     {
