@@ -1,7 +1,8 @@
 // Stand-in for Topshelf's HostFactory, HostConfigurator, ServiceControl and HostControl: the
-// configured service is built, started in the console, and stopped on Ctrl+C (SIGINT).
+// configured service is built, started in the console, and stopped on Ctrl+C (SIGINT) or SIGTERM.
 using System;
-using System.Threading;
+using Mono.Unix;
+using Mono.Unix.Native;
 using Topshelf.ServiceConfigurators;
 
 namespace Topshelf
@@ -58,7 +59,7 @@ namespace Topshelf
     public static class HostFactory
     {
         /// <summary>
-        /// Starts the service, waits for Ctrl+C and stops it.
+        /// Starts the service, waits for Ctrl+C (or SIGTERM) and stops it.
         /// </summary>
         public static TopshelfExitCode Run(Action<HostConfigurator> configure)
         {
@@ -70,15 +71,9 @@ namespace Topshelf
             if (!configurator.Iniciar(host))
                 return TopshelfExitCode.ServiceControlRequestFailed;
 
-            using (var parar = new ManualResetEventSlim())
-            {
-                Console.CancelKeyPress += (sender, e) =>
-                {
-                    e.Cancel = true;
-                    parar.Set();
-                };
-                parar.Wait();
-            }
+            // Mono raises Console.CancelKeyPress only on a terminal: the signals are waited for
+            // directly.
+            UnixSignal.WaitAny(new[] { new UnixSignal(Signum.SIGINT), new UnixSignal(Signum.SIGTERM) });
 
             Console.WriteLine($"{configurator.DisplayName ?? configurator.ServiceName}: parando.");
             configurator.Parar(host);
