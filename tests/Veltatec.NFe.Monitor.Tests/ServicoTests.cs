@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using Veltatec.NFe.Business.BusinessArgs;
+using Veltatec.NFe.Client.Helpers;
+using Xunit;
+
+namespace Veltatec.NFe.Monitor.Tests
+{
+    /// <summary>
+    /// The monitor started with no arguments: the service host runs its round over the ERP
+    /// database and the SEFAZ stand-in until it is stopped.
+    /// </summary>
+    public class ServicoTests : IClassFixture<MonitorFixture>
+    {
+        // NotaFiscalPropriaEstado
+        private const int Autorizada = 3, Rejeitada = 4, Cancelada = 5, Inutilizada = 6, Contingencia = 8, ProntaParaEnvioCancelamento = 9, ProntaParaEnvioInutilizacao = 10;
+
+        private readonly MonitorFixture fixture;
+
+        public ServicoTests(MonitorFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        private string Pasta(string tipo) => Path.Combine(fixture.Pasta, tipo, MonitorFixture.Cnpj, DateTime.Now.ToString("yyyy.MM"));
+
+        private static bool Arquivo(string pasta, string padrao) => Directory.Exists(pasta) && Directory.GetFiles(pasta, padrao).Any();
+
+        [Fact]
+        public void ServicoAutorizaCancelaInutilizaERegistraRejeicao()
+        {
+            // A pending invoice (issued in contingency, with its signed XML)
+            var (chave, autorizar, xml) = fixture.GerarNFe();
+            fixture.InserirNota(autorizar, Contingencia, chave, xml);
+            // One whose XML was changed after signing: the authority refuses it
+            var (chaveAlterada, rejeitar, xmlAlterado) = fixture.GerarNFe();
+            fixture.InserirNota(rejeitar, Contingencia, chaveAlterada, xmlAlterado.Replace("REFRIGERANTE 2L", "REFRIGERANTE 3L"));
+            // One the authority authorised, waiting for its cancellation
+            var (chaveCancelar, cancelar, xmlCancelar) = fixture.GerarNFe();
+            var autorizacao = fixture.Servico.AutorizarNFe(new EnviarNFeArgs { Modelo = "55", Serie = "1", Numero = Convert.ToString(cancelar), Chave = chaveCancelar, XmlNFe = xmlCancelar }, fixture.Certificado);
+            fixture.InserirNota(cancelar, ProntaParaEnvioCancelamento, chaveCancelar, xmlCancelar, autorizacao.NFeProcXml.OuterXml, autorizacao.nProt, autorizacao.Mensagem);
+            // A range of two numbers never used
+            fixture.InserirNota(900, ProntaParaEnvioInutilizacao);
+            fixture.InserirNota(901, ProntaParaEnvioInutilizacao);
+
+            using (var monitor = fixture.Iniciar())
+            {
+                var pronto = MonitorFixture.Aguardar(() =>
+                    Convert.ToInt32(fixture.Nota(autorizar)["Estado"]) == Autorizada &&
+                    Convert.ToInt32(fixture.Nota(rejeitar)["Estado"]) == Rejeitada &&
+                    Convert.ToInt32(fixture.Nota(cancelar)["Estado"]) == Cancelada &&
+                    Convert.ToInt32(fixture.Nota(900)["Estado"]) == Inutilizada &&
+                    Convert.ToInt32(fixture.Nota(901)["Estado"]) == Inutilizada &&
+                    Arquivo(Pasta("DanfeDestinatario"), "*-" + chave + ".PDF"), 180);
+                Assert.True(pronto, monitor.Saida);
+                Assert.True(monitor.Parar(), monitor.Saida);
+                Assert.Contains("Parado", monitor.Saida);
+            }
+
+            var autorizada = fixture.Nota(autorizar);
+            Assert.Matches("^141[0-9]{12}$", (string)autorizada["NumeroProtocolo"]);
+            Assert.Contains("<protNFe", (string)autorizada["XmlProcesso"]);
+            Assert.True(Arquivo(Pasta("XmlDestinatario"), "NFe" + MonitorFixture.Cnpj + "-S001-*-" + chave + ".XML"));
+            Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM TbOpr_EmailEnviado"));
+
+            Assert.Contains("297", (string)fixture.Nota(rejeitar)["Motivo"]);
+
+            var cancelada = fixture.Nota(cancelar);
+            Assert.NotNull(cancelada["NumeroProtocoloCancelamento"]);
+            Assert.True(Arquivo(Pasta("XmlDestinatario"), "*-" + chaveCancelar + "-CancEvento.XML"));
+
+            Assert.Contains("<procInutNFe", (string)fixture.Nota(900)["XmlInutilizacao"]);
+            Assert.True(Arquivo(Pasta("XmlDestinatario"), "*-000000901-InutEvento.XML"));
+        }
+    }
+}
