@@ -32,6 +32,7 @@ namespace ApiServers
         public OrderHubApi OrderHub { get; } = new OrderHubApi();
         public HubDevApi HubDev { get; }
         public BoletoApi Boleto { get; } = new BoletoApi();
+        public LiberacaoApi Liberacao { get; } = new LiberacaoApi();
 
         public ApiServer(int port, string dataFile = null)
         {
@@ -44,6 +45,7 @@ namespace ApiServers
             OrderHub.Register(_routes);
             HubDev.Register(_routes);
             Boleto.Register(_routes);
+            Liberacao.Register(_routes);
         }
 
         public void Start()

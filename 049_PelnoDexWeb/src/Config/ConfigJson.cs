@@ -9,8 +9,8 @@ using System.Web.Hosting;
 namespace PelnoDex.Web.Config
 {
     /// <summary>
-    /// Database connection settings kept in a JSON file in the site root; the user, password and
-    /// dialect are never written to that file.
+    /// Database connection settings kept in a JSON file in the site root (config.json, the file the
+    /// database updater writes there).
     /// </summary>
     public class ConfigJson
     {        
@@ -18,7 +18,7 @@ namespace PelnoDex.Web.Config
         /// The app-relative path is resolved through HostingEnvironment.MapPath, so it needs an
         /// ASP.NET hosting environment.
         /// </summary>
-        private const string CONFIG_JSON_FILENAME = "~/config.jgon";        
+        private const string CONFIG_JSON_FILENAME = "~/config.json";        
 
         public string ServerName            { get; set; }
         public string DataBaseName          { get; set; }
@@ -26,21 +26,17 @@ namespace PelnoDex.Web.Config
         public string AnalysisServerCatalog   { get; set; }
 
         /// <summary>
-        /// JsonIgnore keeps the credentials and dialect out of the JSON file, and any such values
-        /// in the file are ignored on load.
+        /// The credentials may come from the JSON file; the password file, when it holds one,
+        /// gives the password.
         /// </summary>
-        [JsonIgnore]
         public string User                  { get; set; }
-        [JsonIgnore]
         public string Password              { get; set; }
         [JsonIgnore]
         public string DataBaseDialect       { get; set; }
 
         /// <summary>
-        /// This starts as MSSQLSERVER on every new instance, and because it is JsonIgnore'd a value
-        /// from the file never changes it.
+        /// MSSQLSERVER unless the file names another dialect (the updater writes it there).
         /// </summary>
-        [JsonIgnore]
         public DatabaseTypeEnum DataBaseDialectEnum { get; set; } = DatabaseTypeEnum.MssqlServer;
 
         private static string GetJsonFileName()
@@ -77,20 +73,23 @@ namespace PelnoDex.Web.Config
             {
                 using(var reader = new StreamReader(fileStream))
                 {
-                    configJson.Password = Veltatec.Base.Utils.EncryptUtils.Decrypt(reader.ReadToEnd());
+                    var senha = Veltatec.Base.Utils.EncryptUtils.Decrypt(reader.ReadToEnd());
+                    if (!Veltatec.Base.Utils.StringUtils.IsEmpty(senha))
+                        configJson.Password = senha;
                     reader.Close();
                 }
             }
 
-            // An empty decrypted value falls back to the built-in password, so loading does not
-            // fail here.
+            // With neither the password file nor the JSON giving one, the built-in password is
+            // used, so loading does not fail here.
             if (Veltatec.Base.Utils.StringUtils.IsEmpty(configJson.Password))
             {
                 configJson.Password = "<DEFAULT_DB_PASSWORD>";
             }
 
-            // The user is fixed here and overrides whatever was set before.
-            configJson.User = "sa";
+            // Without a user in the file, the server's administrator user.
+            if (Veltatec.Base.Utils.StringUtils.IsEmpty(configJson.User))
+                configJson.User = "sa";
 
             return configJson;
         }

@@ -13,10 +13,7 @@
 
 <%@ Register Assembly="PelnoDex.Web" Namespace="PelnoDex.Web.UI.Rendering" TagPrefix="cc2" %>
 
-<%@ Register Src="~/UserControls/SearchToolbars/ucToolbarHomePadrao.ascx" TagName="UcToolbarHomePadrao" TagPrefix="uc9" %>
-<%@ Register Src="~/UserControls/Grids/ucGrid.ascx" TagName="UcGrid" TagPrefix="uc3" %>
-<%@ Register Src="~/UserControls/SearchToolbars/ucGridToolbarPesquisa.ascx" TagName="UcGridToolbarPesquisa" TagPrefix="uc4" %>
-<%@ Register Src="~/UserControls/Grids/ucGridPanel.ascx" TagName="UcGridPanel" TagPrefix="uc5" %>
+<%@ Register Assembly="PelnoDex" Namespace="PelnoDex.Web.UI.Entity.Controls.Grids" TagPrefix="uc5" %>
 
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentArea" runat="server">
     <ext:Viewport ID="Viewport1" runat="server">

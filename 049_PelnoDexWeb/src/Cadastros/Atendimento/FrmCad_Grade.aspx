@@ -1,0 +1,7 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_Grade.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Atendimento.FrmCad_Grade" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc1:PPanel ID="pnlGenerico" runat="server" />
+    <uc1:PHidden ID="HiddenPreFilters" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+</asp:Content>

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_ClienteRotaOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Cliente.Tabelas.FrmCad_ClienteRotaOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <uc1:PTextBox ID="txtDescricao" runat="server" />
+    <uc1:PTextBox ID="txtComissao" runat="server" />
+</asp:Content>

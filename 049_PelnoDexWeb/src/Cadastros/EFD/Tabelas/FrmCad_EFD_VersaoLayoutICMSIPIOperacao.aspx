@@ -1,0 +1,9 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_EFD_VersaoLayoutICMSIPIOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.EFD.Tabelas.FrmCad_EFD_VersaoLayoutICMSIPIOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <uc1:PTextBox ID="txtDescricao" runat="server" />
+    <uc1:PDateBox ID="txtDataInicio" runat="server" />
+    <uc1:PDateBox ID="txtDataFinal" runat="server" />
+</asp:Content>

@@ -1,0 +1,34 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_FornecedorPessoaFisicaOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Fornecedor.FrmCad_FornecedorPessoaFisicaOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaFisica.ascx" TagPrefix="uc" TagName="UcCadPessoaFisica" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaEndereco.ascx" TagPrefix="uc" TagName="UcCadPessoaEndereco" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaFone.ascx" TagPrefix="uc" TagName="UcCadPessoaFone" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaEmail.ascx" TagPrefix="uc" TagName="UcCadPessoaEmail" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaFinanceiro.ascx" TagPrefix="uc" TagName="UcCadPessoaFinanceiro" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Pessoa/UcCadPessoaHistorico.ascx" TagPrefix="uc" TagName="UcCadPessoaHistorico" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal" runat="server" />
+    <uc1:PTabPanel ID="tabFornecedor" runat="server" />
+    <uc1:PPanel ID="pnlPessoa" runat="server" />
+    <uc:UcCadPessoaFisica ID="cadPessoaFisica" runat="server" />
+    <uc1:PPanel ID="pnlFornecedor" runat="server" />
+    <ext:CompositeField ID="cpfSegmento" runat="server" />
+    <uc1:PEntitySearchField ID="txtSegmento" runat="server" />
+    <uc1:PTextBox ID="txtSegmentoDescricao" runat="server" />
+    <ext:CompositeField ID="cpfTipo" runat="server" />
+    <uc1:PEntitySearchField ID="txtTipo" runat="server" />
+    <uc1:PTextBox ID="txtTipoDescricao" runat="server" />
+    <uc1:PTextBox ID="txtJuros" runat="server" />
+    <uc1:PCheckBox ID="chkInativo" runat="server" />
+    <uc1:PCheckBox ID="chkIsNaoConsiderarReferenciaTendoEan" runat="server" />
+    <uc1:PPanel ID="pnlEndereco" runat="server" />
+    <uc:UcCadPessoaEndereco ID="cadPessoaEndereco" runat="server" />
+    <uc1:PPanel ID="pnlFone" runat="server" />
+    <uc:UcCadPessoaFone ID="cadPessoaFone" runat="server" />
+    <uc1:PPanel ID="pnlEmail" runat="server" />
+    <uc:UcCadPessoaEmail ID="cadPessoaEmail" runat="server" />
+    <uc1:PPanel ID="pnlFinanceiro" runat="server" />
+    <uc:UcCadPessoaFinanceiro ID="cadPessoaFinanceiro" runat="server" />
+    <uc1:PPanel ID="pnlHistorico" runat="server" />
+    <uc:UcCadPessoaHistorico ID="cadPessoaHistorico" runat="server" />
+</asp:Content>

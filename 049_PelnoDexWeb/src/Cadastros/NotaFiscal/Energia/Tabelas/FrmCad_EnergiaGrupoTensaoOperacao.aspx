@@ -1,0 +1,7 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_EnergiaGrupoTensaoOperacao.cs" Inherits="PelnoDex.Web.Cadastros.NotaFiscal.Energia.Tabelas.FrmCad_EnergiaGrupoTensaoOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <uc1:PTextBox ID="txtDescricao" runat="server" />
+</asp:Content>

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_ProdutoEmbalagemEquivalencia.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Produto.FrmCad_ProdutoEmbalagemEquivalencia" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+    <uc1:PHidden ID="HiddenPreFilters" runat="server" />
+</asp:Content>

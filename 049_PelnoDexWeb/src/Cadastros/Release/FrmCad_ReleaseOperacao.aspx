@@ -1,0 +1,57 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_ReleaseOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Release.FrmCad_ReleaseOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PWindow ID="windowChange" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarChangeLog" runat="server" />
+    <uc1:PButton ID="btnCancelarChangeLog" runat="server" />
+    <uc1:PButton ID="btnVoltarChange" runat="server" />
+    <uc1:PPanel ID="PPanel13" runat="server" />
+    <uc1:PHidden ID="hiddenChangeLogPrimaryKey" runat="server" />
+    <ext:CompositeField ID="compositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtSolicitacaoMudanca" runat="server" />
+    <uc1:PTextBox ID="txtSolicitacaoMudancaDescricao" runat="server" />
+    <uc1:PTextArea ID="txtChangeLogText" runat="server" />
+    <uc1:PWindow ID="windowBuild" runat="server" />
+    <uc1:PPanel ID="PPanel7" runat="server" />
+    <ext:Toolbar ID="Toolbar2" runat="server" />
+    <uc1:PButton ID="btnConfirmarBuild" runat="server" />
+    <uc1:PButton ID="btnCancelarBuild" runat="server" />
+    <ext:CompositeField ID="compositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtBuild" runat="server" />
+    <uc1:PTextBox ID="txtBuildDescricao" runat="server" />
+    <uc1:PPanel ID="PPanel2" runat="server" />
+    <ext:Toolbar ID="Toolbar1" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc1:PTextBox ID="txtId" runat="server" />
+    <ext:CompositeField ID="cpfProjeto" runat="server" />
+    <uc1:PEntitySearchField ID="txtProjeto" runat="server" />
+    <uc1:PTextBox ID="txtProjetoNome" runat="server" />
+    <uc1:PTextBox ID="txtVersao" runat="server" />
+    <uc1:PTextBox ID="txtDescricao" runat="server" />
+    <ext:FileUploadField ID="fileUpload" runat="server" />
+    <uc1:PHidden ID="hiddenReleasePrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenProjeto" runat="server" />
+    <uc1:PPanel ID="PPanel5" runat="server" />
+    <uc1:PTextArea ID="txtObservacoes" runat="server" />
+    <uc1:PPanel ID="PPanel6" runat="server" />
+    <uc1:PButton ID="btnIniciar" runat="server" />
+    <uc1:PPanel ID="PPanel4" runat="server" />
+    <ext:TabPanel ID="tabPanel" runat="server" />
+    <uc1:PPanel ID="pnlChangeLogs" runat="server" />
+    <uc1:PHidden ID="gridChangeLogsHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderLayout1" runat="server" />
+    <uc2:UcGridPanel ID="gridChange" runat="server" />
+    <uc1:PPanel ID="panelValores" runat="server" />
+    <uc1:PButton ID="btnIncluirChangeLog" runat="server" />
+    <uc1:PButton ID="btnEditarChangeLog" runat="server" />
+    <uc1:PButton ID="btnExcluirChangeLog" runat="server" />
+    <uc1:PButton ID="btnDetalharChangeLog" runat="server" />
+    <uc1:PButton ID="btnAdicionarBuild" runat="server" />
+</asp:Content>

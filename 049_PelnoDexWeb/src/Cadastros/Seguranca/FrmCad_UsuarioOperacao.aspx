@@ -1,0 +1,52 @@
+<%@ Page Language="C#" CodeBehind="FrmCad_UsuarioOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Seguranca.FrmCad_UsuarioOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:Menu ID="TreeContextMenu" runat="server" />
+    <ext:MenuItem ID="marcarTodos" runat="server" />
+    <ext:MenuItem ID="desmarcarTodos" runat="server" />
+    <ext:BorderLayout ID="layoutPrincipal" runat="server" />
+    <uc1:PTabPanel ID="tabUsuario" runat="server" />
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <uc1:PTextBox ID="txtNome" runat="server" />
+    <uc1:PTextBox ID="txtLogin" runat="server" />
+    <uc1:PTextBox ID="txtSenha" runat="server" />
+    <ext:CompositeField ID="CompositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtEmpresa" runat="server" />
+    <uc1:PTextBox ID="txtEmpresaDescricao" runat="server" />
+    <uc1:PFieldSet ID="fsGoogle" runat="server" />
+    <uc1:PTextBox ID="txtContaGoogle" runat="server" />
+    <uc1:PFieldSet ID="fsMega" runat="server" />
+    <uc1:PTextBox ID="txtContaMega" runat="server" />
+    <uc1:PTextBox ID="txtSenhaMega" runat="server" />
+    <uc1:PCheckBox ID="chkAtivo" runat="server" />
+    <uc1:PCheckBox ID="chkMaster" runat="server" />
+    <uc1:PPanel ID="PPanel2" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtVendedor" runat="server" />
+    <uc1:PTextBox ID="txtVendedorDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField3" runat="server" />
+    <uc1:PEntitySearchField ID="txtRegistradora" runat="server" />
+    <uc1:PTextBox ID="txtRegistradoraDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField4" runat="server" />
+    <uc1:PEntitySearchField ID="txtTesouraria" runat="server" />
+    <uc1:PTextBox ID="txtTesourariaDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField5" runat="server" />
+    <uc1:PEntitySearchField ID="txtContaBancaria" runat="server" />
+    <uc1:PTextBox ID="txtContaBancariaDescricao" runat="server" />
+    <uc1:PCheckBox ID="chkIsOperador" runat="server" />
+    <uc1:PCheckBox ID="chkIsLiberaRestrito" runat="server" />
+    <uc1:PCheckBox ID="chkIsPodeConfigurarGrids" runat="server" />
+    <uc1:PPanel ID="pnlAcessoMenu" runat="server" />
+    <uc1:PTreePanel ID="treePanelMenuAcessos" runat="server" />
+    <uc1:PPanel ID="pnlAcessoEmpresa" runat="server" />
+    <uc1:PTreePanel ID="treePanelEmpresaAcessos" runat="server" />
+    <uc1:PPanel ID="pnlAcessoRelatorios" runat="server" />
+    <uc1:PTreePanel ID="treePanelRelatorioAcessos" runat="server" />
+    <uc1:PPanel ID="pnlAcessoWidget" runat="server" />
+    <uc1:PTreePanel ID="treePanelWidgetAcessos" runat="server" />
+    <uc1:PPanel ID="pnlAcessoMenuMobile" runat="server" />
+    <uc1:PTreePanel ID="treePanelMenuAcessosMobile" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc1:PTreePanel ID="treePanelCuboAcessos" runat="server" />
+</asp:Content>

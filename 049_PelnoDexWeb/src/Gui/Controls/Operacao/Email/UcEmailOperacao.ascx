@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeBehind="UcEmailOperacao.ascx.cs" Inherits="PelnoDex.Web.Gui.Controls.Operacao.Email.UcEmailOperacao" %>
+

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeBehind="UcOperacaoLiberacao.ascx.cs" Inherits="PelnoDex.Web.Gui.Controls.Operacao.Supervisao.UcOperacaoLiberacao" %>
+

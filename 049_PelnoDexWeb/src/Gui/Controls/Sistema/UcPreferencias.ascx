@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeBehind="UcPreferencias.ascx.cs" Inherits="PelnoDex.Web.Gui.Controls.Sistema.UcPreferencias" %>
+

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeBehind="UcColorPicker.ascx.cs" Inherits="PelnoDex.Web.Gui.Controls.UcColorPicker" %>
+

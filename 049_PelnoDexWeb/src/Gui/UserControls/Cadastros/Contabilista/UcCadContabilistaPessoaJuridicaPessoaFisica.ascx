@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeBehind="UcCadContabilistaPessoaJuridicaPessoaFisica.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Contabilista.UcCadContabilistaPessoaJuridicaPessoaFisica" %>
+

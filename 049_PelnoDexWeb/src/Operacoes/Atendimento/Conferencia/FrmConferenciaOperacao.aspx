@@ -1,0 +1,57 @@
+<%@ Page Language="C#" CodeBehind="FrmConferenciaOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.Conferencia.FrmConferenciaOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PPanel ID="PPanel2" runat="server" />
+    <ext:Toolbar ID="Toolbar1" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc1:PTextBox ID="txtCodigoAtendimento" runat="server" />
+    <ext:CompositeField ID="cpfVendedor" runat="server" />
+    <uc1:PEntitySearchField ID="txtVendedor" runat="server" />
+    <uc1:PTextBox ID="txtVendedorDescricao" runat="server" />
+    <ext:CompositeField ID="cpfPessoa" runat="server" />
+    <uc1:PEntitySearchField ID="txtPessoa" runat="server" />
+    <uc1:PTextBox ID="txtPessoaDescricao" runat="server" />
+    <uc1:PHidden ID="hiddenConferenciaPrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenAtendimentoPrimaryKey" runat="server" />
+    <uc1:PPanel ID="PPanel4" runat="server" />
+    <uc1:PTextBox ID="txtCodigoConferencia" runat="server" />
+    <uc1:PDateBox ID="txtDataConferencia" runat="server" />
+    <uc1:PDateBox ID="txtDataAtendimento" runat="server" />
+    <uc1:PPanel ID="PPanel5" runat="server" />
+    <uc1:PButton ID="btnIniciarConferencia" runat="server" />
+    <uc1:PPanel ID="PPanel7" runat="server" />
+    <ext:TabPanel ID="tabPanel" runat="server" />
+    <uc1:PPanel ID="pnlProdutos" runat="server" />
+    <uc1:PHidden ID="gridProdutoHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderLayout1" runat="server" />
+    <uc1:PPanel ID="PPanel9" runat="server" />
+    <ext:Toolbar ID="toolBarPesquisa" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:Menu ID="menuAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnIncluirProduto" runat="server" />
+    <uc1:PMenuItem ID="btnEditarProduto" runat="server" />
+    <uc1:PMenuItem ID="btnExcluirProduto" runat="server" />
+    <uc1:PMenuItem ID="btnDetalharProduto" runat="server" />
+    <uc2:UcGridPanel ID="gridProduto" runat="server" />
+    <uc1:PPanel ID="panelInformacoes" runat="server" />
+    <uc1:PLabel ID="lblTotalQuantidadeEsperada" runat="server" />
+    <uc1:PLabel ID="lblTotalQuantidadeResgistrada" runat="server" />
+    <uc1:PLabel ID="lblTotalQuantidadeDiferenca" runat="server" />
+    <uc1:PWindow ID="windowProduto" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarProduto" runat="server" />
+    <uc1:PButton ID="btnCancelarProduto" runat="server" />
+    <uc1:PButton ID="btnVoltarProduto" runat="server" />
+    <uc1:PPanel ID="PPanel8" runat="server" />
+    <uc1:PHidden ID="hiddenProdutoPrimaryKey" runat="server" />
+    <ext:CompositeField ID="CompositeField4" runat="server" />
+    <uc1:PEntitySearchField ID="txtProdutoEmbalagem" runat="server" />
+    <uc1:PTextBox ID="txtProdutoEmbalagemDescricao" runat="server" />
+    <uc1:PTextBox ID="txtQuantidadeConferencia" runat="server" />
+</asp:Content>

@@ -1,0 +1,6 @@
+<%@ Page Language="C#" CodeBehind="FrmDistribuicaoCarga.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.Distribuidora.FrmDistribuicaoCarga" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc2:UcConsulta ID="GridConsulta" runat="server" />
+    <uc1:PHidden ID="HiddenPreFilters" runat="server" />
+</asp:Content>

@@ -1,0 +1,52 @@
+<%@ Page Language="C#" CodeBehind="FrmDistribuicaoCargaOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.Distribuidora.FrmDistribuicaoCargaOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PWindow ID="windowItem" runat="server" />
+    <uc1:PPanel ID="pnlWinItem" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarItem" runat="server" />
+    <uc1:PButton ID="btnCancelarItem" runat="server" />
+    <uc1:PButton ID="btnVoltarItem" runat="server" />
+    <ext:CompositeField ID="cpfVenda" runat="server" />
+    <uc1:PEntitySearchField ID="txtVenda" runat="server" />
+    <uc1:PTextBox ID="txtVendaDescricao" runat="server" />
+    <uc1:PSmallButton ID="btnVendaSearchComplete" runat="server" />
+    <uc1:PDynamicLabel ID="lblVendaQtdInfo" runat="server" />
+    <uc1:PDynamicLabel ID="lblVendaVlrInfo" runat="server" />
+    <uc1:PPanel ID="pnlPrincipalNorth" runat="server" />
+    <uc1:PButton ID="btnSalvar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PCheckBox ID="chkFinalizar" runat="server" />
+    <uc1:PPanel ID="pnlInfo1" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <ext:CompositeField ID="cpfMotorista" runat="server" />
+    <uc1:PEntitySearchField ID="txtMotorista" runat="server" />
+    <uc1:PTextBox ID="txtMotoristaDescricao" runat="server" />
+    <ext:CompositeField ID="cpfVeiculo" runat="server" />
+    <uc1:PEntitySearchField ID="txtVeiculo" runat="server" />
+    <uc1:PTextBox ID="txtVeiculoDescricao" runat="server" />
+    <uc1:PPanel ID="pnlInfo2" runat="server" />
+    <uc1:PDateBox ID="txtData" runat="server" />
+    <uc1:PTextArea ID="txtObservacao" runat="server" />
+    <uc1:PPanel ID="pnlInfo3" runat="server" />
+    <uc1:PButton ID="btnIniciarDistribuicao" runat="server" />
+    <uc1:PHidden ID="hiddenDistribuicaoCargaPrimaryKey" runat="server" />
+    <uc1:PPanel ID="pnlPrincipalCenter" runat="server" />
+    <uc1:PPanel ID="pnlItems" runat="server" />
+    <uc1:PHidden ID="gridVendaHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderLayout" runat="server" />
+    <uc1:PPanel ID="PPanel16" runat="server" />
+    <ext:Toolbar ID="toolBarPesquisa" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:Menu ID="menuAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnIncluirVenda" runat="server" />
+    <uc1:PMenuItem ID="btnExcluirVenda" runat="server" />
+    <uc2:UcGridPanel ID="gridVenda" runat="server" />
+    <uc1:PPanel ID="pnlInfo" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="pnlInformacoes" runat="server" />
+    <uc1:PDynamicLabel ID="lblQtdVenda" runat="server" />
+    <uc1:PDynamicLabel ID="lblTotal" runat="server" />
+    <uc1:PDynamicLabel ID="lblQtdItens" runat="server" />
+</asp:Content>

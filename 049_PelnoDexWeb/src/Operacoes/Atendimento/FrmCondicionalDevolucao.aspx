@@ -1,0 +1,51 @@
+<%@ Page Language="C#" CodeBehind="FrmCondicionalDevolucao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.FrmCondicionalDevolucao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PPanel ID="pnlPrincipalNorth" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="pnlColuna1" runat="server" />
+    <ext:CompositeField ID="CpfCliente" runat="server" />
+    <uc1:PEntitySearchField ID="txtCliente" runat="server" />
+    <uc1:PTextBox ID="txtClienteDescricao" runat="server" />
+    <ext:CompositeField ID="CpfVendedor" runat="server" />
+    <uc1:PEntitySearchField ID="txtVendedor" runat="server" />
+    <uc1:PTextBox ID="txtVendedorDescricao" runat="server" />
+    <uc1:PPanel ID="pnlColuna2" runat="server" />
+    <uc1:PTextBox ID="txtCodAtendimento" runat="server" />
+    <uc1:PTextBox ID="txtEstado" runat="server" />
+    <uc1:PPanel ID="pnlColuna3" runat="server" />
+    <uc1:PDateBox ID="txtDataCondicional" runat="server" />
+    <uc1:PDateBox ID="txtDataRetorno" runat="server" />
+    <uc1:PPanel ID="pnlPrincipalCenter" runat="server" />
+    <ext:TabPanel ID="tabPanelGrids" runat="server" />
+    <uc1:PPanel ID="pnlGridDevolucoes" runat="server" />
+    <uc1:PHidden ID="hiddenDevolucoesMovimentacaoPrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenDevolucoesDetalharPrimaryKey" runat="server" />
+    <uc1:PHidden ID="gridDevolucoesHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderLayoutDevolucoes" runat="server" />
+    <uc1:PPanel ID="pnlToolDevolucoes" runat="server" />
+    <ext:Toolbar ID="toolBarPesquisa" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:Menu ID="menuAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnDetalhar" runat="server" />
+    <uc1:PMenuItem ID="btnMovimentacao" runat="server" />
+    <uc2:UcGridPanel ID="gridDevolucoes" runat="server" />
+    <uc1:PPanel ID="pnlGridProdutos" runat="server" />
+    <uc1:PHidden ID="hiddenCondicionalPrimaryKey" runat="server" />
+    <uc1:PHidden ID="gridProdutosHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderProdutos" runat="server" />
+    <uc2:UcGridPanel ID="gridProdutos" runat="server" />
+    <uc1:PPanel ID="pnlInfosEndereco" runat="server" />
+    <uc1:PTextBox ID="txtCep" runat="server" />
+    <uc1:PTextBox ID="txtEndereco" runat="server" />
+    <uc1:PTextBox ID="txtNumero" runat="server" />
+    <uc1:PTextBox ID="txtComplemento" runat="server" />
+    <ext:CompositeField ID="cpfBairro" runat="server" />
+    <uc1:PEntitySearchField ID="txtBairro" runat="server" />
+    <uc1:PTextBox ID="txtBairroDescricao" runat="server" />
+    <ext:CompositeField ID="cpfMunicipio" runat="server" />
+    <uc1:PEntitySearchField ID="txtMunicipio" runat="server" />
+    <uc1:PTextBox ID="txtMunicipioNome" runat="server" />
+    <uc1:PTextBox ID="txtFone" runat="server" />
+</asp:Content>

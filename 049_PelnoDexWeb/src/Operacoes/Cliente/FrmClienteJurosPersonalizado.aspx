@@ -1,0 +1,20 @@
+<%@ Page Language="C#" CodeBehind="FrmClienteJurosPersonalizado.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Cliente.FrmClienteJurosPersonalizado" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+    <uc1:PWindow ID="window" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PPanel ID="panelForm" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtCliente" runat="server" />
+    <uc1:PTextBox ID="txtClienteDescricao" runat="server" />
+    <uc1:PSmallButton ID="btnClienteSearchComplete" runat="server" />
+    <uc1:PTextBox ID="txtJuros" runat="server" />
+    <uc1:PTextArea ID="txtHistorico" runat="server" />
+    <uc1:PCheckBox ID="chkBloqueado" runat="server" />
+</asp:Content>

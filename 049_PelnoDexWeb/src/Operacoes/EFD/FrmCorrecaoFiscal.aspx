@@ -1,0 +1,56 @@
+<%@ Page Language="C#" CodeBehind="FrmCorrecaoFiscal.aspx.cs" Inherits="PelnoDex.Web.Operacoes.EFD.FrmCorrecaoFiscal" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <ext:Toolbar ID="toolbarPrincipal" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout3" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc1:PDateBox ID="txtDataInicial" runat="server" />
+    <uc1:PDateBox ID="txtDataFinal" runat="server" />
+    <ext:CompositeField ID="CompositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtCfopOrigem" runat="server" />
+    <uc1:PTextBox ID="txtCfopOrigemDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField3" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstIcmsOrigem" runat="server" />
+    <uc1:PTextBox ID="txtCstIcmsOrigemDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField13" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstPisOrigem" runat="server" />
+    <uc1:PTextBox ID="txtCstPisOrigemDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstCofinsOrigem" runat="server" />
+    <uc1:PTextBox ID="txtCstCofinsOrigemDescricao" runat="server" />
+    <uc1:PCheckBox ID="chkNotasProprias" runat="server" />
+    <uc1:PCheckBox ID="chkNotasFornecedor" runat="server" />
+    <uc1:PFieldSet ID="fieldsetAcoesExtras" runat="server" />
+    <uc1:PButton ID="btnAtualizarNFPropriaRegra" runat="server" />
+    <uc1:PButton ID="btnAtualizarNFFornecedorRegra" runat="server" />
+    <uc1:PButton ID="btnAtualizarNcms" runat="server" />
+    <uc1:PCheckBox ID="chkAgendarNFMonitor" runat="server" />
+    <uc1:PPanel ID="PPanel2" runat="server" />
+    <ext:CompositeField ID="CompositeField4" runat="server" />
+    <uc1:PEntitySearchField ID="txtCfopDestino" runat="server" />
+    <uc1:PTextBox ID="txtCfopDestinoDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField7" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstIcmsDestino" runat="server" />
+    <uc1:PTextBox ID="txtCstIcmsDestinoDescricao" runat="server" />
+    <uc1:PTextBox ID="txtIcmsPercentualDestino" runat="server" />
+    <ext:CompositeField ID="CompositeField5" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstPisDestino" runat="server" />
+    <uc1:PTextBox ID="txtCstPisDestinoDescricao" runat="server" />
+    <uc1:PTextBox ID="txtPisPercentualDestino" runat="server" />
+    <ext:CompositeField ID="CompositeField6" runat="server" />
+    <uc1:PEntitySearchField ID="txtCstCofinsDestino" runat="server" />
+    <uc1:PTextBox ID="txtCstCofinsDestinoDescricao" runat="server" />
+    <uc1:PTextBox ID="txtCofinsPercentualDestino" runat="server" />
+    <ext:RadioGroup ID="group1" runat="server" />
+    <uc1:PRadioButton ID="radioManterIcms" runat="server" />
+    <uc1:PRadioButton ID="radioRecalcularIcms" runat="server" />
+    <ext:RadioGroup ID="RadioGroup1" runat="server" />
+    <uc1:PRadioButton ID="radioManterPis" runat="server" />
+    <uc1:PRadioButton ID="radioRecalcularPis" runat="server" />
+    <uc1:PCheckBox ID="chkPisSomarIcmsSt" runat="server" />
+    <ext:RadioGroup ID="RadioGroup2" runat="server" />
+    <uc1:PRadioButton ID="radioManterCofins" runat="server" />
+    <uc1:PRadioButton ID="radioRecalcularCofins" runat="server" />
+    <uc1:PCheckBox ID="chkCofinsSomarIcmsSt" runat="server" />
+</asp:Content>

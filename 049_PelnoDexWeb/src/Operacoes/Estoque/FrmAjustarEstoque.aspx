@@ -1,0 +1,9 @@
+<%@ Page Language="C#" CodeBehind="FrmAjustarEstoque.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmAjustarEstoque" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal" runat="server" />
+    <uc1:PPanel ID="panelConsulta" runat="server" />
+    <uc1:PLabel ID="lblTitulo" runat="server" />
+    <uc2:UcConsulta ID="GridConsulta" runat="server" />
+    <uc1:PHidden ID="HiddenPreFilters" runat="server" />
+</asp:Content>

@@ -1,0 +1,51 @@
+<%@ Page Language="C#" CodeBehind="FrmEstoqueBalancoItem.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmEstoqueBalancoItem" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PWindow ID="windowBalancoItem" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarItem" runat="server" />
+    <uc1:PButton ID="btnCancelarItem" runat="server" />
+    <uc1:PCheckBox ID="chkLeitor" runat="server" />
+    <uc1:PCheckBox ID="chkManterFocoEstoque" runat="server" />
+    <uc1:PHidden ID="hiddenOperacao" runat="server" />
+    <uc1:PTextBox ID="txtEstoqueContabilizado" runat="server" />
+    <ext:CompositeField ID="CompositeField4" runat="server" />
+    <uc1:PEntitySearchField ID="txtProdutoEmbalagem" runat="server" />
+    <uc1:PTextBox ID="txtProdutoEmbalagemDescricao" runat="server" />
+    <uc1:PSmallButton ID="btnProdutoSearchComplete" runat="server" />
+    <uc1:PWindow ID="windowBalancoImportar" runat="server" />
+    <ext:Toolbar ID="Toolbar1" runat="server" />
+    <uc1:PButton ID="btnConfirmarImportar" runat="server" />
+    <uc1:PButton ID="btnCancelarImportar" runat="server" />
+    <uc1:PCheckBox ID="chkImportarSobrescrever" runat="server" />
+    <ext:CompositeField ID="cpfNCM" runat="server" />
+    <uc1:PEntitySearchField ID="txtNCM" runat="server" />
+    <uc1:PTextBox ID="txtNCMDescricao" runat="server" />
+    <ext:CompositeField ID="cpfMarca" runat="server" />
+    <uc1:PEntitySearchField ID="txtMarca" runat="server" />
+    <uc1:PTextBox ID="txtMarcaDescricao" runat="server" />
+    <ext:CompositeField ID="cpfGrupo" runat="server" />
+    <uc1:PEntitySearchField ID="txtGrupo" runat="server" />
+    <uc1:PTextBox ID="txtGrupoDescricao" runat="server" />
+    <ext:CompositeField ID="cpfSubgrupo" runat="server" />
+    <uc1:PEntitySearchField ID="txtSubGrupo" runat="server" />
+    <uc1:PTextBox ID="txtSubGrupoDescricao" runat="server" />
+    <ext:CompositeField ID="cpfSsecao" runat="server" />
+    <uc1:PEntitySearchField ID="txtSecao" runat="server" />
+    <uc1:PTextBox ID="txtSecaoDedscricao" runat="server" />
+    <ext:CompositeField ID="cpfFamilia" runat="server" />
+    <uc1:PEntitySearchField ID="txtFamilia" runat="server" />
+    <uc1:PTextBox ID="txtFamiliaDescricao" runat="server" />
+    <ext:CompositeField ID="cpfLinha" runat="server" />
+    <uc1:PEntitySearchField ID="txtLinha" runat="server" />
+    <uc1:PTextBox ID="txtDescLinha" runat="server" />
+    <uc1:PHidden ID="hiddenPreFilters" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+    <uc1:PPanel ID="panelInformacoes" runat="server" />
+    <uc1:PTextArea ID="txtObservacao" runat="server" />
+    <uc1:PDateBox ID="txtDataPrevisao" runat="server" />
+    <uc1:PLabel ID="lblTotalAtual" runat="server" />
+    <uc1:PLabel ID="lblTotalLancado" runat="server" />
+    <uc1:PLabel ID="lblTotalDiferenca" runat="server" />
+</asp:Content>

@@ -1,0 +1,50 @@
+<%@ Page Language="C#" CodeBehind="FrmKardex.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmKardex" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal" runat="server" />
+    <ext:Toolbar ID="toolbarPrincipal" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:CompositeField ID="cpfProduto" runat="server" />
+    <uc1:PEntitySearchField ID="txtProduto" runat="server" />
+    <uc1:PTextBox ID="txtProdutoDescricao" runat="server" />
+    <uc1:PComboBox ID="cmbEmbalagens" runat="server" />
+    <ext:CompositeField ID="cpfEmbalagem" runat="server" />
+    <uc1:PEntitySearchField ID="txtProdutoEmbalagem" runat="server" />
+    <uc1:PTextBox ID="txtProdutoEmbalagemDescricao" runat="server" />
+    <ext:CompositeField ID="cpfCliente" runat="server" />
+    <uc1:PEntitySearchField ID="txtCliente" runat="server" />
+    <uc1:PTextBox ID="txtClienteDescricao" runat="server" />
+    <ext:CompositeField ID="cpfVendedor" runat="server" />
+    <uc1:PEntitySearchField ID="txtVendedor" runat="server" />
+    <uc1:PTextBox ID="txtVendedorDescricao" runat="server" />
+    <ext:CompositeField ID="cpfCfop" runat="server" />
+    <uc1:PEntitySearchField ID="txtCfop" runat="server" />
+    <uc1:PTextBox ID="txtCfopDescricao" runat="server" />
+    <uc1:PDateBox ID="txtDataInicial" runat="server" />
+    <uc1:PDateBox ID="txtDataFinal" runat="server" />
+    <uc1:PButton ID="btnPesquisar" runat="server" />
+    <uc1:PPanel ID="panelPrincipal" runat="server" />
+    <uc1:PPanel ID="pnlEstoqueInicial" runat="server" />
+    <uc1:PPanel ID="pnlNFePropriaSaida" runat="server" />
+    <uc1:PPanel ID="pnlEstoqueAnterior" runat="server" />
+    <uc1:PPanel ID="pnlECFSaida" runat="server" />
+    <uc1:PPanel ID="pnlNFeFornecedor" runat="server" />
+    <uc1:PPanel ID="pnlVenda" runat="server" />
+    <uc1:PPanel ID="pnlNFePropriaEntrada" runat="server" />
+    <uc1:PPanel ID="pnlAjusteSaidaEstoque" runat="server" />
+    <uc1:PPanel ID="pnlAjusteEntradaEstoque" runat="server" />
+    <uc1:PPanel ID="pnlSaidaDiversa" runat="server" />
+    <uc1:PPanel ID="pnlEntradaEstoque" runat="server" />
+    <uc1:PPanel ID="pnlCondicionalSaida" runat="server" />
+    <uc1:PPanel ID="pnlEstorno" runat="server" />
+    <uc1:PPanel ID="pnlVendaFuturaRetirada" runat="server" />
+    <uc1:PPanel ID="pnlFichaTecnicaEntrada" runat="server" />
+    <uc1:PPanel ID="pnlFichaTecnicaSaida" runat="server" />
+    <uc1:PPanel ID="pnlCondicionalEntrada" runat="server" />
+    <uc1:PPanel ID="pnlEstoqueTotal" runat="server" />
+    <uc1:PHidden ID="HiddenTipoFiltro" runat="server" />
+    <uc1:PHidden ID="gridInfoHiddenPreFilters" runat="server" />
+    <uc1:PHidden ID="hiddenQuantidadeEmbalagem" runat="server" />
+    <uc2:UcGridPanel ID="gridInfo" runat="server" />
+</asp:Content>

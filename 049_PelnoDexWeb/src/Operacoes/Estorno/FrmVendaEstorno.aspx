@@ -1,0 +1,8 @@
+<%@ Page Language="C#" CodeBehind="FrmVendaEstorno.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estorno.FrmVendaEstorno" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc1:PHidden ID="HiddenPreFilters" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+</asp:Content>

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" CodeBehind="FrmOperacaoFaturamentoPagarDinheiro.aspx.cs" Inherits="PelnoDex.Web.Operacoes.FaturamentoPagar.FrmOperacaoFaturamentoPagarDinheiro" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" CodeBehind="FrmOperacaoFaturamentoPagarVale.aspx.cs" Inherits="PelnoDex.Web.Operacoes.FaturamentoPagar.FrmOperacaoFaturamentoPagarVale" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="formPanel" runat="server" />
+    <uc1:PLabel ID="lblValorRestante" runat="server" />
+    <ext:CompositeField ID="cpfCentroCusto" runat="server" />
+    <uc1:PEntitySearchField ID="txtCentroCusto" runat="server" />
+    <uc1:PTextBox ID="txtCentroCustoDescricao" runat="server" />
+    <uc1:PTextBox ID="txtValor" runat="server" />
+    <uc1:PFormButton ID="btnConfirmar" runat="server" />
+</asp:Content>

@@ -1,0 +1,49 @@
+<%@ Page Language="C#" CodeBehind="FrmEncerramentoRegistradora.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.Registradora.FrmEncerramentoRegistradora" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoPreFilters" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoKeys" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtAberturaEncerramento" runat="server" />
+    <uc1:PTextBox ID="txtAberturaEncerramentoDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtTesouraria" runat="server" />
+    <uc1:PTextBox ID="txtTesourariaDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField7" runat="server" />
+    <uc1:PTextBox ID="txtDinheiro" runat="server" />
+    <uc1:PTextBox ID="txtDinheiroCalculado" runat="server" />
+    <uc1:PTextBox ID="txtDinheiroDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField8" runat="server" />
+    <uc1:PTextBox ID="txtCartao" runat="server" />
+    <uc1:PTextBox ID="txtCartaoCalculado" runat="server" />
+    <uc1:PTextBox ID="txtCartaoDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField6" runat="server" />
+    <uc1:PTextBox ID="txtDuplicata" runat="server" />
+    <uc1:PTextBox ID="txtDuplicataCalculado" runat="server" />
+    <uc1:PTextBox ID="txtDuplicataDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField9" runat="server" />
+    <uc1:PTextBox ID="txtCheque" runat="server" />
+    <uc1:PTextBox ID="txtChequeCalculado" runat="server" />
+    <uc1:PTextBox ID="txtChequeDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField10" runat="server" />
+    <uc1:PTextBox ID="txtBoleto" runat="server" />
+    <uc1:PTextBox ID="txtBoletoCalculado" runat="server" />
+    <uc1:PTextBox ID="txtBoletoDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField11" runat="server" />
+    <uc1:PTextBox ID="txtCredito" runat="server" />
+    <uc1:PTextBox ID="txtCreditoCalculado" runat="server" />
+    <uc1:PTextBox ID="txtCreditoDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField12" runat="server" />
+    <uc1:PTextBox ID="txtVale" runat="server" />
+    <uc1:PTextBox ID="txtValeCalculado" runat="server" />
+    <uc1:PTextBox ID="txtValeDiferenca" runat="server" />
+    <ext:CompositeField ID="CompositeField3" runat="server" />
+    <uc1:PTextBox ID="txtPix" runat="server" />
+    <uc1:PTextBox ID="txtPixCalculado" runat="server" />
+    <uc1:PTextBox ID="txtPixDiferenca" runat="server" />
+    <uc1:PTextBox ID="txtSenha" runat="server" />
+</asp:Content>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" CodeBehind="FrmValeCreditoPagamentoDinheiro.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.Vale.FrmValeCreditoPagamentoDinheiro" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="formPanel" runat="server" />
+    <ext:CompositeField ID="CompositeField3" runat="server" />
+    <uc1:PEntitySearchField ID="txtRegistradora" runat="server" />
+    <uc1:PTextBox ID="txtRegistradoraDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtCentroCusto" runat="server" />
+    <uc1:PTextBox ID="txtCentroCustoDescricao" runat="server" />
+    <uc1:PDynamicLabel ID="lblSaldo" runat="server" />
+    <uc1:PTextBox ID="txtValor" runat="server" />
+    <uc1:PTextArea ID="txtObservacao" runat="server" />
+</asp:Content>

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" CodeBehind="FrmNotaFiscalFornecedorConferenciaCegaOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor.FrmNotaFiscalFornecedorConferenciaCegaOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+

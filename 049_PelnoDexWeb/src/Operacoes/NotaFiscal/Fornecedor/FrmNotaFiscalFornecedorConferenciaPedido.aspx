@@ -1,0 +1,54 @@
+<%@ Page Language="C#" CodeBehind="FrmNotaFiscalFornecedorConferenciaPedido.aspx.cs" Inherits="PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor.FrmNotaFiscalFornecedorConferenciaPedido" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
+    <ext:Toolbar ID="Toolbar1" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoPreFilters" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoKeys" runat="server" />
+    <ext:CompositeField ID="CompositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtPessoa" runat="server" />
+    <uc1:PTextBox ID="txtPessoaDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtModelo" runat="server" />
+    <uc1:PTextBox ID="txtModeloDescricao" runat="server" />
+    <uc1:PHidden ID="hiddenNotaPrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenEmpresa" runat="server" />
+    <uc1:PHidden ID="hiddenPessoa" runat="server" />
+    <uc1:PHidden ID="hiddenModelo" runat="server" />
+    <uc1:PHidden ID="hiddenSerie" runat="server" />
+    <uc1:PHidden ID="hiddenNumero" runat="server" />
+    <uc1:PPanel ID="PPanel4" runat="server" />
+    <uc1:PTextBox ID="txtSerie" runat="server" />
+    <uc1:PTextBox ID="txtNumero" runat="server" />
+    <uc1:PPanel ID="PPanel9" runat="server" />
+    <uc1:PButton ID="btnFaturarTodos" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:TabPanel ID="tabPanel" runat="server" />
+    <uc1:PPanel ID="pnlProdutos" runat="server" />
+    <uc1:PPanel ID="PPanel5" runat="server" />
+    <ext:Toolbar ID="toolbar2" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:Menu ID="menuAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnConferirItem" runat="server" />
+    <uc1:PMenuItem ID="btnExcluir" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout2" runat="server" />
+    <uc2:UcLockedGridPanel ID="gridNotaItens" runat="server" />
+    <uc1:PHidden ID="gridNotaItensHiddenPreFilters" runat="server" />
+    <uc2:UcLockedGridPanel ID="gridItensConferidos" runat="server" />
+    <uc1:PHidden ID="gridItensConferidosHiddenPreFilters" runat="server" />
+    <uc1:PWindow ID="windowProduto" runat="server" />
+    <uc1:PPanel ID="PPanel12" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarProduto" runat="server" />
+    <uc1:PButton ID="btnCancelarProduto" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout3" runat="server" />
+    <uc1:PPanel ID="PPanel13" runat="server" />
+    <uc1:PHidden ID="hiddenNotaFiscalItem" runat="server" />
+    <uc1:PTextBox ID="txtPedido" runat="server" />
+    <uc1:PTextBox ID="txtProdutoQuantidade" runat="server" />
+</asp:Content>

@@ -1,0 +1,7 @@
+<%@ Page Language="C#" CodeBehind="FrmGnreGuia.aspx.cs" Inherits="PelnoDex.Web.Operacoes.NotaFiscal.Gnre.FrmGnreGuia" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <uc2:UcConsulta ID="consulta" runat="server" />
+</asp:Content>

@@ -1,0 +1,53 @@
+<%@ Page Language="C#" CodeBehind="FrmGnreGuiaOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.NotaFiscal.Gnre.FrmGnreGuiaOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PWindow ID="windowGnreNotaFiscal" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarGnreNotaFiscal" runat="server" />
+    <uc1:PButton ID="btnCancelarGnreNotaFiscal" runat="server" />
+    <uc1:PPanel ID="PPanel13" runat="server" />
+    <uc1:PHidden ID="hiddenGnreNotaFiscalPrimaryKey" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:CompositeField ID="CompositeField3" runat="server" />
+    <uc1:PEntitySearchField ID="txtFornecedorNf" runat="server" />
+    <uc1:PTextBox ID="txtFornecedorNfNome" runat="server" />
+    <uc1:PFormButton ID="btnGnreInsereNota55" runat="server" />
+    <ext:DisplayField ID="DisplayField4" runat="server" />
+    <uc1:PPanel ID="PPanel7" runat="server" />
+    <ext:CompositeField ID="CompositeField1" runat="server" />
+    <uc1:PEntitySearchField ID="txtPessoa" runat="server" />
+    <uc1:PTextBox ID="txtPessoaDescricao" runat="server" />
+    <ext:CompositeField ID="CompositeField2" runat="server" />
+    <uc1:PEntitySearchField ID="txtModelo" runat="server" />
+    <uc1:PTextBox ID="txtModeloDescricao" runat="server" />
+    <uc1:PTextBox ID="txtSerieNF" runat="server" />
+    <uc1:PTextBox ID="txtNumeroNF" runat="server" />
+    <uc1:PFormButton ID="btnGnreInsereNota01" runat="server" />
+    <uc1:PPanel ID="PPanel2" runat="server" />
+    <ext:Toolbar ID="Toolbar1" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc1:PTextBox ID="txtId" runat="server" />
+    <uc1:PTextBox ID="txtAutenticacao" runat="server" />
+    <uc1:PTextBox ID="txtValorTotal" runat="server" />
+    <uc1:PDateBox ID="txtDtVencimento" runat="server" />
+    <uc1:PDateBox ID="txtDtPagamento" runat="server" />
+    <uc1:PHidden ID="hiddenGnrePrimaryKey" runat="server" />
+    <uc1:PPanel ID="PPanel5" runat="server" />
+    <uc1:PTextArea ID="txtObservacoes" runat="server" />
+    <uc1:PPanel ID="PPanel6" runat="server" />
+    <uc1:PButton ID="btnIniciar" runat="server" />
+    <uc1:PPanel ID="PPanel4" runat="server" />
+    <ext:TabPanel ID="tabPanel" runat="server" />
+    <uc1:PPanel ID="pnlGnreNotaFiscal" runat="server" />
+    <uc1:PHidden ID="gridGnreNotaFiscalHiddenPreFilters" runat="server" />
+    <ext:BorderLayout ID="BorderLayout1" runat="server" />
+    <uc2:UcGridPanel ID="gridGnreNotaFiscal" runat="server" />
+    <uc1:PPanel ID="panelValores" runat="server" />
+    <uc1:PButton ID="btnIncluirGnreNotaFiscal" runat="server" />
+    <uc1:PButton ID="btnExcluirGnreNotaFiscal" runat="server" />
+</asp:Content>

@@ -1,0 +1,56 @@
+<%@ Page Language="C#" CodeBehind="FrmRetirarItemOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.RetirarItem.FrmRetirarItemOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PWindow ID="windowConcluir" runat="server" />
+    <uc1:PButton ID="btnConcluirFiscal" runat="server" />
+    <uc1:PButton ID="btnConcluirNaoFiscal" runat="server" />
+    <uc1:PWindow ID="windowRetirada" runat="server" />
+    <uc1:PButton ID="btnConfirmarRetirada" runat="server" />
+    <uc1:PButton ID="btnCancelarRetirada" runat="server" />
+    <uc1:PCheckBox ID="cbxContinuarLancando" runat="server" />
+    <uc1:PLabel ID="lblContinuarLancand" runat="server" />
+    <ext:CompositeField ID="CpfProdutoEmbalagem" runat="server" />
+    <uc1:PEntitySearchField ID="txtProdutoEmbalagem" runat="server" />
+    <uc1:PTextBox ID="txtProdutoEmbalagemDescricao" runat="server" />
+    <uc1:PTextBox ID="txtQuantidadeRetirada" runat="server" />
+    <uc1:PPanel ID="pnlHeader" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoKeys" runat="server" />
+    <uc1:PHidden ID="hiddenLiberacaoPreFilters" runat="server" />
+    <uc1:PHidden ID="hiddenRetirarItemControlePrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenRetirarOperacaoPrimaryKey" runat="server" />
+    <uc1:PHidden ID="hiddenClientePrimaryKey" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="pnlCodigo" runat="server" />
+    <uc1:PTextBox ID="txtCodigo" runat="server" />
+    <uc1:PPanel ID="pnlCliente" runat="server" />
+    <ext:CompositeField ID="CpfCliente" runat="server" />
+    <uc1:PEntitySearchField ID="txtCliente" runat="server" />
+    <uc1:PTextBox ID="txtClienteDescricao" runat="server" />
+    <uc1:PPanel ID="pnlData" runat="server" />
+    <uc1:PDateBox ID="txtData" runat="server" />
+    <ext:TabPanel ID="tabPanel" runat="server" />
+    <uc1:PPanel ID="pnlProduto" runat="server" />
+    <uc1:PHidden ID="gridProdutoHiddenPreFilters" runat="server" />
+    <uc2:UcConsulta ID="gridProduto" runat="server" />
+    <uc1:PPanel ID="pnlOperacaoRetirada" runat="server" />
+    <uc1:PHidden ID="gridOperacaoRetiradaHiddenPreFilters" runat="server" />
+    <uc1:PPanel ID="pnlToolOperacao" runat="server" />
+    <uc1:PButton ID="btnOperacaoAcoes" runat="server" />
+    <ext:Menu ID="menuOperacaoAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnRetirarOperacaoDetalhar" runat="server" />
+    <uc1:PMenuItem ID="btnRetirarOperacaoDetalharTodos" runat="server" />
+    <uc1:PMenuItem ID="btnRetirarOperacaoNfe" runat="server" />
+    <uc1:PMenuItem ID="btnRetirarOperacaoCancelar" runat="server" />
+    <uc1:PMenuItem ID="btnRetirarOperacaoComprovante" runat="server" />
+    <uc2:UcGridPanel ID="gridOperacaoRetirada" runat="server" />
+    <uc1:PPanel ID="pnlRetirado" runat="server" />
+    <uc1:PHidden ID="gridRetiradoHiddenPreFilters" runat="server" />
+    <uc1:PPanel ID="pnlToolRetirada" runat="server" />
+    <uc1:PButton ID="btnRetiradoAcoes" runat="server" />
+    <ext:Menu ID="menuRetiradaAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnCancelarProdutoRetirado" runat="server" />
+    <uc2:UcGridPanel ID="gridRetirado" runat="server" />
+</asp:Content>

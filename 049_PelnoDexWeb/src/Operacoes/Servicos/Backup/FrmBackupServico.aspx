@@ -1,0 +1,51 @@
+<%@ Page Language="C#" CodeBehind="FrmBackupService.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Servicos.Backup.FrmBackupServico" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <ext:Viewport ID="Viewport1" runat="server" />
+    <uc1:PWindow ID="windowHorario" runat="server" />
+    <ext:Toolbar ID="WindowToolbar" runat="server" />
+    <uc1:PButton ID="btnConfirmarHorario" runat="server" />
+    <uc1:PButton ID="btnCancelarHorario" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout3" runat="server" />
+    <uc1:PPanel ID="PPanel13" runat="server" />
+    <uc1:PTimeBox ID="txtHorario" runat="server" />
+    <uc1:PCheckBox ID="chkIsRealizarUpload" runat="server" />
+    <uc1:PHidden ID="hiddenHorarioOperacao" runat="server" />
+    <uc1:PWindow ID="windowPasta" runat="server" />
+    <uc1:PPanel ID="PPanel1" runat="server" />
+    <ext:Toolbar ID="Toolbar2" runat="server" />
+    <uc1:PButton ID="btnConfirmarPasta" runat="server" />
+    <uc1:PButton ID="btnCancelarPasta" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout2" runat="server" />
+    <uc1:PPanel ID="PPanel3" runat="server" />
+    <uc1:PTextBox ID="txtPasta" runat="server" />
+    <uc1:PPanel ID="pnlBackupServicoAutomatico" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PButton ID="btnAcoes" runat="server" />
+    <ext:Menu ID="menuAcoes" runat="server" />
+    <uc1:PMenuItem ID="btnBackupUpload" runat="server" />
+    <uc1:PPanel ID="PPanel" runat="server" />
+    <uc1:PCheckBox ID="chkAtivarBackup" runat="server" />
+    <uc1:PHidden ID="hiddenBackupServicoAutomaticoPrimaryKey" runat="server" />
+    <uc1:PPanel ID="PPanel5" runat="server" />
+    <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
+    <uc1:PPanel ID="pnlHorarios" runat="server" />
+    <ext:Toolbar ID="toolBarPesquisa" runat="server" />
+    <uc1:PButton ID="btnAcoesHorarios" runat="server" />
+    <uc1:PMenuItem ID="btnIncluirHorario" runat="server" />
+    <uc1:PMenuItem ID="btnEditarHorario" runat="server" />
+    <uc1:PMenuItem ID="btnExcluirHorario" runat="server" />
+    <uc1:PHidden ID="gridHorariosHiddenPreFilters" runat="server" />
+    <uc1:PPanel ID="PPanel8" runat="server" />
+    <uc2:UcGridPanel ID="gridHorarios" runat="server" />
+    <uc1:PPanel ID="pnlPastas" runat="server" />
+    <ext:Toolbar ID="toolBar1" runat="server" />
+    <uc1:PButton ID="btnAcoesPastas" runat="server" />
+    <uc1:PMenuItem ID="btnIncluirPasta" runat="server" />
+    <uc1:PMenuItem ID="btnExcluirPasta" runat="server" />
+    <uc1:PMenuItem ID="btnMarcarPadrao" runat="server" />
+    <uc1:PHidden ID="gridPastasHiddenPreFilters" runat="server" />
+    <uc1:PPanel ID="PPanel9" runat="server" />
+    <uc2:UcGridPanel ID="gridPastas" runat="server" />
+</asp:Content>

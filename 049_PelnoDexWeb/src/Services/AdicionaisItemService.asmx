@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="AdicionaisItemService.asmx.cs" Class="PelnoDex.Web.Services.AdicionaisItemService" %>

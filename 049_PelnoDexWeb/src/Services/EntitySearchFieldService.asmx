@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="EntitySearchFieldService.asmx.cs" Class="PelnoDex.Web.Services.EntitySearchFieldService" %>

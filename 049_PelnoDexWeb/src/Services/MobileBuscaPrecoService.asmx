@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MobileBuscaPrecoService.asmx.cs" Class="PelnoDex.Web.Services.MobileBuscaPrecoService" %>

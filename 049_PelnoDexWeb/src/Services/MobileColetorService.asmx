@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MobileColetorService.asmx.cs" Class="PelnoDex.Web.Services.MobileColetorService" %>

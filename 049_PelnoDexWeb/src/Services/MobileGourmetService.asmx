@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MobileGourmetService.cs" Class="PelnoDex.Web.Services.MobileGourmetService" %>

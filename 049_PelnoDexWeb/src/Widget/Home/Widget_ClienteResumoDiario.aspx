@@ -1,0 +1,16 @@
+<%@ Page Language="C#" CodeBehind="Widget_ClienteResumoDiario.aspx.cs" Inherits="PelnoDex.Web.Widget.Home.Widget_ClienteResumoDiario" %>
+
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <ext:ResourceManager runat="server" />
+        <ext:Viewport ID="Viewport1" runat="server" />
+        <ext:BorderLayout ID="layoutPrincipal" runat="server" />
+        <uc2:UcGridPanel ID="WidGetGridPanel" runat="server" />
+    </form>
+</body>
+</html>
