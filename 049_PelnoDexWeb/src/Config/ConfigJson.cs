@@ -1,4 +1,3 @@
-using Veltatec.Data.Framework.DataBase;
 using Veltatec.Data.Framework.Enum;
 using Newtonsoft.Json;
 using System;

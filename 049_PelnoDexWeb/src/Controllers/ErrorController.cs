@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PelnoDex.Web.Error;
 using System.Web.Mvc;
 using PelnoDex.Web.Controllers.Generic;
 using PelnoDex.Web.Models.Error;
@@ -10,17 +9,10 @@ using System.Web.Routing;
 using System.IO;
 using System.Web;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Support;
-using PelnoDex.Domain.Entities.Cadastro.Relatorio;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using Veltatec.Data.Framework.SqlQuery;
 using Veltatec.Base;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Business.Cadastro.Cadastros.Support;
-using PelnoDex.Business.Support.License;
-using PelnoDex.Business.Operacoes.Cadastros.Fiscal;
-using PelnoDex.Domain.Entities.Operacoes.Fiscal;
 
 namespace PelnoDex.Web.Controllers
 {

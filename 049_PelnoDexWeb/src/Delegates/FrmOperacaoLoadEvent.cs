@@ -1,4 +1,3 @@
-using PelnoDex.Core.Util;
 using PelnoDex.Web.Arguments;
 
 namespace PelnoDex.Web.Delegates

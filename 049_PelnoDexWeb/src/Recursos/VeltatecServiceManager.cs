@@ -1,5 +1,4 @@
 using PelnoDex.Web.Recursos.BuscaPrecoGertec;
-using PelnoDex.Web.Recursos.ContasReceber;
 using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Recursos.EnvioEmail;
 using PelnoDex.Web.Recursos.EnvioRalbeto;
@@ -8,7 +7,6 @@ using System.Web;
 using PelnoDex.Web.Recursos.Promocao;
 using PelnoDex.Web.Recursos.TerminalComandaGertec;
 using PelnoDex.Web.Recursos.Backup;
-using PelnoDex.Web.Recursos.Comanda;
 
 
 namespace PelnoDex.Web.Recursos

@@ -16,10 +16,8 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using System.IO;
 using PelnoDex.Business.Reports;
-using PelnoDex.Web.Resources;
 using PelnoDex.Web.Util;
 using ReportArgs = PelnoDex.Web.Util.ReportArgs;
-using PelnoDex.Business.Utils.Email;
 using PelnoDex.Business.Preferencias.Usuario.Email;
 using PelnoDex.Web.UI.Utils;
 

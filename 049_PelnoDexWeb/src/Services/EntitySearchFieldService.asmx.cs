@@ -4,7 +4,6 @@ using System.Web.Services;
 using System.Data.OleDb;
 using Ext.Net;
 using System.Web.UI;
-using PelnoDex.Web.UI.Entity.Controls.Grid.ColumnSearchField;
 using PelnoDex.Web.UI.Entity.Controls;
 
 namespace PelnoDex.Web.Services

@@ -10,12 +10,10 @@ using PelnoDex.Domain.Contracts;
 using Veltatec.Data;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Base.Exceptions;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using System.Linq;
 using Veltatec.Web.Services.Lib;
 using System;
-using Veltatec.Mobile.Web.Gourmet;
 using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Services

@@ -4,20 +4,16 @@ using PelnoDex.Business.Cadastros.Sistema;
 namespace PelnoDex.Web.Sistema
 {
     using Veltatec.Business;
-    using Veltatec.Data.Criteria;
     using PelnoDex.Web.Gui.UserControls.Generic;
     using Veltatec.Data.Framework.Criteria;
     using PelnoDex.Domain.Entities.Sistema;
-    using PelnoDex.Domain.Entities.Sistema.Configuracoes;
     using PelnoDex.Web.Gui.Controls.Sistema;
     using Veltatec.Data;
     using Veltatec.Data.Utils;
     using Veltatec.Data.Framework.Manager;
-    using PelnoDex.BusinessEntity.Relatorios;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-    using PelnoDex.Domain.Entities.Relatorio;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -34,7 +30,6 @@ namespace PelnoDex.Web.Sistema
     using Ext.Net;
     using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Extensions;
-    using PelnoDex.Domain.Entities.Sistema.Chaves;
     using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
 
     public partial class FrmCentralPreferencias : WPGenerica

@@ -3,7 +3,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Operacoes.Calsalio;
-using PelnoDex.Common.Sistema.GlobalObjetos;
 using PelnoDex.Core.Schema;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Calsalio;

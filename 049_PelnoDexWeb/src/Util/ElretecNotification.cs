@@ -1,7 +1,5 @@
 using log4net;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Ponto;
-using PelnoDex.Domain.Entities.Ponto;
 using System.Web;
 
 namespace PelnoDex.Web.Util

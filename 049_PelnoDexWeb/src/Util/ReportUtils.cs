@@ -15,13 +15,10 @@ namespace PelnoDex.Web.Util
     using Business;
     using Business.Reports;
     using Core;
-    using DataAccess;
-    using Domain.Entities.Business;
     using Domain.Entities.Cadastro.Seguranca;
     using Domain.Entities.Cadastro.Tabelas;
     using Domain.Entities.Sistema.Etiqueta;
     using Domain.Entities.Sistema.Relatorio;
-    using Domain.Extensions;
     using Veltatec.Base.Utils;
     using Veltatec.Data.Utils;
     using FastReport;
@@ -35,11 +32,7 @@ namespace PelnoDex.Web.Util
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Utils;
     using UI;
-    using UI.Controllers;
-    using UI.Controls;
     using UI.Entity.Controls;
-    using UI.Entity.Controls.Windows;
-    using UI.FastReport;
     using Veltatec.Data.Framework.Criteria;
 
     public static class ReportUtils

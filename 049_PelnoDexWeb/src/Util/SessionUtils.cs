@@ -8,7 +8,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Util;
 
 namespace PelnoDex.Web.Util
 {

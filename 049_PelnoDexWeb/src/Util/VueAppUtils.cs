@@ -1,9 +1,5 @@
 using Veltatec.Business;
-using PelnoDex.Core.Business;
 using PelnoDex.Domain;
-using PelnoDex.Domain.Entities.Core.Cadastro;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.WebUtils;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.UI;

@@ -1,10 +1,6 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Business;
-using PelnoDex.Web.Gui.Web.DataBind;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Interface;
-using PelnoDex.Web.Modules.Pop3;
-using PelnoDex.Web.Presentation.Utilidades;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System;
 using Ext.Net;

@@ -1,11 +1,8 @@
 using System;
 using PelnoDex.Business;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Data.BD.DAO;
-using PelnoDex.Web.Exceptions;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Modules.Interface;
 using PelnoDex.Web.Presentation;
 
 namespace PelnoDex.Web.Utilidades

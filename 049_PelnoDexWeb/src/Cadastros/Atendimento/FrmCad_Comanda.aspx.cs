@@ -15,7 +15,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using PelnoDex.WebUtils.Extensions;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.WebUtils.Extensions;
 using System.Linq.Expressions;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.UI.Entity.Extensions;

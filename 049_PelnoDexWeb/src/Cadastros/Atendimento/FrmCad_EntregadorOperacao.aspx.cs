@@ -7,26 +7,18 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Gui.Master.Pages.Wizard;
 using PelnoDex.Business.Services.Pessoa.Results;
-using PelnoDex.Façade.Entity.Manager;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Gui.Cadastro.BuscaPadrao;
-using PelnoDex.Web.Gui.Consulta.BuscaPadrao;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Enums.Veiculo;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.BuscaPadrao;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Web.UI.Validation;
 using PelnoDex.Web.UI.Entity.Controls;
-using Veltatec.Terminal.Gertec;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Services.Geral;
-using PelnoDex.Web.Gui.UserControls.Cadastros.Atendimento;
 using Ext.Net;
 
 namespace PelnoDex.Web.Cadastros.Atendimento

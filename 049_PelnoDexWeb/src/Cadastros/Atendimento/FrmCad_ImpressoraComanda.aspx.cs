@@ -1,5 +1,3 @@
-using Veltatec.Base.Utils.Extensions;
-using Veltatec.Business.Domain.Entities.Cadastro.Seguranca;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Utils;
@@ -17,7 +15,6 @@ using PelnoDex.Web.UI.Utils;
 using System;
 using Veltatec.Base.Utils;
 using Ext.Net;
-using Veltatec.Domain.Core;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using System.Web.UI;
 using Veltatec.Data.Framework.SqlCommand;

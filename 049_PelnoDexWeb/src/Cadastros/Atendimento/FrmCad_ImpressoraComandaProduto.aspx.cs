@@ -13,7 +13,6 @@ namespace PelnoDex.Web.Cadastros.Atendimento
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls.Grids;
-    using PelnoDex.Web.UI.Entity.Controls.Grids.Actions;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;

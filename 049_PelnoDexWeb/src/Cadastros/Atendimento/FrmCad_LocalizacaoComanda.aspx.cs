@@ -1,5 +1,4 @@
 using Veltatec.Data;
-using Veltatec.Data.DomainValidation.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
@@ -7,7 +6,6 @@ using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -20,7 +18,6 @@ using DomainException = Veltatec.Data.DomainValidation.Exceptions.DomainExceptio
 namespace PelnoDex.Web.Cadastros.Atendimento
 {
     using Veltatec.Data.Framework.Manager;
-    using Veltatec.Data.Manager;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
     

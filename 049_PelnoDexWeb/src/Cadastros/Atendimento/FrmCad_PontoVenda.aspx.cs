@@ -2,11 +2,9 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 {
     using System;
     using System.Linq.Expressions;
-    using Business.Cadastros.Pdv;
     using Business.Preferencias.Usuario.Cadastro;
     using Domain.Entities.Cadastro.Atendimento;
     using Domain.Entities.Cadastro.Produto;
-    using Domain.Preferencias.Usuario.Cadastro;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Framework.SqlCommand;
@@ -17,7 +15,6 @@ namespace PelnoDex.Web.Cadastros.Atendimento
     using UI.Entity.Controls.Grids;
     using UI.Entity.Controls.Grids.Columns;
     using UI.Entity.Controls.Grids.Delegates.Arguments;
-    using UI.Entity.Controls.Grids.Events;
     using UI.Entity.Controls.Utils;
     using UI.Utils;
 

@@ -7,20 +7,14 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Gui.Master.Pages.Wizard;
 using PelnoDex.Business.Services.Pessoa.Results;
-using PelnoDex.Façade.Entity.Manager;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Gui.Cadastro.BuscaPadrao;
-using PelnoDex.Web.Gui.Consulta.BuscaPadrao;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Enums.Veiculo;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.BuscaPadrao;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Web.UI.Validation;
 using PelnoDex.Web.UI.Entity.Controls;
-using Veltatec.Terminal.Gertec;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Filtering;
@@ -31,16 +25,10 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Results;
 using Ext.Net;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Enums.Pessoa;
-using PelnoDex.Business.Services.Cadastro.Produto;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Business.Services.Seguranca;
-using PelnoDex.Domain.Entities.Extensions.Cadastro.Cliente;
-using PelnoDex.Web.Business.Services.Cadastro.Produto;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {

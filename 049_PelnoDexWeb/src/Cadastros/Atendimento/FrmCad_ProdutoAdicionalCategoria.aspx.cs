@@ -5,7 +5,6 @@ namespace PelnoDex.Web.Cadastros.Atendimento
     using Business.Cadastros.Produto;
     using Business.Preferencias.Usuario.Cadastro;
     using Domain.Entities.Cadastro.Produto;
-    using Domain.Preferencias.Usuario.Cadastro;
     using Veltatec.Data;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Filtering;
@@ -18,7 +17,6 @@ namespace PelnoDex.Web.Cadastros.Atendimento
     using UI.Entity.Controls.Grids.Columns;
     using UI.Entity.Controls.Grids.Delegates;
     using UI.Entity.Controls.Grids.Delegates.Arguments;
-    using UI.Entity.Controls.Grids.Events;
     using UI.Entity.Controls.Utils;
     using UI.Utils;
 

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Returns;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts;
 using Ext.Net;
@@ -10,25 +9,19 @@ using Veltatec.Base;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Seguranca.Enums;
 using Ext.Net.Utilities;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Entities.Cadastro.Atendimento.Venda;
-using PelnoDex.Web.UI.Entity.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.Web.Business.Cadastros.Atendimento;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using System.Web.UI;
-using PelnoDex.Web.UI.Entity.Cadastro.Atendimento;
 using Veltatec.Data.Framework.Filtering;
-using PelnoDex.Web.UI.Entity.Controls.Behaviors;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {

@@ -1,15 +1,11 @@
 using System;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Controls.Grid.WebControls;
-using PelnoDex.Business.AppFacade;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Linq;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Domain.Entities.Operacao.Caixa;
 using PelnoDex.Web.Util;
 using PelnoDex.Domain.Entities.Cadastro.Balanca;
 
@@ -18,20 +14,10 @@ using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.Enumeradores;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.Liberacao.Model.Entities;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Controls.ClientSide;
 using Veltatec.Common.Collections;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
-using PelnoDex.Domain.Enumeradores.Relatorio;
-using PelnoDex.Domain.Extensibility.Contexts;
-using PelnoDex.Domain.Extensibility.Visitors;
-using PelnoDex.Web.Dao;
-using PelnoDex.Domain.Entities.Relatorio;
 using System.Linq.Expressions;
-using PelnoDex.Business.Support;
 
 namespace PelnoDex.Web.Cadastros.Balanca
 {

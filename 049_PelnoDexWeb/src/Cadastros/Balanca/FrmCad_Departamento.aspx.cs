@@ -1,15 +1,11 @@
 using System;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Controls.Grid.WebControls;
-using PelnoDex.Business.AppFacade;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Linq;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Domain.Entities.Operacao.Caixa;
 using PelnoDex.Web.Util;
 using PelnoDex.Domain.Entities.Cadastro.Balanca;
 

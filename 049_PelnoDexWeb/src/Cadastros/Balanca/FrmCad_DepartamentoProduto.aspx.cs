@@ -24,9 +24,6 @@ using Veltatec.Base.Utils;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Domain.Entities.Cadastro.Balanca;
 using Veltatec.Data.Framework.Enum;
-using Veltatec.Domain.Contracts.Enums;
-using Veltatec.Base.Exceptions;
-using PelnoDex.Domain.Contracts.Enums.Movimentacao.Venda;
 using PelnoDex.Web.Gui.Master.Pages;
 
 namespace PelnoDex.Web.Cadastros.Balanca

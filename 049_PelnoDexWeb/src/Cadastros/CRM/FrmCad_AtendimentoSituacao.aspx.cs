@@ -2,8 +2,6 @@ namespace PelnoDex.Web.Cadastros.CRM
 {
     using Veltatec.Data.Framework.SqlCommand;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-    using PelnoDex.Web.Arguments.WF;
-    using PelnoDex.Web.Delegates.WF;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -1,7 +1,6 @@
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using System;

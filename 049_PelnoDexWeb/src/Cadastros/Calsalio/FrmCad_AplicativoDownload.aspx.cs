@@ -5,9 +5,6 @@ namespace PelnoDex.Web.Cadastros.Calsalio
     using Veltatec.Data;
     using Veltatec.Data.Utils;
     using PelnoDex.Business.Cadastros.Calsalio;
-    using PelnoDex.Business.Enumeradores;
-    using PelnoDex.Business.Enumeradores.Cadastros.Calsalio;
-    using PelnoDex.Business.Interfaces.Cadastros.Calsalio;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Cadastro.Calsalio;
     using PelnoDex.Web.UI.Entity.Controls;
@@ -18,13 +15,10 @@ namespace PelnoDex.Web.Cadastros.Calsalio
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using Veltatec.Data.Framework.Filtering;
-    using Veltatec.Data.Framework.Filtering.Column;
-    using Veltatec.Data.Framework.Filtering.Operator;
     using Ext.Net;
     using PelnoDex.Business;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-    using PelnoDex.Business.CrossCutting.Enumeradores.Cadastros;
 
     public partial class FrmCad_AplicativoDownload : WPCadastro
     {

@@ -1,10 +1,7 @@
 using System;
 
-using PelnoDex.Web.Gui.Master.Cadastros;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Services.Sessoes.Geral;
-using PelnoDex.Web.Services.Usuario;
 
 namespace PelnoDex.Web.Cadastros.CentralCredito
 {

@@ -3,13 +3,8 @@ using System;
 using Ext.Net;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.UserControls.Cadastros.Geral;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Pages.Control;
-using PelnoDex.Web.Services.Pessoa;
-using PelnoDex.Web.Services.Sessoes.Geral;
-using PelnoDex.Web.Services.Usuario;
 using PelnoDex.Web.UI.Entity.Extensions;
 
 using Veltatec.Data.Framework.Enum;
@@ -17,7 +12,6 @@ using Veltatec.Data.Framework.Enum;
 using PelnoDex.Domain.Entities.Cadastro.CentralCredito;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Sistema.Login;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Criteria;
 

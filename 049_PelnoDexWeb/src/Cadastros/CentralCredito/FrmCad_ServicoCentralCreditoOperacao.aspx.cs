@@ -4,10 +4,6 @@ using Ext.Net;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Pages.Control;
-using PelnoDex.Web.Services.Pessoa;
-using PelnoDex.Web.Services.Sessoes.Geral;
-using PelnoDex.Web.Services.Usuario;
 using PelnoDex.Web.UI.Entity.Extensions;
 
 using Veltatec.Data.Framework.Enum;

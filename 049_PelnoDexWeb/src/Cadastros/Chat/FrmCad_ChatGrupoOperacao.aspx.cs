@@ -1,16 +1,12 @@
 using Veltatec.Common.Collections;
 using Ntfs2Xsd07;
-using PelnoDex.Business.AppFacade;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Balanca;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Caixa;
-using PelnoDex.Liberacao.Model.Entities;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Web.Gui.Controls.Grid.WebControls;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

@@ -7,7 +7,6 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Base.Tool;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Contracts;
@@ -24,18 +23,14 @@ using PelnoDex.Web.Gui.UserControls.Cadastros.Cliente;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Cadastros.Seguranca;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
-using PelnoDex.Web.UI.Entity.Controls.Extjs;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Web.UI.Entity.Controls.DirectEvent;
 using PelnoDex.Business.Cadastros.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Cadastro.Divisoes;
 
 namespace PelnoDex.Web.Cadastros.Cliente
 {

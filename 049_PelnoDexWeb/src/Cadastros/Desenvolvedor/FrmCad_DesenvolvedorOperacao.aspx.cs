@@ -6,7 +6,6 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Events.DirectEventArgs;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 

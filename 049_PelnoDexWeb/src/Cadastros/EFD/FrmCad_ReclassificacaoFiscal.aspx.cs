@@ -1,8 +1,6 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Core;
-using PelnoDex.Core.Constants.Enumeradores;
 using PelnoDex.Domain.Entities;
-using PelnoDex.Domain.Entities.Accessios;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Sistema;

@@ -11,7 +11,6 @@ using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Enum;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -4,20 +4,13 @@ using Ext.Net;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Seguranca;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Cadastro.EFD;
-using PelnoDex.Domain.Entities.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Filter;
 using Veltatec.Data.Framework.Filtering;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Business.Sistema;
-using PelnoDex.Domain.Entities.Cadastro.Filter.EFD;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Business.Security;
-using PelnoDex.Web.Base.Security;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -26,13 +19,10 @@ using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Fiscal.GNRE;
 using Newtonsoft.Json.Linq;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using FastReport.Utils;
-using PelnoDex.Business.Cadastro.Tabelas;
-using PelnoDex.OCR.Exceptions;
 
 
 namespace PelnoDex.Web.Cadastros.EFD

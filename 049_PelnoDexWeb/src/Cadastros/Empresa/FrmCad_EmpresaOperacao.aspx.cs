@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Managers.Cadastro;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;

@@ -1,18 +1,12 @@
 namespace PelnoDex.Web.Cadastros.Estoque
 {
-    using Veltatec.Data.Contracts;
-    using Veltatec.Data.Framework.Core;
     using Veltatec.Data.Framework.Criteria;
     using Ext.Net;
-    using PelnoDex.Core.Contracts.Cadastro;
     using PelnoDex.Domain.Entities.Cadastro.Produto;
-    using PelnoDex.Providers.CoreServices;
-    using PelnoDex.Services.Contracts.Core;
     using PelnoDex.Web.Gui.Master;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.UI.Entity.Controls;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
-    using PelnoDex.Web.Utils;
     using System;
     using System.Linq;
     using PelnoDex.Web.Gui.Web.Pages;

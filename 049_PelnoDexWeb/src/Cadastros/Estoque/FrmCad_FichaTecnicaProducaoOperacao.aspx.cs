@@ -11,7 +11,6 @@ using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Estoque;
 using PelnoDex.Web.Gui.Web.Pages;

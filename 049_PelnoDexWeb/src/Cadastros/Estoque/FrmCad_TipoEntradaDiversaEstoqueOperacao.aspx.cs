@@ -4,7 +4,6 @@ using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

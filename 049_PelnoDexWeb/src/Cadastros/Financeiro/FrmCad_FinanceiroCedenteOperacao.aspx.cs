@@ -12,7 +12,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Base.Utils;
 using Veltatec.Base;
-using PelnoDex.Web.UI.Entity.Block;
 using PelnoDex.Web.Util;
 using PelnoDex.Business.Cadastros.Sistema;
 using PelnoDex.Web.Helpers;

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls.WebParts;
-using Veltatec.Data.Framework.Clauses;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.UI.Entity.Controls;

@@ -7,12 +7,8 @@ using System.Web.Security;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Domain.Contracts.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.Business;
-using PelnoDex.Web.Business.Cadastros;
-using PelnoDex.Web.Business.Cadastros.Financeiro;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -20,10 +16,8 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Ext.Net;
-using PelnoDex.Web.Interfaces.Business.Cadastros;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.Utils;
 
 namespace PelnoDex.Web.Cadastros.Financeiro
 {

@@ -12,7 +12,6 @@ namespace PelnoDex.Web.Cadastros.Financeiro
     using PelnoDex.Business.Cadastros.Financeiro;
     using PelnoDex.Business.Cadastros.Sistema;
     using PelnoDex.Business.Services.Pessoa.Results;
-    using PelnoDex.Business.Services.Sistema.Results;
     using PelnoDex.Domain.Entities.Cadastro.Financeiro;
     using PelnoDex.Domain.Entities.Cadastro.Pessoa;
     using PelnoDex.Web.Arguments;
@@ -21,7 +20,6 @@ namespace PelnoDex.Web.Cadastros.Financeiro
     using Veltatec.Data.Framework.Criteria;
     using PelnoDex.Web.Helpers;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.TypeControl;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Entity.Extensions;
     using PelnoDex.Web.UI.Utils;

@@ -1,9 +1,5 @@
-using Veltatec.Base.Attributes.Domain;
-using Veltatec.Base.Enumeration;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Web.Business.Cadastros.Base;
-using PelnoDex.Web.Business.Financeiro;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;

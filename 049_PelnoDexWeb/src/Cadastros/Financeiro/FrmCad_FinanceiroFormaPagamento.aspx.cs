@@ -1,10 +1,7 @@
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Web.Business.Cadastros.Base;
-using PelnoDex.Web.Business.Cadastros.Financeiro;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Telerik.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;

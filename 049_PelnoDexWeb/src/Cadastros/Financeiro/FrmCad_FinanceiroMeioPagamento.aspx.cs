@@ -1,10 +1,5 @@
-using Veltatec.Base.Attributes.Domain;
-using Veltatec.Base.Enumeration;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Services.Surface;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Web.Business.Cadastros.Base;
-using PelnoDex.Web.Business.Cadastros.Financeiro;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;

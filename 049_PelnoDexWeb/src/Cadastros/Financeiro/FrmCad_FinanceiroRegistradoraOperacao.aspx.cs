@@ -1,13 +1,10 @@
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Web.Business.Cadastros.Basico;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.Arguments;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Tools;
 using PelnoDex.Web.UI.Utils;
 using System;
 using System.Web;

@@ -10,8 +10,6 @@ using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Helpers;
-using PelnoDex.Web.UI.Entity.Enum;
 
 namespace PelnoDex.Web.Cadastros.Financeiro
 {

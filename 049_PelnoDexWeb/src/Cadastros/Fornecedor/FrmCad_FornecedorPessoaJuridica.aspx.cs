@@ -2,8 +2,6 @@ namespace PelnoDex.Web.Cadastros.Fornecedor
 {
     using System;
     using Veltatec.Data.Framework.Filtering;
-    using Veltatec.Data.Framework.Filtering.Column;
-    using Veltatec.Data.Framework.Filtering.Operator;
     using Veltatec.Data.Framework.SqlCommand;
     using Ext.Net;
     using PelnoDex.Domain.Entities.Cadastro.Fornecedor;

@@ -23,8 +23,6 @@ using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Business.Operacoes.Conversao;
 using PelnoDex.Business.Services.Pessoa.Results;
-using Src.PelnoDex.Web.UI.Extensions;
-using PelnoDex.Web.Arguments.Pessoa;
 
 namespace PelnoDex.Web.Cadastros.Fornecedor
 {

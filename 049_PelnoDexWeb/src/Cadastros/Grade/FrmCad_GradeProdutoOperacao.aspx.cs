@@ -27,7 +27,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using Veltatec.Base.Models.ObjectData;
 
 namespace PelnoDex.Web.Cadastros.Grade
 {

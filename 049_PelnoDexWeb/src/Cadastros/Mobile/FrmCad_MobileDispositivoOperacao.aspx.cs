@@ -1,28 +1,12 @@
-using PelnoDex.Domain.Entities.Cadastro.Entidade;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Cadastros.Capital.CentroCustoMaster;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Utilities.DataOperation;
-using PelnoDex.Web.Utilities;
-using PelnoDex.Web.UI.Entity.Interfaces;
-using PelnoDex.Web.UI.Entity.Interfaces.Editor;
-using PelnoDex.Web.UI.Utilities;
 using System;
-using PelnoDex.Domain.Entities.Financeiro.Plano;
 using System.Linq.Expressions;
-using PelnoDex.Domain.Enums.Financeiro.Plano;
 using Ext.Net;
-using PelnoDex.Domain.Entities.Fiscal;
-using PelnoDex.Business.Cadastro.Entidade;
-using PelnoDex.Core.Interfaces.Datasets;
-using PelnoDex.Core.Interfaces.Services;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Business.Estoque.FormaLogistica;
-using PelnoDex.Business.Fiscal;
 using PelnoDex.Domain.Entities.Cadastro.Mobile;
 
 namespace PelnoDex.Web.Cadastros.Mobile

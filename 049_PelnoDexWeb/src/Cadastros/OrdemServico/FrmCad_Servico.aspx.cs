@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Veltatec.Data.Framework.SqlCommand;
-using PelnoDex.Domain.Entities.Cadastro.Basico;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -6,7 +6,6 @@ using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;

@@ -12,9 +12,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.WebUtils;
-using PelnoDex.WebUtils.Result;
-using PelnoDex.WebUtils.Utils;
 
 namespace PelnoDex.Web.Cadastros.Pessoa
 {

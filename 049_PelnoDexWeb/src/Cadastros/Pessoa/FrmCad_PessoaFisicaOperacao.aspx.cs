@@ -1,9 +1,7 @@
 using System;
 using Ext.Net;
 using PelnoDex.Business.Services.Pessoa.Results;
-using PelnoDex.Core.Reflection;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Filterings.Cadastro.Pessoa;
 using PelnoDex.Resources;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;

@@ -3,11 +3,9 @@ using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Contracts.Arguments;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.PostoCombustivel;
-using PelnoDex.Domain.Enumerators;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -22,8 +20,6 @@ using PelnoDex.Web.Arguments;
 using Ext.Net;
 using MessageBox = Ext.Net.MessageBox;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Domain.Entities.Cadastro.ControleGeral;
-using PelnoDex.Web.UI.Entity.Relatorios.GeradorRelatorios.MasterPage;
 
 namespace PelnoDex.Web.Cadastros.PostoCombustivel
 {

@@ -1,12 +1,9 @@
 using System;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Contracts.Arguments;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Entities.Cadastro.ControleGeral;
 using PelnoDex.Domain.Entities.Cadastro.PostoCombustivel;
-using PelnoDex.Domain.Enumerators;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

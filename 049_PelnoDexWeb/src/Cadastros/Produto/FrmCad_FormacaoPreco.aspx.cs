@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Reader;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Ext.Net;

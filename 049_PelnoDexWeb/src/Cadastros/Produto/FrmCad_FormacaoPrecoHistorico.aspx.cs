@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Veltatec.Base.Utils;
-using Veltatec.Data.Business.DataSearch;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
@@ -17,14 +16,6 @@ using Veltatec.Data.Framework.SqlCommand;
 
 using Ext.Net;
 
-using PelnoDex.Domain.Entities.Controle.Parametro;
-using PelnoDex.Domain.Entities.Gerencial.Logistica;
-using PelnoDex.Domain.Entities.Gerencial.Financeiro;
-using PelnoDex.Domain.Entities.Gerencial.Fiscal;
-using PelnoDex.Domain.Entities.Gerencial.Cadastro;
-using PelnoDex.Domain.Entities.Gerencial.Estoque;
-using PelnoDex.Domain.Entities.Gerencial.Comercial;
-using PelnoDex.Domain.Entities.Gerencial.Site;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;

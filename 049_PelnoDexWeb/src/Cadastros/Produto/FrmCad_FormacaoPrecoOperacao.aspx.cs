@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI.WebControls;
-using PelnoDex.Domain.Contracts.Contracts;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Cadastros.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Util;
 using Veltatec.Base.Utils;
@@ -22,14 +20,11 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Business.Cadastros.Producao;
-using PelnoDex.Domain.Entities.Cadastro.Producao;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Data.Utils;
-using PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension;
 
 namespace PelnoDex.Web.Cadastros.Produto
 {

@@ -6,7 +6,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Exp;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;

@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Business.Services.Produtos;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -1,6 +1,5 @@
 using Dapper;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -26,7 +25,6 @@ using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Extensions;
 using PelnoDex.Web.UI.Validation;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Web.UI.Utils;

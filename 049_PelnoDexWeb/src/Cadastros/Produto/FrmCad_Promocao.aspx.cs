@@ -3,7 +3,6 @@ using Ext.Net;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Data.Utils.Entity;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -14,23 +13,15 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.UI.Entity.Controls.Stores;
-using PelnoDex.Web.UI.Entity.Controls.Specific;
 using PelnoDex.Domain.Enums.Promocao;
 using PelnoDex.Core;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Cadastros.Estoque;
-using PelnoDex.Web.Gui.Enumeradores.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Excessoes;
-using PelnoDex.Business.Cadastros.Fiscal;
 using PelnoDex.Web.Util;
 using Veltatec.Base.Utils;
-using Veltatec.Data.Framework.Manager.Query;
-using PelnoDex.Domain.Entities.Cadastro.Operacao;
 
 namespace PelnoDex.Web.Cadastros.Produto
 {

@@ -19,7 +19,6 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Windows;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -1,7 +1,5 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Business;
-using PelnoDex.Web.Business.Services.Produtos;
 using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

@@ -1,8 +1,6 @@
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Business;
-using PelnoDex.Web.Business.Services.Produtos;
 using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

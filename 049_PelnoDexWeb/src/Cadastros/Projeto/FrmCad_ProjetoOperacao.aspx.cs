@@ -1,14 +1,11 @@
 using System;
 using Ext.Net;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.Domain.Entities.Cadastro.Grade;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Tributacao;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;

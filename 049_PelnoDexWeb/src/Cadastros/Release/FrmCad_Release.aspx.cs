@@ -13,7 +13,6 @@ using PelnoDex.Domain.Entities.Cadastro.Release;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Pages.Common;
 using PelnoDex.Web.Relatorios.Operacoes.Release;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls;

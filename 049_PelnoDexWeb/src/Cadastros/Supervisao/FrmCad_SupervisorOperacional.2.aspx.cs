@@ -4,7 +4,6 @@ using System.Linq;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Domain.Entities.Base;
 using PelnoDex.Domain.Entities.Sistema.Supervisor;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
 using PelnoDex.Web.UI.Entity.Extensions;

@@ -3,8 +3,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Enum;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
 using Veltatec.Data.Framework.Manager;

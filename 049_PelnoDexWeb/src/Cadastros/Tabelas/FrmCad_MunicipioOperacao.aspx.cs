@@ -7,8 +7,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Enum;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
 

@@ -9,8 +9,6 @@ using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Enum;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;

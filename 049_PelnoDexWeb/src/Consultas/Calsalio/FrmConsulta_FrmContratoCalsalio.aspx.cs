@@ -1,26 +1,15 @@
 using System;
-using PelnoDex.Web.UI.Entity.Controls.Filters;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Master.Pages;
-using Veltatec.Domain.Contracts.Enums;
 using Veltatec.Data.Framework.Data;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Contracts.Interface.Entity.Cadastro;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Core.Env;
-using PelnoDex.Web.UI.Entity.Controls.Windows;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Commands.Enums;
 using Veltatec.Base.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Wizard;
-using PelnoDex.Web.UI.Entity.Controls.Menu;
-using PelnoDex.Web.UI.Params;
-using PelnoDex.Web.UI.Entity.Controls.Buttons;
 using Veltatec.Data.Framework.Filtering;
-using PelnoDex.Core.Params.Keys.Web.Geral;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -29,7 +18,6 @@ using Ext.Net;
 using System.Data.Common;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.Gui.Controls;
-using PelnoDex.Domain.Entities.Operacao.ErpTech.ContratoCalsaLio;
 
 namespace PelnoDex.Web.Consultas.Calsalio
 {

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using PelnoDex.Business.Configs.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Gui.Master.Pages;

@@ -1,6 +1,4 @@
-using Veltatec.Base.Config;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
@@ -8,9 +6,7 @@ using Ext.Net;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Report;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

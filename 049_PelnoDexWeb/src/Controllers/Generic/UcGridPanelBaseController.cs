@@ -11,7 +11,6 @@ using Veltatec.Serialization.Serializers;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
-using PelnoDex.Web.UI.Entity.Services;
 using PelnoDex.Web.ViewModels.Generic;
 using System;
 using System.Collections.Generic;

@@ -1,12 +1,5 @@
-using PelnoDex.Business.Operacoes.Cadastros.Fiscal;
-using PelnoDex.Business.Operacoes.Fiscal;
-using PelnoDex.Business.Operacoes.Fiscal.UnidadeCaixa;
-using PelnoDex.Business.Operacoes.Receita.UnidadeExecutora;
-using PelnoDex.Domain.Entities.Operacoes.Fiscal;
 using PelnoDex.Web.Controllers.Generic;
-using PelnoDex.Web.Error;
 using PelnoDex.Web.Models.NotaFiscal;
-using PelnoDex.Web.Util.NotaFiscal;
 using PelnoDex.Web.ViewModels.Operacoes.NotaFiscal;
 using System.Security.AccessControl;
 using System.Web.Http;

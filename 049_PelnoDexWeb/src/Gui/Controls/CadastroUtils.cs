@@ -2,10 +2,8 @@ using Veltatec.Base;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Acesso;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Servicos;
 using PelnoDex.Liberacao.Model;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -13,7 +11,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Data.SqlClient;
-using PelnoDex.Web.Gui.Web.Servicos;
 using PelnoDex.Web.Gui.Enumeradores;
 using Veltatec.Serialization;
 

@@ -13,7 +13,6 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Constants;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -23,7 +22,6 @@ using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Contracts;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
 
@@ -31,12 +29,9 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Contracts.Mappings.Cadastro.Seguranca;
 
 using PelnoDex.Core;
-using PelnoDex.Core.Constants;
 
-using PelnoDex.Web.UI.Entity.Filtering;
 namespace PelnoDex.Web.Gui.Controls
 {
     /// <summary>

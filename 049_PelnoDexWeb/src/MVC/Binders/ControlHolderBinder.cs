@@ -1,5 +1,4 @@
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Domain.Entities.Base;
 using PelnoDex.Web.MVC.Controls;
 using System.Linq;
 using System.Web.Mvc;

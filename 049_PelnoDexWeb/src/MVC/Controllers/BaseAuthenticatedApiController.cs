@@ -1,9 +1,6 @@
 using Veltatec.Base.Utils;
-using PelnoDex.Core.Cache.Implementations.Cadastros.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Utils.Helper;
 using PelnoDex.Web.Enuns;
-using PelnoDex.Web.Helper;
 using PelnoDex.Web.MVC.Filters;
 using PelnoDex.Web.UI.Utils;
 using System.Web;

@@ -1,14 +1,10 @@
 using System.Web.Mvc;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Query;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.UI;
-using PelnoDex.Core.Delegate.Operations;
-using PelnoDex.Core.Util;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.Models;
-using PelnoDex.Web.MVC.Helpers;
 
 namespace PelnoDex.Web.MVC.Controllers
 {

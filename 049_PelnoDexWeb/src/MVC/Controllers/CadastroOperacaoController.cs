@@ -1,8 +1,5 @@
 using System.Web.Mvc;
-using PelnoDex.Core.Delegate.Operations;
-using PelnoDex.Core.Util;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Core.Util;
 using PelnoDex.Web.Models;
 namespace PelnoDex.Web.MVC.Controllers
 {

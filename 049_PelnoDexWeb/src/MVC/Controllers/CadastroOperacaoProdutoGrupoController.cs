@@ -1,20 +1,11 @@
 using System;
 using System.Web.Mvc;
-using Veltatec.Business.Contracts;
-using Veltatec.Business.Facade;
 using Veltatec.Data;
-using Veltatec.Data.Expressions;
-using Veltatec.Data.Framework.Query;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.UI;
-using PelnoDex.Business.JObj.Interfaces;
 using PelnoDex.Core;
-using PelnoDex.Core.Delegate.Operations;
-using PelnoDex.Core.Util;
-using PelnoDex.Domain.Entities.Cadastro.Associado;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.MVC.Extensions;
-using PelnoDex.Web.MVC.Helpers;
 using PelnoDex.Web.Models.Cadastros.Produto;
 
 namespace PelnoDex.Web.MVC.Controllers

@@ -1,16 +1,11 @@
 using System;
 using System.Web.Mvc;
-using Veltatec.Web.Services.Lib.Object;
 using PelnoDex.Web.MVC.Filters;
 using PelnoDex.Web.Models;
-using PelnoDex.Web.Models.Sistema;
 using PelnoDex.Web.Models.Cadastros;
-using PelnoDex.Web.Models.Cadastros.Fornecedor;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
-using PelnoDex.Web.MVC.Helpers;
 using Veltatec.Data.Utils;
 using Kendo.Mvc.UI;
-using PelnoDex.Core.Util;
 using PelnoDex.Domain.Entities;
 
 namespace PelnoDex.Web.MVC.Controllers

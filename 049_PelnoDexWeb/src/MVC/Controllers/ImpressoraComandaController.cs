@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Newtonsoft.Json.Linq;
-using PelnoDex.Business.Cache;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Business.Reports;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;

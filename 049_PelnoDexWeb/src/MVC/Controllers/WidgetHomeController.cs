@@ -4,8 +4,6 @@ using Veltatec.Data.Framework.Dialect;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Cadastros.Seguranca;
-using PelnoDex.Business.DTO.Widgets.Home;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Core;

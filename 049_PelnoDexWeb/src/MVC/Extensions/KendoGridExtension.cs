@@ -1,13 +1,11 @@
 using Kendo.Mvc.UI;
 using Kendo.Mvc.UI.Fluent;
-using PelnoDex.Domain.Entities.Base;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using System.Linq.Expressions;
 using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Criteria;
 
 namespace PelnoDex.Web.MVC.Extensions
 {

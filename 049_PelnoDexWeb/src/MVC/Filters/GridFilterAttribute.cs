@@ -1,6 +1,4 @@
 using Kendo.Mvc.UI;
-using PelnoDex.Domain.Entities.Base;
-using PelnoDex.Domain.Repositories.Base;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using System.Web;
 using System.Web.Mvc;

@@ -1,4 +1,3 @@
-using PelnoDex.Web.Error;
 using System.Collections.Generic;
 using System.Web;
 

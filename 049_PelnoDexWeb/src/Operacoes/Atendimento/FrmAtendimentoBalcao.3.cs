@@ -10,7 +10,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using Veltatec.Domain.Contracts.ExtJs.Ext_Net.Versao_2._3;
 using Veltatec.Serialization;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;

@@ -18,7 +18,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils.Utils;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -6,32 +6,23 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Base;
-using Veltatec.Web.UI.Entity.Class;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Parceiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Enums.CRM;
-using PelnoDex.Web.Gui.Security;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Paginas.Operacao.Supervisao;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using System;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Utils;
-using Veltatec.Data.Framework.Util.Criteria;
-using Veltatec.Data.Framework.Query.Column;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Views;
-using Veltatec.Data.Framework.Query;
 
 #endregion
 

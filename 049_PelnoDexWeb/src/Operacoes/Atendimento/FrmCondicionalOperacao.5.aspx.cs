@@ -11,23 +11,15 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Services.Cadastros;
-using PelnoDex.Business.Services.Cadastros.Produtos;
-using PelnoDex.Business.Services.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Base.Enum;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Gui.Alertas;
-using PelnoDex.Gui.Financeiro.Liquidacao;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using PelnoDex.Business.Services.Operacao.Liberacao;
-using PelnoDex.Domain.Entities.Operacao.Liberacao;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {

@@ -2,7 +2,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 {
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
-    using Veltatec.Data.Framework.Sql;
     using Ext.Net;
     using PelnoDex.Business.Cadastros;
     using PelnoDex.Business.Cadastros.Pessoa;
@@ -11,9 +10,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
     using PelnoDex.Business.Preferencias.Usuario.Cadastro;
     using PelnoDex.Core;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-    using PelnoDex.Domain.Entities.Cadastro.Equipamentos;
     using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-    using PelnoDex.Domain.Entities.Cadastro.Produtos;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -23,7 +20,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.Expression;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Entity.Extensions;
     using PelnoDex.Web.UI.Utils;

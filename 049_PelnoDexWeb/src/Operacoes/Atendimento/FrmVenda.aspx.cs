@@ -57,8 +57,6 @@ using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.WebUtils.Result;
-using PelnoDex.WebUtils.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

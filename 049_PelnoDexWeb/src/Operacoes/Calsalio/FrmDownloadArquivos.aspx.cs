@@ -1,4 +1,3 @@
-using Veltatec.Base.DateTimeUtils;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.SqlCommand;

@@ -1,12 +1,10 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Filters;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Enums;
 using Ext.Net;
 using System;
 using System.
@@ -18,14 +16,10 @@ using System.Web.UI.HtmlControls;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.UI.Entity.Business;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Filters.Entity;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Fields;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Filters;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
@@ -36,11 +30,7 @@ using PelnoDex.Domain.Entities.Operacao.Cliente;
 using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Business.Operacoes.Generic;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Relatorio.Model;
-using PelnoDex.Web.UI.Entity.Controls.Printing;
-using Veltatec.Data.Framework.Data.Schema.Entity;
 using PelnoDex.Domain.Entities.Sistema;
-using Veltatec.Data.Framework.Manager.Context;
 using PelnoDex.Web.Gui.Web.Pages;
 
 namespace PelnoDex.Web.Operacoes.Cliente

@@ -4,7 +4,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.SqlCommand.Functions;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;

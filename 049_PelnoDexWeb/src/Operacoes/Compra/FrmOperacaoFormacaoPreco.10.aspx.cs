@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Operacao.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -13,7 +12,6 @@ using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Util;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -21,10 +19,7 @@ using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq;
 using Ext.Net;
-using Veltatec.Data.Framework.Business;
 using Veltatec.Data.Framework.Data;
-using PelnoDex.Business.Cadastro.Tabelas;
-using PelnoDex.Business.Operacao.Compra;
 using Veltatec.Data.Framework.SqlCommand;
 
 namespace PelnoDex.Web.Operacoes.Compra

@@ -15,7 +15,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Web.UI.Entity.Controls.ExtNetWrapper;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using System.Web.UI;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;

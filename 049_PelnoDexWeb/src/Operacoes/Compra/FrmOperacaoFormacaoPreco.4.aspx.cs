@@ -1,16 +1,10 @@
-using Veltatec.Business.Data.Convention;
 using Veltatec.Data.Framework;
-using Veltatec.Data.Framework.Container;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
-using PelnoDex.Business.Operacao.Compra;
-using PelnoDex.Domain.Constantes;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Compra;
-using PelnoDex.Domain.Enums.Geral;
-using PelnoDex.Domain.Exceptions;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using System;
@@ -24,8 +18,6 @@ using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using Veltatec.Business.Data;
-using Veltatec.Domain.Contracts.Data.Convention;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 
 namespace PelnoDex.Web.Operacoes.Compra

@@ -1,24 +1,14 @@
 #region Diretivas
 using Veltatec.Api.Client;
 using Veltatec.Data.SqlBuilder;
-using Veltatec.Domain.Contracts.Extensions;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Cadastro.Produto.Contracts;
-using PelnoDex.Core.Constants;
-using PelnoDex.Domain.Entities.Cadastro.ContaGerencial;
-using PelnoDex.Domain.Entities.Cadastro.Parceiros;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Extensions;
 using System.Web;
 using UR = PelnoDex.Domain.Entities.Cadastro.Usuario.UsuarioRegras;
-using PelnoDex.WebUtils.Routes;
-using PelnoDex.Domain.Relatorio.NotaFiscal;
-using PelnoDex.Web.UI.Controles.SAC;
 using PelnoDex.Web.UI;
 using ExtNet = Ext.Net;
-using PelnoDex.Liberacao.Model.Requests;
 using ExtNetControl = Ext.Net.Control;
 #endregion
 

@@ -1,10 +1,7 @@
-using PelnoDex.Web.Gui.Web.Helpers;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Gui;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Enum;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Rendering;
@@ -15,7 +12,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.UI.Entity.Enum.Impostos;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Compra;

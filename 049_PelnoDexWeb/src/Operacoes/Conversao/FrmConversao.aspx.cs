@@ -20,7 +20,6 @@ using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Conversao;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Web.Configuration.Properties;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;

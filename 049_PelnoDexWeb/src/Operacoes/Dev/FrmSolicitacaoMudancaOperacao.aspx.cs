@@ -18,7 +18,6 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Dev;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Pages.Padrao;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -27,11 +27,9 @@ using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Core;
 using Ext.Net;
-using Veltatec.Data.Utils.Queries;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Domain.Framework.Utils;
 using Veltatec.Data;
 using PelnoDex.Domain.Contracts;
 

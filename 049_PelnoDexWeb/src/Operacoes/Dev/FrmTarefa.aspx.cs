@@ -11,16 +11,13 @@ namespace PelnoDex.Web.Operacoes.Dev
 
     using PelnoDex.Core;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.Enumeradores;
     using PelnoDex.Web.UI.Entity.Controls.Grids;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-    using PelnoDex.Web.Gui.Controls.Tables;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Enumeradores;
     using PelnoDex.Web.Gui.Web.Pages;
-    using PelnoDex.Web.Gui.Web.Models;
     using PelnoDex.Web.UI.Rendering;
     using UI.Entity.Controls.Utils;
     using UI.Utils;

@@ -8,7 +8,6 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Enums.Dev;
 using PelnoDex.Domain.Entities.Dev;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Base;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using PelnoDex.Domain.Entities.Cadastro.Desenvolvedor;

@@ -11,7 +11,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
-using Veltatec.Base.Excecao;
 using Ext.Net;
 using PelnoDex.Web.Gui.Enumeradores;
 using Newtonsoft.Json;
@@ -20,15 +19,10 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Enums.EFD;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Web.Services.Lib.Util;
 using System.Linq.Expressions;
 using System.Data;
-using PelnoDex.Domain.Entities.Cadastro.Funcionarios;
-using PelnoDex.Java.Makers.NF.XML;
-using PelnoDex.Web.Gui.Web.Pages.Combos;
 
 namespace PelnoDex.Web.Operacoes.EFD
 {

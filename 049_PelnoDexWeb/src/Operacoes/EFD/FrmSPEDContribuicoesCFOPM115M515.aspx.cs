@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Veltatec.Data.Extensions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
@@ -11,7 +10,6 @@ using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Constants;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

@@ -2,7 +2,6 @@ using Veltatec.Data.SqlBuilder;
 using PelnoDex.Business.Cadastros.Financeiro;
 using PelnoDex.Business.Cadastros.Sistema;
 using PelnoDex.Business.Operacoes.EFD;
-using PelnoDex.Core.File;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.EFD.Tabelas;
@@ -16,12 +15,10 @@ using System;
 using System.Text;
 using System.IO;
 using System.Linq.Expressions;
-using Veltatec.Data.Framework.SqlCommand.Criterion;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Utils.Filter;
 
 namespace PelnoDex.Web.Operacoes.EFD
 {

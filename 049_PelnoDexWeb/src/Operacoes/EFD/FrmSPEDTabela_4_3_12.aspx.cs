@@ -8,24 +8,17 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Utils;
-using Veltatec.Mobile.Coletor.Domain.Entities.DataObjects.ColetorDTO;
-using Veltatec.Mobile.Coletor.Domain.Entities.ValueObjects.Intens.Consulta;
-using Veltatec.Mobile.Coletor.Domain.Entities.ValueObjects.Intens.Insercao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.EFD.Tabelas;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Rendering.Impl;
-using PelnoDex.Web.Rendering.Util;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Filters.Fields;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using System.IO;
 using System.Text;
-using PelnoDex.Domain.Entities.Operacao.EFD.Escrituracao;
 using Ext.Net;
 
 

@@ -5,11 +5,9 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Operacao.Email;
-using PelnoDex.Domain.Entities.Operacao.PedidoFaturado;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Validators;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -19,9 +17,6 @@ using PelnoDex.Business.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using Veltatec.Data.Framework.SqlCommand;
 using System.Data.SqlClient;
-using Veltatec.Api.Client.API;
-using PelnoDex.Business.Rest;
-using PelnoDex.Business.Ntf;
 
 namespace PelnoDex.Web.Operacoes.Email
 {

@@ -1,6 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
@@ -12,7 +11,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Extensions;
-using PelnoDex.Business.Comum;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
@@ -28,7 +26,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Rendering.Gestor;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using System;
@@ -42,11 +39,9 @@ using Ext.Net;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Util.AC2;
 using PelnoDex.Web.UI.Entity.Utils;
 using System.Diagnostics.Contracts;
 using PelnoDex.Business.Preferencias.Usuario;
-using Veltatec.Data.Framework.Schema.Metadata;
 using PelnoDex.Web.Gui.Web.Pages;
 
 namespace PelnoDex.Web.Operacoes.Estoque

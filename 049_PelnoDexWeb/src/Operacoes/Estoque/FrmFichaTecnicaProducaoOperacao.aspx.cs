@@ -16,7 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Helpers.Estoque;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using System;

@@ -8,7 +8,6 @@
 	using System.Web.UI;
 
 	using Veltatec.Base.Utils;
-	using Veltatec.Domain.Contracts.Relatorio;
 	using Veltatec.Serialization;
 	using Veltatec.Data.Framework.Criteria;
 	using Veltatec.Data.Framework.Manager;
@@ -21,7 +20,6 @@
 
 	using Ext.Net;
 	using PelnoDex.Web.UI.Entity.Controls.Utils;
-	using Veltatec.Base.Utils.Messages;
 
 	using PageVO = PelnoDex.Domain.Entities.Sistema.PageVO;
 	using RepositorySingleton = PelnoDex.Core.Repository;
@@ -35,7 +33,6 @@
 	using PelnoDex.Domain.Enums.Estoque;
 	using PelnoDex.Business;
 	using PelnoDex.Domain.Entities.Sistema;
-	using PelnoDex.Domain.Enums.Operacao;
 	using PelnoDex.Web.UI.Rendering;
 
 	#endregion

@@ -1,17 +1,11 @@
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Tributo;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Embarque;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Titulo.Receber;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Cupom;
-using PelnoDex.Domain.Entities.Operacao.Veiculo.Manifesto;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Rendering;
 using System;

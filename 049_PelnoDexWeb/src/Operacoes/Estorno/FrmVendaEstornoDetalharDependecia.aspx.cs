@@ -16,7 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Rendering;
-using Resources;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.ECF;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 

@@ -11,12 +11,9 @@ using Ext.Net;
 using PelnoDex.Web.Util;
 using PelnoDex.Core;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.WebUtils.PageMessage;
 using PelnoDex.Web.Gui.Enumeradores;
 using System.Web.UI.WebControls;
-using PelnoDex.WebUtils;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Web.Operacoes.RequisicaoPedido;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.Domain.Entities.Sistema;
@@ -26,10 +23,8 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Domain.Entities.Operacao.Veiculo;
 using PelnoDex.Domain.Entities.Operacao.Evento;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Service;
 
 namespace PelnoDex.Web.Operacoes.Evento
 {

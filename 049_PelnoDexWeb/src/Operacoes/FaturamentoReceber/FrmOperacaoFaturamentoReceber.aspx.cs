@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Veltatec.Base.Attributes;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -11,7 +10,6 @@ using PelnoDex.Business.Operacoes.FaturamentoReceber;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Pessoa.Generic;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -19,12 +17,10 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Builders;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Faturamento;
 
 namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 {

@@ -11,15 +11,8 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.Business.Operacoes.EquipamentoColeta.Processo;
-using PelnoDex.Business.Operacoes.Acesso;
 using PelnoDex.Business.Operacoes.Financeiro;
-using Veltatec.Mobile.Web.Modulo.Financeiro.CapturaPagamento;
-using PelnoDex.Web.HTML;
-using PelnoDex.HTML;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Web.Operacoes.Financeiro.Master.Pages;
 
 namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 {

@@ -14,7 +14,6 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Security;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

@@ -8,17 +8,14 @@ using System.Web.UI.WebControls;
 using Ext.Net;
 
 using Veltatec.Base;
-using Veltatec.Base.Constants;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.SqlCommand.Enums;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.Compra;
-using PelnoDex.Domain.Entities.Operacao.Compra.Enums;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -28,13 +25,8 @@ using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Business.Operacao.Compra.Flows;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using Veltatec.Mobile.Coletor.Domain.Constants;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Flows.Params;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Enums;
-using PelnoDex.Web.UI.Entity.Controls.ModalWindows.Dialogs;
 
 namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Entity;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
@@ -24,7 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Web.Pages.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
 

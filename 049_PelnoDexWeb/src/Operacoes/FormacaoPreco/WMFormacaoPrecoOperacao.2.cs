@@ -3,18 +3,12 @@ using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Queries.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Web.Extensions;
-using PelnoDex.Web.Operacoes.NotasFiscais.Fornecedor;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.ViewData;
-using PelnoDex.Web.UI.Entity.WebMethods;
-using PelnoDex.Web.Util.Analyser;
 
 using System;
 using System.Collections.Generic;
@@ -25,7 +19,6 @@ using Veltatec.Data.Framework.Manager;
 
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Web.Util.Context;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

@@ -6,9 +6,6 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
     using System.Linq.Expressions;
     using System.Web.UI;
     using Veltatec.Data.Utils;
-    using PelnoDex.Business.Exceptions;
-    using PelnoDex.Business.Operacao.Compra;
-    using PelnoDex.Business.Util;
     using PelnoDex.Core;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;  
     using PelnoDex.Domain.Entities.Operacao.Generic;
@@ -18,7 +15,6 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
     using PelnoDex.Web.UI.Entity.Master.Pages;
     using PelnoDex.Web.UI.Entity.Utils;
     using Ext.Net;
-    using PelnoDex.Business.Operacao.FormacaoPreco.Produtos;
     using PelnoDex.Domain.Entities.Cadastro.Produto;
     
     public partial class WMFormacaoPrecoOperacao : WMGenericClass

@@ -3,15 +3,9 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Veltatec.Data.Framework;
 using Veltatec.Data.SqlBuilder;
-using PelnoDex.Business.Cadastro.Fornecedor.ListaPreco;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Cadastro.Produto.ClassificacaoTributaria;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
-using PelnoDex.Domain.Entities.Cadastro.Produto.ClassificacaoTributaria;
-using PelnoDex.Business.Cadastro.Empresa.Filial;
-using PelnoDex.Domain.Shared.TabelaFixa;
 
 namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {

@@ -4,12 +4,8 @@ using System.Web.UI.WebControls;
 
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.VO;
-using PelnoDex.Domain.Entities.Cadastro.Produto.VO.Filter;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Domain.Entities.Configurator;
-using PelnoDex.Domain.Entities.Core;
 
 namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {

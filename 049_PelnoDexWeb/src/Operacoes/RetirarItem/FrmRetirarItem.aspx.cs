@@ -17,7 +17,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Util;
 using System;
-using PelnoDex.WebUtils;
 namespace PelnoDex.Web.Operacoes.RetirarItem
 {
     public partial class FrmRetirarItem : WPGenerica

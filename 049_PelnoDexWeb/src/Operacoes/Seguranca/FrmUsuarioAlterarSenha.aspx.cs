@@ -4,7 +4,6 @@ using Ext.Net;
 
 using Veltatec.Base.Utils;
 using Veltatec.Business.Cadastros.Seguranca;
-using Veltatec.Business.Global;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;

@@ -14,14 +14,12 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.OCR.Tesseract;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using PelnoDex.Web.Util.Upload;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Extensions;
-using Veltatec.Web.Services.Lib.Extensions;
 
 namespace PelnoDex.Web.Operacoes.Upload
 {

@@ -1,7 +1,6 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Filtering.Factories;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.SqlBuilder;
@@ -17,7 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util.Upload;
-using PelnoDex.Web.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,4 +1,3 @@
-using PelnoDex.Web.UI.Entity.Presentation.Field;
 using System;
 
 namespace PelnoDex.Web.Presentation.Generic

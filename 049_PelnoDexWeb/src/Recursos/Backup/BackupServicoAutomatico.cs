@@ -3,7 +3,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Domain.Entities.Operacao.Backup;
 using PelnoDex.Web.Recursos.Contracts;
-using PelnoDex.Web.Util.Backup;
 using System;
 using System.Linq;
 using System.Threading;

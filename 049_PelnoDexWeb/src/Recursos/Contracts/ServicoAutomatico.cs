@@ -1,5 +1,4 @@
 using PelnoDex.Business.Operacoes.Servicos;
-using PelnoDex.Domain.Entities.Sistema.Servico;
 using PelnoDex.Domain.Enums.Servico;
 using System;
 

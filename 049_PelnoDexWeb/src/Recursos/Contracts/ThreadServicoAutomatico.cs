@@ -1,7 +1,6 @@
 using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Servico;
-using PelnoDex.Domain.Entities.Sistema.Servico;
 using PelnoDex.Domain.Enums.Servico;
 using PelnoDex.Domain.Enums.Sistema;
 using System.Collections.Concurrent;

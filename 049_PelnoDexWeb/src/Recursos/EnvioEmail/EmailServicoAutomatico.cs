@@ -9,17 +9,11 @@ using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Financial;
-using PelnoDex.Domain.Entities.Operacao.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Email;
 using PelnoDex.Domain.Entities.Operacao.Servico;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.Servico;
-using PelnoDex.Domain.Exceptions;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.ORMap.Data;
-using PelnoDex.ORMap.Model;
-using PelnoDex.Service;
 using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Util;
 using log4net;
@@ -29,8 +23,6 @@ using System.Linq;
 using System.Threading;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Enums.Cadastro;
-using PelnoDex.Domain.Entities.Operacao.ServicoBateria;
 
 namespace PelnoDex.Web.Recursos.EnvioEmail
 {

@@ -9,22 +9,12 @@ using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Financial;
-using PelnoDex.Domain.Entities.Operacao.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Email;
 using PelnoDex.Domain.Entities.Operacao.Servico;
 using PelnoDex.Domain.Entities.Operacao.Ralbeto;
-using PelnoDex.Domain.Entities.Operacao.Ralbeto.Filter;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.Servico;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Domain.Utils;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.ORMap.Data;
-using PelnoDex.ORMap.Model;
-using PelnoDex.Service;
-using PelnoDex.WebUtils.Ralbeto.Sorriso;
-using PelnoDex.WebUtils.Ralbeto.Utils;
 using PelnoDex.Web.Recursos.Contracts;
 using log4net;
 using Newtonsoft.Json;
@@ -34,9 +24,6 @@ using System.Threading;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Util;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Enums.Cadastro;
-using PelnoDex.Domain.Entities.Operacao.ServicoBateria;
-using PelnoDex.Domain.Entities.Operacao.Caixa;
 
 namespace PelnoDex.Web.Recursos.EnvioRalbeto
 {

@@ -12,7 +12,6 @@ using PelnoDex.Domain.Entities.Operacao.Servico;
 using PelnoDex.Domain.Entities.Operacao.Servico.Promocao;
 using PelnoDex.Domain.Enums.Promocao;
 using PelnoDex.Domain.Enums.Servico;
-using PelnoDex.Domain.Exceptions;
 using PelnoDex.Web.Recursos.Contracts;
 using log4net;
 using System;
@@ -21,9 +20,6 @@ using System.Reflection;
 using System.Threading;
 using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Web.Util;
-using PelnoDex.Domain.Entities.Cadastro.Caixa;
-using PelnoDex.Domain.Entities.Cadastro.Caixa.Filters;
-using PelnoDex.Business.Cadastros.Caixa;
 
 namespace PelnoDex.Web.Recursos.Promocao
 {

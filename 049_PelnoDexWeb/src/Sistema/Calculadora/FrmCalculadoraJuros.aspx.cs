@@ -1,7 +1,5 @@
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.UserControls;
-using PelnoDex.Web.Gui.Web.UserControl;
 
 namespace PelnoDex.Web.Sistema.Calculadora
 {

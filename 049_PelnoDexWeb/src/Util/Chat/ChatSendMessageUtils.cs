@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Veltatec.Domain.Contracts.Entities;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;

@@ -1,4 +1,3 @@
-using PelnoDex.Common.Sistema.GlobalObjetos;
 using System.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System.Web.UI.HtmlControls;

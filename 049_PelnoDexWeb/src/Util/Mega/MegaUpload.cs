@@ -1,11 +1,9 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.MegaApi;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Backup;
 using PelnoDex.Domain.Enums.Servico.Backup;
-using PelnoDex.Web.Util.Backup;
 using System;
 using System.Collections.Generic;
 using System.IO;

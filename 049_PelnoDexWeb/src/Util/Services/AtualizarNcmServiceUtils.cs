@@ -16,7 +16,6 @@ using Newtonsoft.Json;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Web.DTOs.Cadastro.EFD;
 using PelnoDex.Web.Util;
 using Z.Dapper.Plus;
 

@@ -8,9 +8,7 @@ using System.Collections.Generic;
 using Veltatec.Data;
 using PelnoDex.Domain.Contracts;
 using System.Web;
-using PelnoDex.Business.Contracts;
 using PelnoDex.Business;
-using PelnoDex.Domain.Cadastro.Enum;
 
 namespace PelnoDex.Web.Util.UploadService
 {

@@ -1,4 +1,3 @@
-using PelnoDex.Domain.Entities.VeltatecMobile;
 using System.Web;
 
 namespace PelnoDex.Web.ViewModels.Generic

@@ -4,8 +4,6 @@ using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Entities;
-using Veltatec.Domain.Contracts.Entities.Gui.Page;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;

@@ -1,6 +1,5 @@
 using System;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Domain.Entities.System.Log;
 using PelnoDex.Domain.Entities.Widget.View;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

@@ -1,5 +1,4 @@
 using System;
-using Veltatec.Domain.Entities.System.Log;
 using PelnoDex.Domain.Entities.Widget.View;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;

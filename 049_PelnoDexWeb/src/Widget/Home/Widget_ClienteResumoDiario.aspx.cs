@@ -12,7 +12,6 @@ using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Gui.Web.Resources;
 using PelnoDex.Web.UI;
 
 namespace PelnoDex.Web.Widget.Home

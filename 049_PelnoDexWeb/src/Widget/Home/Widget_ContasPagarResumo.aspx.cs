@@ -1,7 +1,6 @@
 using System;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using PelnoDex.Domain.Analysis;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Widget.View;
 using PelnoDex.Web.Gui.Master.Pages;

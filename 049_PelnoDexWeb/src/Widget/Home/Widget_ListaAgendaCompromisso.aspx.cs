@@ -12,7 +12,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Entities.Operacao.Agenda;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Actions;
 using PelnoDex.Core;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Rendering;

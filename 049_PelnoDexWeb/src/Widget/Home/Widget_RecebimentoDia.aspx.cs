@@ -1,7 +1,6 @@
 using System;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Domain.Entities.Sistema.Opcionais;
 using PelnoDex.Domain.Entities.Widget.View;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;

@@ -1,7 +1,5 @@
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Domain.Entities.Controle;
-using PelnoDex.Domain.Entities.Domain;
 using PelnoDex.Domain.Entities.Widget.View;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

@@ -1,4 +1,3 @@
-using PelnoDex.Web.Widget.Contract;
 
 namespace PelnoDex.Web.Widget.Home
 {

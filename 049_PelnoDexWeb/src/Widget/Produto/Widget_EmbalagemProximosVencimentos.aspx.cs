@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Mobile.Coletor.Domain.Util;
 using Ext.Net;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -13,7 +12,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Forms;
 using PelnoDex.Web.UI.Utils;
 
 namespace PelnoDex.Web.Widget.Produto

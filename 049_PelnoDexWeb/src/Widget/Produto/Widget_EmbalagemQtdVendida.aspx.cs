@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Mobile.Coletor.Domain.Util;
 using Ext.Net;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Produto;

@@ -11,20 +11,11 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Comercial.Equipamento;
-using PelnoDex.Domain.Entities.Comercial.Negociacao;
-using PelnoDex.Domain.Entities.Comercial.Propostas;
-using PelnoDex.Domain.Entities.Contas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Pedido;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Producao;
-using PelnoDex.Domain.Entities.TriggerChange.Biz;
 using PelnoDex.Domain.Entities.Widget.Produto;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -32,15 +23,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Report;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Report.Widget.Produto;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Utils;
-using PelnoDex.Web.Widget.Pedido;
 
 namespace PelnoDex.Web.Widget.Produto {
 public partial class Widget_EmbalagemUltimasMovimentacoes : WPGenerica {

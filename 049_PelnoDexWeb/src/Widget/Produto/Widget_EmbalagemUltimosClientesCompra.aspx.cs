@@ -7,7 +7,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Mobile.Coletor.Domain.Util;
 using Ext.Net;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
@@ -19,7 +18,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Forms;
 using PelnoDex.Web.UI.Utils;
 
 namespace PelnoDex.Web.Widget.Produto

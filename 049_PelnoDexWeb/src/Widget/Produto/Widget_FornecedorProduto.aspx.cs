@@ -1,6 +1,5 @@
 using System;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Contracts.Contracts.Queries;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Produto;

@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Domain.Contracts.Contracts.Data;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Widget.Produto;
@@ -16,7 +15,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
-using Veltatec.Business.Contracts.Contracts.Queries;
 
 namespace PelnoDex.Web.Widget.Produto
 {

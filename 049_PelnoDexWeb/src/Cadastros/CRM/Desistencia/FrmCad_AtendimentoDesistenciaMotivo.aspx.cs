@@ -5,7 +5,6 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
-using PelnoDex.Core.Util;
 using PelnoDex.Web.UI.Entity.Controls;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Web.UI.Entity.Extensions;

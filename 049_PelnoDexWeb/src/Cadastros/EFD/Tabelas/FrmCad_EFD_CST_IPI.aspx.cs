@@ -1,15 +1,10 @@
 using Veltatec.Data.Framework.Enum;
-using PelnoDex.Core.Util;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Util.ExtJs;
-using PelnoDex.Web.Util.Utils;
-using PelnoDex.Web.WebUtils.Util.Utils.Grids;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;

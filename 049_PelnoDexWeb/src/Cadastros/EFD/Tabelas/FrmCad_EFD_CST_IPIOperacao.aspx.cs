@@ -1,17 +1,11 @@
 using Veltatec.Data.Framework.Enum;
-using Veltatec.Domain.Contracts.Entity;
-using PelnoDex.Core.Util;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Referencial;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Util.ExtJs;
-using PelnoDex.Web.Util.Utils;
-using PelnoDex.Web.WebUtils.Util.Utils.Grids;
 using System;
 using System.Web;
 using System.Web.UI;

@@ -5,20 +5,14 @@ using System.Web.UI.WebControls;
 namespace PelnoDex.Web.Cadastros.EFD.Tabelas
 {
     using Veltatec.Data.Framework.Enum;
-    using PelnoDex.Core.Util;
-    using PelnoDex.Domain.Entities.Cadastro.Fiscal;
     using PelnoDex.Web.Arguments;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls;
     using PelnoDex.Web.UI.Entity.Controls.Grids;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
-    using PelnoDex.Web.Util.ExtJs;
-    using PelnoDex.Web.Util.Utils;
-    using PelnoDex.Web.WebUtils.Util.Utils.Grids;
     using System;
     using Ext.Net;
-    using PelnoDex.Web.UI.Utils.Combos;
     using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 
     public partial class FrmCad_EFD_CST_PIS : WPCadastro

@@ -1,6 +1,5 @@
 using System;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Custom.Utils;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
 

@@ -1,5 +1,4 @@
 using System;
-using PelnoDex.Core.Reflection;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Resources;
 using PelnoDex.Web.Gui.Master.Pages;

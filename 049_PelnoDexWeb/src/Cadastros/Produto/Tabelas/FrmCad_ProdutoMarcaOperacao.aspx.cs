@@ -2,7 +2,6 @@ using System;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Criteria.Enumeration;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
@@ -12,23 +11,14 @@ using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Model;
 using PelnoDex.Domain.Entities.Operacao;
-using Veltatec.Domain.Contracts.Criteria.Order.Enumeration;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
-using Veltatec.Domain.Contracts.Criteria.Projection.Enumeration;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Fields.Texto;
-using PelnoDex.Web.UI.Entity.Controls.Fields.Acoes;
-using PelnoDex.Web.UI.Entity.Controls.Fields.Composto.OperacaoDados;
-using PelnoDex.Web.Linq.EntityList;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Fieed;
 
 namespace PelnoDex.Web.Cadastros.Produto.Tabelas
 {

@@ -4,11 +4,8 @@ using System.Dynamic;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Common;
 using PelnoDex.Domain.Entities.Operacao.Agenda;
 using PelnoDex.Web.MVC.Controllers;
-using PelnoDex.Web.UI.SystemBaseClasses;
-using PelnoDex.Web.UI.Web.Filtros;
 using System.Web.Http;
 
 namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {

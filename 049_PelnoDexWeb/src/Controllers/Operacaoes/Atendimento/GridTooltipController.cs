@@ -5,7 +5,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Business.Cadastros.Estoque;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Cadastros.Sistema;
@@ -24,7 +23,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using PelnoDex.Business.Preferencias.Cadastros.TabelaPreco;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
@@ -33,7 +31,6 @@ using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using Veltatec.Data.Framework;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Domain.Enums.Pedido;
 
 namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
 {

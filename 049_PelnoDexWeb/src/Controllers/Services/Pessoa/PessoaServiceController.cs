@@ -9,7 +9,6 @@ using HttpGetAttribute = System.Web.Mvc.HttpGetAttribute;
 using RoutePrefixAttribute = System.Web.Mvc.RoutePrefixAttribute;
 using RouteAttribute = System.Web.Mvc.RouteAttribute;
 using PelnoDex.Web.Controllers.Generic;
-using PelnoDex.Business.Services.Pessoa.Helpers;
 
 namespace PelnoDex.Web.Controllers.Services.Pessoa
 {

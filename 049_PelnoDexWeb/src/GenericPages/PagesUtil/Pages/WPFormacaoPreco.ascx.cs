@@ -5,15 +5,10 @@ using System.Web.UI.WebControls;
 
 using Ext.Net.Utilities;
 
-using PelnoDex.Business.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Web.GenericPages.PagesUtil.MasterPages;
 using PelnoDex.Web.Operacoes.FormacaoPreco;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Pages;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils.Controller;
-using PelnoDex.WebUtils.DTO.Modelo.Parametros.Rotas;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 

@@ -1,4 +1,3 @@
-using PelnoDex.Domain.Entities.Sistema.Cadastro;
 
 namespace PelnoDex.Web.Gui.Controls.Sistema
 {

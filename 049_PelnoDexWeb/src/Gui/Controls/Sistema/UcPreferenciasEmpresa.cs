@@ -15,7 +15,6 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Empresa;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using PelnoDex.Web.Gui.Controls.Generic;
-using PelnoDex.Web.Gui.UserControls.Entity;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;

@@ -2,23 +2,15 @@ namespace PelnoDex.Web.Gui.Master.Pages
 {
 	using System;
 
-	using PelnoDex.Business.Seguranca;
 	using PelnoDex.Business.Sistema;
-	using PelnoDex.Common.Enumeradores;
 	using PelnoDex.Core;
 	using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 	using PelnoDex.Domain.Entities.Sistema;
-	using PelnoDex.Domain.Entities.Sistema.HelpContext;
 	using PelnoDex.Web.Gui.Controls;
-	using PelnoDex.Web.Gui.Helpers;
 	using PelnoDex.Web.UI.Entity.Controls;
-	using PelnoDex.Web.UI.Entity.Controls.Buttons;
 	using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
-	using PelnoDex.Web.UI.Entity.Helpers.Master;
-	using PelnoDex.Web.UI.Entity.Master.Controls;
 	using PelnoDex.Web.UI.Entity.Master.Pages;
-	using PelnoDex.Web.UI.Policy;
     using PelnoDex.Web.UI.Utils;
 
 	using Ext.Net;

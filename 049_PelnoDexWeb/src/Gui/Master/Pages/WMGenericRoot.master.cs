@@ -7,11 +7,6 @@ namespace PelnoDex.Web.Gui.Master.Pages
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
 
-    using Veltatec.Base.Vo;
-    using PelnoDex.Web.UI.Entity.Helpers.Master;
-    using PelnoDex.Web.UI.Entity.Master.Controls;
-    using PelnoDex.Web.UI.Policy.Helpers.Actions;
-    using PelnoDex.Web.UI.Entity.Web.Security;
 
     using Ext.Net;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;

@@ -24,18 +24,9 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using System.Linq;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Web.UI.Validation.Exceptions;
 using System.Web.Routing;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Business.Cadastros.Produtos;
-using Veltatec.Data.Framework.Contracts;
-using PelnoDex.Business.Cadastros.ContratoLicitacao;
-using PelnoDex.Domain.Entities.Cadastro.ContratoLicitacao;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Configuracoes.Empresa;
-using PelnoDex.Domain.Entities.Configuracoes.Empresa;
-using PelnoDex.Business.Utils.Mapa;
-using PelnoDex.Domain.Entities.Cadastro.Produtos;
 using static PelnoDex.Web.Gui.UserControls.Generic.UcCadGridUnpersistent;
 using Veltatec.Data.Utils;
 

@@ -13,7 +13,6 @@ using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Common.Info;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Persistence;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;

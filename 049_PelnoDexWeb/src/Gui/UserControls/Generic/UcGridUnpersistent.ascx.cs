@@ -8,7 +8,6 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
 	using PelnoDex.Web.Gui.Master.Pages;
 	using PelnoDex.Domain.Contracts;
 	using Ext.Net;
-	using Veltatec.Domain.Info.Mapping;
 	using Veltatec.Domain.Contracts.Contracts;
 	using PelnoDex.Web.UI.Entity.Controls.Utils;
 	using Veltatec.Serialization.Serializable;

@@ -10,17 +10,11 @@ using System.Collections.Generic;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.SqlBuilder;
-using Veltatec.Data.Framework.SqlBuilder.Interface;
-using Veltatec.Type;
-using Veltatec.Formatacao;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Serialization.Serializable;
-using Veltatec.Web.Services.Lib.Criteria;
 using PelnoDex.Domain;
 using PelnoDex.Common.Info;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Filters;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
@@ -28,20 +22,14 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Common.Utils;
-using PelnoDex.Web.UI.Gui.Util;
-using PelnoDex.Web.Gui.Utils;
 using PelnoDex.Web.Gui.Enumeradores;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Serialization.Serializers;
-using Veltatec.Type.Interface;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.Gui.Master.Pages;
 using System.Reflection;
-using Veltatec.Domain.Contracts.Metadata.Base;
-using PelnoDex.Web.UI.Entity.Exceptions;
 
 namespace PelnoDex.Web.Gui.UserControls.Generic
 {

@@ -9,7 +9,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Util.RepositoryUtils;
 using System;
 using System.Collections.Generic;
 using Veltatec.Base.Utils;

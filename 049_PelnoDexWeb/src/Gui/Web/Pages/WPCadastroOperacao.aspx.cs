@@ -5,14 +5,11 @@ namespace PelnoDex.Web.Gui.Web.Pages
 	using PelnoDex.Domain.Entities.Sistema;
 	using PelnoDex.Web.Gui.Controls;
 	using PelnoDex.Web.Gui.Enumeradores;
-	using PelnoDex.Web.Gui.Web.Pages.Cadastro.CadastroOperacoes;
 	using PelnoDex.Web.Gui.Controls.Generic;
 	using PelnoDex.Web.Util.Css;
 	using PelnoDex.Web.UI.Entity.Controls;
-	using PelnoDex.Web.UI.Entity.Controls.Buttons;
 	using PelnoDex.Web.UI.Entity.Master.Pages;
 	using PelnoDex.Web.UI.Utils;
-	using Veltatec.Data.Framework.Sql.Enums;
 	using Veltatec.Base.Utils;
 	using Veltatec.Data.Framework.Util;
 

@@ -4,17 +4,14 @@ namespace PelnoDex.Web.Gui.Web.Pages
 	using System.Collections.Generic;
 
 	using PelnoDex.Business.Sistema;
-	using PelnoDex.Common.Geral;
 	using PelnoDex.Common.Sistema;
 	using PelnoDex.Core;
 	using PelnoDex.Domain.Contracts;
 	using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 	using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 	using PelnoDex.Domain.Entities.Sistema;
-	using PelnoDex.Domain.Entities.Sistema.Configuracoes;
 	using PelnoDex.Domain.Entities.Sistema.Relatorio;
 	using PelnoDex.Web.Gui.Controls.Generic;
-	using PelnoDex.Web.Gui.Master.Controls;
 	using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.Util.Css;
     using PelnoDex.Web.UI.Utils;

@@ -2,29 +2,11 @@ using System;
 using System.Web;
 using System.Web.UI;
 using Ext.Net;
-using PelnoDex.Domain.Avaliacao;
-using PelnoDex.Entity.Interface;
 using System.Web.UI.WebControls;
-using PelnoDex.Extensions;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Business.Notificacao;
-using PelnoDex.Business.Gestao;
 using Veltatec.Data.Utils;
-using PelnoDex.Data;
-using PelnoDex.Entity;
-using PelnoDex.Web.Utils;
-using PelnoDex.Domain.Componente;
-using PelnoDex.Business.Sistema.Parametro;
-using PelnoDex.Entity.Parameter;
-using PelnoDex.Business.Anexo;
-using PelnoDex.Business.Avaliacao;
-using PelnoDex.Domain.Entities.Anexo;
 using PelnoDex.Web;
-using PelnoDex.Domain.Entities.Avaliacao;
-using PelnoDex.Domain.Entities.Gestao;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Domain.Entities.Notificacao;
-using PelnoDex.Business.Cadastro;
 
 namespace PelnoDex.Web.Mobile.Consulta.Cliente
 {

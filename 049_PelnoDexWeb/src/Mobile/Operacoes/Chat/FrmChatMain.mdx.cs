@@ -3,7 +3,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Enuns;
-using PelnoDex.Web.Mobile.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;

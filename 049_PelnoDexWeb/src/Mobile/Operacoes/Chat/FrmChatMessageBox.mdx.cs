@@ -7,7 +7,6 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Enuns;
-using PelnoDex.Web.Mobile.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;

@@ -1,15 +1,10 @@
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Repository;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Web.Mobile.UI.Entity.CollectionClass;
-using PelnoDex.Domain.Entities.Cadastro.People;
-using PelnoDex.Domain.Entities.Cadastro.Report;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
-using PelnoDex.Web.Mobile.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -3,7 +3,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.SqlBuilder;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Conferencia;
 using PelnoDex.Domain.Entities.Operacao.Generic;

@@ -12,7 +12,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Conferencia
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
     using PelnoDex.Domain.Entities.Operacao.Atendimento.Conferencia;
     using PelnoDex.Business.Operacoes.Atendimento.Conferencia;
-    using PelnoDex.Business.Cadastro.Atendimento;
     using Veltatec.Base.Utils;
     using PelnoDex.Web.Gui.Enumeradores;
     using Veltatec.Data;
@@ -23,7 +22,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Conferencia
     using Veltatec.Data.Utils;
     using PelnoDex.Domain.Contracts;
     using Veltatec.Data.Framework.Util;
-    using PelnoDex.Web.UI.Entity.Controls.Section;
     using PelnoDex.Web.UI.Utils;
     using Ext.Net;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -31,7 +29,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Conferencia
     using PelnoDex.Web.UI.Entity.Controls.Grids;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
     using PelnoDex.Web.UI.Rendering;
-    using PelnoDex.Web.UI.Entity.Controls.Grids.Actions;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 
     /// <summary>

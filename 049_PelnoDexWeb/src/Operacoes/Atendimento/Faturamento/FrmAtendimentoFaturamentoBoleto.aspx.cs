@@ -9,31 +9,16 @@ using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Data.Framework.Criteria;
 using System.Collections.Generic;
-using Veltatec.Base.Service;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Financeiro.AReceber;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Data.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Business.Boleto.API;
-using PelnoDex.Business.Preferencias.Pessoa;
-using PelnoDex.Domain.Entities.Service.API;
-using PelnoDex.Domain.Entities.Preferencias;
-using PelnoDex.Domain.Entities.Service.API.Boleto;
-using PelnoDex.Domain.Entities.Preferencias.Pessoa;
-using PelnoDex.Domain.Entities.Service.API.Pix;
-using PelnoDex.Business.ApiClient;
 using PelnoDex.Business.Preferencias;
-using PelnoDex.Domain.Enums.Service.Api;
-using PelnoDex.Business.Preferencias.Pessoa.Financeiro;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Domain.Entities.Preferencias.Pessoa.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Preferencias.Financeiro;
 using PelnoDex.Business.Utils;
 using PelnoDex.Business.Enums;
-using Veltatec.Data.Utils.SQL;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {

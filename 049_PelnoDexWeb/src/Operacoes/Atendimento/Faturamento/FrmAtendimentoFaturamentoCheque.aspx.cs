@@ -15,10 +15,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 	using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 	using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 	using PelnoDex.Domain.Entities.Operacao.Atendimento;
-	using PelnoDex.Domain.Entities.Operacao.Vendas;
 	using PelnoDex.Domain.Enums.Financeiro;
 	using PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages;
-	using PelnoDex.Web.UI.Entity.Constants;
 	using PelnoDex.Web.UI.Entity.Controls;
 	using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 	using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -6,9 +6,7 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Financeiro;
-using PelnoDex.Business.Preferencias.Empresa.Atendimento;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Administracao;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
@@ -22,8 +20,6 @@ using Veltatec.Data.Framework.Util;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Core;
-using Veltatec.Data.Utils.IO.Paths;
-using PelnoDex.Business.Operacoes.Imagens;
 using PelnoDex.Business.Enums;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento

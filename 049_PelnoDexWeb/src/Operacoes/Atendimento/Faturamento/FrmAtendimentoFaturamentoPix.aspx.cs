@@ -1,6 +1,5 @@
 using System;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;

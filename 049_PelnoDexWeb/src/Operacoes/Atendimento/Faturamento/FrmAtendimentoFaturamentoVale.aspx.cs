@@ -6,10 +6,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
     using PelnoDex.Domain.Enums;
     using PelnoDex.Domain.Enums.Financeiro;
     using PelnoDex.Web.UI.Entity.Extensions;
-    using PelnoDex.Web.Utils;
     using PelnoDex.Web.Gui.Web.Pages;
     using Veltatec.Base.Utils;
-    using Veltatec.Data.EntityManagerHelper;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Utils;

@@ -9,7 +9,6 @@ using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages;
 using PelnoDex.Web.Relatorios.Operacoes.Atendimento;
-using PelnoDex.Web.Relatorios.Operacoes.Faturamento;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using System;
@@ -19,17 +18,8 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Preferencias.Operacao;
-using PelnoDex.Domain.Entities.Preferencias.Pessoa;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.DocumentoFiscal;
-using Veltatec.Base.Service;
-using Veltatec.Data.Framework.DataBase;
-using PelnoDex.Business.Operacoes.Atendimento.DocumentoFiscal;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Business.Preferencias.Pessoa;
-using PelnoDex.Domain.Exceptions;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.Gui.Controls.Operacao.SACGerencialMobile;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {

@@ -2,11 +2,9 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Cadastro.Supervisao;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.OrdemServico;
-using PelnoDex.Business.Preferencias.GerencialVenda;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
@@ -19,20 +17,12 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Veltatec.Domain.Contracts.Enums.Operations;
-using PelnoDex.Business.Operacoes.Atendimento.Enums;
 using PelnoDex.Business.Operacoes.Supervisao;
-using PelnoDex.Domain.Entities.Operacao.Venda;
-using PelnoDex.Domain.Enums.Operacoes;
-using PelnoDex.Domain.Enums.Operacoes.Supervisao;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Veltatec.Base.Utils.StateProcess;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Operacao.Venda.States;
-using PelnoDex.Domain.Entities.Operacao.Venda.StateTransitions.Parameters;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {

@@ -9,7 +9,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Domain.Factories.Contract.Sistema;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Domain.Enums;
@@ -24,7 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using Veltatec.Domain.Contracts.DTO;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
@@ -32,8 +30,6 @@ using PelnoDex.Domain.Relatorio;
 using PelnoDex.Business.Operacoes.Financeiro;
 using System.Web.Script.Serialization;
 using Veltatec.Web.Services.Lib;
-using Veltatec.TouchScreen.Serialization;
-using Veltatec.Mobile.Coletor.Domain.Enums;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {

@@ -19,7 +19,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
-using PelnoDex.Core.SharedKernel;
 using Ext.Net;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;

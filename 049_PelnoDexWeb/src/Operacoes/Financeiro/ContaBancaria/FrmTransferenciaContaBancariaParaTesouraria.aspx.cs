@@ -15,7 +15,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Security;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

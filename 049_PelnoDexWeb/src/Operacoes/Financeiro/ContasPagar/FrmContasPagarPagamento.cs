@@ -1,10 +1,8 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacoes.Financeiro.ContasPagar;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Extensions;
 using Ext.Net;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Operacoes.Financeiro;

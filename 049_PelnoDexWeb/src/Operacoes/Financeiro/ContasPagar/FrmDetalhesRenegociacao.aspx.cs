@@ -4,7 +4,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
-using PelnoDex.Utils.SessionAttributes;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -5,7 +5,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using PelnoDex.Business.AdministradorSistema.Permissoes;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento;
 using PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor;
 using PelnoDex.Business.Operacoes.Generic;
@@ -32,7 +31,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimentos;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar {
     public partial class FrmPagamentoCredito : WPGenerica {

@@ -15,7 +15,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
     using log4net;
     using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
     using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento;
-    using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Relatorios;
     using PelnoDex.Business.Operacoes.Financeiro.Registradora;
     using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
     using PelnoDex.Business.Preferencias.Empresa.Financeiro;
@@ -23,7 +22,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
     using PelnoDex.Core;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-    using PelnoDex.Domain.Entities.Cadastro.Financeiro.Registradora;
     using PelnoDex.Domain.Entities.Cadastro.Pessoa;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;

@@ -3,22 +3,15 @@ using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using PelnoDex.Core.Operacao.Financeiro.Consulta;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Entities.Consulta;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Documento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
-using PelnoDex.Domain.Entities.Security;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Business.Security;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
-using PelnoDex.Domain.Entities.Movimento;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Core;
-using PelnoDex.Web.UI.Entity.Controls.Form;
 using Veltatec.Base.Utils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber

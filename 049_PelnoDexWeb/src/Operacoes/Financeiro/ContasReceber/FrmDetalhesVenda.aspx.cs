@@ -1,26 +1,16 @@
 using System;
 using System.Collections.Specialized;
-using PelnoDex.Domain.Entities.Financeiro.ContasAReceber;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Business.Financeiro;
-using PelnoDex.Business.Financeiro.ContasReceber;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Financeiro.Configuracao;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.Business.Cadastros.Default;
-using PelnoDex.Domain.Enums.Cadastros.Configuracao;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.Gui.Web.JS;
-using PelnoDex.Business.ElretecAdmin.Publicacoes;
-using Veltatec.Web.Services.Components;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber

@@ -1,13 +1,10 @@
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 {
     using Veltatec.Base.Utils;
-    using Veltatec.Business.Framework;
-    using Veltatec.Business.Utils;
     using Veltatec.Data;
     using Veltatec.Data.Utils;
     using Veltatec.Data.Framework.Criteria;
     using Ext.Net;
-    using Elretec.Business.Utils;
     using PelnoDex.Business.Operacoes.Financeiro.Credito;
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento;
     using PelnoDex.Business.Operacoes.Generic;
@@ -17,7 +14,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
     using PelnoDex.Domain.Entities.Cadastro.Financeiro;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-    using PelnoDex.Domain.Entities.Financeiro.ContasReceber;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;

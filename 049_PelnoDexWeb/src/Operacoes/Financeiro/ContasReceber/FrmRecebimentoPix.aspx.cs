@@ -22,7 +22,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
-using PelnoDex.Domain.Enums.Operacao;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

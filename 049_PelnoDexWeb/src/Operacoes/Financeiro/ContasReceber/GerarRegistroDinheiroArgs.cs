@@ -1,11 +1,9 @@
 using System.Data.Common;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento;
-using PelnoDex.Domain.Constants.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Movimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber

@@ -11,23 +11,14 @@ using Veltatec.Data;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Util;
-using Veltatec.Data.Framework.Storages;
 using PelnoDex.Web.Gui.Enumeradores;
-using Veltatec.Domain.Enum;
 using PelnoDex.Web.Gui.Controls;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Operacao.Financeiro;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.Gui.Utils;
-using PelnoDex.Core.Business.Factory;
-using PelnoDex.Business.Cadastro.Financeiro;
-using PelnoDex.Web.Gui.OAuth;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Business.Interfaces;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Credito {
     public partial class FrmDetalharMovimentacao : WPGenerica {

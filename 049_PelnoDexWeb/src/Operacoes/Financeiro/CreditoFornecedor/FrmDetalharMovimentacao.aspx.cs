@@ -2,7 +2,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.CreditoFornecedor
 {
     using Veltatec.Base.Utils;
     using Veltatec.Data;
-    using Veltatec.Data.Framework.Constants;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Util;
     using Veltatec.Data.Utils;

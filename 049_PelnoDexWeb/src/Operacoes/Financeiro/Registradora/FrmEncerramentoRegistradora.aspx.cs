@@ -1,6 +1,5 @@
 using Ext.Net;
 using EntityManagerHelper = Veltatec.Data.EntityManagerHelper;
-using PelnoDex.Business.Empresa;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.Supervisao;

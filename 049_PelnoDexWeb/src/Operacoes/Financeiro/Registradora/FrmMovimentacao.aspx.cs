@@ -1,17 +1,14 @@
 using Veltatec.Base.Utils;
-using Veltatec.Business.Contracts.BaseBusinessClasses;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
-using Veltatec.Data.Framework.Expressions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
-using PelnoDex.Business.Operacoes.Financeiro.Conciliacoes;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Reports;
@@ -19,7 +16,6 @@ using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.TEF;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -46,7 +42,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
-using Veltatec.Base.Collections;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
@@ -60,13 +55,8 @@ using PelnoDex.Business.Preferencias.Empresa;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
-using PelnoDex.Business.Operacoes.Contratos;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
-using Terminal.Gertec.Model;
-using Veltatec.Data.Framework.CriteriaParameters;
-using PelnoDex.Web.UI.Entity.Controls.Utils.MultiSearchReport;
-using PelnoDex.Business.Preferencias.Usuario.Operacoes.Liberacao;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Veltatec.Base.Logging;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -18,10 +17,8 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Fiscal;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -30,7 +27,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Utils.Entity.Utils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 {

@@ -30,14 +30,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Linq.Expressions;
 using System.Collections.Specialized;
-using Veltatec.Base.Constants;
-using Veltatec.Data.Framework.Persistence.XPath;
-using Veltatec.Data.Framework.Query;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Venda;
-using Veltatec.Domain.Sql.Parser;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Domain.Datasets;
-using Veltatec.Domain.Entities.Extensions;
 using Ext.Net;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Registradora

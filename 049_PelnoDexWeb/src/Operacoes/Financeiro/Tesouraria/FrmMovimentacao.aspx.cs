@@ -9,8 +9,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Manager;
 using Ext.Net;
-using PelnoDex.Business.Core.Utils;
-using PelnoDex.Business.Operacoes.Financeiro.Registro;
 using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Core;

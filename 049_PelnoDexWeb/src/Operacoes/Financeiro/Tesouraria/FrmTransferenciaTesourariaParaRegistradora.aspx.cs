@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using Veltatec.Base.Exceptions;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
@@ -8,15 +7,11 @@ using Veltatec.Data.Framework.Util;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Preferencias.Cliente.Manager.Layout;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
-using PelnoDex.Core.Manager.MasterPages;
-using PelnoDex.Core.Manager.User;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
@@ -28,11 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using PelnoDex.Business.Core.Cadastro.Seguranca;
-using PelnoDex.Web.UI.Entity.Components.Grid;
-using PelnoDex.Web.Gui.Web.Utils;
-using Veltatec.Data.Framework.Manager.Extensions;
-using PelnoDex.Web.UI.Entity.Constants;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 {

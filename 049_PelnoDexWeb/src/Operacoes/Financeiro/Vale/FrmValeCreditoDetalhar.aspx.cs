@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;

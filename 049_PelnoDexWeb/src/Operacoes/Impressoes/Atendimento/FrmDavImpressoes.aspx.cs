@@ -1,21 +1,13 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Web.DBIntegrator.Domain.Mapping.AspNetUI.Builders;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Operacoes.Logistica.Aproximacao;
-using PelnoDex.Business.Operacoes.Rastreamento;
-using PelnoDex.Business.Pessoa;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Reports;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Logistica;
-using PelnoDex.Domain.Entities.Operacao.Logistica.Aproximacao;
-using PelnoDex.Domain.Entities.Preferencias;
-using PelnoDex.Domain.Entities.Preferencias.Impressao;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -28,12 +20,6 @@ using DevExpress.PivotGrid;
 using DevExpress.Data.PivotGrid;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora;
 using PelnoDex.Business.Operacoes.Atendimento.Distribuidora;
-using PelnoDex.Business.Operacoes.Atendimento.Distribuidora.Calculos;
-using PelnoDex.Business.Operacoes.DistribuicaoCarga.TransferenciaAdiantamento;
-using PelnoDex.Web.Gui.Controls.DistribuicaoCarga.TransferenciaAdiantamento;
-using PelnoDex.Web.Gui.Master.WebFormsMvp;
-using PelnoDex.Business.Operacoes.RomaneioEntrega;
-using PelnoDex.Web.Gui.Controls.Operacao.Atendimento.Pessoa.CGSimplificado;
 
 namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
 {

@@ -22,7 +22,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Duplicatas;
-using PelnoDex.Web.Relatorios.Operacoes.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;

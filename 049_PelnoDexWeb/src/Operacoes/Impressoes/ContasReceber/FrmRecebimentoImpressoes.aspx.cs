@@ -8,7 +8,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
-using PelnoDex.Web.Gui.Controls.Operacao.Email.Rules;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber;

@@ -1,18 +1,11 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Web.DBIntegrator.Domain.Mapping.AspNetUI.Builders;
 using PelnoDex.Business;
 using PelnoDex.Business.Operacoes.Atendimento.Distribuidora;
-using PelnoDex.Business.Operacoes.Logistica.Aproximacao;
-using PelnoDex.Business.Operacoes.Rastreamento;
 using PelnoDex.Business.Reports;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora;
-using PelnoDex.Domain.Entities.Operacao.Logistica;
-using PelnoDex.Domain.Entities.Operacao.Logistica.Aproximacao;
-using PelnoDex.Domain.Entities.Preferencias;
-using PelnoDex.Domain.Entities.Preferencias.Impressao;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -21,11 +14,7 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Veltatec.MegaApi.src.Veltatec.Api.Boleto.Config;
 using Ext.Net;
-using PelnoDex.Web.Gui.Master.WebFormsMvp;
-using PelnoDex.Web.Gui.Controls.DistribuicaoCarga.TransferenciaAdiantamento;
-using PelnoDex.Business.Operacoes.DistribuicaoCarga.TransferenciaAdiantamento;
 
 namespace PelnoDex.Web.Operacoes.Impressoes.Distribuidora
 {

@@ -1,8 +1,6 @@
 using System;
 using Ext.Net;
 
-using PelnoDex.Business.Core;
-using PelnoDex.Business.Seguranca;
 
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.Compra;
@@ -18,7 +16,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.NotaFiscal.Fornecedor;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Liberacao.Model;

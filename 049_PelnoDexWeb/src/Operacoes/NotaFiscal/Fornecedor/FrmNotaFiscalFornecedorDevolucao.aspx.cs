@@ -1,7 +1,5 @@
-using Veltatec.Data.Framework.Connections;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.SqlCommandExecutors;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Atendimento;
@@ -12,7 +10,6 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Helper;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -1,26 +1,8 @@
-using PelnoDex.Core.Context;
-using PelnoDex.Core.Extensions;
-using PelnoDex.Data.DataProvider;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Parametro;
-using PelnoDex.Domain.Entities.Relatorio;
-using PelnoDex.Facade.Cadastro.Produto;
-using PelnoDex.Data.Exceptions.Repository;
-using PelnoDex.Web.Gui.Wrapper;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Enums;
-using PelnoDex.Data.Filter.Basic;
-using PelnoDex.Domain.Relatorio.Documento.CustomReport;
-using PelnoDex.Core.Reports;
-using PelnoDex.Web.Report.DataProvider;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Liberacao.Business;
-using PelnoDex.Core.Reports.Enum;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Facade.Parametro;
-using PelnoDex.Facade.Fiscal;
-using PelnoDex.Domain.Entities.NotaFiscal;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
     public partial class FrmNotaFiscalFornecedorFormacaoPreco : WPGenerica

@@ -5,8 +5,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Enum.Operacao.NotaFiscal;
-using PelnoDex.Domain.Services;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

@@ -5,27 +5,17 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Veltatec.Base;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.StringUtils;
-using Veltatec.Base.Utils.TypeUtils;
-using Veltatec.Base.Validation;
-using Veltatec.Base.Validation.Consequences;
-using Veltatec.Base.Utils.CollectionUtils;
 using Veltatec.Data;
 using Veltatec.Data.Utils;
-using Veltatec.Data.Exceptions;
-using Veltatec.Data.Adapters.Generic;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Object;
 
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.RegularExpressions;
 using PelnoDex.Web.UI.Utils;
 
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -33,16 +23,8 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Fiscal;
-using PelnoDex.Fiscal.Produto;
-using PelnoDex.Fiscal.Enumeradores;
-using PelnoDex.Business.Base.Validations;
-using PelnoDex.Business.Base.Validations.Base;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Fiscal.CodigoFiscal;
-using PelnoDex.Business.Fiscal.NotaFiscal;
-using PelnoDex.Business.Fiscal.Correcao;
-using Veltatec.NFe.Client.Processadora;
 using Ext.Net;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor

@@ -3,19 +3,13 @@ using System.Linq.Expressions;
 
 using Ext.Net;
 
-using PelnoDex.Business.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Core.Utils;
-using PelnoDex.Core.Xml;
-using PelnoDex.Domain.Entities.Cadastro.Produtos;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro.Produto;
-using PelnoDex.Domain.Enums.Cadastro.Tabelas.Empresa;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Domain.Entities.Fiscal;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
@@ -23,12 +17,6 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 
-using PelnoDex.Core.Configuration;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor.Interface;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor.Enums;
-using PelnoDex.Domain.Entities.ProgramaFidelidade;
-using PelnoDex.Domain.Enums.Cadastro.Referencial;
-using PelnoDex.Domain.Enums.Tabelas.Pessoa;
 using PelnoDex.Web.UI.Utils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor

@@ -5,19 +5,12 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Domain.Entities;
-using PelnoDex.Domain.Entities.Comercial;
-using PelnoDex.Domain.Entities.Comercial.Formacao;
-using PelnoDex.Domain.Entities.Enums;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.Recebimento;
-using PelnoDex.Domain.Entities.Seguranca;
-using PelnoDex.Domain.Entities.VO;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Util;
 
 #endregion
 

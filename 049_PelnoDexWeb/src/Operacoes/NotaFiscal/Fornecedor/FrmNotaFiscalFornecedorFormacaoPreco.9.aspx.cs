@@ -6,12 +6,10 @@ using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Business.Preferencias.Empresa;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Business.Preferencias.Filial;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Web.UI.PEntityPage;
 using PelnoDex.Web.UI.Utils;
 
 using Veltatec.Base.Utils;

@@ -3,34 +3,13 @@ using System.Drawing;
 using System.Web;
 using System.Web.UI;
 using Ext.Net;
-using PelnoDex.Business.Servicos;
 using PelnoDex.Domain;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.Web.Classes.Controles.Grids.Columns;
-using PelnoDex.Web.Classes.Liberacoes;
-using PelnoDex.Web.Classes.Utils;
-using PelnoDex.Web.Classes.Web;
-using PelnoDex.Web.Classes.Web.States;
-using PelnoDex.Web.Gui.Web.Controls;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Helpers.Router;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Domain.Notas;
-using PelnoDex.Business.Entidades;
-using PelnoDex.Domain.Estoque;
 using PelnoDex.Business.Cadastros;
-using PelnoDex.Business.Helpers;
-using PelnoDex.Business.Servicos.UsuarioServicos;
-using PelnoDex.Domain.Produtos;
-using PelnoDex.Business.Notas;
-using PelnoDex.Web.Gui.Web.Entity;
-using PelnoDex.Web.Classes.Principal;
 using PelnoDex.Web.Operacoes.FormacaoPreco;
-using PelnoDex.Web.Operacoes.Produtos;
-using PelnoDex.Domain.Utils.Representacoes.Logs;
-using PelnoDex.Domain.Produtos.FormacoesPrecos;
-using PelnoDex.Domain.Legal;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {

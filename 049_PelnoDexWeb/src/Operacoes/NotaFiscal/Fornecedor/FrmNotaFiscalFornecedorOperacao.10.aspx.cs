@@ -12,25 +12,10 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Controls.Common;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Cadastro.Pessoa;
-using PelnoDex.Business.Cadastro.Produto;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Tabelas;
-using PelnoDex.Business.Cadastro.EFD;
-using PelnoDex.Domain.Entities.Cadastro.EFD.EnumsTabelas;
-using PelnoDex.Domain.Entities.Cadastro.Produto.EnumsTabelas;
-using PelnoDex.Web.UI.Entity.Extensions.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Extensions.Cadastro.Pessoa;
-using PelnoDex.Business.Operacoes.NotaFiscal.NotaEntrada;
-using PelnoDex.Business.Operacoes.NotaFiscal.Pessoa;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaEntrada;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaProdutoNaoCadastrado;
-using PelnoDex.Web.UI.Entity.Controls.Base;
-using Veltatec.Data.Framework.Queries;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {

@@ -6,28 +6,20 @@ using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Operacoes.Vistorias;
-using PelnoDex.Core.Log4Net;
-using PelnoDex.Data.Utils;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.PostoCombustivel;
-using PelnoDex.Domain.Relatorio.Entities.Cupom;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.Controls.Components.UserControls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using System;
-using UtilitiesControl.Utils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {

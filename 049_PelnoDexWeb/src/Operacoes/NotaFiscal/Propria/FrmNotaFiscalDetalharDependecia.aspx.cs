@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Extensions.Criteria;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Enums;
@@ -25,7 +24,6 @@ using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Rendering;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.PreRecebimento;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Core;
 

@@ -14,15 +14,10 @@ using Veltatec.Base.Utils;
 using Ext.Net;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Web.UI.Entity.Controls.Utils.Messages;
-using PelnoDex.Web.Gui.Enumeradores.Mensagens;
-using PelnoDex.Web.Util.Builder;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Operacoes.Compras;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
-using PelnoDex.Web.Utils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 {

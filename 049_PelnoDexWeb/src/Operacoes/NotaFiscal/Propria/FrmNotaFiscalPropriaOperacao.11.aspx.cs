@@ -9,7 +9,6 @@ using Veltatec.Domain;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Servicos;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.Empresa;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Preferencias.Empresa.EFD;

@@ -1,26 +1,19 @@
 using System;
-using PelnoDex.Web.UI.Exception;
 using PelnoDex.Web.UI.Validation;
 using Veltatec.Base.Utils;
-using Veltatec.Data.Framework.Contants;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Constants;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaFiscal.DatasetNotaFiscal;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Business.Utils;
-using PelnoDex.Consts;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Operacao.NotaFiscal.NotaFiscal.Produto;
 using PelnoDex.Business.Cadastros.Produto;
 using Ext.Net.Utilities;
-using PelnoDex.Domain.Entities.Cadastro.Estado;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 {

@@ -4,7 +4,6 @@ using Ext.Net;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

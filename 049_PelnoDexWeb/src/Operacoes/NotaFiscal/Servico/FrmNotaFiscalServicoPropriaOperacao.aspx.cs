@@ -1,5 +1,4 @@
 #region Referências
-using ComunsBusiness.Business;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
@@ -17,14 +16,12 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
-using PelnoDex.Domain.Entities.Operacao.Estoque.InventarioEstoque;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria;
 using System;
 using System.Data;
-using PelnoDex.Web.Infrastructure;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -34,13 +31,7 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Entity.Grids.Operacao.ControleEstoque.Inventario;
-using PelnoDex.WebUtils.Controle.UsuarioAgenda;
-using PelnoDex.Core.Controle;
-using PelnoDex.Domain.Core;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Business.Cadastros.Produto.ProdutoPreco;
-using PelnoDex.Domain.Global;
 #endregion
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico

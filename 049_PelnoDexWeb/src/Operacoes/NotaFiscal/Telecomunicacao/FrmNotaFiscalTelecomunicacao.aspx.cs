@@ -20,7 +20,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Domain.Enums.Financeiro;
 
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Shared;
 using PelnoDex.Web.Gui.Web.Pages;
 
 using PelnoDex.Web.Util;
@@ -28,7 +27,6 @@ using PelnoDex.Web.Util;
 using PelnoDex.Web.UI.Entity.Controls;
 
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using Veltatec.Data.Framework.Manager.Factories;
 
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.NotaFiscal;
 
@@ -38,8 +36,6 @@ using ModelNotaTelecomunicacao = PelnoDex.Domain.Entities.Operacao.NotaFiscal.Te
 using ModelNotaTelecomunicacaoEstado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalTelecomunicacaoEstado;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Core;
-using PelnoDex.Web.UI.Entity.Controls.Utils.PPanels;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Enums;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
 {

@@ -22,7 +22,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Util.Backup;
 
 namespace PelnoDex.Web.Operacoes.Servicos.Backup
 {

@@ -9,8 +9,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.Contracts;
-using PelnoDex.Web.Recursos.ContasReceber;
-using Veltatec.Web.Utils.WebControls;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 

@@ -11,7 +11,6 @@ using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.EnvioEmail;
 using PelnoDex.Web.UI.Entity.Extensions;
-using Veltatec.Web.Utils.WebControls;
 
 namespace PelnoDex.Web.Operacoes.Servicos.Email
 {

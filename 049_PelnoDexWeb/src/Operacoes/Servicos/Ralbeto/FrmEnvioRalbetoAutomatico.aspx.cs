@@ -11,14 +11,12 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Operacao.Ralbeto;
-using PelnoDex.Service.Operacao.Ralbeto;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Recursos.EnvioRalbeto;
-using Veltatec.Web.Utils.WebControls;
 
 namespace PelnoDex.Web.Operacoes.Servicos.Ralbeto
 {

@@ -1,6 +1,5 @@
 using PelnoDex.Business.Reports;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Interface.Enum;
 using System.Collections.Generic;
 
 namespace PelnoDex.Web.Presentation.Cadastros.Impressora

@@ -1,4 +1,3 @@
-using PelnoDex.Web.Presentation.Utilidades;
 
 namespace PelnoDex.Web.Presentation.Operacoes.Atendimento
 {

@@ -1,8 +1,5 @@
 using Ext.Net;
-using PelnoDex.Web.Interface.Enum;
-using PelnoDex.Web.UI.Entity.Clientscripts;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Presentation.Field;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
 
 namespace PelnoDex.Web.Presentation.Operacoes.Atendimento

@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Terminal.Gertec.Classes.Contract;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;

@@ -1,5 +1,4 @@
 using System;
-using Veltatec.Terminal.Gertec.Classes.Contract;
 using System.Threading;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
@@ -11,12 +10,9 @@ using Veltatec.Data.Utils;
 using System.Linq;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Business.Conversao.Consulta;
 using PelnoDex.Business.Operacoes.Atendimento.Mesa;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using Veltatec.Data;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Preferencias.Loja.Operacoes;
 
 namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using Veltatec.Base.Utils;
-using Veltatec.Terminal.Gertec.Classes.Contract;
-using PelnoDex.Business.Conversao.Consulta;
 using PelnoDex.Business.Operacoes.Atendimento.Mesa;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Domain.Contracts;
@@ -15,8 +13,6 @@ using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 using Veltatec.Data;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Preferencias.Loja.Operacoes;
 
 namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes
 {

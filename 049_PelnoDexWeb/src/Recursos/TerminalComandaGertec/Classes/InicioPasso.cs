@@ -1,4 +1,3 @@
-using Veltatec.Terminal.Gertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Veltatec.Base.Connection;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Ext.Net;
@@ -14,37 +13,20 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Extensions;
 using PelnoDex.Web.Util;
 using Veltatec.Data.Utils;
 
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Entity;
 using System.Net.Mail;
-using Veltatec.Base.Extensions;
 using Veltatec.Serialization;
 using System.Collections.Generic;
-using Veltatec.Serialization.AtualizacaoTabelas;
-using PelnoDex.Domain.Entities.Sistema.Serial;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Domain.Entities.Sistema.Sincronizacao.Atualizacao;
 using System.Web.UI;
-using Veltatec.Api.Client.v2;
-using PelnoDex.Api.Client.Exceptions;
 using System.Web;
-using Veltatec.Web.Services.Lib.Exceptions;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Business.Cadastros.Integracao;
-using PelnoDex.Business.Cadastros.Seguranca;
-using PelnoDex.Business.Operacoes.Integracao;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Operacao.Integracao;
-using PelnoDex.Domain.Enums.Sistema.Sincronizacao.Atualizacao;
-using PelnoDex.WebUtils;
 using Veltatec.Api.Client;
 using Ext;
-using PelnoDex.Domain.Enums.Integracao;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 {

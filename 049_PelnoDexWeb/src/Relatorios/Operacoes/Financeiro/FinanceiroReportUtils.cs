@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ext.Net.Utilities;
 using Veltatec.Base.Utils;
 using System.Xml.Xsl;
-using PelnoDex.Business.System.Operacoes;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Core;
 using PelnoDex.Business.Reports;
@@ -12,24 +11,15 @@ using FastReport;
 using PelnoDex.Web.Util;
 using Ext.Net;
 using System.Web.UI;
-using PelnoDex.Chat;
-using Veltatec.Web.Services.Lib.Controls.FastReports;
-using PelnoDex.Domain.Entities.Cadastro.Sistema;
-using PelnoDex.WebUtils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.Business.Sistema.Permissoes.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Core.Session;
 using FastReport.Data;
 using FastReport.Export.Email;
 using System.Net.Mail;
 using System.Net.Mime;
-using Veltatec.Base.Utils.Enums;
-using PelnoDex.Forca_Venda.Web.Services;
 using PelnoDex.Web.Recursos.Promocao;
 using PelnoDex.Domain.Entities.Cadastro.Promocao;
-using PelnoDex.Web.Util.Crystal;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro
 {

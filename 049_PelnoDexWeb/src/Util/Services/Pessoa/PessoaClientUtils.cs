@@ -10,9 +10,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Serialization.Serializers;
 using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Web.DTOs.Administrativo;
 using PelnoDex.Web.Util;
-using PelnoDex.Web.Util.Services.Results;
 
 namespace PelnoDex.Web.Util.Services.Pessoa
 {

@@ -21,8 +21,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 
 using PelnoDex.Web.Logger;
-using PelnoDex.WebUtils.HubDesenvolvedor;
-using PelnoDex.WebUtils.Result;
 
 namespace PelnoDex.Web.Util.Services.Pessoa
 {

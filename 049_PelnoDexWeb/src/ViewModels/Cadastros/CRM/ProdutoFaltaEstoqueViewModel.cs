@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PelnoDex.Web.Attributes;
 using PelnoDex.Web.UI.Entity.ViewModels;
 using System;
 using System.Web;

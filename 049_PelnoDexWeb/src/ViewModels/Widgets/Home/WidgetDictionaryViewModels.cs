@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PelnoDex.Web.Attributes;
 using System.Collections.Generic;
 using System.Web;
 

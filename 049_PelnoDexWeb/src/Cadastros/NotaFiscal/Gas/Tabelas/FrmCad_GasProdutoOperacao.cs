@@ -1,15 +1,10 @@
 using System;
-using PelnoDex.Core.Services.General;
-using PelnoDex.Core.Utils.Attributes;
-using PelnoDex.Core.Utils.Extensions;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
-using PelnoDex.Web.DataControls.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Web.UI.Entity.Extensions;
 

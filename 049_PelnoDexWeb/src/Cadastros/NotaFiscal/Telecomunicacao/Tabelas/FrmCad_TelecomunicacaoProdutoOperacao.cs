@@ -1,13 +1,7 @@
-using PelnoDex.Core.Services.General;
-using PelnoDex.Core.Utils.Attributes;
-using PelnoDex.Core.Utils.Extensions;
-using PelnoDex.Domain.Entities.Base;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Telecomunicacao;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.DataControls.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;

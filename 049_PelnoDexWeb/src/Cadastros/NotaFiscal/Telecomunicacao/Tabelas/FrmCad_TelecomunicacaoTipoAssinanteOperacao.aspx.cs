@@ -1,6 +1,5 @@
 using System;
 using Ext.Net;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Telecomunicacao;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Arguments;

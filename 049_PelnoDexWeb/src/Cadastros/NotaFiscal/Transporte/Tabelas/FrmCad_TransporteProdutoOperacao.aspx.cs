@@ -1,6 +1,5 @@
 using System;
 using Ext.Net;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;

@@ -5,14 +5,11 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.Domain.Entities.Operacao.Comercial;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;
 using PelnoDex.Core;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 
 namespace PelnoDex.Web.Cadastros.NotaFiscal.Transporte.Tabelas

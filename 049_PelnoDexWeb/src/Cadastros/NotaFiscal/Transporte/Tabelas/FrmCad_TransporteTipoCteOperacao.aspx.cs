@@ -1,6 +1,5 @@
 using System;
 using Ext.Net;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Arguments;

@@ -1,13 +1,10 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.EntityManagerHelper;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Financeiro.ContasAReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.Domain.Relatorio.Entity.Planilha.Operacao.Financeiro.Registradora;
 using PelnoDex.Web.Controllers.Generic;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
 using PelnoDex.Web.ViewModels.Generic;

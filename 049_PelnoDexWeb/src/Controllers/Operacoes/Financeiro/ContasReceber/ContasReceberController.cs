@@ -13,11 +13,9 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
-	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Titulo;
 	using PelnoDex.Business.Operacoes.Cliente;
 	using Veltatec.Base.Utils;
 	using PelnoDex.Domain.Entities.Cadastro.Cliente;
-	using PelnoDex.Web.Util.Financeiro;
 	using PelnoDex.Web.Models.ContasReceber;
 
 	/// <summary>

@@ -13,7 +13,6 @@ using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Manager;
 using System.Collections.Generic;
-using Veltatec.Base.Parsers;
 using Veltatec.Base.Validators;
 using Veltatec.Domain.Contracts.Contracts;
 

@@ -8,29 +8,22 @@ using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using Veltatec.Data.Linq.Extensions;
 
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using Ext.Net;
-using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Events.Args;
-using PelnoDex.WebUtils.Result;
-using PelnoDex.WebUtils.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
 using System.Collections;
 using PelnoDex.Web.UI.Entity;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Events;
-using PelnoDex.Web.UI.Entity.Controls.Consultas.SupConsulta;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Web.UI.Entity.Controls.Delegates.Args;
 using PelnoDex.Web.UI.Entity.Controls.Delegates;
-using PelnoDex.Domain.Entities.Cadastro.PessoaUsuario;
 using PelnoDex.Web.Gui.UserControls.Generic;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Ext.Net;
-using PelnoDex.Web.Gui.Util;
-using PelnoDex.Web.Gui.UserControls.Extensions;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Column;
 using PelnoDex.Web.UI.Entity.Controls.Delegates.Args;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -15,13 +12,11 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using Veltatec.Web.UI.Messager;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Business.Financeiro;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 {

@@ -3,7 +3,6 @@ using Veltatec.Base.Validators;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
-using Veltatec.Web.Services.Lib.Mobile;
 using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao;

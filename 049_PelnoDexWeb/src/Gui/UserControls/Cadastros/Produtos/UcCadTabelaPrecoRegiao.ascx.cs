@@ -9,7 +9,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;

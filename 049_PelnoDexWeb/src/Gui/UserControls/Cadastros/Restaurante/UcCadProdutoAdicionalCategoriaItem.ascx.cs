@@ -14,7 +14,6 @@ using Veltatec.Data.Utils;
 using System.Linq;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
-using Veltatec.Domain.Contracts.Attributes;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Data.Framework.Util;
 

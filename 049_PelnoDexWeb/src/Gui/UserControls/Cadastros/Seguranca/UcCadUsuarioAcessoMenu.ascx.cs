@@ -10,7 +10,6 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using Ext.Net;
 using Veltatec.Serialization.Serializable;
-using PelnoDex.Web.UI.Entity.Validation;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using Veltatec.Data.Framework.Criteria;
 using Ext.Net.Utilities;

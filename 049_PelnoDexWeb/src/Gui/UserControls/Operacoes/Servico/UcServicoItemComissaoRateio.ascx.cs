@@ -1,19 +1,16 @@
 namespace PelnoDex.Web.Gui.UserControls.Operacoes.Servico
 {
-    using Veltatec.Base.Exceptions;
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Utils;
     using Veltatec.Domain.Contracts.Contracts;
     using PelnoDex.Domain.Contracts;
-    using PelnoDex.Domain.Contracts.Enums;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
     using PelnoDex.Domain.Entities.Operacao.Estoque;
     using PelnoDex.Domain.Entities.Operacao.OrdemServico;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.Grids.AuxiliarGrid;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Utils;

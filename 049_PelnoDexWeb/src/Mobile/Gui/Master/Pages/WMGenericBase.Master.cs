@@ -3,7 +3,6 @@ using System.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Master.Pages;
-using PelnoDex.Web.UI.Entity.Security;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;

@@ -4,7 +4,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Master.Pages;
-using PelnoDex.Web.UI.Entity.Security;
 using PelnoDex.Web.UI.Entity.Sistema;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;

@@ -6,11 +6,6 @@ using System.Web.UI;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.NHibernateEntity;
-using PelnoDex.Domain.Entities.Cadastro.Generic;
-using PelnoDex.Domain.Entities.Cadastro.Identificacao;
-using PelnoDex.Domain.Entities.Cadastro.Identificacao.Enum;
-using PelnoDex.Domain.Entities.Generic;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -22,16 +17,8 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Web.UI.Entity.Controls.Grids.GridSearch.Delegates.Arguments;
-using PelnoDex.Domain.Entities.Cadastro.Identificacao.Cadastro;
-using PelnoDex.Domain.Criterios.NHIbernate;
-using PelnoDex.Business.Relatorios;
-using PelnoDex.Business.Relatorios.Gerenciais;
-using PelnoDex.Web.Operacoes.Generic.Master.Pages;
-using PelnoDex.Business.Cadastro.Generic;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 
-using PelnoDex.Web.Operacoes.PreVenda.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 
@@ -40,8 +27,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Domain.Contracts.NHibernateEntity.Listw;
-using PelnoDex.Web.UI.Entity.Extensions.Store;
 
 namespace PelnoDex.Web.Operacoes.FaturamentoReceber.Master.Pages
 {

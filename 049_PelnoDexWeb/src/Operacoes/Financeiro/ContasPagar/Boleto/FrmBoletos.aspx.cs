@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Web.UI;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Operacoes.Financeiro.ContasPagar;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;

@@ -7,13 +7,11 @@ using PelnoDex.Web.Gui.Web.Pages;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages;
-using PelnoDex.Exceptions;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
-using PelnoDex.Data.Context;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 

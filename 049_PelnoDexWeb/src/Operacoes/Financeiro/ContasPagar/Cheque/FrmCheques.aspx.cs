@@ -12,19 +12,13 @@
   using Veltatec.Data.Framework.Manager;
   using Veltatec.Data.Framework.Criteria;
   using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
-  using PelnoDex.Domain.Entities.Generic.Enums;
-  using Veltatec.Business.Base;
   using Veltatec.Data.Framework.Filtering;
-  using Veltatec.Business.Operacoes.Financeiro.ContasPagar;
   using PelnoDex.Web.UI.Rendering;
-  using PelnoDex.Web.UI.RenderingUtils;
   using PelnoDex.Web.UI.Entity.Rendering;
-  using PelnoDex.Domain.Entities.Operacao.Financeiro.Enum;
   using Veltatec.Data.Framework.Enum;
   using System.Web.UI.HtmlControls;
   using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
   using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
-  using Veltatec.Web.UI.ViewRenderer;
   using PelnoDex.Web.UI.Entity.Controls.Utils;
   using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasPagar;
   using PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages;
@@ -32,11 +26,6 @@
   using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque;
   using PelnoDex.Domain.Entities.Cadastro.Tabelas;
   using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-  using PelnoDex.Domain.Entities.Exceptions.Operacao.NotaFiscal.Fornecedor;
-  using PelnoDex.Domain.Entities.Exceptions.Operacao.Financeiro.ContasPagar.Cheque;
-  using Veltatec.Data.Framework.SqlBuilder;
-  using Veltatec.Business.Operacoes.Financeiro.ContasPagar.Cheque;
-  using PelnoDex.Domain.Entities.Exceptions.Operacao.Financeiro.ContasReceber.Cheque;
   using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;
   using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 

@@ -5,8 +5,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Organizacional;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cheque;

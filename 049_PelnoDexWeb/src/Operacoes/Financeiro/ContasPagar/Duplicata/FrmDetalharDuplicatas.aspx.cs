@@ -1,13 +1,9 @@
 using System;
-using PelnoDex.Domain.Business;
-using PelnoDex.Domain.Entities.Parametro;
 using PelnoDex.Web.Gui.Enumeradores;
 using Ext.Net;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Web.Menu.Util;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
-using PelnoDex.Domain.Util;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
 

@@ -33,7 +33,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
     using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
-    using PelnoDex.Domain.Entities.Operacao.Financeiro.Cobranca;
     using PelnoDex.Web.Gui.Controls.Operacao.Email;
     using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages;
     using PelnoDex.Web.UI.Entity.Controls;
@@ -43,13 +42,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
     using PelnoDex.Web.UI.Rendering;
     using PelnoDex.Web.UI.Utils;
     using PelnoDex.Web.Util;
-    using PelnoDex.WebUtils.TokenProvider;
 
     using Ext.Net;
 
-    using Veltatec.Data.Framework.Entity;
-    using PelnoDex.Domain.Entities.Operacao.Comercial.Contracts;
-    using Veltatec.Data.Framework.DAO;
     using PelnoDex.Web.Gui.Web.Pages;
 
     public partial class FrmBoletos : WPGenerica

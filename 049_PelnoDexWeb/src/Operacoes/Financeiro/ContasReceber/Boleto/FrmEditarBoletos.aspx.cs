@@ -6,24 +6,18 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Veltatec.Base.Utils;
-using Veltatec.Common.Enumeradores;
-using Veltatec.Data.Framework.ControlCriteria;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Interfaces.ControlCriteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Tipos.Comuns;
 
 using Ext.Net;
 
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Veiculos;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Contracts;
@@ -35,7 +29,6 @@ using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.Gui.Excecoes;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages;
 using System.Data;

@@ -2,7 +2,6 @@ using BoletoNet;
 using BoletoNet.Arquivo;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;

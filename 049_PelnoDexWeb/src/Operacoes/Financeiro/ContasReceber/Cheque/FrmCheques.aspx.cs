@@ -25,7 +25,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Utils.Keys;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Veltatec.Base;
-using Veltatec.Base.Web;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Ext.Net;

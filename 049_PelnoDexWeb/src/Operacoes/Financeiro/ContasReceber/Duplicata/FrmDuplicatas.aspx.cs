@@ -21,13 +21,11 @@ using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Comercial.Atendimentos;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Fiscal.Model.Notas;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -38,7 +36,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.WebUtils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 {

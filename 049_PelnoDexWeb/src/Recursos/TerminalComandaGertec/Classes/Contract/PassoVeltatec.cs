@@ -1,10 +1,6 @@
-using PelnoDex.Domain.Entities.VeltatecMobile;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 using System.Web;
-using Veltatec.Terminal.Gertec.Classes;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Networking;
-using Veltatec.Terminal.Gertec.Classes.Contract;
 
 namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract
 {

@@ -2,15 +2,10 @@ using System;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using Veltatec.Terminal.Gertec.Classes;
-using Veltatec.Terminal.Gertec.Classes.Contract;
-using Veltatec.Terminal.Gertec.Classes.Domain;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Integradores.VeltatecMobile;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;
 using PelnoDex.Web.Util;
-using PelnoDex.Business.Business.VeltatecMobile;
 
 namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor
 {

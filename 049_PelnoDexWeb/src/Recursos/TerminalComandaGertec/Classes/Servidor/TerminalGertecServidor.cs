@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Web;
 using System.Threading;
-using Veltatec.Terminal.Gertec.Classes;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Recursos.Contracts;

@@ -13,15 +13,8 @@ using FastReport;
 using PelnoDex.Web.Util;
 using Ext.Net;
 using System.Web.UI;
-using PelnoDex.Chat;
-using Veltatec.Web.Services.Lib.Controls.FastReports;
-using PelnoDex.Domain.Entities.Cadastro.Sistema;
-using PelnoDex.WebUtils;
-using PelnoDex.Business.Sistema.Permissoes.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Core.Session;
 using FastReport.Data;
-using Veltatec.Base.Utils.Enums;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasPagar

@@ -5,10 +5,8 @@ using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Core;
 using FastReport;
 using System.Web.UI;
-using PelnoDex.WebUtils;
 using PelnoDex.Domain.Entities.Operacao.CentralCredito;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Comercial;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber
 {

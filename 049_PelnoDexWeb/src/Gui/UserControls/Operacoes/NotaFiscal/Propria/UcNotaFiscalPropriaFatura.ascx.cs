@@ -12,14 +12,8 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Toolbar.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Validators;
-using PelnoDex.Web.UI.Framework;
-using PelnoDex.Web.UI.Framework.Controller;
-using PelnoDex.Web.UI.Framework.Window;
 using PelnoDex.Web.UI.Validation;
-using PelnoDex.Web.UI.Validation.Exceptions;
 
 namespace PelnoDex.Web.Gui.UserControls.Operacoes.NotaFiscal.Propria
 {

@@ -32,11 +32,8 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Business.Enums;
-using Veltatec.Base.Exceptions;
-using Veltatec.Data.Framework.Dictionary;
 using System.Linq.Expressions;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
-using PelnoDex.Domain.Entities.Cadastro.Empresas;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
 {

@@ -7,7 +7,6 @@ using System.Web.UI;
 using Ext.Net.Utilities;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using System.Web.UI.HtmlControls;
-using PelnoDex.WebUtils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
 
@@ -21,17 +20,14 @@ using PelnoDex.Web.Recursos;
 
 using Veltatec.Serialization;
 using Veltatec.Serialization.Serializers;
-using PelnoDex.Business.Impl;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Data.Framework;
 using PelnoDex.Business.Enums;
 using FastReport.Data;
-using PelnoDex.Business.System.Operacoes;
 using Veltatec.Data.SqlBuilder;
 using System.Data.SqlClient;
-using PelnoDex.Core.Session;
 using Ext.Net;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Boleto
