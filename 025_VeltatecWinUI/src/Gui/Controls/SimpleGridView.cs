@@ -3,12 +3,12 @@ using Veltatec.Util.Lib.Windows.Controls;
 namespace Veltatec.Win.UI.Gui.Controls
 {
     /// <summary>
-    /// A grid whose rows can be emptied while its columns stay.
+    /// Read-only list grid of the library's look whose rows come from its DataSource.
     /// </summary>
     public class SimpleGridView : PDataGridView
     {
         /// <summary>
-        /// Drops the data source and the rows; the columns stay.
+        /// Drops the rows shown, keeping the columns.
         /// </summary>
         public void ClearData()
         {

@@ -4,8 +4,9 @@ using System.Linq;
 using PelnoDex.PDV.Web.Data;
 using PelnoDex.PDV.Web.Repositories.Contracts;
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;
+using PelnoDex.PDV.Model.Models.Cadastros.Sistema;
 using static PelnoDex.PDV.Web.Data.QueryExtension;
-using static PelnoDex.PDV.Web.Models.Extensions.ModelExtension;
+using static PelnoDex.PDV.Web.Repositories.Extensions.ModelExtension;
 
 namespace PelnoDex.PDV.Web.Repositories.Extensions
 {
@@ -17,7 +18,7 @@ namespace PelnoDex.PDV.Web.Repositories.Extensions
         /// </summary>
         static Query<T> ParametroCsvQuery<T>(this T model, string tableName, int? empresaId) where T : EmpresaParametro
         {
-            var query = Of(model, tableName)
+            var query = model.Of(tableName)
                 .Select(m => m.Id,
                         m => m.Razao,
                         m => m.Fantasia,
