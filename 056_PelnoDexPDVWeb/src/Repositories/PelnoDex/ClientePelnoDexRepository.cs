@@ -92,7 +92,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
                 {
                     // The image address is built from the current request URL, so this needs a
                     // live HTTP context and fails outside one.
-                    resultado.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, arquivoImage.CadastroId, global::PelnoDex.Business.Enums.ImageConfigEnum.Amigavel);
+                    resultado.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, arquivoImage.CadastroId, global::PelnoDex.Business.Enums.ImageConfigEnum.ClientePDV);
 
                 }
             }

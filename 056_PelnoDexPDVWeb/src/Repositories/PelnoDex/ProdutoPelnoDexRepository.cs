@@ -142,7 +142,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
                 {
                     // The image is built against the current request URL, so this needs a live
                     // HTTP context.
-                    response.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, image.CadastroId, ImageConfigEnum.ProdutoPdv);
+                    response.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, image.CadastroId, ImageConfigEnum.ProdutoCadastro);
                 }
             }
 
@@ -164,7 +164,7 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
 
                 if (response.Checksum != checksum)
                 {
-                    response.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, image.CadastroId, ImageConfigEnum.ProdutoGrupo);
+                    response.Imagem = PelnoDexIntegratorBusiness.GetImagem(HttpContext.Current.Request.Url, image.CadastroId, ImageConfigEnum.GrupoPDV);
                 }
             }
 
