@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MySql.Data.MySqlClient;
 using PelnoDex.Domain.Contracts;
 using Tests.Shared;
@@ -13,6 +14,11 @@ namespace PelnoDex.Tests
     /// the tests touch are created, with the columns of their [Table]/[Column]/[BelongsTo] mappings
     /// that the business classes read.
     /// </summary>
+    [Xunit.CollectionDefinition("Business")]
+    public class BusinessCollection : Xunit.ICollectionFixture<BusinessFixture>
+    {
+    }
+
     public class BusinessFixture : IDisposable
     {
         public const string Database = "test_pelnodex_business";
@@ -61,7 +67,22 @@ namespace PelnoDex.Tests
                 "IcmsValor DECIMAL(15,2) NOT NULL, ValorReducaoIcms DECIMAL(15,2) NOT NULL, BaseCalculoIcmsSt DECIMAL(15,2) NOT NULL, " +
                 "IcmsStValor DECIMAL(15,2) NOT NULL, IpiValor DECIMAL(15,2) NOT NULL, PisValor DECIMAL(15,2) NOT NULL, CofinsValor DECIMAL(15,2) NOT NULL, " +
                 "cCstIpi VARCHAR(2) NULL, cCstPis VARCHAR(2) NULL, cCstCofins VARCHAR(2) NULL, " +
-                "PRIMARY KEY (cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie))");
+                "PRIMARY KEY (cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie))",
+                // Stock: packagings, the stock of each per company and the movements it is summed from
+                "CREATE TABLE TbCad_ProdutoEmbalagem (cProdutoEmbalagem DOUBLE NOT NULL PRIMARY KEY, QtdeEmbalagem DECIMAL(15,4) NOT NULL, Fator DECIMAL(15,4) NOT NULL)",
+                "CREATE TABLE TbCad_ProdutoEstoque (cProdutoEmbalagem DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " + string.Join(", ", new[]
+                {
+                    "EntradasNFe", "EntradasPropriaNFe", "SaidasNFe", "SaidasECF", "Vendas", "EstoqueInicial", "EntradaEstoque", "SaidasEstoque",
+                    "CompraNaoFiscal", "Condicional", "Estorno", "SaidaDiversa", "VendaEstorno", "CondicionalSaida", "CondicionalEntrada",
+                    "EntregaFuturaFaturamento", "EntregaFuturaRetirada", "FichaTecnicaEntrada", "FichaTecnicaSaida", "VendasNF", "SaidasNFeManual",
+                    "EntradasNFeManual", "EstoqueAtual"
+                }.Select(c => c + " DECIMAL(15,4) NOT NULL DEFAULT 0")) + ", PRIMARY KEY (cProdutoEmbalagem, cEmpresa))",
+                "CREATE TABLE TbOpr_Venda (cVenda DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cAtendimento DOUBLE NOT NULL, Estado INT NOT NULL, PRIMARY KEY (cVenda, cEmpresa))",
+                "CREATE TABLE TbOpr_VendaEcf (cVendaEcf DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cVenda DOUBLE NOT NULL, PRIMARY KEY (cVendaEcf, cEmpresa))",
+                "CREATE TABLE TbOpr_AtendimentoItem (cAtendimentoItem DOUBLE NOT NULL, cAtendimento DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
+                "cProdutoEmbalagem DOUBLE NOT NULL, Quantidade DECIMAL(15,4) NOT NULL, Estado INT NOT NULL, PRIMARY KEY (cAtendimentoItem, cAtendimento, cEmpresa))",
+                "CREATE TABLE TbOpr_EntradaEstoque (cEntradaEstoque DOUBLE NOT NULL PRIMARY KEY, cEmpresa DOUBLE NOT NULL, cProdutoEmbalagem DOUBLE NOT NULL, " +
+                "Quantidade DECIMAL(15,4) NOT NULL, DataHora DATETIME NOT NULL)");
             Configuration = ConfigurationEnvironment.Configurations.ContainsKey(Database)
                 ? ConfigurationEnvironment.Configurations[Database]
                 : EntityManagerHelper.AddConfiguration(Database, typeof(PelnoDexEntity).Assembly, MariaDb.Server, Database,

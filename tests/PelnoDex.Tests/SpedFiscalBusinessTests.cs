@@ -11,7 +11,8 @@ using Xunit;
 
 namespace PelnoDex.Tests
 {
-    public class SpedFiscalBusinessTests : IClassFixture<BusinessFixture>
+    [Collection("Business")]
+    public class SpedFiscalBusinessTests
     {
         private readonly BusinessFixture fixture;
 
