@@ -81,9 +81,22 @@ namespace PelnoDex.Tests
                 "CREATE TABLE TbOpr_VendaEcf (cVendaEcf DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cVenda DOUBLE NOT NULL, PRIMARY KEY (cVendaEcf, cEmpresa))",
                 "CREATE TABLE TbOpr_AtendimentoItem (cAtendimentoItem DOUBLE NOT NULL, cAtendimento DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
                 "cProdutoEmbalagem DOUBLE NOT NULL, Quantidade DECIMAL(15,4) NOT NULL, Estado INT NOT NULL, PRIMARY KEY (cAtendimentoItem, cAtendimento, cEmpresa))",
+                // Product brands (the grid lists them)
+                "CREATE TABLE TbCad_ProdutoMarca (cProdutoMarca DOUBLE NOT NULL PRIMARY KEY, Descricao VARCHAR(60) NOT NULL, DataAlteracao DATETIME NULL, " +
+                "ComissaoNaVendaPercentual DECIMAL(15,2) NOT NULL DEFAULT 0)",
+                "INSERT INTO TbCad_ProdutoMarca VALUES (1, 'Acme', NULL, 0), (2, 'Bom Sabor', NULL, 1.5), (3, 'Camil', NULL, 2), " +
+                "(4, 'Bom Preço', NULL, 0), (5, 'Dona Benta', NULL, 3.25)",
                 "CREATE TABLE TbOpr_EntradaEstoque (cEntradaEstoque DOUBLE NOT NULL PRIMARY KEY, cEmpresa DOUBLE NOT NULL, cProdutoEmbalagem DOUBLE NOT NULL, " +
                 "Quantidade DECIMAL(15,4) NOT NULL, DataHora DATETIME NOT NULL)");
-            Configuration = ConfigurationEnvironment.Configurations.ContainsKey(Database)
+            Configuration = Registrar();
+        }
+
+        /// <summary>
+        /// The ERP entities mapped onto the test database (once per application domain).
+        /// </summary>
+        public static Configuration Registrar()
+        {
+            return ConfigurationEnvironment.Configurations.ContainsKey(Database)
                 ? ConfigurationEnvironment.Configurations[Database]
                 : EntityManagerHelper.AddConfiguration(Database, typeof(PelnoDexEntity).Assembly, MariaDb.Server, Database,
                     DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);

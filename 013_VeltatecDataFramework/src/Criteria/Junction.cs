@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -23,21 +24,28 @@ public abstract class Junction : AbstractExpression
 
 	public int Count => criteria.Count;
 
+	/// <summary>
+	/// A null criterion adds nothing: callers pass optional groups (pre-filters, the search-all
+	/// group) whether or not they were built.
+	/// </summary>
 	public Junction Add(AbstractExpression criterion)
 	{
-		criteria.Add(criterion);
+		if (criterion != null)
+		{
+			criteria.Add(criterion);
+		}
 		return this;
 	}
 
 	public Junction Add(params AbstractExpression[] criterions)
 	{
-		criteria.AddRange(criterions);
+		criteria.AddRange(criterions.Where(c => c != null));
 		return this;
 	}
 
 	public Junction Add(IEnumerable<AbstractExpression> criterions)
 	{
-		criteria.AddRange(criterions);
+		criteria.AddRange(criterions.Where(c => c != null));
 		return this;
 	}
 

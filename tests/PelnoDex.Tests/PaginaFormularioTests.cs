@@ -1,0 +1,85 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Web.UI.HtmlControls;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
+using PelnoDex.Web.UI.Entity.Controls;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
+using PelnoDex.Web.UI.Entity.Master.Pages;
+using Veltatec.Base.Enums;
+using Xunit;
+
+namespace PelnoDex.Tests
+{
+    /// <summary>
+    /// A register page built on the 059 page base: its fields are bound to the entity's columns
+    /// (SetDataColumn) and filled from the entity it is given (FillContainerFromEntityInstance), as
+    /// the edit masters do; the page is run for a GET in an ASP.NET domain and its HTML read back.
+    /// </summary>
+    public class PaginaFormularioTests
+    {
+        public class FichaPessoaPage : BasePage
+        {
+            private readonly PessoaVO pessoa;
+            private HtmlForm form;
+            private PPanel painel;
+
+            public PTextBox TxtCodigo, TxtNome, TxtCpf;
+            public PDateBox TxtInclusao;
+            public PCheckBox ChkInativo;
+
+            public FichaPessoaPage(double id, string nome, string cpf, DateTime inclusao, bool inativo)
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+                pessoa = new PessoaVO { Id = id, NomeRazao = nome, CpfCnpj = cpf, DataInclusao = inclusao, Inativo = inativo };
+            }
+
+            protected override void OnInit(EventArgs e)
+            {
+                var modelo = new PessoaVO();
+                form = new HtmlForm { ID = "form1" };
+                painel = new PPanel { ID = "pnlPessoa", Title = "Pessoa" };
+                TxtCodigo = new PTextBox { ID = "txtCodigo", TipoDeDado = DataType.Integer };
+                TxtCodigo.SetDataColumn(() => modelo.Id);
+                TxtNome = new PTextBox { ID = "txtNome" };
+                TxtNome.SetDataColumn(() => modelo.NomeRazao);
+                TxtCpf = new PTextBox { ID = "txtCpf", TipoDeDado = DataType.Cpf };
+                TxtCpf.SetDataColumn(() => modelo.CpfCnpj);
+                TxtInclusao = new PDateBox { ID = "txtInclusao" };
+                TxtInclusao.SetDataColumn(() => modelo.DataInclusao);
+                ChkInativo = new PCheckBox { ID = "chkInativo" };
+                ChkInativo.SetDataColumn(() => modelo.Inativo);
+
+                painel.Items.Add(TxtCodigo);
+                painel.Items.Add(TxtNome);
+                painel.Items.Add(TxtCpf);
+                painel.Items.Add(TxtInclusao);
+                painel.Items.Add(ChkInativo);
+                form.Controls.Add(painel);
+                Controls.Add(form);
+                base.OnInit(e);
+            }
+
+            protected override void OnLoad(EventArgs e)
+            {
+                base.OnLoad(e);
+                if (!IsPostBack)
+                    ControlUtils.FillContainerFromEntityInstance(painel, pessoa);
+            }
+        }
+
+        [Fact]
+        public void FormShowsTheValuesOfTheEntityItWasGiven()
+        {
+            string html = PaginaHost.Executar<FichaPessoaPage>("FrmCad_Pessoa.aspx", 42d, "Ana & Filhos", "52998224725", new DateTime(2026, 3, 9), true);
+
+            // Each field holds its value and takes its label and length from the entity's column
+            Assert.Contains("<label for=\"txtCodigo\">C&#243;digo:</label><input id=\"txtCodigo\" type=\"text\" name=\"txtCodigo\" value=\"42\"", html);
+            Assert.Contains("name=\"txtNome\" value=\"Ana &amp; Filhos\" maxlength=\"150\"", html);
+            Assert.Contains("<label for=\"txtCpf\">CPF/CNPJ:</label><input id=\"txtCpf\" type=\"text\" name=\"txtCpf\" value=\"52998224725\" maxlength=\"14\"", html);
+            Assert.Contains("name=\"txtInclusao\" value=\"09/03/2026\"", html);
+            Assert.Contains("name=\"chkInativo\" value=\"True\" checked=\"checked\"", html);
+            Assert.Contains("<form method=\"post\" action=\"FrmCad_Pessoa.aspx\" id=\"form1\">", html);
+        }
+    }
+}

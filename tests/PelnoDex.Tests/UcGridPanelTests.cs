@@ -1,0 +1,130 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using Ext.Net;
+using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Web.UI.Entity.Controls;
+using PelnoDex.Web.UI.Entity.Controls.Grids;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
+using PelnoDex.Web.UI.Entity.Master.Pages;
+using PelnoDex.Web.UI.Rendering;
+using Veltatec.Data.Framework.Util;
+using Veltatec.Data.Framework.SqlCommand;
+using Xunit;
+
+namespace PelnoDex.Tests
+{
+    /// <summary>
+    /// A list page's grid over the product brands on MariaDB (5 rows), two to a page: the page
+    /// loads the first page itself; asking for a later page or a search text runs the store's
+    /// refresh as the paging toolbar and the "filter all" box do.
+    /// </summary>
+    [Collection("Business")]
+    public class UcGridPanelTests
+    {
+        public UcGridPanelTests(BusinessFixture fixture)
+        {
+        }
+
+        public class ListaMarcasPage : BasePage
+        {
+            private readonly int inicio;
+            private readonly string filtro;
+            private UcGridPanel grid;
+            private readonly System.Web.UI.WebControls.Literal total = new System.Web.UI.WebControls.Literal();
+
+            public ListaMarcasPage(int inicio, string filtro)
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+                this.inicio = inicio;
+                this.filtro = filtro;
+            }
+
+            protected override void OnInit(EventArgs e)
+            {
+                var marca = new ProdutoMarcaVO();
+                grid = new UcGridPanel { ID = "grdMarcas", EntityType = typeof(ProdutoMarcaVO), PageSize = 2 };
+                grid.PrepareGrid += args =>
+                {
+                    args.GridPanel.SearchConfig.EntityInstance = marca;
+                    args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => marca.Id);
+                    ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => marca.Id, new ColumnMetaData { Header = "Código", Width = 10, Renderer = new IntegerRenderer() });
+                    ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => marca.Descricao, new ColumnMetaData { Header = "Descrição", Width = 40, Renderer = new TextRenderer() });
+                    ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => marca.ComissaoNaVendaPercentual, new ColumnMetaData { Header = "Comissão(%)", Width = 10, Renderer = new DoubleRenderer() });
+                };
+                grid.PrepareGridFilters += () =>
+                {
+                    grid.InitFilters(marca);
+                    grid.AddFilter(() => marca.Descricao, "Descrição", addToFilterAll: true);
+                };
+
+                // The search bar over the grid, as the list control builds it
+                var barra = new Toolbar { ID = "topBar" };
+                PButton filtros = null, perfil = null, atualizar = null, aplicar = null;
+                Menu pesquisar = null, pesquisarPerfil = null;
+                var painel = new Panel { ID = "pnlConsulta" };
+                painel.TopBar.Add(barra);
+                painel.Items.Add(grid);
+
+                var form = new HtmlForm { ID = "form1" };
+                form.Controls.Add(new ResourceManager { ID = "resourceManager" });
+                form.Controls.Add(painel);
+                form.Controls.Add(total);
+                Controls.Add(form);
+                grid.SetButtonPesquisar(barra, ref filtros, ref perfil, ref atualizar, ref pesquisar, ref pesquisarPerfil, ref aplicar);
+                base.OnInit(e);
+            }
+
+            protected override void OnLoadComplete(EventArgs e)
+            {
+                base.OnLoadComplete(e);
+                var args = new StoreRefreshDataEventArgs();
+                if (filtro != null)
+                    args.Parameters.Add(new Parameter(FilterUtils.GetFilterAccessPathAll(typeof(ProdutoMarcaVO).Name), filtro));
+                if (inicio > 0 || filtro != null)
+                    grid.RefreshData(inicio, 2, SortDirection.Default, "", args);
+                total.Text = "<p id=\"total\">" + args.Total + "</p>";
+            }
+        }
+
+        [Fact]
+        public void FirstPageHoldsTwoOfTheFiveBrands()
+        {
+            string html = PaginaHost.Executar<ListaMarcasPage>("FrmCad_ProdutoMarca.aspx", 0, null);
+
+            // The first page goes to the browser with the page, each cell through its column's renderer
+            Assert.Contains("addBulkGrid('grdMarcas', [ {0:'1',1:'Acme',2:'0,00',primaryKey:'1|'},{0:'2',1:'Bom Sabor',2:'1,50',primaryKey:'2|'}], 5);", html);
+            Assert.Contains("<th>C&#243;digo</th><th>Descri&#231;&#227;o</th><th>Comiss&#227;o(%)</th>", html);
+            Assert.Contains("<option value=\"2\" selected=\"selected\">", html);
+        }
+
+        [Fact]
+        public void LaterPageHoldsTheRest()
+        {
+            string html = PaginaHost.Executar<ListaMarcasPage>("FrmCad_ProdutoMarca.aspx", 4, null);
+            string tabela = html.Substring(html.IndexOf("<table>"));
+
+            // The third page of two holds the fifth brand alone, of five in all
+            Assert.Contains("<td>5</td><td>Dona Benta</td><td>3,25</td>", tabela);
+            Assert.DoesNotContain("Acme", tabela);
+            Assert.Contains("<p id=\"total\">5</p>", html);
+        }
+
+        [Fact]
+        public void SearchTextKeepsTheMatchingBrands()
+        {
+            string html = PaginaHost.Executar<ListaMarcasPage>("FrmCad_ProdutoMarca.aspx", 0, "Bom");
+            string tabela = html.Substring(html.IndexOf("<table>"));
+
+            // The "filter all" box searches the description: two brands of five
+            Assert.Contains("<td>2</td><td>Bom Sabor</td><td>1,50</td>", tabela);
+            Assert.Contains("<td>4</td><td>Bom Pre&#231;o</td><td>0,00</td>", tabela);
+            Assert.DoesNotContain("Acme", tabela);
+            Assert.DoesNotContain("Dona Benta", tabela);
+            Assert.Contains("<p id=\"total\">2</p>", html);
+        }
+    }
+}
