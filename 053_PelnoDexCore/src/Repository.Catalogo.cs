@@ -28,7 +28,7 @@ namespace PelnoDex.Core
             foreach (string url in PaginasPorModulo.Values.SelectMany(x => x).Distinct().OrderBy(x => x))
             {
                 string titulo = Path.GetFileNameWithoutExtension(url);
-                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo });
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = string.Empty });
             }
         }
 
@@ -46,7 +46,7 @@ namespace PelnoDex.Core
             foreach (double id in MenusPorModulo.Values.SelectMany(x => x).Concat(MENUS_RELATORIOS_WIDGETS).Distinct().OrderBy(x => x))
             {
                 string nivel = id.ToString("0000");
-                Menus.AddMenu(id, new MenuVO { Id = id, Nivel = nivel, Descricao = nivel, IsMenu = true, IsSistema = true });
+                Menus.AddMenu(id, new MenuVO { Id = id, Nivel = nivel, Descricao = nivel, IsMenu = true, IsSistema = true, QueryString = string.Empty });
             }
         }
     }
