@@ -8,10 +8,9 @@ using MySql.Data.MySqlClient;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Web.Recursos;
+using PelnoDex.Web.Logger;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.Web.Util.Services.Pessoa;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Enum;
 
@@ -49,11 +48,18 @@ namespace PelnoDex.Web
             EntityManagerHelper.SetCurrentConfiguration("PelnoDex");
 
             PreferenciaBusiness.InitParametros();
-            Repository.Init();
+            try
+            {
+                Repository.Init();
+            }
+            catch (Exception ex)
+            {
+                // A company whose contract can't be read stops the modules of the companies after it;
+                // the site still starts, and its main page refuses them (the licence check).
+                new FileLogWriter("~/Logs", "/LogGlobal.log").WriteError(ex.ToString());
+            }
 
             ConfigBI.Init(DbConfigUtils.AnalysisServerName, DbConfigUtils.AnalysisServerCatalog);
-            ReportUtils.Init(Server);
-            PessoaServiceUtils.Init();
 
             GlobalConfiguration.Configure(config =>
             {
@@ -64,8 +70,6 @@ namespace PelnoDex.Web
             RouteTable.Routes.MapMvcAttributeRoutes();
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
                 new { controller = "Home", action = "Index", id = UrlParameter.Optional });
-
-            VeltatecServiceManager.InitServices();
         }
     }
 }

@@ -278,20 +278,20 @@ namespace PelnoDex.Web.Sistema
 
                     if (ModuloBusiness.HasModulo(empresa, "EtiquetaInstantanea"))
                     {
-                        if (PreferenciaUsuarioEstoqueBusiness.IsUtilizarEtiquetaInstantanea(usuario))
+                        if (PreferenciaUsuarioEstoqueBusiness.IsUtilizarEtiquetaInstantanea(PageUtils.GetEmpresaLogada(Page), usuario))
                         {
                             MessageUtils.ConfirmYesNo("Etiqueta Instantânea", "Deseja abrir a Etiqueta Instantânea?", AbrirImpressorEtiquetaInstantanea, MessageBox.Icon.QUESTION);
                         }
                     }
 
                     //Verifica se o usuário tem permissão de abrir a janela automática da registradora ao logar
-                    if (PreferenciaUsuarioAtendimentoBusiness.IsAbrirRegistradoraAoLogar(usuario))
+                    if (PreferenciaUsuarioAtendimentoBusiness.IsAbrirRegistradoraAoLogar(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
                         AbrirRegistradoraAoLogar(usuario);
                     }
 
                     //Verifica se o usuário tem permissão de abrir a janela automática para encerrar registradora aberta em dia diferente do atual ao logar
-                    if (PreferenciaUsuarioAtendimentoBusiness.IsEncerrarRegistradoraAoLogarDiaDiferente(usuario))
+                    if (PreferenciaUsuarioAtendimentoBusiness.IsEncerrarRegistradoraAoLogarDiaDiferente(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
                         EncerrarRegistradoraAoLogar(usuario);
                     }
@@ -503,7 +503,7 @@ namespace PelnoDex.Web.Sistema
             if (temObjetoNotificacao)
             {
                 var hasNotificacaoSonora = "false";
-                if (PreferenciaUsuarioCadastroBusiness.HasNotificacaoSonoraTelaPrincipal(usuario))
+                if (PreferenciaUsuarioCadastroBusiness.HasNotificacaoSonoraTelaPrincipal(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     hasNotificacaoSonora = "true";
                 }
@@ -848,7 +848,7 @@ namespace PelnoDex.Web.Sistema
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsEncerrarRegistradoraAoDeslogar(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsEncerrarRegistradoraAoDeslogar(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 EncerrarRegistradoraAoDeslogar(usuario);
             }
@@ -987,7 +987,7 @@ namespace PelnoDex.Web.Sistema
             if (Repository.ModulosPorEmpresa[PageUtils.GetEmpresaLogada(Page).PrimaryKey].Contains("Calsalio"))
             {
                 //Verifica preferencia do usuário liberação Safe
-                var isActLikeAChampz = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuario);
+                var isActLikeAChampz = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!isActLikeAChampz)
                 {
@@ -1337,7 +1337,7 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (registradora == null || registradora.IsPDV)
                 {
@@ -1371,7 +1371,7 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (registradora == null || registradora.IsPDV)
                 {
@@ -1410,7 +1410,7 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                var registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (registradora == null || registradora.IsPDV)
                 {

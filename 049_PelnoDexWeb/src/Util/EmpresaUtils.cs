@@ -123,7 +123,7 @@ namespace PelnoDex.Web.Util
             request.DataInicial = dataInicial.FormatDateTime();
             request.DataFinal = dataFinal.FormatDateTime();
 
-            ISerializer<string> serializer = (ISerializer<string>)SerializerFactory.CreateSerializer(SerializationType.JSON);
+            ISerializer<string> serializer = (ISerializer<string>)SerializerFactory.CreateSerializer(SerializationType.Json);
             LiberacaoService liberacaoService = MakeService();
 
             // The request is serialized to JSON and compressed before it is sent.

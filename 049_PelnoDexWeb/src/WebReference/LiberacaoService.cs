@@ -18,7 +18,7 @@ namespace PelnoDex.Web.WebReference
         [SoapHeader("UserCredentialsValue")]
         [SoapDocumentMethod("http://tempuri.org/IsLiberado", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
             Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        public WsResult IsLiberado(string request)
+        public WsResult IsLiberado(byte[] request)
         {
             return (WsResult)Invoke("IsLiberado", new object[] { request })[0];
         }

@@ -5,6 +5,11 @@ namespace Veltatec.Base.Utils
 {
     public static class ObjectUtils
     {
+        public static bool IsNotNull<T>(this T t) where T : class
+        {
+            return t != null;
+        }
+
         /// <summary>
         /// Uses the default equality for T; a null values array throws.
         /// </summary>

@@ -1,4 +1,5 @@
 #region 0 USINGS
+using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Filtering;
@@ -68,9 +69,9 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
             UsuarioVO usuarioLogado = UI.Utils.PageUtils.GetUsuarioLogado(Page);
 
-            bool incluir = PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(usuarioLogado);
-            bool editar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuarioLogado);
-            bool excluir = PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(usuarioLogado);
+            bool incluir = PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool editar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool excluir = PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             if (incluir)
             {

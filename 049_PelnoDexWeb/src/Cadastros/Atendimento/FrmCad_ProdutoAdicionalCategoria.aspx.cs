@@ -1,6 +1,7 @@
 namespace PelnoDex.Web.Cadastros.Atendimento
 {
-    using System;
+    using PelnoDex.Web.UI.Utils;
+using System;
     using System.Linq.Expressions;
     using Business.Cadastros.Produto;
     using Business.Preferencias.Usuario.Cadastro;
@@ -40,7 +41,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             base.OnInit(e);
 
             // Verificando se é possível duplicar categoria
-            if (PreferenciaUsuarioComandaBusiness.IsDuplicarProdutoAdicionalCategoria(this.GetUsuarioLogado()))
+            if (PreferenciaUsuarioComandaBusiness.IsDuplicarProdutoAdicionalCategoria(PageUtils.GetEmpresaLogada(Page), this.GetUsuarioLogado()))
             {
                 // The menu item is only created when the logged-in user's preference allows
                 // duplication, so menuDuplicar_Click is reachable only from this button's

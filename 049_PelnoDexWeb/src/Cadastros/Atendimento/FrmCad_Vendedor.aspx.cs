@@ -9,7 +9,6 @@ using Veltatec.Base;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Contracts;
-using Ext.Net.Utilities;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Web.UI.Rendering;

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Ext.Net;
-using Ext.Net.Utilities;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Sistema;

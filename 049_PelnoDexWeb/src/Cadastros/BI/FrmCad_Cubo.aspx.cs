@@ -21,7 +21,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.BI;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using Ext.Net.Utilities;
 using Veltatec.Data.Framework.SqlCommand;
 using FastReport.Data;
 using Veltatec.Data.Framework.Manager;

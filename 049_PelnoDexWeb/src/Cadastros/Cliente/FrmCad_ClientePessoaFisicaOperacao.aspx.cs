@@ -332,7 +332,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
             {
                 var usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
-                var regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuarioLogado);
+                var regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (regiao == null)
                 {
                     ClienteRegiaoVO clienteRegiao = new ClienteRegiaoVO();
@@ -348,7 +348,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
                     txtRegiao.SearchEntity<ClienteRegiaoVO>(regiao);
                 }
 
-                var rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuarioLogado);
+                var rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (rota == null)
                 {
                     ClienteRotaVO clienteRota = new ClienteRotaVO();

@@ -378,15 +378,15 @@ namespace PelnoDex.Web.Cadastros.Cliente
             var entityInstance = new ClientePessoaJuridicaVW();
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuarioLogado);
+                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (rota != null) Master.CadastroConsulta.AddPreFilter(() => entityInstance.Rota.Id, rota.Id, true);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                ClienteRegiaoVO region = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuarioLogado);
+                ClienteRegiaoVO region = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (region != null)
                 {
                     Master.CadastroConsulta.AddPreFilter(() => entityInstance.Regiao.Id, region.Id, true);

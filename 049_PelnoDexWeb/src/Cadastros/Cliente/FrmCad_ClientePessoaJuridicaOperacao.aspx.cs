@@ -1,5 +1,6 @@
 #region
 
+using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -277,7 +278,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
                 if (args.Operation == OperacaoTipoEnum.Incluir)
                 {
                     UsuarioVO usuario = PelnoDex.Web.UI.Utils.PageUtils.GetUsuarioLogado(this.Page);
-                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
                     // With no per-user preference, the record with the lowest Id is used as the
                     // default. On an empty table FirstOrDefault gives null, and SearchEntity
                     // receives null.
@@ -291,7 +292,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
                     {
                         txtRegiao.SearchEntity(regiao);
                     }
-                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (rota == null)
                     {
                         var obj = new ClienteRotaVO();

@@ -56,7 +56,7 @@ namespace PelnoDex.Web.Cadastros.Estoque
             // The Duplicar action is added only when the logged user's preference allows it. It is
             // added in OnInit on every request, so its direct event exists when a click posts
             // back.
-            if (PreferenciaUsuarioEstoqueBusiness.IsDuplicarFichaTecnica(PageUtils.GetUsuarioLogado(this.Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsDuplicarFichaTecnica(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
                 var menuDuplicarFichaTecnica = new UI.Entity.Controls.PMenuItem
                 {

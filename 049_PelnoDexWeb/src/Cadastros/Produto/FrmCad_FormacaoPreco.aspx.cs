@@ -84,7 +84,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             GridConsulta.AddMenuItemAcoes(menuExcluir);
 
             //Menu Histórico
-            bool HistoricoFormacaoPreco = PreferenciaUsuarioEstoqueBusiness.IsDetalharHistoricoFormacaoPreco(usuario);
+            bool HistoricoFormacaoPreco = PreferenciaUsuarioEstoqueBusiness.IsDetalharHistoricoFormacaoPreco(PageUtils.GetEmpresaLogada(Page), usuario);
             if (HistoricoFormacaoPreco)
             {
                 PMenuItem menuHistorico = new PMenuItem();

@@ -135,12 +135,12 @@ namespace PelnoDex.Web.Cadastros.Produto
 
             // This edit permission controls Kardex, labels, attachments, inactivate or reactivate,
             // clone and add-ons. Price setup and stock adjustment have their own permissions.
-            Boolean isUsuarioEditar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuarioLogado);
+            Boolean isUsuarioEditar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
 
             #region MenuItem FORMAÇÃO DE PREÇO
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuFormacaoPreco = new PMenuItem();
                 menuFormacaoPreco.ID = "menuFormacaoPreco";
@@ -199,7 +199,7 @@ namespace PelnoDex.Web.Cadastros.Produto
 
             #region MenuItem AJUSTAR ESTOQUE
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuAjustarEstoque = new PMenuItem();
                 menuAjustarEstoque.ID = "menuAjustarEstoque";

@@ -83,7 +83,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             }
 
             // Stock adjustment is a per-user preference, not a company one.
-            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(usu))
+            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(PageUtils.GetEmpresaLogada(Page), usu))
             {
                 PMenuItem menuAjustarEstoque = new PMenuItem
                 {

@@ -641,7 +641,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             if (!StringUtils.IsEmpty(Request.QueryString["GridPanel"]))
             {
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     return;
                 }

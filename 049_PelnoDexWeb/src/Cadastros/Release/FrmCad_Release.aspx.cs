@@ -35,7 +35,7 @@ namespace PelnoDex.Web.Cadastros.Release
 
             // Launching and editing are added only for users whose preferences allow them; detail,
             // print and download are always added.
-            if (PreferenciaUsuarioCalsalioBusiness.IsIncluirRelease(usuario))
+            if (PreferenciaUsuarioCalsalioBusiness.IsIncluirRelease(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 MenuItem menuLancarPedido = new MenuItem();
                 menuLancarPedido.ID = "menuLancarPedidoCompra";
@@ -44,7 +44,7 @@ namespace PelnoDex.Web.Cadastros.Release
                 menuLancarPedido.DirectEvents.Click.Event += menuLancarRelease_DirectClick;
                 consulta.AddMenuItemAcoes(menuLancarPedido);
             }
-            if (PreferenciaUsuarioCalsalioBusiness.IsEditarRelease(usuario))
+            if (PreferenciaUsuarioCalsalioBusiness.IsEditarRelease(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 MenuItem menuEditar = new MenuItem();
                 menuEditar.ID = "btnEditar";

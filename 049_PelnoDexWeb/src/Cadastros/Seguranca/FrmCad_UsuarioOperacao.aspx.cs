@@ -293,12 +293,12 @@ namespace PelnoDex.Web.Cadastros.Seguranca
             FillMenuMobileAcessosTree();
             FillCuboAcessosTree();
 
-            VendedorVO vendedor = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario); //Carrega o vendedor
-            bool isOperador = PreferenciaUsuarioAtendimentoBusiness.IsOperadorPDV(usuario); //Carrega se é operador PDV
+            VendedorVO vendedor = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario); //Carrega o vendedor
+            bool isOperador = PreferenciaUsuarioAtendimentoBusiness.IsOperadorPDV(PageUtils.GetEmpresaLogada(Page), usuario); //Carrega se é operador PDV
 
-            FinanceiroRegistradoraVO registradora = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-            FinanceiroTesourariaVO tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
-            FinanceiroContaBancariaVO contaBancaria = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+            FinanceiroRegistradoraVO registradora = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+            FinanceiroTesourariaVO tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+            FinanceiroContaBancariaVO contaBancaria = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
             txtVendedor.SearchEntity(vendedor);
             txtRegistradora.SearchEntity<FinanceiroRegistradoraVO>(registradora);

@@ -1,6 +1,7 @@
 namespace PelnoDex.Web.Consultas.Produto
 {
-    using System;
+    using System.Web;
+using System;
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using System.Linq;
@@ -245,7 +246,7 @@ namespace PelnoDex.Web.Consultas.Produto
 
                 // The purchase price column is added only when the user's stock preferences allow
                 // it. Otherwise the column is absent from the grid.
-                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(usuarioLogado))
+                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuarioLogado))
                 {
                     args.GridPanel.SearchConfig.AddColumn(
                         () => entityInstance.ProdutoEmbalagem.PrecoCompra,

@@ -152,7 +152,7 @@ namespace PelnoDex.Web.Consultas.Produto
                 UsuarioVO Usuario = PageUtils.GetUsuarioLogado(this.Page);
                 // The purchase price column is added only when the user's stock preference allows
                 // it. Every column after it shifts by one when it is absent.
-                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(Usuario)) {
+                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(PageUtils.GetEmpresaLogada(Page), Usuario)) {
                     ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProdutoEmbalagem.PrecoCompra, new ColumnMetaData() { Header = "Pr. Compra", Width = 20, Renderer = new DoubleRenderer(), Alignment = Alignment.Left });
                 }
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.PrecoVenda, new ColumnMetaData() { Header = "Preço", Width = 20, Renderer = new DoubleRenderer(), Alignment = Alignment.Left });

@@ -130,7 +130,7 @@ namespace PelnoDex.Web.Gui.Controls
 
                 // Editing is chosen only when the user's preference allows it and operations are
                 // on. Otherwise the double click falls back to the view action.
-                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuario) && HasOperacoes)
+                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuario) && HasOperacoes)
                 {
                     GridPanel.DirectEvents.RowDblClick.Event += (x, ev) => ItemToolbar_DirectClick(MenuEditar, ev); ;
                 }
@@ -153,17 +153,17 @@ namespace PelnoDex.Web.Gui.Controls
 
                 // Visibility is set only on the first load. On postbacks the items keep their
                 // state from the earlier requests.
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuIncluir.Visible = false;
                 }
 
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuEditar.Visible = false;
                 }
 
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuExcluir.Visible = false;
                 }

@@ -39,7 +39,7 @@ namespace PelnoDex.Web.MVC.Controllers
         {
             // The user's saved ticket printer wins; without one, the default printer of the server
             // process is used, since a fresh PrinterSettings starts on that default.
-            ImpressoraComandaVO impressoraComandaVO = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(Usuario);
+            ImpressoraComandaVO impressoraComandaVO = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), Usuario);
             List<string> printers = PrinterSettings.InstalledPrinters.Cast<string>().ToList();
             PrinterSettings settings = new PrinterSettings();
             string impressoraPadrao = impressoraComandaVO?.Caminho ?? settings.PrinterName;

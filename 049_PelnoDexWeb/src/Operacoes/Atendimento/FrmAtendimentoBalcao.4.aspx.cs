@@ -151,7 +151,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             ControlUtils.AddToolTip(Page, gridGrade,"gridGradeTooltip");
 
             // The price table field stays disabled unless the user preference allows changing it.
-            if (PreferenciaUsuarioAtendimentoBusiness.IsAlterarTabelaPreco(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsAlterarTabelaPreco(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 cpfTabelaPreco.Disabled = false;
             }

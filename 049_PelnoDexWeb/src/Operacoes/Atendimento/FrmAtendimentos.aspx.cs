@@ -873,7 +873,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // Users who may not see other salespeople's attendances get a hard pre-filter on the
             // authenticated salesperson id. Users who may see them only get the salesperson filter
             // prefilled, which they can change.
-            if (!PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(usuario))
+            if (!PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 var atendimento = new AtendimentoVW();
                 GridConsulta.AddPreFilter(() => atendimento.Vendedor.Id, vendedor.Id);
@@ -1130,7 +1130,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => atendimento.Empresa, "Empresa", true, null, "Empresa", false, null, true);
             GridConsulta.GridPanel.AddFilter(() => atendimento.Id, "Atendimento", true);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 Filter filter = GridConsulta.GridPanel.AddFilter(() => atendimento.Vendedor, VENDEDOR_FILTER_NAME, true, null, VENDEDOR_FILTER_NAME, false, null, true);
                 if (!IsPostBack)
@@ -1274,7 +1274,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 panelConsulta.Hide();
 
-                VendedorVO vendedorVO = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario);
+                VendedorVO vendedorVO = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario);
                 if (vendedorVO != null)
                 {
                     txtVendedor.SearchEntity(vendedorVO);

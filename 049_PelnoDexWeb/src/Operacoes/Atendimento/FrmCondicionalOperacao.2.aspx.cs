@@ -189,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             // *** Atendimento *** //
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsEditarCondicionais(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsEditarCondicionais(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 txtProdutoEmbalagemAtendimentoItem.SetDataColumn(() => produtoEmbalagem);
                 txtProdutoEmbalagemAtendimentoItem.AddUniqueKeyExpression(() => produtoEmbalagem.Id);

@@ -48,7 +48,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             //Carregar tela
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-            VendedorVO vendedorAtendimento = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario);
+            VendedorVO vendedorAtendimento = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario);
             if (vendedorAtendimento != null)
             {
                 // With a preferred salesperson no password is asked: the service starts on every

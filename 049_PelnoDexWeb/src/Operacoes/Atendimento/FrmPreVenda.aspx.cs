@@ -1,3 +1,4 @@
+using PelnoDex.Web.UI.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,7 +173,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             this.GridConsultaPreVenda.AddMenuItemAcoes(menuImprimir);
             
             // The cancel menu appears only for users whose preferences allow cancelling pre-sales.
-            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarPreVenda(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarPreVenda(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 var menuCancelar = new PMenuItem();
                 menuCancelar.ID = "menuCancelar";

@@ -165,7 +165,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuDetalharDependencia.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuDetalharDependencia_Click);
             GridConsulta.AddMenuItemAcoes(menuDetalharDependencia);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsGerarNfeNfceVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsGerarNfeNfceVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuGerarNFe = new PMenuItem();
                 menuGerarNFe.ID = "menuGerarNFe";
@@ -183,7 +183,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuImprimir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuImprimir_Click);
             GridConsulta.AddMenuItemAcoes(menuImprimir);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsEstornarVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsEstornarVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuEstorno = new PMenuItem();
                 menuEstorno.ID = "menuEstorno";
@@ -200,7 +200,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuEnviarEmail.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuEnviarEmail_Click);
             GridConsulta.AddMenuItemAcoes(menuEnviarEmail);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsReabrirVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsReabrirVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuReabrir = new PMenuItem();
                 menuReabrir.ID = "menuReabrir";
@@ -234,7 +234,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 GridConsulta.AddMenuItemAcoes(menuEntrega);
             }
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuCancelar = new PMenuItem();
                 menuCancelar.ID = "menuCancelar";

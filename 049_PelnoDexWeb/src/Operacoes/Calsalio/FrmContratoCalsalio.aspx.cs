@@ -69,7 +69,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
 
             // This only decides whether the menu item is shown. The send handler itself does not
             // check the preference again.
-            if (PreferenciaUsuarioCalsalioBusiness.IsEnviarContratoCalsalio(usuarioLogado))
+            if (PreferenciaUsuarioCalsalioBusiness.IsEnviarContratoCalsalio(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem enviar = new PMenuItem();
                 enviar.ID = "menuEnviarContrato";
@@ -79,7 +79,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                 consulta.AddMenuItemAcoes(enviar);
             }
 
-            if (PreferenciaUsuarioCalsalioBusiness.IsAssinarContratoCalsalio(usuarioLogado))
+            if (PreferenciaUsuarioCalsalioBusiness.IsAssinarContratoCalsalio(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem assinar = new PMenuItem();
                 assinar.ID = "menuAssinarContrato";

@@ -57,7 +57,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                     mesPanel.Title = "Liberação Mensal Calsalio";
 
                     UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
-                    bool isActLikeAChampz = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuarioLogado);
+                    bool isActLikeAChampz = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     // Users without the GetActLikeAChampz preference get a message and the parent
                     // control is destroyed. The confirm handler checks the same preference again
@@ -116,7 +116,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
                 // Checked again on the server, so the page's load-time check is not the only gate.
-                if (!PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuarioLogado))
+                if (!PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     throw new Exception("Acesso negado.");
 
                 ContratoCalsalioVO contrato = txtContrato.GetEntity<ContratoCalsalioVO>();

@@ -156,7 +156,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 // The flow moves on only when the user prefers continuous pricing and the edit
                 // marker field holds a value. In every other case the window is closed after the
                 // save.
-                if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(vUsuarioLogado).Equals(true) && hiddenEditarFormacaoPreco.StatelessValue != null)
+                if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(PageUtils.GetEmpresaLogada(Page), vUsuarioLogado).Equals(true) && hiddenEditarFormacaoPreco.StatelessValue != null)
                 {
                     CompraNaoFiscalVO vCompraNaoFiscal = new();
                     // The purchase key comes from the page's hidden field, while the operation key

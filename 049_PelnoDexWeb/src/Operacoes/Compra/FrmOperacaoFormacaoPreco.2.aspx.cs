@@ -270,7 +270,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 ConfigureBlurListenersPadrao();
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-                var faturarTodosPrecosCompraNotaFiscalFornecedor = Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(usuario);
+                var faturarTodosPrecosCompraNotaFiscalFornecedor = Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 // The button is hidden by a user preference, not a company one, so two users on
                 // the same company can see different buttons.

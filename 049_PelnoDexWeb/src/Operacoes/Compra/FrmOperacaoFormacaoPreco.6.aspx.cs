@@ -67,7 +67,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 }
                 /* Inicio-Regra de negócio: se a rotina pâra verificar a option utilizar embalagem tributável na formação de preço venda */
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-                bool isUsarEmbalagemTributavel = PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(usuario);
+                bool isUsarEmbalagemTributavel = PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(Page), usuario);
                 if (isUsarEmbalagemTributavel)
                 {
                     // Only the first packaging's product is read, as every row was filtered by the

@@ -33,7 +33,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             // Only users who may edit tasks get Incluir and Editar. Detalhar is added outside this
             // check, so every user can open a build read-only.
-            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 MenuItem menuIncluir = new MenuItem();
                 menuIncluir.ID = "menuIncluir";

@@ -76,10 +76,10 @@ namespace PelnoDex.Web.Operacoes.Dev
         private void InitMenus()
         {
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
-            var isPreferenciaEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            var isPreferenciaAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            var isPreferenciaAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
-            var isPreferenciaTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+            var isPreferenciaEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
 
             var menus = new Ext.Net.Menu[] { this.gridSolicitacoesContextMenu, this.gridSolicitacoesSelecionadasContextMenu };
 
@@ -208,7 +208,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menu.Items.Add(menuFalha);
                 }
 
-                if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario))
+                if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     var menuAnexarArquivo = new Ext.Net.MenuItem();
                     menuAnexarArquivo.ID = "menuAnexar_" + menu.ClientID;

@@ -45,10 +45,10 @@ namespace PelnoDex.Web.Operacoes.Dev
             base.OnInit(e);
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
-            var isIncluir = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(usuario);
-            var isEditar = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            var isAtender = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            var isAutorizar = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+            var isIncluir = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isEditar = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAtender = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAutorizar = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (isIncluir)
             {
@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 consulta.AddMenuItemAcoes(menuConcluir);
             }
 
-            var isAnexarArq = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario);
+            var isAnexarArq = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
             if (isAnexarArq)
             {
                 var menuAnexar = new Ext.Net.MenuItem();
@@ -329,11 +329,11 @@ namespace PelnoDex.Web.Operacoes.Dev
                     case PreSolicitacaoMudancaEstadoEnum.Cancelado:
                     case PreSolicitacaoMudancaEstadoEnum.ConcluidoComObs:
                     case PreSolicitacaoMudancaEstadoEnum.Concluido:
-                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
+                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;
                     case PreSolicitacaoMudancaEstadoEnum.Autorizado:
                     case PreSolicitacaoMudancaEstadoEnum.Rejeitado:
-                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;
                     default:
                         isPermitido = false;
@@ -537,7 +537,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             var usuario = PageUtils.GetUsuarioLogado(Page);
 
             object[] value = null;
-            var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             if (projetoPadrao != null)
             {
                 value = new object[] { projetoPadrao };

@@ -44,11 +44,11 @@ namespace PelnoDex.Web.Operacoes.Dev {
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
             //Verifica se o usuário tem permissão para incluir solicitação de mudança
-            bool permissaoIncluirSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(usuario);
-            bool permissaoEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            bool permissaoAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            bool permissaoAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
-            bool permissaoEditarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+            bool permissaoIncluirSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoEditarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
 
 
             if (permissaoIncluirSolicitacaoMudanca) {
@@ -240,7 +240,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                 consulta.AddMenuItemAcoes(menuMudarPrioridade);
             }
 
-            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario)) {
+            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario)) {
 
                 MenuItem menuAnexar = new MenuItem() {
                     ID = "menuAnexar",
@@ -436,12 +436,12 @@ namespace PelnoDex.Web.Operacoes.Dev {
 
             switch (estado) {
                 case SolicitacaoMudancaEstadoEnum.Autorizada:
-                    return PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+                    return PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                 case SolicitacaoMudancaEstadoEnum.EmAnalise:
                 case SolicitacaoMudancaEstadoEnum.EmDesenvolvimento:
                 case SolicitacaoMudancaEstadoEnum.Desenvolvida:
                 case SolicitacaoMudancaEstadoEnum.Rejeitada:
-                    return PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+                    return PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
                 case SolicitacaoMudancaEstadoEnum.Pendente:
                 case SolicitacaoMudancaEstadoEnum.EnviadaRevisao:
                 case SolicitacaoMudancaEstadoEnum.EmRevisao:
@@ -450,7 +450,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                 case SolicitacaoMudancaEstadoEnum.Cancelada:
                 case SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao:
                 case SolicitacaoMudancaEstadoEnum.Concluida:
-                    return PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
+                    return PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                 default:
                     return false;
             }
@@ -694,7 +694,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
 
             object[] valuesProjeto = null;
 
-            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (projetoPadrao != null)
                 valuesProjeto = new object[] { projetoPadrao };

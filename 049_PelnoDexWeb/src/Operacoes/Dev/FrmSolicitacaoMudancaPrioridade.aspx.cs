@@ -121,7 +121,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     cmbEstado.Value = SolicitacaoMudancaEstadoEnum.Autorizada;
 
                     var usuario = PageUtils.GetUsuarioLogado(this.Page);
-                    var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+                    var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (projetoPadrao != null)
                     {
                         txtProjeto.SearchEntity(projetoPadrao);
@@ -142,10 +142,10 @@ namespace PelnoDex.Web.Operacoes.Dev
         private void InitMenus()
         {
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
-            var isEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            var isAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            var isAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
-            var isTratarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+            var isEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isTratarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
 
             #region Menus Comuns
 
@@ -298,7 +298,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             #region Menu Anexo
 
-            var isAnexarArquivoSolicitacao = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario);
+            var isAnexarArquivoSolicitacao = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if ( isAnexarArquivoSolicitacao)
             {

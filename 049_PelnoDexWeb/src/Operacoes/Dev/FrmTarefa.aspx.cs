@@ -1,6 +1,7 @@
 namespace PelnoDex.Web.Operacoes.Dev
 {
-    using System;
+    using PelnoDex.Web.UI.Utils;
+using System;
     using Ext.Net;
 
     using Veltatec.Base.Utils;
@@ -56,7 +57,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             //------------------------------------------------------------------------------------------
             // Incluir Tarefa
             //------------------------------------------------------------------------------------------
-            if (PreferenciaUsuarioDeveloperBusiness.IsIncluirTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsIncluirTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuIncluir = new PMenuItem();
                 menuIncluir.ID = "menuIncluir";
@@ -69,7 +70,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             //------------------------------------------------------------------------------------------
             // Editar Tarefa
             //------------------------------------------------------------------------------------------
-            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuEditar = new PMenuItem();
                 menuEditar.ID = "menuEditar";
@@ -120,7 +121,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             menuConcluir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuConcluir_DirectClick);
             consulta.AddMenuItemAcoes(menuConcluir);
 
-            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 //------------------------------------------------------------------------------------------
                 // Anexar Arquivo
@@ -553,7 +554,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             // When the user has a default project in their preferences, it is preselected in the
             // Projeto filter. Otherwise the filter starts empty.
             Object[] values = null;
-            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             if (projetoPadrao != null)
             {
                 values = new object[] { projetoPadrao };

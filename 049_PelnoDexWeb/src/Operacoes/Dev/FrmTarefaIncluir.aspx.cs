@@ -83,7 +83,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
                     // Busca o preferência do usuário
-                    ProjetoVO projetoPadrao = PelnoDex.Business.Preferencias.Usuario.Dev.PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+                    ProjetoVO projetoPadrao = PelnoDex.Business.Preferencias.Usuario.Dev.PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     // Users without a saved default project get an empty project field.
                     if (projetoPadrao != null)

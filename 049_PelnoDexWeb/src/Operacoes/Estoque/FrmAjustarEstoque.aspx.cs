@@ -47,7 +47,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
             // The adjust action is only added to the grid menu when the logged user's preference
             // allows stock adjustment; other users see the list without it.
-            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuItem = new PMenuItem();
                 menuItem.ID = "menuAjustarEstoque";

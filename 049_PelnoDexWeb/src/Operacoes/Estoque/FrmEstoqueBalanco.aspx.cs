@@ -111,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             menuDetalharItens.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(menuDetalharItens_Click);
             consulta.AddMenuItemAcoes(menuDetalharItens);
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(Page.GetUsuarioLogado()))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), Page.GetUsuarioLogado()))
             {
                 PMenuItem menuReverterBalanco = new PMenuItem()
                 {

@@ -140,7 +140,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             consulta.AddMenuItemAcoes(menuImportarEmbalagens);
 
             //IMPORTAR
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 PMenuItem menuImportarTodasEmbalagens = new PMenuItem();
                 menuImportarTodasEmbalagens.ID = "menuImportarTodasEmbalagens";
@@ -628,7 +628,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                 if (!IsPostBack)
                 {
-                    if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+                    if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
                     {
                         EstoqueBalancoVO estoqueBalanco = new EstoqueBalancoVO();
                         estoqueBalanco = EntityUtils.FillEntity(estoqueBalanco, EncryptUtils.Decrypt(Request["BalancoPrimaryKey"]), ExpressionList.New(
@@ -1022,14 +1022,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
             ControlUtils.AddColumnExtra(args.GridPanel.SearchConfig, () => estoqueBalancoItem.ProdutoEmbalagem.Referencia, new ColumnMetaData { Header = "Ref.", Width = 150, CustomConfig = new List<ConfigItem> { new ConfigItem("tooltipService", "AtendimentoProdutoReferencia", ParameterMode.Value) } });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.ProdutoEmbalagem.Descricao, new ColumnMetaData { Header = "Descrição", Width = 300, Renderer = new TextRenderer() });
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueAtual, new ColumnMetaData { Sortable = true, Header = "Estoque Atual", Width = 150, Renderer = new DecimalFlexRenderer() });
             }
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueContabilizado, new ColumnMetaData { Sortable = true, Header = "Estoque Contabilizado", Width = 150, Renderer = new DecimalFlexRenderer() });
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueDiferenca, new ColumnMetaData { Sortable = true, Header = "Estoque Diferença", Width = 150, Renderer = new DecimalFlexRenderer() });
             }

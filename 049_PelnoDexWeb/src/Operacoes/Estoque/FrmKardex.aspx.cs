@@ -111,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 menuAcoes.Add(menuImprimirKardex);
             }
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 btnAcoes.Hidden = false;
 

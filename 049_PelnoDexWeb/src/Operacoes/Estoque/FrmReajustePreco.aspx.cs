@@ -249,7 +249,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-                bool hasPermissaoReajustePreco = PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuario);
+                bool hasPermissaoReajustePreco = PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!hasPermissaoReajustePreco)
                 {
@@ -432,7 +432,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             {
                 // Permission is checked again here, not only in btnConfirmar_Click, because this
                 // runs from a direct method that the client can call on its own.
-                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetUsuarioLogado(this.Page)))
+                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
                 {
                     ControlUtils.ShowApplicationError("Este usuário não possui permissão " +
                                                       "para realizar o Reajuste de preço.");

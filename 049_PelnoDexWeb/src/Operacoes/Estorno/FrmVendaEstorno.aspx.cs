@@ -15,7 +15,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Core;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Ext.Net.Utilities;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro;
 

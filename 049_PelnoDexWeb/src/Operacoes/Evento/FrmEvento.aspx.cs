@@ -18,7 +18,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.Domain.Entities.Sistema;
 using Veltatec.Base.Utils;
-using Ext.Net.Utilities;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -100,7 +100,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                     this.txtCentroCusto.Focus();
 
                     var usuario = PageUtils.GetUsuarioLogado(this.Page);
-                    var registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                    var registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                     
                     // The user's default register is preselected, so choosing a treasury or bank
                     // account also means clearing the register, or confirmation fails the

@@ -1,3 +1,4 @@
+using System.Web;
 using Ext.Net;
 
 using PelnoDex.Business;
@@ -84,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
                 // Moving on to the next item needs both the user's continuous-pricing preference
                 // and a non-null edit flag. Without either one, the window simply closes.
-                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(usuarioLogado) || this.hiddenEditarFormacaoPreco.StatelessValue == null)
+                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuarioLogado) || this.hiddenEditarFormacaoPreco.StatelessValue == null)
                 {
                     this.windowProduto.Hide();
 

@@ -72,7 +72,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
                     // The user preference decides which cost field gets focus: the functional cost
                     // percentage or the purchase price.
-                    if (PreferenciaUsuarioEstoqueBusiness.IsFormacaoPrecoNFFornecedorTabulacaoCustoFuncional(usuarioLogado))
+                    if (PreferenciaUsuarioEstoqueBusiness.IsFormacaoPrecoNFFornecedorTabulacaoCustoFuncional(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     {
                         ControlUtils.Call(ExtHelper.SetFocusSelect(txtCustoFuncionalPercentualNovo, 200));
                     }
@@ -85,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 i++;
             }
 
-            bool usarUnidadeTributavel = PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(usuarioLogado);
+            bool usarUnidadeTributavel = PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             if (usarUnidadeTributavel)
             {

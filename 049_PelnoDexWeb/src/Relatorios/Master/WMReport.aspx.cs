@@ -642,7 +642,7 @@ namespace PelnoDex.Web.Relatorios.Master
                 btnExportar.Menu.Primary.Add(miHtml);
 
                 // The server-print entry appears only when the user's preferences enable it.
-                if (PreferenciaUsuarioEmailBusiness.IsImprimirRelatoriosPeloServidor(UsuarioLogado))
+                if (PreferenciaUsuarioEmailBusiness.IsImprimirRelatoriosPeloServidor(PageUtils.GetEmpresaLogada(Page), UsuarioLogado))
                 {
                     PMenuItem miImprimirServidor = new PMenuItem();
                     miImprimirServidor.ID = "menuImprimirServidor";

@@ -61,7 +61,7 @@ namespace PelnoDex.Web.Sistema.Liberacao
 
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
                     // Without this right the page shows a denial and closes its parent window.
-                    bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuario);
+                    bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     if (!hasphoto)
                     {
@@ -87,9 +87,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
                 // The override right: with it, region, blocked and debt problems are shown as
                 // warnings but the release still goes ahead.
-                bool liber = PreferenciaUsuarioLiberacaoBusiness.GetIfYouJustCould(usuario);
+                bool liber = PreferenciaUsuarioLiberacaoBusiness.GetIfYouJustCould(PageUtils.GetEmpresaLogada(Page), usuario);
 
-                bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuario);
+                bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!hasphoto)
                 {
@@ -123,9 +123,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
                     // A chosen client always wins over the typed CPF/CNPJ.
                     cpfCnpj = cliente.Pessoa.CpfCnpj;
 
-                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                        ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                         // The route check has no override: a mismatch, or a missing route on
                         // either side, always stops here.
@@ -136,9 +136,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
                         }
                     }
 
-                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                        ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                         if (cliente.Regiao == null || regiao == null || !cliente.Regiao.Id.Equals(regiao.Id))
                         {
@@ -216,9 +216,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
             try
             {
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-                bool liber = PreferenciaUsuarioLiberacaoBusiness.GetIfYouJustCould(usuario);
+                bool liber = PreferenciaUsuarioLiberacaoBusiness.GetIfYouJustCould(PageUtils.GetEmpresaLogada(Page), usuario);
 
-                bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(usuario);
+                bool hasphoto = PreferenciaUsuarioLiberacaoBusiness.GetActLikeAChampz(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!hasphoto)
                 {
@@ -239,9 +239,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
                 }
                 else
                 {
-                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                        ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                         if (cliente.Rota == null || rota == null || !cliente.Rota.Id.Equals(rota.Id))
                         {
@@ -250,9 +250,9 @@ namespace PelnoDex.Web.Sistema.Liberacao
                         }
                     }
 
-                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+                    if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                        ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                         if (cliente.Regiao == null || regiao == null || !cliente.Regiao.Id.Equals(regiao.Id))
                         {

@@ -1,3 +1,4 @@
+using System.Web;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
@@ -128,9 +129,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
             ClienteVW dummyCliente = new ClienteVW();
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
             
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuario))
             {
-                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuario);
 
                 // A user bound to a route but with none resolved gets no list at all. The parent
                 // control is closed and no filters are added, including the Inativo one.
@@ -147,9 +148,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
                 Master.CadastroConsulta.AddPreFilter(() => dummyCliente.Rota.Id, rota.Id);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuario))
             {
-                ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuario);
 
                 if (regiao == null)
                 {

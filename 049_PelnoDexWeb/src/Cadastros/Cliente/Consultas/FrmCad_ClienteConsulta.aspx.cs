@@ -125,9 +125,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
             ClienteVW entityInstance = new ClienteVW();
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
             {
-                var rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                var rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (rota == null)
                 {
@@ -143,9 +143,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
             }      
 
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
             {
-                var regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                var regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (regiao == null)
                 {

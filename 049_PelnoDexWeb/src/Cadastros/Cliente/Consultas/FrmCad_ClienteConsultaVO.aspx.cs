@@ -107,9 +107,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
             ClienteVO dummyCliente = new ClienteVO();
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
             {
-                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 // A missing route closes the page and adds no filters at all, the inactive
                 // exclusion included.
@@ -124,9 +124,9 @@ namespace PelnoDex.Web.Cadastros.Cliente.Consultas
                 Master.CadastroConsulta.AddPreFilter(() => dummyCliente.Rota.Id, rota.Id);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
             {
-                ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (regiao == null)
                 {

@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Cadastros.Produto.Consultas
 
                 // The purchase-price column is added only when the logged-in user's stock
                 // preference allows it; otherwise the value is not a grid column at all.
-                if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(logado))
+                if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(PageUtils.GetEmpresaLogada(Page), logado))
                 {
                     ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.PrecoCompra,
                                                 new ColumnMetaData()

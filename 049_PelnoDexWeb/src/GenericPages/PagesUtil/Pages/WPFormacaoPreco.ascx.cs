@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using Ext.Net.Utilities;
 
 using PelnoDex.Web.Operacoes.FormacaoPreco;
 using PelnoDex.Web.UI.Entity.Controls;

@@ -220,7 +220,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
         {
             try
             {
-                if (pnlPrincipal.IsCampoObrigatorioNoContainerWithNotification(new Web.UI.Validation.ValidationNotification(), MainTabPanel))
+                if (pnlPrincipal.IsCampoObrigatorioNoContainerWithNotification(new PelnoDex.Web.UI.Validation.ValidationNotification(), MainTabPanel))
                 {
                     return;
                 }
@@ -465,7 +465,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
         {
             base.OnInit(e);
 
-            if (System.Diagnostics.Debugger.IsAttached && Web.Util.WebConfigUtils.IsDebug)
+            if (System.Diagnostics.Debugger.IsAttached && PelnoDex.Web.Util.WebConfigUtils.IsDebug)
             {
                 resourceManagerGenericoBase.ScriptMode = Ext.Net.ScriptMode.Debug;
             }
@@ -587,7 +587,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
             base.Page_Load(sender, e);
             try
             {
-                Web.Arguments.FrmOperacaoInitComponentsEventArgs eventArgs = new Web.Arguments.FrmOperacaoInitComponentsEventArgs();
+                PelnoDex.Web.Arguments.FrmOperacaoInitComponentsEventArgs eventArgs = new PelnoDex.Web.Arguments.FrmOperacaoInitComponentsEventArgs();
 
                 if (Page.Request.QueryString.Count > 0)
                {
@@ -607,7 +607,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
 
                 if (OnFrmLoad != null)
                 {
-                    Web.Arguments.FrmOperacaoLoadEventArgs loadEvent = new Web.Arguments.FrmOperacaoLoadEventArgs();
+                    PelnoDex.Web.Arguments.FrmOperacaoLoadEventArgs loadEvent = new PelnoDex.Web.Arguments.FrmOperacaoLoadEventArgs();
                     OnFrmLoad(loadEvent);
                     Titulo = loadEvent.Title;
                     EntityInstance = loadEvent.EntityInstance;
@@ -623,7 +623,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
 
                     if (OnManualFillForm != null)
                     {
-                        Web.Arguments.ManualOperationEventArgs args = new Web.Arguments.ManualOperationEventArgs();
+                        PelnoDex.Web.Arguments.ManualOperationEventArgs args = new PelnoDex.Web.Arguments.ManualOperationEventArgs();
                         args.EntityInstance = EntityInstance;
                         args.EntityPrimaryKey = EntityKeyValuesSerialized;
                         OnManualFillForm(args);
@@ -631,7 +631,7 @@ namespace PelnoDex.Web.Gui.Master.Pages
 
                     if (OnLoadEntityDependences != null)
                     {
-                        Web.Arguments.EntityDependencesEventArgs args = new Web.Arguments.EntityDependencesEventArgs();
+                        PelnoDex.Web.Arguments.EntityDependencesEventArgs args = new PelnoDex.Web.Arguments.EntityDependencesEventArgs();
                         args.FatherEntity = EntityInstance;
                         OnLoadEntityDependences(args);
                     }

@@ -13,7 +13,6 @@ using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Ext.Net.Utilities;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;

@@ -63,9 +63,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
         {
             base.OnInit(e);
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuario);
-            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuario);
-            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuario);
+            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (incluirContasReceber)
             {

@@ -79,7 +79,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
 
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(usuario);
+                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (isEscolherDataTransferencia)
                     {
                         txtData.Visible = true;

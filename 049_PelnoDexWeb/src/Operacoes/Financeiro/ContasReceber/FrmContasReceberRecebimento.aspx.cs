@@ -770,7 +770,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                 // The date is saved only for users allowed to change it. For everyone else the
                 // typed date is ignored.
-                if (PreferenciaUsuarioFinanceiroBusiness.IsAlterarDataRecebimento(usuarioLogado))
+                if (PreferenciaUsuarioFinanceiroBusiness.IsAlterarDataRecebimento(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     documentoRecebimentoSalvar.DataRecebimento = ConvertibleUtils.ToDateTime(dataAux);
                     EntityUtils.SaveSingleOperation(documentoRecebimentoSalvar, () => documentoRecebimentoSalvar.DataRecebimento);
@@ -836,7 +836,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
                 RegistradoraAberturaVO registradoraAberturaPadrao = new RegistradoraAberturaVO();
-                FinanceiroRegistradoraVO regPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                FinanceiroRegistradoraVO regPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (regPadrao != null)
                 {
@@ -915,7 +915,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 // Renegotiations are persisted without a register opening.
                 if (IsRenegociacao == false)
                 {
-                    FinanceiroRegistradoraVO regPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuarioLogado);
+                    FinanceiroRegistradoraVO regPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     if (regPadrao != null)
                     {

@@ -172,12 +172,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
 
                 //Pegar preferencias padrões de apenas uma vez
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
-                FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 //Caso o usuario não tenha liberação de todas as registradoras, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (registradoraPadrao != null)
                         txtRegistradora.AddPreFilter(() => registradora.Id, registradoraPadrao.Id, false);
@@ -186,7 +186,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
 
                 //Caso o usuario não tenha liberação de todas as tesourarias, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (tesourariaPadrao != null)
                         txtTesouraria.AddPreFilter(() => tesouraria.Id, tesourariaPadrao.Id, false);
@@ -195,7 +195,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
 
                 //Caso o usuario não tenha liberação de todas as contas bancárias, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (contaBancariaPadrao != null)
                         txtContaBancaria.AddPreFilter(() => contaBancaria.Id, contaBancariaPadrao.Id, false);
@@ -294,9 +294,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                     // The lookup filter from Page_Load only limits the search dialog. The
                     // restriction is checked again here against the user preference.
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                        FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (registradoraPadrao == null || registradoraPadrao.Id != registradora.Id)
                             throw new Exception("Esta registradora não está liberada para este usuário.");
                     }
@@ -308,9 +308,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                     if (tesouraria.Empresa.Id != empresa.Id)
                         throw new Exception("Esta tesouraria não pertence à empresa logada.");
 
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
+                        FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (tesourariaPadrao == null || tesourariaPadrao.Id != tesouraria.Id)
                             throw new Exception("Esta tesouraria não está liberada para este usuário.");
                     }
@@ -322,9 +322,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                     if (contaBancaria.Empresa.Id != empresa.Id)
                         throw new Exception("Esta conta bancária não pertence à empresa logada.");
 
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                        FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (contaBancariaPadrao == null || contaBancariaPadrao.Id != contaBancaria.Id)
                             throw new Exception("Esta conta bancária não está liberada para este usuário.");
                     }

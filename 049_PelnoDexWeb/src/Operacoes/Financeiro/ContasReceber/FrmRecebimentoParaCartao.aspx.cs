@@ -187,11 +187,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 PageVO paginaAtiva = Repository.PaginasById[this.PageId];
                 formPanel.Title = paginaAtiva.TituloPage;
 
-                FinanceiroContaBancariaVO ccb = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                FinanceiroContaBancariaVO ccb = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                 // Users restricted to their default account can only pick that account. With no
                 // default account configured, the field is disabled and confirming stops at the
                 // "select an account" message.
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (ccb != null)
                     {

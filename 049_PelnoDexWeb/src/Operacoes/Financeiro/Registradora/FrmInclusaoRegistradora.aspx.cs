@@ -105,7 +105,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("Não é possível realizar uma inclusão em uma registradora de outra empresa.");
                 }
 
-                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(usuario))
+                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     // The supervisor check is attached only when the user preference asks for it.
                     // Without it, OnVerificarLiberacoes has no approval to add for this entry.
@@ -229,7 +229,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     SetControlsMaxLength();
 
                     //Caso o usuário tenha a preferência pode selecionar qualquer registradora.
-                    bool todasAsRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
+                    bool todasAsRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (todasAsRegistradoras)
                     {
                         this.cmpRegistradora.Hidden = false;
@@ -237,7 +237,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     }
 
                     //Preenche a registradora do usuário.
-                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (registradora != null)
                     {
                         if (todasAsRegistradoras)
@@ -392,7 +392,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
         private FinanceiroRegistradoraVO GetRegistradora(UsuarioVO usuario)
         {
             FinanceiroRegistradoraVO registradora = null;
-            if (PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 registradora = new FinanceiroRegistradoraVO();
                 // Only Id, Descricao and Empresa.Id are loaded, which is what the company check
@@ -403,7 +403,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
             {
                 // Without the preference the form is ignored and the user's default drawer is
                 // always used, which may be null.
-                registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             }
             return registradora;
         }

@@ -94,10 +94,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 if (!this.Page.IsPostBack)
                 {
                     usuario = this.Page.GetUsuarioLogado();
-                    Boolean todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
+                    Boolean todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
 
-                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
-                    tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
+                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                    tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     formPanel.Title = "Abertura de Registradora";
 

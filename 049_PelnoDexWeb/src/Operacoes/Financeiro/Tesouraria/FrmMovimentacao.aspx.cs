@@ -82,9 +82,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuarioLogado);
-            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuarioLogado);
-            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuarioLogado);
+            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             // The credit and debit entries both depend on the receivables-include preference.
             // Debit inclusion has no separate flag.

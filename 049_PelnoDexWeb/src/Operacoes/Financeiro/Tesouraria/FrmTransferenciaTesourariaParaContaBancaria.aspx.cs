@@ -92,7 +92,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(usuario);
+                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (isEscolherDataTransferencia)
                         this.txtData.Visible = true;
                 }

@@ -91,7 +91,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                     UsuarioVO usuarioVO = PageUtils.GetUsuarioLogado(this.Page);
                     // Only users whose preference allows choosing the transfer date see the date
                     // field; for everyone else the entries use the current time.
-                    bool escolherDataPatransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(usuarioVO);
+                    bool escolherDataPatransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PageUtils.GetEmpresaLogada(Page), usuarioVO);
 
                     if (escolherDataPatransferencia)
                     {

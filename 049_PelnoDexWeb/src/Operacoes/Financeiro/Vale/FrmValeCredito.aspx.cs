@@ -55,7 +55,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 			// The Add menu item exists only when the user's preference allows manual voucher
 			// entry.
-			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsLancarValeManual(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsLancarValeManual(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				MenuItem menuIncluir = new MenuItem
 				{
@@ -88,7 +88,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 			this.consulta.AddMenuItemAcoes(menuDetalhar);
 
 			// Reprint is offered only when the user's preference allows it.
-			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsReimprimirVale(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsReimprimirVale(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				PMenuItem menuReimprimirVale = new PMenuItem
 				{
@@ -102,7 +102,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 			// Cash payout is offered only when the user's financial preference enables receipt
 			// documents.
-			if (PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				PMenuItem menuPagarVale = new PMenuItem
 				{

@@ -365,8 +365,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
             {
                 EmpresaVO empresa = this.GetEmpresaLogada();
                 UsuarioVO usuario = this.GetUsuarioLogado();
-                bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!isTodasRegistradoras && registradoraPadrao == null)
                 {

@@ -116,12 +116,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                     throw new Exception("Este vale não possui mais saldo à ser pago.");
                 }
 
-                FinanceiroRegistradoraVO registradoraUsuario = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                FinanceiroRegistradoraVO registradoraUsuario = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 // Unless the user may use all registers, the lookup is limited to the user's
                 // default register. If the user has no default, the field is disabled and no other
                 // register can be picked.
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (registradoraUsuario != null)
                     {

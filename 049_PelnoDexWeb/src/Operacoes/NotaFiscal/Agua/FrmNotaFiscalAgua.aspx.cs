@@ -91,7 +91,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
             #region Desfazer Cancelamento
             // The undo item is added only for users whose preference allows it. Without that
             // preference the menu never offers the undo action.
-            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(this.Page)))
+            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
                 MenuItem btnDesfazerCancelamento = new MenuItem();
 

@@ -84,7 +84,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
 
             //------------------------------ Adiciona o botão Desfazer Cancelamento ---------------------------------------
 
-            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(this.Page)))
+            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
                 MenuItem menuItemDesfazerCancelar = new MenuItem();
 

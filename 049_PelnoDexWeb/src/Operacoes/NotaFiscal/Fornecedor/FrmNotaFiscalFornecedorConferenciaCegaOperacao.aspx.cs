@@ -166,7 +166,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             try
             {
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                Boolean porQuantidadeEsperada = PreferenciaUsuarioEstoqueBusiness.RealizaConferenciaCegaPorQuantidade(usuarioLogado);
+                Boolean porQuantidadeEsperada = PreferenciaUsuarioEstoqueBusiness.RealizaConferenciaCegaPorQuantidade(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                 NotaFiscalFornecedorVO notafornecedor = new NotaFiscalFornecedorVO();
                 ManagedEntityUtils.SetPrimaryKey(notafornecedor, EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaFornecedorPrimaryKey.StatelessValue)));

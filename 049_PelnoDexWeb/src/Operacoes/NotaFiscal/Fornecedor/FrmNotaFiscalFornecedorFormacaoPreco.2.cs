@@ -137,7 +137,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
         SaveNotaFiscalFornecedorFormacaoPreco(notaFiscalFormacaoPrecoItem, false);
 
         var usuario = PageUtils.GetUsuarioLogado(Page);
-        if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(usuario) && hiddenEditarFormacaoPreco.StatelessValue != null)
+        if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(PageUtils.GetEmpresaLogada(Page), usuario) && hiddenEditarFormacaoPreco.StatelessValue != null)
         {
           NotaFiscalFornecedor = new NotaFiscalFornecedorVO();
           NotaFiscalFornecedor.SetPrimaryKey(EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)));

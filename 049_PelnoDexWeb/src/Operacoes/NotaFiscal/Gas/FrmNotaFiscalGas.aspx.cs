@@ -79,7 +79,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
             // The undo item is added only when the logged-in user's preference allows it. Without
             // that preference the item is never registered, so its handler cannot be reached from
             // this menu.
-            if (Business.Preferencias.Usuario.Operacoes.NotaFiscal.PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(Page)))
+            if (Business.Preferencias.Usuario.Operacoes.NotaFiscal.PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 var menuDesfazerCancelamento = new MenuItem();
                 menuDesfazerCancelamento.ID = "btnDesfazerCancelamento";

@@ -14,7 +14,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
     using Veltatec.Domain.Contracts;
     using Veltatec.Web.Services.Lib;
     using Ext.Net;
-    using Ext.Net.Utilities;
     using PelnoDex.Business.Operacoes.Atendimento;
     using PelnoDex.Business.Operacoes.NotaFiscal;
     using PelnoDex.Domain;

@@ -13,7 +13,6 @@ using PelnoDex.Business.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Cadastros.Produto;
-using Ext.Net.Utilities;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 {

@@ -94,7 +94,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
 
             // The undo item is only built when the user's preference allows it, so its handler can
             // only be reached by users who have that preference.
-            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(this.Page.GetUsuarioLogado()))
+            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), this.Page.GetUsuarioLogado()))
             {
                 var menuDesfazerCancelamento = new Ext.Net.MenuItem()
                 {

@@ -77,7 +77,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
             // This menu item is created only when the logged-in user's preference allows undoing
             // cancellations, so its handler can only be reached for those users.
-            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 var menuDesfazerCancelamento = new Ext.Net.MenuItem
                 {

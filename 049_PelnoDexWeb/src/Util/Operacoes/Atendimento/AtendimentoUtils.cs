@@ -73,11 +73,11 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
                     ClienteVW clienteVW = new ClienteVW();
                     clienteVW = ClienteBusiness.GetClienteVW(em, vendaVO.Atendimento.Cliente,
-                        () => clienteVW.Id,
+                        ExpressionList.New(() => clienteVW.Id,
                         () => clienteVW.Pessoa.NomeRazao,
                         () => clienteVW.Fone.Fone,
                         () => clienteVW.Email.Email
-                    );
+                    ));
 
                     VendaBusiness.SendMensagemPedidoVenda(em, empresa, clienteVW, vendaVO);
 
@@ -148,7 +148,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                     ClienteVW clienteVW = new ClienteVW();
                     // Fetched only to compare ids: a pickup ("À Retirar") needs a registered
                     // client, so the general consumer client is refused.
-                    clienteVW = PreferenciaEmpresaClienteBusiness.GetClienteConsumidorGeral(em, vendaVO.Empresa, () => clienteVW.Id, false);
+                    clienteVW = PreferenciaEmpresaClienteBusiness.GetClienteConsumidorGeral(em, vendaVO.Empresa, ExpressionList.New(() => clienteVW.Id), false);
                     if (atendimento.IsRetirarItem)
                     {
                         if (vendaVO.Atendimento.Cliente.Id == clienteVW.Id)
@@ -245,7 +245,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                         // Reloads the company with its legal person, which the message below
                         // needs; the criterion compares the id with itself.
                         empresa = EntityUtils.GetEntityByCriteria(em, empresa,
-                            () => empresa.PessoaJuridica.Pessoa,
+                            ExpressionList.New(() => empresa.PessoaJuridica.Pessoa),
                             DetachedCriteria.New(() => empresa.Id == empresa.Id));
 
                         VendaBusiness.SendMensagemNotaFiscalConsumidor(em, empresa, clienteVW, notaFiscalPropriaVO);
@@ -305,7 +305,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
             {
                 // Fails before anything is written when the user has no default register or the
                 // register has no opening.
-                FinanceiroRegistradoraVO registradoraVO = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                FinanceiroRegistradoraVO registradoraVO = RegistradoraBusiness.GetRegistradoraPadrao(em, atendimento.Empresa, usuario);
                 if (registradoraVO == null)
                     throw new Exception("Este usuário não possui registradora.");
 
@@ -386,7 +386,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                 // Only payment lines not yet generated are read, so a rerun after a partial
                 // failure does not duplicate receivables for lines already marked.
                 IList<AtendimentoFaturamentoVO> atendimentoFaturamentoList = em.GetAllList(atVO,
-                    () => atVO.Id,
+                    ExpressionList.New(() => atVO.Id,
                     () => atVO.Atendimento.Id,
                     () => atVO.Atendimento.Empresa.Id,
                     () => atVO.Banco.Id,
@@ -417,7 +417,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                     () => atVO.Tipo,
                     () => atVO.ValorFatura,
                     () => atVO.ValorPago,
-                    () => atVO.ContaBancaria.Id,
+                    () => atVO.ContaBancaria.Id),
 
                     DetachedCriteria.New(() => atVO.Atendimento.Id == atendimento.Id,
                                          () => atVO.Atendimento.Empresa.Id == atendimento.Empresa.Id,
@@ -425,7 +425,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
                 ClienteVW clienteVW = new ClienteVW();
                 clienteVW = EntityUtils.GetEntityByCriteria(em, clienteVW,
-                    () => clienteVW.Id,
+                    ExpressionList.New(() => clienteVW.Id,
                     () => clienteVW.Conceito.Id,
                     () => clienteVW.Conceito.Descricao,
                     () => clienteVW.DiaVencimento,
@@ -449,17 +449,17 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                     () => clienteVW.Segmento.Id,
                     () => clienteVW.Segmento.Descricao,
                     () => clienteVW.Tipo.Id,
-                    () => clienteVW.Tipo.Descricao,
+                    () => clienteVW.Tipo.Descricao),
                     DetachedCriteria.New(() => clienteVW.Id == venda.Atendimento.Cliente.Id));
 
                 empresaVO = EntityUtils.GetEntityByCriteria(em, empresaVO,
-                    () => empresaVO.Id,
+                    ExpressionList.New(() => empresaVO.Id,
                     () => empresaVO.PessoaJuridica.Pessoa.NomeRazao,
                     () => empresaVO.PessoaJuridica.Pessoa.ApelidoFantasia,
                     () => empresaVO.PessoaJuridica.Pessoa.RgIe,
                     () => empresaVO.PessoaJuridica.Pessoa.CpfCnpj,
                     () => empresaVO.PessoaJuridica.Pessoa.IndicadorIe,
-                    () => empresaVO.PessoaJuridica.Pessoa.TipoPessoa,
+                    () => empresaVO.PessoaJuridica.Pessoa.TipoPessoa),
                     DetachedCriteria.New(() => empresaVO.Id == venda.Atendimento.Empresa.Id));
                 
                 foreach (AtendimentoFaturamentoVO atendimentoFaturamento in atendimentoFaturamentoList)
@@ -675,14 +675,14 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
             // Buscar a página do Novo Atendimento
             UsuarioAcessoMenuVO usuarioAcessoMenuVO = new UsuarioAcessoMenuVO();
             usuarioAcessoMenuVO = EntityUtils.GetEntityByCriteria(usuarioAcessoMenuVO
-                , () => usuarioAcessoMenuVO.Menu.Id
+                , ExpressionList.New(() => usuarioAcessoMenuVO.Menu.Id
                 , () => usuarioAcessoMenuVO.Menu.Nivel
                 , () => usuarioAcessoMenuVO.Menu.QueryString
                 , () => usuarioAcessoMenuVO.Menu.Descricao
                 , () => usuarioAcessoMenuVO.Menu.Page.Url
                 , () => usuarioAcessoMenuVO.Menu.Page.Id
                 , () => usuarioAcessoMenuVO.Menu.Page.TituloAba
-                , DetachedCriteria.New(() => usuarioAcessoMenuVO.Menu.Id == 402,
+                ), DetachedCriteria.New(() => usuarioAcessoMenuVO.Menu.Id == 402,
                                     () => usuarioAcessoMenuVO.Usuario.Id == usuario.Id)
                 );
             if (usuarioAcessoMenuVO != null)
@@ -789,7 +789,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
             {
                 ProdutoConsultaVW produtoConsultaVW = new ProdutoConsultaVW();
                 ProdutoConsultaVW pc = EntityUtils.GetEntityByCriteria(em, produtoConsultaVW,
-                    () => produtoConsultaVW.EstoqueAtual, 
+                    ExpressionList.New(() => produtoConsultaVW.EstoqueAtual), 
                     DetachedCriteria.New(
                         () => produtoConsultaVW.ProdutoEmbalagem.Id == atendimentoItem.ProdutoEmbalagem.Id,
                         () => produtoConsultaVW.TabelaPreco.Id == atendimentoItem.IdTabelaPreco,
@@ -837,7 +837,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
             ProdutoConsultaVW produtoConsultaVW = new ProdutoConsultaVW();
             ProdutoConsultaVW pc = EntityUtils.GetEntityByCriteria(em, produtoConsultaVW,
-                () => produtoConsultaVW.EstoqueAtual,
+                ExpressionList.New(() => produtoConsultaVW.EstoqueAtual),
                 DetachedCriteria.New(
                     () => produtoConsultaVW.ProdutoEmbalagem.Id == atendimentoItem.ProdutoEmbalagem.Id,
                     () => produtoConsultaVW.TabelaPreco.Id == atendimentoItem.IdTabelaPreco,
@@ -894,10 +894,10 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
             AtendimentoFaturamentoVO atendimentoFaturamentoVO = new AtendimentoFaturamentoVO();
             IList<IManagedEntity> atendimentoFaturamentoList = em.GetAll(atendimentoFaturamentoVO,
-                () => atendimentoFaturamentoVO.ValorFatura,
+                ExpressionList.New(() => atendimentoFaturamentoVO.ValorFatura,
                 () => atendimentoFaturamentoVO.ValorPago,
                 () => atendimentoFaturamentoVO.Tipo,
-                () => atendimentoFaturamentoVO.ValeControle,
+                () => atendimentoFaturamentoVO.ValeControle),
 
                 DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == atendimento.Id,
                                     () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == atendimento.Empresa.Id));

@@ -2532,8 +2532,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                 UsuarioVO usuario = this.Page.GetUsuarioLogado();
 
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-                bool todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                bool todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!todasRegistradoras && registradoraPadrao == null)
                 {

@@ -498,8 +498,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
                 if (desistenciaMotivo == null)
                 {
                     if ((StringUtils.IsEmpty(observacao)
-                        && ((PreferenciaUsuarioCRMBusiness.IsExigirMotivoDesistenciaAtendimento(this.Page.GetUsuarioLogado()) && IsOperacaoAtendimento) ||
-                        (PreferenciaUsuarioCRMBusiness.IsExigirMotivoDesistenciaAtendimentoItem(this.Page.GetUsuarioLogado()) && IsOperacaoAtendimentoItem))))
+                        && ((PreferenciaUsuarioCRMBusiness.IsExigirMotivoDesistenciaAtendimento(PageUtils.GetEmpresaLogada(Page), this.Page.GetUsuarioLogado()) && IsOperacaoAtendimento) ||
+                        (PreferenciaUsuarioCRMBusiness.IsExigirMotivoDesistenciaAtendimentoItem(PageUtils.GetEmpresaLogada(Page), this.Page.GetUsuarioLogado()) && IsOperacaoAtendimentoItem))))
                     {
                         TxtDesistenciaMotivo.Focus();
                         throw new Exception("Selecione um Motivo");

@@ -59,8 +59,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Supervisao {
       }
       protected string LiberacaoKey {
          get {
-            if (!string.IsNullOrEmpty(HiddenLiberacaoKey.StatelessValue))
-               return EncryptUtils.Decrypt(HiddenLiberacaoKey.StatelessValue);
+            if (!string.IsNullOrEmpty(HiddenLiberacaoKey.StatelessValue.FormatString()))
+               return EncryptUtils.Decrypt(HiddenLiberacaoKey.StatelessValue.FormatString());
             else
                return null;
          }

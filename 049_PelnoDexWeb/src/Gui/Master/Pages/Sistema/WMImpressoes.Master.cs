@@ -36,7 +36,6 @@ using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
 using PelnoDex.Web.UI.Utils;
-using Ext.Net.Utilities;
 
 #endregion
 

@@ -73,7 +73,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             EntityDependenciesGrid.EntityGridUnpersistent.AfterLoadGrid += EntityGridUnpersistent_AfterLoadGrid;
         }
 
-        void EntityGridUnpersistent_AfterLoadGrid(Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments.LoadGridEventArgs args)
+        void EntityGridUnpersistent_AfterLoadGrid(PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments.LoadGridEventArgs args)
         {
             if(!IsPostBack)
             {

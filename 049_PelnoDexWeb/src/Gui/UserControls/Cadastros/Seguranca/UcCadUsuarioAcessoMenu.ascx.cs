@@ -12,7 +12,6 @@ using Ext.Net;
 using Veltatec.Serialization.Serializable;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using Veltatec.Data.Framework.Criteria;
-using Ext.Net.Utilities;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Seguranca

@@ -441,7 +441,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                             DateTime? faturamento = DateTime.Now;
                             // The user's emission date is used only when the preference allows it
                             // and the field is filled; otherwise the current time is kept.
-                            if (PreferenciaUsuarioAtendimentoBusiness.IsDefinirDataEmissaoImportacaoFaturamento(PageUtils.GetUsuarioLogado(this.Page)))
+                            if (PreferenciaUsuarioAtendimentoBusiness.IsDefinirDataEmissaoImportacaoFaturamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
                             {
                                 DateTime? emissao = this.txtDataEmissao.GetDateTime();
                                 faturamento = emissao.HasValue ? emissao : faturamento;

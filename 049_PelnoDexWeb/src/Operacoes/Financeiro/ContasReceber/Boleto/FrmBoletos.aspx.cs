@@ -148,13 +148,13 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
             {
                 var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoImprimir(usuarioLogado))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoImprimir(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     Master.MenuImprimir.Visible = false;
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoRemessa(usuarioLogado))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoRemessa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     menuMarcarRemessa.Visible = false;
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoRetorno(usuarioLogado))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoRetorno(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     menuRetorno.Visible = false;
             }
         }
@@ -539,7 +539,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
             var entityInstance = (BoletoParcelaReceberVW)Master.EntityInstance;
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
-            var USUARIO_FILTRO_CLIENTE_OBRIGATORIO = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(usuario);
+            var USUARIO_FILTRO_CLIENTE_OBRIGATORIO = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuario);
 
             Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.Id,
                 "Código");

@@ -57,7 +57,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 consulta.AddMenuItemAcoes(menu);
             }
 
-            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarExcluirDevolucoesCheque(this.GetUsuarioLogado()))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarExcluirDevolucoesCheque(PageUtils.GetEmpresaLogada(Page), this.GetUsuarioLogado()))
             {
                 var menuEditar = new PMenuItem() { ID = "menuEditar", Text = "Editar", IconCls = "css-class-btnEditar" };
                 menuEditar.DirectEvents.Click.Event += menuEditar_Click;

@@ -212,7 +212,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque {
             ChequeSituacaoVO chequeSituacao = new ChequeSituacaoVO();
 
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
-            Boolean isFiltroClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(usuarioLogado);
+            Boolean isFiltroClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             // Filter order sets the order shown to the user. The true argument in some calls
             // likely marks filters shown at first; this is unconfirmed.

@@ -183,7 +183,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Generico
 
             // Whether the Cliente filter is mandatory depends on the logged-in user's financial
             // preference.
-            var filtroClienteObrigatorio = PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio( usuarioLogado );
+            var filtroClienteObrigatorio = PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoContratoReceber.Cliente, "Cliente", true, null, "Cliente", filtroClienteObrigatorio);
             // Restricts the grid to instalments whose receipt document belongs to the operation

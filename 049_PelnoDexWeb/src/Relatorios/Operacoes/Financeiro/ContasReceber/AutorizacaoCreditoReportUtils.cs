@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ext.Net.Utilities;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Core;
 using FastReport;

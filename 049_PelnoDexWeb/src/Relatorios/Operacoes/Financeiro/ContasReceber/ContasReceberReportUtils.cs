@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ext.Net.Utilities;
 using Veltatec.Base.Utils;
 using System.Xml.Xsl;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;

@@ -277,7 +277,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
             // enum values are ignored.
             if (!IsPostBack)
             {
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(PageUtils.GetUsuarioLogado(Page)))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
                 {
                     btnCancelarPagamento.Visible = false;
                 }

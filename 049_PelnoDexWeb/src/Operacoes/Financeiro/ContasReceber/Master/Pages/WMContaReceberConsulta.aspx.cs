@@ -330,33 +330,33 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 			/** Preferências do usuário **/
 			if (!IsPostBack)
 			{
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuIncluir.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuEditar.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuIncluirSPC.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuRecebimento.Visible = false;
 					menuDetalhesRecebimento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelamento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelarRecebimento.Visible = false;
 				}
@@ -1181,7 +1181,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
 				GridConsulta.GridPanel.HiddenPreFilters = this.HiddenPreFilters;
 
-				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					GridConsulta.FillDataComplete += GridConsultaFillDataComplete;
 				}
@@ -1204,12 +1204,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				if (!IsPostBack)
 				{
 					/** Preferências **/
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelInformacoes.Visible = false; // Não mostra o painel de informações
 					}
 
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelOutrasContasReceber.Visible = false; // Não mostra o painel de informações
 					}
@@ -1321,10 +1321,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				DocumentoParcelaReceberImpl entityInstance = ((DocumentoParcelaReceberImpl)this.EntityInstance);
 
 				UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 
-					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (rota == null)
 					{
@@ -1336,9 +1336,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 					GridConsulta.AddPreFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Rota.Id, rota.Id);
 				}
 
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
-					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (regiao == null)
 					{

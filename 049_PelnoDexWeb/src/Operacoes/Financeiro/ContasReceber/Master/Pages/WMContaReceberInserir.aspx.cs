@@ -235,9 +235,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
                 // The route and region filters can both apply, limiting customer lookup to the
                 // logged user's route and region.
-                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
-                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     if (rota != null)
                     {
@@ -245,9 +245,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                     }
                 }
 
-                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
-                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     if (regiao != null)
                     {

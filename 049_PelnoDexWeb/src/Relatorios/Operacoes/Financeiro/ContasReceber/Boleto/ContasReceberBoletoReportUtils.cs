@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Veltatec.Base.Utils;
 using System.Web.UI;
-using Ext.Net.Utilities;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using System.Web.UI.HtmlControls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

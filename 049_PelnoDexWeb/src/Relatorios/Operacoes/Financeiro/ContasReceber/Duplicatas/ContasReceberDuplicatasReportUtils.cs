@@ -6,7 +6,6 @@ using Veltatec.Data.Framework;
 using System.Web;
 using System.Web.UI;
 using Ext.Net;
-using Ext.Net.Utilities;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Veltatec.Data.SqlBuilder;
 using PelnoDex.Core;
