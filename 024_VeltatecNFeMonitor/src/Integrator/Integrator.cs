@@ -2,9 +2,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Integrator.Service;
 using Veltatec.NFe.Business.BusinessArgs;
-using Veltatec.NFe.Business.Dominio;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Client.Servicos;
@@ -35,7 +33,6 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Xml;
-using IEmpresa = Veltatec.NFe.Business.Dominio.IEmpresa;
 using Tarefa = Veltatec.NFe.Monitor.Enums.Tarefa;
 using Empresa_Config = Veltatec.NFe.Monitor.Config.Empresa;
 using Log4NetLogger = log4net.ILog;
@@ -97,9 +94,9 @@ namespace Veltatec.NFe.Monitor.Integrator
         /// class, even for another company, never count as busy here. When several are busy, only
         /// the first one in start order is reported.
         /// </summary>
-        internal (bool contem, Tarefa? tarefaOcupada) ContemTarefaOcupada(TaskImpl sender)
+        internal (bool contem, Tarefa? tarefaOcupada) ContemTarefaOcupada(TaskImpl task)
         {
-            var taskOcupada = tasks.Find(t => t.IsTaskWorking && t.GetType() != sender.GetType());
+            var taskOcupada = tasks.Find(t => t.IsTaskWorking && t.GetType() != task.GetType());
             if(taskOcupada != null)
             {
                 return (true, taskOcupada.Tarefa);
@@ -703,7 +700,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             // number, is not sent again. Its result is fetched from the existing authorization, so
             // the same invoice is not submitted twice.
             if (estado.IsIn(new[] { NFeEstado.Gerado, 
-                        NFeEstado.Cancelado }) || 
+                        NFeEstado.Cancelada }) || 
                 !string.IsNullOrEmpty(args.NumeroRecibo))
             {
                 result = await NFeAutorizacaoHelper.RecuperarAutorizacaoNFeAsync(service, args, certificado).ConfigureAwait(false);
@@ -1198,7 +1195,7 @@ namespace Veltatec.NFe.Monitor.Integrator
         internal string GetEmpresaInfo(string database, int empresaId) => $"({database} - Empresa: {empresaId})"; 
         
 
-        internal void LogDebug(string message) => GetLogger().Debug(message);
+        internal void LogDebug(string msg) => GetLogger().Debug(msg);
         internal void LogInfo(string message) => GetLogger().Info(message);
         internal void LogInfoIniciandoTarefa(Tarefa tarefa, string database, int empresaId) => LogInfo("Iniciando tarefa " + tarefa.Description() + " " + GetEmpresaInfo(database, empresaId) + "...");
         internal void LogInfoTarefaIniciada(Tarefa tarefa, string database, int empresaId) => LogInfo("Tarefa " + tarefa.Description() + " iniciada " + GetEmpresaInfo(database, empresaId));
