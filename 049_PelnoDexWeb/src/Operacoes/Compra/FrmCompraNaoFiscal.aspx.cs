@@ -354,7 +354,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 var compraNaoFiscalFilter = new CompraNaoFiscalVO();
                 // The invoice key fields are loaded here because CancelarEntradaDiversaEstoqueNfe
                 // uses them to find all entries tied to the same invoice.
-                var compraNaoFiscal = this.consulta.GetSelectedEntity(() => compraNaoFiscalFilter.Id,
+                var compraNaoFiscal = this.consulta.GetSelectedEntity<CompraNaoFiscalVO>(ExpressionList.New(() => compraNaoFiscalFilter.Id,
                                                                       () => compraNaoFiscalFilter.Empresa.Id,
                                                                       () => compraNaoFiscalFilter.Data,
                                                                       () => compraNaoFiscalFilter.Estado,
@@ -364,23 +364,23 @@ namespace PelnoDex.Web.Operacoes.Compra
                                                                       () => compraNaoFiscalFilter.NotaFiscalPropria.Empresa.Id,
                                                                       () => compraNaoFiscalFilter.NotaFiscalPropria.Operacao.Id,
                                                                       () => compraNaoFiscalFilter.NotaFiscalPropria.Cfop.Id,
-                                                                      () => compraNaoFiscalFilter.NotaFiscalPropria.DataEmissao);
+                                                                      () => compraNaoFiscalFilter.NotaFiscalPropria.DataEmissao));
 
                 // Open and concluded entries are cancelled directly. Billed (Faturado) entries go
                 // through the invoice cancellation, which also cancels every other entry on the
                 // same invoice. Any state not listed is ignored without a message.
                 switch (compraNaoFiscal.Estado)
                 {
-                    case CompraNaoFiscalEstadoEnum.Aberto:
-                    case CompraNaoFiscalEstadoEnum.Concluido:
+                    case CompraNaoFiscalEstadoEnum.Aberta:
+                    case CompraNaoFiscalEstadoEnum.Confirmada:
                         CancelarEntradaDiversaEstoque(compraNaoFiscal);
                         ControlUtils.ShowMessageBox("Entrada Diversa cancelada com sucesso.");
                         this.consulta.GridPanel.Reload();
                         break;
-                    case CompraNaoFiscalEstadoEnum.Faturado:
+                    case CompraNaoFiscalEstadoEnum.EmitidoNFe:
                         CancelarEntradaDiversaEstoqueNfe(compraNaoFiscal);
                         break;
-                    case CompraNaoFiscalEstadoEnum.Cancelado:
+                    case CompraNaoFiscalEstadoEnum.Cancelada:
                         throw new Exception("Entrada Diversa já está cancelada.");
                     default:
                         break;
@@ -439,12 +439,12 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 var filterEntity = new CompraNaoFiscalVO();
 
-                CompraNaoFiscalVO compraNaoFiscal = consulta.GetSelectedEntity(() => filterEntity.Estado);
+                CompraNaoFiscalVO compraNaoFiscal = consulta.GetSelectedEntity<CompraNaoFiscalVO>(ExpressionList.New(() => filterEntity.Estado));
 
                 if (compraNaoFiscal == null)
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 // Labels are exported only for entries in Concluido or Faturado state.
-                if (!compraNaoFiscal.Estado.In(CompraNaoFiscalEstadoEnum.Concluido, CompraNaoFiscalEstadoEnum.Faturado))
+                if (!compraNaoFiscal.Estado.In(CompraNaoFiscalEstadoEnum.Confirmada, CompraNaoFiscalEstadoEnum.EmitidoNFe))
                     throw new Exception("Não é possível exportar etiquetas de uma entrada não concluída.");
 
                 PelnoDex.Domain.Entities.Sistema.PageVO page = PelnoDex.Core.Repository.Paginas["~/Operacoes/Compra/FrmCompraNaoFiscalExportarEtiqueta.aspx"];
@@ -474,7 +474,7 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 CompraNaoFiscalVO compraNaoFiscal = new CompraNaoFiscalVO();
 
-                compraNaoFiscal = consulta.GetSelectedEntity(() => compraNaoFiscal.Id);
+                compraNaoFiscal = consulta.GetSelectedEntity<CompraNaoFiscalVO>(ExpressionList.New(() => compraNaoFiscal.Id));
 
                 if (compraNaoFiscal == null)
                     throw new Exception("É necessário selecionar uma linha do grid!");
@@ -503,10 +503,10 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 CompraNaoFiscalVO compraNaoFiscal = new CompraNaoFiscalVO();
 
-                compraNaoFiscal = consulta.GetSelectedEntity(
-                        () => compraNaoFiscal.Fornecedor.Pessoa.Id,
+                compraNaoFiscal = consulta.GetSelectedEntity<CompraNaoFiscalVO>(
+                        ExpressionList.New(() => compraNaoFiscal.Fornecedor.Pessoa.Id,
                         () => compraNaoFiscal.Operacao,
-                        () => compraNaoFiscal.ValorTotalLiquido);
+                        () => compraNaoFiscal.ValorTotalLiquido));
 
                 if (compraNaoFiscal == null)
                     throw new Exception("É necessário selecionar uma linha do grid!");
@@ -518,7 +518,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     QueryString.New("Operacao", EncryptUtils.Encrypt(compraNaoFiscal.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(compraNaoFiscal.ValorTotalLiquido))),
                     QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(
-                                        ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.FaturarNotaEntradaUtilizandoDinheiro)))),
+                                        ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.CompraNaoFiscal)))),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(compraNaoFiscal.Fornecedor.Pessoa.PrimaryKey))).Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
 
                 ControlUtils.ShowTabCadOperacao(this.consulta.TabPanel.ClientID, null, "Faturamento", this.Page, queryString, true);
@@ -556,11 +556,11 @@ namespace PelnoDex.Web.Operacoes.Compra
                 var compraNaoFiscalFilter = new CompraNaoFiscalVO();
                 var compraNaoFiscal = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(
                     compraNaoFiscalFilter,
-                    () => compraNaoFiscalFilter.Id,
+                    ExpressionList.New(() => compraNaoFiscalFilter.Id,
                     () => compraNaoFiscalFilter.IsEstoqueConfirmado,
                     () => compraNaoFiscalFilter.UsuarioEstoqueConfirmado.Nome,
                     () => compraNaoFiscalFilter.DataHoraEstoqueConfirmado,
-                    () => compraNaoFiscalFilter.Data,
+                    () => compraNaoFiscalFilter.Data),
                     DetachedCriteria.NewFromKeys(compraNaoFiscalFilter, id));
 
                 // A second confirmation is refused, and the message names who confirmed and when.
@@ -596,17 +596,17 @@ namespace PelnoDex.Web.Operacoes.Compra
                 }
 
                 var compraNaoFiscalFilter = new CompraNaoFiscalVO();
-                var compraNaoFiscal = this.consulta.GetSelectedEntity(
-                        () => compraNaoFiscalFilter.Operacao.Id,
+                var compraNaoFiscal = this.consulta.GetSelectedEntity<CompraNaoFiscalVO>(
+                        ExpressionList.New(() => compraNaoFiscalFilter.Operacao.Id,
                         () => compraNaoFiscalFilter.Operacao.Empresa.Id,
-                        () => compraNaoFiscalFilter.Estado);
+                        () => compraNaoFiscalFilter.Estado));
 
                 if (compraNaoFiscal == null)
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                if (!compraNaoFiscal.Estado.In(CompraNaoFiscalEstadoEnum.Faturado, CompraNaoFiscalEstadoEnum.Concluido))
+                if (!compraNaoFiscal.Estado.In(CompraNaoFiscalEstadoEnum.EmitidoNFe, CompraNaoFiscalEstadoEnum.Confirmada))
                 {
                     throw new Exception(string.Format("Não é possível formar preço de uma entrada não confirmada."));
                 }
@@ -671,17 +671,17 @@ namespace PelnoDex.Web.Operacoes.Compra
                 var compraNaoFiscal = new CompraNaoFiscalVO();
 
                 compraNaoFiscal = consulta.GetSelectedEntity<CompraNaoFiscalVO>(
-                    () => compraNaoFiscal.Operacao.Id,
+                    ExpressionList.New(() => compraNaoFiscal.Operacao.Id,
                     () => compraNaoFiscal.Empresa.Id,
                     () => compraNaoFiscal.IsEstoqueConfirmado,
-                    () => compraNaoFiscal.Estado);
+                    () => compraNaoFiscal.Estado));
 
-                if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Cancelado)
+                if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Cancelada)
                 {
                     throw new Exception("Não é possível editar uma entrada cancelada.");
                 }
 
-                if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Faturado)
+                if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.EmitidoNFe)
                 {
                     throw new Exception("Não é possível editar uma entrada com emissão de NFe.");
                 }
@@ -778,18 +778,18 @@ namespace PelnoDex.Web.Operacoes.Compra
                     var entradaDiversaEstoque = new CompraNaoFiscalVO();
                     entradaDiversaEstoque = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(
                                                 entradaDiversaEstoque,
-                                                () => entradaDiversaEstoque.Estado,
+                                                ExpressionList.New(() => entradaDiversaEstoque.Estado,
                                                 () => entradaDiversaEstoque.Fornecedor.Pessoa.Id,
                                                 () => entradaDiversaEstoque.Fornecedor.Pessoa.NomeRazao,
                                                 () => entradaDiversaEstoque.TipoEntrada.Id,
                                                 () => entradaDiversaEstoque.TipoEntrada.RegraTributaria.Id,
-                                                () => entradaDiversaEstoque.IsEstoqueConfirmado,
+                                                () => entradaDiversaEstoque.IsEstoqueConfirmado),
                                                 DetachedCriteria.NewFromKeys(entradaDiversaEstoque, x.RecordID));
 
                     entradaDiversaEstoqueList.Add(entradaDiversaEstoque);
                 }
 
-                if (entradaDiversaEstoqueList.Any(o => o.Estado != CompraNaoFiscalEstadoEnum.Concluido))
+                if (entradaDiversaEstoqueList.Any(o => o.Estado != CompraNaoFiscalEstadoEnum.Confirmada))
                 {
                     throw new Exception("Apenas Entradas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                 }
@@ -878,11 +878,11 @@ namespace PelnoDex.Web.Operacoes.Compra
                     if (!hasTipoRegraTributaria)
                     {
                         cfop = new EfdCfopVO();
-                        cfop = this.txtCfop.GetEntity(
-                            () => cfop.Id,
+                        cfop = this.txtCfop.GetEntity<EfdCfopVO>(
+                            ExpressionList.New(() => cfop.Id,
                             () => cfop.Descricao,
                             () => cfop.IsEntrada,
-                            () => cfop.IsForaUF
+                            () => cfop.IsForaUF)
                         );
 
                         if (cfop == null)
@@ -909,7 +909,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         compraNaoFiscalVO = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(
                                                                  em,
                                                                  compraNaoFiscalVO,
-                                                                 () => compraNaoFiscalVO.Estado,
+                                                                 ExpressionList.New(() => compraNaoFiscalVO.Estado,
                                                                  () => compraNaoFiscalVO.Data,
                                                                  () => compraNaoFiscalVO.Fornecedor.Pessoa.Id,
                                                                  () => compraNaoFiscalVO.Fornecedor.Pessoa.NomeRazao,
@@ -917,7 +917,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                                                                  () => compraNaoFiscalVO.TipoEntrada.RegraTributaria.Id,
                                                                  () => compraNaoFiscalVO.TipoEntrada.Descricao,
                                                                  () => compraNaoFiscalVO.Empresa.Id,
-                                                                 () => compraNaoFiscalVO.Empresa.PessoaJuridica.Pessoa.Id,
+                                                                 () => compraNaoFiscalVO.Empresa.PessoaJuridica.Pessoa.Id),
                                                                  DetachedCriteria.NewFromKeys(compraNaoFiscalVO, x.RecordID));
 
                         compraNaoFiscalList.Add(compraNaoFiscalVO);
@@ -927,7 +927,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         var compraNaoFiscalItemVO = new CompraNaoFiscalItemVO();
                         var entities = em.GetAllList(
                                      compraNaoFiscalItemVO,
-                                     () => compraNaoFiscalItemVO.ProdutoEmbalagem.Id,
+                                     ExpressionList.New(() => compraNaoFiscalItemVO.ProdutoEmbalagem.Id),
                                      DetachedCriteria.New(
                                         () => compraNaoFiscalItemVO.CompraNaoFiscal.Id == compraNaoFiscalVO.Id,
                                         () => compraNaoFiscalItemVO.CompraNaoFiscal.Empresa.Id == compraNaoFiscalVO.Empresa.Id)
@@ -938,7 +938,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     // These checks repeat the ones in menuGerarNFe_Click. Time passes between the
                     // confirm dialog, the CFOP window and this call, and the rows may have changed
                     // in between.
-                    if (compraNaoFiscalList.Any(o => o.Estado != CompraNaoFiscalEstadoEnum.Concluido))
+                    if (compraNaoFiscalList.Any(o => o.Estado != CompraNaoFiscalEstadoEnum.Confirmada))
                     {
                         throw new Exception("Apenas Entradas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                     }
@@ -956,7 +956,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     var notaFiscalModelo = new NotaFiscalModeloVO();
                     // Only the invoice model record with Id "55" is used. If that record is
                     // missing, nothing is generated.
-                    var notaFiscalModelo55 = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(em, notaFiscalModelo, () => notaFiscalModelo.Id, DetachedCriteria.New(() => notaFiscalModelo.Id == "55"));
+                    var notaFiscalModelo55 = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(em, notaFiscalModelo, ExpressionList.New(() => notaFiscalModelo.Id), DetachedCriteria.New(() => notaFiscalModelo.Id == "55"));
                     if (notaFiscalModelo55 == null)
                     {
                         ControlUtils.ShowNotificationError("É necessário selecionar um modelo.", null);
@@ -993,7 +993,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     // Alteração em cada objeto do estoque para busca de NF correta via data emissão
                     foreach (var compraNaoFiscal in compraNaoFiscalList)
                     {
-                        compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Faturado;
+                        compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.EmitidoNFe;
                         compraNaoFiscal.NotaFiscalPropria = notaFiscalPropria;
                         compraNaoFiscal.UsuarioNotaFiscalPropria = usuarioLogado;
                         // The user and the timestamp of the invoice link are kept on each entry.
@@ -1006,7 +1006,7 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                         EstoqueBusiness.ExecuteProcedureCalcularEstoque(em, empresa, null,
                                                                         compraNaoFiscalItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                                                        new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.EntradaNota },
+                                                                        new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.CompraNaoFiscal },
                                                                         null,
                                                                         compraNaoFiscal.Data);
                     }
@@ -1020,7 +1020,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     {
                         EstoqueBusiness.ExecuteProcedureCalcularEstoque(empresa, null,
                                                                         compraNaoFiscalItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                                                        new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.NfePropriaEntrada },
+                                                                        new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.EntradaPropriaNFe },
                                                                         null,
                                                                         notaFiscalPropria.DataEmissao);
 
@@ -1136,10 +1136,10 @@ namespace PelnoDex.Web.Operacoes.Compra
                     // Alteração em cada objeto do estoque para busca de NF correta.
                     var entradaDiversaEstoqueList = em.GetAllList(
                                                         entradaDiversaEstoqueVO,
-                                                        () => entradaDiversaEstoqueVO.Id,
+                                                        ExpressionList.New(() => entradaDiversaEstoqueVO.Id,
                                                         () => entradaDiversaEstoqueVO.Empresa.Id,
                                                         () => entradaDiversaEstoqueVO.DataHoraEstoqueConfirmado,
-                                                        () => entradaDiversaEstoqueVO.Data,
+                                                        () => entradaDiversaEstoqueVO.Data),
                                                         DetachedCriteria.New(
                                                             () => entradaDiversaEstoqueVO.NotaFiscalPropria.Numero == notaFiscalPropria.Numero,
                                                             () => entradaDiversaEstoqueVO.NotaFiscalPropria.Serie == notaFiscalPropria.Serie,
@@ -1198,7 +1198,7 @@ namespace PelnoDex.Web.Operacoes.Compra
         /// </summary>
         private void CancelarEntradaDiversaEstoque(IEntityManager em, CompraNaoFiscalVO compraNaoFiscal)
         {
-            compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Cancelado;
+            compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Cancelada;
             compraNaoFiscal.DataCancelamento = DateTime.Now;
             compraNaoFiscal.HoraCancelamento = DateTime.Now.TimeOfDay;
             compraNaoFiscal.DataHoraCancelamento = DateTime.Now;
@@ -1426,10 +1426,10 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 compraNaoFiscalVW = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(
                                 compraNaoFiscalVW,
-                                () => compraNaoFiscalVW.Id,
+                                ExpressionList.New(() => compraNaoFiscalVW.Id,
                                 () => compraNaoFiscalVW.Empresa.Id,
                                 () => compraNaoFiscalVW.Operacao.Id,
-                                () => compraNaoFiscalVW.Operacao.Empresa.Id,
+                                () => compraNaoFiscalVW.Operacao.Empresa.Id),
                                 DetachedCriteria.NewFromKeys(compraNaoFiscalVW, selectionModel.SelectedRows.First().RecordID));
 
                 this.CalculaFaturamento(compraNaoFiscalVW);

@@ -27,6 +27,7 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Web.GenericPages.PagesUtil.Pages;
 
 namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {

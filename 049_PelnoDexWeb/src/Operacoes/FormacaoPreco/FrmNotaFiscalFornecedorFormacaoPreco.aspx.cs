@@ -27,6 +27,7 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
+using PelnoDex.Web.GenericPages.PagesUtil.Pages;
 using ControlUtils = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils;
 using Grids = PelnoDex.Web.UI.Entity.Controls.Grids;
 using Rendering = PelnoDex.Web.UI.Rendering;
@@ -110,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
         private bool IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel()
         {
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
-            return Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(usuarioLogado);
+            return Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(this.Page), usuarioLogado);
         }
 
         /// <summary>

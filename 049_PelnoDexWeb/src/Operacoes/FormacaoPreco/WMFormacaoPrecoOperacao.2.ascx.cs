@@ -319,7 +319,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
         from checkBox in
           (from c in this.pnlClonaFormacaoPrecoContent.Controls.Cast<object>() where c.GetType() == typeof(PCheckBox) select c).Cast<PCheckBox>()
         where checkBox.Checked
-        select checkBox.Tag
+        select (string)checkBox.Tag
       ).ToArray();
     }
 

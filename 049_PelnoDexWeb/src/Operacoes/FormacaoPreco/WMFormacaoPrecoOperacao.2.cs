@@ -110,7 +110,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 // The two simplified types share one window. Every other type opens the complete
                 // calculation window.
                 var formacaoPrecoTipoEnum = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
-                if (formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SIMPLIFICADA || formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SIMPLIFICADA_TABELA_DOIS)
+                if (formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.Simples || formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     ShowWindowFormacaoPrecoSimplesSimplificadaTabelaDois(empresa, GetFormacaoPrecoBase(operacaoNextItenOrigemProduto), operacaoNextItenOrigemProduto.PrimaryKey);
                 }

@@ -15,6 +15,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
     using PelnoDex.Web.UI.Entity.Master.Pages;
     using PelnoDex.Web.UI.Entity.Utils;
     using Ext.Net;
+    using Icon = Ext.Net.Icon;
     using PelnoDex.Domain.Entities.Cadastro.Produto;
     
     public partial class WMFormacaoPrecoOperacao : WMGenericClass
@@ -99,7 +100,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             // The company's stock preference picks the window: the two simplified types use the
             // simplified window, and every other type uses the full one.
             FormacaoPrecoTipoEnum formacaoPrecoTipo = PelnoDex.Business.Preferencias.Empresa.Cadastro.PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
-            if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplesSimplificada || formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplesSimplificadaTabelaDois)
+            if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simples || formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
             {
                 // The window is filled before it is shown, so it opens with this record's data.
                 ShowWindowFormacaoPrecoSimplesSimplificadaTabelaDois(empresa, GetFormacaoPrecoBase(itemOrigem), recordID);
@@ -182,7 +183,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 var primaryKey = operacaoFormacaoPrecoItem.ItemPrimaryKey;
                 FormacaoPrecoTipoEnum formacaoPrecoTipo = PelnoDex.Business.Preferencias.Empresa.Cadastro.PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
 
-                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplesSimplificada || formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplesSimplificadaTabelaDois)
+                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simples || formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     ShowWindowFormacaoPrecoSimplesSimplificadaTabelaDois(empresa, operacaoFormacaoPrecoItem, primaryKey);
                     windowFormacaoPrecoSimplificada.Show();

@@ -58,7 +58,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             var tabelaPrecoPadrao = PreferenciaEmpresaEstoqueBusiness.GetTabelaPrecoPadrao(empresaVW);
             var estoqueAtual = ProdutoBusiness.GetEstoqueTotal(empresaVW, embalagemSelecionada);
 
-            txtEstoqueAtualDisplayNovo.SetTextValue(estoqueAtual, decimalFormat: false);
+            txtEstoqueAtualDisplayNovo.SetTextValue(estoqueAtual);
 
             // Both panels are cleared before anything is loaded, so values from the previously
             // selected package cannot remain when the new one has no current price or no launched
@@ -66,7 +66,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             this.LimparFormacaoPrecoAnterior();
             this.LimparFormacaoPrecoNovo();
 
-            txtProdutoQtdEmbalagemNovo.SetTextValue(embalagemSelecionada.QtdeEmbalagem, decimalFormat: false);
+            txtProdutoQtdEmbalagemNovo.SetTextValue(embalagemSelecionada.QtdeEmbalagem);
             // The origin item reference arrives encrypted in a hidden field and is decrypted
             // before it is resolved. Handlers of the extra-data event receive the resolved item.
             var itemOrigemDescriptografado = EncryptUtils.Decrypt(hiddenItemOrigemNovo.StatelessValue.FormatString());
@@ -126,9 +126,9 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             {
                 this.windowProduto.Title = "Formação de Preço";
 
-                this.txtPrecoCompraAtualDisplayNovo.SetTextValue(0, decimalFormat: false);
-                this.txtPrecoCustoAtualDisplayNovo.SetTextValue(0, decimalFormat: false);
-                this.txtPrecoVendaAtualDisplayNovo.SetTextValue(0, decimalFormat: false);
+                this.txtPrecoCompraAtualDisplayNovo.SetTextValue(0);
+                this.txtPrecoCustoAtualDisplayNovo.SetTextValue(0);
+                this.txtPrecoVendaAtualDisplayNovo.SetTextValue(0);
             }
 
             // Output defaults are built only when nothing was launched for this package in the

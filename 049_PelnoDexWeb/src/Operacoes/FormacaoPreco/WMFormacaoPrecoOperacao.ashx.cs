@@ -226,11 +226,11 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(Page);
                 FormacaoPrecoTipoEnum formacaoPrecoTipo = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresaLogada);
                 // Billing all items at once is not offered in simplified pricing.
-                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.FormacaoPrecoSimplificada)
+                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     btnFaturarTodos.Visible = false;
                 }
-                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.FormacaoPrecoPadrao)
+                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Padrao)
                 {
                     // -- EXISTE UMA TABELA DE PREÇO SIMPLIFICADA, PORÉM COMO É O SISTEMA PADRÃO ELA SE TORNA INVISÍVEL.
                     cmpPrecoVendaTabelaDoisSimplificadaAnterior.Hidden = true;
@@ -253,7 +253,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-                bool isFaturarTodosPrecosCompraNotaFiscalFornecedor = PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(usuarioLogado);
+                bool isFaturarTodosPrecosCompraNotaFiscalFornecedor = PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(empresaLogada, usuarioLogado);
                 // The button for updating purchase prices is shown only when the user's preference
                 // allows billing all purchase prices from a supplier invoice.
                 if (!isFaturarTodosPrecosCompraNotaFiscalFornecedor)

@@ -15,7 +15,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
         /// renaming the client function calcularFormacaoPrecoPadrao without changing this string
         /// fails silently, and only in the browser.
         /// </summary>
-        private const string BlurGenericListenerPadrao = "calcularFormacaoPrecoPadrao();";
+        private readonly string BlurGenericListenerPadrao = "calcularFormacaoPrecoPadrao();";
 
         #region Controles
         #region Controles Gerais

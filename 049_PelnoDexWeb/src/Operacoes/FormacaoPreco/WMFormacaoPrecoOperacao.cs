@@ -13,55 +13,6 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {
 	public partial class WMFormacaoPrecoOperacao : WMGenericClass
 	{
-		public UcLockedGridPanel GridProdutos;
-		public UcLockedGridPanel GridFormacoesPreco;
-		protected PTextBox txtPrecoVendaAnterior;
-		protected PTextBox txtPrecoAtacadoAnterior;
-		protected PTextBox txtPrecoCompraNovo;
-		protected PTextBox txtFreteEntradaPercentualNovo;
-		protected PTextBox txtFreteEntradaValorNovo;
-		protected PTextBox txtOutrasDespesasEntradaPercentualNovo;
-		protected PTextBox txtOutrasDespesasEntradaValorNovo;
-		protected PTextBox txtDescontoEntradaPercentualNovo;
-		protected PTextBox txtDescontoEntradaValorNovo;
-		protected PTextBox txtAliquotaReducaoIcmsEntradaValorNovo;
-		protected PTextBox txtIcmsDesoneradoEntradaValorNovo;
-		protected PTextBox txtAliquotaIcmsEntradaValorNovo;
-		protected PTextBox txtMvaEntradaValorNovo;
-		protected PTextBox txtPautaEntradaValorNovo;
-		protected PTextBox txtAliquotaReducaoIcmsStEntradaValorNovo;
-		protected PTextBox txtAliquotaIcmsStEntradaValorNovo;
-		protected PTextBox txtFcpStEntradaValorNovo;
-		protected PTextBox txtAliquotaIpiEntradaValorNovo;
-		protected PTextBox txtAliquotaPisEntradaValorNovo;
-		protected PTextBox txtAliquotaCofinsEntradaValorNovo;
-		protected PTextBox txtFreteFaturamentoEntradaValorNovo;
-		protected PTextBox txtImpostosFaturamentoEntradaValorNovo;
-		protected PTextBox txtOutrosFaturamentoEntradaValorNovo;
-		protected PTextBox txtPrecoCustoNovo;
-		protected PTextBox txtAliquotaSimplesSaidaValorNovo;
-		protected PTextBox txtImpostoRendaValorNovo;
-		protected PTextBox txtAliquotaCsllValorNovo;
-		protected PTextBox txtAliquotaCppValorNovo;
-		protected PTextBox txtAliquotaReducaoIcmsSaidaValorNovo;
-		protected PTextBox txtAliquotaIcmsSaidaValorNovo;
-		protected PTextBox txtAliquotaIpiSaidaValorNovo;
-		protected PTextBox txtAliquotaPisSaidaValorNovo;
-		protected PTextBox txtAliquotaCofinsSaidaValorNovo;
-		protected PTextBox txtCustoFuncionalPercentualNovo;
-		protected PTextBox txtCustoFuncionalValorNovo;
-		protected PTextBox txtComissaoPercentualNovo;
-		protected PTextBox txtComissaoValorNovo;
-		protected PTextBox txtLucroPercentualNovo;
-		protected PTextBox txtLucroValorNovo;
-		protected PTextBox txtLucroAtacadoPercentualNovo;
-		protected PTextBox txtLucroAtacadoValorNovo;
-		protected PTextBox txtPrecoVendaSugeridoNovo;
-		protected PTextBox txtPrecoAtacadoSugeridoNovo;
-		protected PTextBox txtPrecoEquilibrioFiscalNovo;
-		protected PTextBox txtPrecoEquilibrioNovo;
-		protected PTextBox txtMarkUpNovo;
-
 		/// <summary>
 		/// 2.1 - Trata o botão de excluir a formação de preço.
 		/// </summary>
