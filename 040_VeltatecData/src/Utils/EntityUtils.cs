@@ -730,7 +730,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int DeleteSingleOperation(IManagedEntity entity)
+        public static int DeleteSingleOperation(this IManagedEntity entity)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1278,6 +1278,16 @@ namespace Veltatec.Data.Utils
                 .Set(() => entity.Persisted);
 
             command.Execute();
+        }
+
+        /// <summary>
+        /// Sets the persisted flag in memory only (nothing is written) and returns the entity, so
+        /// it can close an object initializer.
+        /// </summary>
+        public static T SetPersisted<T>(this T entity, bool persisted) where T : IPersistable
+        {
+            entity.Persisted = persisted;
+            return entity;
         }
 
         private static string FormatMsgCampoNaoPodeSerNulo(string name, string entityName)

@@ -250,7 +250,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     // unconfirmed. Stock for its packages is then recalculated.
                     if (OperacaoTipo == OperacaoTipoEnum.Editar)
                     {
-                        CompraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.EmElaboracao;
+                        CompraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Aberta;
                         this.CompraNaoFiscal.IsEstoqueConfirmado = false;
 
                         EntityUtils.SaveSingleOperation(this.CompraNaoFiscal,
@@ -269,7 +269,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         // recalculated only once.
                         EstoqueBusiness.ExecuteProcedureCalcularEstoque(this.CompraNaoFiscal.Empresa, this.CompraNaoFiscal.Id,
                         compraNaoFiscalItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                        new[] { TipoOperacaoEstoqueEnum.EntradaDiversaCompraNaoFiscal }, null, this.CompraNaoFiscal.Data);
+                        new[] { TipoOperacaoEstoqueEnum.CompraNaoFiscal }, null, this.CompraNaoFiscal.Data);
                     }
 
                     if (OperacaoTipo == OperacaoTipoEnum.Detalhar)
@@ -883,7 +883,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 // committed.
                 EstoqueBusiness.ExecuteProcedureCalcularEstoque(CompraNaoFiscalItem.CompraNaoFiscal.Empresa, CompraNaoFiscalItem.CompraNaoFiscal.Id,
                         new double?[] { CompraNaoFiscalItem.ProdutoEmbalagem.Id },
-                        new[] { TipoOperacaoEstoqueEnum.EntradaDiversaCompraNaoFiscal }, null, CompraNaoFiscalItem.CompraNaoFiscal.Data);
+                        new[] { TipoOperacaoEstoqueEnum.CompraNaoFiscal }, null, CompraNaoFiscalItem.CompraNaoFiscal.Data);
 
                 this.hiddenProdutoPrimaryKey.SetValueCall(string.Empty);
 
@@ -1063,7 +1063,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         // so the calculation sees the saved row.
                         EstoqueBusiness.ExecuteProcedureCalcularEstoque(this.CompraNaoFiscal.Empresa, this.CompraNaoFiscal.Id,
                         new double?[] { compraNaoFiscalItem.ProdutoEmbalagem.Id },
-                        new[] { TipoOperacaoEstoqueEnum.EntradaDiversaCompraNaoFiscal }, null, this.CompraNaoFiscal.Data);
+                        new[] { TipoOperacaoEstoqueEnum.CompraNaoFiscal }, null, this.CompraNaoFiscal.Data);
 
                         this.gridProdutos.Reload();
 
@@ -1324,7 +1324,7 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 CompraNaoFiscal.NumeroPedido = this.txtNumeroPedido.GetIntegerValue().FormatInteger();
                 CompraNaoFiscal.Observacoes = this.txtObservacoes.Text;
-                CompraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Finalizado;
+                CompraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Confirmada;
                 EntityUtils.SaveSingleOperation(this.CompraNaoFiscal);
 
                 // Runs after the entry is saved as finished, so it works on the stored state.

@@ -1,6 +1,7 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
@@ -371,8 +372,8 @@ namespace PelnoDex.Web.Operacoes.Compra {
 				// is identified by the pair.
 				var conferido = EntityUtils.GetAll<PedidoCompraItemConferenciaVW>(
 					pedidoItemConferencia,
-					properties: ExpressionList.New(() => pedidoItemConferencia.PedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id),
-					criterias: DetachedCriteria.New(() => pedidoItemConferencia.PedidoCompra.Id == pedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id == pedidoCompra.Empresa.Id, () => pedidoItemConferencia.QuantidadeConferida > 0)
+					ExpressionList.New(() => pedidoItemConferencia.PedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id),
+					DetachedCriteria.New(() => pedidoItemConferencia.PedidoCompra.Id == pedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id == pedidoCompra.Empresa.Id, () => pedidoItemConferencia.QuantidadeConferida > 0)
 				);
 				if (conferido.Count > 0) {
 					throw new Exception("Não é possível cancelar pedidos que tiveram itens conferidos com notas fiscais.");
@@ -482,8 +483,8 @@ namespace PelnoDex.Web.Operacoes.Compra {
 			PedidoCompraVW entityInstance = new PedidoCompraVW();
 			this.GridConsulta.GridPanel.InitFilters(entityInstance, false, false, false);
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Pedido", downloadListOfValues: true);
-			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Fornecedor, "Fornecedor", downloadListOfValues: true);
+			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Pedido");
+			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Fornecedor, "Fornecedor");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Between, "Emissão");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataPrevisao, OperatorEnum.Between, "Previsão");

@@ -16,6 +16,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Manager;
 using Ext.Net;
+using Parameter = Ext.Net.Parameter;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Operacoes.Compra;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
@@ -768,7 +769,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 PedidoCompra.DataPrevisao = ConvertibleUtils.ToDateTime(this.txtDataPrevisao.GetDateTime());
 
                 //Estado.
-                PedidoCompra.Estado = PedidoCompraEstadoEnum.Finalizado;
+                PedidoCompra.Estado = PedidoCompraEstadoEnum.EmEspera;
 
                 //Salva pedido com estado finalizado.
                 EntityUtils.SaveSingleOperation(
@@ -831,7 +832,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 decimal percentual = this.txtDescontoPercentual.GetDecimalValue();
 
                 //Para cada item.
-                using (IEntityManager entityManager = typeof(PelnoDexEntity).CreateEntityManager())
+                using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
                     {
@@ -1022,7 +1023,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         ExpressionList.New(() => produtoReferencia.Descricao),
                         DetachedCriteria.New(() => produtoReferencia.Produto.Id == produtoEstoque.ProdutoEmbalagem.Produto.Id),
                         OrderBy.NewArray(OrderByDesc.New(() => produtoReferencia.Padrao), OrderByDesc.New(() => produtoReferencia.DataHora)),
-                        rows: 1).FirstOrDefault();
+                        max: 1).FirstOrDefault();
                 }
 
                 //Carrega textbox referência produto na compra do fornecedor.
@@ -1059,8 +1060,8 @@ namespace PelnoDex.Web.Operacoes.Compra
                     notaFiscalFornecedorItem,
                     ExpressionList.New(() => notaFiscalFornecedorItem.NotaFiscalFornecedor.DataLancamento, () => notaFiscalFornecedorItem.ValorUnitarioBruto, () => notaFiscalFornecedorItem.Quantidade),
                     DetachedCriteria.New(() => notaFiscalFornecedorItem.ProdutoEmbalagem.Id == produtoEstoque.ProdutoEmbalagem.Id),
-                    order: OrderByDesc.New(() => notaFiscalFornecedorItem.NotaFiscalFornecedor.DataLancamento),
-                    rows: 1).FirstOrDefault();
+                    orderBy: OrderByDesc.New(() => notaFiscalFornecedorItem.NotaFiscalFornecedor.DataLancamento),
+                    max: 1).FirstOrDefault();
 
                 // With no earlier invoice, the last-purchase fields keep whatever they held
                 // before.
@@ -1194,7 +1195,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     return;
                 }
 
-                using (IEntityManager entityManager = typeof(PelnoDexEntity).CreateEntityManager())
+                using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
                     {
@@ -1512,7 +1513,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 //Validação.
                 PedidoCompraItemVO pedidoCompraItemVO = ValidarProduto();
 
-                using (IEntityManager entityManager = typeof(PelnoDexEntity).CreateEntityManager())
+                using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
                     {
@@ -1546,7 +1547,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                             // type is set to Manual.
                             pedidoCompraItemVO.Descricao = this.txtProdutoDescricao.Text;
                             pedidoCompraItemVO.Ean = this.txtProdutoReferencia.Text;
-                            pedidoCompraItemVO.Tipo = PedidoCompraItemTipoEnum.Manual;
+                            pedidoCompraItemVO.Tipo = PedidoCompraItemTipoEnum.NaoCadastrado;
                         }
                         else
                         {
@@ -1860,7 +1861,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     return;
                 }
 
-                using (IEntityManager entityManager = typeof(PelnoDexEntity).CreateEntityManager())
+                using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
                     {
@@ -2092,7 +2093,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 //Validação.
                 ValidarProdutoBonificado();
 
-                using (IEntityManager entityManager = typeof(PelnoDexEntity).CreateEntityManager())
+                using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
                     {
@@ -2118,7 +2119,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         {
                             pedidoCompraItemBonificado.Descricao = this.txtProdutoBonificadoDescricao.Text;
                             pedidoCompraItemBonificado.Ean = this.txtProdutoBonificadoReferencia.Text;
-                            pedidoCompraItemBonificado.Tipo = PedidoCompraItemTipoEnum.Manual;
+                            pedidoCompraItemBonificado.Tipo = PedidoCompraItemTipoEnum.NaoCadastrado;
                         }
                         else
                         {

@@ -114,8 +114,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
             args.GridPanel.SearchConfig.Order = Veltatec.Data.Framework.SqlCommand.OrderByDesc.NewList(() => entityInstance.Id);
             args.GridPanel.HasPagination = true;
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                property: () => entityInstance.Id,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => entityInstance.Id,
                 columnMetaData: new ColumnMetaData
                 {
                     Header = "Embalagem",
@@ -123,8 +123,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
                 );
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                property: () => entityInstance.Ean,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => entityInstance.Ean,
                 columnMetaData: new ColumnMetaData
                 {
                     Header = "Ean",
@@ -132,8 +132,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
                 );
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                property: () => entityInstance.Produto.Id,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => entityInstance.Produto.Id,
                 columnMetaData: new ColumnMetaData
                 {
                     Header = "Produto",
@@ -141,8 +141,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
                 );
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                property: () => entityInstance.Produto.Descricao,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => entityInstance.Produto.Descricao,
                 columnMetaData: new ColumnMetaData
                 {
                     Header = "Descrição",
@@ -150,8 +150,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
                 );
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                property: () => entityInstance.ProdutoUnidade.Sigla,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => entityInstance.ProdutoUnidade.Sigla,
                 columnMetaData: new ColumnMetaData
                 {
                     Header = "UN",

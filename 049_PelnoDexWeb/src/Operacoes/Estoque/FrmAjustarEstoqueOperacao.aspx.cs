@@ -102,7 +102,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     lblProdutoEmbalagem.Text = embalagemSection;
                     // Stock is shown with four decimal places, matching the quantity text in the
                     // movement descriptions.
-                    lblEstoqueAtual.Text = string.Format("{0}", estoqueAtual.FormatDecimal(decimalPlaces: 4));
+                    lblEstoqueAtual.Text = string.Format("{0}", estoqueAtual.FormatDecimal(decimals: 4));
                     #endregion
                 }
             }
@@ -185,8 +185,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                             EntradaEstoqueVO entrada = new EntradaEstoqueVO();
                             entrada.Empresa = empresa;
                             entrada.Operacao = OperacaoBusiness.GerarOperacao((EmpresaVO)empresa, usuarioLogado, true);
-                            entrada.Operacao.Descricao = string.Format("Entrada de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimalPlaces: 4));
-                            entrada.Observacao = string.Format("Entrada de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimalPlaces: 4));
+                            entrada.Operacao.Descricao = string.Format("Entrada de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimals: 4));
+                            entrada.Observacao = string.Format("Entrada de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimals: 4));
                             entrada.Quantidade = quantidade;
                             entrada.ProdutoEmbalagem = estoqueProduto.ProdutoEmbalagem;
                             entrada.DataHora = DateTime.Now;
@@ -210,8 +210,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                             SaidaEstoqueVO saida = new SaidaEstoqueVO();
                             saida.Empresa = empresa;
                             saida.Operacao = OperacaoBusiness.GerarOperacao((EmpresaVO)empresa, usuarioLogado, true);
-                            saida.Operacao.Descricao = string.Format("Saída de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimalPlaces: 4));
-                            saida.Observacao = string.Format("Saída de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimalPlaces: 4));
+                            saida.Operacao.Descricao = string.Format("Saída de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimals: 4));
+                            saida.Observacao = string.Format("Saída de Estoque Produto[{0} - {1}] Quantidade: {2}", estoqueProduto.ProdutoEmbalagem.Id, estoqueProduto.ProdutoEmbalagem.Produto.Descricao, quantidade.FormatDecimal(decimals: 4));
                             saida.Quantidade = quantidade;
                             saida.ProdutoEmbalagem = estoqueProduto.ProdutoEmbalagem;
                             saida.DataHora = DateTime.Now;

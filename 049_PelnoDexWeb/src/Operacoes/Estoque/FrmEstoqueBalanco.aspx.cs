@@ -260,9 +260,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 EstoqueBalancoVO estoqueBalancoModel = new EstoqueBalancoVO();
                 EstoqueBalancoVO estoqueBalancoVO = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id, () => estoqueBalancoModel.DataHora, () => estoqueBalancoModel.Estado), DetachedCriteria.NewFromKeys(estoqueBalancoModel, consulta.GetSelectedId));
 
-                if (estoqueBalancoVO.Estado == EstoqueBalancoEstadoEnum.Concluido)
+                if (estoqueBalancoVO.Estado == EstoqueBalancoEstadoEnum.Revertido)
                     throw new Exception("O balanço já foi Revertido.");
-                else if (estoqueBalancoVO.Estado != EstoqueBalancoEstadoEnum.Fechado)
+                else if (estoqueBalancoVO.Estado != EstoqueBalancoEstadoEnum.Concluido)
                     throw new Exception("Só é possivel Reverter um balanço concluido.");
 
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(this.Page);
@@ -288,14 +288,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(this.Page);
 
                 EstoqueBalancoVO estoqueBalancoModel = new EstoqueBalancoVO();
-                EstoqueBalancoVO estoqueBalanco = Veltatec.Data.Utils.EntityUtils.GetAll(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id), DetachedCriteria.New(() => (int)estoqueBalancoModel.Estado == (int)EstoqueBalancoEstadoEnum.Fechado, () => estoqueBalancoModel.Empresa.Id == empresaLogada.Id), Veltatec.Data.Framework.SqlCommand.OrderByDesc.New(() => estoqueBalancoModel.DataHora), 1).FirstOrDefault();
+                EstoqueBalancoVO estoqueBalanco = Veltatec.Data.Utils.EntityUtils.GetAll(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id), DetachedCriteria.New(() => (int)estoqueBalancoModel.Estado == (int)EstoqueBalancoEstadoEnum.Concluido, () => estoqueBalancoModel.Empresa.Id == empresaLogada.Id), Veltatec.Data.Framework.SqlCommand.OrderByDesc.New(() => estoqueBalancoModel.DataHora), 1).FirstOrDefault();
 
                 if (estoqueBalanco == null)
                     throw new Exception("Nenhum balanço foi finalizado ainda.");
 
                 EstoqueBusiness.BalancoReverter(estoqueBalanco, PageUtils.GetEmpresaLogada(this.Page), Page.GetUsuarioLogado());
 
-                estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Concluido;
+                estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Revertido;
                 Veltatec.Data.Utils.EntityUtils.SaveSingleOperation(estoqueBalanco, () => estoqueBalanco.Estado);
                  
                 ControlUtils.ShowMessageBox("O Estoque foi revertido com sucesso.", null);

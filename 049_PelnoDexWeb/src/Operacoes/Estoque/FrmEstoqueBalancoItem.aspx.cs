@@ -15,7 +15,9 @@ using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
+using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -775,7 +777,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     }
                 }
 
-                if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(usuarioLogado))
+                if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     CalcularTotal();
                 }
@@ -1043,12 +1045,12 @@ namespace PelnoDex.Web.Operacoes.Estoque
         {
             consulta.GridPanel.RefreshData(-1, -1, 
                                     consulta.GridPanel.StorePrimary.SortInfo.Direction, 
-                                    consulta.GridPanel.StorePrimary.SortInfo.Field);
+                                    consulta.GridPanel.StorePrimary.SortInfo.Field, new StoreRefreshDataEventArgs());
             consulta.GridPanel.RowSelecionModel.SelectById(estoqueBalancoItem.PrimaryKey);
             consulta.GridPanel.PrepareDataControls();
 
             UcGridPanel.UpdateRangeGrid(consulta.GridPanel
-                                              , UcGridPanel.GetJsonDataStrict(consulta.GridPanel.SearchConfig, new[] { estoqueBalancoItem }.ToList(), ExpressionProcessor.GetAccessPaths(() => estoqueBalancoItem.EstoqueContabilizado))
+                                              , UcGridPanel.GetJsonDataStrict(consulta.GridPanel.SearchConfig, new[] { estoqueBalancoItem }.ToList(), ExpressionProcessor.GetAccessPaths(ExpressionList.NewArray(() => estoqueBalancoItem.EstoqueContabilizado)))
                                               , 0
             );
 

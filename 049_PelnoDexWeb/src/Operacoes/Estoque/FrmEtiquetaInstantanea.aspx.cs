@@ -162,14 +162,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
             try
             {
                 EtiquetaVO etiqueta = PreferenciaUsuarioAtendimentoBusiness
-                    .GetEtiquetaPadrao(usuario);
+                    .GetEtiquetaPadrao(empresa, usuario);
 
                 if (etiqueta == null)
                 {
                     throw new Exception("É necessário configurar a etiqueta padrão deste usuário.");
                 }
 
-                ImpressoraComandaVO impressoraPadraoComanda = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(usuario);
+                ImpressoraComandaVO impressoraPadraoComanda = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(empresa, usuario);
 
                 string caminhoImpressora = impressoraPadraoComanda?.Caminho;
 

@@ -60,7 +60,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
             // This runs in PreInit, before the controls are built, so that the grids can be
             // created with the locking view.
-            Gui.Web.Controls.Grids.IndexedDataTableGridView.SetLockingGridView(Context);
+            UcGridPanel.SetLockingGridView(Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)
@@ -430,9 +430,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
         #endregion
 
-        public new Gui.Web.Master.Pages.WMGenericBase Master
+        public new Gui.Master.Pages.WMGenericBase Master
         {
-            get { return (Gui.Web.Master.Pages.WMGenericBase)base.Master; }
+            get { return (Gui.Master.Pages.WMGenericBase)base.Master; }
         }
     }
 }

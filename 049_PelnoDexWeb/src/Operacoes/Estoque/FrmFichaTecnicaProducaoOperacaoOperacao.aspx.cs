@@ -239,7 +239,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 				// Only open operations that are batch productions may be cancelled; these checks
 				// run before asking for supervisor approval so no approval request is raised for a
 				// row that would be refused anyway.
-				if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Aberta)
+				if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
 					throw new Exception("A Ficha Técnica selecionada já está cancelada.");
 				if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
 
@@ -336,7 +336,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 					// The state and batch flag are checked again here, after supervisor approval,
 					// because the grid row may have changed since the menu click; the same rules
 					// as the menu handler apply.
-					if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Aberta)
+					if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
 						throw new Exception("A Ficha Técnica selecionada já está cancelada.");
 					if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
 
@@ -410,7 +410,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 						// The cell value is cast straight to the enum, so it must hold an Estado
 						// value.
 						FichaTecnicaOperacaoEstadoEnum estadoOperacao = (FichaTecnicaOperacaoEstadoEnum)arg;
-						if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Aberta)
+						if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Valida)
 						{
 							return new ImageRenderer()
 							{

@@ -480,23 +480,23 @@ namespace PelnoDex.Web.Operacoes.Estoque
             {
                 if (codigoTipo == pnlEstoqueInicial.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.EstoqueInicial));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstoqueInicial));
                 }
                 else if (codigoTipo == pnlNFePropriaSaida.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalPropriaSaida));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaNFePropria));
                 }
                 else if (codigoTipo == pnlNFeFornecedor.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalFornecedor));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaNFeFornecedor));
                 }
                 else if (codigoTipo == pnlECFSaida.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.CupomFiscalSaida));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaECFSaida));
                 }
                 else if (codigoTipo == pnlNFePropriaEntrada.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalPropriaEntrada));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaNFePropria));
                 }
                 else if (codigoTipo == pnlVenda.ID)
                 {
@@ -520,19 +520,19 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
                 else if (codigoTipo == pnlEstorno.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.Estorno));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstorno));
                 }
                 else if (codigoTipo == pnlCondicionalSaida.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.RemessaCondicional));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.CondicionalSaida));
                 }
                 else if (codigoTipo == pnlCondicionalEntrada.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.RetornoCondicional));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.CondicionalEntrada));
                 }
                 else if (codigoTipo == pnlVendaFuturaRetirada.ID)
                 {
-                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.VendaFuturaRetirada));
+                    HiddenTipoFiltro.SetValueCall(EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaVendaFuturaRetirada));
                 }
                 else if (codigoTipo == pnlFichaTecnicaEntrada.ID)
                 {
@@ -593,7 +593,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 }
             }
 
-            decimal totalEstoqueInicial = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EstoqueInicial, false);
+            decimal totalEstoqueInicial = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaEstoqueInicial, false);
 
             decimal totalEstoqueAnterior = 0;
             if (consulta.DataInicial != null)
@@ -604,23 +604,23 @@ namespace PelnoDex.Web.Operacoes.Estoque
             //O estoque anterior tem que somar com o estoque inicial ja que o estoque inicial tem datahora zerada
             totalEstoqueAnterior += totalEstoqueInicial;
 
-            decimal totalNfeFornecedor = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.NotaFiscalFornecedor, false);
-            decimal totalNfePropriaEntrada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.NotaFiscalPropriaEntrada, false);
+            decimal totalNfeFornecedor = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaNFeFornecedor, false);
+            decimal totalNfePropriaEntrada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaNFePropria, false);
             decimal totalAjusteEntradaEstoque = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.AjusteEntradaEstoque, false);
             decimal totalEntradaEstoque = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaEstoque, false);
-            decimal totalEstorno = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.Estorno, false);
-            decimal totalCondicionalEntrada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.RetornoCondicional, false);
+            decimal totalEstorno = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaEstorno, false);
+            decimal totalCondicionalEntrada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.CondicionalEntrada, false);
             decimal totalFichaTecnicaEntrada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.FichaTecnicaEntrada, false);
 
-            decimal totalVendaFuturaEntrega = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.VendaFuturaEntregue, false);
+            decimal totalVendaFuturaEntrega = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.EntradaVendaFuturaFaturamento, false);
 
-            decimal totalNfePropriaSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.NotaFiscalPropriaSaida, true);
-            decimal totalEcfSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.CupomFiscalSaida, true);
+            decimal totalNfePropriaSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.SaidaNFePropria, true);
+            decimal totalEcfSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.SaidaECFSaida, true);
             decimal totalVenda = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.Venda, true);
             decimal totalAjusteSaidaEstoque = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.AjusteSaidaEstoque, true);
             decimal totalSaidaDiversa = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.SaidaDiversa, true);
-            decimal totalCondicionalSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.RemessaCondicional, true);
-            decimal totalVendaFuturaRetirada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.VendaFuturaRetirada, true);
+            decimal totalCondicionalSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.CondicionalSaida, true);
+            decimal totalVendaFuturaRetirada = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.SaidaVendaFuturaRetirada, true);
             decimal totalFichaTecnicaSaida = EstoqueBusiness.GetTotalEstoqueAtualPorTipo(consulta, TipoEntradaSaidaEnum.FichaTecnicaSaida, true);
 
             pnlEstoqueAnterior.Html = FormaterUtils.FormatDecimalPTBR(totalEstoqueAnterior);
@@ -691,9 +691,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     var consultaCompletaArgs = CarregarDados();
 
-                    if (consultaCompletaArgs.DataInicial != null && ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.EstoqueInicial))
+                    if (consultaCompletaArgs.DataInicial != null && ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstoqueInicial))
                         gridInfo.AddPreFilter(() => kardex.DataHora >= ((DateTime)consultaCompletaArgs.DataInicial).Date);
-                    if (consultaCompletaArgs.DataFinal != null && ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.EstoqueInicial))
+                    if (consultaCompletaArgs.DataFinal != null && ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstoqueInicial))
                         gridInfo.AddPreFilter(() => kardex.DataHora <= ((DateTime)consultaCompletaArgs.DataFinal).Date.AddDays(1).AddTicks(-1));
 
                     if (consultaCompletaArgs.Produto != null)
@@ -707,32 +707,32 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     if (consultaCompletaArgs.Cfop != null)
                         gridInfo.AddPreFilter(() => kardex.Cfop.Id, consultaCompletaArgs.Cfop.Id);
 
-                    if (ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.VendaFuturaRetirada))
+                    if (ConvertibleUtils.ToInteger(tipo) != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaVendaFuturaRetirada))
                     {
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo, tipo);
                     }
                     else
                     {
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalFornecedor));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalEntrada));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalSaida));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.CupomFiscalSaida));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalPropriaSaida));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EstoqueInicial));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.NotaFiscalPropriaEntrada));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaNFeFornecedor));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaNFePropriaManual));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaNFePropriaManual));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaECFSaida));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaNFePropria));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstoqueInicial));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaNFePropria));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.Venda));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.AjusteEntradaEstoque));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.AjusteSaidaEstoque));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstoque));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.VendaFuturaEntregue));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaVendaFuturaFaturamento));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaDiversa));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.Estorno));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.RemessaCondicional));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.RetornoCondicional));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.VendaFuturaRetirada));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.EntradaEstorno));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.CondicionalSaida));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.CondicionalEntrada));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaVendaFuturaRetirada));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.FichaTecnicaEntrada));
                         gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.FichaTecnicaSaida));
-                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.TransferenciaEstoque));
+                        gridInfo.AddPreFilter(() => kardex.CodigoTipo != EnumUtils.GetValue(TipoEntradaSaidaEnum.SaidaDiversa));
                     }
                     
                 }

@@ -332,13 +332,13 @@ namespace PelnoDex.Web.Operacoes.Estoque
                             {
                                 // If the user answers yes, ConfirmarRetornoValores runs the
                                 // adjustment. If the user answers no, it only unblocks the screen.
-                                MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O valor de venda sugerido esta zerado, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, focusComponent: ExtHelper.BlockScreen());
+                                MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O valor de venda sugerido esta zerado, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, yesHandlerBefore: ExtHelper.BlockScreen());
                                 return;
                             }
                         }
                         else if (txtPrecoAtacadoSugerido.GetDecimalValue() == 0.0000M)
                         {
-                            MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O preço de atacado sugerido é zero, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, focusComponent: ExtHelper.BlockScreen());
+                            MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O preço de atacado sugerido é zero, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, yesHandlerBefore: ExtHelper.BlockScreen());
                             return;
                         }
                     }
@@ -354,7 +354,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         }
                         else if (txtPrecoAtacadoPercentual.GetDecimalValue() == 0.0000M)
                         {
-                            MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O percentual de atacado sugerido é zero, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, focusComponent: ExtHelper.BlockScreen());
+                            MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O percentual de atacado sugerido é zero, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, yesHandlerBefore: ExtHelper.BlockScreen());
                             return;
                         }
                     }
@@ -381,7 +381,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                             else
                             {
                                 MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "Os valores Custo Funcional, Comissão, " +
-                                                          "Lucro e Lucro Atacado estão zerados, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, focusComponent: ExtHelper.BlockScreen());
+                                                          "Lucro e Lucro Atacado estão zerados, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, yesHandlerBefore: ExtHelper.BlockScreen());
                                 return;
                             }
                         }
@@ -402,7 +402,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                             }
                             else
                             {
-                                MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O valor de mark up esta zerado, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, focusComponent: ExtHelper.BlockScreen());
+                                MessageUtils.ConfirmYesNo("Confirmar Reajuste de Preço", "O valor de mark up esta zerado, deseja continuar?", ConfirmarRetornoValores, icon: Ext.Net.MessageBox.Icon.QUESTION, yesHandlerBefore: ExtHelper.BlockScreen());
                                 return;
                             }
                         }
@@ -555,7 +555,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         }
                         else if (rdSubtrair.Checked)
                         {
-                            reajustePrecoOperacao.ReajusteTipoOperacao = ReajusteTipoOperacaoEnum.Substrair;
+                            reajustePrecoOperacao.ReajusteTipoOperacao = ReajusteTipoOperacaoEnum.Subtrair;
                         }
 
                         // The operation is saved before the adjustment record that references it.

@@ -1,4 +1,3 @@
-using DevExpress.XtraPrinting;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -48,11 +47,9 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using System.Data;
 using System.Drawing;
-using System.Linq.Dynamic;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
-using static PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoEmpresaVO;
 
 namespace PelnoDex.Web.Operacoes.Estoque
 {
@@ -162,7 +159,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                 // Printing is allowed only for completed saidas. Only Id and Estado are requested,
                 // but Empresa.Id is read below to build the report parameters.
-                if (saidaDiversaEstoque.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido)
+                if (saidaDiversaEstoque.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida)
                 {
                     throw new Exception("Só é possível fazer a impressão de registros com o estado Concluído.");
                 }
@@ -273,15 +270,15 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 // the edit tab.
                 switch (saidaDiversaEstoque.Estado)
                 {
-                    case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                    case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                         {
                             throw new Exception("Saida Diversa com estado Cancelado não podem ser editada.");
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                    case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                         {
                             throw new Exception("Saida Diversa com emissão de NFe não podem ser editada.");
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                    case SaidaDiversaEstoqueEstadoEnum.Concluida:
                         {
                             MessageUtils.ConfirmYesNo("Atenção",
                                 "A saida está concluida, deseja abrir para edição novamente?",
@@ -289,7 +286,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                 Ext.Net.MessageBox.Icon.QUESTION);
                             break;
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.Aberto:
+                    case SaidaDiversaEstoqueEstadoEnum.Aberta:
                         {
                             this.menuEditar_Click(true);
 
@@ -326,17 +323,17 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     switch (saidaDiversaEstoque.Estado)
                     {                        
-                        case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                        case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                             {
                                 throw new Exception("Saida Diversa com estado Cancelado não podem ser editada.");
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                        case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                             {
                                 throw new Exception("Saida Diversa com emissão de NFe não podem ser editada.");
                             }
                         // Only a Concluido saida is reset to Aberto before the tab opens. An
                         // Aberto saida opens unchanged.
-                        case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                        case SaidaDiversaEstoqueEstadoEnum.Concluida:
                             {
                                 this.EditarSaidaDiversaEstoque(saidaDiversaEstoque);
 
@@ -398,7 +395,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     // These checks happen before the confirmation and the CFOP window are shown.
                     // GerarNFe_Click runs them again inside its transaction.
-                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido))
+                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida))
                     {
                         throw new Exception("Apenas Saidas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                     }
@@ -465,7 +462,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
         /// <summary>
         /// Creates one own invoice (model 55) from the completed saidas selected in the grid. All
         /// of them must share the same empresa, Tipo Saida and destinatário. Their state changes to
-        /// EmissaodeNFe and stock is recalculated, all in one transaction.
+        /// EmitidaNFe and stock is recalculated, all in one transaction.
         /// </summary>
         public void GerarNFe_Click(bool hasTipoRegraTributaria)
         {
@@ -477,7 +474,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             if (!hasTipoRegraTributaria)
             {
                 EfdCfopVO efdCfopVO = new EfdCfopVO();
-                cfop = this.txtCfop.GetEntity(ExpressionList.New(
+                cfop = this.txtCfop.GetEntity<EfdCfopVO>(ExpressionList.New(
                                             () => efdCfopVO.Id,
                                             () => efdCfopVO.Descricao,
                                             () => efdCfopVO.IsEntrada,
@@ -550,7 +547,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         produtosIds.AddRange(saidaDiversaEstoqueItemTemp.Select(x => x.ProdutoEmbalagem.Id));
                     }
 
-                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido))
+                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida))
                     {
                         throw new Exception("Apenas Saidas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                     }
@@ -616,9 +613,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     foreach (SaidaDiversaEstoqueVO saidaDiversaEstoque in saidaDiversaEstoqueList)
                     {
-                        // Moving a saida to EmissaodeNFe blocks editing it, and from then on
+                        // Moving a saida to EmitidaNFe blocks editing it, and from then on
                         // cancelling it goes through the invoice cancellation path.
-                        saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe;
+                        saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmitidaNFe;
                         saidaDiversaEstoque.NotaFiscalPropria = notaFiscal;
                         saidaDiversaEstoque.UsuarioNotaFiscalPropria = usuario;
                         saidaDiversaEstoque.DataNotaFiscalPropria = DateTime.Now;
@@ -636,7 +633,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                                                 empresaLogada,
                                                                 null,
                                                                 produtosIds.Distinct().Select(x=>x),
-                                                                new[] { TipoOperacaoEstoqueEnum.TransferenciaSaida },
+                                                                new[] { TipoOperacaoEstoqueEnum.SaidaDiversa },
                                                                 null,
                                                                 saidaDiversaEstoque.DataConfirmacao, null);
                     }
@@ -703,12 +700,12 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                                                                 () => saidaDiversaEstoqueVO.CompraNaoFiscalId
                                                                             ));
 
-                    // Aberto and Concluido are cancelled directly. EmissaodeNFe also cancels the
+                    // Aberto and Concluido are cancelled directly. EmitidaNFe also cancels the
                     // invoice. A saida that is already Cancelado only triggers a notice.
                     switch (saidaDiversaEstoque.Estado)
                     {
-                        case SaidaDiversaEstoqueEstadoEnum.Aberto:
-                        case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                        case SaidaDiversaEstoqueEstadoEnum.Aberta:
+                        case SaidaDiversaEstoqueEstadoEnum.Concluida:
                             {
                                 CancelarSaidaDiversaEstoque(saidaDiversaEstoque);
                                 ControlUtils.ShowNotification("Saida Diversa cancelada com sucesso.", Ext.Net.Icon.Accept); ;
@@ -716,13 +713,13 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                                 break;
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                        case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                             {
                                 this.CancelarSaidaDiversaEstoqueNfe(saidaDiversaEstoque);                                
 
                                 break;
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                        case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                             {
                                 ControlUtils.ShowNotification("Saida Diversa já está cancelada", Ext.Net.Icon.Accept);
 
@@ -792,8 +789,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 this.txtCfop.SetDataColumn(() => cfop);
                 this.txtCfop.DefaultTextControl = this.txtCfopDescricao;
                 this.txtCfop.ConsultaUrl = "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CFOP.aspx";
-                this.txtCfop.TriggerField.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
-                this.txtCfop.TriggerField.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+                this.txtCfop.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
+                this.txtCfop.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
                 
 
                 this.btnConfirmarWindow.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.GerarNFe_Click);
@@ -815,7 +812,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
         #region CancelarSaidaDiversaEstoqueNfe
         /// <summary>
-        /// Cancels the invoice linked to a saida in EmissaodeNFe. It recalculates stock for that
+        /// Cancels the invoice linked to a saida in EmitidaNFe. It recalculates stock for that
         /// invoice and then cancels every saida linked to it (matched by number, series, model and
         /// empresa), all in one transaction. If any linked saida cannot be cancelled, the invoice
         /// cancellation is rolled back too.
@@ -912,7 +909,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
         {
             this.ChecarSePodeEditarOuCancelarSaidaDiversaEstoque(em, saidaDiversaEstoque);
             
-            saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Cancelado;
+            saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Cancelada;
             // DateTime.Now is read three times, so the date, time and datetime fields can differ
             // slightly from one another.
             saidaDiversaEstoque.DataCancelamento = DateTime.Now;
@@ -947,7 +944,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     ChecarSePodeEditarOuCancelarSaidaDiversaEstoque(em, saidaDiversaEstoque);
                    
-                    saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Aberto;
+                    saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Aberta;
 
                     em.Save(saidaDiversaEstoque, ExpressionList.New(
                                                     () => saidaDiversaEstoque.Estado
@@ -977,14 +974,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 return;
             }
 
-            if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Concluido)
+            if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Confirmada)
             {
                 if (compraNaoFiscal.IsEstoqueConfirmado)
                 {
                     throw CriarErroEntradaVinculada("com Estoque Confirmado");
                 }
             }
-            else if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Importado)
+            else if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.EmitidoNFe)
             {
                 throw CriarErroEntradaVinculada($"com estado {EnumUtils.Description(compraNaoFiscal.Estado)}");
             }

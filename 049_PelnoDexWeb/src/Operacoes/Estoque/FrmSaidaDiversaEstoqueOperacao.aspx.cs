@@ -180,7 +180,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 			SaidaDiversaEstoqueItemVO saidaDiversaEstoqueItemVO = new SaidaDiversaEstoqueItemVO();
 			ProdutoEmbalagemVO produtoEmbalagemVO = new ProdutoEmbalagemVO();
 			txtProdutoEmbalagem.SetDataColumn(() => produtoEmbalagemVO);
-			txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList<object>(() => produtoEmbalagemVO.Id, () => produtoEmbalagemVO.Ean);
+			txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList(() => produtoEmbalagemVO.Id, () => produtoEmbalagemVO.Ean);
 			txtProdutoEmbalagem.DefaultTextControl = txtItemDescricao;
 			txtProdutoEmbalagem.ConsultaUrl = "~/Cadastros/Produto/Consultas/FrmConsulta_ProdutoEmbalagem.aspx";
 			txtProdutoEmbalagem.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
@@ -310,7 +310,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 					SaidaDiversaEstoque.Observacoes = txtObservacoes.Text;
 					SaidaDiversaEstoque.Operacao = OperacaoBusiness.GerarOperacao(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page));
 					SaidaDiversaEstoque.Operacao.Descricao = "Saida Diversa Estoque";
-					SaidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmElaboracao;
+					SaidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Aberta;
 
 					// The operation is saved first because the withdrawal references it.
 					em.Save(SaidaDiversaEstoque.Operacao);
@@ -725,7 +725,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
 			// With no items left, the total becomes whatever the sum returns for an empty set.
 			saidaDiversaEstoque.ValorTotal = valorTotal;
-			em.Save(saidaDiversaEstoque, ExpressionList.NewArray<SaidaDiversaEstoqueVO>(
+			em.Save(saidaDiversaEstoque, ExpressionList.NewArray(
 				() => saidaDiversaEstoque.ValorTotal
 				));
 
@@ -957,7 +957,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 							// Every existing item of the purchase is deleted before the current
 							// items are copied. Without this, a reused purchase would keep stale
 							// lines or hold duplicates.
-							em.Delete<CompraNaoFiscalItemVO>(compraNaoFiscalItemVO,
+							em.Delete(compraNaoFiscalItemVO,
 								DetachedCriteria.New(
 									() => compraNaoFiscalItemVO.CompraNaoFiscal.Id == compraNaoFiscal.Id,
 									() => compraNaoFiscalItemVO.CompraNaoFiscal.Empresa.Id == compraNaoFiscal.Empresa.Id
@@ -1002,7 +1002,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 							// lets the lookup above find it again on a later confirmation.
 							compraNaoFiscal.SaidaDiversaEstoqueId = SaidaDiversaEstoque.Id;
 							compraNaoFiscal.SaidaDiversaEstoqueEmpresaId = SaidaDiversaEstoque.Empresa.Id;
-							compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Concluida;
+							compraNaoFiscal.Estado = CompraNaoFiscalEstadoEnum.Confirmada;
 
 							// Only the listed columns are written, so other purchase fields set at
 							// creation stay unchanged.

@@ -126,11 +126,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         {
                             btnDuplicata.Hidden = false;
                         }
-                        if (item == FaturamentoTipoEnum.CartaoCredito.FormatString())
+                        if (item == FaturamentoTipoEnum.Cartao.FormatString())
                         {
                             btnCartao.Hidden = false;
                         }
-                        if (item == FaturamentoTipoEnum.ChequePreDatado.FormatString())
+                        if (item == FaturamentoTipoEnum.Cheque.FormatString())
                         {
                             btnCheque.Hidden = false;
                         }
@@ -138,7 +138,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         {
                             btnBoleto.Hidden = false;
                         }
-                        if (item == FaturamentoTipoEnum.Crediario.FormatString())
+                        if (item == FaturamentoTipoEnum.Credito.FormatString())
                         {
                             btnCredito.Hidden = false;
                         }
@@ -151,7 +151,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
 
                 // The handlers are attached on every request, because server events are not kept
                 // between requests.
-                this.GridConsulta.PrepareGrid += new Delegates.ConsultaEventHandler(GridConsultaFrmLoad);
+                this.GridConsulta.PrepareGrid += new UI.Entity.Controls.Grids.Delegates.ConsultaEventHandler(GridConsultaFrmLoad);
                 this.GridConsulta.PrepareGridFilters += new Action(GridConsulta_PrepareGridFilters);
 
                 this.GridConsulta.DirectEvents.Command.Event += new ComponentDirectEvent.DirectEventHandler(GridConsulta_Command);
@@ -580,13 +580,13 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
 
                         LoadPageFaturamento(BOLETO_URL, IsConfirmar, queryStringArray);
                         break;
-                    case FaturamentoTipoEnum.ChequePreDatado:
+                    case FaturamentoTipoEnum.Cheque:
                         queryStringArray = this.QueryStringArray;
                         queryStringArray = queryStringArray.Appended(QueryString.New(FATURAMENTO_KEYS, EncryptUtils.Encrypt(operacaoFaturamentoPagar.PrimaryKey)));
 
                         LoadPageFaturamento(CHEQUE_URL, IsConfirmar, queryStringArray);
                         break;
-                    case FaturamentoTipoEnum.CartaoCredito:
+                    case FaturamentoTipoEnum.Cartao:
                         queryStringArray = this.QueryStringArray;
                         queryStringArray = queryStringArray.Appended(QueryString.New(FATURAMENTO_KEYS, EncryptUtils.Encrypt(operacaoFaturamentoPagar.PrimaryKey)));
 
@@ -631,13 +631,13 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                     case FaturamentoTipoEnum.Boleto:
                         LoadPageFaturamento(BOLETO_URL, IsConfirmar || isConsultar, queryStringArray);
                         break;
-                    case FaturamentoTipoEnum.ChequePreDatado:
+                    case FaturamentoTipoEnum.Cheque:
                         LoadPageFaturamento(CHEQUE_URL, IsConfirmar || isConsultar, queryStringArray);
                         break;
-                    case FaturamentoTipoEnum.CartaoCredito:
+                    case FaturamentoTipoEnum.Cartao:
                         LoadPageFaturamento(CARTAO_URL, IsConfirmar || isConsultar, queryStringArray);
                         break;
-                    case FaturamentoTipoEnum.Crediario:
+                    case FaturamentoTipoEnum.Credito:
                         queryStringArray[VALOR_TOTAL_KEYS] = EncryptUtils.Encrypt((ValorRestante + operacaoFaturamentoPagar.ValorFatura).FormatDecimal());
 
                         LoadPageFaturamento(CREDITO_URL, IsConfirmar || isConsultar, queryStringArray);
@@ -687,7 +687,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
         /// Columns are defined on the entity's properties. The confirmed column shows a green
         /// circle for true and a red one for false.
         /// </summary>
-        private void GridConsultaFrmLoad(Delegates.Arguments.ConsultaEventArgs args)
+        private void GridConsultaFrmLoad(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)
         {
             var entityInstance = new OperacaoFaturamentoPagarVO();
 
@@ -724,7 +724,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.QtdParcelas, new ColumnMetaData { Header = "Parcelas", Width = 100, Renderer = new UI.Rendering.IntegerRenderer(null), Alignment = Ext.Net.Alignment.Left });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ValorFatura, new ColumnMetaData { Header = "Valor", Width = 110, Renderer = new UI.Rendering.DoubleRenderer(null), Alignment = Ext.Net.Alignment.Left });
 
-            var ImageCommandColumn = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65);
+            var ImageCommandColumn = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65, false, Alignment.Right);
             // In detail mode only the detail action is offered; confirm is added only when
             // IsConfirmar is set.
             if (OperacaoTipo != OperacaoTipoEnum.Detalhar)

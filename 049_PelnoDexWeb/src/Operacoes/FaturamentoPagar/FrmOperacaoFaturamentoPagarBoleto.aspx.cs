@@ -165,12 +165,12 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
         /// </summary>
         private bool GridBoletoParcelas_LancarFaturamento(IEntityManager em, OperacaoFaturamentoPagarVO operacaoFaturamentoPagar, List<OperacaoFaturamentoPagarParcelaVO> parcelaList)
         {
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.BOLETO;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Boleto;
             operacaoFaturamentoPagar.TaxaValor = txtTaxaValor.GetDecimalValue();
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
-                parcela.Tipo = FaturamentoTipoEnum.BOLETO;
+                parcela.Tipo = FaturamentoTipoEnum.Boleto;
             }
 
             return true;

@@ -98,11 +98,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
         {
             operacaoFaturamentoPagar.NumeroAutorizacao = this.txtAutorizacao.Text;
             operacaoFaturamentoPagar.NumeroDoc = this.txtNumeroDoc.Text;
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.CARTAO_CREDITO;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Cartao;
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
-                parcela.Tipo = FaturamentoTipoEnum.CARTAO_CREDITO;
+                parcela.Tipo = FaturamentoTipoEnum.Cartao;
             }
 
             return true;

@@ -164,7 +164,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             operacaoFaturamentoPagar.Emitente = this.txtEmitente.Text;
             operacaoFaturamentoPagar.CpfCnpjEmitente = this.txtEmitenteCnpjCpf.Text;
             operacaoFaturamentoPagar.Fone = this.txtFone.Text;
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.CHEQUE;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Cheque;
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
@@ -173,7 +173,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                     throw new Exception("Número do cheque é obrigatório em todas as parcelas.");
                 }
                 
-                parcela.Tipo = FaturamentoTipoEnum.CHEQUE;
+                parcela.Tipo = FaturamentoTipoEnum.Cheque;
             }
 
             return true;

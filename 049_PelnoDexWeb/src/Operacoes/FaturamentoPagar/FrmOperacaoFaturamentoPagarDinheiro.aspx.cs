@@ -277,7 +277,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         // Cash is always recorded as one non-fiscal instalment, with paid and
                         // billed value both equal to the capped amount.
                         operacaoFaturamento.QtdParcelas = 1;
-                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.NaoFiscal;
+                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.Dinheiro;
                         operacaoFaturamento.ValorPago = valorPagar;
                         operacaoFaturamento.ValorFatura = valorPagar;
                         // IsConfirmar is never assigned on this page, so it keeps its default
@@ -295,7 +295,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         operacaoFaturamentoParcela.Emissao = DateTime.Now;
                         // Issue and due date are both now, since cash is settled immediately.
                         operacaoFaturamentoParcela.Vencimento = DateTime.Now;
-                        operacaoFaturamentoParcela.Tipo = FaturamentoTipoEnum.NaoFiscal;
+                        operacaoFaturamentoParcela.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                         em.Save(operacaoFaturamentoParcela);
                         em.CommitTransaction();

@@ -97,17 +97,17 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
 
         /// <summary>
         /// Called by the master within its transaction, before saving; the billing and every
-        /// instalment are marked fiscal, and returning true lets the save continue.
+        /// instalment are marked Duplicata, and returning true lets the save continue.
         /// </summary>
         private bool GridBoletoParcelas_Confirmar(IEntityManager em, OperacaoFaturamentoPagarVO operacaoFaturamentoPagar, List<OperacaoFaturamentoPagarParcelaVO> parcelaList)
         {
             //tipo default do faturamento.
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Fiscal; 
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Duplicata; 
             
             //tipo default do faturamento.
             foreach (var pagarParcela in parcelaList)
             {
-                pagarParcela.Tipo = FaturamentoTipoEnum.Fiscal; 
+                pagarParcela.Tipo = FaturamentoTipoEnum.Duplicata; 
             }
             
             return true;

@@ -206,7 +206,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         operacaoFaturamento.Tipo = FaturamentoTipoEnum.Vale;
 
                         var centroCusto = new FinanceiroCentroCustoVO();
-                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity(ExpressionList.New(() => centroCusto.Id));
+                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(ExpressionList.New(() => centroCusto.Id));
 
                         operacaoFaturamento.ValorPago = ValorEntrada;
                         operacaoFaturamento.ValorFatura = valorFaturar;

@@ -156,7 +156,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             {
                 // For supplier invoices, when the company preference demands the exact value, a
                 // mismatch is a hard error and no supervisor can approve it.
-                if (this.TipoOperacaoFinanceira == TipoOperacaoFinanceiraEnum.NotaFiscalFornecedor &&
+                if (this.TipoOperacaoFinanceira == TipoOperacaoFinanceiraEnum.NFFornecedor &&
                     PreferenciaEmpresaEFDBusiness.IsNotaFiscalFornecedorFaturamentoValorExato(PageUtils.GetEmpresaLogada(this.Page)))
                 {
                     throw new Exception(string.Format("Valor lançado (R${0:0.00}) diferente da operação (R${1:0.00}).", vlrTotalLancado, this.ValorTotal));
@@ -350,7 +350,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
 
                             PelnoDex.Business.Operacoes.FaturamentoPagar.OperacaoFaturamentoPagarBusiness.GerarDebitoRegistradora(em, args);
                         }
-                        else if (operacaoFaturamentoItem.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.CreditoFornecedor))
+                        else if (operacaoFaturamentoItem.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Credito))
                         {
                             OperacaoFaturamentoPagarArgs args = new OperacaoFaturamentoPagarArgs
                             {

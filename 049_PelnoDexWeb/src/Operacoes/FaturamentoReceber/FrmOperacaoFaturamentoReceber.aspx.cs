@@ -209,7 +209,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                             btnCredito.Hidden = false;
                         if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.Vale))
                             btnVale.Hidden = false;
-                        if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.PIX))
+                        if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.Pix))
                             btnPix.Hidden = false;
                     }
                 }
@@ -700,7 +700,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                     LoadPageFaturamento(VALE_URL, IsConfirmar, queryStringArray);
                     break;
 
-                case FaturamentoTipoEnum.PIX:
+                case FaturamentoTipoEnum.Pix:
                     queryStringArray = QueryStringArray;
                     queryStringArray = queryStringArray.Appended(QueryString.New(FATURAMENTO_KEYS, EncryptUtils.Encrypt(operacaoFaturamentoReceber.PrimaryKey)));
                     LoadPageFaturamento(PIX_URL, IsConfirmar, queryStringArray);
@@ -788,7 +788,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             // IsConfirmar is set, while delete always appears.
             if (OperacaoTipo != OperacaoTipoEnum.Detalhar)
             {
-                var col = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65);
+                var col = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65, false, Alignment.Right);
 
                 if (IsConfirmar)
                     ControlUtils.AddImageCommand(col, "css-class-icon-GreenCheck", COMMAND_CONFIRMAR);

@@ -64,7 +64,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 
 				// The instance exists only so the lambda names the MeioPagamento.Id property for
 				// the pre-filter; its values are never read.
-				this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.BOLETO, false);
+				this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Boleto, false);
 
                 this.Master.PnlDados.Title = "Boleto";
 			}
@@ -81,12 +81,12 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 		/// </summary>
 		private bool GridBoletoParcelas_Confirmar(IEntityManager em, OperacaoFaturamentoReceberVO atendimentoFaturamentoReceber, List<OperacaoFaturamentoReceberParcelaVO> parcelaList)
 		{
-            atendimentoFaturamentoReceber.Tipo = FaturamentoTipoEnum.BOLETO;
+            atendimentoFaturamentoReceber.Tipo = FaturamentoTipoEnum.Boleto;
 
 			// An empty instalment list leaves only the invoice itself marked as boleto.
 			foreach (OperacaoFaturamentoReceberParcelaVO parcela in parcelaList)
             {
-				parcela.Tipo = FaturamentoTipoEnum.BOLETO;
+				parcela.Tipo = FaturamentoTipoEnum.Boleto;
             }
 
 			return true;

@@ -94,11 +94,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 			operacaoFaturamentoReceber.NumeroDoc = this.txtNumeroDoc.Text;
 			// The invoice and each instalment get the same type so they stay consistent with the
 			// chosen page.
-			operacaoFaturamentoReceber.Tipo = FaturamentoTipoEnum.CARTAO;
+			operacaoFaturamentoReceber.Tipo = FaturamentoTipoEnum.Cartao;
 
 			foreach (OperacaoFaturamentoReceberParcelaVO parcela in parcelaList)
             {
-				parcela.Tipo = FaturamentoTipoEnum.CARTAO;
+				parcela.Tipo = FaturamentoTipoEnum.Cartao;
             }
 
 			return true;

@@ -116,7 +116,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             {
 				FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
 
-				this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.CHEQUE, false);
+				this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Cheque, false);
 
 				FinanceiroBancoVO banco = new FinanceiroBancoVO();
 
@@ -150,7 +150,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 			operacaoFaturamentoReceber.Emitente = this.txtEmitente.Text;
 			operacaoFaturamentoReceber.CpfCnpjEmitente = this.txtEmitenteCnpjCpf.Text;
 			operacaoFaturamentoReceber.Fone = this.txtFone.Text;
-			operacaoFaturamentoReceber.Tipo = FaturamentoTipoEnum.CHEQUE;
+			operacaoFaturamentoReceber.Tipo = FaturamentoTipoEnum.Cheque;
 
 			// Every instalment must carry a cheque number; one blank entry throws and aborts the
 			// whole posting, although earlier instalments may already be marked CHEQUE.
@@ -161,7 +161,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 					throw new Exception("Número do cheque é obrigatório em todas as parcelas.");
 				}
 
-				parcela.Tipo = FaturamentoTipoEnum.CHEQUE;
+				parcela.Tipo = FaturamentoTipoEnum.Cheque;
 			}
 
 			return true;

@@ -243,10 +243,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                         operacaoFaturamento.Operacao = operacao;
                         operacaoFaturamento.FormaPagamento = formaPagamento;
                         operacaoFaturamento.QtdParcelas = 1;
-                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.PIX;
+                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.Pix;
 
                         FinanceiroCentroCustoVO centroCusto = new FinanceiroCentroCustoVO();
-                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(() => centroCusto.Id);
+                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(ExpressionList.New(() => centroCusto.Id));
                         operacaoFaturamento.ValorPago = valorPagar;
                         operacaoFaturamento.ValorFatura = valorFatura;
                         // IsConfirmar is never set on this page, so it is saved as false.

@@ -335,7 +335,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                         }
                         else
                         {
-                            FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                            FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, empresa, usuario);
 
                             if (registradora == null)
                             {
@@ -386,7 +386,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                                                                                                             operacaoFaturamento.Operacao
                                                                                                                                .Empresa.Id));
                         // Gera finaneiro com base no tipo de meio de pgto da forma de pgto
-                        if (operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Prazo))
+                        if (operacaoFaturamento.FormaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Duplicata))
                         {
                             FinanceiroCentroCustoVO centroCusto = operacaoFaturamento.FormaPagamento.CentroCusto;
                             OperacaoFaturamentoReceberArgs argsCredito = new OperacaoFaturamentoReceberArgs

@@ -106,7 +106,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 var parcelas = FinanceiroBusiness.GetParcelasGeneric(
                      formaPagamento: formaPagamento,
                      valor: 0,
-                     emissao: DateTime.Now,
+                     dataEmissao: DateTime.Now,
                      quantidadeParcelas: quantParcelas
                    );
 
@@ -297,7 +297,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 }
                 // Reselecting the edited row and moving to the next one lets the user edit
                 // installments one after another without clicking the grid.
-                ControlUtils.Call(GridParcelas.RowSelModel.SelectById(parcelasEditadas[selectedId].PrimaryKey));
+                ControlUtils.Call(ExtHelper.SelectById(GridParcelas.RowSelModel, parcelasEditadas[selectedId].PrimaryKey));
                 GridParcelas.RowSelModel.SelectNext();
             }
             catch (Exception ex)
@@ -541,9 +541,9 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 var parcelas = FinanceiroBusiness.GetParcelasGeneric(
                      formaPagamento: this.FormaPagamento,
                      valor: valor,
-                     emissao: DateTime.Now,
+                     dataEmissao: DateTime.Now,
                      quantidadeParcelas: quantParcelas,
-                     primeiroVencimento: vencimentoPrimeiraParcela
+                     dataPrimeiroVencimento: vencimentoPrimeiraParcela
                    );
                 foreach (var p in parcelas)
                 {
