@@ -14,7 +14,8 @@ namespace PelnoDex.Core
 
         /// <summary>
         /// The pages are the ones the modules grant (see InitPaginasPorModulo), each once, numbered
-        /// in the order of their paths; the page's file name is its title.
+        /// in the order of their paths; the page's file name is its title. Columns the rows must fill
+        /// (the search config and entity hash, the menu's query string) are empty.
         /// </summary>
         static partial void InitPaginas()
         {
@@ -28,7 +29,7 @@ namespace PelnoDex.Core
             foreach (string url in PaginasPorModulo.Values.SelectMany(x => x).Distinct().OrderBy(x => x))
             {
                 string titulo = Path.GetFileNameWithoutExtension(url);
-                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo });
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
             }
         }
 
@@ -46,7 +47,7 @@ namespace PelnoDex.Core
             foreach (double id in MenusPorModulo.Values.SelectMany(x => x).Concat(MENUS_RELATORIOS_WIDGETS).Distinct().OrderBy(x => x))
             {
                 string nivel = id.ToString("0000");
-                Menus.AddMenu(id, new MenuVO { Id = id, Nivel = nivel, Descricao = nivel, IsMenu = true, IsSistema = true });
+                Menus.AddMenu(id, new MenuVO { Id = id, Nivel = nivel, Descricao = nivel, IsMenu = true, IsSistema = true, QueryString = "" });
             }
         }
     }

@@ -1,94 +1,82 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MySql.Data.MySqlClient;
 using PelnoDex.Domain.Contracts;
+using PelnoDex.Update.Database.Forms.Config;
+using PelnoDex.Update.Database.Updaters;
 using Tests.Shared;
+using Veltatec.Base.Logger;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Enum;
 
 namespace PelnoDex.Tests
 {
-    /// <summary>
-    /// The ERP entities registered on the local MariaDB as the web application does. Only the tables
-    /// the tests touch are created, with the columns of their [Table]/[Column]/[BelongsTo] mappings
-    /// that the business classes read.
-    /// </summary>
     [Xunit.CollectionDefinition("Business")]
     public class BusinessCollection : Xunit.ICollectionFixture<BusinessFixture>
     {
     }
 
+    /// <summary>
+    /// The ERP schema on the local MariaDB, created by the database updater (007) from the entity
+    /// mappings as an installation gets it, with the ERP entities registered as the web
+    /// application does; then the company, its person and the fiscal tables the tests use.
+    /// </summary>
     public class BusinessFixture : IDisposable
     {
         public const string Database = "test_pelnodex_business";
 
+        /// <summary>Columns the tests fill of an own invoice and of its items.</summary>
+        public const string NotaColunas = "(Numero, cEmpresa, cNotaFiscalModelo, Serie, Chave, DataEmissao, DataSaida, DataAutorizacao, " +
+            "Estado, IsEntrada, cDestinatarioPessoa, TotalNotaValor, TotalProdutosValor, DescontoValor, FreteValor, SeguroValor, " +
+            "OutrasDespesasValor, TipoPagamento, TransportadoraModalidadeFrete)";
+
+        public const string ItemColunas = "(cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie, CodigoProduto, Descricao, " +
+            "Quantidade, Unidade, ValorTotalLiquido, DescontoValor, FreteValor, SeguroValor, OutrasDespesas, Origem, cCstIcms, cCfop, " +
+            "BaseCalculoIcms, IcmsPercentual, IcmsValor, ValorReducaoIcms, BaseCalculoIcmsSt, IcmsStValor, IpiValor, PisValor, CofinsValor, " +
+            "cCstIpi, cCstPis, cCstCofins)";
+
         public Configuration Configuration { get; }
+
+        private class ErrosDoUpdater : ILogWriter
+        {
+            public List<string> Erros { get; } = new List<string>();
+            public void WriteLog(ILogItem log) { }
+            public void WriteWarning(ILogItem log) { }
+            public void WriteError(ILogItem log) => Erros.Add(log.LogMessage + " " + log.Command);
+            public void WriteError(string log) => Erros.Add(log);
+            public void Clear() => Erros.Clear();
+        }
 
         public BusinessFixture()
         {
-            MariaDb.Recreate(Database,
-                // The company the rows belong to (key column only)
-                "CREATE TABLE TbCad_Empresa (cEmpresa DOUBLE NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_Empresa (cEmpresa) VALUES (1)",
-                // Tables the invoice reads join (key columns only), with the codes the tests use
-                "CREATE TABLE TbCad_Pessoa (cPessoa DOUBLE NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_Pessoa (cPessoa) VALUES (7)",
-                "CREATE TABLE TbCad_NotaFiscalModelo (cNotaFiscalModelo VARCHAR(2) NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_NotaFiscalModelo VALUES ('55'), ('65')",
-                "CREATE TABLE TbCad_EFD_CFOP (cCfop DOUBLE NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_EFD_CFOP VALUES (5102), (5405), (1102)",
-                "CREATE TABLE TbCad_EFD_CST_ICMS (cCstIcms VARCHAR(3) NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_EFD_CST_ICMS VALUES ('00'), ('60')",
-                "CREATE TABLE TbCad_EFD_CST_IPI (cCstIpi VARCHAR(2) NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_EFD_CST_IPI VALUES ('50')",
-                "CREATE TABLE TbCad_EFD_CST_PIS (cCstPis VARCHAR(2) NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_EFD_CST_PIS VALUES ('01'), ('04')",
-                "CREATE TABLE TbCad_EFD_CST_COFINS (cCstCofins VARCHAR(2) NOT NULL PRIMARY KEY)",
-                "INSERT INTO TbCad_EFD_CST_COFINS VALUES ('01'), ('04')",
-                // Company preferences (the SPED profile is one)
-                "CREATE TABLE TbSys_EmpresaParametro (cEmpresaParametro DOUBLE NOT NULL PRIMARY KEY, OrdemExibicao INT NULL, cMenu DOUBLE NULL, " +
-                "Descricao VARCHAR(200) NOT NULL, `Key` VARCHAR(200) NOT NULL, DefaultValue VARCHAR(1000) NULL, TypeCode INT NOT NULL, " +
-                "EntityFullName VARCHAR(1000) NULL, IsHideCharacters TINYINT(1) NOT NULL, DecimalPrecision INT NOT NULL)",
-                "CREATE TABLE TbCad_EmpresaParametroConfig (cEmpresaParametro DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, Value VARCHAR(1000) NULL, " +
-                "PRIMARY KEY (cEmpresaParametro, cEmpresa))",
-                // Own invoices and their items
-                "CREATE TABLE TbOpr_NotaFiscalPropria (Numero DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cNotaFiscalModelo VARCHAR(2) NOT NULL, " +
-                "Serie VARCHAR(3) NOT NULL, Chave VARCHAR(44) NULL, DataEmissao DATETIME NOT NULL, DataSaida DATETIME NULL, DataAutorizacao DATETIME NULL, " +
-                "Estado INT NOT NULL, IsEntrada TINYINT(1) NOT NULL, cDestinatarioPessoa DOUBLE NULL, TotalNotaValor DECIMAL(15,2) NOT NULL, " +
-                "TotalProdutosValor DECIMAL(15,2) NOT NULL, DescontoValor DECIMAL(15,2) NOT NULL, FreteValor DECIMAL(15,2) NOT NULL, " +
-                "SeguroValor DECIMAL(15,2) NOT NULL, OutrasDespesasValor DECIMAL(15,2) NOT NULL, TipoPagamento INT NOT NULL, " +
-                "TransportadoraModalidadeFrete INT NOT NULL, PRIMARY KEY (Numero, cEmpresa, cNotaFiscalModelo, Serie))",
-                "CREATE TABLE TbOpr_NotaFiscalPropriaItem (cNotaFiscalPropriaItem DOUBLE NOT NULL, Numero DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
-                "cNotaFiscalModelo VARCHAR(2) NOT NULL, Serie VARCHAR(3) NOT NULL, CodigoProduto VARCHAR(60) NULL, Descricao VARCHAR(200) NOT NULL, " +
-                "Quantidade DECIMAL(15,4) NOT NULL, Unidade VARCHAR(6) NULL, ValorTotalLiquido DECIMAL(20,2) NOT NULL, DescontoValor DECIMAL(15,2) NOT NULL, " +
-                "FreteValor DECIMAL(15,2) NOT NULL, SeguroValor DECIMAL(15,2) NOT NULL, OutrasDespesas DECIMAL(15,2) NOT NULL, Origem INT NOT NULL, " +
-                "cCstIcms VARCHAR(3) NULL, cCfop DOUBLE NULL, BaseCalculoIcms DECIMAL(15,2) NOT NULL, IcmsPercentual DECIMAL(15,2) NOT NULL, " +
-                "IcmsValor DECIMAL(15,2) NOT NULL, ValorReducaoIcms DECIMAL(15,2) NOT NULL, BaseCalculoIcmsSt DECIMAL(15,2) NOT NULL, " +
-                "IcmsStValor DECIMAL(15,2) NOT NULL, IpiValor DECIMAL(15,2) NOT NULL, PisValor DECIMAL(15,2) NOT NULL, CofinsValor DECIMAL(15,2) NOT NULL, " +
-                "cCstIpi VARCHAR(2) NULL, cCstPis VARCHAR(2) NULL, cCstCofins VARCHAR(2) NULL, " +
-                "PRIMARY KEY (cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie))",
-                // Stock: packagings, the stock of each per company and the movements it is summed from
-                "CREATE TABLE TbCad_ProdutoEmbalagem (cProdutoEmbalagem DOUBLE NOT NULL PRIMARY KEY, QtdeEmbalagem DECIMAL(15,4) NOT NULL, Fator DECIMAL(15,4) NOT NULL)",
-                "CREATE TABLE TbCad_ProdutoEstoque (cProdutoEmbalagem DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " + string.Join(", ", new[]
-                {
-                    "EntradasNFe", "EntradasPropriaNFe", "SaidasNFe", "SaidasECF", "Vendas", "EstoqueInicial", "EntradaEstoque", "SaidasEstoque",
-                    "CompraNaoFiscal", "Condicional", "Estorno", "SaidaDiversa", "VendaEstorno", "CondicionalSaida", "CondicionalEntrada",
-                    "EntregaFuturaFaturamento", "EntregaFuturaRetirada", "FichaTecnicaEntrada", "FichaTecnicaSaida", "VendasNF", "SaidasNFeManual",
-                    "EntradasNFeManual", "EstoqueAtual"
-                }.Select(c => c + " DECIMAL(15,4) NOT NULL DEFAULT 0")) + ", PRIMARY KEY (cProdutoEmbalagem, cEmpresa))",
-                "CREATE TABLE TbOpr_Venda (cVenda DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cAtendimento DOUBLE NOT NULL, Estado INT NOT NULL, PRIMARY KEY (cVenda, cEmpresa))",
-                "CREATE TABLE TbOpr_VendaEcf (cVendaEcf DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, cVenda DOUBLE NOT NULL, PRIMARY KEY (cVendaEcf, cEmpresa))",
-                "CREATE TABLE TbOpr_AtendimentoItem (cAtendimentoItem DOUBLE NOT NULL, cAtendimento DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
-                "cProdutoEmbalagem DOUBLE NOT NULL, Quantidade DECIMAL(15,4) NOT NULL, Estado INT NOT NULL, PRIMARY KEY (cAtendimentoItem, cAtendimento, cEmpresa))",
-                // Product brands (the grid lists them)
-                "CREATE TABLE TbCad_ProdutoMarca (cProdutoMarca DOUBLE NOT NULL PRIMARY KEY, Descricao VARCHAR(60) NOT NULL, DataAlteracao DATETIME NULL, " +
-                "ComissaoNaVendaPercentual DECIMAL(15,2) NOT NULL DEFAULT 0)",
-                "INSERT INTO TbCad_ProdutoMarca VALUES (1, 'Acme', NULL, 0), (2, 'Bom Sabor', NULL, 1.5), (3, 'Camil', NULL, 2), " +
-                "(4, 'Bom Preço', NULL, 0), (5, 'Dona Benta', NULL, 3.25)",
-                "CREATE TABLE TbOpr_EntradaEstoque (cEntradaEstoque DOUBLE NOT NULL PRIMARY KEY, cEmpresa DOUBLE NOT NULL, cProdutoEmbalagem DOUBLE NOT NULL, " +
-                "Quantidade DECIMAL(15,4) NOT NULL, DataHora DATETIME NOT NULL)");
+            MariaDb.Recreate(Database);
             Configuration = Registrar();
+
+            UpdaterConfig.Assembly = typeof(PelnoDexEntity).Assembly;
+            var log = new ErrosDoUpdater();
+            new DatabaseUpdater(log).Update().Wait();
+            if (log.Erros.Any())
+                throw new InvalidOperationException("The updater failed: " + string.Join("\n", log.Erros));
+
+            Execute(
+                // The company and the person it is, the invoices' addressee
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, RgIe, TipoPessoa, DataInclusao) VALUES " +
+                "(1, 'Mercado Exemplo Ltda', '11222333000181', '901234567', 'J', '2026-01-01'), (7, 'Maria Cliente', '', '', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_PessoaJuridica (cPessoa) VALUES (1)",
+                "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (7)",
+                "INSERT INTO TbCad_Empresa (cEmpresa, cPessoa) VALUES (1, 1)",
+                // Invoice models, CFOPs and tax situations the invoices point at
+                "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo) VALUES ('55'), ('65')",
+                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop) VALUES (5102), (5405), (1102)",
+                "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms) VALUES ('00'), ('60')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_IPI (cCstIpi) VALUES ('50')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_PIS (cCstPis) VALUES ('01'), ('04')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_COFINS (cCstCofins) VALUES ('01'), ('04')",
+                // Product brands (the grid lists them)
+                "INSERT INTO TbCad_ProdutoMarca (cProdutoMarca, Descricao, ComissaoNaVendaPercentual) VALUES (1, 'Acme', 0), (2, 'Bom Sabor', 1.5), " +
+                "(3, 'Camil', 2), (4, 'Bom Preço', 0), (5, 'Dona Benta', 3.25)");
         }
 
         /// <summary>
@@ -103,14 +91,15 @@ namespace PelnoDex.Tests
         }
 
         /// <summary>
-        /// Runs statements in the test database.
+        /// Runs seeding statements in the test database: the columns a statement leaves out take
+        /// their type's empty value and the rows are not checked against their parents.
         /// </summary>
         public void Execute(params string[] statements)
         {
             using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
             {
                 connection.Open();
-                foreach (var statement in statements)
+                foreach (var statement in new[] { "SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0" }.Concat(statements))
                     using (var command = new MySqlCommand(statement, connection))
                         command.ExecuteNonQuery();
             }

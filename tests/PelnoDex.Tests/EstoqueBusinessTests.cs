@@ -31,12 +31,12 @@ namespace PelnoDex.Tests
                 "DELETE FROM TbCad_ProdutoEstoque", "DELETE FROM TbCad_ProdutoEmbalagem", "DELETE FROM TbOpr_EntradaEstoque",
                 "DELETE FROM TbOpr_Venda", "DELETE FROM TbOpr_AtendimentoItem",
                 // A box of 6 (factor 100%) with its stock row, 10 boxes entered
-                "INSERT INTO TbCad_ProdutoEmbalagem VALUES (50, 6, 100)",
+                "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, QtdeEmbalagem, Fator) VALUES (50, 6, 100)",
                 "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa) VALUES (50, 1)",
-                "INSERT INTO TbOpr_EntradaEstoque VALUES (1, 1, 50, 10, '2026-11-02 08:00:00')",
+                "INSERT INTO TbOpr_EntradaEstoque (cEntradaEstoque, cEmpresa, cProdutoEmbalagem, Quantidade, DataHora) VALUES (1, 1, 50, 10, '2026-11-02 08:00:00')",
                 // Sale 1 sold 3 boxes and had a cancelled item of 1; sale 2 (cancelled) had 2
-                "INSERT INTO TbOpr_Venda VALUES (1, 1, 100, 0), (2, 1, 200, 10)",
-                "INSERT INTO TbOpr_AtendimentoItem VALUES (1, 100, 1, 50, 3, 0), (2, 100, 1, 50, 1, 1), (3, 200, 1, 50, 2, 0)");
+                "INSERT INTO TbOpr_Venda (cVenda, cEmpresa, cAtendimento, Estado) VALUES (1, 1, 100, 0), (2, 1, 200, 10)",
+                "INSERT INTO TbOpr_AtendimentoItem (cAtendimentoItem, cAtendimento, cEmpresa, cProdutoEmbalagem, Quantidade, Estado) VALUES (1, 100, 1, 50, 3, 0), (2, 100, 1, 50, 1, 1), (3, 200, 1, 50, 2, 0)");
 
             var empresa = new EmpresaVO();
             empresa.SetEntityId(1d);

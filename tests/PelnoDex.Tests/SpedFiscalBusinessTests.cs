@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Operacoes.EFD;
+using PelnoDex.Business.Preferencias;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Fiscal.EnumsFiscal;
@@ -41,24 +42,26 @@ namespace PelnoDex.Tests
         {
             fixture.Execute(
                 "DELETE FROM TbOpr_NotaFiscalPropriaItem", "DELETE FROM TbOpr_NotaFiscalPropria",
-                "DELETE FROM TbCad_EmpresaParametroConfig", "DELETE FROM TbSys_EmpresaParametro",
-                // The company's SPED profile is B
-                "INSERT INTO TbSys_EmpresaParametro VALUES (1, NULL, NULL, 'Perfil SPED Fiscal', 'PerfilSpedFiscal', '0', 9, NULL, 0, 2)",
-                "INSERT INTO TbCad_EmpresaParametroConfig VALUES (1, 1, '1')",
+                "DELETE FROM TbCad_EmpresaParametroConfig",
+                // The company's SPED profile (the parameter the updater registers) is B
+                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) " +
+                "SELECT cEmpresaParametro, 1, '1' FROM TbSys_EmpresaParametro WHERE `Key` = 'PerfilSpedFiscal'",
                 // Sale invoice 101 (authorized, November): two items taxed at 18% and one with ICMS charged before (CST 60)
-                "INSERT INTO TbOpr_NotaFiscalPropria VALUES (101, 1, '55', '1', '41261111222333000181550010000001011000001010', " +
+                "INSERT INTO TbOpr_NotaFiscalPropria " + BusinessFixture.NotaColunas + " VALUES (101, 1, '55', '1', '41261111222333000181550010000001011000001010', " +
                 "'2026-11-10 09:30:00', '2026-11-10 10:00:00', '2026-11-10 09:31:00', 3, 0, 7, 170.00, 175.00, 5.00, 0, 0, 0, 0, 9)",
-                "INSERT INTO TbOpr_NotaFiscalPropriaItem VALUES (1, 101, 1, '55', '1', 'P1', 'Arroz 5kg', 2, 'UN', 100.00, 0, 0, 0, 0, 0, " +
+                "INSERT INTO TbOpr_NotaFiscalPropriaItem " + BusinessFixture.ItemColunas + " VALUES (1, 101, 1, '55', '1', 'P1', 'Arroz 5kg', 2, 'UN', 100.00, 0, 0, 0, 0, 0, " +
                 "'00', 5102, 100.00, 18.00, 18.00, 0, 0, 0, 0, 0.65, 3.00, '50', '01', '01')",
-                "INSERT INTO TbOpr_NotaFiscalPropriaItem VALUES (2, 101, 1, '55', '1', 'P2', 'Feijao 1kg', 5, 'UN', 50.00, 0, 0, 0, 0, 0, " +
+                "INSERT INTO TbOpr_NotaFiscalPropriaItem " + BusinessFixture.ItemColunas + " VALUES (2, 101, 1, '55', '1', 'P2', 'Feijao 1kg', 5, 'UN', 50.00, 0, 0, 0, 0, 0, " +
                 "'00', 5102, 50.00, 18.00, 9.00, 0, 0, 0, 0, 0.33, 1.50, '50', '01', '01')",
-                "INSERT INTO TbOpr_NotaFiscalPropriaItem VALUES (3, 101, 1, '55', '1', 'P3', 'Refrigerante 2l', 4, 'UN', 20.00, 5.00, 0, 0, 0, 0, " +
+                "INSERT INTO TbOpr_NotaFiscalPropriaItem " + BusinessFixture.ItemColunas + " VALUES (3, 101, 1, '55', '1', 'P3', 'Refrigerante 2l', 4, 'UN', 20.00, 5.00, 0, 0, 0, 0, " +
                 "'60', 5405, 0, 0, 0, 0, 0, 0, 0, 0, 0, '50', '04', '04')",
                 // Invoice 102 cancelled in the month, invoice 103 of December (outside the period)
-                "INSERT INTO TbOpr_NotaFiscalPropria VALUES (102, 1, '55', '1', '41261111222333000181550010000001021000001020', " +
+                "INSERT INTO TbOpr_NotaFiscalPropria " + BusinessFixture.NotaColunas + " VALUES (102, 1, '55', '1', '41261111222333000181550010000001021000001020', " +
                 "'2026-11-20 15:00:00', NULL, '2026-11-20 15:01:00', 5, 0, NULL, 30.00, 30.00, 0, 0, 0, 0, 0, 9)",
-                "INSERT INTO TbOpr_NotaFiscalPropria VALUES (103, 1, '55', '1', NULL, '2026-12-01 08:00:00', NULL, NULL, 3, 0, NULL, " +
+                "INSERT INTO TbOpr_NotaFiscalPropria " + BusinessFixture.NotaColunas + " VALUES (103, 1, '55', '1', NULL, '2026-12-01 08:00:00', NULL, NULL, 3, 0, NULL, " +
                 "10.00, 10.00, 0, 0, 0, 0, 0, 9)");
+            // The site loads the companies and their preferences on start
+            PreferenciaBusiness.InitParametros();
         }
 
         [Fact]
@@ -144,8 +147,7 @@ namespace PelnoDex.Tests
         public void SintegraFileHasTheCompanyOneRecordPerInvoiceAndRateAndTheTotals()
         {
             SemearNotasDeNovembro();
-            fixture.Execute("ALTER TABLE TbCad_Pessoa ADD COLUMN IF NOT EXISTS CpfCnpj VARCHAR(14) NULL, ADD COLUMN IF NOT EXISTS RgIe VARCHAR(20) NULL",
-                "UPDATE TbCad_Pessoa SET CpfCnpj = '12345678909', RgIe = NULL WHERE cPessoa = 7");
+            fixture.Execute("UPDATE TbCad_Pessoa SET CpfCnpj = '12345678909', RgIe = NULL WHERE cPessoa = 7");
 
             var empresa = Empresa();
             empresa.Endereco.Descricao = "Rua das Flores";
