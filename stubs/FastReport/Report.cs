@@ -355,20 +355,6 @@ namespace FastReport
             export.Export(this, stream);
         }
 
-        public PrintSettings PrintSettings { get; } = new PrintSettings();
-
-        /// <summary>
-        /// Sends the prepared pages to the printer of PrintSettings: their lines of text, each page
-        /// ended by a form feed, are written to that path. An unprepared report is prepared first.
-        /// </summary>
-        public void Print()
-        {
-            if (PreparedPages == null)
-                Prepare();
-
-            File.WriteAllLines(PrintSettings.Printer, PreparedPages.SelectMany(p => p.Lines.Append("\f")));
-        }
-
         public void Dispose()
         {
             dados.Clear();
