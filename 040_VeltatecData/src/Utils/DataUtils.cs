@@ -38,9 +38,11 @@ namespace Veltatec.Data.Utils
                     return default(T);
 
                 // A NULL in that column and an empty result both give default(T), so a zero or
-                // null result cannot be told apart from no row; a non-null value must cast
-                // directly to T or this throws.
-                return !(reader[0] is DBNull) ? (T)reader[0] : default(T);
+                // null result cannot be told apart from no row; a value of another type (MariaDB
+                // gives a COUNT as a long) is converted to T.
+                if (reader[0] is DBNull)
+                    return default(T);
+                return reader[0] is T valor ? valor : (T)Convert.ChangeType(reader[0], Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
             }
         }
 

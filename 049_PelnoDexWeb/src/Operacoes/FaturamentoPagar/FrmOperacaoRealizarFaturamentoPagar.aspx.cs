@@ -295,8 +295,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                         throw new Exception("Não é possível faturar uma operação ja faturada.");
 
                     OperacaoFaturamentoPagarVO operacaoFaturamento = new OperacaoFaturamentoPagarVO();
-                    // The schedule rows are filtered by both operation and company.
-                    IList<OperacaoFaturamentoPagarVO> list = em.GetAllList(operacaoFaturamento, DetachedCriteria.New(() => operacaoFaturamento.Operacao.Id == this.Operacao.Id, () => operacaoFaturamento.Operacao.Empresa.Id == this.Operacao.Empresa.Id));
+                    // The schedule rows are filtered by both operation and company. Only the row, its
+                    // payment method and that method's means are read: the whole graph of a row joins
+                    // more tables than MariaDB allows in one query (61).
+                    IList<OperacaoFaturamentoPagarVO> list = em.GetAllList(operacaoFaturamento, ExpressionList.New(() => operacaoFaturamento, () => operacaoFaturamento.FormaPagamento, () => operacaoFaturamento.FormaPagamento.MeioPagamento), DetachedCriteria.New(() => operacaoFaturamento.Operacao.Id == this.Operacao.Id, () => operacaoFaturamento.Operacao.Empresa.Id == this.Operacao.Empresa.Id));
 
                     // Confirming with an empty schedule is refused, because there would be nothing
                     // to generate.

@@ -280,7 +280,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                 }
 
                 OperacaoFaturamentoReceberVO filterFaturamento = new OperacaoFaturamentoReceberVO();
+                // Only the row, its payment method and that method's means are read: the whole graph
+                // of a row joins more tables than MariaDB allows in one query (61).
                 var operacoesFaturamento = em.GetAllList<OperacaoFaturamentoReceberVO>(filterFaturamento,
+                                                                                       ExpressionList.New(() => filterFaturamento, () => filterFaturamento.FormaPagamento, () => filterFaturamento.FormaPagamento.MeioPagamento),
                                                                                        DetachedCriteria.New(
                                                                                            () => filterFaturamento.Operacao.Id == Operacao.Id,
                                                                                            () =>

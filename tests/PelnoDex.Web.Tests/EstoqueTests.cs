@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using PelnoDex.Business.Operacoes.Estoque;
+using PelnoDex.Business.Operacoes.Generic;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
+using PelnoDex.Domain.Entities.Cadastro.Tabelas;
+using PelnoDex.Domain.Entities.Operacao.Estoque;
+using PelnoDex.Domain.Enums.Estoque;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Utils;
+using Xunit;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// The stock adjustment page (FrmAjustarEstoqueOperacao): the stock row of the packaging in
+    /// the logged company is read, and the difference to the correct stock typed is recorded as a
+    /// stock entry or exit, the stock being recalculated in the same transaction.
+    /// </summary>
+    [Collection("CompraEstoqueFaturamento")]
+    public class EstoqueTests
+    {
+        private readonly CompraEstoqueFaturamentoFixture fixture;
+
+        public EstoqueTests(CompraEstoqueFaturamentoFixture fixture)
+        {
+            this.fixture = fixture;
+            fixture.Execute(
+                "DELETE FROM TbOpr_EntradaEstoque", "DELETE FROM TbOpr_SaidaEstoque", "DELETE FROM TbCad_ProdutoEstoque", "DELETE FROM TbCad_ProdutoEstoqueInicial",
+                // 10 units of the packaging as the initial stock of company 1
+                "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (50, 1, 10, 10)");
+        }
+
+        private static T ComId<T>(T entity, double id) where T : PelnoDexEntity
+        {
+            entity.SetEntityId(id);
+            return entity;
+        }
+
+        /// <summary>
+        /// As the page's GetProdutoEstoque: the stock view row of the packaging in the company.
+        /// </summary>
+        private static ProdutoEstoqueVW GetProdutoEstoque(double embalagem, double empresa)
+        {
+            var produtoEstoque = new ProdutoEstoqueVW();
+            return EntityUtils.GetEntityByCriteria<ProdutoEstoqueVW>(produtoEstoque, ExpressionList.New(() => produtoEstoque.ProdutoEmbalagem.Id,
+                    () => produtoEstoque.ProdutoEmbalagem.Produto.Id, () => produtoEstoque.ProdutoEmbalagem.Produto.Descricao,
+                    () => produtoEstoque.ProdutoEmbalagem.ProdutoUnidade.Sigla, () => produtoEstoque.EstoqueAtual,
+                    () => produtoEstoque.ProdutoEmbalagem.IsEstoqueFracionado),
+                DetachedCriteria.New(() => produtoEstoque.ProdutoEmbalagem.Id == embalagem, () => produtoEstoque.Empresa.Id == empresa));
+        }
+
+        [Fact]
+        public void CorrectStockAboveTheCurrentOneIsEnteredAsTheDifference()
+        {
+            var empresa = ComId(new EmpresaVO(), 1);
+            var usuario = ComId(new UsuarioVO(), 1);
+            var estoqueProduto = GetProdutoEstoque(50, 1);
+            decimal estoqueNovo = 14;
+
+            // As btnConfirmar_Click: the operation, the entry of the difference, the recalculation
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                var entrada = new EntradaEstoqueVO
+                {
+                    Empresa = empresa,
+                    Operacao = OperacaoBusiness.GerarOperacao(empresa, usuario, true),
+                    Quantidade = estoqueNovo - estoqueProduto.EstoqueAtual,
+                    ProdutoEmbalagem = estoqueProduto.ProdutoEmbalagem,
+                    DataHora = DateTime.Now
+                };
+                entrada.Operacao.Descricao = "Entrada de Estoque Produto[50 - Arroz Tipo 1] Quantidade: 4";
+                entrada.Observacao = entrada.Operacao.Descricao;
+                em.Save(entrada.Operacao);
+                em.Save(entrada);
+                EstoqueBusiness.ExecuteProcedureCalcularEstoque(em, entrada.Empresa, entrada.Id, new[] { entrada.ProdutoEmbalagem.Id },
+                    new[] { TipoOperacaoEstoqueEnum.EntradaEstoque }, null, entrada.DataHora);
+                em.CommitTransaction();
+            }
+
+            Assert.Equal("Arroz Tipo 1", estoqueProduto.ProdutoEmbalagem.Produto.Descricao);
+            Assert.False(estoqueProduto.ProdutoEmbalagem.IsEstoqueFracionado);
+            Assert.Equal(14m, GetProdutoEstoque(50, 1).EstoqueAtual);
+            var entradas = new EntradaEstoqueVO();
+            Assert.Equal(4m, entradas.GetAll(ExpressionList.New(() => entradas.Quantidade), DetachedCriteria.New(() => entradas.Empresa.Id == 1d)).Single().Quantidade);
+        }
+
+        [Fact]
+        public void StockCountTakesEachProductsStockOnTheCountDate()
+        {
+            fixture.Execute(
+                "DELETE FROM TbCad_ProdutoEstoqueInicial",
+                "INSERT INTO TbCad_ProdutoEstoqueInicial (cProdutoEmbalagem, cEmpresa, EstoqueInicial) VALUES (50, 1, 7)",
+                "INSERT INTO TbOpr_EntradaEstoque (cEntradaEstoque, cEmpresa, cOperacao, cProdutoEmbalagem, DataHora, Quantidade) VALUES " +
+                "(900, 1, 1, 50, '2026-11-01 10:00:00', 5), (901, 1, 1, 50, '2026-12-20 10:00:00', 100)");
+
+            // As FrmEstoqueBalancoItem: the count of 2026-12-01 for the product, in company 1
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var linha = em.GetDataTable(string.Format(EstoqueBusiness.QueryEstoque, new DateTime(2026, 12, 1).ToString("yyyy.MM.dd"), " AND P.cProduto = 10") +
+                    string.Format(" AND QF.cEmpresa = {0:0}", 1)).Rows.Cast<System.Data.DataRow>().Single();
+
+                // The entry after the date is left out; the fiscal stock is the initial stock alone
+                Assert.Equal(50d, Convert.ToDouble(linha["cProdutoEmbalagem"]));
+                Assert.Equal(12m, Convert.ToDecimal(linha["EstoqueAtual"]));
+                Assert.Equal(7m, Convert.ToDecimal(linha["EstoqueFiscalAtual"]));
+            }
+        }
+
+        [Fact]
+        public void PackagingWithoutStockInTheLoggedCompanyIsNotFound()
+        {
+            // The page refuses the adjustment when the packaging has no stock row in the company
+            Assert.NotNull(GetProdutoEstoque(50, 1));
+            Assert.Null(GetProdutoEstoque(50, 2));
+        }
+    }
+}
