@@ -11,6 +11,7 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.Logger;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
+using PelnoDex.Web.Util.Services.Pessoa;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Enum;
 
@@ -60,6 +61,8 @@ namespace PelnoDex.Web
             }
 
             ConfigBI.Init(DbConfigUtils.AnalysisServerName, DbConfigUtils.AnalysisServerCatalog);
+            ReportUtils.Init(Server);
+            PessoaServiceUtils.Init();
 
             GlobalConfiguration.Configure(config =>
             {

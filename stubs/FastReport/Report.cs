@@ -347,6 +347,24 @@ namespace FastReport
         /// <summary>
         /// Writes the prepared pages with the export; an unprepared report is prepared first.
         /// </summary>
+        public PrintSettings PrintSettings { get; } = new PrintSettings();
+
+        /// <summary>
+        /// This stand-in reaches no printer: printing refuses, naming the printer asked for.
+        /// </summary>
+        public void Print()
+        {
+            throw new InvalidOperationException("Sem impressora neste servidor: o relatório não foi impresso em '" + PrintSettings.Printer + "'.");
+        }
+
+        /// <summary>
+        /// Prints the pages already prepared: refuses as Print does.
+        /// </summary>
+        public void PrintPrepared()
+        {
+            Print();
+        }
+
         public void Export(ExportBase export, Stream stream)
         {
             if (PreparedPages == null)

@@ -56,6 +56,8 @@ namespace FastReport
         public float Width { get => PaperWidth * Utils.Units.Millimeters; set => PaperWidth = value / Utils.Units.Millimeters; }
         public float Height { get => PaperHeight * Utils.Units.Millimeters; set => PaperHeight = value / Utils.Units.Millimeters; }
 
+        public float WidthInPixels => Width;
+
         /// <summary>
         /// The page grows to hold all its lines instead of breaking into pages, as on a roll of
         /// receipt paper.
@@ -152,6 +154,21 @@ namespace FastReport
 
     public class PageFooterBand : BandBase
     {
+    }
+
+    public enum SortOrder
+    {
+        None,
+        Ascending,
+        Descending
+    }
+
+    /// <summary>
+    /// Band that starts a group of rows, in the order of its sort.
+    /// </summary>
+    public class GroupHeaderBand : BandBase
+    {
+        public SortOrder SortOrder { get; set; } = SortOrder.Ascending;
     }
 
     /// <summary>

@@ -28,12 +28,12 @@ namespace Veltatec.Data.Utils
             return ManagedEntityUtils.InitializeEntity<T>();
         }
 
-        public static T InitializeEntity<T>(System.Type type)
+        public static T InitializeEntity<T>(this System.Type type)
         {
             return ManagedEntityUtils.InitializeEntity<T>(type);
         }
 
-        public static T InitializeEntity<T>(string entityFullName)
+        public static T InitializeEntity<T>(this string entityFullName)
         {
             return ManagedEntityUtils.InitializeEntity<T>(entityFullName);
         }
@@ -249,7 +249,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByCriteria<T>(entity, criteria);
         }
 
-        public static T GetEntityByKeys<T>(T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static T GetEntityByKeys<T>(this T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             // A null or empty key string returns default without opening a connection.

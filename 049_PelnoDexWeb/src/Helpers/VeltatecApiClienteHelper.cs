@@ -16,7 +16,7 @@ namespace PelnoDex.Web.Helpers
             cpfCnpj = cpfCnpj?.OnlyNumericChars();
             var (isCliente, clientes) = TaskUtils.Run(async () =>
             {
-                return await ClienteHelper.ChecarCadastroCliente(cpfCnpj);
+                return await ClientHelper.ChecarCadastroCliente(cpfCnpj);
             });
 
             // A negative lookup returns null even if a list came back; otherwise the first match,

@@ -32,7 +32,7 @@ namespace PelnoDex.Web.Helpers
 
             // Blocks until the remote configuration call ends; the cliente argument must not be
             // null, as its fields are read above.
-            TaskUtils.Run(async () => { await EmpresaHelper.ConfigEmpresa(empresa); });
+            TaskUtils.Run(async () => { await ClientHelper.ConfigEmpresa(empresa); });
         }
     }
 }

@@ -7,6 +7,8 @@ using System.Web;
 using PelnoDex.Web.Recursos.Promocao;
 using PelnoDex.Web.Recursos.TerminalComandaGertec;
 using PelnoDex.Web.Recursos.Backup;
+using PelnoDex.Web.Recursos.Comanda;
+using PelnoDex.Web.Recursos.ContasReceber;
 
 
 namespace PelnoDex.Web.Recursos

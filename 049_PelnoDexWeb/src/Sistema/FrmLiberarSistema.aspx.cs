@@ -13,6 +13,8 @@ using PelnoDex.Web.UI.Entity.Sistema;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using System;
+using System.Linq;
+using PelnoDex.Common.Sistema;
 
 namespace PelnoDex.Web.Sistema
 {

@@ -29,17 +29,17 @@ namespace PelnoDex.Web.Util
         {
             return Path.Combine(HostingEnvironment.MapPath("~"), "log4net.config");
         }
-        public static void LogWarn(ILog logger, string message)
+        public static void LogWarn(this ILog logger, string message)
         {
             if (logger == null) return;
             logger.Warn(message);
         }
-        public static void LogError(ILog logger, string message)
+        public static void LogError(this ILog logger, string message)
         {
             if (logger == null) return;
             logger.Error(message);
         }
-        public static void LogError(ILog logger, string message, Exception ex)
+        public static void LogError(this ILog logger, string message, Exception ex)
         {
             var msg = $"{message}{Veltatec.Base.Utils.StringUtils.NewLine()}{ex.Message}";
             if (logger == null) return;

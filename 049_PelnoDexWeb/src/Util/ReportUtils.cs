@@ -178,9 +178,9 @@ namespace PelnoDex.Web.Util
         /// <param name="server">HttpServerUtility</param>
         public static void Init(HttpServerUtility server)
         {
-            Config.ReportSettings.ImageLocationRoot = server.MapPath("~/Rpt");
-            Config.ReportSettings.ShowProgress = false;
-            Config.ReportSettings.ShowPerformance = false;
+            FastReport.Utils.Config.ReportSettings.ImageLocationRoot = server.MapPath("~/Rpt");
+            FastReport.Utils.Config.ReportSettings.ShowProgress = false;
+            FastReport.Utils.Config.ReportSettings.ShowPerformance = false;
         }
 
         /// <summary>
@@ -764,7 +764,7 @@ namespace PelnoDex.Web.Util
             }
 
             //O header page do report
-            ReportPage page = null;
+            Report page = null;
 
             //Adiciona o cabeçalho na página
             if (autoHeader)

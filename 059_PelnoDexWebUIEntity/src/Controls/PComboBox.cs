@@ -34,6 +34,14 @@ namespace PelnoDex.Web.UI.Entity.Controls
             }
         }
 
+        /// <summary>
+        /// Selects the value on the client and fires the select event, as ExtHelper.CallSetValueAndFireSelect does.
+        /// </summary>
+        public void SetValueAndFireSelect(object value)
+        {
+            Call("setValueAndFireSelect", value);
+        }
+
         #region Overrides / New Properties
 
         /// <summary>

@@ -14,6 +14,11 @@ namespace FastReport.Data
         public string Description { get; set; }
 
         /// <summary>
+        /// The parameter's own sub-parameters.
+        /// </summary>
+        public ParameterCollection Parameters { get; } = new ParameterCollection();
+
+        /// <summary>
         /// Forgets the value and the expression.
         /// </summary>
         public void Clear()

@@ -12,6 +12,11 @@ namespace FastReport.Export
         /// </summary>
         public List<string> GeneratedFiles { get; } = new List<string>();
 
+        /// <summary>
+        /// Whether the exported file is shown once written (here no viewer is opened).
+        /// </summary>
+        public bool OpenAfterExport { get; set; }
+
         public abstract void Export(Report report, Stream stream);
 
         public virtual void Export(Report report, string fileName)

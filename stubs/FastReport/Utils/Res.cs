@@ -8,7 +8,18 @@ namespace FastReport.Utils
     {
         internal static XDocument Locale { get; private set; }
 
+        /// <summary>
+        /// The folder of the locale files.
+        /// </summary>
+        public static string LocaleFolder { get; set; }
+
         public static void LoadLocale(Stream stream)
             => Locale = XDocument.Load(stream);
+
+        public static void LoadLocale(string fileName)
+        {
+            using (var stream = File.OpenRead(fileName))
+                LoadLocale(stream);
+        }
     }
 }

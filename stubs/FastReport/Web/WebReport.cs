@@ -16,7 +16,7 @@ namespace FastReport.Web
         Canceled
     }
 
-    public class WebReport : Control
+    public partial class WebReport : Control
     {
         public WebReport()
         {

@@ -31,7 +31,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             // The confirm button first asks yes or no; the answer then reaches the direct method
             // below as a boolean.
             btnConfirmarCadastroIntervalosComandas.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Confirmar Cadastros", "Deseja realmente cadastrar o intervalo de comandas?", this.btnConfirmarCadastroIntervalosComandas_Click, null, MessageBox.Icon.QUESTION);
-            btnCancelarCadastroIntervalosComandas.DirectClick += new DirectEventHandler(this.btnCancelarCadastroIntervaloComandas_Click);
+            btnCancelarCadastroIntervalosComandas.DirectClick += new ComponentDirectEvent.DirectEventHandler(this.btnCancelarCadastroIntervaloComandas_Click);
 
         }
 

@@ -192,8 +192,8 @@ namespace PelnoDex.Web.Cadastros.Estoque
             this.txtFichaTecnicaProducao.SetDataColumn(() => entityInstance);
             txtFichaTecnicaProducao.DefaultTextControl = txtFichaTecnicaProducaoDescricao;
             txtFichaTecnicaProducao.ConsultaUrl = "~/Cadastros/Estoque/FrmCad_FichaTecnicaProducao.aspx";
-            txtFichaTecnicaProducao.DirectEvents.TriggerClick.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
-            txtFichaTecnicaProducao.DirectEvents.SpecialKey.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+            txtFichaTecnicaProducao.DirectEvents.TriggerClick.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
+            txtFichaTecnicaProducao.DirectEvents.SpecialKey.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
             txtFichaTecnicaProducao.SetNextFocusComponent(this.btnConfirmarImportar);
 
             // Importing needs an existing sheet whose key is in the query string, so the button is
@@ -233,8 +233,8 @@ namespace PelnoDex.Web.Cadastros.Estoque
             this.txtProduto.SetDataColumn(() => entityInstance.Produto);
             this.txtProduto.DefaultTextControl = txtProdutoDescricao;
             this.txtProduto.ConsultaUrl = "~/Cadastros/Produto/FrmCad_Produto.aspx";
-            this.txtProduto.DirectEvents.TriggerClick.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
-            this.txtProduto.DirectEvents.SpecialKey.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+            this.txtProduto.DirectEvents.TriggerClick.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
+            this.txtProduto.DirectEvents.SpecialKey.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
         }
         #endregion
 

@@ -91,7 +91,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 // Sent as an upload request so the response can be a file download rather than an
                 // Ext.NET reply.
                 btnGerarSPED.DirectEvents.Click.IsUpload = true;
-                btnGerarSPED.DirectClick += new DirectEventHandler(this.BtnGerarSPED_Click);
+                btnGerarSPED.DirectClick += new ComponentDirectEvent.DirectEventHandler(this.BtnGerarSPED_Click);
                 this.toolbarPrintBoleto.Items.Add(btnGerarSPED);
 
                 #region Estruturas

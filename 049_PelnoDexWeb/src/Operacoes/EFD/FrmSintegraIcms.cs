@@ -88,7 +88,7 @@ namespace PelnoDex.Web.Operacoes.EFD
 			// The click is sent as an upload request so the browser can receive the file
 			// attachment instead of an Ext.NET JSON reply.
 			this.btnGerarSintegra.DirectEvents.Click.IsUpload = true;
-			this.btnGerarSintegra.DirectClick += new DirectEventHandler(this.BtnBaixarGerarSintegraClick);
+			this.btnGerarSintegra.DirectClick += new ComponentDirectEvent.DirectEventHandler(this.BtnBaixarGerarSintegraClick);
 
 			this.toolbarPrintBoleto.Items.Add(this.btnGerarSintegra);
 		}

@@ -24,7 +24,7 @@ namespace PelnoDex.Web.Recursos.Aniversario
         public ThreadServicoAutomatico Thread;
         public override ServicoCodigoEnum CodigoEnum
         {
-            get { return ServicoCodigoEnum.AniversarioCadastro; }
+            get { return ServicoCodigoEnum.AniversarioServicoAutomatico; }
         }
 
         public override string Key

@@ -21,7 +21,7 @@ namespace PelnoDex.Web.Recursos.Backup
         {
             get
             {
-                return Domain.Enums.Servico.ServicoCodigoEnum.BackupAutomatico;
+                return Domain.Enums.Servico.ServicoCodigoEnum.BackupServicoAutomatico;
             }
         }
 

@@ -103,7 +103,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             {
                 // Failures are logged with the message only and not rethrown, so callers never see
                 // an exception from here.
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -181,7 +181,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -264,7 +264,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -377,7 +377,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 

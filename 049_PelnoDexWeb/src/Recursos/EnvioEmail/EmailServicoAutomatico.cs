@@ -34,7 +34,7 @@ namespace PelnoDex.Web.Recursos.EnvioEmail
     {
         public override ServicoCodigoEnum CodigoEnum
         {
-            get { return ServicoCodigoEnum.EmailEnvio; }
+            get { return ServicoCodigoEnum.EmailServicoAutomatico; }
         }
 
         public override string Key

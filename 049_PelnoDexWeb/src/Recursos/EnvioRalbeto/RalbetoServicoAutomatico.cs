@@ -35,7 +35,7 @@ namespace PelnoDex.Web.Recursos.EnvioRalbeto
     {
         public override ServicoCodigoEnum CodigoEnum
         {
-            get { return ServicoCodigoEnum.RalbetoEnvio; }
+            get { return ServicoCodigoEnum.RalbetoServicoAutomatico; }
         }
 
         public override string Key

@@ -32,7 +32,7 @@ namespace PelnoDex.Web.Recursos.Promocao
     {
         public override ServicoCodigoEnum CodigoEnum
         {
-            get { return ServicoCodigoEnum.EncerrarPromocao; }
+            get { return ServicoCodigoEnum.EncerrarPromocaoServicoAutomatico; }
         }
 
         public override string  Key
@@ -133,7 +133,7 @@ namespace PelnoDex.Web.Recursos.Promocao
                             var promocaoVO = new PromocaoVO();
                             var listaPromocao = EntityUtils.GetAll(promocaoVO, ExpressionList.New(() => promocaoVO.Id,
                             () => promocaoVO.Estado,() => promocaoVO.Descricao),
-                                DetachedCriteria.New(() => promocaoVO.DataEncerramento <= System.DateTime.Now.Date, () => promocaoVO.Estado == PromocaoEstadoEnum.Ativa));
+                                DetachedCriteria.New(() => promocaoVO.DataEncerramento <= System.DateTime.Now.Date, () => promocaoVO.Estado == PromocaoEstadoEnum.Valida));
 
                             foreach (var item in listaPromocao)
                             {
@@ -168,7 +168,7 @@ namespace PelnoDex.Web.Recursos.Promocao
                 {
                     // Failures from this job are recorded under the RALBETO sending code, not under
                     // CodigoEnum.
-                    VeltatecServiceBusiness.SaveErrorLog(empresaVO, ServicoCodigoEnum.RalbetoEnvio, ex.Message);
+                    VeltatecServiceBusiness.SaveErrorLog(empresaVO, ServicoCodigoEnum.RalbetoServicoAutomatico, ex.Message);
                 }
 
                 // 59.95 seconds, just under a minute.
@@ -201,7 +201,7 @@ namespace PelnoDex.Web.Recursos.Promocao
             var promocaoVO = new PromocaoVO();
             var listaPromocao = em.GetAllList(promocaoVO, ExpressionList.New(() => promocaoVO.Id,
                     () => promocaoVO.Estado, () => promocaoVO.Descricao, () => promocaoVO.Observacoes),
-                DetachedCriteria.New(() => promocaoVO.DataAgendamento <= System.DateTime.Now.Date, () => (int)promocaoVO.Estado == (int)PromocaoEstadoEnum.Programada));
+                DetachedCriteria.New(() => promocaoVO.DataAgendamento <= System.DateTime.Now.Date, () => (int)promocaoVO.Estado == (int)PromocaoEstadoEnum.Aguardando));
 
             foreach (var item in listaPromocao)
             {

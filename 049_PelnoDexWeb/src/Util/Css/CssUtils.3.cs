@@ -1,3 +1,4 @@
+using PelnoDex.Common.Sistema;
 using System.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System.Web.UI.HtmlControls;

@@ -1,3 +1,4 @@
+using Veltatec.Common.Utils;
 using System;
 using System.Drawing;
 

@@ -1,3 +1,4 @@
+using Veltatec.MegaApi;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;

@@ -20,6 +20,11 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
         public string AutoExpandColumnAccessPath { get; set; }
 
+        /// <summary>
+        /// The access path of the key of the entity a row opens (when it is not the searched entity's).
+        /// </summary>
+        public string PrimaryKeyAccessPath { get; set; }
+
         public OrderConfigXml OrderConfig { get; set; } = new OrderConfigXml();
 
         public FieldConfigXml FieldConfig { get; set; } = new FieldConfigXml();

@@ -80,7 +80,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             ExtNet.AddScript(strScript);
         }
 
-        public static void ShowApplicationError(Exception ex)
+        public static void ShowApplicationError(this Exception ex)
         {
             string strScript = MessageBoxScript(ex.Message);
             ExtNet.AddScript(strScript);
@@ -366,7 +366,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return new Parameter { Name = "key", Value = "e.getKey()", Mode = ParameterMode.Raw };
         }
 
-        public static void SetLabelSeparatorDoTextBox(Control container, string value)
+        public static void SetLabelSeparatorDoTextBox(this Control container, string value)
         {
             if (container != null)
             {
@@ -421,7 +421,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             }
         }
 
-        public static void SetCamposInativosNoContainer(Control container)
+        public static void SetCamposInativosNoContainer(this Control container)
         {
             if (container != null)
             {
@@ -486,7 +486,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             }
         }
 
-        public static bool SetFocusPrincipal(Control container)
+        public static bool SetFocusPrincipal(this Control container)
         {
             var retorno = false;
             if (container != null)
@@ -555,7 +555,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return retorno;
         }
 
-        public static bool SetFocusNoPrimeiroCampoAtivo(Control container)
+        public static bool SetFocusNoPrimeiroCampoAtivo(this Control container)
         {
             var retorno = false;
             if (container != null)
@@ -591,7 +591,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return retorno;
         }
 
-        public static void LimpaTodosOsCamposNoContainer(Control container)
+        public static void LimpaTodosOsCamposNoContainer(this Control container)
         {
             if (container != null)
             {
@@ -652,7 +652,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             }
         }
 
-        public static void HabilitaTodosOsCamposNoContainer(Control container, Boolean enabled)
+        public static void HabilitaTodosOsCamposNoContainer(this Control container, Boolean enabled)
         {
             if (container != null)
             {
@@ -828,7 +828,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return false;
         }
 
-        public static bool IsCampoObrigatorioNoContainerWithNotification(Control container, ValidationNotification validationNotification, TabPanel tabPanel = null)
+        public static bool IsCampoObrigatorioNoContainerWithNotification(this Control container, ValidationNotification validationNotification, TabPanel tabPanel = null)
         {
             if (container == null) return false;
 
@@ -1016,7 +1016,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return retorno;
         }
 
-        public static bool IsCampoObrigatorioNoContainer(Control container)
+        public static bool IsCampoObrigatorioNoContainer(this Control container)
         {
             var retorno = false;
             if (container != null)
@@ -1128,7 +1128,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return retorno;
         }
 
-        public static void FillContainerFromEntityInstance(Control container, IEntity entityInstance, bool isFillTriggerWithoutQuery = false)
+        public static void FillContainerFromEntityInstance(this Control container, IEntity entityInstance, bool isFillTriggerWithoutQuery = false)
         {
             if (container != null)
             {
@@ -1261,7 +1261,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             }
         }
 
-        public static void SetEntityFromContainer(Control container, IEntity entityInstance)
+        public static void SetEntityFromContainer(this Control container, IEntity entityInstance)
         {
             if (container != null)
             {
@@ -1409,7 +1409,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             }
         }
 
-        public static void SetEntityPlainFromContainer(Control container, EntitySerializablePlainObject entityPlain)
+        public static void SetEntityPlainFromContainer(this Control container, EntitySerializablePlainObject entityPlain)
         {
             if (container != null)
             {
@@ -1728,7 +1728,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             configure.JsonReader.Fields.Add(idRecordField);
         }
 
-        public static ColumnBase AddColumnExtra(SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
+        public static ColumnBase AddColumnExtra(this SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
         {
             var accessPath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);
 
@@ -1742,7 +1742,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return AddColumn(configure, accessPath, columnMetaData, GridConfigPage.Hidden);
         }
 
-        public static ColumnBase AddColumn(SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
+        public static ColumnBase AddColumn(this SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
         {
             var accessPath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);
 
@@ -1756,7 +1756,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return AddColumn(configure, accessPath, columnMetaData);
         }
 
-        public static ColumnBase AddColumn(SearchConfig configure, string accessPath, ColumnMetaData columnMetaData, GridConfigPage gridConfigPage = null)
+        public static ColumnBase AddColumn(this SearchConfig configure, string accessPath, ColumnMetaData columnMetaData, GridConfigPage gridConfigPage = null)
         {
             var columnAttribute = ManagedEntityUtils.GetColumnAttribute(accessPath);
             var columnKey = configure.GetUniqueGridName(accessPath);

@@ -3,6 +3,7 @@ using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework;
+using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;

@@ -47,7 +47,7 @@ namespace PelnoDex.Web.Gui.Controls.Sistema
 
         public string ChangeListener { get; set; }
 
-        public event Action<List<Component>> AfterSetComponents;
+        public event Action<List<Ext.Net.Component>> AfterSetComponents;
 
         /// <summary>
         /// Layout is created during Init so the panel exists before OnLoad adds content to it.

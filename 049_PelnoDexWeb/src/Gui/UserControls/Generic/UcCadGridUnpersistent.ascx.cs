@@ -28,6 +28,7 @@ using System.Web.Routing;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Utils;
 using static PelnoDex.Web.Gui.UserControls.Generic.UcCadGridUnpersistent;
+using Component = Ext.Net.Component;
 using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Gui.UserControls.Generic

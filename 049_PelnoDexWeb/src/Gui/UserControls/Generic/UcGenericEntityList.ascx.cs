@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Ext.Net;
+using Parameter = Ext.Net.Parameter;
 
 using Veltatec.Base.Utils;
 using Veltatec.Serialization.Serializable;

@@ -25,6 +25,7 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
     using PelnoDex.Web.UI.Entity.Controls;
     using PelnoDex.Web.UI.Entity.Controls.Grids;
     using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
+    using Delegates = PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
     using Veltatec.Base.Utils;
 
 	// <summary>

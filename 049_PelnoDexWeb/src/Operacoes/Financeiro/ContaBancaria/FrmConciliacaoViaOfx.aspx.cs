@@ -1,3 +1,4 @@
+using Veltatec.Ofx;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 btnVoltar.Listeners.Click.Handler += ControlUtils.GetDestroyParentControl("");
             }
 
-            btnIniciarNota.DirectClick += new DirectEventHandler(btnIniciarNota_Click);
+            btnIniciarNota.DirectClick += new ComponentDirectEvent.DirectEventHandler(btnIniciarNota_Click);
 
             NotaFiscalServicoFornecedorVO entityInstance = new NotaFiscalServicoFornecedorVO();
 
@@ -110,7 +110,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             txtProdutoServicoFornecedor.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
             txtProdutoServicoFornecedor.SearchComplete += new Action<IEntity>(CarregarTributos);
             txtProdutoServicoFornecedor.BtnAfterSearch = btnProdutoCarregarTributos;
-            btnProdutoCarregarTributos.DirectClick += new DirectEventHandler(btnProdutoCarregarTributos_Click);
+            btnProdutoCarregarTributos.DirectClick += new ComponentDirectEvent.DirectEventHandler(btnProdutoCarregarTributos_Click);
 
             txtCfop.AddPreFilter(() => cfop.IsEntrada, true);
             txtProdutoCfop.SetDataColumn(() => cfop);
@@ -187,14 +187,14 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             // does not persist across requests.
             InitializeProdutoControlBlurEvents();
 
-            btnIncluirProduto.DirectEvents.Click.Event += new DirectEventHandler(btnIncluirProduto_Click);
-            btnEditarProduto.DirectEvents.Click.Event += new DirectEventHandler(btnEditarProduto_Click);
-            btnConfirmarProduto.DirectClick += new DirectEventHandler(btnConfirmarProduto_Click);
-            btnCancelarProduto.DirectClick += new DirectEventHandler(btnCancelarProduto_Click);
-            btnExcluirProduto.DirectEvents.Click.Event += new DirectEventHandler(btnExcluirProduto_Click);
+            btnIncluirProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnIncluirProduto_Click);
+            btnEditarProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnEditarProduto_Click);
+            btnConfirmarProduto.DirectClick += new ComponentDirectEvent.DirectEventHandler(btnConfirmarProduto_Click);
+            btnCancelarProduto.DirectClick += new ComponentDirectEvent.DirectEventHandler(btnCancelarProduto_Click);
+            btnExcluirProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnExcluirProduto_Click);
             btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", gridProduto.ClientID), ParameterMode.Raw));
-            btnDetalharProduto.DirectEvents.Click.Event += new DirectEventHandler(btnDetalharProduto_Click);
-            btnVoltarProduto.DirectEvents.Click.Event += new DirectEventHandler(btnVoltarProduto_Click);
+            btnDetalharProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnDetalharProduto_Click);
+            btnVoltarProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnVoltarProduto_Click);
 
             // This first-load block either loads an existing invoice or keeps the item panel
             // closed until one is started.

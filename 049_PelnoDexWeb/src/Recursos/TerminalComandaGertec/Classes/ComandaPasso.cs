@@ -1,3 +1,4 @@
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;

@@ -1,3 +1,4 @@
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using System;
 using System.Threading;
 using Veltatec.Base.Utils;

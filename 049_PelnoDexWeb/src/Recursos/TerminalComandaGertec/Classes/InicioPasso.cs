@@ -1,3 +1,4 @@
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 

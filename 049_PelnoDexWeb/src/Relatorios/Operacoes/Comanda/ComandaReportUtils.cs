@@ -50,7 +50,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cAtendimento", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimento.Id) });
 			parameters.Add("cAtendimentoMesaPedido", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimentoMesaPedido.Id) });
 
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComanda], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.Comanda], parameters, false);
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cImpressaoPendenteComandaFicha", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(impressaoComandaPendenteFicha.Id) });
 
 			// carregar relatório
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaPendenteFicha], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaIndividual], parameters, false);
 		}
 
 		/// <summary>
@@ -82,7 +82,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cImpressaoPendenteComanda", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(impressoraPendenteComanda.Id) });
 
 			// carregar relatório
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaCancelada], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaCancelada], parameters, false);
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cEmpresa", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(empresa.Id) });
 			parameters.Add("cAtendimento", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimento.Id) });
 
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaConferencia], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaConferencia], parameters, false);
 		}
 
 

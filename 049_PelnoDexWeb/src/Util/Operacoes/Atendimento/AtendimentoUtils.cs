@@ -371,7 +371,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
                 EmpresaVO empresaVO = atendimento.Empresa;
 
-                TipoOperacaoFinanceiraEnum tipoOperacaoProdutoEnum = TipoOperacaoFinanceiraEnum.Saida;
+                TipoOperacaoFinanceiraEnum tipoOperacaoProdutoEnum = TipoOperacaoFinanceiraEnum.Venda;
 
                 // Links the pre-sale to the freshly loaded service so the sale references the same
                 // instance.
@@ -509,7 +509,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                                                       () => atendimentoFaturamentoParcelaVO.AtendimentoFaturamento.Atendimento.Id == atendimentoFaturamento.Atendimento.Id,
                                                       () => atendimentoFaturamentoParcelaVO.AtendimentoFaturamento.Atendimento.Empresa.Id == atendimentoFaturamento.Atendimento.Empresa.Id));
 
-                        if (atendimentoFaturamento.Tipo == FaturamentoTipoEnum.DuplicataMercantil)
+                        if (atendimentoFaturamento.Tipo == FaturamentoTipoEnum.Duplicata)
                         {
                             FinanceiroCentroCustoVO centroCusto = atendimentoFaturamento.FormaPagamento.CentroCusto;
                             VendaBusiness.GerarFinanceiroDuplicata(em, new AtendimentoFaturamentoArgs()
@@ -653,12 +653,12 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
 
             if (preVenda != null)
             {
-                preVenda.Estado = PreVendaEstadoEnum.FinalizadoVenda;
+                preVenda.Estado = PreVendaEstadoEnum.ConcluidoVenda;
                 em.Save(preVenda, () => preVenda.Estado);
             }
 
             // Changing the service state here makes the state check above refuse a second run.
-            venda.Atendimento.Estado = AtendimentoEstadoEnum.VendaFinalizada;
+            venda.Atendimento.Estado = AtendimentoEstadoEnum.EncerradoVenda;
             em.Save(venda.Atendimento, () => venda.Atendimento.Estado);
 
             // Expenses, profit and taxes are computed after the state change, with the same entity

@@ -21,6 +21,7 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 
 using PelnoDex.Web.Logger;
+using PelnoDex.WebUtils.HubDesenvolvedor;
 
 namespace PelnoDex.Web.Util.Services.Pessoa
 {

@@ -8,6 +8,12 @@ namespace PelnoDex.Domain.Enums.Atendimento {
         /// <summary> Estado aberto do Atendimento </summary>
         [Description("Aberto")] Aberto = 1,
 
+        /// <summary> Itens do atendimento separados (balcão web) </summary>
+        [Description("Separação Finalizada")] SeparacaoFinalizada = 2,
+
+        /// <summary> Pagamento do atendimento informado (balcão web) </summary>
+        [Description("Dados Financeiros Finalizados")] DadosFinanceiroFinalizado = 3,
+
         /// <summary> Estado encerrado com dados de Pré-Venda </summary>
         [Description("Pré-Venda")] EncerradoPreVenda = 10,
 
@@ -297,5 +303,11 @@ namespace PelnoDex.Domain.Enums.Atendimento {
 
         /// <summary> Estado de Pendente Parcial de uma Venda </summary>
         [Description("Pendente Parcial")] PendenteParcial = 14,
+
+        /// <summary> Venda gerada de um atendimento, ainda sem documento fiscal </summary>
+        [Description("Pedido")] Pedido = 15,
+
+        /// <summary> Venda com nota emitida e ainda não impressa </summary>
+        [Description("Fechado Não Impresso")] FechadoNaoImpresso = 16,
     }
 }

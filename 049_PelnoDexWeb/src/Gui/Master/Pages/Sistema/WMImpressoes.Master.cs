@@ -30,7 +30,6 @@ using PelnoDex.Web.Util;
 using PelnoDex.Core;
 using PelnoDex.Business.Cadastros.Pessoa;
 using System.Net.Mail;
-using Microsoft.Practices.ServiceLocation;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
@@ -370,7 +369,7 @@ namespace PelnoDex.Web.Gui.Master.Pages.Sistema
         /// </summary>
         /// <param name="action">Método de clique do botão</param>
         /// <param name="actionEmail">Método de clique do botão de E-mail</param>
-        public PButton AddButton(string id, string impressaoPrimaryKey, DirectEventHandler action = null, DirectEventHandler actionEmail = null, bool isEnviarTodos = false, string titulo = null, Func<EmailAnexoArgs> delegateEmailAnexo = null)
+        public PButton AddButton(string id, string impressaoPrimaryKey, ComponentDirectEvent.DirectEventHandler action = null, ComponentDirectEvent.DirectEventHandler actionEmail = null, bool isEnviarTodos = false, string titulo = null, Func<EmailAnexoArgs> delegateEmailAnexo = null)
         {
             // Adding any button hides the "no documents" panel, so that panel stays visible only
             // while no button exists.

@@ -1,3 +1,5 @@
+using Veltatec.Terminal.Gertec.Classes;
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 using System.Web;
 using Veltatec.Base.Utils;

@@ -1,3 +1,5 @@
+using Veltatec.Terminal.Gertec.Classes;
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using System;
 using System.Net.Sockets;
 using System.Text;

@@ -1,3 +1,4 @@
+using Veltatec.Terminal.Gertec.Classes;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
