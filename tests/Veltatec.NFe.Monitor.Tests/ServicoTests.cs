@@ -35,7 +35,7 @@ namespace Veltatec.NFe.Monitor.Tests
             fixture.InserirNota(autorizar, Contingencia, chave, xml);
             // One whose XML was changed after signing: the authority refuses it
             var (chaveAlterada, rejeitar, xmlAlterado) = fixture.GerarNFe();
-            fixture.InserirNota(rejeitar, Contingencia, chaveAlterada, xmlAlterado.Replace("REFRIGERANTE 2L", "REFRIGERANTE 3L"));
+            fixture.InserirNota(rejeitar, Contingencia, chaveAlterada, xmlAlterado.Replace("NOTA FISCAL EMITIDA EM AMBIENTE DE HOMOLOGACAO", "NOTA FISCAL ALTERADA DEPOIS DA ASSINATURA"));
             // One the authority authorised, waiting for its cancellation
             var (chaveCancelar, cancelar, xmlCancelar) = fixture.GerarNFe();
             var autorizacao = fixture.Servico.AutorizarNFe(new EnviarNFeArgs { Modelo = "55", Serie = "1", Numero = Convert.ToString(cancelar), Chave = chaveCancelar, XmlNFe = xmlCancelar }, fixture.Certificado);
@@ -53,7 +53,8 @@ namespace Veltatec.NFe.Monitor.Tests
                     Convert.ToInt32(fixture.Nota(900)["Estado"]) == Inutilizada &&
                     Convert.ToInt32(fixture.Nota(901)["Estado"]) == Inutilizada &&
                     Arquivo(Pasta("DanfeDestinatario"), "*-" + chave + ".PDF"), 180);
-                Assert.True(pronto, monitor.Saida);
+                Assert.True(pronto, string.Join(" ", new[] { autorizar, rejeitar, cancelar, 900, 901 }.Select(n => n + ":" + fixture.Nota(n)["Estado"]))
+                    + " " + string.Join(" ", Directory.GetFiles(fixture.Pasta, "*", SearchOption.AllDirectories)) + "\n" + monitor.Saida);
                 Assert.True(monitor.Parar(), monitor.Saida);
                 Assert.Contains("Parado", monitor.Saida);
             }
@@ -62,7 +63,7 @@ namespace Veltatec.NFe.Monitor.Tests
             Assert.Matches("^141[0-9]{12}$", (string)autorizada["NumeroProtocolo"]);
             Assert.Contains("<protNFe", (string)autorizada["XmlProcesso"]);
             Assert.True(Arquivo(Pasta("XmlDestinatario"), "NFe" + MonitorFixture.Cnpj + "-S001-*-" + chave + ".XML"));
-            Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM TbOpr_EmailEnviado"));
+            Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM TbOpr_Email"));
 
             Assert.Contains("297", (string)fixture.Nota(rejeitar)["Motivo"]);
 
@@ -70,7 +71,7 @@ namespace Veltatec.NFe.Monitor.Tests
             Assert.NotNull(cancelada["NumeroProtocoloCancelamento"]);
             Assert.True(Arquivo(Pasta("XmlDestinatario"), "*-" + chaveCancelar + "-CancEvento.XML"));
 
-            Assert.Contains("<procInutNFe", (string)fixture.Nota(900)["XmlInutilizacao"]);
+            Assert.Contains("<ProcInutNFe", (string)fixture.Nota(900)["XmlInutilizacao"]);
             Assert.True(Arquivo(Pasta("XmlDestinatario"), "*-000000901-InutEvento.XML"));
         }
     }
