@@ -4,6 +4,7 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.NFe.Client.Servicos;
+using Veltatec.NFe.Model.Enums;
 using Veltatec.NFe.Monitor.Config;
 using Veltatec.NFe.Monitor.Gui.Forms;
 using Veltatec.NFe.Monitor.Helpers;
@@ -304,7 +305,7 @@ namespace Veltatec.NFe.Monitor
         {
             StringBuilder sb = new StringBuilder();
             using (var sm = EntityManagerHelper.CreateEntityManager(
-                managedType: typeof(SafeEntity)))
+                type: typeof(SafeEntity)))
             {
                 try
                 {
@@ -346,7 +347,7 @@ namespace Veltatec.NFe.Monitor
                             $"número {numero} " +
                             $"não pode conter XML assinado.");
                     }
-                    if (nfeSafe.Estado == (int)eSituacaoNFe.Inutilizada ||
+                    if (nfeSafe.Estado == (int)NFeEstado.Inutilizada ||
                         !string.IsNullOrEmpty(nfeSafe.NFeProtocoloInutilizacao) ||
                         nfeSafe.NFeInutilizada)
                     {
@@ -355,7 +356,7 @@ namespace Veltatec.NFe.Monitor
                             $"número {numero} " +
                             $"está inutilizada.");
                     }
-                    if (nfeSafe.Estado == (int)eSituacaoNFe.Cancelada ||
+                    if (nfeSafe.Estado == (int)NFeEstado.Cancelada ||
                         !string.IsNullOrEmpty(nfeSafe!.NFeProtocoloCancelamento) ||
                         nfeSafe.NFeCancelada)
                     {
@@ -366,7 +367,7 @@ namespace Veltatec.NFe.Monitor
                     }
                     // When a protocol exists, the NFeDenegada flag alone decides between "denied"
                     // here and "authorized" below.
-                    if (nfeSafe.Estado == (int)eSituacaoNFe.Denegada ||
+                    if (nfeSafe.Estado == (int)NFeEstado.Denegada ||
                         (!string.IsNullOrEmpty(nfeSafe.NFeProtocolo) && nfeSafe!.NFeDenegada))
                     {
                         throw new InvalidOperationException($"NF-e modelo {modelo} " +
@@ -374,7 +375,7 @@ namespace Veltatec.NFe.Monitor
                             $"número {numero} " +
                             $"está denegada.");
                     }
-                    if (nfeSafe.Estado == (int)eSituacaoNFe.Autorizada ||
+                    if (nfeSafe.Estado == (int)NFeEstado.Autorizada ||
                         (!string.IsNullOrEmpty(nfeSafe.NFeProtocolo) && !nfeSafe!.NFeDenegada))
                     {
                         throw new InvalidOperationException($"NF-e modelo {modelo} " +
@@ -423,11 +424,11 @@ namespace Veltatec.NFe.Monitor
                         catch (Exception ex)
                         {
                             // A print failure does not undo the invoice. The record is marked to
-                            // be printed later with state ArquivoNFeGerado, only these three
+                            // be printed later with state Gerado (XML file made), only these three
                             // fields are saved, and the transaction is still committed.
                             printed = false;
                             nfeSafe.ImprimirDanfe = true;
-                            nfeSafe.Estado = (int)eSituacaoNFe.ArquivoNFeGerado;
+                            nfeSafe.Estado = (int)NFeEstado.Gerado;
                             sm.Save(nfeSafe, () => nfeSafe.Estado, () => nfeSafe.NFeContingencia, () => nfeSafe.ImprimirDanfe);
                             sb.AppendFormat("{4}Falha ao imprimir DANFE NF-e modelo {0} " +
                                 "série {1} " +

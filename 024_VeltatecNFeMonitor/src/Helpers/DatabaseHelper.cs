@@ -217,7 +217,7 @@ namespace Veltatec.NFe.Monitor.Helpers
 
                 // Loads the company list from the Safe database; the loop below reads it from
                 // SafeEntityUtils.Databases.
-                SafeEntityUtils.Configure(serverName, databaseName, configuraEmpresas: true);
+                SafeEntityUtils.Configure(serverName, databaseName, isUsarEmpresasInter: true);
 
                 var empresas = new List<Empresa>();
 

@@ -747,7 +747,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                 else
                 {
                     // GRAVAR A REJEIÇÃO E O MOTIVO
-                    nfeSafe.Estado = (int)NFeEstado.Rejeitada;
+                    nfeSafe.Estado = (int)NFeEstado.ErroAutorizacao;
                     nfeSafe.Motivo = retornoInutilizacao.Mensagem;
                     nfeSafe.CodigoStatus = FormaterUtils.FormatInteger(retornoInutilizacao.cStat);
                     Save(database, nfeSafe, () => nfeSafe.Estado, () => nfeSafe.Motivo, () => nfeSafe.CodigoStatus);
@@ -758,13 +758,13 @@ namespace Veltatec.NFe.Monitor.Integrator
             catch (WebException)
             {
                 // Back to pending so the voiding queue selects it on the next run.
-                nfeSafe.Estado = (int)NFeEstado.Pendente;
+                nfeSafe.Estado = (int)NFeEstado.NaoEmitida;
                 Save(database, nfeSafe, () => nfeSafe.Estado);
                 throw;
             }
             catch (InvalidOperationException ex)
             {
-                nfeSafe.Estado = (int)NFeEstado.Pendente;
+                nfeSafe.Estado = (int)NFeEstado.NaoEmitida;
                 Save(database, nfeSafe, () => nfeSafe.Estado);
 
                 // Turned into a network error so the caller skips this note and keeps going.
@@ -789,7 +789,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             {
                 SafeNotaFiscalPropriaVO nfeSafeVO = new SafeNotaFiscalPropriaVO();
 
-                const int estadoPendente = (int)NFeEstado.Pendente;
+                const int estadoPendente = (int)NFeEstado.NaoEmitida;
 
                 DetachedCriteria w = DetachedCriteria.New(() => nfeSafeVO.Modelo == modelo,
                                                           () => nfeSafeVO.Estado == estadoPendente);
@@ -1301,7 +1301,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                         nfeSafeEstado = nfeSafe.Estado;
                         if (nfeSafeEstado != (int)acao)
                         {
-                            if (acao == NFeEstado.Assinada)
+                            if (acao == NFeEstado.Gerado)
                             {
                                 nfeSafe.Estado = (int)acao;
                                 em.Save(nfeSafe, () => nfeSafe.Estado);
@@ -1321,7 +1321,7 @@ namespace Veltatec.NFe.Monitor.Integrator
             }
             catch(Exception ex)
             {
-                nfeSafe.Estado = (int)NFeEstado.Erro;
+                nfeSafe.Estado = (int)NFeEstado.ErroAutorizacao;
                 nfeSafe.Motivo = FormatarMotivo(() => nfeSafe.Motivo, ex.Message);
                 // Saved through a separate entity manager, so the error state persists even though
                 // the transaction was rolled back.

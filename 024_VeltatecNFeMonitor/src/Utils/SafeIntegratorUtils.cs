@@ -50,7 +50,7 @@ namespace Veltatec.NFe.Monitor.Utils
             );
             // Only the first company row by Id is read; when the table is empty the method returns
             // null, so callers that dereference the result will fail.
-            var emitente = em.Query(vo, expressions, Veltatec.Data.Framework.SqlCommand.OrderBy.NewArray(() => vo.Id), 1).ToArray().FirstOrDefault();
+            var emitente = em.Query(vo, expressions, Veltatec.Data.Framework.SqlCommand.OrderBy.NewArray(() => vo.Id), 1).ToArray<EmpresaSafeVO>().FirstOrDefault();
             if (emitente != null)
             {
                 // Document numbers, postcode and phone keep digits only, and name and address
@@ -187,7 +187,7 @@ namespace Veltatec.NFe.Monitor.Utils
         private static void ImprimirDemaisDocumentosNFe(IEntityManager em, SafeNotaFiscalPropriaVO nfeSafe, string impressora, bool isFPopular, Veltatec.NFe.Monitor.Config.Empresa preferences)
         {
             if (nfeSafe.Venda <= 0) return;
-            if (preferences.GetModeloPapelDanfe() != ModeloPapelDanfe.Papel80M) return;
+            if (preferences.GetModeloPapelDanfe() != Impressao.Enums.ModeloPapelDanfeNfce.Padrao) return;
             if (!(preferences.ImprimirDPL || preferences.ImprimirControleEntrega || preferences.ImprimirCupomFPopular))
                 return;
 
