@@ -14,9 +14,11 @@ using Veltatec.NFe.Model;
 using Veltatec.NFe.Model.Enums;
 using Veltatec.NFe.Model.InfNFe;
 using Veltatec.NFe.Model.InfNFe.Emitente;
+using Veltatec.NFe.Model.InfNFe.Identificacao;
 using Veltatec.NFe.Model.InfNFe.Pagamento;
 using Veltatec.NFe.Model.InfNFe.Transporte;
 using Veltatec.NFe.Util.Utils;
+using PelnoDex.Domain.Enums.EFD;
 using Safe.Domain.Contracts;
 using Safe.Domain.Entities.Cadastro.Atendimento;
 using Safe.Domain.Entities.Cadastro.Cliente;
@@ -576,20 +578,20 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
             infNFeIdeArgs.NumeroNF = FormaterUtils.FormatInteger(notaFiscalPropria.NumeroNF);
             infNFeIdeArgs.ChaveNFe = notaFiscalPropria.NFeNumero;
             infNFeIdeArgs.DataHoraEmissao = dataHora;
-            infNFeIdeArgs.TipoOperacao = notaFiscalPropria.EntradaSaida.Equals("E") ? Convert.ToString((int)Entradasaida.Entrada) : Convert.ToString((int)Entradasaida.Saida);
+            infNFeIdeArgs.TipoOperacao = notaFiscalPropria.EntradaSaida.Equals("E") ? "0" : "1";
             infNFeIdeArgs.Municipio = municipioEmitenteVO.Id.ToString();
 
             var tipoEmissao = (int)TipoEmissao.Normal;
-            var tipoImpressaoDanfe = (int)TipoImpressaoDanfe.DanfeNfce;
-            var indicaOperacaoConsumidorFinal = (int)OperacaoConsumidorFinal.ConsumidorFinal;
+            var tipoImpressaoDanfe = (int)TipoImpressaoDanfe.NFCe;
+            var indicaOperacaoConsumidorFinal = (int)IndicaConsumidorFinal.SimConsumidorFinal;
             // Defaults suit model 65: NFC-e printing, final consumer, in-state destination; model
             // 55 overrides printing and consumer flags below.
-            var indicadorLocalDestinatario = (int)IdentificadorDeLocalDestinoDaOperacao.DentroDoEstado;
+            var indicadorLocalDestinatario = (int)IdentificadorDestinoOperacao.OperacaoInterna;
 
             if (modelo == "55")
             {
                 tipoImpressaoDanfe = (int)TipoImpressaoDanfe.Retrato;
-                indicaOperacaoConsumidorFinal = (int)OperacaoConsumidorFinal.NaoConsumidorFinal;
+                indicaOperacaoConsumidorFinal = (int)IndicaConsumidorFinal.Normal;
             }
             else
             {
@@ -597,13 +599,13 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 // contingency flag is ignored here.
                 if (notaFiscalPropria.NFeContingencia)
                 {
-                    tipoEmissao = (int)TipoEmissao.ContingenciaOffline;
+                    tipoEmissao = (int)TipoEmissao.ContingenciaOffLine;
                 }
             }
             infNFeIdeArgs.TipoImpressaoDanfe = Convert.ToString(tipoImpressaoDanfe);
             infNFeIdeArgs.TipoEmissao = Convert.ToString(tipoEmissao);
             infNFeIdeArgs.IndicaOperacaoConsumidorFinal = Convert.ToString(indicaOperacaoConsumidorFinal);
-            infNFeIdeArgs.IndicaPresencaComprador = Convert.ToString((int)IndicadorDaPresencaComprador.OperacaoPresencial);
+            infNFeIdeArgs.IndicaPresencaComprador = Convert.ToString((int)IndicadorPresencaComprador.OperacaoPresencial);
 
             infNFeEmitArgs.CnpjCpf = empresa.Cnpj;
             infNFeEmitArgs.Nome = empresa.Razao;
@@ -653,7 +655,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                         // as an out-of-state operation.
                         if (modelo == "55" && !StringUtils.IsEmpty(infNFeDestArgs.Endereco.Uf) && infNFeDestArgs.Endereco.Uf != infNFeEmitArgs.Endereco.Uf)
                         {
-                            indicadorLocalDestinatario = (int)IdentificadorDeLocalDestinoDaOperacao.ForaDoEstado;
+                            indicadorLocalDestinatario = (int)IdentificadorDestinoOperacao.OperacaoInterestadual;
                         }
                     }
                 }
@@ -662,7 +664,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 infNFeIdeArgs.IndicadorLocalDestinatario = Convert.ToString(indicadorLocalDestinatario);
             }
 
-            infNFeTranspArgs.ModalidadeFrente = ObterModalidadeFrete(ModalidadeFrete.SemFrete, notaFiscalPropria);
+            infNFeTranspArgs.ModalidadeFrente = ObterModalidadeFrete(ModalidadeFrete.Isento, notaFiscalPropria);
 
             var valorItensST = 0m;
             var valorItensSubstituicaoTributaria = 0m;
@@ -819,7 +821,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                     item.IcmsMva = 0;
                 }
 
-                var icmsArgs = new Veltatec.NFe.Business.BusinessArgs.InfNFeDetImposto.IcmsArgs()
+                var icmsArgs = new Veltatec.NFe.Business.BusinessArgs.IcmsArgs()
                 {
                     orig = produtoEntity.Origem,
                     cst = item.IcmsCst,
@@ -898,7 +900,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                         // expenses applied.
                         var vBC = item.Preco * item.Quantidade;
 
-                        var ibsCbsArgs = new Veltatec.NFe.Business.BusinessArgs.InfNFeDetImposto.IbsCbsArgs()
+                        var ibsCbsArgs = new Veltatec.NFe.Business.BusinessArgs.IbsCbsArgs()
                         {
                             cst = cstIbsCbs,
                             cClassTrib = classTribIbsCbs,
@@ -1068,8 +1070,8 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 formaPagamentoEnum = formaPagamentoEnumTmp;
             }
             // The free-text payment description is sent only for the "other" type and only from
-            // Premium up; otherwise xPag gets null.
-            if (formaPagamentoEnum == FormaPagamento.Outro && pacoteLiberacao >= PacoteLiberacao.Premium)
+            // release package PL_009k up (as the ERP's invoice does); otherwise xPag gets null.
+            if (formaPagamentoEnum == FormaPagamento.Outro && pacoteLiberacao >= PacoteLiberacao.PL_009k)
             {
                 //Para formas de pagamento OUTROS, somente PREMIUM e superior podem gravar o campo da descrição
                 credLoja = credloja;
