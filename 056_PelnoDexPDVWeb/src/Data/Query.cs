@@ -1,4 +1,6 @@
 using PelnoDex.PDV.Model.Contracts;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Enum;
 
 namespace PelnoDex.PDV.Web.Data
 {
@@ -77,8 +79,9 @@ namespace PelnoDex.PDV.Web.Data
 
             var limit = string.Empty;
             // Zero or a negative limit means no TOP clause. A limit of 10 gives "SELECT TOP 10 *
-            // FROM ...".
-            if (Limit > 0)
+            // FROM ..."; on MySQL/MariaDB (the configured database) it gives "... LIMIT 10".
+            var isMySql = EntityManagerHelper.GetCurrentConfiguration()?.DatabaseType == DatabaseTypeEnum.MySql;
+            if (Limit > 0 && !isMySql)
             {
                 limit = string.Format("TOP {0}", Limit);
             }
@@ -93,6 +96,11 @@ namespace PelnoDex.PDV.Web.Data
             if (!string.IsNullOrEmpty(orderBy))
             {
                 sql += " ORDER BY " + orderBy;
+            }
+
+            if (Limit > 0 && isMySql)
+            {
+                sql += " LIMIT " + Limit;
             }
 
             return sql;

@@ -11,6 +11,7 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using Veltatec.Data.Framework.Manager;
+using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
 
 namespace PelnoDex.PDV.Web.Importer
 {

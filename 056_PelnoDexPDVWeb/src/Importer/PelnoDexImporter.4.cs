@@ -28,7 +28,6 @@ using EmpresaVO = PelnoDex.Domain.Entities.Cadastro.Tabelas.EmpresaVO;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Model;
-using PelnoDex.PDV.Model.Models.Fiscal;
 using PelnoDex.PDV.Model.Models.Operacoes;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Vale;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
@@ -48,10 +47,6 @@ using PelnoDex.PDV.Business;
 using CentroCustoVO = PelnoDex.Domain.Entities.Cadastro.Financeiro.FinanceiroCentroCustoVO;
 using ClienteVO = PelnoDex.Domain.Entities.Cadastro.Cliente.ClienteVO;
 using NotaFiscalVO = PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.NotaFiscalPropriaVO;
-using OrigemProdutoVO = PelnoDex.Domain.Entities.Cadastro.Fiscal.OrigemProdutoVO;
-using SituacaoTributariaFederalIpiVO = PelnoDex.Domain.Entities.Cadastro.Fiscal.SituacaoTributariaFederalIpiVO;
-using SituacaoTributariaFederalPisCofinsVO = PelnoDex.Domain.Entities.Cadastro.Fiscal.SituacaoTributariaFederalPisCofinsVO;
-using PdvMovimentoConfirmarResult = PelnoDex.PDV.Web.Results.PdvMovimentoConfirmarResult;
 using PDV = PelnoDex.PDV.Web.Results;
 using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
 

@@ -25,7 +25,6 @@ using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.PDV.Model.Models.Financeiro;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;

@@ -27,6 +27,7 @@ using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
+using VendaItemVW = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaItemVW;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;
 using Veltatec.Base.Utils;using Veltatec.Data;
@@ -38,14 +39,11 @@ using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.PDV.Domain.Entities;
 using PelnoDex.PDV.Domain.Entities.Operacao;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
-using PelnoDex.PDV.Model.Models.Operacoes.Venda;
-using PelnoDex.PDV.Model.Properties;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using Newtonsoft.Json;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Registradora;
 
 namespace PelnoDex.PDV.Web.Importer
 {

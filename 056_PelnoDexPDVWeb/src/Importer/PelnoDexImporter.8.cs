@@ -16,7 +16,6 @@ using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Model.Models.Cadastro.NFe;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;

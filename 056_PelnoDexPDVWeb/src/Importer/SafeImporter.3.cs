@@ -21,6 +21,7 @@ using Safe.Domain.Entities.Operacao.OS;
 using Safe.Domain.Entities.Operacao.Venda;
 using System;
 using System.Linq.Expressions;
+using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
 
 
 namespace PelnoDex.PDV.Web.Importer

@@ -13,7 +13,6 @@ using Safe.Data.Utils;
 using Veltatec.Data.Utils;
 using System.Linq.Expressions;
 using PelnoDex.PDV.Web.Config;
-using PelnoDex.PDV.Model.Entities.Configuracao;
 using Safe.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Web.Results;
 using PelnoDex.Business;

@@ -7,16 +7,11 @@ namespace PelnoDex.PDV.Web.Importer
     using System.Linq;
     using System.Linq.Expressions;
     using System.Reflection;
-    using VeltatecDefaultEnums = global::Veltatec.Base.Enumerables;
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.NFe.Model;
-    using NFeEnumerables = Veltatec.NFe.Domain.Enumerables;
-    using NFeVeltatecTypes = Veltatec.NFe.Domain.VeltatecTypes;
-    using NFeEyElements = Veltatec.NFe.Model.Ey.Elements;
     using Veltatec.Util;
-    using ServidorTefEnumerables = Veltatec.NFe.Domain.Enumerables.ServidorTef;
     using PdvFinanceiro = PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Produto;
     using PelnoDex.PDV.Domain.Entities.Cadastro.Promocao;
@@ -25,19 +20,10 @@ namespace PelnoDex.PDV.Web.Importer
     using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
     using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
     using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-    using PelnoDex.PDV.Model.Models.Cadastro.Cliente;
-    using PelnoDex.PDV.Model.Models.Cadastro.Colaborador;
-    using PelnoDex.PDV.Model.Models.Cadastro.Financeiro;
-    using PelnoDex.PDV.Model.Models.Cadastro.Preferencia;
-    using PelnoDex.PDV.Model.Models.Cadastro.Promocao;
     using PelnoDex.PDV.Model.Models.Operacoes;
     using PelnoDex.PDV.Model.Models.Operacoes.Abastecimento;
-    using PelnoDex.PDV.Model.Models.Operacoes.Caixa;
-    using PelnoDex.PDV.Model.Models.Operacoes.ECF;
-    using PelnoDex.PDV.Model.Models.Operacoes.Venda;
     using PelnoDex.PDV.Web.IntegratorBusiness;
     using PelnoDex.PDV.Web.Utils;
-    using VeltatecIEnumerableExtensions = global::Veltatec.Util.IEnumerableExtensions;
     using Safe.Domain.Entities.Cadastro.Abastecimento;
     using Safe.Domain.Entities.Cadastro.Atendimento;
     using Safe.Domain.Entities.Cadastro.Cliente;
@@ -48,16 +34,9 @@ namespace PelnoDex.PDV.Web.Importer
     using Safe.Domain.Entities.Operacao.OS;
     using Safe.Domain.Entities.Operacao.Registradora;
     using Safe.Domain.Entities.Operacao.Venda;
-    using SafeByteType = Safe.Domain.Types.Byte;
-    using SafeDateTimeType = Safe.Domain.Types.DateTime;
-    using SafeDecimal = Safe.Domain.Types.Double;
-    using SafeDoubleType = Safe.Domain.Types.Double;
-    using SafeVeltatecTypes = Safe.Domain.VeltatecTypes;
-    using SafeIntType = Safe.Domain.Types.Int;
-    using SafeIReadOnlyCollection = Veltatec.Data.Framework.Entity.IReadOnlyCollection;
+    using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
+    using VendaPagamentoVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaPagamentoVO;
     using SafeOperacaoAbastecimento = Safe.Domain.Entities.Operacao.Abastecimento;
-    using SafeUsuarioSessionVO = Safe.Domain.Entities.Cadastro.Usuario.UsuarioSessionVO;
-    using SafeVarcharType = Safe.Domain.Types.Varchar;
 
     public partial class SafeImporter : Importer
     {

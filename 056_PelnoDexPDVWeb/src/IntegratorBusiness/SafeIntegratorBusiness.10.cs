@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Veltatec.NFe.Model.Enums;
 using PdvVendaVO = Safe.Domain.Entities.Operacao.Venda.PdvVendaVO;
 using PdvVendaItemVO = Safe.Domain.Entities.Operacao.Venda.PdvVendaItemVO;
 using SafeVendaVO = Safe.Domain.Entities.Operacao.Venda.VendaVO;
@@ -214,6 +215,52 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
         public static SafeNotaFiscalPropriaVO IniciarNotaFiscalPropria(IEntityManager em, PdvOsVO osSafe, VendaVO vendaPdv, NfeVO nfePdv, double naturezaOperacaoId, string xmlNFe, bool isXmlValido)
         {
             return IniciarNotaFiscalPropria(em, vendaPdv, nfePdv, osSafe.Cliente, osSafe.Responsavel, naturezaOperacaoId, osVO: osSafe.Id, xmlNFe: xmlNFe, isXmlValido: isXmlValido);
+        }
+
+        /// <summary>
+        /// The outgoing own invoice of the NF-e the PDV issued (its model, series, number, key and
+        /// date), for a sale or a service order. A resend finds the invoice already started for
+        /// that NF-e and updates it. A valid XML is kept with its protocol and receipt and the
+        /// invoice is authorised; otherwise it stays not issued with the validation message.
+        /// </summary>
+        private static SafeNotaFiscalPropriaVO IniciarNotaFiscalPropria(IEntityManager em, VendaVO vendaPdv, NfeVO nfePdv, double cliente, double vendedor,
+            double naturezaOperacaoId, double? vendaVO = null, double? osVO = null, string xmlNFe = null, bool isXmlValido = false)
+        {
+            var notaFiscalPropriaSafe = GetNotaFiscalPropriaByNFePdv(em, nfePdv) ?? new SafeNotaFiscalPropriaVO();
+
+            notaFiscalPropriaSafe.Modelo = nfePdv.Modelo;
+            notaFiscalPropriaSafe.Serie = ConvertibleUtils.ToDouble(nfePdv.Serie);
+            notaFiscalPropriaSafe.NumeroNF = ConvertibleUtils.ToDouble(nfePdv.NumeroNf);
+            notaFiscalPropriaSafe.EntradaSaida = "S";
+            notaFiscalPropriaSafe.Cliente = cliente;
+            notaFiscalPropriaSafe.Vendedor = vendedor;
+            notaFiscalPropriaSafe.Emissao = vendaPdv.DataHora;
+            notaFiscalPropriaSafe.Saida = vendaPdv.DataHora;
+            notaFiscalPropriaSafe.HoraSaida = vendaPdv.DataHora;
+            notaFiscalPropriaSafe.DataLancamento = DateTime.Now;
+            notaFiscalPropriaSafe.NaturezaOperacao = naturezaOperacaoId;
+            notaFiscalPropriaSafe.Venda = vendaVO ?? 0;
+            notaFiscalPropriaSafe.OS = osVO ?? 0;
+            notaFiscalPropriaSafe.NFeNumero = nfePdv.Chave;
+            notaFiscalPropriaSafe.NFeContingencia = nfePdv.TipoEmissao == "9";
+            notaFiscalPropriaSafe.RegimeTributario = GetRegimeTributario(em);
+            notaFiscalPropriaSafe.PDV = true;
+
+            if (isXmlValido)
+            {
+                notaFiscalPropriaSafe.NFeXml = nfePdv.XmlNFe;
+                notaFiscalPropriaSafe.NFeRecibo = nfePdv.NumeroRecibo;
+                notaFiscalPropriaSafe.NFeProtocolo = nfePdv.NumeroProtocolo;
+                notaFiscalPropriaSafe.Estado = (int)NFeEstado.Autorizada;
+            }
+            else
+            {
+                notaFiscalPropriaSafe.Motivo = xmlNFe;
+                notaFiscalPropriaSafe.Estado = (int)NFeEstado.NaoEmitida;
+            }
+
+            em.Save(notaFiscalPropriaSafe);
+            return notaFiscalPropriaSafe;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Veltatec.Domain.Contracts.Contracts;
 using Safe.Domain.Entities.Cadastro.Atendimento;
 using Safe.Domain.Entities.Cadastro.Cliente;
 using Safe.Domain.Entities.Cadastro.Empresa;
+using Safe.Domain.Entities.Operacao.ContasReceber.Cheque;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -194,5 +195,25 @@ public static partial class SafeIntegratorBusiness
 		var entity = results.FirstOrDefault();
 
 		return entity;
+	}
+
+	/// <summary>
+	/// Whether the drawer with this CPF/CNPJ (as given or formatted) has a returned cheque among
+	/// the company's cheques to receive: situation "D" (devolvido).
+	/// </summary>
+	public static bool ContemFinanceiroChequeDevolvido(int empresaId, string cpfCnpj)
+	{
+		using (IEntityManager em = Safe.Data.Utils.SafeEntityUtils.CreateEntityManager(empresaId))
+		{
+			var cheque = new ChequesVO();
+			var sql = DetachedCriteria.New(() => cheque.Situacao == "D");
+			sql.Conjunction.Add(
+				Restrictions.Disjunction().Add(() => cheque.CpfCnpjEmitente == cpfCnpj)
+					.Add(() => cheque.CpfCnpjEmitente == cpfCnpj.FormatCpfCnpj())
+			);
+			var query = QueryCommand.Of(em, cheque).Select(() => cheque.Id).Where(sql);
+
+			return em.Count(query) > 0;
+		}
 	}
 }

@@ -13,20 +13,22 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
     public class ValePelnoDexRepository : PelnoDexRepository, Contracts.IValeRepository
     {
         /// <summary>
-        /// Returns null when no voucher of this company matches; TOP 1 with the ORDER BY makes the
-        /// result deterministic if several rows match.
+        /// Returns null when no voucher of this company matches; LIMIT 1 with the ORDER BY makes the
+        /// result deterministic if several rows match (LIMIT, not SQL Server's TOP: the ERP database
+        /// here is MariaDB).
         /// </summary>
         public ValeChecagemValidadeResponse ChecarValidade(string controleId)
         {
             var query = $@"
-                SELECT TOP 1
+                SELECT
                     V.IdControle AS {nameof(ValeChecagemValidadeResponse.ControleId)},
                     V.ValorRestante AS {nameof(ValeChecagemValidadeResponse.ValorRestante)}
                 FROM {VW_OPR_FINANCEIRO_VALE_CREDITO} V
                 WHERE
                     V.cEmpresa = {EmpresaId} AND
                     CAST(V.IdControle AS FLOAT) = @controleId
-                ORDER BY V.IdControle";
+                ORDER BY V.IdControle
+                LIMIT 1";
 
             var parameters = new Dictionary<string, object>
             {
