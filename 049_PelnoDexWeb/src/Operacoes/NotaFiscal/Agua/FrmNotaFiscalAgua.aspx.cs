@@ -195,7 +195,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                     QueryString.New("TabId", Veltatec.Base.Utils.EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
                     UI.Entity.Controls.Utils.QueryString.New("Operacao", Veltatec.Base.Utils.EncryptUtils.Encrypt(notaAgua.Operacao.PrimaryKey)),
                     UI.Entity.Controls.Utils.QueryString.New("ValorTotal", Veltatec.Base.Utils.EncryptUtils.Encrypt(notaAgua.TotalNotaValor.FormatDecimal())),
-                    UI.Entity.Controls.Utils.QueryString.New("TipoOperacaoFinanceira", Veltatec.Base.Utils.EncryptUtils.Encrypt(((int)Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.Relatorio_Agua_A_Receber).FormatInteger())),
+                    UI.Entity.Controls.Utils.QueryString.New("TipoOperacaoFinanceira", Veltatec.Base.Utils.EncryptUtils.Encrypt(((int)Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.NFAgua).FormatInteger())),
                     UI.Entity.Controls.Utils.QueryString.New("Pessoa", Veltatec.Base.Utils.EncryptUtils.Encrypt(notaAgua.Pessoa.PrimaryKey))
                 ).Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
 

@@ -1049,7 +1049,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                 NotaFiscalAgua.NumeroCliente = txtNumeroCliente.Text;
                 // Marks the invoice as confirmed and saves the header fields that are still
                 // editable. Afterwards the containing window is closed.
-                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Confirmada;
+                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Autorizada;
                 NotaFiscalAgua.SaveSingleOperation();
                 ControlUtils.ShowMessageBox("Nota de Água concluída com sucesso.");
                 ControlUtils.Call(ControlUtils.GetDestroyParentControl());

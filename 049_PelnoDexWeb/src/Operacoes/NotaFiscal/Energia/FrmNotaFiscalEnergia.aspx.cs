@@ -173,9 +173,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                // Only invoices in the Autorizada state can be sent to billing; every other state,
-                // including Cancelada and EmEdicao, is refused here.
-                if (notaFiscal.Estado != NotaFiscalEnergiaEstado.Autorizada)
+                // Only invoices in the Gerada state can be sent to billing; every other state,
+                // including Cancelada and Incompleta, is refused here.
+                if (notaFiscal.Estado != NotaFiscalEnergiaEstado.Gerada)
                     throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
 
                 // Every query-string value is encrypted before it goes into the URL, so the
@@ -186,7 +186,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
                             QueryString.New("TabId", EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
                             QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscal.Operacao.PrimaryKey)),
                             QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaFiscal.TotalNotaValor))),
-                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.SaidaNotaFiscalEnergia)))),
+                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.NFEnergia)))),
                             QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscal.Pessoa.PrimaryKey))
                         ).Url(@"~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
 
@@ -258,17 +258,17 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
 
                 var notaFiscal = consulta.GetSelectedEntity<NotaFiscalEnergiaVO>();
 
-                // Only a cancelled invoice can be reversed. It goes back to EmEdicao rather than
-                // to the state it had before it was cancelled, so an invoice that was Autorizada
+                // Only a cancelled invoice can be reversed. It goes back to Incompleta rather than
+                // to the state it had before it was cancelled, so an invoice that was Gerada
                 // must be finished again before it can be billed.
                 if (notaFiscal.Estado == NotaFiscalEnergiaEstado.Cancelada)
                 {
-                    notaFiscal.Estado = NotaFiscalEnergiaEstado.EmEdicao;
+                    notaFiscal.Estado = NotaFiscalEnergiaEstado.Incompleta;
                     EntityUtils.SaveSingleOperation(notaFiscal);
                     ControlUtils.ShowMessageBox("Nota de Energia modificada para Incompleta.");
 
                     // After the reversal the edit tab opens at once for the same record, so the
-                    // user can complete the invoice that is now in EmEdicao.
+                    // user can complete the invoice that is now in Incompleta.
                     PageVO page = Repository.Paginas["~/Operacoes/NotaFiscal/Energia/FrmNotaFiscalEnergiaOperacao.aspx"];
                     string url = string.Format("{0}?PrimaryKey={1}", page.Url, EncryptUtils.Encrypt(grdSelection.SelectedRecordID));
                     ControlUtils.ShowTabCadOperacao(this.consulta.TabPanel.ClientID, null, "Lançar Nota de Energia", this.Page, url);                   

@@ -1201,7 +1201,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
                 this.NotaFiscalEnergia.DataLancamento = this.txtDataLancamento.GetDateTime().ToDateTime();
                 this.NotaFiscalEnergia.Cfop = cfop;
                 this.NotaFiscalEnergia.Observacoes = this.txtObservacoes.Text;
-                this.NotaFiscalEnergia.Estado = NotaFiscalEnergiaEstado.Completa;
+                this.NotaFiscalEnergia.Estado = NotaFiscalEnergiaEstado.Gerada;
 
                 EntityUtils.SaveSingleOperation(this.NotaFiscalEnergia,
                     () => this.NotaFiscalEnergia.Pessoa,

@@ -13,17 +13,7 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
-    [Obsolete("PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor.FrmNotaFiscalFornecedorFormacaoPreco is deprecated, please use PelnoDex.Web.Operacoes.FormacaoPreco.FrmNotaFiscalFornecedorFormacaoPreco instead.", true)]
     public partial class FrmNotaFiscalFornecedorFormacaoPreco : WPGenerica {
-        protected TributacaoArgs TributacaoArgs { get; set; }
-
-        /// <summary>
-        /// Every blur listener shares this single call, so leaving any one field recomputes the
-        /// whole form, not just the fields that depend on it. The name must match the function
-        /// defined in the startup script registered at the end of ConfigureBlurListenersPadrao.
-        /// </summary>
-        private const string BlurGenericListenerPadrao = @"calcularFormacaoPrecoPadrao();";
-
         /// <summary>
         /// Wires the full pricing form so that all computation runs in the browser. Every listed
         /// field re-runs calcularFormacaoPrecoPadrao on blur. That function reads all inputs, calls

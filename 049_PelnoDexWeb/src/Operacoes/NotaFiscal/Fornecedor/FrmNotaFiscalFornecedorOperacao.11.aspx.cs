@@ -14,43 +14,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
     public partial class FrmNotaFiscalFornecedorOperacao : WPGenerica
     {
-        protected TributacaoArgs TributacaoArgs { get; set; }
-
-        #region Auto Generated Controle
-
-        protected global::PelnoDex.Web.UI.Entity.Controls.PWindow windowProduto;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden hiddenProdutoPrimaryKey;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtProdutoEmbalagem;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoDescontoValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoPrecoUnitarioLiquido;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoPrecoTotalLiquido;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoFretePercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoFreteValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoOutrasDespesasPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoOutrasDespesasValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoReducaoIcmsPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoBaseCalculoIcms;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsDesoneradoValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoMvaPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoPautaValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsStPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoReducaoIcmsStPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsStCreditoPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoBaseCalculoIcmsSt;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIcmsStValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIpiPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoBaseCalculoIpi;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoIpiValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoPisPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoBaseCalculoPis;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoPisValor;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoCofinsPercentual;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoBaseCalculoCofins;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtProdutoCofinsValor;
-
-        #endregion Auto Generated Controle
 
         #region Outros Controles
 

@@ -18,8 +18,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
     public partial class FrmNotaFiscalFornecedorOperacao : PelnoDex.Web.Gui.Web.Pages.WPGenerica
     {
-        protected PelnoDex.Web.UI.Entity.Controls.PTextBox txtModeloVarios;
-
         /// <summary>
         /// Creates a product for each selected unregistered invoice item, using the shared
         /// description, tax rule and classification from the "Varios" form. Returns the last

@@ -35,21 +35,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
     public partial class FrmNotaFiscalFornecedorOperacao : WPGenerica
     {
-        protected UcGridPanel gridProdutosNaoCadastrados;
-        protected PWindow windowVincularEmbalagem;
-        protected PHidden hiddenProdutoNaoCadastradoPrimaryKey;
-        protected PCheckBox chkIsSubstituirReferenciasVincular;
-        protected PWindow windowCadastrarEmbalagemProdutoExistente;
-        protected PEntitySearchField txtProdutoEmbalagemExistente;
-        protected PEntitySearchField txtRegraTributariaProdutoExistente;
-        protected PTextBox txtQtdEmbalagemProdutoExistente;
-        protected PCheckBox chkIsSubstituirReferenciasCadastrar;
-        protected PWindow windowDividirProdutoNaoCadastrado;
-        protected PTextBox txtQuantidadeDividirProdutoNaoCadastrado;
-
-        protected NotaFiscalFornecedorVO NotaFiscalFornecedor { get; set; }
-        protected string TabId { get; set; }
-        public bool SubstituirReferenciasCadastrar { get { return chkIsSubstituirReferenciasCadastrar.Checked; } }
 
         #region BtnsMenu
 

@@ -149,9 +149,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                // Only notes in the AUTORIZADO state may go on to payables billing. Every other
+                // Only notes in the Gerada state may go on to payables billing. Every other
                 // state, cancelled included, is rejected with a message.
-                if (nota.Estado != NotaFiscalGasEstado.AUTORIZADO)
+                if (nota.Estado != NotaFiscalGasEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
                 }
@@ -163,7 +163,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                     QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                     QueryString.New("Operacao", EncryptUtils.Encrypt(nota.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(nota.TotalNotaValor))),
-                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger((int)TipoOperacaoFinanceiraEnum.GasMetros))),
+                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger((int)TipoOperacaoFinanceiraEnum.NFGas))),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(nota.Pessoa.PrimaryKey)));
 
                 var url = parametros.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
@@ -200,9 +200,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 var nota = consulta.GetSelectedEntity<NotaFiscalGasVO>();
                 // The note is saved only when its state actually changes, so cancelling a note
                 // that is already cancelled writes nothing and just informs the user.
-                if (nota.Estado != NotaFiscalGasEstado.CANCELADO)
+                if (nota.Estado != NotaFiscalGasEstado.Cancelada)
                 {
-                    nota.Estado = NotaFiscalGasEstado.CANCELADO;
+                    nota.Estado = NotaFiscalGasEstado.Cancelada;
                     EntityUtils.SaveSingleOperation(nota);
                     ControlUtils.ShowMessageBox("Nota de Gás cancelada com sucesso.");
                 }
@@ -238,12 +238,12 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 }
 
                 var nota = consulta.GetSelectedEntity<NotaFiscalGasVO>();
-                // Undoing a cancellation always returns the note to INCOMPLETO, whatever state it
+                // Undoing a cancellation always returns the note to Incompleta, whatever state it
                 // had before it was cancelled. It is then saved before the edit tab opens, so the
                 // opened page loads the reverted state.
-                if (nota.Estado == NotaFiscalGasEstado.CANCELADO)
+                if (nota.Estado == NotaFiscalGasEstado.Cancelada)
                 {
-                    nota.Estado = NotaFiscalGasEstado.INCOMPLETO;
+                    nota.Estado = NotaFiscalGasEstado.Incompleta;
                     EntityUtils.SaveSingleOperation(nota);
                     ControlUtils.ShowMessageBox("Nota de Gás modificada para Incompleta.");
 

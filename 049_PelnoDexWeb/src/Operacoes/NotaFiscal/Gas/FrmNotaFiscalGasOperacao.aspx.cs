@@ -947,7 +947,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas {
                 NotaFiscalGas.NumeroCliente     = txtNumeroCliente.Text;
                 // Setting this state marks the invoice as completed. It is saved together with the
                 // header values re-read from the form.
-                NotaFiscalGas.Estado            = NotaFiscalGasEstado.Faturada;
+                NotaFiscalGas.Estado            = NotaFiscalGasEstado.Gerada;
 
                 EntityUtils.SaveSingleOperation(NotaFiscalGas);
                 ControlUtils.ShowMessageBox("Nota de Gás concluída com sucesso.");

@@ -157,9 +157,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 if (notaVO == null)
                     throw new System.Exception("É necessário selecionar uma linha do grid!");
 
-                // Billing is allowed only from the GERADO state. Any other state stops here,
+                // Billing is allowed only from the Gerada state. Any other state stops here,
                 // before the URL is built, and the user sees the message.
-                if (notaVO.Estado != NotaFiscalServicoFornecedorEstado.GERADO)
+                if (notaVO.Estado != NotaFiscalServicoFornecedorEstado.Gerada)
                     throw new System.Exception("Apenas notas Geradas podem ser faturadas!");
 
                 // Every query string value is encrypted, so the billing page receives no readable
@@ -171,7 +171,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                         QueryString.New("TabId", EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
                         QueryString.New("Operacao", EncryptUtils.Encrypt(notaVO.Operacao.PrimaryKey)),
                         QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaVO.TotalNotaValor))),
-                        QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.PAGAMENTO_CONTAS_A_PAGAR)))),
+                        QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(TipoOperacaoFinanceiraEnum.NFServico)))),
                         QueryString.New("Pessoa", EncryptUtils.Encrypt(notaVO.Pessoa.PrimaryKey))
                         
                     ).Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx");
@@ -213,11 +213,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
                 var notaVO = this.consulta.GetSelectedEntity<NotaFiscalServicoFornecedorVO>();
 
-                // Cancelling is idempotent. A note that is already Cancelado is not saved again,
+                // Cancelling is idempotent. A note that is already Cancelada is not saved again,
                 // and only a message is shown.
-                if(notaVO.Estado != NotaFiscalServicoFornecedorEstado.Cancelado)
+                if(notaVO.Estado != NotaFiscalServicoFornecedorEstado.Cancelada)
                 {
-                    notaVO.Estado = NotaFiscalServicoFornecedorEstado.Cancelado;
+                    notaVO.Estado = NotaFiscalServicoFornecedorEstado.Cancelada;
                     // The state change is persisted immediately as a single operation, before the
                     // success message.
                     EntityUtils.SaveSingleOperation(notaVO);

@@ -943,7 +943,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 NotaFiscalServicoFornecedor.Observacoes = txtObservacoes.Text;
                 // Setting this state is what finishes the invoice. Until this point it exists only
                 // as started.
-                NotaFiscalServicoFornecedor.Estado = Domain.Enums.NotaFiscal.NotaFiscalServicoFornecedorEstado.FinalizadoParaEntrada;
+                NotaFiscalServicoFornecedor.Estado = Domain.Enums.NotaFiscal.NotaFiscalServicoFornecedorEstado.Gerada;
                 NotaFiscalServicoFornecedor.DataEmissao = txtDataEmissao.GetDateTime().ToDateTime();
                 NotaFiscalServicoFornecedor.DataLancamento = txtDataLancamento.GetDateTime().ToDateTime();
 

@@ -141,7 +141,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                if (nfs.Estado != NotaFiscalServicoPropriaEstado.GERADA)
+                if (nfs.Estado != NotaFiscalServicoPropriaEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Geradas podem ser faturadas!");
                 }
@@ -153,7 +153,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                                             QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                                             QueryString.New("Operacao", EncryptUtils.Encrypt(nfs.Operacao.PrimaryKey)),
                                             QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(nfs.TotalNotaValor))),
-                                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NOTA_FISCAL_SERVICO_PROPRIA.ToInteger()))),
+                                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NFServico.ToInteger()))),
                                             QueryString.New("Pessoa", EncryptUtils.Encrypt(nfs.Pessoa.PrimaryKey)));
 
                 string link = queryString.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
@@ -199,7 +199,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
                 // An invoice that is already cancelled is not saved again. The user only gets a
                 // message.
-                if (nfs.Estado == NotaFiscalServicoPropriaEstado.CANCELADA)
+                if (nfs.Estado == NotaFiscalServicoPropriaEstado.Cancelada)
                 {
                     ControlUtils.ShowMessageBox("Nota de Serviço Própria já está cancelada.", null);
                     return;
@@ -207,7 +207,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 
                 // The state is changed on the loaded entity before it is saved, so the save writes
                 // the new state.
-                nfs.Estado = NotaFiscalServicoPropriaEstado.CANCELADA;
+                nfs.Estado = NotaFiscalServicoPropriaEstado.Cancelada;
 
                 EntityUtils.SaveSingleOperation(nfs);
 

@@ -993,7 +993,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 this.NotaFiscalServicoPropria.Observacoes = txtObservacoes.Text;
                 // Marks the invoice as completed, and it is saved in a single operation together
                 // with the header fields re-read from the screen.
-                this.NotaFiscalServicoPropria.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalServicoPropriaEstado.Concluida;
+                this.NotaFiscalServicoPropria.Estado = PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalServicoPropriaEstado.Gerada;
                 this.NotaFiscalServicoPropria.DataEmissao = ConvertibleUtils.ToDateTime(this.txtDataEmissao.GetDateTime());
                 this.NotaFiscalServicoPropria.DataLancamento = ConvertibleUtils.ToDateTime(this.txtDataLancamento.GetDateTime());
 

@@ -190,9 +190,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
 					throw new Exception("É necessário selecionar uma linha do grid!");
                     }
 
-                    // Only Autorizado invoices go on to payable billing; any other state stops
+                    // Only Gerada invoices go on to payable billing; any other state stops
                     // here with a message and no tab is opened.
-                    if (notaFiscalTelecomunicacaoVO.Estado != ModelNotaTelecomunicacaoEstado.Autorizado)
+                    if (notaFiscalTelecomunicacaoVO.Estado != ModelNotaTelecomunicacaoEstado.Gerada)
                     {
                         throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
                     }
@@ -204,7 +204,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                     QueryString.New("TabId", EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
                     QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscalTelecomunicacaoVO.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(notaFiscalTelecomunicacaoVO.TotalNotaValor.FormatDecimal())),
-                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(TipoOperacaoFinanceiraEnum.NotaFiscalTelecomunicacaoPagar.ToInteger().FormatInteger())),
+                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(TipoOperacaoFinanceiraEnum.NFTelecomunicacoes.ToInteger().FormatInteger())),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscalTelecomunicacaoVO.Pessoa.PrimaryKey)));
 
                     var url = queryString.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
@@ -247,10 +247,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                     var notaFiscalTelecomunicacaoVO = consulta.GetSelectedEntity<ModelNotaTelecomunicacao>();
                     // Cancelling an invoice already in Cancelado only reports it, so the save and
                     // message run once per real state change.
-                    if (notaFiscalTelecomunicacaoVO.Estado != ModelNotaTelecomunicacaoEstado.Cancelado)
+                    if (notaFiscalTelecomunicacaoVO.Estado != ModelNotaTelecomunicacaoEstado.Cancelada)
                     {
 
-                        notaFiscalTelecomunicacaoVO.Estado = ModelNotaTelecomunicacaoEstado.Cancelado;
+                        notaFiscalTelecomunicacaoVO.Estado = ModelNotaTelecomunicacaoEstado.Cancelada;
 
                         // The state is changed on the loaded entity and saved in its own
                         // operation; the grid is not reloaded here, so the listed row shows the
@@ -292,12 +292,12 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                 }
 
                 var notaFiscalTelecomunicacaoVO = consulta.GetSelectedEntity<ModelNotaTelecomunicacao>();
-                // Only a cancelled invoice can be undone, and it goes back to Incompleto rather
+                // Only a cancelled invoice can be undone, and it goes back to Incompleta rather
                 // than to its previous state, since that state is not kept here.
-                if (notaFiscalTelecomunicacaoVO.Estado == ModelNotaTelecomunicacaoEstado.Cancelado)
+                if (notaFiscalTelecomunicacaoVO.Estado == ModelNotaTelecomunicacaoEstado.Cancelada)
                 {
 
-                    notaFiscalTelecomunicacaoVO.Estado = ModelNotaTelecomunicacaoEstado.Incompleto;
+                    notaFiscalTelecomunicacaoVO.Estado = ModelNotaTelecomunicacaoEstado.Incompleta;
 
                     EntityUtils.SaveSingleOperation(notaFiscalTelecomunicacaoVO);
 

@@ -946,9 +946,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                 this.NotaFiscalTelecomunicacao.Cfop = NotaFiscalTelecomunicacao.Cfop.FillEntity<EfdCfopVO>();
                 this.NotaFiscalTelecomunicacao.Observacoes = txtObservacoes.Text;
                 this.NotaFiscalTelecomunicacao.NumeroCliente = txtNumeroCliente.Text;
-                // Setting the state to Concluido is what marks the note as finished. The window
+                // Setting the state to Gerada is what marks the note as finished. The window
                 // closes after the message.
-                this.NotaFiscalTelecomunicacao.Estado = NotaFiscalTelecomunicacaoEstado.Concluido;
+                this.NotaFiscalTelecomunicacao.Estado = NotaFiscalTelecomunicacaoEstado.Gerada;
 
                 this.NotaFiscalTelecomunicacao.SaveSingleOperation();
 

@@ -157,10 +157,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                // Only invoices in the Autorizada state may be billed; any other state raises an
+                // Only invoices in the Gerada state may be billed; any other state raises an
                 // exception that the catch below turns into a message box, so no billing tab
                 // opens.
-                if(notaFiscal.Estado != NotaFiscalTransporteEstado.Autorizada)
+                if(notaFiscal.Estado != NotaFiscalTransporteEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
                 }
@@ -173,7 +173,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                    QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                    QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscal.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaFiscal.TotalNotaValor))),
-                   QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.FaturamentoPagar)))),
+                   QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.NFTransporte)))),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscal.Pessoa.PrimaryKey)));
                 var url = queyStings.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx");
 
@@ -207,11 +207,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
                 var entity = consulta.GetSelectedEntity<NotaFiscalTransporteVO>();
 
-                // Cancelling means moving the invoice to Canceladoerrogerado. An invoice already
+                // Cancelling means moving the invoice to Cancelada. An invoice already
                 // in that state is not saved again, so repeated clicks only show a message.
-                if (entity.Estado != NotaFiscalTransporteEstado.Canceladoerrogerado)
+                if (entity.Estado != NotaFiscalTransporteEstado.Cancelada)
                 {
-                    entity.Estado = NotaFiscalTransporteEstado.Canceladoerrogerado;
+                    entity.Estado = NotaFiscalTransporteEstado.Cancelada;
                     EntityUtils.SaveSingleOperation(entity);
                     ControlUtils.ShowMessageBox("Nota de Transporte cancelada com sucesso.");
                 }
@@ -247,10 +247,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
                 var entity = consulta.GetSelectedEntity<NotaFiscalTransporteVO>();
 
-                // Undoing a cancellation is only allowed from Canceladoerrogerado. The invoice
+                // Undoing a cancellation is only allowed from Cancelada. The invoice
                 // goes back to Incompleta, is saved, and is then reopened in the edit page so it
                 // can be completed again.
-                if (entity.Estado == NotaFiscalTransporteEstado.Canceladoerrogerado)
+                if (entity.Estado == NotaFiscalTransporteEstado.Cancelada)
                 {
                     entity.Estado = NotaFiscalTransporteEstado.Incompleta;
                     EntityUtils.SaveSingleOperation(entity);

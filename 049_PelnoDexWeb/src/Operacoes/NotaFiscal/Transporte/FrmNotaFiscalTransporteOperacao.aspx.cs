@@ -468,21 +468,21 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                 // values.
                 TransporteProdutoVO transporteProduto = this.txtProdutoTransporte.GetEntity<TransporteProdutoVO>();
 
-                this.txtProdutoCfop.SearchEntity(EntityUtils.FillEntity(transporteProduto.Cfop, condition: null));
+                this.txtProdutoCfop.SearchEntity(EntityUtils.FillEntity(transporteProduto.Cfop));
 
-                this.txtProdutoUnidade.SearchEntity(EntityUtils.FillEntity(transporteProduto.ProdutoUnidade, condition: null));
+                this.txtProdutoUnidade.SearchEntity(EntityUtils.FillEntity(transporteProduto.ProdutoUnidade));
 
                 this.txtProdutoPreco.SetTextValue(ConvertibleUtils.ToDoublePTBR(transporteProduto.ValorUnitario));
 
-                this.txtProdutoIcms.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstIcms, condition: null));
+                this.txtProdutoIcms.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstIcms));
 
                 this.txtProdutoIcmsPercentual.SetTextValue(transporteProduto.AliquotaIcms);
 
-                this.txtProdutoPis.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstPis, condition: null));
+                this.txtProdutoPis.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstPis));
 
                 this.txtProdutoPisPercentual.SetTextValue(transporteProduto.AliquotaPis);
 
-                this.txtProdutoCofins.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstCofins, condition: null));
+                this.txtProdutoCofins.SearchEntity(EntityUtils.FillEntity(transporteProduto.CstCofins));
 
                 this.txtProdutoCofinsPercentual.SetTextValue(transporteProduto.AliquotaCofins);
 
@@ -1136,31 +1136,31 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
             txtChave.SetTextValue(NotaFiscalTransporte.Chave);
             txtNumero.SetTextValue(NotaFiscalTransporte.Numero);
 
-            txtPessoa.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Pessoa, condition: null));
+            txtPessoa.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Pessoa));
 
-            txtConsignatario.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.ConsignatarioPessoa, condition: null));
+            txtConsignatario.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.ConsignatarioPessoa));
 
-            txtRedespacho.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.RedespachoPessoa, condition: null));
+            txtRedespacho.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.RedespachoPessoa));
 
-            txtModelo.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Modelo, condition: null));
+            txtModelo.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Modelo));
 
             txtSerie.SetTextValue(NotaFiscalTransporte.Serie);
 
-            txtTipoFreteTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoFreteTransporte, condition: null));
+            txtTipoFreteTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoFreteTransporte));
 
-            txtTipoCteTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoCteTransporte, condition: null));
+            txtTipoCteTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoCteTransporte));
 
-            txtTipoRedespachoTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoRedespachoTransporte, condition: null));
+            txtTipoRedespachoTransporte.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.TipoRedespachoTransporte));
 
-            txtMunicipioOrigem.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.MunicipioOrigem, condition: null));
+            txtMunicipioOrigem.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.MunicipioOrigem));
 
-            txtMunicipioDestino.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.MunicipioDestino, condition: null));
+            txtMunicipioDestino.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.MunicipioDestino));
 
             txtObservacoes.SetTextValue(NotaFiscalTransporte.Observacoes);
 
-            txtCfop.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Cfop, condition: null));
+            txtCfop.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.Cfop));
 
-            txtContaContabil.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.ContaContabil, condition: null));
+            txtContaContabil.SearchEntity(EntityUtils.FillEntity(NotaFiscalTransporte.ContaContabil));
 
             txtDataEmissao.SetValue(NotaFiscalTransporte.DataEmissao);
 
@@ -1204,7 +1204,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
         /// <summary>
         /// Final confirmation. It requires a started note and a full ValidarNota pass, reloads the
         /// note, recomputes totals, refuses a note with no items, copies the header fields, marks
-        /// the note Valido and saves it.
+        /// the note Gerada and saves it.
         /// </summary>
         public void btnConfirmar_Click(object sender, DirectEventArgs e)
         {
@@ -1271,7 +1271,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
                 // The state is set last, after every field is copied, in the same save as those
                 // fields.
-                NotaFiscalTransporte.Estado = NotaFiscalTransporteEstado.Valido;
+                NotaFiscalTransporte.Estado = NotaFiscalTransporteEstado.Gerada;
 
                 EntityUtils.SaveSingleOperation(NotaFiscalTransporte);
 
