@@ -411,10 +411,10 @@ namespace PelnoDex.Web.Operacoes.EFD
                             // Agenda a NF no Monitor.
                             DBUpdateQuery updateNFMonitor = DBQuery
                                 .Update(notaFiscalPropria.TableAttribute.Name)
-                                .Set(DBField.Field(() => notaFiscalPropria.Estado), DBConst.Int32(NotaFiscalPropriaEstado.AgendadoPorCorrecao));
+                                .Set(DBField.Field(() => notaFiscalPropria.Estado), DBConst.Int32(NotaFiscalPropriaEstado.ProntaParaEnvio));
 
                             // Scheduling moves rejected notes of model 65 emitted in the range to
-                            // AgendadoPorCorrecao. It runs after the NCM update in the same
+                            // ProntaParaEnvio. It runs after the NCM update in the same
                             // transaction, so the scheduled notes already carry the refreshed
                             // NCMs.
                             updateNFMonitor = updateNFMonitor.WhereAll(

@@ -104,7 +104,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 this.btnEditarM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnEditarM115M515_Click);
                 this.btnDetalharM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnDetalharM115M515_Click);
                 this.btnExcluirM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnExcluirM115M515_Click);
-                this.btnExcluirM115M515.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", this.gridM115M515.ClientID), ParameterMode.Raw));
+                this.btnExcluirM115M515.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", this.gridM115M515.ClientID), ParameterMode.Raw));
                 this.btnConfirmarM115M515.DirectClick += new ComponentDirectEvent.DirectEventHandler(BtnConfirmarM115M515Click);
                 this.btnCancelarM115M515.DirectClick += new ComponentDirectEvent.DirectEventHandler(BtnCancelarM115M515Click);
                 this.btnVoltarM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(BtnVoltarM115M515_Click);
@@ -273,7 +273,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                     if (rdAcrescimo.Checked)
                     {
                         // When neither radio is checked the type is left at the entity's default.
-                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acréscimo;
+                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acrescimo;
                     }
                     else if (rdReducao.Checked)
                     {
@@ -523,7 +523,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 txtCodigo.SetTextValue(AjusteFiscalM110M510.Id);
 
                 // A type outside the two known values leaves both radios as they were.
-                if (AjusteFiscalM110M510.TipoAjuste == IndicadorTipoAjusteEnum.Acréscimo)
+                if (AjusteFiscalM110M510.TipoAjuste == IndicadorTipoAjusteEnum.Acrescimo)
                 {
                     rdAcrescimo.Checked = true;                
                 }
@@ -560,7 +560,7 @@ namespace PelnoDex.Web.Operacoes.EFD
 
                     if (rdAcrescimo.Checked)
                     {
-                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acréscimo;
+                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acrescimo;
                     }
                     else if (rdReducao.Checked)
                     {

@@ -60,9 +60,9 @@ namespace PelnoDex.Web.Operacoes.EFD
                     this.txtDataInicial.SetTextValue(DateTime.Now);
                     this.txtDataFinal.SetTextValue(DateTime.Now);
                     this.cmbVersaoLayout.FillFromEnum<VersaoLeiauteContribuicoes>();
-                    // Layout version 008 is preselected; the other combos start on their first or
+                    // Layout version 006 is preselected; the other combos start on their first or
                     // null entry.
-                    this.cmbVersaoLayout.SetValueAndFireSelect(VersaoLeiauteContribuicoes.Versao008);
+                    this.cmbVersaoLayout.SetValueAndFireSelect(VersaoLeiauteContribuicoes.Versao006);
                     this.cmbTipoEscrituracao.FillFromEnum<TipoEscrituracao>();
                     this.cmbCodIncidenciaTributaria.FillFromEnum<CodIncidenciaTributaria>();
                     this.cmbCodTipoContribuicao.FillFromEnumNull<CodTipoContribuicao>();
@@ -128,10 +128,10 @@ namespace PelnoDex.Web.Operacoes.EFD
 
                 // Emission date is the default filter; the authorization radio is the only thing
                 // that switches it.
-                SpedTipoDataEnum tipoData = SpedTipoDataEnum.Emissao;
+                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataEmissao;
                 if (this.radioDataAutorizacao.Checked)
                 {
-                    tipoData = SpedTipoDataEnum.Autorizacao;
+                    tipoData = SpedTipoDataEnum.DataAutorizacao;
                 }
 
                 PelnoDex.Fiscal.SpedContribuicoes.SpedContribuicoes sped = SpedContribuicoesBusiness.GerarSpedContribuicoes(

@@ -170,7 +170,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 string CodigoReceitaE116 = this.textBoxE116CodigoReceita.Text;
 
                 // Document date is used unless the authorization-date radio is checked.
-                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataDoc;
+                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataEmissao;
                 if (this.radioDataAutorizacao.Checked)
                     tipoData = SpedTipoDataEnum.DataAutorizacao;
 

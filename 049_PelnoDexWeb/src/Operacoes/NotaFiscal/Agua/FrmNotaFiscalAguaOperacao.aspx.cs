@@ -871,7 +871,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                         var contaContabil = new ContaContabilVO();
                         // If no account was chosen, one is derived from the logged company and the
                         // item CFOP.
-                        contaContabil = txtContaContabil.GetEntity(iEntityManager, () => contaContabil.Id);
+                        contaContabil = txtContaContabil.GetEntity<ContaContabilVO>(iEntityManager, () => contaContabil.Id);
                         if (contaContabil == null)
                         {
                             pNfAguaProdutoVO.ContaContabil = TributacaoBusiness.GetContaContabil(iEntityManager, empresa, pNfAguaProdutoVO.Cfop);

@@ -10,6 +10,7 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using PelnoDex.Core;
@@ -180,7 +181,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     // kept.
                     if (chkSelecionados.Count > 0)
                     {
-                        ControlUtils.Call(gridNotaFiscalFornecedorItems.RowSelecionModel.SelectById(chkSelecionados));
+                        ControlUtils.Call(ExtHelper.SelectById(gridNotaFiscalFornecedorItems.RowSelecionModel, chkSelecionados));
                     }
 
                 }

@@ -587,7 +587,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 					QueryString.New("TabId", EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
 					QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscalFornecedor.Operacao.PrimaryKey)),
 					QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaFiscalFornecedor.TotalNotaValor))), 
-					QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.PAGAR_NOTAFISCALFORNECEDOR.ToInteger()))),
+					QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NFFornecedor.ToInteger()))),
 					QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscalFornecedor.Pessoa.PrimaryKey))
 				);
 
@@ -827,9 +827,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
             // Informações das colunas
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.PrimeiroAnexo, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, ConfigLabel = "Anexo", Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => x != null) }, null);
-            // The return icon appears only when the value is the Cancelada state; null shows
+            // The return icon appears only when the value is the Cancelado state; null shows
             // nothing.
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.HasDevolucao, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Refund", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => { if (x != null) { DevolucaoEstadoEnum y = (DevolucaoEstadoEnum)x; return y == DevolucaoEstadoEnum.Cancelada; } else return false; }) }, null);
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.HasDevolucao, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Refund", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => { if (x != null) { DevolucaoEstadoEnum y = (DevolucaoEstadoEnum)x; return y == DevolucaoEstadoEnum.Cancelado; } else return false; }) }, null);
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsEstoqueConfirmado, new ColumnMetaData { Header = "", Fixed = true, Width = 25, ConfigLabel = "Estoque Confirmado", Renderer = new DelegateRenderer<bool>(NotaFornecedorEstoqueConfirmado) }, null);
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Empresa.Id, new ColumnMetaData() { Alignment = Ext.Net.Alignment.Right, Header = "Empresa", Width = 80, Renderer = new IntegerRenderer() }, null);

@@ -47,7 +47,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             // enable the blind check; this is decided once per request in OnInit, so a changed
             // preference takes effect on the next request.
             var realizaConferenciaCega = PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.RealizaConferenciaCega(
-                PageUtils.GetUsuarioLogado(this.Page));
+                PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page));
             if (realizaConferenciaCega)
             {
                 var menuConferenciaCega = new Ext.Net.MenuItem();

@@ -4,6 +4,7 @@ using Ext.Net;
 
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.Compra;
+using PelnoDex.Domain.Enums.Compra;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -517,7 +518,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
 
                 // Shows checked order items for orders in conferência state from this invoice's
                 // issuer only, across all of that issuer's orders and not just this invoice.
-                this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Estado == EnumEstadoNotaFiscalFornecedor.Conferencia);
+                this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Estado == PedidoCompraEstadoEnum.Conferido);
                 this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Fornecedor.Pessoa.Id, this.NotaFiscalFornecedor.Pessoa.Id, true);
             }
         }

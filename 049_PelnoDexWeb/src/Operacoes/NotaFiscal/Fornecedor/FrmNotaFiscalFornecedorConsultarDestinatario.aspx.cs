@@ -144,7 +144,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                  // The combo lists every value of the manifestation event enum.
                  cmbTipoEvento.FillFromEnum<TipoEventoManifestacaoDestinatario>();
-                cmbTipoEvento.SetValueAndFireSelect(TipoEventoManifestacaoDestinatario.Ciencia_da_Operacão_210210);
+                cmbTipoEvento.SetValueAndFireSelect(TipoEventoManifestacaoDestinatario.Ciencia);
             }
         }
 
@@ -304,12 +304,12 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                             NotaFiscalFornecedorConsultaDestinatarioVO notaConsulta = new NotaFiscalFornecedorConsultaDestinatarioVO();
                             // Looks up an existing consultation record by access key so the same
                             // invoice is never inserted twice when the service returns it again.
-                            notaConsulta = notaConsulta.GetEntityByCriteria<NotaFiscalFornecedorConsultaDestinatarioVO>(entityManager, notaConsulta, ExpressionList.New<NotaFiscalFornecedorConsultaDestinatarioVO>(() => notaConsulta.Numero), DetachedCriteria.New<NotaFiscalFornecedorConsultaDestinatarioVO>(() => notaConsulta.Chave == chave));
+                            notaConsulta = EntityUtils.GetEntityByCriteria<NotaFiscalFornecedorConsultaDestinatarioVO>(entityManager, notaConsulta, ExpressionList.New<NotaFiscalFornecedorConsultaDestinatarioVO>(() => notaConsulta.Numero), DetachedCriteria.New<NotaFiscalFornecedorConsultaDestinatarioVO>(() => notaConsulta.Chave == chave));
 
                             NotaFiscalFornecedorVO notaFiscalFornecedor = new NotaFiscalFornecedorVO();
                             // An invoice already present in the supplier invoice table with the
                             // same access key counts as imported, whichever way it got there.
-                            notaFiscalFornecedor = notaFiscalFornecedor.GetEntityByCriteria<NotaFiscalFornecedorVO>(entityManager, notaFiscalFornecedor, ExpressionList.New<NotaFiscalFornecedorVO>(() => notaFiscalFornecedor.Numero), DetachedCriteria.New<NotaFiscalFornecedorVO>(() => notaFiscalFornecedor.Chave == chave));
+                            notaFiscalFornecedor = EntityUtils.GetEntityByCriteria<NotaFiscalFornecedorVO>(entityManager, notaFiscalFornecedor, ExpressionList.New<NotaFiscalFornecedorVO>(() => notaFiscalFornecedor.Numero), DetachedCriteria.New<NotaFiscalFornecedorVO>(() => notaFiscalFornecedor.Chave == chave));
 
                             // New key: UF, issuer CNPJ, series and number are all taken from the
                             // access key itself, while name, dates, total and NSU come from the
@@ -419,8 +419,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.TotalNotaValor, new ColumnMetaData { Header = "Valor", Width = 100, Renderer = new DoubleRenderer() });
             // Only a true value draws the icon; false shows nothing. The cast assumes the column
             // value is never null.
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsImportada, new ColumnMetaData { Header = "Importada?", Width = 100, Renderer = new ConditionalRenderer { TrueRenderer = new ImageRenderer { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() }, FalseRenderer = new EmptyRenderer(), Condition = delegate (Object obj) { return (Boolean)obj; } } });
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsLancada, new ColumnMetaData { Header = "Lançada?", Width = 100, Renderer = new ConditionalRenderer { TrueRenderer = new ImageRenderer { ImageClass = "css-class-icon-GreenCheck", Renderer = new EmptyRenderer() }, FalseRenderer = new EmptyRenderer(), Condition = delegate (Object obj) { return (Boolean)obj; } } });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsImportada, new ColumnMetaData { Header = "Importada?", Width = 100, Renderer = new ConditionalRenderer(new ImageRenderer { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() }, new EmptyRenderer(), delegate (Object obj) { return (Boolean)obj; }) });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsLancada, new ColumnMetaData { Header = "Lançada?", Width = 100, Renderer = new ConditionalRenderer(new ImageRenderer { ImageClass = "css-class-icon-GreenCheck", Renderer = new EmptyRenderer() }, new EmptyRenderer(), delegate (Object obj) { return (Boolean)obj; }) });
 
             args.GridPanel.SearchConfig.EntityInstance = entityInstance;
             args.GridPanel.EntityType = entityInstance.GetType();

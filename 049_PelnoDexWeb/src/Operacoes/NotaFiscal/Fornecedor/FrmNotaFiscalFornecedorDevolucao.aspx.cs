@@ -135,7 +135,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 // Only open returns can be edited. Concluded and cancelled ones can still be
                 // viewed through "Detalhar".
-                if (NotaFournecedorDevolucao.Estado != DevolucaoEstadoEnum.Aberta)
+                if (NotaFournecedorDevolucao.Estado != DevolucaoEstadoEnum.Aberto)
                 {
                     ControlUtils.ShowMessageBox("Esta devolução já está concluida ou cancelada.");
                     return;
@@ -216,13 +216,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     // An already cancelled return exits here, before the grid reload at the end. A
                     // state not handled by any case falls through to the reload without changing
                     // anything.
-                    case DevolucaoEstadoEnum.Cancelada:
+                    case DevolucaoEstadoEnum.Cancelado:
                         ControlUtils.ShowMessageBox("Esta devolução já está cancelada.");
                         return;
 
-                    case DevolucaoEstadoEnum.Aberta:
+                    case DevolucaoEstadoEnum.Aberto:
                         notaFiscalFornecedorDevolucao.MakeLoaded();
-                        notaFiscalFornecedorDevolucao.Estado = DevolucaoEstadoEnum.Cancelada;
+                        notaFiscalFornecedorDevolucao.Estado = DevolucaoEstadoEnum.Cancelado;
                         notaFiscalFornecedorDevolucao.DataCancelamento = DateTime.Now;
                         notaFiscalFornecedorDevolucao.UsuarioCancelamento = PageUtils.GetUsuarioLogado(Page);
 
@@ -242,7 +242,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     // A concluded return has an issued return invoice of its own. It is looked up
                     // by NotaPropriaPrimaryKey, and the business layer cancels or voids it, as the
                     // confirmation text warns.
-                    case DevolucaoEstadoEnum.Concluida:
+                    case DevolucaoEstadoEnum.Confirmado:
 
                         // Only the properties listed below are fetched. Anything else the
                         // cancellation needs to read must be added to this list, or it will not be
@@ -495,7 +495,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
         /// </summary>
         public static PelnoDex.Web.UI.Rendering.Renderer NotaFornecedorDevolucaoEstado(DevolucaoEstadoEnum estado)
         {
-            if (estado == DevolucaoEstadoEnum.Concluida)
+            if (estado == DevolucaoEstadoEnum.Confirmado)
             {
                 return new ImageRenderer
                 {
@@ -504,7 +504,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 };
             }
             else if
-                (estado == DevolucaoEstadoEnum.Cancelada)
+                (estado == DevolucaoEstadoEnum.Cancelado)
             {
                 return new ImageRenderer
                 {

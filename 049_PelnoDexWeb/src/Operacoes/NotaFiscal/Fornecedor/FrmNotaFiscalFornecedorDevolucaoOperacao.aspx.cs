@@ -623,7 +623,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 this.NotaFiscalFornecedorDevolucao.NotaFiscalFornecedor = EntityUtils.FillEntity<NotaFiscalFornecedorVO>(this.NotaFiscalFornecedorDevolucao.NotaFiscalFornecedor, (string)null);
 
                 // Verifica se devolução já concluida.
-                if (this.NotaFiscalFornecedorDevolucao.Estado == DevolucaoEstadoEnum.Concluida)
+                if (this.NotaFiscalFornecedorDevolucao.Estado == DevolucaoEstadoEnum.Confirmado)
                 {
                     ControlUtils.ShowMessageBox("Devolução já concluida.");
                     return;

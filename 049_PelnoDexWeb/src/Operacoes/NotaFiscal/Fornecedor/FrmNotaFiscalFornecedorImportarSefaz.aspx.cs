@@ -3,6 +3,7 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
+using PelnoDex.Business.Exceptions;
 using Veltatec.NFe.Client.Results;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;

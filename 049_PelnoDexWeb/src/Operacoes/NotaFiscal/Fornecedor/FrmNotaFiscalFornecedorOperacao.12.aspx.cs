@@ -351,7 +351,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                             new double?[] { notaFiscalItem.ProdutoEmbalagem.Id },
                             new TipoOperacaoEstoqueEnum[]
                             {
-                            TipoOperacaoEstoqueEnum.Entrada
+                            TipoOperacaoEstoqueEnum.EntradaFornecedorNFe
                             },
                             notaFiscalItem.Cfop,
                             this.NotaFiscalFornecedor.DataLancamento );

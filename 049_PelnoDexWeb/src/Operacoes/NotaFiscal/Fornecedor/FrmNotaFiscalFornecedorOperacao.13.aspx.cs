@@ -3,6 +3,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
+using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Cadastros.Produto;
@@ -113,7 +114,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     {
                         // The index counts added items, so it matches the position of the item
                         // just added.
-                        ControlUtils.Call(cmbEmbalagens.SelectByIndex(index));
+                        ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagens, index));
                     }
 
                     index++;
@@ -411,7 +412,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 var entity = new PostoCombustivelDistribuicaoTanqueVO();
 
-                entity = gridProdutosDistribuicaoCombustivel.GetSelectedEntity(ExpressionList.New(
+                entity = gridProdutosDistribuicaoCombustivel.GetSelectedEntity<PostoCombustivelDistribuicaoTanqueVO>(ExpressionList.New(
                     () => entity.PostoCombustivelTanque.Id,
                     () => entity.PostoCombustivelTanque.Descricao,
                     () => entity.Quantidade

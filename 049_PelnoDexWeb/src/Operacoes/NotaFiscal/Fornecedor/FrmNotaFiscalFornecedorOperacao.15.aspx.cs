@@ -223,7 +223,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
 						// The state is set to concluded just before the save, so it is committed
 						// only together with the rest of the changes.
-						this.NotaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Concluido;
+						this.NotaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Gerada;
 						this.NotaFiscalFornecedor.Observacao = txtObservacao.Text;
 
 						// Salva a Nota

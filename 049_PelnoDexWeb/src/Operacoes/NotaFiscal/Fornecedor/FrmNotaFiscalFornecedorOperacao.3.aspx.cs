@@ -15,7 +15,6 @@ using System.Web.UI.WebControls;
 
 using Veltatec.Domain.Contracts.Contracts;
 
-using ActionType = PelnoDex.Core.Enums.ActionType;
 
 using PelnoDex.Business.Cadastros;
 using PelnoDex.Business.Cadastros.Produto;
@@ -507,7 +506,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                         if (OperacaoTipo == OperacaoTipoEnum.Editar)
                         {
                             NotaFiscalFornecedorVO notaFiscalFornecedor = NotaFiscalFornecedor;
-                            notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Aberta;
+                            notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Incompleta;
                             notaFiscalFornecedor.IsEstoqueConfirmado = false;
                             // Only Estado and IsEstoqueConfirmado are written here, so the rest of
                             // the loaded invoice is saved later by the normal flow. The save comes
@@ -537,7 +536,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                             EstoqueBusiness.ExecuteProcedureCalcularEstoque(notaFiscalFornecedor.Empresa,
                                 notaFiscalFornecedor.Operacao.Id,
                                 itens.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.NotaFiscalFornecedor },
+                                new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe },
                                 (EfdCfopVO)null,
                                 notaFiscalFornecedor.DataLancamento,
                                 null);

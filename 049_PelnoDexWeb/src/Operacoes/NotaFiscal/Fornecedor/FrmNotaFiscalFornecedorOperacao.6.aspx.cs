@@ -119,10 +119,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                                 string colunaGrade = (string)__codigo.Coluna;
 
                                 // Resolves the cell's row and column names into gradeLinha and
-                                // gradeColuna through ref parameters; the description and grade
+                                // gradeColuna through out parameters; the description and grade
                                 // fields set below depend on these being filled.
-                                GradeBusiness.GetLinhaColunaByName(em, grade, ref gradeLinha,
-                                    ref linhaGrade, ref gradeColuna, ref colunaGrade);
+                                GradeBusiness.GetLinhaColunaByName(em, grade, out gradeLinha,
+                                    ref linhaGrade, out gradeColuna, ref colunaGrade);
 
                                 nfItem = EfetivarProdutoNaoCadastrado(em, args);
 

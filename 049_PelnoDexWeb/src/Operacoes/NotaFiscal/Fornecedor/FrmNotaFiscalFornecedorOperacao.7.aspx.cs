@@ -27,7 +27,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Utils;
-using Enums = PelnoDex.Domain.Entities.Enums;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 
@@ -294,7 +293,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             PageVO page = Repository.Paginas["~/Cadastros/Produto/FrmCad_Produto.aspx"];
             // The class name and the primary key are encrypted before being placed in the editor
             // URL. The editor page id is taken from the product listing page's registry entry.
-            string url = UcCadastroConsulta.GetCadastroUrl("~/Cadastros/Produto/FrmCad_ProdutoOperacao.aspx", className.Encrypt(), primaryKeyValue.Encrypt(), operacaoTipo, string.Empty, tabId: tabId, pageId: page.Id.ToInteger());
+            string url = UcCadastroConsulta.GetCadastroUrl("~/Cadastros/Produto/FrmCad_ProdutoOperacao.aspx", className.Encrypt(), primaryKeyValue.Encrypt(), operacaoTipo, string.Empty, tabPanelId: tabId, fatherPageId: page.Id.ToInteger());
             UcCadastroConsulta.SetCadastroOperacao(tabId, Page, url, operacaoTipo, primaryKeyValue);
         }
 

@@ -317,7 +317,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     NotaFiscalFornecedor.Empresa,
                     NotaFiscalFornecedor.Operacao.Id,
                     new double?[] { notaFiscalItem.ProdutoEmbalagem.Id },
-                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.PorEntidade },
+                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe },
                     null,
                     NotaFiscalFornecedor.DataLancamento
                 );

@@ -13,9 +13,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using System;
 using System.Web.Http.Results;
 using System.Web.UI.WebControls;
-using static PelnoDex.Business.Cadastros.Produto.ProdutoEmbalagemBLL;
-using static PelnoDex.Domain.Entities.Operacao.NotaFiscal.Validacao.ValidacaoNotaFiscalEntity;
-using static PelnoDex.Liberacao.Enums.EnumPessoa;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {

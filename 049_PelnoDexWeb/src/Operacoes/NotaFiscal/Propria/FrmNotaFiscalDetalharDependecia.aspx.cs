@@ -252,13 +252,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                     new CustomTextRenderer
                                     {
                                         FontSize = GetSize(nivel + 2),
-                                        FontWeight = FontWeight.Regular,
+                                        FontWeight = FontWeight.Normal,
                                         Color = Color.Black,
                                     }.Print(detalheEstornoDevolucao.DetalheNotaFiscalPropriaGerada.Descricao),
                                     new CustomTextRenderer
                                     {
                                         FontSize = GetSize(nivel + 2),
-                                        FontWeight = FontWeight.Regular,
+                                        FontWeight = FontWeight.Normal,
                                         Color = Color.Black,
                                         TextRenderer = new UnescapedTextRenderer()
                                     }.Print(detalheEstornoDevolucao.DetalheNotaFiscalPropriaGerada.DataEmissao),
@@ -331,13 +331,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                             new CustomTextRenderer
                             {
                                 FontSize = GetSize(nivel + 1),
-                                FontWeight = FontWeight.Regular,
+                                FontWeight = FontWeight.Normal,
                                 Color = Color.Black,
                             }.Print(detalheNotaFiscalPropria.Descricao),
                             new CustomTextRenderer
                             {
                                 FontSize = GetSize(nivel + 1),
-                                FontWeight = FontWeight.Regular,
+                                FontWeight = FontWeight.Normal,
                                 Color = Color.Black,
                                 TextRenderer = new UnescapedTextRenderer()
                             }.Print(detalheNotaFiscalPropria.DataEmissao),
@@ -383,11 +383,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     TreeNode childNode1 = new TreeNode()
                     {
                         Text = string.Format("{0}{1} - {2}{3}{4}",
-                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular }.Print(detalheFaturamento.Descricao + " - "),
-                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Black, TextRenderer = new DateRenderer() }.Print(detalheFaturamento.DataEmissao),
-                            detalheFaturamento.Valor < 0 ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Red, TextRenderer = new DoubleRenderer() }.Print(detalheFaturamento.Valor) : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Green, TextRenderer = new DoubleRenderer() }.Print(detalheFaturamento.Valor),
-                            string.Format("{0}{1}",new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, TextRenderer = new UnescapedTextRenderer() }.Print(" - Confirmado: "), detalheFaturamento.IsConfirmado ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Green, TextRenderer = new UnescapedTextRenderer() }.Print("Sim") : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Red, TextRenderer = new UnescapedTextRenderer() }.Print("Não")),
-                            string.Format("{0}{1}",new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, TextRenderer = new UnescapedTextRenderer() }.Print(" - Gerado: "), detalheFaturamento.IsGerado ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Green, TextRenderer = new UnescapedTextRenderer() }.Print("Sim") : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Red, TextRenderer = new UnescapedTextRenderer() }.Print("Não"))),
+                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal }.Print(detalheFaturamento.Descricao + " - "),
+                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Black, TextRenderer = new DateRenderer() }.Print(detalheFaturamento.DataEmissao),
+                            detalheFaturamento.Valor < 0 ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Red, TextRenderer = new DoubleRenderer() }.Print(detalheFaturamento.Valor) : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Green, TextRenderer = new DoubleRenderer() }.Print(detalheFaturamento.Valor),
+                            string.Format("{0}{1}",new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, TextRenderer = new UnescapedTextRenderer() }.Print(" - Confirmado: "), detalheFaturamento.IsConfirmado ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Green, TextRenderer = new UnescapedTextRenderer() }.Print("Sim") : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Red, TextRenderer = new UnescapedTextRenderer() }.Print("Não")),
+                            string.Format("{0}{1}",new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, TextRenderer = new UnescapedTextRenderer() }.Print(" - Gerado: "), detalheFaturamento.IsGerado ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Green, TextRenderer = new UnescapedTextRenderer() }.Print("Sim") : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Red, TextRenderer = new UnescapedTextRenderer() }.Print("Não"))),
                         NodeID = detalheFaturamento.PrimaryKey
                     };
                     childNode.Nodes.Add(childNode1);
@@ -416,10 +416,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     TreeNode childNode1 = new TreeNode()
                     {
                         Text = string.Format("{0} - {1} - {2}{4}{3}",
-                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Black }.Print(detalheMovimentacao.Descricao),
-                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Black, TextRenderer = new DateRenderer() }.Print(detalheMovimentacao.DataEmissao),
+                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Black }.Print(detalheMovimentacao.Descricao),
+                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Black, TextRenderer = new DateRenderer() }.Print(detalheMovimentacao.DataEmissao),
                             detalheMovimentacao.Valor < 0 ? new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Red, TextRenderer = new DoubleRenderer() }.Print(detalheMovimentacao.Valor) : new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Bold, Color = Color.Green, TextRenderer = new DoubleRenderer() }.Print(detalheMovimentacao.Valor), detalheMovimentacao.Situacao,
-                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Regular, Color = Color.Black }.Print(StringUtils.IsEmpty(detalheMovimentacao.Situacao)? "" :" - ")),
+                            new CustomTextRenderer { FontSize = GetSize(nivel + 1), FontWeight = FontWeight.Normal, Color = Color.Black }.Print(StringUtils.IsEmpty(detalheMovimentacao.Situacao)? "" :" - ")),
                         NodeID = detalheMovimentacao.PrimaryKey,
                     };
                     childNode.Nodes.Add(childNode1);
@@ -428,34 +428,34 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     // shown but open nothing.
                     switch (detalheMovimentacao.Tipo)
                     {
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoRegistradora:
+                        case TipoMovimentacaoFinanceiraEnum.Registradora:
                             // Register, treasury, bank account and credit pages are resolved
                             // through the page repository. Duplicate, boleto, cheque and card
                             // pages use fixed relative paths instead.
                             PageVO pagina = Repository.Paginas["~/Operacoes/Financeiro/Registradora/FrmDetalharMovimentacao.aspx"];
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", pagina.Url, TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoTesouraria:
+                        case TipoMovimentacaoFinanceiraEnum.Tesouraria:
                             pagina = Repository.Paginas["~/Operacoes/Financeiro/Tesouraria/FrmDetalharMovimentacao.aspx"];
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", pagina.Url, TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoContaBancaria:
+                        case TipoMovimentacaoFinanceiraEnum.ContaBancaria:
                             pagina = Repository.Paginas["~/Operacoes/Financeiro/ContaBancaria/FrmDetalharMovimentacao.aspx"];
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", pagina.Url, TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoDuplicata:
+                        case TipoMovimentacaoFinanceiraEnum.Duplicata:
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Duplicata", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", "~/Operacoes/Financeiro/ContasReceber/Duplicata/FrmDetalharDuplicatas.aspx", TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoBoleto:
+                        case TipoMovimentacaoFinanceiraEnum.Boleto:
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Boleto", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", "~/Operacoes/Financeiro/ContasReceber/Boleto/FrmDetalharBoletos.aspx", TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoCheque:
+                        case TipoMovimentacaoFinanceiraEnum.Cheque:
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Cheque", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", "~/Operacoes/Financeiro/ContasReceber/Cheque/FrmDetalharCheques.aspx", TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoCartao:
+                        case TipoMovimentacaoFinanceiraEnum.Cartao:
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Cartão", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", "~/Operacoes/Financeiro/ContasReceber/Cartao/FrmDetalharCartoes.aspx", TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;
-                        case TipoMovimentacaoFinanceiraEnum.MovimentacaoCredito:
+                        case TipoMovimentacaoFinanceiraEnum.Credito:
                             pagina = Repository.Paginas["~/Operacoes/Financeiro/Credito/FrmDetalharMovimentacao.aspx"];
                             childNode1.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Crédito", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}", pagina.Url, TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar), true);
                             break;

@@ -333,7 +333,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                                 if (venda != null)
                                 {
-                                    venda.Estado = VendaEstadoEnum.Reaberta;
+                                    venda.Estado = VendaEstadoEnum.Concluida;
                                     venda.NotaFiscalPropria = null;
                                     em.Save(venda, () => venda.Estado, () => venda.NotaFiscalPropria);
                                 }
@@ -360,7 +360,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 EstoqueBusiness.ExecuteProcedureCalcularEstoque(notaFiscalPropria.Empresa, notaFiscalPropria.Operacao.Id,
                                                     listNotaFiscalPropriaItem.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.Saida },
+                                                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.SaidaPropriaNFe },
                                                     notaFiscalPropria.Cfop, notaFiscalPropria.DataEmissao, default(DateTime?));
             }
             catch (Exception e)
@@ -398,7 +398,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                                                                                           () => notaFiscalPropria.DataEmissao),
                                                                                                           DetachedCriteria.NewFromKeys(notaFiscalPropria, primaryKey));
                 bool estornoDevolucaoSave = false;
-                var listEstadoNotaPropriaToUpdateSaldoEstoque = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.Saida, TipoOperacaoEstoqueEnum.OrdemDeProducaoEntrada, TipoOperacaoEstoqueEnum.OrdemDeProducaoSaida };
+                var listEstadoNotaPropriaToUpdateSaldoEstoque = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.SaidaPropriaNFe, TipoOperacaoEstoqueEnum.EntradaPropriaNFeManual, TipoOperacaoEstoqueEnum.SaidaPropriaNFeManual };
                 using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
@@ -605,7 +605,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             itemDetalharDependencia.DirectEvents.Click.Event += menuDetalharDependencia_Click;
             consulta.AddMenuItemAcoes(itemDetalharDependencia);
             
-            if (PreferenciaUsuarioEstoqueBusiness.IsCancelarNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsCancelarNfe(empresa, usuarioLogado))
             {
                 var itemCancelarNfe = new MenuItem
                 {
@@ -624,7 +624,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             }
 
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsCartaCorrecaoNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsCartaCorrecaoNfe(empresa, usuarioLogado))
             {
                 var itemCartaCorrecao = new PMenuItem
                 {
@@ -636,7 +636,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 consulta.AddMenuItemAcoes(itemCartaCorrecao);
             }
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsDevolucaoNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsDevolucaoNfe(empresa, usuarioLogado))
             {
                 var itemDevolucaoNfe = new PMenuItem
                 {
@@ -657,7 +657,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             itemEnviarEmailNfe.DirectEvents.Click.Event += menuEnviarEmailNFe_DirectClick;
             consulta.AddMenuItemAcoes(itemEnviarEmailNfe);
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsGerarNfeReferenciada(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsGerarNfeReferenciada(empresa, usuarioLogado))
             {
                 var itemEnviarEmailNfe2 = new PMenuItem
                 {
@@ -692,7 +692,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             consulta.AddMenuItemAcoes(itemImprimirDanfe);
 
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarNfe(empresa, usuarioLogado))
             {
                 var itemInutilizarNfe = new MenuItem
                 {
@@ -708,7 +708,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 consulta.AddMenuItemAcoes(itemInutilizarNfe);
             }
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarFaixaNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarFaixaNfe(empresa, usuarioLogado))
             {
                 var itemInutilizarFaixa = new MenuItem
                 {
@@ -1396,7 +1396,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 if (notaFiscalPropria.Cfop.IsDevolucao)
                     throw new Exception(string.Format("Não é possível gerar uma nota de devolução a partir de uma outra nota de devolução!"));
 
-                if ((notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Autorizada) && (notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Digitada))
+                if ((notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Autorizada) && (notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Gerada))
                     throw new Exception("Não é possível formar preço de uma nota não autorizada.");
 
                 string msg = NotaFiscalPropriaDevolucaoBusiness.HasImpedimentoNotaFiscalDevolucao(notaFiscalPropria);
@@ -2148,7 +2148,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     foreach (var vendaVo in vendaList)
                     {
                         vendaVo.NotaFiscalPropria = null;
-                        vendaVo.Estado = VendaEstadoEnum.Reaberta;
+                        vendaVo.Estado = VendaEstadoEnum.Concluida;
                         em.Save(vendaVo, () => vendaVo.NotaFiscalPropria, () => vendaVo.Estado);
                     }
 

@@ -114,9 +114,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 NotaFiscalPropriaDevolucaoVO devolucao = this.consulta.GetSelectedEntity<NotaFiscalPropriaDevolucaoVO>();
 
-                // Only returns still in the Criada state can be edited. Concluded and cancelled
+                // Only returns still in the Aberto state can be edited. Concluded and cancelled
                 // ones are rejected before the tab opens.
-                if (devolucao.Estado != DevolucaoEstadoEnum.Criada)
+                if (devolucao.Estado != DevolucaoEstadoEnum.Aberto)
                 {
                     ControlUtils.ShowMessageBox("Esta devolução já está concluida ou cancelada.",null);
                     return;
@@ -189,16 +189,16 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 {
                     // The early return here skips the grid reload at the end, because nothing
                     // changed.
-                    case DevolucaoEstadoEnum.Cancelada:
+                    case DevolucaoEstadoEnum.Cancelado:
                         ControlUtils.ShowMessageBox("Esta devolução já está cancelada.",null);
                         return;
-                    case DevolucaoEstadoEnum.Criada:
+                    case DevolucaoEstadoEnum.Aberto:
                         // MakeLoaded is called before the assignments so the entity is treated as
                         // loaded. The save below then persists only the three listed properties:
                         // Estado, DataCancelamento and UsuarioCancelamento. A new field set here
                         // must also be added to that list, or it will not be saved.
                         notaFiscalPropriaDevolucao.MakeLoaded();
-                        notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.Cancelada;
+                        notaFiscalPropriaDevolucao.Estado = DevolucaoEstadoEnum.Cancelado;
                         notaFiscalPropriaDevolucao.DataCancelamento = DateTime.Now;
                         notaFiscalPropriaDevolucao.UsuarioCancelamento = PageUtils.GetUsuarioLogado(this.Page);
 
@@ -209,7 +209,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     // fetched by NotaPropriaPrimaryKey with only the listed fields, and
                     // cancellation is delegated to VendaEstornoBusiness. Any field that
                     // CancelarDevolucao reads must be included in this list.
-                    case DevolucaoEstadoEnum.Concluida:
+                    case DevolucaoEstadoEnum.Confirmado:
                         NotaFiscalPropriaVO notaFiscalPropriaVO = new NotaFiscalPropriaVO();
                         notaFiscalPropriaVO = EntityUtils.GetEntityByCriteria<NotaFiscalPropriaVO>(notaFiscalPropriaVO, ExpressionList.New(() => notaFiscalPropriaVO.Numero, () => notaFiscalPropriaVO.Serie, () => notaFiscalPropriaVO.Modelo.Id, () => notaFiscalPropriaVO.Empresa.Id, () => notaFiscalPropriaVO.NumeroProtocolo, () => notaFiscalPropriaVO.Chave, () => notaFiscalPropriaVO.Motivo, () => notaFiscalPropriaVO.Estado, () => notaFiscalPropriaVO.NumeroProtocoloCancelamento, () => notaFiscalPropriaVO.Cfop.IsDevolucao, () => notaFiscalPropriaVO.ChaveReferenciada, () => notaFiscalPropriaVO.Operacao.Id, () => notaFiscalPropriaVO.Operacao.Empresa.Id), DetachedCriteria.NewFromKeys<NotaFiscalPropriaVO>(notaFiscalPropriaVO, notaFiscalPropriaDevolucao.NotaPropriaPrimaryKey));
                         // The physical root path of the application is passed along with the
@@ -321,16 +321,16 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         #endregion
 
         /// <summary>
-        /// Maps a state to its icon: green for Concluida, red for Cancelada, and an empty cell for
-        /// Criada or any other value.
+        /// Maps a state to its icon: green for Confirmado, red for Cancelado, and an empty cell for
+        /// Aberto or any other value.
         /// </summary>
         public static Renderer NotaPropriaEstoqueConfirmado(DevolucaoEstadoEnum estado)
         {
-            if (estado == DevolucaoEstadoEnum.Concluida)
+            if (estado == DevolucaoEstadoEnum.Confirmado)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
             }
-            else if (estado == DevolucaoEstadoEnum.Cancelada)
+            else if (estado == DevolucaoEstadoEnum.Cancelado)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-RedCircle", Renderer = new EmptyRenderer() };
             }

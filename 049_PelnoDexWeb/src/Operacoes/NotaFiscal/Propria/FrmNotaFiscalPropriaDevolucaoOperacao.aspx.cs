@@ -505,10 +505,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         this.NotaFiscalPropriaDevolucao.MakeLoaded();
         this.NotaFiscalPropriaDevolucao.Cfop = cfop;
         EntityUtils.SaveSingleOperation(this.NotaFiscalPropriaDevolucao, () => this.NotaFiscalPropriaDevolucao.Cfop);
-        this.NotaFiscalPropriaDevolucao.NotaFiscalPropria = EntityUtils.FillEntity<NotaFiscalPropriaVO>(this.NotaFiscalPropriaDevolucao.NotaFiscalPropria, null);
+        this.NotaFiscalPropriaDevolucao.NotaFiscalPropria = EntityUtils.FillEntity<NotaFiscalPropriaVO>(this.NotaFiscalPropriaDevolucao.NotaFiscalPropria, (string)null);
         #endregion
 
-        if (this.NotaFiscalPropriaDevolucao.Estado != DevolucaoEstadoEnum.Concluido)
+        if (this.NotaFiscalPropriaDevolucao.Estado != DevolucaoEstadoEnum.Confirmado)
         {
           #region Pessoa
           PessoaVO destinatarioPessoaVO = new PessoaVO();

@@ -1,3 +1,4 @@
+using System;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -25,7 +26,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using EnderecosWS = PelnoDex.WebServices.Correio.Busca.ClientProxy;
 using ElretecEnums = PelnoDex.Domain.Enums;
 using Veltatec.Data;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
@@ -133,7 +133,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                      ***********************************************/
 
                     if (CollectionUtils.In(NotaFiscalPropria.Modelo.Id, "55", "65") &&
-                        CollectionUtils.In(NotaFiscalPropria.Estado, NotaFiscalPropriaEstado.Invalida, NotaFiscalPropriaEstado.CalculadoImpostos, NotaFiscalPropriaEstado.PermiteAlterar))
+                        CollectionUtils.In(NotaFiscalPropria.Estado, NotaFiscalPropriaEstado.Rejeitada, NotaFiscalPropriaEstado.Gerada, NotaFiscalPropriaEstado.Incompleta))
                     {
                         DateTime dtEmissaoTemp   = ConvertibleUtils.ToDateTime(txtDataEmissao.GetDateTime());   // apenas a data
                         DateTime hrEmissaoTemp   = ConvertibleUtils.ToDateTime(txtHoraEmissao.GetTime());       // apenas a hora
@@ -251,29 +251,29 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                             NotaFiscalPropria.DestinatarioPais                 = null;
                             NotaFiscalPropria.DestinatarioSuframa              = null;
 
-                            NotaFiscalPropriaVO notaFiscalPropria = new NotaFiscalPropriaVO();
+                            NotaFiscalPropriaVO notaFiscalPropriaDestinatario = new NotaFiscalPropriaVO();
                             // This partial save runs inside the transaction, and the exception
                             // thrown right after it sends control to the catch block, which rolls
                             // the transaction back. So the cleared recipient fields are not
                             // persisted by this path. Only the in-memory entity keeps them
                             // cleared.
                             em.Save(NotaFiscalPropria, 
-                                () => notaFiscalPropria.DestinatarioCpfCnpj, 
-                                () => notaFiscalPropria.DestinatarioNomeRazao,
-                                () => notaFiscalPropria.DestinatarioApelidoFantasia, 
-                                () => notaFiscalPropria.DestinatarioRgIe, 
-                                () => notaFiscalPropria.DestinatarioEmail, 
-                                () => notaFiscalPropria.DestinatarioEndereco, 
-                                () => notaFiscalPropria.DestinatarioNumero, 
-                                () => notaFiscalPropria.DestinatarioComplemento, 
-                                () => notaFiscalPropria.DestinatarioMunicipioId,
-                                () => notaFiscalPropria.DestinatarioMunicipio, 
-                                () => notaFiscalPropria.DestinatarioUF, 
-                                () => notaFiscalPropria.DestinatarioCep, 
-                                () => notaFiscalPropria.DestinatarioBairro, 
-                                () => notaFiscalPropria.DestinatarioTelefone, 
-                                () => notaFiscalPropria.DestinatarioPais, 
-                                () => notaFiscalPropria.DestinatarioSuframa);
+                                () => notaFiscalPropriaDestinatario.DestinatarioCpfCnpj, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioNomeRazao,
+                                () => notaFiscalPropriaDestinatario.DestinatarioApelidoFantasia, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioRgIe, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioEmail, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioEndereco, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioNumero, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioComplemento, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioMunicipioId,
+                                () => notaFiscalPropriaDestinatario.DestinatarioMunicipio, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioUF, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioCep, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioBairro, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioTelefone, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioPais, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioSuframa);
 
                             throw new Exception(string.Format("Não é possível emitir nota fiscal de modelo [{0}] para cliente consumidor.", NotaFiscalPropria.Modelo.Id));
                         }
@@ -451,11 +451,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     // tax and value columns match the current items.
                     CalcularTotais(NotaFiscalPropria);
 
-                    // The ConsultaiCredEM state is kept as it is. Any other state moves to
-                    // CalculadoImpostos.
-                    if (NotaFiscalPropria.Estado != NotaFiscalPropriaEstado.ConsultaiCredEM)
+                    // The Contingencia state is kept as it is. Any other state moves to
+                    // Gerada.
+                    if (NotaFiscalPropria.Estado != NotaFiscalPropriaEstado.Contingencia)
                     {
-                        NotaFiscalPropria.Estado = NotaFiscalPropriaEstado.CalculadoImpostos;
+                        NotaFiscalPropria.Estado = NotaFiscalPropriaEstado.Gerada;
                     }
 
                     /***********************************************

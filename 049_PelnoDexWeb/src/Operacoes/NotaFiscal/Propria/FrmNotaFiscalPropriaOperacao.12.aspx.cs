@@ -22,7 +22,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Ext.Net;
 using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Rendering;
-using ActionEventArgs = Ext.Net.ActionEventArgs;
 using PButton = PelnoDex.Web.UI.Entity.Controls.PButton;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria

@@ -373,10 +373,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 cmbModalidadeSt.FillFromEnum<PelnoDex.Domain.Enums.EFD.ModalidadeSt>();
 
                 cmbModalidadeFrete.FillFromEnum<PelnoDex.Domain.Enums.NotaFiscal.ModalidadeFreteEnum>();
-                cmbModalidadeFrete.SetValueAndFireSelect(PelnoDex.Domain.Enums.NotaFiscal.ModalidadeFreteEnum.SemCobrancaFrete);
+                cmbModalidadeFrete.SetValueAndFireSelect(PelnoDex.Domain.Enums.NotaFiscal.ModalidadeFreteEnum.SemFrete);
 
                 cmbFinalidadeNota.FillFromEnum<PelnoDex.Domain.Enums.NotaFiscal.FinalidadeNFeEnum>();
-                cmbFinalidadeNota.SetValueAndFireSelect(PelnoDex.Domain.Enums.NotaFiscal.FinalidadeNFeEnum.NormalProducao);
+                cmbFinalidadeNota.SetValueAndFireSelect(PelnoDex.Domain.Enums.NotaFiscal.FinalidadeNFeEnum.Normal);
 
                 // DI
 
@@ -512,10 +512,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 // Removing a referenced key and importing sale items both ask for a yes/no
                 // confirmation first; the server handler runs only on yes.
-                this.btnChaveRemover.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Atenção", "Deseja Remover a Chave Referenciada?", BtnChaveRemover_Click, Icon: Ext.Net.MessageBox.Icon.QUESTION);
+                this.btnChaveRemover.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Atenção", "Deseja Remover a Chave Referenciada?", BtnChaveRemover_Click, icon: Ext.Net.MessageBox.Icon.QUESTION);
                 this.gridChaveRef.Listeners.RowClick.Handler += script;
 
-                this.btnImportarItensVenda.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Atenção", "Deseja realmente importar os itens da venda?", this.btnImportarItemsVenda_Click, Icon: Ext.Net.MessageBox.Icon.QUESTION);
+                this.btnImportarItensVenda.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Atenção", "Deseja realmente importar os itens da venda?", this.btnImportarItemsVenda_Click, icon: Ext.Net.MessageBox.Icon.QUESTION);
             }
         }
     }

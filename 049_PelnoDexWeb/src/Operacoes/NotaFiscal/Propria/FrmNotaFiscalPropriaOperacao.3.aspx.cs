@@ -65,13 +65,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 // uses persisted data rather than whatever this page instance last held.
                 LoadNotaFiscal();
 
-                // Items can be added only to an invoice that is still open. Closed, rejected,
-                // URL-rejected and cancelled invoices are refused before any transaction is
+                // Items can be added only to an invoice that is still open. Authorised, rejected,
+                // denied and cancelled invoices are refused before any transaction is
                 // opened.
-                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.FECHADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.REJEITADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.NFE_URL_REJEITADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.CANCELADA)
+                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Rejeitada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Denegada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Cancelada)
                 {
                     ControlUtils.ShowNotificationError("Só é possivel realizar esta operação em uma nota aberta.");
                     return;
@@ -290,7 +290,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                notaFiscalPropriaChaveRef.DeleteSingleOperation();
+                EntityUtils.DeleteSingleOperation(notaFiscalPropriaChaveRef);
 
                 this.gridChaveRef.Reload();
 
@@ -452,7 +452,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             {
                 this.LoadNotaFiscal();
 
-                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.FECHADA ||
+                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ||
                     !StringUtils.IsEmpty(this.NotaFiscalPropria.NumeroProtocolo))
                 {
                     throw new Exception("Não é possível realizar esta operação para notas fiscais já autorizadas.");

@@ -23,7 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using StructureMap;
 using System;
 using System.Net.Http;
 using System.Web.UI.WebControls;
@@ -81,7 +80,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             cmbFinalidadeNota.SetValueAndFireSelect(NotaFiscalPropria.Finalidade);
             // A note with no recorded buyer presence is shown as in-person operation rather than
             // left empty.
-            cmbPresencaComprador.SetTextValue(NotaFiscalPropria.PresencaComprador ?? PresencaCompradorEnum.OPERACAO_PRE_SENCIAL);
+            cmbPresencaComprador.SetTextValue(NotaFiscalPropria.PresencaComprador ?? PresencaCompradorEnum.Presencial);
 
             // Primary controls are disabled only after all header values are written, so the
             // fields are already filled before they lock.
@@ -319,9 +318,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     QueryString.New("IsFornecedor", FormaterUtils.FormatBoolean(!notaFiscalPropria.Cfop.IsEntrada)),
                     QueryString.New("IsGerarFinanceiro", notaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ? "true" : "false"),
                     QueryString.New("Tipo",
-                        EncryptUtils.Encrypt(FormaterUtils.FormatString(FaturamentoTipoEnum.Faturamento) + "|" +
-                                             FormaterUtils.FormatString(FaturamentoTipoEnum.DevolucaoDevedorDuplicata) + "|" +
-                                             FormaterUtils.FormatString(FaturamentoTipoEnum.DevolucaoCredorDuplicata))));
+                        EncryptUtils.Encrypt(FormaterUtils.FormatString(FaturamentoTipoEnum.Dinheiro) + "|" +
+                                             FormaterUtils.FormatString(FaturamentoTipoEnum.Duplicata) + "|" +
+                                             FormaterUtils.FormatString(FaturamentoTipoEnum.Credito))));
 
                 if (OperacaoTipo == OperacaoTipoEnum.Detalhar)
                     defaultLayout.Add(QueryString.New("OperacaoTipo", FormaterUtils.FormatString(ConvertibleUtils.ToInteger(OperacaoTipo))));
@@ -383,7 +382,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         {
             MensagemNFeVO mensagemNFe = new MensagemNFeVO();
 
-            mensagemNFe = txtMensagem.GetEntity(ExpressionList.New(() => mensagemNFe.Id, () => mensagemNFe.Descricao, () => mensagemNFe.Observacao));
+            mensagemNFe = txtMensagem.GetEntity<MensagemNFeVO>(ExpressionList.New(() => mensagemNFe.Id, () => mensagemNFe.Descricao, () => mensagemNFe.Observacao));
 
             if (mensagemNFe != null)
                 txtObservacao.SetTextValue(txtObservacao.Text + "- " + mensagemNFe.Observacao + "\n");

@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using DevExpress.Web.ASPxPivotGrid;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -24,7 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
-using ElretecEnumUtils = PelnoDex.Base.Utils.EnumUtils;
 using FormaterUtils = Veltatec.Base.Utils.FormaterUtils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
@@ -131,7 +129,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             }
             catch (Exception exception)
             {
-                exception.ShowApplicationError();
+                ControlUtils.ShowApplicationError(exception);
             }
         }
 
@@ -351,7 +349,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             {
                 // Outside detail mode, users allowed to edit authorised invoices keep the item
                 // editor and the double-click, even when the form is locked.
-                if (!NotaFiscalPropriaBusiness.EditaNotaAutorizada(this.Page.GetUsuarioLogado()))
+                if (!NotaFiscalPropriaBusiness.EditaNotaAutorizada(this.Page.GetEmpresaLogada(), this.Page.GetUsuarioLogado()))
                 {
                     btnEditarProduto.Disabled = value;
                     gridProdutos.DirectEvents.CellDblClick.Event -= BtnEditarProduto_Click;

@@ -89,7 +89,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 }
                 windowProdutoIcmsCredito.Show();
                 // Focus is set after a 300 ms delay, after the window has been shown.
-                txtProdutoBaseCalculoIcmsCredito.SetFocusSelect(300).Call();
+                ControlUtils.Call(txtProdutoBaseCalculoIcmsCredito.SetFocusSelect(300));
             }
         }
         private void BtnCfop_Click(object sender, DirectEventArgs e)

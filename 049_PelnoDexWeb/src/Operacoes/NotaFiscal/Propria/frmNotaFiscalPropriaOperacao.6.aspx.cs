@@ -44,7 +44,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 LoadNotaFiscal();
                 var notaFinalidadeEnum = cmbFinalidadeNota.GetValue<FinalidadeNFeEnum>();
-                if (notaFinalidadeEnum != FinalidadeNFeEnum.RemessaReforma)
+                if (notaFinalidadeEnum != FinalidadeNFeEnum.Ajuste)
                 {
                     //Valida os campos de preco e quantidade do produto selecionado
                     if (txtProdutoQuantidade.GetDecimalValue() == decimal.Zero)
@@ -225,7 +225,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                         novoItem.DescontoValor = MathUtils.Round(txtProdutoDescontoValor.GetDecimalValue(), 2);
                         novoItem.ValorTotalLiquido = MathUtils.Round(txtProdutoPrecoTotalLiquido.GetDecimalValue(), 2);
                         novoItem.Peso = novoItem.Quantidade * produto.Peso * embalagemVO.QtdeEmbalagem;
-                        if (notaFinalidadeEnum != FinalidadeNFeEnum.RemessaReforma)
+                        if (notaFinalidadeEnum != FinalidadeNFeEnum.Ajuste)
                         {
                             novoItem.ValorTotalBruto = MathUtils.Round(novoItem.ValorUnitarioBruto * novoItem.Quantidade, 2);
                         }
@@ -318,13 +318,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                             di.NumeroDocumento = txtDiNumeroDocumento.Text;
                             di.DataRegistro = txtDiDataRegistro.GetDateTime() ?? DateTime.Now;
                             di.LocalDesembaraco = txtDiLocalDesembaraco.Text;
-                            di.UfDesembaraco = GetUfDesembaraco();
+                            di.UfDesembaraco = GetCmbDiUfDesembaraco();
                             di.DataDesembaraco = txtDiDataDesembaraco.GetDateTime() ?? DateTime.Now;
                             di.TipoViaTransporte = tipoViaTransporte;
                             di.ValorAfrmn = txtDiValorAfrmm.GetDecimalValue();
                             di.FormaImportacao = formaImportacao;
-                            di.CnpjAdquirente = this.GetCnpjAdquirente();
-                            di.UfAdquirente = GetUfAdquirente();
+                            di.CnpjAdquirente = this.GetTxtDiCnpjAdquirente();
+                            di.UfAdquirente = GetCmdDiUfAdquirente();
                             di.CodigoExportador = txtDiCodigoExportador.Text;
                             manager.Save(di);
 
@@ -336,7 +336,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                 adicao.NumeroSequencia = Convert.ToInt32(txtAdiSequenciaItem.Text);
                                 adicao.CodigoFabricante = txtAdiCodigoFabricante.Text;
                                 adicao.ValorDescontoAdicao = txtAdiDescontoItem.GetDecimalValue();
-                                adicao.NumeroDrawback = GetNumeroDrawback();
+                                adicao.NumeroDrawback = GetTxtAdiNumeroDrawback();
                                 manager.Save(adicao);
                             }
 

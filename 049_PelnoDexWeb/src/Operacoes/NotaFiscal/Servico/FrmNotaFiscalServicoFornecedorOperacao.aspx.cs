@@ -192,7 +192,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             btnConfirmarProduto.DirectClick += new DirectEventHandler(btnConfirmarProduto_Click);
             btnCancelarProduto.DirectClick += new DirectEventHandler(btnCancelarProduto_Click);
             btnExcluirProduto.DirectEvents.Click.Event += new DirectEventHandler(btnExcluirProduto_Click);
-            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", gridProduto.ClientID), ParameterMode.Raw));
+            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", gridProduto.ClientID), ParameterMode.Raw));
             btnDetalharProduto.DirectEvents.Click.Event += new DirectEventHandler(btnDetalharProduto_Click);
             btnVoltarProduto.DirectEvents.Click.Event += new DirectEventHandler(btnVoltarProduto_Click);
 
