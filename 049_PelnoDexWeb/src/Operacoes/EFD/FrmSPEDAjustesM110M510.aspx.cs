@@ -161,10 +161,10 @@ namespace PelnoDex.Web.Operacoes.EFD
                 // The Empresa filter is the only one that sets the extra positional options. The
                 // others keep their defaults and change only the label.
                 consulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-                consulta.GridPanel.AddFilter(() => entityInstance.TipoAjuste, label: "Tipo Ajuste");
-                consulta.GridPanel.AddFilter(() => entityInstance.CodigoAjuste, label: "Cód Ajuste");
-                consulta.GridPanel.AddFilter(() => entityInstance.NumeroDocumento, label: "Num Doc");                
-                consulta.GridPanel.AddFilter(() => entityInstance.DescricaoAjuste, label: "Modelo");
+                consulta.GridPanel.AddFilter(() => entityInstance.TipoAjuste, header: "Tipo Ajuste");
+                consulta.GridPanel.AddFilter(() => entityInstance.CodigoAjuste, header: "Cód Ajuste");
+                consulta.GridPanel.AddFilter(() => entityInstance.NumeroDocumento, header: "Num Doc");                
+                consulta.GridPanel.AddFilter(() => entityInstance.DescricaoAjuste, header: "Modelo");
                 // The Data filter starts with today's date and matches it with Like instead of an
                 // exact-equality operator.
                 consulta.GridPanel.AddFilter(() => entityInstance.DataAjuste, OperatorEnum.Like, "Data", false, new object[] { DateTime.Now.Date }, "Data");

@@ -22,6 +22,7 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 using PelnoDex.Fiscal.SpedFiscal;
 using PelnoDex.Fiscal.EnumsFiscal;
 

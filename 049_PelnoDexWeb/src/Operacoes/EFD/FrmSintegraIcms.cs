@@ -17,6 +17,7 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 
 using PelnoDex.Fiscal.EnumsFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;

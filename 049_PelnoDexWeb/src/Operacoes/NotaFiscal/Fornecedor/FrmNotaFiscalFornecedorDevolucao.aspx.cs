@@ -321,12 +321,12 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             consulta.GridPanel.InitFilters(entityInstance, false, false, false);
 
             consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-            consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Chave, "Chave", caseSensitive: true);
-            consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Numero, "Número", caseSensitive: true);
+            consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Chave, "Chave");
+            consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Numero, "Número");
             consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Serie, "Série");
             consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Modelo, "Modelo");
             consulta.GridPanel.AddFilter(() => entityInstance.NotaFiscalFornecedor.Pessoa, "Emitente");
-            consulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", caseSensitive: true);
+            consulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado");
 
             // Runs after the filters are added, so the per-company control applies to the finished
             // grid.

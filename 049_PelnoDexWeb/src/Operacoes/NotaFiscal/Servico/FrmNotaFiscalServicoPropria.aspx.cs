@@ -351,7 +351,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
             // By default the issue date filter is today's date, taken from the server clock when
             // the filters are prepared. A first search therefore shows only invoices issued today.
-            consulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Equal, "Emissão", false, new object[] { DateTime.Now.Date }, row: "Emissao");
+            consulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Equal, "Emissão", false, new object[] { DateTime.Now.Date }, filterName: "Emissao");
 
             // Adiciona filtros padrões relacionados à empresa no container de filtros do grid!
             EmpresaUtils.ControleGridUsuarioPorEmpresa(consulta.GridPanel);

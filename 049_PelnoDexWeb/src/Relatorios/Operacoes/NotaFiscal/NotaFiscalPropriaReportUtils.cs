@@ -28,8 +28,8 @@ namespace PelnoDex.Web.Relatorios.Operacoes.NotaFiscal
             // is loaded before any parameter is added.
             XmlDocument xml = XmlUtils.LoadXml(notaFiscalPropria.Xml);
 
-            parameters.Add("QrCode", new ParameterItem() { Type = typeof(string).ToString(), Value = EnderecadorDanfeNfce.GetUrlQrCode(xml, token, csc) });
-            parameters.Add("QrCodeUrlSearch", new ParameterItem() { Type = typeof(string).ToString(), Value = EnderecadorDanfeNfce.GetUrlConsulta(xml) });
+            parameters.Add("QrCode", new ParameterItem() { Type = typeof(string).ToString(), Value = EnderecadorDanfeNfce.GetUrlQrCode(Veltatec.NFe.Util.Utils.SerializerUtils.XmlDeserialize<Veltatec.NFe.Model.NFe>(xml.OuterXml), token, csc) });
+            parameters.Add("QrCodeUrlSearch", new ParameterItem() { Type = typeof(string).ToString(), Value = EnderecadorDanfeNfce.GetUrlConsulta(Veltatec.NFe.Util.Utils.SerializerUtils.XmlDeserialize<Veltatec.NFe.Model.NFe>(xml.OuterXml)) });
             // The copy label is fixed, so this method always prints the consumer copy.
             parameters.Add("ViaDestino", new ParameterItem() { Type = typeof(string).ToString(), Value = "Via Consumidor" });
 
