@@ -9,6 +9,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
     using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
     using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
+    using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
+    using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
     using PelnoDex.Web.Gui.Controls.Operacao.Email;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
@@ -194,7 +196,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                                                                                  , () => empresaLogada.PessoaJuridica.Pessoa.NomeRazao));
 
                     var titulo = $"PACOTE DE NF-XML - {empresaLogada.PessoaJuridica.Pessoa.NomeRazao} - {dataInicialFile} - {dataFinalFile}";
-                    var mailMessage = EmailUtils.CreateEmailDestinatario(empresaLogada, tituloEmailNFe: titulo);
+                    var mailMessage = EmailUtils.CreateEmailDestinatario(empresaLogada, null, titulo, possuiEmail: false);
                     var emailOperacaoArgs = new PelnoDex.Web.Gui.Controls.Operacao.Email.EmailOperacaoArgs
                     {
                         From = mailMessage.From.ToString(),
@@ -210,6 +212,62 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             {
                 ControlUtils.ShowMessageBox(ex);
             }
+        }
+
+        /// <summary>
+        /// Writes to disk the XML of the company's own invoices of the period (by emission date, or
+        /// by authorisation date when that box is checked), of the model and CFOP when given, and
+        /// returns where each file went.
+        /// </summary>
+        private List<GravarDiscoXMLResult> GetGravarDiscoXmlResultFromNotaFiscalPropria(EmpresaVO empresa, NotaFiscalModeloVO modelo, EfdCfopVO cfop)
+        {
+            NotaFiscalPropriaVO nota = new NotaFiscalPropriaVO();
+            double? empresaId = empresa.Id;
+            DateTime inicio = this.txtDataInicial.GetDateTime().ToDateTime().Date, fim = this.txtDataFinal.GetDateTime().ToDateTime().Date.AddDays(1);
+
+            DetachedCriteria criteria = this.checkBoxDataAutorizacao.Checked
+                ? DetachedCriteria.New(() => nota.Empresa.Id == empresaId, () => nota.DataAutorizacao >= inicio, () => nota.DataAutorizacao < fim)
+                : DetachedCriteria.New(() => nota.Empresa.Id == empresaId, () => nota.DataEmissao >= inicio, () => nota.DataEmissao < fim);
+            if (modelo != null)
+                criteria.Add(() => nota.Modelo.Id == modelo.Id);
+            if (cfop != null)
+                criteria.Add(() => nota.Cfop.Id == cfop.Id);
+
+            var notas = EntityUtils.GetAll(nota, ExpressionList.New(
+                () => nota.Numero, () => nota.Serie, () => nota.Modelo.Id, () => nota.Empresa.Id, () => nota.Chave, () => nota.Estado,
+                () => nota.DataEmissao, () => nota.XmlProcesso, () => nota.XmlCancelamento, () => nota.XmlInutilizacao), criteria);
+
+            return NotaFiscalPropriaBusiness.GravarDiscoPacoteMensalXml(Server.MapPath("~"), notas);
+        }
+
+        /// <summary>
+        /// Writes to disk the imported XML of the company's supplier invoices issued in the period,
+        /// of the model and CFOP when given, and returns where each file went.
+        /// </summary>
+        private List<GravarDiscoXMLResult> GetGravarDiscoXmlResultFromNotaFiscalFornecedor(EmpresaVO empresa, NotaFiscalModeloVO modelo, EfdCfopVO cfop)
+        {
+            NotaFiscalFornecedorVO nota = new NotaFiscalFornecedorVO();
+            double? empresaId = empresa.Id;
+            DateTime inicio = this.txtDataInicial.GetDateTime().ToDateTime().Date, fim = this.txtDataFinal.GetDateTime().ToDateTime().Date.AddDays(1);
+
+            DetachedCriteria criteria = DetachedCriteria.New(() => nota.Empresa.Id == empresaId, () => nota.DataEmissao >= inicio, () => nota.DataEmissao < fim, () => nota.XmlProcesso != null);
+            if (modelo != null)
+                criteria.Add(() => nota.Modelo.Id == modelo.Id);
+            if (cfop != null)
+                criteria.Add(() => nota.Cfop.Id == cfop.Id);
+
+            var notas = EntityUtils.GetAll(nota, ExpressionList.New(
+                () => nota.Numero, () => nota.Serie, () => nota.Modelo.Id, () => nota.Empresa.Id, () => nota.Pessoa.Id, () => nota.Chave, () => nota.XmlProcesso), criteria);
+
+            string serverPath = Server.MapPath("~");
+            var list = new List<GravarDiscoXMLResult>();
+            foreach (var notaFiscalFornecedor in notas)
+            {
+                NotaFiscalFornecedorBusiness.GravarDiscoXML(serverPath, notaFiscalFornecedor, false);
+                list.Add(new GravarDiscoXMLResult(ConvertibleUtils.ToInteger(notaFiscalFornecedor.Empresa.Id), notaFiscalFornecedor.Modelo.Id,
+                    serverPath + NotaFiscalFornecedorBusiness.PATH_NFE_FORNECEDOR_XML + @"\" + notaFiscalFornecedor.Chave + ".xml", NotaFiscalFornecedorBusiness.PATH_NFE_FORNECEDOR_XML));
+            }
+            return list;
         }
 
         public WMGenericDefault Master { get { return ((WMGenericDefault)Page.Master); } }
