@@ -387,7 +387,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             
             // A camera icon shows only when PrimeiroAnexo is not null, and the cell stays empty
             // otherwise. The column is narrow, fixed, unsortable and has no header.
-            args.GridPanel.SearchConfig.AddColumn(() => entityInstance.PrimeiroAnexo, columnConfig: new ColumnMetaData { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => x != null) });
+            args.GridPanel.SearchConfig.AddColumn(() => entityInstance.PrimeiroAnexo, columnMetaData: new ColumnMetaData { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => x != null) });
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Empresa.Id, new ColumnMetaData { Alignment = Alignment.Left, Sortable = true, Header = "Empresa", Width = 80, Renderer = new IntegerRenderer() });
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Modelo.Id, new ColumnMetaData { Sortable = true, Header = "Modelo", Width = 80, Renderer = new IntegerRenderer() });
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Serie, new ColumnMetaData { Sortable = true, Header = "Série", Width = 80, Renderer = new IntegerRenderer() });
