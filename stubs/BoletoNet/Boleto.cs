@@ -55,6 +55,8 @@ namespace BoletoNet
         public decimal PercMulta { get; set; }
         public decimal ValorMulta { get; set; }
         public decimal PercJurosMora { get; set; }
+        public decimal JurosMora { get; set; }
+        public int DiasProtesto { get; set; }
         public IEspecieDocumento EspecieDocumento { get; set; }
         public IList<IInstrucao> Instrucoes { get; } = new List<IInstrucao>();
         public CodigoBarra CodigoBarra { get; } = new CodigoBarra();
@@ -147,13 +149,18 @@ namespace BoletoNet
     }
 
     /// <summary>
-    /// A slip ready to print: its HTML page.
+    /// A slip ready to print: its HTML page, which it also renders as a web control.
     /// </summary>
-    public class BoletoBancario
+    public class BoletoBancario : System.Web.UI.Control
     {
         public short CodigoBanco { get; set; }
         public Boleto Boleto { get; set; }
         public bool MostrarComprovanteEntrega { get; set; }
+
+        protected override void Render(System.Web.UI.HtmlTextWriter writer)
+        {
+            writer.Write(MontaHtml());
+        }
 
         public string MontaHtml()
         {
@@ -202,6 +209,11 @@ namespace BoletoNet
 
         private static string Valor(decimal valor, int tamanho) => Calculos.Numero(((long)Math.Round(valor * 100)).ToString(CultureInfo.InvariantCulture), tamanho);
 
+        /// <summary>
+        /// The daily interest amount: the one given, else the percentage of the slip's value.
+        /// </summary>
+        private static string Juros(Boleto boleto, int tamanho) => Valor(boleto.JurosMora > 0 ? boleto.JurosMora : boleto.ValorBoleto * boleto.PercJurosMora / 100, tamanho);
+
         private static string Data(DateTime data, string formato) => data.ToString(formato, CultureInfo.InvariantCulture);
 
         private static List<string> GerarCnab400(string numeroConvenio, IBanco banco, Cedente cedente, Boletos boletos, int numeroArquivoRemessa)
@@ -217,10 +229,10 @@ namespace BoletoNet
                     + Calculos.Texto(boleto.NumeroDocumento, 25) + Calculos.Numero(boleto.NossoNumero, 17) + Calculos.Numero(boleto.Carteira, 2)
                     + Calculos.Numero(boleto.Remessa?.CodigoOcorrencia ?? "01", 2) + Calculos.Texto(boleto.NumeroDocumento, 10) + Data(boleto.DataVencimento, "ddMMyy")
                     + Valor(boleto.ValorBoleto, 13) + banco.Codigo.ToString("000") + Calculos.Numero(boleto.EspecieDocumento?.Codigo, 2) + "N" + Data(boleto.DataDocumento, "ddMMyy")
-                    + Valor(boleto.ValorBoleto * boleto.PercJurosMora / 100, 13) + (Calculos.Digitos(boleto.Sacado?.CPFCNPJ).Length > 11 ? "02" : "01")
+                    + Juros(boleto, 13) + (Calculos.Digitos(boleto.Sacado?.CPFCNPJ).Length > 11 ? "02" : "01")
                     + Calculos.Numero(boleto.Sacado?.CPFCNPJ, 14) + Calculos.Texto(boleto.Sacado?.Nome, 40) + Calculos.Texto(boleto.Sacado?.Endereco.End, 40)
                     + Calculos.Texto(boleto.Sacado?.Endereco.Bairro, 12) + Calculos.Numero(boleto.Sacado?.Endereco.CEP, 8) + Calculos.Texto(boleto.Sacado?.Endereco.Cidade, 15)
-                    + Calculos.Texto(boleto.Sacado?.Endereco.UF, 2)).PadRight(394) + (linhas.Count + 1).ToString("000000"));
+                    + Calculos.Texto(boleto.Sacado?.Endereco.UF, 2)).PadRight(391) + boleto.DiasProtesto.ToString("00") + " " + (linhas.Count + 1).ToString("000000"));
             }
 
             linhas.Add("9".PadRight(394) + (linhas.Count + 1).ToString("000000"));
@@ -244,11 +256,11 @@ namespace BoletoNet
             int registro = 0;
             foreach (var boleto in boletos)
             {
-                linhas.Add((codigoBanco + "0001" + "3" + Calculos.Numero((++registro).ToString(), 5) + "P " + Calculos.Numero(boleto.Remessa?.CodigoOcorrencia ?? "01", 2) + conta
+                linhas.Add(((codigoBanco + "0001" + "3" + Calculos.Numero((++registro).ToString(), 5) + "P " + Calculos.Numero(boleto.Remessa?.CodigoOcorrencia ?? "01", 2) + conta
                     + Calculos.Texto(Calculos.Digitos(boleto.NossoNumero), 20) + Calculos.Numero(boleto.Carteira, 1) + "1" + Calculos.Texto(boleto.Remessa?.TipoDocumento ?? "1", 1) + "22"
                     + Calculos.Texto(boleto.NumeroDocumento, 15) + Data(boleto.DataVencimento, "ddMMyyyy") + Valor(boleto.ValorBoleto, 15) + "00000 "
                     + Calculos.Numero(boleto.EspecieDocumento?.Codigo, 2) + "N" + Data(boleto.DataDocumento, "ddMMyyyy") + "1" + Data(boleto.DataVencimento, "ddMMyyyy")
-                    + Valor(boleto.ValorBoleto * boleto.PercJurosMora / 100, 15)).PadRight(240));
+                    + Juros(boleto, 15)).PadRight(220) + (boleto.DiasProtesto > 0 ? "1" : "3") + boleto.DiasProtesto.ToString("00")).PadRight(240));
                 linhas.Add((codigoBanco + "0001" + "3" + Calculos.Numero((++registro).ToString(), 5) + "Q " + Calculos.Numero(boleto.Remessa?.CodigoOcorrencia ?? "01", 2)
                     + (Calculos.Digitos(boleto.Sacado?.CPFCNPJ).Length > 11 ? "2" : "1") + Calculos.Numero(boleto.Sacado?.CPFCNPJ, 15) + Calculos.Texto(boleto.Sacado?.Nome, 40)
                     + Calculos.Texto(boleto.Sacado?.Endereco.End, 40) + Calculos.Texto(boleto.Sacado?.Endereco.Bairro, 15) + Calculos.Numero(boleto.Sacado?.Endereco.CEP, 8)

@@ -246,7 +246,7 @@ namespace Veltatec.Data.Framework.Criteria
         /// <param name="id"></param>
         /// <param name="query"></param>
         /// <returns></returns>
-        public static bool IsValueInSubSelect(object id, QueryCommand query)
+        public static bool IsValueInSubSelect(this object id, QueryCommand query)
         {
             throw new Exception("Not to be used directly - use inside QueryOver expression");
         }

@@ -699,6 +699,26 @@ namespace Veltatec.Data.Framework.SqlCommand
 			return this;
 		}
 
+		/// <summary>
+		/// Selects the greatest value of each selected column (SQL MAX) instead of the rows, as a
+		/// sub-select that compares against one value.
+		/// </summary>
+		public QueryCommand Max()
+		{
+			this.IsSelectMax = true;
+			return this;
+		}
+
+		public bool IsSelectMax { get; set; }
+
+		public override string GetFieldsQuoted()
+		{
+			if (!IsSelectMax)
+				return base.GetFieldsQuoted();
+
+			return string.Join(EntityManager.Configuration.Dialect.ColumnSeparator, SelectFieldsCollection.Values.Select(field => "MAX(" + field.GetFieldString() + ")"));
+		}
+
 		public DataTable ToDataTable()
 		{
 			try

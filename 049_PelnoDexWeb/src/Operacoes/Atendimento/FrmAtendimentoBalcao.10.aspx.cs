@@ -210,14 +210,14 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                             ServicoItemVO servicoItemLocalizado = emSession.GetAllList<ServicoItemVO>(servicoItem, OrderBy.New(() => servicoItem.Id), AtendimentoBusiness.ServicoItemExpressionList,
                                                                                                 DetachedCriteria.New(() => servicoItem.Atendimento.Id == this.Atendimento.Id, () => servicoItem.Atendimento.Empresa.Id == this.Atendimento.Empresa.Id,
                                                                                                                      () => servicoItem.Servico.Id == servicoConsulta.Id, () => servicoItem.Vendedor.Id == vendedorServico.Id,
-                                                                                                                     () => servicoItem.Estado == ServicoItemEstadoEnum.Aberto), 1).FirstOrDefault();
+                                                                                                                     () => servicoItem.Estado == ServicoItemEstadoEnum.Valido), 1).FirstOrDefault();
                             servicoItem = servicoItemLocalizado ?? servicoItem;
                             
                             // The query only returns open items, so a freshly created item keeps
                             // its initial quantity and the entered value is added to it; an item
-                            // loaded in the finished state has its quantity replaced rather than
+                            // loaded in the cancelled state has its quantity replaced rather than
                             // increased.
-                            if (servicoItem.Estado == ServicoItemEstadoEnum.Finalizado)
+                            if (servicoItem.Estado == ServicoItemEstadoEnum.Cancelado)
                                 servicoItem.Quantidade = servicoQuantidadeFormVal;
                             else
                                 servicoItem.Quantidade += servicoQuantidadeFormVal;
@@ -275,7 +275,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         servicoItem.ValorBaseComissaoTotal = servicoItem.ValorBaseComissaoUnitario * servicoItem.Quantidade;
 
                         // The item is always saved as open, even when a finished item was reused.
-                        servicoItem.Estado = ServicoItemEstadoEnum.Aberto;
+                        servicoItem.Estado = ServicoItemEstadoEnum.Valido;
 
                         emSession.Save(servicoItem, ExpressionArrayServicoItem);
                         emSession.CommitTransaction();

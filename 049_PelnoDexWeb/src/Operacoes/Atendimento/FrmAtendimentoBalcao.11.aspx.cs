@@ -89,7 +89,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         // The log row is created and saved in the same transaction as the state
                         // change, so the cancellation and its log are committed or rolled back
                         // together.
-                        AtendimentoItemLogVO log = AtendimentoBusiness.GerarLogItem(entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelado);
+                        AtendimentoItemLogVO log = AtendimentoBusiness.GerarLogItem(entityManager, empresa, usuario, atendimentoItem, AtendimentoItemLogTipoEnum.Cancelamento);
                         entityManager.Save(log);
 
                         // Focus goes back to the grid filter so the operator can keep typing, and
@@ -112,7 +112,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         servicoItem.Estado = ServicoItemEstadoEnum.Cancelado;
 
                         entityManager.Save(servicoItem, () => servicoItem.Estado);
-                        ServicoItemLogVO servicoItemLog = AtendimentoBusiness.GerarLogItemServico(entityManager, empresa, usuario, servicoItem, AtendimentoItemLogTipoEnum.Cancelado);
+                        ServicoItemLogVO servicoItemLog = AtendimentoBusiness.GerarLogItemServico(entityManager, empresa, usuario, servicoItem, AtendimentoItemLogTipoEnum.Cancelamento);
                         entityManager.Save(servicoItemLog);
 
                         ControlUtils.Call(string.Format("{0}.focus();", this.gridServicoItens.GridPanel.TxtFiltroTodos.ClientID));
@@ -157,7 +157,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Apenas itens cancelados podem ser justificados.");
                 }
 
-                this.ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificativaServicoItem);
+                this.ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem);
             }
             catch (Exception exc)
             {
@@ -183,7 +183,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Apenas itens cancelados podem ser justificados.");
                 }
 
-                this.ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificativaAtendimentoItem);
+                this.ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimentoItem);
             }
             catch (Exception exc)
             {
@@ -537,11 +537,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // example, one due yesterday is overdue, while one due today counts as
                     // pending.
                     if (item.RetornoCondicional < DateTime.Now.Date &&
-                        item.Estado == CondicionalEstadoEnum.Aberto)
+                        item.Estado == CondicionalEstadoEnum.Pendente)
                     {
                         countCondicionalAtrasado += 1;
                     }
-                    else if (item.Estado == CondicionalEstadoEnum.Aberto)
+                    else if (item.Estado == CondicionalEstadoEnum.Pendente)
                     {
                         countCondicionalNormal += 1;
                     }

@@ -487,14 +487,14 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                                                         Boolean isObrigatorioCampo, Boolean isSearchCampo, ref Control control, String campo)
         {
 
-            if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+            if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
             {
                 control = new PCheckBox();
                 control.ID = "chkCampo_" + campo;
                 ((PCheckBox)control).FieldLabel = descricaoCampo;
                 fieldSetOrdemServico.ContentControls.Add(control);
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
             {
                 control = new PTextArea();
                 control.ID = "txaCampo_" + campo;
@@ -513,12 +513,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     ((PTextBox)control).ControleDeDado = DataControl.Requerido;
                 }
-                if (tipoCampo == OrdemServicoCampoTipoEnum.String)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Texto)
                 {
                     ((PTextBox)control).TipoDeDado = DataType.String;
                     ((PTextBox)control).Width = 350;
                 }
-                if (tipoCampo == OrdemServicoCampoTipoEnum.Integer)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Numero)
                 {
                     ((PTextBox)control).TipoDeDado = DataType.Integer;
                     ((PTextBox)control).Width = 100;
@@ -535,19 +535,19 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
         private String GetOrdemServicoCampoValue(Control control, OrdemServicoCampoTipoEnum? tipoCampo)
         {
-            if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+            if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
             {
                 return ((PCheckBox)control).Checked.ToString();
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
             {
                 return ((PTextArea)control).Text;
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.String)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.Texto)
             {
                 return ((PTextBox)control).Text;
                 }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.Integer)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.Numero)
             {
                     return ((PTextBox)control).GetIntegerValue().ToString();
                 
@@ -565,11 +565,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         {
             if (control != null)
             {
-                if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
                 {
                     ((PCheckBox)control).Checked = ConvertibleUtils.ToBoolean(value);
                 }
-                else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+                else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
                 {
                     ((PTextArea)control).SetValue(value);
                 }

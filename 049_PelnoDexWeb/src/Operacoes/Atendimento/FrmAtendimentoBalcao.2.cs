@@ -369,7 +369,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // The selected grid line is null when nothing is selected. The ?. check below
                 // handles that case.
-                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity(atendimentoItemSelecionado,
+                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(atendimentoItemSelecionado,
                     ExpressionList.New(() => atendimentoItemSelecionado.DescontoProdutoValor,
                     () => atendimentoItemSelecionado.Quantidade));
 
@@ -404,7 +404,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     // The shortage is logged whenever the user preference asks for it, even when
                     // the company allows selling without stock.
-                    if (PreferenciaUsuarioEstoqueBusiness.IsGerarLogProdutoEmFalta(usuario))
+                    if (PreferenciaUsuarioEstoqueBusiness.IsGerarLogProdutoEmFalta(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
                         EstoqueBusiness.GerarLogProdutoEmFalta(
                             Atendimento, produtoConsulta.ProdutoEmbalagem, produtoConsulta.EstoqueAtual, itemQuantidade,

@@ -143,7 +143,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         if (this.Atendimento.Estado != AtendimentoEstadoEnum.Aberto && isUpdate)
                         {
-                            const AtendimentoItemLogTipoEnum alteracaoAtendimentoItem = AtendimentoItemLogTipoEnum.ALTERACAO;
+                            const AtendimentoItemLogTipoEnum alteracaoAtendimentoItem = AtendimentoItemLogTipoEnum.Edicao;
 
                             atendimentoItem = EntityUtils.FillEntity(
                                 atendimentoItem,
@@ -185,7 +185,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                     () => atendimentoItem.Atendimento.Empresa.Id == Atendimento.Empresa.Id,
                                     () => atendimentoItem.ProdutoEmbalagem.Id == produtoConsulta.ProdutoEmbalagem.Id,
                                     () => atendimentoItem.Vendedor.Id == vendedorItem.Id,
-                                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.ATIVO),
+                                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido),
                                 1)
                             .FirstOrDefault();
 
@@ -292,7 +292,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         if (this.Atendimento.Estado != AtendimentoEstadoEnum.Aberto && !isUpdate)
                         {
-                            const AtendimentoItemLogTipoEnum novoAtendimentoItem = AtendimentoItemLogTipoEnum.NOVO;
+                            const AtendimentoItemLogTipoEnum novoAtendimentoItem = AtendimentoItemLogTipoEnum.Inclusao;
 
                             AtendimentoItemLogVO logAlteracao = AtendimentoBusiness.GerarLogItem(
                                 entityManager,
@@ -312,16 +312,16 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                             if (produtoConsulta.QtdeMinimaPrecoAtacado > decimal.Zero &&
                                 atendimentoItem.Quantidade >= produtoConsulta.QtdeMinimaPrecoAtacado)
                             {
-                                atendimentoItem.TipoPreco = AtendimentoItemTipoPrecoEnum.ATACADO;
+                                atendimentoItem.TipoPreco = AtendimentoItemTipoPrecoEnum.PrecoAtacado;
                             }
                             else
                             {
-                                atendimentoItem.TipoPreco = AtendimentoItemTipoPrecoEnum.NORMAL;
+                                atendimentoItem.TipoPreco = AtendimentoItemTipoPrecoEnum.PrecoVenda;
                             }
                         }
 
                         // The line is always saved as active, including a merged or edited line.
-                        atendimentoItem.Estado = AtendimentoItemEstadoEnum.ATIVO;
+                        atendimentoItem.Estado = AtendimentoItemEstadoEnum.Valido;
                         entityManager.Save(atendimentoItem, ExpressionArrayAtendimentoItem);
 
                         // Commit comes before any screen refresh so the billing and grids reload
@@ -437,10 +437,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 servicoSelecionado = gridServicoItens.GridPanel.GetSelectedEntity<ServicoItemVO>(ServicoItemEstadoExpressionList);
 
                 // Only active service lines may be cancelled.
-                if (servicoSelecionado.Estado != ServicoItemEstadoEnum.ATIVO)
+                if (servicoSelecionado.Estado != ServicoItemEstadoEnum.Valido)
                     throw new Exception("Apenas itens válidos podem ser cancelados.");
 
-                ucDesistenciaMotivo.ShowAtendimento(servicoSelecionado.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.VALIDACAO);
+                ucDesistenciaMotivo.ShowAtendimento(servicoSelecionado.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoServicoItem);
             }
             catch (Exception ex)
             {
@@ -479,11 +479,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 atendimentoSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(AtendimentoItemEstadoExpressionList);
 
                 // Only active product lines may be cancelled. The reason is collected with the
-                // item operation type, unlike the validation type used for services.
-                if (atendimentoSelecionado.Estado != AtendimentoItemEstadoEnum.ATIVO)
+                // product item's cancellation type; services use their own.
+                if (atendimentoSelecionado.Estado != AtendimentoItemEstadoEnum.Valido)
                     throw new Exception("Apenas itens válidos podem ser cancelados.");
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimentoSelecionado.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.ATENDIMENTO_ITEM);
+                ucDesistenciaMotivo.ShowAtendimento(atendimentoSelecionado.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItem);
             }
             catch (Exception ex)
             {

@@ -391,13 +391,13 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     this.txtCliente.SetTextValue(Atendimento.Cliente);
 
                     // The finalization tab is hidden unless the sale is still in progress.
-                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.EmAndamento)
+                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.Aberto)
                     {
                         this.tabAtendimento.HideTabStripItem(pnlFinalizacao);
                     }
 
-                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(usuarioLogado);
-                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(usuarioLogado);
+                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     // View mode always opens on the items tab; otherwise the start-tab preference
                     // is checked first and takes priority over the items-tab preference.
@@ -457,7 +457,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     this.txtServicoValorBaseComissao.NextComponentFocus = this.btnConfirmarServico;
 
-                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(usuarioLogado);
+                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     if (isMostrarDescontoMaximoPermitidoProduto)
                     {
@@ -466,7 +466,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // The services tab is hidden when the company lacks service-order permission
                     // for this sale type.
-                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         this.tabAtendimento.HideTabStripItem(this.pnlServicos);
                     }
@@ -492,7 +492,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     // On postback, a sale that is no longer in progress was finished by another
                     // screen, so editing stops and the window closes; view mode is exempt.
-                    if (atendimento.Estado != AtendimentoEstadoEnum.EmAndamento
+                    if (atendimento.Estado != AtendimentoEstadoEnum.Aberto
                         && OperacaoTipo != OperacaoTipoEnum.Detalhar)
                     {
                         ControlUtils.ShowMessageBox("O atendimento foi finalizado em outra tela.");
@@ -502,7 +502,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Service-order buttons are refreshed on each postback, only when permission
                     // allows.
-                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         VerificarBotoesOrdemServico(atendimento);
                     }

@@ -272,21 +272,21 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Open order: only Liberar is shown. Sale buttons stay hidden until the order
                     // is completed.
-                    if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Aberta)
+                    if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Aberto)
                     {
                         ControlUtils.Call("setTimeout(function() { " + this.btnLiberar.ClientID + ".show(); }, 200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnConcluir.ClientID + ".hide(); }, 200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnPreVenda.ClientID + ".hide(); },200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnPedidoVenda.ClientID + ".hide(); },200);");
                     }
-                    else if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Liberada)
+                    else if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Liberado)
                     {
                         ControlUtils.Call("setTimeout(function() { " + this.btnLiberar.ClientID + ".hide(); }, 200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnConcluir.ClientID + ".show(); }, 200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnPreVenda.ClientID + ".hide(); },200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnPedidoVenda.ClientID + ".hide(); },200);");
                     }
-                    else if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Concluida)
+                    else if (atendimento.OrdemServicoEstado == OrdemServicoEstadoEnum.Concluido)
                     {
                         ControlUtils.Call("setTimeout(function() { " + this.btnLiberar.ClientID + ".hide(); }, 200);");
                         ControlUtils.Call("setTimeout(function() { " + this.btnConcluir.ClientID + ".hide(); }, 200);");

@@ -101,28 +101,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         /// domain; fill them only once and treat them as read-only afterwards, since concurrent
         /// writes are not synchronised.
         /// </summary>
-        private static HashSet<string> expressionArrayUpdateGridItem;
-        private static string[] expressionArrayAtendimento;
-        private static string[] expressionArrayAtendimentoItem;
-        private static string[] expressionArrayServicoItem;
         /// <summary>
         /// Expression lists pick the entity properties that get mirrored into hidden fields for
         /// each part of the screen.
         /// </summary>
-        private static ICollection<Expression<Func<object>>> atendimentoEstadoExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoCanalVendaExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoVendedorExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoClienteExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoClienteVendedorExpressionList;
-        private static ICollection<Expression<Func<object>>> tabelaPrecoIdExpressionList;
-        private static List<Expression<Func<object>>> servicoDescricaoExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoConsultaExpressionList;
-        private static ICollection<Expression<Func<object>>> gradeProdutoEmbalagemExpressionList;
-        private static ICollection<Expression<Func<object>>> produtoConsultaExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemQuantidadeExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemEstadoExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemCheioExpressionList;
-        private static ICollection<Expression<Func<object>>> pontoEquilibrioAtendimentoItemExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemQuantidadeExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemEstadoExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemCheioExpressionList;

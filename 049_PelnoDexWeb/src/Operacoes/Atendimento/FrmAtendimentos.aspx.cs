@@ -1086,7 +1086,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         private AtendimentoVO GetAtendimentoSelecionado(ICollection<Expression<Func<object>>> expressionList = null)
         {
             var atendimentoVW = new AtendimentoVW();
-            atendimentoVW = GridConsulta.GetSelectedEntity(ExpressionList.New(
+            atendimentoVW = GridConsulta.GetSelectedEntity<AtendimentoVW>(ExpressionList.New(
                     () => atendimentoVW.Id,
                     () => atendimentoVW.Empresa.Id
                 ));

@@ -1302,7 +1302,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             try
             {
                 ClienteVW clienteVW = new ClienteVW();
-                var cliente = this.txtCliente.GetEntity(
+                var cliente = this.txtCliente.GetEntity<ClienteVW>(
                     ExpressionList.New(() => clienteVW.Pessoa.NomeRazao,
                                         () => clienteVW.Pessoa.CpfCnpj,
                                         () => clienteVW.Endereco.Cep,
@@ -1529,7 +1529,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
 
                 ClienteVW cliente = new ClienteVW();
-                cliente = this.txtCliente.GetEntity(ExpressionList.New(
+                cliente = this.txtCliente.GetEntity<ClienteVW>(ExpressionList.New(
                     () => cliente.Id,
                     () => cliente.Pessoa.Id,
                     () => cliente.Pessoa.CpfCnpj,

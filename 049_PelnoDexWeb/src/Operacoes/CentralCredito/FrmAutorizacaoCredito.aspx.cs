@@ -279,7 +279,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                 {
                     var usuario = PageUtils.GetUsuarioLogado(Page);
 
-                    var usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(usuario);
+                    var usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     credenciado = CredenciadoBusiness.GetCredenciado(usuario);
 
@@ -885,7 +885,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
         private void VerificarCredenciadoUsuario(CredenciadoVO credenciado)
         {
             var usuario = PageUtils.GetUsuarioLogado(Page);
-            if (PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(usuario))
+            if (PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(PageUtils.GetEmpresaLogada(Page), usuario))
                 return;
 
             var credenciadoUsuario = CredenciadoBusiness.GetCredenciado(usuario);

@@ -678,7 +678,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     throw new Exception("É necessário selecionar pelo menos uma solicitação para confirmar.");
 
                 var projeto = new ProjetoVO();
-                projeto = this.txtProjeto.GetEntity(ExpressionList.New(() => projeto.Id, () => projeto.Nome));
+                projeto = this.txtProjeto.GetEntity<ProjetoVO>(ExpressionList.New(() => projeto.Id, () => projeto.Nome));
 
                 if (projeto == null)
                 {

@@ -562,7 +562,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             usuario = EntityUtils.GetEntityByCriteria(usuario, ExpressionList.New<UsuarioVO>(() => usuario.Id), DetachedCriteria.New(() => usuario.Id == PageUtils.GetUsuarioLogado(this.Page).Id));
 
             var projeto = new ProjetoVO();
-            projeto = txtProjeto.GetEntity(ExpressionList.New<ProjetoVO>(() => projeto.Id));
+            projeto = txtProjeto.GetEntity<ProjetoVO>(ExpressionList.New<ProjetoVO>(() => projeto.Id));
 
             var solicitacaoMudancaAlteracaoPrioridade = new SolicitacaoMudancaAlteracaoPrioridadeVO();
             solicitacaoMudancaAlteracaoPrioridade = EntityUtils.GetAll(solicitacaoMudancaAlteracaoPrioridade, ExpressionList.New<SolicitacaoMudancaAlteracaoPrioridadeVO>(() => solicitacaoMudancaAlteracaoPrioridade.Id),

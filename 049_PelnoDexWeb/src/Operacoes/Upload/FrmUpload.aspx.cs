@@ -308,7 +308,7 @@ function getRetornoPasteBase64(){{
                         throw new Exception("Operação Inválida.");
                     }
 
-                    OperacaoVO operacaoAtualVO = operacaoVOCriteria.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+                    OperacaoVO operacaoAtualVO = operacaoVOCriteria.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
 
                     ArquivoOperacaoVO arquivoOperacaoVOCriteria = new ArquivoOperacaoVO();
 
@@ -447,7 +447,7 @@ function getRetornoPasteBase64(){{
                 arquivoUploadVO.MakeLoaded();
             }
 
-            OperacaoVO operacao = operacaoVO.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+            OperacaoVO operacao = operacaoVO.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
 
             if (operacao == null)
             {
@@ -545,7 +545,7 @@ function getRetornoPasteBase64(){{
                                     arquivoUploadVO.MakeLoaded();
                                 }
                                 
-                                operacaoVO = operacaoVO.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+                                operacaoVO = operacaoVO.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
                                 
                                 arquivoUploadVO.Operacao = operacaoVO;
 

@@ -199,7 +199,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     operacao = new OperacaoVO();
                     // The key comes decrypted from the query string and is resolved to the stored
                     // operation here.
-                    operacao = operacao.GetEntityByKeys(OperacaoPrimaryKey);
+                    operacao = operacao.GetEntityByKeys<OperacaoVO>(OperacaoPrimaryKey);
                 }
 
                 PessoaVO pessoa = new PessoaVO();

@@ -6,6 +6,7 @@ using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Operacoes.Financeiro;
+using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento;
 using PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
@@ -423,7 +424,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
 
                     // The date is stored only when the user preference allows changing it.
                     // Otherwise the typed date is ignored without any message.
-                    if (PreferenciaUsuarioFinanceiroBusiness.IsAlterarDataRecebimento(usuario))
+                    if (PreferenciaUsuarioFinanceiroBusiness.IsAlterarDataRecebimento(PageUtils.GetEmpresaLogada(this.Page), usuario))
                     {
                         recebimento.DataPagamento = ConvertibleUtils.ToDateTime(dataPagamento);
 
@@ -790,7 +791,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     this.btnCheque.Hide();
                     break;
 
-                case DocumentoTipoEnum.Credito:
+                case DocumentoTipoEnum.DevolucaoCredito:
                     this.btnDinheiro.Show();
 
                     this.btnDuplicata.Hide();
@@ -803,7 +804,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
 
             // Supplier credit is offered only when the supplier has a positive balance, and never
             // when the document is itself a credit.
-            if (Pagamento.Pessoa != null && DocTipo != DocumentoTipoEnum.Credito)
+            if (Pagamento.Pessoa != null && DocTipo != DocumentoTipoEnum.DevolucaoCredito)
             {
                 decimal ValorCredito = CreditoFornecedorBusiness.GetSaldo(null, Pagamento.Pessoa);
 

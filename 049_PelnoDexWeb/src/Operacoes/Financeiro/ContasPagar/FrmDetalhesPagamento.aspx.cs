@@ -168,21 +168,21 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                                     break;
                             }
 
-                            if (detalhe.TipoDocumentoPago != DocumentoTipoEnum.Desconhecido)
+                            if (detalhe.TipoDocumentoPago != default(DocumentoTipoEnum))
                             {
                                 total += detalhe.Valor;
                             }
 
                             switch (detalhe.Tipo)
                             {
-                                case TipoMovimentacaoFinanceiraEnum.Caixa:
+                                case TipoMovimentacaoFinanceiraEnum.Registradora:
                                     var detalharCaixa = Repository.Paginas["~/Operacoes/Financeiro/Registradora/FrmDetalharMovimentacao.aspx"];
                                     node.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                                         detalharCaixa.Url, TabId, null, detalhe.PrimaryKey, OperacaoTipoEnum.Detalhar));
                                     break;
 
-                                case TipoMovimentacaoFinanceiraEnum.Cofre:
+                                case TipoMovimentacaoFinanceiraEnum.Tesouraria:
                                     var detalharCofre = Repository.Paginas["~/Operacoes/Financeiro/Tesouraria/FrmDetalharMovimentacao.aspx"];
                                     node.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
@@ -220,7 +220,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                                         "~/Operacoes/Financeiro/ContasPagar/Cartao/FrmDetalharCartoes.aspx", TabId, null, detalhe.PrimaryKey, OperacaoTipoEnum.Detalhar));
                                     break;
 
-                                case TipoMovimentacaoFinanceiraEnum.CreditoFornecedor:
+                                case TipoMovimentacaoFinanceiraEnum.Credito:
                                     var detalharCreditoFornecedor = Repository.Paginas["~/Operacoes/Financeiro/CreditoFornecedor/FrmDetalharMovimentacao.aspx"];
                                     node.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar Crédito", Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",

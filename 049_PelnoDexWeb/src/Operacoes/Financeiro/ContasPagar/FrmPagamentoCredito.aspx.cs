@@ -272,8 +272,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar {
                         movimentacao.OperacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(
                                 pagamento.Operacao,
                                 valor2,
-                                TipoOperacaoFinanceiraEnum.ContasPagar,
-                                TipoOperacaoFinanceiraEnum.FornecedorCredito
+                                TipoOperacaoFinanceiraEnum.Pagamento,
+                                TipoOperacaoFinanceiraEnum.CreditoFornecedor
                                 );
 
                         // The payment operation is saved before the movement that references it,

@@ -205,13 +205,13 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                 PageVO objPage = Repository.PaginasById[this.PageId];
                 this.formPanel.Title = objPage.TituloPage;
 
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
-                FinanceiroContaBancariaVO ContaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(this.empresa, usuario);
+                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(this.empresa, usuario);
+                FinanceiroContaBancariaVO ContaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(this.empresa, usuario);
 
                 // Users limited to their own defaults see only that default in the lookup. With no
                 // default set, the field is disabled and that destination cannot be chosen.
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(this.empresa, usuario))
                 {
                     if (registradoraPadrao != null)
                     {
@@ -223,7 +223,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     }
                 }
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(this.empresa, usuario))
                 {
                     if (tesourariaPadrao != null)
                     {
@@ -235,7 +235,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     }
                 }
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(this.empresa, usuario))
                 {
                     if (ContaBancariaPadrao != null)
                     {
@@ -562,7 +562,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     if (registradoraAbertura != null)
                     {
                         RegistradoraMovimentacaoEspecieVO movimentacao = RegistradoraBusiness.InserirMovimentacaoEspecie(em, this.empresa, this.usuario, args.PagamentoOperacao.Operacao, args.Pessoa, registradoraAbertura, args.Valor, troco, args.CentroCusto, observacao, numero, false, dataMovimento, false, null);
-                        movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.PagamentoDocumentoPagar, TipoOperacaoFinanceiraEnum.PagarDinheiroRegistradora);
+                        movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Pagamento, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
                         movimentacao.RegistroFinanceiroOrigem = args.RegistroFinanceiroOrigem;
                         // The payment operation is saved before the movement so that the movement
                         // can reference it when it is stored with these two relations.
@@ -588,7 +588,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     }
 
                     TesourariaMovimentacaoEspecieVO movimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(em, this.empresa, this.usuario, args.PagamentoOperacao.Operacao, args.Pessoa, args.Tesouraria, args.Valor, args.CentroCusto, observacao, numero, false, dataMovimento);
-                    movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.PagamentoDocumentoPagar, TipoOperacaoFinanceiraEnum.PagarDinheiroTesouraria);
+                    movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Pagamento, TipoOperacaoFinanceiraEnum.TesourariaEspecie);
                     movimentacao.RegistroFinanceiroOrigem = args.RegistroFinanceiroOrigem;
                     em.Save(movimentacao.OperacaoPagamento);
                     em.Save(movimentacao, () => movimentacao.OperacaoPagamento, () => movimentacao.RegistroFinanceiroOrigem);
@@ -607,7 +607,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     }
 
                     ContaBancariaMovimentacaoEspecieVO movimentacao = ContaBancariaBusiness.InserirMovimentacaoEspecie(em, this.empresa, this.usuario, args.PagamentoOperacao.Operacao, args.Pessoa, args.ContaBancaria, args.Valor, args.CentroCusto, observacao, numero, false, dataMovimento);
-                    movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.PagamentoDocumentoPagar, TipoOperacaoFinanceiraEnum.PagarDinheiroContaBancaria);
+                    movimentacao.OperacaoPagamento = PelnoDex.Business.Operacoes.Generic.OperacaoPagamentoBusiness.GerarOperacaoPagamentoAVista(args.PagamentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Pagamento, TipoOperacaoFinanceiraEnum.ContaBancariaEspecie);
                     movimentacao.RegistroFinanceiroOrigem = args.RegistroFinanceiroOrigem;
                     em.Save(movimentacao.OperacaoPagamento);
                     em.Save(movimentacao, () => movimentacao.OperacaoPagamento, () => movimentacao.RegistroFinanceiroOrigem);

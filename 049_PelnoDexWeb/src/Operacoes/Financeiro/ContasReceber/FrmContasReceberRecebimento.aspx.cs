@@ -673,7 +673,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                             // The credit payment is created with a negative value and typed as
                             // settlement change. It is marked persisted before it is saved.
-                            OperacaoPagamentoVO operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(Recebimento.Operacao, formaPagamentoCredito, -valorTroco, TipoOperacaoFinanceiraEnum.RecebimentoTroco);
+                            OperacaoPagamentoVO operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(Recebimento.Operacao, formaPagamentoCredito, -valorTroco, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.Credito);
                             operacaoPagamento.Persisted = true;
 
                             // The payment must be saved first, because the credit movement below
@@ -705,12 +705,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                             // digits, then operation id padded to 10 digits. For example, company
                             // 5 and operation 123 give "<type>050000000123". A company id above 99
                             // makes the code longer.
-                            string codigoValeCredito = string.Format("{0}{1:00}{2:0000000000}", ConvertibleUtils.ToInteger(TipoValeOrigemEnum.BaixaPagamentoReceber), Recebimento.Operacao.Empresa.Id, Recebimento.Operacao.Id);
+                            string codigoValeCredito = string.Format("{0}{1:00}{2:0000000000}", ConvertibleUtils.ToInteger(TipoValeOrigemEnum.Recebimento), Recebimento.Operacao.Empresa.Id, Recebimento.Operacao.Id);
 
                             // Voucher amounts are positive, unlike the cash and credit branches,
                             // because here the change creates a balance rather than removing one.
-                            ValeCreditoVO valeCredito = CreditoBusiness.GerarValeCredito(em, empresaLogada, usuarioLogado, Recebimento.Operacao, pessoaRemetente, pessoaDestinatario, valorTroco, codigoValeCredito, TipoOperacaoFinanceiraEnum.RecebimentoTroco);
-                            CreditoBusiness.InserirCredito(em, empresaLogada, usuarioLogado, valeCredito.OperacaoOrigem, clienteConsumidor.Pessoa, valorTroco, centroCustoTroco, observacao, valeCredito: valeCredito);
+                            ValeCreditoVO valeCredito = CreditoBusiness.GerarValeCredito(em, empresaLogada, usuarioLogado, Recebimento.Operacao, pessoaRemetente, pessoaDestinatario, valorTroco, codigoValeCredito, TipoOperacaoFinanceiraEnum.Recebimento);
+                            CreditoBusiness.InserirCredito(em, empresaLogada, usuarioLogado, valeCredito.OperacaoOrigem, clienteConsumidor.Pessoa, valorTroco, centroCustoTroco, observacao, vale: valeCredito);
                         }
 
                         em.CommitTransaction();
@@ -1800,7 +1800,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 {
                     TextRenderer = new DateRenderer(),
                 },
-                Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.IsVencida),
+                PelnoDex.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.IsVencida),
                 Alignment = Alignment.Right
             });
 

@@ -218,7 +218,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                             PageVO page;
                             switch (detalheRecebimento.Tipo)
                             {
-                                case TipoMovimentacaoFinanceiraEnum.DocumentoRegistradoraPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Registradora:
                                     // Movement detail pages are looked up in Repository.Paginas by
                                     // application path, and the resolved Url builds the link. The
                                     // document pages below use their path directly instead.
@@ -228,45 +228,45 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                                         page.Url, tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.DocumentoTesourariaPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Tesouraria:
                                     page = Repository.Paginas["~/Operacoes/Financeiro/Tesouraria/FrmDetalharMovimentacao.aspx"];
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         page.Url, tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.DocumentoContaBancariaPlano:
+                                case TipoMovimentacaoFinanceiraEnum.ContaBancaria:
                                     page = Repository.Paginas["~/Operacoes/Financeiro/ContaBancaria/FrmDetalharMovimentacao.aspx"];
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         page.Url, tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.DuplicataPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Duplicata:
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar Duplicata", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         "~/Operacoes/Financeiro/ContasReceber/Duplicata/FrmDetalharDuplicatas.aspx", tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.BoletoPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Boleto:
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar Boleto", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         "~/Operacoes/Financeiro/ContasReceber/Boleto/FrmDetalharBoletos.aspx", tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.ChequePlano:
+                                case TipoMovimentacaoFinanceiraEnum.Cheque:
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar Cheque", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         "~/Operacoes/Financeiro/ContasReceber/Cheque/FrmDetalharCheques.aspx", tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.CartaoPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Cartao:
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar Cartão", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                         "~/Operacoes/Financeiro/ContasReceber/Cartao/FrmDetalharCartoes.aspx", tabIdUrl, null, detalheRecebimento.PrimaryKey,
                                         OperacaoTipoEnum.Detalhar.ToString()), true);
                                     break;
-                                case TipoMovimentacaoFinanceiraEnum.DocumentoCreditoPlano:
+                                case TipoMovimentacaoFinanceiraEnum.Credito:
                                     page = Repository.Paginas["~/Operacoes/Financeiro/Credito/FrmDetalharMovimentacao.aspx"];
                                     n.Listeners.Click.Handler = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils.ShowTabCadOperacaoScript(tabIdScript, null, "Detalhar Crédito", this.Page,
                                         string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",

@@ -114,7 +114,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 if (!IsPostBack)
                 {
                     DocumentoRecebimentoVO documentoRecebimento = new DocumentoRecebimentoVO();
-                    documentoRecebimento = documentoRecebimento.GetEntityByKeys(this.OperacaoPrimaryKey);
+                    documentoRecebimento = documentoRecebimento.GetEntityByKeys<DocumentoRecebimentoVO>(this.OperacaoPrimaryKey);
 
                     IList<DocumentoRecebimentoParcelaVO> recebimentoParcelas;
                     // The instalments are read inside their own transaction so the cost-centre
@@ -155,7 +155,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                     // The balance shown belongs to the person linked to the receivable's customer,
                     // which is also the person checked again on confirmation.
-                    decimal saldo = CreditoBusiness.GetSaldo(cliente: documentoRecebimento.Cliente.Pessoa);
+                    decimal saldo = CreditoBusiness.GetSaldo(null, pessoa: documentoRecebimento.Cliente.Pessoa);
                     this.lblSaldo.Text = FormaterUtils.FormatDecimal(saldo);
                  
                 }
@@ -209,7 +209,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                 // The balance is read again here rather than taken from lblSaldo, so credit used
                 // elsewhere since the screen loaded is counted before the movement is written.
-                decimal saldo = CreditoBusiness.GetSaldo(cliente: cliente.Pessoa);
+                decimal saldo = CreditoBusiness.GetSaldo(null, pessoa: cliente.Pessoa);
                 if (valor > saldo)
                 { 
                     ControlUtils.ShowMessageBox("Crédito insuficiente para este valor.");
@@ -217,7 +217,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
 
                 DocumentoRecebimentoVO documentoRecebimento = new DocumentoRecebimentoVO();
-                documentoRecebimento = documentoRecebimento.GetEntityByKeys(OperacaoPrimaryKey);
+                documentoRecebimento = documentoRecebimento.GetEntityByKeys<DocumentoRecebimentoVO>(OperacaoPrimaryKey);
 
                 // Recupera as parcelas da operação; a primeira fornece o número do documento
                 IList<DocumentoRecebimentoParcelaVO> operacaoParcelas;
@@ -294,7 +294,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                         // receipt, tagged with the credit receipt type for the header and the
                         // credit parcel type for its instalment.
                         creditoMovimentacao.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(documentoRecebimento.Operacao, valor,
-                              TipoOperacaoFinanceiraEnum.RecebimentoCredito, TipoOperacaoFinanceiraEnum.RecebimentoCreditoParcela);
+                              TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.Credito);
                         // Salva a operacao de recebimento
                         em.Save(creditoMovimentacao.OperacaoRecebimento);
 

@@ -122,7 +122,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 {
                     NameValueCollection requestValues = Page.Request.QueryString;
 
-                    this.PageId = Convert.ToInt32(requestValues[this.QUERY_STRING_PAGE_ID]);
+                    this.PageId = Convert.ToInt32(requestValues[QUERY_STRING_PAGE_ID]);
                     // Operacao, ValorMaximo, ValorPrePreenchido, Cliente and ParentButton arrive
                     // encrypted. The two Is* flags arrive as plain integers, where non-zero is
                     // treated as true by ToBoolean.
@@ -553,7 +553,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                         args.Pessoa, registradoraAbertura, args.Valor, 0, args.CentroCusto, observacao, numeroDocumento);
 
                     // The receipt operation is saved before the movement that references it.
-                    registradoraDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE);
+                    registradoraDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
                     em.Save(registradoraDinheiro.OperacaoRecebimento);
                     em.Save(registradoraDinheiro);
 
@@ -570,7 +570,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 TesourariaMovimentacaoEspecieVO tesourariaDinheiro = TesourariaBusiness.InserirMovimentacaoEspecie(em, empresa, usuario, args.RecebimentoOperacao.Operacao,
                     args.Pessoa, args.Tesouraria, args.Valor, args.CentroCusto, observacao, numeroDocumento);
 
-                tesourariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_TESOURARIA_ESPECIE);
+                tesourariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.TesourariaEspecie);
                 em.Save(tesourariaDinheiro.OperacaoRecebimento);
                 em.Save(tesourariaDinheiro);
 
@@ -581,7 +581,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 ContaBancariaMovimentacaoEspecieVO contaBancariaDinheiro = ContaBancariaBusiness.InserirMovimentacaoEspecie(em, empresa, usuario, args.RecebimentoOperacao.Operacao,
                     args.Pessoa, args.ContaBancaria, args.Valor, args.CentroCusto, observacao, numeroDocumento);
 
-                contaBancariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_CONTABANCARIA_ESPECIE);
+                contaBancariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.ContaBancariaEspecie);
                 em.Save(contaBancariaDinheiro.OperacaoRecebimento);
                 em.Save(contaBancariaDinheiro);
 

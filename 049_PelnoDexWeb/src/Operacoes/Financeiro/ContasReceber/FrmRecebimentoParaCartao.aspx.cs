@@ -422,8 +422,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                         OperacaoRecebimentoVO recebimentoOperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(
                                                                                      recebimentoOperacao.Operacao,
                                                                                      valorMaximoInt,
-                                                                                     TipoOperacaoFinanceiraEnum.ContasReceber_Recebimento,
-                                                                                     TipoOperacaoFinanceiraEnum.CartaoTradicional_Recebimento_Conta);
+                                                                                     TipoOperacaoFinanceiraEnum.Recebimento,
+                                                                                     TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber);
 
                         em.Save(recebimentoOperacaoRecebimento);
 

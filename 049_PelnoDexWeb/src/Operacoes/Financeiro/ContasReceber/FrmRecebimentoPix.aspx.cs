@@ -266,7 +266,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 PessoaVO pessoaCliente = parcelaReceber.DocumentoContratoReceber.Cliente.Pessoa;
                 string complementoObservacao;
 
-                if (primeiroRecebimentoOperacaParcela.DocumentoParcelaReceber.Tipo == DocumentoTipoEnum.BOLETO)
+                if (primeiroRecebimentoOperacaParcela.DocumentoParcelaReceber.Tipo == DocumentoTipoEnum.Boleto)
                 {
                     complementoObservacao = "Rec. Boleto: " + numeroDocumento + " - " + pessoaCliente.NomeRazao;
                 }
@@ -287,7 +287,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                             valor, centroCusto, complementoObservacao, numeroDocumento
                         );
                         movimentacaoEspecie.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(
-                            em, operacaoRecebimento, valor, TipoOperacaoFinanceiraEnum.BAIXA_CONTAS_RECEBER, TipoOperacaoFinanceiraEnum.BAIXA_CONTA_RECEBER_PIX
+                            em, operacaoRecebimento, valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.Pix
                         );
                         em.Save(movimentacaoEspecie.OperacaoRecebimento);
                         em.Save(movimentacaoEspecie);

@@ -274,7 +274,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 string descricao;
                 // Electronic remittance slips get a "Rec. Boleto" description; every other
                 // document type gets "Rec. Doc.".
-                if (documentoRecebimentoParcela.DocumentoParcelaReceber.Tipo == PelnoDex.Domain.Enums.Financeiro.DocumentoTipoEnum.BoletoRemessaEletronica)
+                if (documentoRecebimentoParcela.DocumentoParcelaReceber.Tipo == PelnoDex.Domain.Enums.Financeiro.DocumentoTipoEnum.Boleto)
                 {
                     descricao = "Rec. Boleto: " + numeroDocumento + " - " + pessoa.NomeRazao;
                 }
@@ -301,12 +301,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                         var operacao = documentoRecebimentoParcela.DocumentoRecebimento.Operacao;
 
-                        CreditoMovimentacaoVO creditoMovimentacao = CreditoBusiness.InserirMovimentacao(manager, this.empresa, this.usuario, operacao, ((ClienteVO)clienteConsumidor).Pessoa, valorInformado, centroCusto, descricao, numeroDocumento, valeCredito: valeCredito);
+                        CreditoMovimentacaoVO creditoMovimentacao = CreditoBusiness.InserirMovimentacao(manager, this.empresa, this.usuario, operacao, ((ClienteVO)clienteConsumidor).Pessoa, valorInformado, centroCusto, descricao, numeroDocumento, vale: valeCredito);
 
                         // The receipt must be generated before the saves below, since it is
                         // attached to the movement and saved first so the movement can reference
                         // it.
-                        creditoMovimentacao.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(manager, operacao, valorInformado, PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.FornecedorRecebimentoParaAbatimentoManual, PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.ClienteRecebimentoParaAbatimentoManual);
+                        creditoMovimentacao.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(manager, operacao, valorInformado, PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.Recebimento, PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.Vale);
 
                         // Order matters: the receipt is saved before the movement that points to
                         // it.

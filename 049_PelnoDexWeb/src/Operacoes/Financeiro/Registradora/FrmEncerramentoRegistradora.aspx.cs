@@ -139,10 +139,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 {
                     UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
-                    tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuarioLogado);
+                    tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                     this.txtTesouraria.SearchEntity(tesouraria);
 
-                    FinanceiroRegistradoraVO registradoraPadrao = RegistradoraBusiness.GetRegistradoraPadrao(usuarioLogado);
+                    FinanceiroRegistradoraVO registradoraPadrao = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     // Without a default register for the user, the opening field stays empty and
                     // must be searched.
@@ -404,7 +404,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(this.Page);
             RegistradoraAberturaVO abertura = new RegistradoraAberturaVO();
 
-            aberturaSelecionada = this.txtAberturaEncerramento.GetEntity(ExpressionList.New(
+            aberturaSelecionada = this.txtAberturaEncerramento.GetEntity<RegistradoraAberturaVO>(ExpressionList.New(
                 () => abertura.Id,
                 () => abertura.IsPdv,
                 () => abertura.Registradora.Id,
@@ -437,7 +437,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
             FinanceiroTesourariaVO t = new FinanceiroTesourariaVO();
 
-            tesouraria = this.txtTesouraria.GetEntity(ExpressionList.New(
+            tesouraria = this.txtTesouraria.GetEntity<FinanceiroTesourariaVO>(ExpressionList.New(
                 () => t.Id,
                 () => t.Descricao));
 

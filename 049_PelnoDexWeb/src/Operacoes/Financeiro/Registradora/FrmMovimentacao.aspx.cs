@@ -82,9 +82,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
             var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-            var isIncluir = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuarioLogado);
-            var isEditar = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuarioLogado);
-            var isTransferenciaTesouraria = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuarioLogado);
+            var isIncluir = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            var isEditar = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            var isTransferenciaTesouraria = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             if (isIncluir)
             {
@@ -496,7 +496,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 }
 
                 var movimentacao = new RegistradoraMovimentacaoVW();
-                movimentacao = consulta.GridPanel.GetSelectedEntity(ExpressionList.New(
+                movimentacao = consulta.GridPanel.GetSelectedEntity<RegistradoraMovimentacaoVW>(ExpressionList.New(
                     () => movimentacao.Operacao.Id,
                     () => movimentacao.Operacao.Empresa.Id));
 
@@ -579,12 +579,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 var vlBoleto = txtBoleto.GetDecimalValue();
                 var vlCredito = txtCredito.GetDecimalValue();
 
-                txtDinheiroDiferenca.SetTextValue(vlDinheiro - vlDinheiroCalculado, postEvent: false);
-                txtCartaoDiferenca.SetTextValue(vlCartao - vlCartaoCalculado, postEvent: false);
-                txtDuplicataDiferenca.SetTextValue(vlDuplicata - vlDuplicataCalculado, postEvent: false);
-                txtChequeDiferenca.SetTextValue(vlCheque - vlChequeCalculado, postEvent: false);
-                txtBoletoDiferenca.SetTextValue(vlBoleto - vlBoletoCalculado, postEvent: false);
-                txtCreditoDiferenca.SetTextValue(vlCredito - vlCreditoCalculado, postEvent: false);
+                txtDinheiroDiferenca.SetTextValue(vlDinheiro - vlDinheiroCalculado);
+                txtCartaoDiferenca.SetTextValue(vlCartao - vlCartaoCalculado);
+                txtDuplicataDiferenca.SetTextValue(vlDuplicata - vlDuplicataCalculado);
+                txtChequeDiferenca.SetTextValue(vlCheque - vlChequeCalculado);
+                txtBoletoDiferenca.SetTextValue(vlBoleto - vlBoletoCalculado);
+                txtCreditoDiferenca.SetTextValue(vlCredito - vlCreditoCalculado);
             }
             catch (Exception ex)
             {
@@ -611,7 +611,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     radioDebito.Checked = true;
                 }
 
-                txtValor.SetTextValue(saldoFinal, postEvent: false);
+                txtValor.SetTextValue(saldoFinal);
             }
             catch (Exception ex)
             {
@@ -634,12 +634,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     var vlBoletoCalculado = RegistradoraBusiness.GetValorBoleto(registradoraAbertura);
                     var vlCreditoCalculado = RegistradoraBusiness.GetValorCredito(registradoraAbertura);
 
-                    txtDinheiroCalculado.SetTextValue(vlDinheiroCalculado, postEvent: false);
-                    txtCartaoCalculado.SetTextValue(vlCartaoCalculado, postEvent: false);
-                    txtDuplicataCalculado.SetTextValue(vlDuplicataCalculado, postEvent: false);
-                    txtChequeCalculado.SetTextValue(vlChequeCalculado, postEvent: false);
-                    txtBoletoCalculado.SetTextValue(vlBoletoCalculado, postEvent: false);
-                    txtCreditoCalculado.SetTextValue(vlCreditoCalculado, postEvent: false);
+                    txtDinheiroCalculado.SetTextValue(vlDinheiroCalculado);
+                    txtCartaoCalculado.SetTextValue(vlCartaoCalculado);
+                    txtDuplicataCalculado.SetTextValue(vlDuplicataCalculado);
+                    txtChequeCalculado.SetTextValue(vlChequeCalculado);
+                    txtBoletoCalculado.SetTextValue(vlBoletoCalculado);
+                    txtCreditoCalculado.SetTextValue(vlCreditoCalculado);
 
                     var vlDinheiro = txtDinheiro.GetDecimalValue();
                     var vlCartao = txtCartao.GetDecimalValue();
@@ -648,27 +648,27 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     var vlBoleto = txtBoleto.GetDecimalValue();
                     var vlCredito = txtCredito.GetDecimalValue();
 
-                    txtDinheiroDiferenca.SetTextValue(vlDinheiro - vlDinheiroCalculado, postEvent: false);
-                    txtCartaoDiferenca.SetTextValue(vlCartao - vlCartaoCalculado, postEvent: false);
-                    txtDuplicataDiferenca.SetTextValue(vlDuplicata - vlDuplicataCalculado, postEvent: false);
-                    txtChequeDiferenca.SetTextValue(vlCheque - vlChequeCalculado, postEvent: false);
-                    txtBoletoDiferenca.SetTextValue(vlBoleto - vlBoletoCalculado, postEvent: false);
-                    txtCreditoDiferenca.SetTextValue(vlCredito - vlCreditoCalculado, postEvent: false);
+                    txtDinheiroDiferenca.SetTextValue(vlDinheiro - vlDinheiroCalculado);
+                    txtCartaoDiferenca.SetTextValue(vlCartao - vlCartaoCalculado);
+                    txtDuplicataDiferenca.SetTextValue(vlDuplicata - vlDuplicataCalculado);
+                    txtChequeDiferenca.SetTextValue(vlCheque - vlChequeCalculado);
+                    txtBoletoDiferenca.SetTextValue(vlBoleto - vlBoletoCalculado);
+                    txtCreditoDiferenca.SetTextValue(vlCredito - vlCreditoCalculado);
                 }
                 else
                 {
-                    txtDinheiroCalculado.SetTextValue(0, postEvent: false);
-                    txtCartaoCalculado.SetTextValue(0, postEvent: false);
-                    txtDuplicataCalculado.SetTextValue(0, postEvent: false);
-                    txtChequeCalculado.SetTextValue(0, postEvent: false);
-                    txtBoletoCalculado.SetTextValue(0, postEvent: false);
-                    txtCreditoCalculado.SetTextValue(0, postEvent: false);
-                    txtDinheiroDiferenca.SetTextValue(0, postEvent: false);
-                    txtCartaoDiferenca.SetTextValue(0, postEvent: false);
-                    txtDuplicataDiferenca.SetTextValue(0, postEvent: false);
-                    txtChequeDiferenca.SetTextValue(0, postEvent: false);
-                    txtBoletoDiferenca.SetTextValue(0, postEvent: false);
-                    txtCreditoDiferenca.SetTextValue(0, postEvent: false);
+                    txtDinheiroCalculado.SetTextValue(0);
+                    txtCartaoCalculado.SetTextValue(0);
+                    txtDuplicataCalculado.SetTextValue(0);
+                    txtChequeCalculado.SetTextValue(0);
+                    txtBoletoCalculado.SetTextValue(0);
+                    txtCreditoCalculado.SetTextValue(0);
+                    txtDinheiroDiferenca.SetTextValue(0);
+                    txtCartaoDiferenca.SetTextValue(0);
+                    txtDuplicataDiferenca.SetTextValue(0);
+                    txtChequeDiferenca.SetTextValue(0);
+                    txtBoletoDiferenca.SetTextValue(0);
+                    txtCreditoDiferenca.SetTextValue(0);
 
                     ControlUtils.ShowNotificationError("Esta abertura já está encerrada.");
                     txtAberturaEncerramento.ClearTexts();
@@ -720,7 +720,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 if (!resposta) return;
 
                 var abertura = new RegistradoraAberturaVO();
-                abertura = txtAberturaEncerramento.GetEntity(ExpressionList.New(
+                abertura = txtAberturaEncerramento.GetEntity<RegistradoraAberturaVO>(ExpressionList.New(
                     () => abertura.Id,
                     () => abertura.IsPdv,
                     () => abertura.IpAbertura,
@@ -758,7 +758,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
                 var registradoraAbertura = new RegistradoraAberturaVO();
-                registradoraAbertura = txtAberturaEncerramento.GetEntity(ExpressionList.New(
+                registradoraAbertura = txtAberturaEncerramento.GetEntity<RegistradoraAberturaVO>(ExpressionList.New(
                     () => registradoraAbertura.Id,
                     () => registradoraAbertura.IsPdv,
                     () => registradoraAbertura.Registradora.Id,
@@ -780,7 +780,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("Esta abertura ja está encerrada.");
                 }
 
-                var tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuarioLogado);
+                var tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (tesouraria == null)
                 {
                     throw new Exception($"Configure uma tesouraria padrão nas preferências deste usuário.");
@@ -980,12 +980,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
             try
             {
                 var tesouraria = new FinanceiroTesourariaVO();
-                tesouraria = txtTesouraria.GetEntity(ExpressionList.New(
+                tesouraria = txtTesouraria.GetEntity<FinanceiroTesourariaVO>(ExpressionList.New(
                        () => tesouraria.Id
                    ));
 
                 var registradora = new FinanceiroRegistradoraVO();
-                registradora = txtRegistradora.GetEntity(ExpressionList.New(
+                registradora = txtRegistradora.GetEntity<FinanceiroRegistradoraVO>(ExpressionList.New(
                        () => registradora.Id
                    ));
 
@@ -996,7 +996,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 }
 
                 var centroCusto = new FinanceiroCentroCustoVO();
-                centroCusto = txtCentroCusto.GetEntity(ExpressionList.New(
+                centroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(ExpressionList.New(
                        () => centroCusto.Id
                    ));
 
@@ -1007,7 +1007,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 }
 
                 var abertura = new RegistradoraAberturaVO();
-                abertura = txtAbertura.GetEntity(ExpressionList.New(
+                abertura = txtAbertura.GetEntity<RegistradoraAberturaVO>(ExpressionList.New(
                        () => abertura.Id,
                        () => abertura.Registradora.Id,
                        () => abertura.DataEncerramento,
@@ -1031,7 +1031,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 }
 
                 var supervisor = new SupervisorOperacionalVO();
-                supervisor = txtSupervisor.GetEntity(ExpressionList.New(
+                supervisor = txtSupervisor.GetEntity<SupervisorOperacionalVO>(ExpressionList.New(
                     () => supervisor.Usuario.Id,
                     () => supervisor.Senha
                   ));
@@ -1155,7 +1155,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 ControlUtils.LimpaTodosOsCamposNoContainer(windowAjusteRegistradora);
 
                 var registradoraMovimentacao = new RegistradoraMovimentacaoVW();
-                registradoraMovimentacao = consulta.GridPanel.GetSelectedEntity(ExpressionList.New(
+                registradoraMovimentacao = consulta.GridPanel.GetSelectedEntity<RegistradoraMovimentacaoVW>(ExpressionList.New(
                           () => registradoraMovimentacao.RegistradoraAbertura.Registradora.Id,
                           () => registradoraMovimentacao.RegistradoraAbertura.Registradora.Descricao,
                           () => registradoraMovimentacao.RegistradoraAbertura.Id,
@@ -1190,8 +1190,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
             var registradoraMovimentacao = new RegistradoraMovimentacaoVW();
 
             var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-            registradoraPadrao = RegistradoraBusiness.GetRegistradoraPadrao(usuarioLogado);
-            var isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuarioLogado);
+            registradoraPadrao = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            var isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             if (registradoraPadrao != null && !isTodasRegistradoras)
             {

@@ -118,9 +118,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 if (!IsPostBack)
                 {
                     var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                    bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuarioLogado);
+                    bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                     
-                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuarioLogado);
+                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     formPanel.Title = "Transferência de Registradora para Tesouraria";
 
@@ -189,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("É possível apenas transferir de registradoras que não estão vinculadas a PDVs.");
                 }
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuarioLogado))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     throw new Exception("O usuário não possui permissão para realizar transferências financeiras.");
                 }
@@ -230,7 +230,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 // Supervisor approval is requested only when the user preference asks for it.
                 // Without it, OnVerificarLiberacoes is still called, and the control then proceeds
                 // to LiberacaoAceita without a pending approval.
-                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(usuarioLogado))
+                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     OperacaoLiberacaoControl.VerificarLiberacoes += () => VerificarLiberacoesEncerramento(registradora);
                 }

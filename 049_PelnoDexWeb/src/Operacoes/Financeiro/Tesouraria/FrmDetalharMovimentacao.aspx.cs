@@ -174,7 +174,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                             UsuarioVO usuarioLogado = PelnoDex.Web.UI.Utils.PageUtils.GetUsuarioLogado(this.Page);
                             // Moving a movement to another treasury account depends on a per-user
                             // preference. The same check is made again when saving.
-                            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(usuarioLogado))
+                            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                             {
                                 this.txtTesouraria.Disabled = false;
                             }
@@ -420,7 +420,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                             movimentacao.Debito = this.txtDebito.GetDecimalValue();
                         }
 
-                        if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(usuarioLogado))
+                        if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                         {
                             // Reference comparison: any tesouraria read from the search field is a
                             // new instance, so this branch runs on every save made by a user with

@@ -237,7 +237,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 				var valeCredito = new ValeCreditoVO();
 				// Only the Id is needed to open the payment window.
-				valeCredito = this.consulta.GetSelectedEntity(ExpressionList.New(() => valeCredito.Id));
+				valeCredito = this.consulta.GetSelectedEntity<ValeCreditoVO>(ExpressionList.New(() => valeCredito.Id));
 
 				FrmValeCreditoPagamentoDinheiro.OpenWindow(this, valeCredito, PAGAR_VALE_CALLBACK);
 			}

@@ -10,6 +10,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Ext.Net;
+using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Boleto;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;

@@ -175,7 +175,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Boleto
                 {
                     manager.BeginTransaction();
 
-                    var tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoContaReceber;
+                    var tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoBoletoPagar;
 
                     // With no operation key on the master page, a new operation is created.
                     // Otherwise the operation passed in the arguments is reused and its existing
@@ -199,7 +199,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Boleto
                         // payment of an account payable instead of a plain inclusion.
                         if (pagamentoOrigem != null)
                         {
-                            tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.PagamentoContaPagar;
+                            tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.Pagamento;
                         }
 
                         manager.Save(pagamentoOrigem);
@@ -222,7 +222,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Boleto
                     // The payment total is the sum of the capital of every grid installment. It
                     // therefore follows any edits made in the grid, not the value first typed in.
                     var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, parcelasGeradas.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal),
-                                                                                       tipoOperacaoFinanceiraEnum, TipoOperacaoFinanceiraEnum.InclusaoContaReceber);
+                                                                                       tipoOperacaoFinanceiraEnum, TipoOperacaoFinanceiraEnum.InclusaoBoletoPagar);
 
                     // Installment count and spacing are stored only for payment methods that use a
                     // maximum number of installments.
@@ -269,7 +269,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Boleto
                         parcela.DocumentoParcelaPagar.OperacaoGeradora = operacaoPagamento.Operacao;
                         parcela.DocumentoParcelaPagar.CentroCusto = centroCusto;
                         parcela.DocumentoParcelaPagar.DocumentoContratoPagar = documentoContratoPagar;
-                        parcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.Pagamento;
+                        parcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.Boleto;
                         // Installments keep their default daily interest rate when the person has
                         // no supplier record.
                         if (fornecedor != null) { parcela.DocumentoParcelaPagar.PercentualJurosDiario = fornecedor.Juros; }

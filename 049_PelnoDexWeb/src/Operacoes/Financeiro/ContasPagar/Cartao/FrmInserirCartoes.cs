@@ -13,6 +13,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cartao
     using Veltatec.Data.Utils;
     using Veltatec.Domain.Contracts.Contracts;
 
+    using PelnoDex.Business.Enums;
     using PelnoDex.Business.Operacoes.Financeiro;
     using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
     using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao;
@@ -234,7 +235,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cartao
                     manager.BeginTransaction();
 
                     DocumentoPagamentoVO pagamentoOrigem = null;
-                    var tipoOperacao = TipoOperacaoFinanceiraEnum.Documento;
+                    var tipoOperacao = TipoOperacaoFinanceiraEnum.InclusaoCartaoPagar;
                     // With no operation key on the master page a new operation is generated and
                     // saved here; otherwise the operation passed in the arguments is reused, and
                     // if a payment document already exists for it the instalments are linked to
@@ -269,7 +270,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cartao
                     // The total is summed from the instalments' ValorCapitalTotal as they stand in
                     // the grid, so edited values count rather than the amount originally typed on
                     // the master page.
-                    var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, cartaoParcelas.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal), tipoOperacao, TipoOperacaoFinanceiraEnum.Documento);
+                    var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, cartaoParcelas.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal), tipoOperacao, TipoOperacaoFinanceiraEnum.InclusaoCartaoPagar);
                     // Instalment count and days between instalments are only set when the payment
                     // form uses a maximum number of instalments; otherwise whatever
                     // GerarOperacaoPagamento assigned is kept.
@@ -284,7 +285,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cartao
                     DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
                     // This lookup gets no manager, unlike the other lookups in this method, so it
                     // is not passed the open transaction.
-                    documentoSituacao = EntityUtils.GetEntityByCriteria<DocumentoSituacaoVO>(documentoSituacao, () => documentoSituacao.Id == (int)DocumentoSituacaoEnum.AGUARDANDO_PAGAMENTO);
+                    documentoSituacao = EntityUtils.GetEntityByCriteria<DocumentoSituacaoVO>(documentoSituacao, () => documentoSituacao.Id == (int)DocumentoSituacaoEnum.Aberto);
 
                     var documentoContratoPagar = ContaPagarDocumentoParcelaBusiness.GerarDocumento(cartaoParcelas.Select(x => x.DocumentoParcelaPagar).ToList(), operacaoPagamento, empresa, pessoa);
                     documentoContratoPagar.Referencia = referencia;
@@ -312,7 +313,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cartao
                         cartaoParcela.DocumentoParcelaPagar.OperacaoGeradora = operacaoPagamento.Operacao;
                         cartaoParcela.DocumentoParcelaPagar.CentroCusto = centroCusto;
                         cartaoParcela.DocumentoParcelaPagar.DocumentoContratoPagar = documentoContratoPagar;
-                        cartaoParcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.CARTAO;
+                        cartaoParcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.Cartao;
                         cartaoParcela.DocumentoParcelaPagar.Persisted = contasPagarParcelasArgs.Persisted;
                         // The daily interest rate comes from the company preferences at save time,
                         // replacing any value the generated instalment carried.

@@ -23,6 +23,7 @@
   using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasPagar;
   using PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages;
   using PelnoDex.Web.Util;
+  using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
   using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque;
   using PelnoDex.Domain.Entities.Cadastro.Tabelas;
   using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;

@@ -296,7 +296,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
 
                     DocumentoPagamentoVO pagamentoOrigem = null;
 
-                    var documentoTipo = TipoOperacaoFinanceiraEnum.OperacaoContasPagarAberto;
+                    var documentoTipo = TipoOperacaoFinanceiraEnum.InclusaoChequePagar;
 
                     // With no operation key from the master page, a new operation is created and
                     // saved inside this transaction. Otherwise the operation passed in the
@@ -315,7 +315,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
                         pagamentoOrigem = EntityUtils.GetEntityByCriteria(manager, pagamentoOrigem, () => pagamentoOrigem.Operacao.Id == operacao.Id, () => pagamentoOrigem.Operacao.Empresa.Id == operacao.Empresa.Id);
                         if (pagamentoOrigem != null)
                         {
-                            documentoTipo = TipoOperacaoFinanceiraEnum.OperacaoContasPagarPago;
+                            documentoTipo = TipoOperacaoFinanceiraEnum.Pagamento;
                         }
                     }
 
@@ -339,7 +339,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
                     // The payment total is the sum of ValorCapitalTotal across the grid
                     // installments, so any edits made through Alterar are reflected here. For
                     // example, three cheques of 100, 100 and 150 give an operation payment of 350.
-                    var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, chequeParcelasList.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal), documentoTipo, TipoOperacaoFinanceiraEnum.OperacaoContasPagarAberto);
+                    var operacaoPagamento = OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, chequeParcelasList.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal), documentoTipo, TipoOperacaoFinanceiraEnum.InclusaoChequePagar);
                     if (formaPagamento.UsaMaxParcelas)
                     {
                         operacaoPagamento.QuantidadeParcelas = chequeParcelasCount;
@@ -381,7 +381,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
                         chequeParcela.DocumentoParcelaPagar.OperacaoGeradora = operacaoPagamento.Operacao;
                         chequeParcela.DocumentoParcelaPagar.CentroCusto = centroCusto;
                         chequeParcela.DocumentoParcelaPagar.DocumentoContratoPagar = documentoContaPagar;
-                        chequeParcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.PagarCheque;
+                        chequeParcela.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.Cheque;
                         if (fornecedor != null)
                         {
                             chequeParcela.DocumentoParcelaPagar.PercentualJurosDiario = fornecedor.Juros;

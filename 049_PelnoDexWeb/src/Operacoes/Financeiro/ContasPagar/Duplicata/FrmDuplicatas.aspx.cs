@@ -5,6 +5,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Ext.Net;
+using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Duplicata;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -353,7 +354,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
 
         private void PrepareGridFilters()
         {
-            DuplicataParcelaPagarVW contaPagarDocumentoParcela = Master.EntityInstance;
+            DuplicataParcelaPagarVW contaPagarDocumentoParcela = (DuplicataParcelaPagarVW)Master.EntityInstance;
             // The Empresa filter gets an explicit name "Empresa" and its trailing flag set to
             // true. It is the only filter here besides NumeroNF with an explicit name.
             Master.GridConsulta.GridPanel.AddFilter(
@@ -448,7 +449,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
 
         private void PrepareGrid(ConsultaEventArgs args)
         {
-            DuplicataParcelaPagarVW contaPagarDocumentoParcela = Master.EntityInstance;
+            DuplicataParcelaPagarVW contaPagarDocumentoParcela = (DuplicataParcelaPagarVW)Master.EntityInstance;
 
             args.GridPanel.SearchConfig.Title = "Contas à Pagar - Duplicatas";
 

@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
             FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
             // The payment form picker only offers forms whose payment means is DUPLICATA. The
             // throwaway instance exists only to build the property path for the filter.
-            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.DUPLICATA, false);
+            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Duplicata, false);
 
             // The flag stays false unless the query string has the key. When present, its value is
             // converted with ConvertibleUtils.ToBoolean.
@@ -164,7 +164,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                 {
                     em.BeginTransaction();
                     DocumentoPagamentoVO pagamentoOrigem = null;
-                    var tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.CONTAS_PAGAR_DUPLICATA;
+                    var tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoDuplicataPagar;
 
                     // With no operation key a new operation is created. Otherwise the existing
                     // operation from the arguments is kept and its payment document is looked up
@@ -186,9 +186,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                         if (pagamentoOrigem != null)
                         {
                             // This sets the same value the variable already holds, so the payment
-                            // type is CONTAS_PAGAR_DUPLICATA whether or not a source payment is
+                            // type is InclusaoDuplicataPagar whether or not a source payment is
                             // found.
-                            tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.CONTAS_PAGAR_DUPLICATA;
+                            tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoDuplicataPagar;
                         }
 
                         // This runs even when the lookup above returned null.
@@ -215,7 +215,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                     // rows of 100, 100 and 150 give 350.
                     operacaoPagamento =
                         OperacaoPagamentoBusiness.GerarOperacaoPagamento(operacao, formaPagamento, duplicatasParcelaPagar.Select(x => x.DocumentoParcelaPagar).Sum(x => x.ValorCapitalTotal),
-                                                                                tipoOperacaoFinanceiraEnum, TipoOperacaoFinanceiraEnum.CONTAS_PAGAR_DUPLICATA);
+                                                                                tipoOperacaoFinanceiraEnum, TipoOperacaoFinanceiraEnum.InclusaoDuplicataPagar);
 
                     // The instalment count and spacing are copied only for payment forms that use
                     // a maximum number of instalments. Otherwise whatever GerarOperacaoPagamento
@@ -232,7 +232,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                     DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
                     // Every new contract starts in the open situation. This lookup has no entity
                     // manager argument, unlike the others in this method.
-                    documentoSituacao = EntityUtils.GetEntityByCriteria(documentoSituacao, () => documentoSituacao.Id == (int)DocumentoSituacaoEnum.ABERTO);
+                    documentoSituacao = EntityUtils.GetEntityByCriteria(documentoSituacao, () => documentoSituacao.Id == (int)DocumentoSituacaoEnum.Aberto);
 
                     DocumentoContratoPagarVO documentoContratoPagar =
                         ContaPagarDocumentoParcelaBusiness.GerarDocumento(duplicatasParcelaPagar.Select(x => x.DocumentoParcelaPagar).ToList(),
@@ -269,7 +269,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                         duplicata.DocumentoParcelaPagar.OperacaoGeradora = operacaoPagamento.Operacao;
                         duplicata.DocumentoParcelaPagar.CentroCusto = centroCusto;
                         duplicata.DocumentoParcelaPagar.DocumentoContratoPagar = documentoContratoPagar;
-                        duplicata.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.A;
+                        duplicata.DocumentoParcelaPagar.Tipo = DocumentoTipoEnum.Duplicata;
 
                         if (fornecedor != null)
                             duplicata.DocumentoParcelaPagar.PercentualJurosDiario = fornecedor.Juros;

@@ -31,7 +31,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cheque;
     using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
+    using PelnoDex.Business.Cadastros.Financeiro;
+    using PelnoDex.Business.Cadastros.Sistema;
+    using PelnoDex.Business.Preferencias.Empresa.Financeiro;
     using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
+    using PelnoDex.Domain.Enums.Financeiro;
+    using PelnoDex.Web.Helpers;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
     using PelnoDex.Web.Gui.Controls.Operacao.Email;
     using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages;
@@ -156,6 +161,70 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
 
                 if (!PreferenciaUsuarioFinanceiroBusiness.IsBoletoRetorno(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                     menuRetorno.Visible = false;
+            }
+        }
+
+        /// <summary>
+        /// Registers the selected slips at the online boleto service, each saved on its own as
+        /// soon as the service returns its nosso número, barcode, line and Pix data. A slip whose
+        /// cedente does not issue online, or one already registered, stops the run with its number.
+        /// </summary>
+        private void MenuRegistrarOnline_DirectClick(object sender, DirectEventArgs e)
+        {
+            try
+            {
+                var selectedRows = Master.GridConsulta.GridPanel.RowSelecionModel;
+
+                if (selectedRows.SelectedRows.Count == 0)
+                {
+                    throw new Exception("É necessário selecionar pelo menos uma linha do grid!");
+                }
+
+                EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
+                string cnpj = EmpresaBusiness.GetCnpj((double)empresa.Id);
+                decimal multa = PreferenciaEmpresaFinanceiroBusiness.GetTaxaMulta(empresa);
+                decimal juros = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(empresa);
+
+                foreach (var row in selectedRows.SelectedRows)
+                {
+                    var boleto = new BoletoParcelaReceberVO();
+                    boleto = EntityUtils.GetEntityByCriteria(boleto, ContaReceberBoletoBusiness.BoletoExpressionList, DetachedCriteria.NewFromKeys(boleto, row.RecordID));
+
+                    var parcela = boleto.DocumentoParcelaReceber;
+                    var cedente = EntityUtils.FillEntity(boleto.Cedente);
+
+                    if (!CedenteBusiness.IsBoletoOnline(cedente))
+                        throw new Exception(string.Format("O cedente do boleto {0} não emite boleto online.", parcela.NumeroDocumento));
+
+                    if (!StringUtils.IsEmpty(boleto.IdeBoleto))
+                        throw new Exception(string.Format("O boleto {0} já foi registrado.", parcela.NumeroDocumento));
+
+                    var cliente = parcela.DocumentoContratoReceber.Cliente;
+                    var endereco = cliente.Endereco;
+
+                    var resultado = TaskUtils.Run(async () => await VeltatecApiBoletoHelper.RegistrarBoleto(cnpj, cedente.IdeClientBoletoApi, cedente.IdeCarteiraBoletoApi,
+                        parcela.Referencia, null, parcela.NumeroDocumento, parcela.DataVencimento, parcela.ValorRestante,
+                        cliente.Pessoa.CpfCnpj, cliente.Pessoa.NomeRazao, endereco?.Cep, endereco?.Descricao, endereco?.Numero, endereco?.Complemento,
+                        endereco?.Bairro?.Nome, endereco?.Municipio?.Nome, endereco?.Municipio?.Sigla, null, null, multa, juros));
+
+                    boleto.TipoEmissao = TipoEmissaoBoleto.Online;
+                    boleto.IdeBoleto = resultado.IdeBoleto;
+                    boleto.NossoNumero = resultado.NossoNumero;
+                    boleto.NossoNumeroFormatado = resultado.NossoNumero;
+                    boleto.CodigoBarra = resultado.CodigoBarras;
+                    boleto.LinhaDigitavel = StringUtils.OnlyNumericChars(resultado.LinhaDigitavel);
+                    boleto.LinhaDigitavelFormatada = resultado.LinhaDigitavel;
+                    boleto.CopiaCola = resultado.CopiaCola;
+
+                    EntityUtils.SaveSingleOperation(boleto, () => boleto.TipoEmissao, () => boleto.IdeBoleto, () => boleto.NossoNumero, () => boleto.NossoNumeroFormatado,
+                        () => boleto.CodigoBarra, () => boleto.LinhaDigitavel, () => boleto.LinhaDigitavelFormatada, () => boleto.CopiaCola);
+                }
+
+                Master.GridConsulta.ReloadGrid();
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowApplicationError(ex.Message);
             }
         }
 

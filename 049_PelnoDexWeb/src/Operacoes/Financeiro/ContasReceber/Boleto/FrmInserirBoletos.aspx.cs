@@ -61,7 +61,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
 
             var formaPagamento = new FinanceiroFormaPagamentoVO();
             // Limits the payment method lookup to methods whose means of payment is bank slip.
-            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.BOLETO, false);
+            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Boleto, false);
             this.Master.TxtObservacao.NextComponentFocus = this.Master.BtnLancar;
 
             if (!IsPostBack)
@@ -224,7 +224,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
 
                     DocumentoRecebimentoVO recebimentoOrigem = null;
 
-                    var tipoOperacao = TipoOperacaoFinanceiraEnum.INCLUSAO_RECEBIMENTO;
+                    var tipoOperacao = TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber;
 
                     // With no operation key a new operation is created and saved here. Otherwise
                     // the operation from the event args is reused, and if it already has a receipt
@@ -243,7 +243,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                         recebimentoOrigem = EntityUtils.GetEntityByCriteria(em, recebimentoOrigem, () => recebimentoOrigem.Operacao.Id == operacao.Id, () => recebimentoOrigem.Operacao.Empresa.Id == operacao.Empresa.Id);
                         if (recebimentoOrigem != null)
                         {
-                            tipoOperacao = TipoOperacaoFinanceiraEnum.CONVERSAO_RECEBIMENTO;
+                            tipoOperacao = TipoOperacaoFinanceiraEnum.Recebimento;
                         }
                     }
 
@@ -267,7 +267,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                                                                                                     formaPagamento,
                                                                                                     boletoParcelas.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal),
                                                                                                     tipoOperacao,
-                                                                                                    TipoOperacaoFinanceiraEnum.FIXA,
+                                                                                                    TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber,
                                                                                                     0,
                                                                                                     0);
 
@@ -317,7 +317,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                         boletoParcelaReceber.DocumentoParcelaReceber.OperacaoGeradora = operacaoRecebimento.Operacao;
                         boletoParcelaReceber.DocumentoParcelaReceber.CentroCusto = centroCusto;
                         boletoParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContratoReceber;
-                        boletoParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.RECEBIMENTO;
+                        boletoParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.Boleto;
                         // The daily interest rate is read from the company preferences on each
                         // pass of the loop, so all installments get the value current at save
                         // time.

@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
             consultaRemessas.AddMenuItemAcoes(menuBaixarRemessa);
         }
 
-        private void ConsultaRemessaDetalhesPrepareConsulta(Delegates.Arguments.ConsultaEventArgs args)
+        private void ConsultaRemessaDetalhesPrepareConsulta(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)
         {
             BoletoRemessaItemVO entityInstance = new BoletoRemessaItemVO();
 
@@ -275,7 +275,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
             consultaRemessas.GridPanel.AddFilter(() => entityInstance.IsConfirmado, "Confirmado", false, new object[] { true });
         }
 
-        private void ConsultaRemessaPrepareConsulta(Delegates.Arguments.ConsultaEventArgs args)
+        private void ConsultaRemessaPrepareConsulta(UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)
         {
             BoletoRemessaVO entityInstance = new BoletoRemessaVO();
 
@@ -685,7 +685,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 // The download is triggered from the client. It has to be a separate upload-style
                 // request because Response.End in a normal direct event would not reach the
                 // browser as a file.
-                ControlUtils.Call(btnBaixarRemessa.FireClick());
+                ControlUtils.Call(ExtHelper.FireClick(btnBaixarRemessa));
             }
             catch (Exception ex)
             {
@@ -808,7 +808,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 var dataInicial = txtDataEmissaoInicial.GetDateTime();
                 var dataFinal = txtDataEmissaoFinal.GetDateTime();
 
-                var situacaoAbertoId = ((DocumentoSituacaoEnum)DocumentoSituacaoEnum.ABERTO).ToInteger();
+                var situacaoAbertoId = ((DocumentoSituacaoEnum)DocumentoSituacaoEnum.Aberto).ToInteger();
 
                 BoletoParcelaReceberVO boletoVO = new BoletoParcelaReceberVO();
                 var propsBoleto = ExpressionList.New(

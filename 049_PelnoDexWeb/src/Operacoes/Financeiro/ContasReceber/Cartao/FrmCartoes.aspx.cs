@@ -163,7 +163,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
             // type makes this cast throw.
             var entity = (CartaoParcelaReceberVW)Master.EntityInstance;
             Domain.Entities.Cadastro.Seguranca.UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-            var isFiltroClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(usuario);
+            var isFiltroClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuario);
 
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.Id, "Código");
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa, "Empresa", optionsSource: "Empresa", isKeyEqual: true);

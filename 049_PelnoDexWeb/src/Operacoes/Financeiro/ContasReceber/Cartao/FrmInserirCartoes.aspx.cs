@@ -247,10 +247,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                     entityManager.BeginTransaction();
 
                     PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento.DocumentoRecebimentoVO recebimentoOrigem = null;
-                    PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum tipoOperacao = PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.CONTA_RECEBER_CRIACAO;
+                    PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum tipoOperacao = PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber;
 
                     // With no operation key, a new operation is generated and saved here, and
-                    // tipoOperacao keeps CONTA_RECEBER_CRIACAO. With a key, the operation taken
+                    // tipoOperacao keeps InclusaoCartaoReceber. With a key, the operation taken
                     // from the event args is used as is, and if a receipt document already exists
                     // for it, the installments are tied to that receipt and the type changes to
                     // CONTA_RECEBER_RECEBIMENTO.
@@ -272,7 +272,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
 
                         if (recebimentoOrigem != null)
                         {
-                            tipoOperacao = PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.CONTA_RECEBER_RECEBIMENTO;
+                            tipoOperacao = PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.Recebimento;
                         }
                     }
 
@@ -299,7 +299,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                                                                                                                                                                                                                                                                   formaPagamento,
                                                                                                                                                                                                                                                                   listCartaoParcela.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal),
                                                                                                                                                                                                                                                                   tipoOperacao,
-                                                                                                                                                                                                                                                                  PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.CONTA_RECEBER_CRIACAO);
+                                                                                                                                                                                                                                                                  PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber);
 
                     // The installment count and the days between installments are written onto the
                     // receipt operation only when the payment form uses max installments.
@@ -352,7 +352,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                         cartaoParcela.DocumentoParcelaReceber.OperacaoGeradora = operacaoRecebimento.Operacao;
                         cartaoParcela.DocumentoParcelaReceber.CentroCusto = centroCusto;
                         cartaoParcela.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContrato;
-                        cartaoParcela.DocumentoParcelaReceber.Tipo = PelnoDex.Domain.Enums.Financeiro.DocumentoTipoEnum.CONTAS_A_RECEBER_CARTAO;
+                        cartaoParcela.DocumentoParcelaReceber.Tipo = PelnoDex.Domain.Enums.Financeiro.DocumentoTipoEnum.Cartao;
 
                         cartaoParcela.DocumentoParcelaReceber.Persisted = contasReceberParcelasArgs.Persisted;
 

@@ -387,7 +387,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 PessoaVO PessoaVO = chequeParcelaReceberVO.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa;
 
                 DocumentoParcelaReceberVO parcela = chequeParcelaReceberVO.DocumentoParcelaReceber;
-                DocumentoSituacaoVO DocumentoSituacaoVO = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.ContaAberta);
+                DocumentoSituacaoVO DocumentoSituacaoVO = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.Aberto);
 
                 parcela.DocumentoRecebimento = null;
                 parcela.DataRecebimento = null;

@@ -65,7 +65,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
             // An empty instance whose only role is to name the MeioPagamento.Id column,
             // restricting the payment method search to cheques.
             FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
-            Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.CHEQUE, false);
+            Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Cheque, false);
 
             if (!IsPostBack)
             {
@@ -247,7 +247,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
 
                     DocumentoRecebimentoVO recebimentoOrigem = null;
 
-                    TipoOperacaoFinanceiraEnum tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.VENDA_PRAZO;
+                    TipoOperacaoFinanceiraEnum tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.InclusaoChequeReceber;
 
                     // An empty OperacaoPrimaryKey means no existing operation: a new one is
                     // generated and saved first, because every record saved below points at it.
@@ -272,7 +272,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                         // null.
                         if (recebimentoOrigem != null)
                         {
-                            tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.RECEBIMENTO_VENDA;
+                            tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.Recebimento;
                         }
                     }
 
@@ -293,7 +293,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                     // originally typed. Example: three instalments of 100.00 give 300.00.
                     OperacaoRecebimentoVO operacaoRecebimentoVO = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(
                          operacao, formaPagamento, listaCheque.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal),
-                         tipoOperacaoFinanceira);
+                         tipoOperacaoFinanceira, TipoOperacaoFinanceiraEnum.InclusaoChequeReceber);
 
                     // Instalment count and spacing are copied only for payment methods that use a
                     // maximum number of instalments; the count is taken from the grid rows, not
@@ -339,7 +339,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                         chequeParcelaReceber.DocumentoParcelaReceber.OperacaoGeradora = operacaoRecebimentoVO.Operacao;
                         chequeParcelaReceber.DocumentoParcelaReceber.CentroCusto = centroCusto;
                         chequeParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContratoReceber;
-                        chequeParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.CHEQUE;
+                        chequeParcelaReceber.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.Cheque;
                         // The daily interest rate is read from the company's preferences on every
                         // pass of the loop; each instalment receives the same value.
                         chequeParcelaReceber.DocumentoParcelaReceber.PercentualJurosDiario = PelnoDex.Business.Preferencias.Empresa.Financeiro.PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(empresa);

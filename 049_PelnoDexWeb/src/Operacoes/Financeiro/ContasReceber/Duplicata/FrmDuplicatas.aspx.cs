@@ -97,7 +97,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
             {
                 var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     menuRenegociar.Visible = false;
                     menuDetalheRenegociacao.Visible = false;
@@ -334,7 +334,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
         {
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 this.Master.TotalVencidas = ContaReceberDuplicataBusiness.GetTotalVencidas(criteria).RoundD(2);
                 this.Master.TotalVencer = ContaReceberDuplicataBusiness.GetTotalAVencer(criteria).RoundD(2);
@@ -437,7 +437,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
             // When the preference is on, at least one of Cliente or Convênio has to be filled in
             // before a search runs.
-            bool filtrarClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(usuario);
+            bool filtrarClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuario);
             if (filtrarClienteObrigatorio)
             {
                 this.Master.GridConsulta.GridPanel.SearchConfig.AddFilterAtLeastOne(filterCliente.FilterKey, filterCliente);

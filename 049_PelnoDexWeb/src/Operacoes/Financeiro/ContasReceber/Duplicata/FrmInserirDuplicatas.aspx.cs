@@ -27,6 +27,7 @@ using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Generic;
+using PelnoDex.Domain.Entities.Operacao;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Data.Framework.Util;
@@ -74,7 +75,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
             var formaPagamento = new FinanceiroFormaPagamentoVO();
             // Restricts the payment-method lookup to methods whose payment means is DUPLICATA.
-            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.DUPLICATA, false);
+            this.Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Duplicata, false);
 
             string isRenegociada = this.Page.Request.QueryString["IsRenegociada"];
             
@@ -188,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
                 {
                     em.BeginTransaction();
                     DocumentoRecebimentoVO recebimentoOrigem = null;
-                    TipoOperacaoFinanceiraEnum tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.RECEBIMENTO;
+                    TipoOperacaoFinanceiraEnum tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber;
 
                     // Without an operation key a new operation is created; with one, the receipt
                     // document of that operation is looked up, and finding one marks this as a
@@ -211,7 +212,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
                         // The renewal type is passed into GerarOperacaoRecebimento below, so this
                         // lookup must come before that call.
-                        if (recebimentoOrigem != null) tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.RENOVACAO_RECEBIMENTO; 
+                        if (recebimentoOrigem != null) tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.Recebimento; 
                         em.Save(recebimentoOrigem);
                     }
 
@@ -233,7 +234,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
                     // The receipt total is the sum of ValorCapitalTotal over the grid instalments;
                     // for example, three instalments of 100.00 give 300.00.
-                    OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, parcelas.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal), tipoOperacaoFinanceira, TipoOperacaoFinanceiraEnum.RECEBIMENTO, 0, 0);
+                    OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, parcelas.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal), tipoOperacaoFinanceira, TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber, 0, 0);
 
                     // The instalment count and the days between instalments are set only for
                     // payment methods that use a maximum number of instalments.
@@ -248,7 +249,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
                     var documentoSituacao = new DocumentoSituacaoVO();
                     documentoSituacao = EntityUtils.GetEntityByCriteria<DocumentoSituacaoVO>(documentoSituacao,
-                        () => documentoSituacao.Id == (int?) SituacaoCobrancaEnum.LIBERADO_COBRANCA);
+                        () => documentoSituacao.Id == (int?) DocumentoSituacaoEnum.Aberto);
 
                     // The contract has to be saved before the loop, because every instalment
                     // refers to it and to the bill contract saved next.
@@ -276,7 +277,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
                         duplicataParcela.DocumentoParcelaReceber.CentroCusto = centroCusto;
 
                         duplicataParcela.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContrato;
-                        duplicataParcela.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.RECEBIMENTO;
+                        duplicataParcela.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.Duplicata;
                         duplicataParcela.DocumentoParcelaReceber.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(empresa);
                         duplicataParcela.DocumentoParcelaReceber.Persisted = Persisted;
 

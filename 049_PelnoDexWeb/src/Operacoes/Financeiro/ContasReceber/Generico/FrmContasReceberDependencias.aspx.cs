@@ -222,7 +222,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Generico
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DocumentoContratoReceber.QuantidadeParcelas, new ColumnMetaData { Header = "Qtd", Width = 60, Renderer = new IntegerRenderer(), Alignment = Ext.Net.Alignment.Right });
             // Both renderers are date renderers. ContaReceberDocumentoParcelaBusiness.IsVencida
             // chooses between them per row.
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DataVencimento, new ColumnMetaData { Header = "Vencimento", Width = 100, Renderer = new ConditionalRenderer( new CustomTextRenderer { TextRenderer = new DateRenderer() }, new CustomTextRenderer { TextRenderer = new DateRenderer() }, ContaReceberDocumentoParcelaBusiness.IsVencida ), Alignment = Ext.Net.Alignment.Right });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DataVencimento, new ColumnMetaData { Header = "Vencimento", Width = 100, Renderer = new ConditionalRenderer( new CustomTextRenderer { TextRenderer = new DateRenderer() }, new CustomTextRenderer { TextRenderer = new DateRenderer() }, PelnoDex.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.IsVencida ), Alignment = Ext.Net.Alignment.Right });
 
             // Discount and total surcharges are extra columns and cannot be sorted.
             ControlUtils.AddColumnExtra(args.GridPanel.SearchConfig, () => entityInstance.ValorTotalDesconto, new ColumnMetaData { Sortable = false, Header = "Desconto", Width = 100 });

@@ -451,7 +451,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
 
                         foreach (DocumentoParcelaPagarVO parcela in parcelas)
                         {
-                            if (parcela.Situacao.Id != ((int)DocumentoSituacaoEnum.EmAberto).ToInteger())
+                            if (parcela.Situacao.Id != ((int)DocumentoSituacaoEnum.Aberto).ToInteger())
                             {
                                 throw new Exception("Todas as parcelas devem estar em aberto para o cancelamento.");
                             }
@@ -896,7 +896,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
             if (customSearchEnum == CustomSearchEnum.VenceHoje)
             {
                 var entSituacao = EntityUtils.GetEntityByCriteria(situacao,
-                    () => situacao.Id == ((int)DocumentoSituacaoEnum.EmAberto).ToInteger());
+                    () => situacao.Id == ((int)DocumentoSituacaoEnum.Aberto).ToInteger());
 
                 situacaoFilter.SetTextValue(entSituacao);
                 dtVencFilterDe.SetTextValue(DateTime.Now);
@@ -908,7 +908,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
             if (customSearchEnum == CustomSearchEnum.Vencer)
             {
                 var entSituacao = EntityUtils.GetEntityByCriteria(situacao,
-                    () => situacao.Id == ((int)DocumentoSituacaoEnum.EmAberto).ToInteger());
+                    () => situacao.Id == ((int)DocumentoSituacaoEnum.Aberto).ToInteger());
 
                 situacaoFilter.SetTextValue(entSituacao);
                 dtVencFilterDe.SetTextValue(DateTime.Now);
@@ -920,7 +920,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
             if (customSearchEnum == CustomSearchEnum.Vencidas)
             {
                 var entSituacao = EntityUtils.GetEntityByCriteria(situacao,
-                    () => situacao.Id == ((int)DocumentoSituacaoEnum.EmAberto).ToInteger());
+                    () => situacao.Id == ((int)DocumentoSituacaoEnum.Aberto).ToInteger());
 
                 situacaoFilter.SetTextValue(entSituacao);
                 dtVencFilterDe.SetTextValue("");
@@ -946,6 +946,49 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
         private void GridConsulta_RowSelect(object sender, DirectEventArgs e)
         {
             CalcularSelecionados();
+        }
+
+        /// <summary>
+        /// Sums the selected instalments into the selection totals: their capital, what remains
+        /// open on those not cancelled, the interest of the open ones overdue until today, and
+        /// the open amount with that interest.
+        /// </summary>
+        private void CalcularSelecionados()
+        {
+            try
+            {
+                RowSelectionModel sm = GridConsulta.GridPanel.SelectionModel[0] as RowSelectionModel;
+
+                decimal total = decimal.Zero, aberto = decimal.Zero, juros = decimal.Zero;
+
+                foreach (SelectedRow item in sm.SelectedRows)
+                {
+                    DocumentoParcelaPagarVO parcela = new DocumentoParcelaPagarVO();
+
+                    parcela = EntityUtils.GetEntityByCriteria(parcela,
+                        ContaPagarDocumentoParcelaBusiness.ContaPagarDocumentoParcelaExpressionList,
+                        DetachedCriteria.NewFromKeys(parcela, item.RecordID));
+
+                    total += parcela.ValorCapitalTotal;
+
+                    if (ContaPagarDocumentoParcelaBusiness.IsCancelada(parcela))
+                        continue;
+
+                    aberto += parcela.ValorRestante;
+
+                    if (parcela.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto)
+                        juros += ContaPagarDocumentoParcelaBusiness.GetValorJuros(parcela, parcela.ValorRestante, parcela.DataVencimento, DateTime.Today);
+                }
+
+                TotalSelecionado = total;
+                TotalSelecionadoAberto = aberto;
+                TotalJurosSelecionado = juros;
+                TotalSelecionadoAbertoComJuros = aberto + juros;
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowApplicationError(ex.Message);
+            }
         }
 
         #endregion

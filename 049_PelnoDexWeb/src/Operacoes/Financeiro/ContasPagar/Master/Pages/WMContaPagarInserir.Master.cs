@@ -406,7 +406,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages {
                 foreach (var parcela in parcelasSalvar) {
                     GridParcelas.EntityGridUnpersistent.UpdateGrid(parcela.Value.DocumentoParcelaPagar.Parcela.FormatInteger(), parcela.Value);
                 }
-                ControlUtils.Call(GridParcelas.EntityGridUnpersistent.RowSelModel.SelectById(selectedId));
+                ControlUtils.Call(ExtHelper.SelectById(GridParcelas.EntityGridUnpersistent.RowSelModel, selectedId));
                 ControlUtils.Call(TxtValorParcela.SetFocus());
             } catch (Exception ex) {
                 ControlUtils.ShowMessageBox(ex.Message);
@@ -456,7 +456,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages {
             try {
                 DocumentoParcelaPagarVO parcela = new DocumentoParcelaPagarVO();
                 parcela.ValorCapitalTotal = txtValor.GetDecimalValue();
-                parcela.Situacao = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.DOCUMENTO_SITUACAO_CENTRO_CUSTO_RATIO);
+                parcela.Situacao = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.Aberto);
                 ucCentroCustoRateio.Open(parcela);
             }catch (Exception ex) {
                 throw ex;

@@ -1245,7 +1245,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnRecebido_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.Recebidas);
+			this.ExecutarCustomSearch(CustomSearchEnum.Recebido);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1257,7 +1257,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnVencer_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.AVencer);
+			this.ExecutarCustomSearch(CustomSearchEnum.Vencer);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1280,7 +1280,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue("");
 			}
 
-			if (customSearchEnum == CustomSearchEnum.Recebidas)
+			if (customSearchEnum == CustomSearchEnum.Recebido)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Liquidado);
 				situacaoField.SetTextValue(situacao);
@@ -1294,7 +1294,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue(DateTime.Now);
 			}
 
-			if (customSearchEnum == CustomSearchEnum.AVencer)
+			if (customSearchEnum == CustomSearchEnum.Vencer)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Aberto);
 				situacaoField.SetTextValue(situacao);

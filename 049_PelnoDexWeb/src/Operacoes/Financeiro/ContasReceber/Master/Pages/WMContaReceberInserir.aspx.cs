@@ -23,6 +23,7 @@ using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.UI.Entity.Utils;
@@ -764,9 +765,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                     return;
                 }
 
-                // The maximum applies always, except in recebimento mode with a Troca payment
+                // The maximum applies always, except in recebimento mode with a Vale payment
                 // method.
-                if ((this.IsRecebimento && (formaPagamento.MeioPagamento.Id != ((int)MeioPagamentoEnum.Troca))) || !this.IsRecebimento)
+                if ((this.IsRecebimento && (formaPagamento.MeioPagamento.Id != ((int)MeioPagamentoEnum.Vale))) || !this.IsRecebimento)
                 {
                     if (ValorMaximo.HasValue && valor > ValorMaximo)
                     {

@@ -1,0 +1,39 @@
+namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
+{
+    public partial class FrmDetalharMovimentacao
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel PainelPrincipal;
+
+        protected global::Ext.Net.Toolbar toolbarDetalhar;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PPanel pnlDetalhar;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden hiddenLiberacaoKeys;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden hiddenLiberacaoPreFilters;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtId;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PLabel lblOperacaoGeradora;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtRegistradoraAbertura;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtRegistradoraAberturaDescricao;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtCentroCusto;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCentroCustoDescricao;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PDateBox txtData;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtHora;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCredito;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDebito;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtNumeroDocumento;
+
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextArea txtObservacao;
+    }
+}
