@@ -1,15 +1,13 @@
-// Stand-in for FastReport's print settings: the printer a report goes to and whether a dialog asks first.
+// Stand-in for FastReport's PrintSettings: the printer a report is printed to.
 namespace FastReport
 {
-    /// <summary>
-    /// Where Report.Print sends the report.
-    /// </summary>
     public class PrintSettings
     {
+        /// <summary>
+        /// The printer's path; here a file the prepared pages are written to as text.
+        /// </summary>
         public string Printer { get; set; }
 
         public bool ShowDialog { get; set; } = true;
-
-        public int Copies { get; set; } = 1;
     }
 }

@@ -347,30 +347,34 @@ namespace FastReport
         /// <summary>
         /// Writes the prepared pages with the export; an unprepared report is prepared first.
         /// </summary>
-        public PrintSettings PrintSettings { get; } = new PrintSettings();
-
-        /// <summary>
-        /// This stand-in reaches no printer: printing refuses, naming the printer asked for.
-        /// </summary>
-        public void Print()
-        {
-            throw new InvalidOperationException("Sem impressora neste servidor: o relatório não foi impresso em '" + PrintSettings.Printer + "'.");
-        }
-
-        /// <summary>
-        /// Prints the pages already prepared: refuses as Print does.
-        /// </summary>
-        public void PrintPrepared()
-        {
-            Print();
-        }
-
         public void Export(ExportBase export, Stream stream)
         {
             if (PreparedPages == null)
                 Prepare();
 
             export.Export(this, stream);
+        }
+
+        public PrintSettings PrintSettings { get; } = new PrintSettings();
+
+        /// <summary>
+        /// Sends the prepared pages to the printer of PrintSettings: their lines of text, each page
+        /// ended by a form feed, are written to that path. An unprepared report is prepared first.
+        /// </summary>
+        public void Print()
+        {
+            if (PreparedPages == null)
+                Prepare();
+
+            File.WriteAllLines(PrintSettings.Printer, PreparedPages.SelectMany(p => p.Lines.Append("\f")));
+        }
+
+        /// <summary>
+        /// Prints the pages already prepared, as Print does.
+        /// </summary>
+        public void PrintPrepared()
+        {
+            Print();
         }
 
         public void Dispose()
