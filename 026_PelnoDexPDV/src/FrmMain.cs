@@ -1895,6 +1895,12 @@ namespace PelnoDex.PDV
             this.InvokeIfRequired(form => ControlUtils.ShowWarning(form, msg));
         }
 
+        internal void ShowWarning(string msg)
+        {
+            GravarLogTask(MethodBase.GetCurrentMethod(), msg, SistemaLogTipoEnum.Aplicacao);
+            this.InvokeIfRequired(form => ControlUtils.ShowWarning(form, msg));
+        }
+
         internal void ShowWarning(Exception ex)
         {
             GravarLogTask(ex);

@@ -179,6 +179,13 @@ namespace Veltatec.Data
         }
 
         /// <summary>
+        /// The entity of the given id (its single key), or null when there is none.
+        /// </summary>
+        public static T GetById<T>(this IEntityManager em, object id)
+            where T : IManagedEntity
+            => id == null ? default(T) : Utils.EntityUtils.GetEntityByKeys(em, Utils.EntityUtils.InitializeEntity<T>(), Convert.ToString(id, CultureInfo.InvariantCulture), null);
+
+        /// <summary>
         /// An entity manager of the current configuration.
         /// </summary>
         public static IEntityManager NewEm()

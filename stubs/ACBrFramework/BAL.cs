@@ -2,7 +2,7 @@
 // empty and a reading gives zero.
 namespace ACBrFramework.BAL
 {
-    public class ACBrBAL
+    public class ACBrBAL : System.IDisposable
     {
         public ACBrDevice Device { get; } = new ACBrDevice();
 
@@ -17,5 +17,7 @@ namespace ACBrFramework.BAL
         public void Desativar() => Ativo = false;
 
         public decimal LePeso(int timeOut) => 0m;
+
+        public void Dispose() => Desativar();
     }
 }

@@ -35,6 +35,16 @@ namespace FastReport
 
         internal List<PreparedPage> PreparedPages { get; private set; }
 
+        /// <summary>
+        /// The connections declared in the template's Dictionary element.
+        /// </summary>
+        public Data.Dictionary Dictionary { get; } = new Data.Dictionary();
+
+        /// <summary>
+        /// The parameters declared in the template's Dictionary element.
+        /// </summary>
+        public List<Data.Parameter> Parameters { get; } = new List<Data.Parameter>();
+
         public void Load(string fileName)
         {
             using (var stream = File.OpenRead(fileName))
@@ -52,6 +62,16 @@ namespace FastReport
             PreparedPages = null;
 
             var raiz = XDocument.Load(stream).Root;
+
+            Dictionary.Connections.Clear();
+            Parameters.Clear();
+            foreach (var elemento in raiz.Elements("Dictionary").Elements())
+            {
+                if (elemento.Name.LocalName == "Parameter")
+                    Parameters.Add(new Data.Parameter { Report = this, Name = (string)elemento.Attribute("Name"), Expression = (string)elemento.Attribute("Expression") });
+                else if (elemento.Name.LocalName.EndsWith("DataConnection"))
+                    Dictionary.Connections.Add(new Data.DataConnectionBase { Report = this, Name = (string)elemento.Attribute("Name"), ConnectionString = (string)elemento.Attribute("ConnectionString") });
+            }
 
             foreach (var elementoPagina in raiz.Elements("ReportPage"))
             {

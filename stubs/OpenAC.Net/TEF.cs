@@ -60,11 +60,12 @@ namespace OpenAC.Net.TEF
 
     public enum ModalResult
     {
-        None,
-        OK,
-        Cancel,
-        Yes,
-        No
+        // Numbered as the dialog results a message box answers with.
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7
     }
 
     public enum RetornoEvento
@@ -101,6 +102,15 @@ namespace OpenAC.Net.TEF
         public string LeInformacaoAsString(int campo) => informacoes.TryGetValue(campo, out var valor) ? valor : string.Empty;
 
         public int LeInformacaoAsInt(int campo) => int.TryParse(LeInformacaoAsString(campo), out var valor) ? valor : 0;
+
+        public int LeInformacaoAsInt32(int campo) => LeInformacaoAsInt(campo);
+
+        /// <summary>
+        /// The receipt's lines, for the customer's copy and the establishment's copy.
+        /// </summary>
+        public IEnumerable<string> ImagemComprovante1aVia => (ImagemComprovante ?? string.Empty).Split('\n');
+
+        public IEnumerable<string> ImagemComprovante2aVia => ImagemComprovante1aVia;
 
         public decimal LeInformacaoAsDecimal(int campo) => decimal.TryParse(LeInformacaoAsString(campo), out var valor) ? valor : 0m;
 

@@ -34,3 +34,6 @@ int InternetGetConnectedState(int *flags, int reserved)
     freeifaddrs(list);
     return connected;
 }
+
+/* Mono draws its own scroll bars: no native bar is reported, the sizes stay zero. */
+int GetScrollBarInfo(void *hWnd, int idObject, void *psbi) { return 0; }

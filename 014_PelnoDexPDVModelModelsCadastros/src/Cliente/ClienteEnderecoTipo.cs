@@ -3,10 +3,12 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Cadastros.Cliente
 {
     /// <summary>
-    /// A kind of customer address (home, work, delivery).
+    /// An address type description.
     /// </summary>
     public class ClienteEnderecoTipo : Entity
     {
         public string Tipo { get; set; }
+
+        public override string ToString() => this.Tipo ?? base.ToString();
     }
 }

@@ -1,15 +1,14 @@
-using PelnoDex.PDV.Model.Attributes;
 using PelnoDex.PDV.Model.Contracts;
 using System;
 
 namespace PelnoDex.PDV.Model.Models.Cadastros.Cliente
 {
     /// <summary>
-    /// A customer's credit situation in the back office: limit, credit, open titles and their due dates.
+    /// A customer's current credit position: limit, credit balance, open receivables with their
+    /// first and last due dates, and the customer state.
     /// </summary>
     public class ClienteFinanceiro : Entity
     {
-        [Column("cCliente")]
         public double Id { get; set; }
         public decimal Limite { get; set; }
         public decimal Credito { get; set; }

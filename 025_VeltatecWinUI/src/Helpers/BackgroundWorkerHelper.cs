@@ -63,6 +63,12 @@ namespace Veltatec.Win.UI.Helpers
             return process.RunTask(owner, msg, function, opacity);
         }
 
+        public static void RunTask(IWin32Window owner, string msg, Action action, ref Action<string> showMessage)
+            => RunTask(owner, msg, action, 0.5, ref showMessage);
+
+        public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, ref Action<string> showMessage)
+            => RunTask(owner, msg, function, 0.5, ref showMessage);
+
         public static T RunTask<T>(IWin32Window owner, string msg, Func<T> function, double opacity, ref Action<string> showMessage)
         {
             using var process = new BackgroundWorkerProcess();

@@ -21,6 +21,7 @@ namespace Veltatec.Win.UI.Properties
         public static Bitmap ImgBtnCheckedCircle => Icone("✔");
         public static Bitmap ImgBtnConfigurar => Icone("⚙");
         public static Bitmap ImgBtnConfirmar => Icone("✓");
+        public static Bitmap ImgBtnDeliveryMoto => Icone("🛵");
         public static Bitmap ImgBtnDownload => Icone("↓");
         public static Bitmap ImgBtnFavorito => Icone("★");
         public static Bitmap ImgBtnFavoritoVazado => Icone("☆");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -232,6 +233,21 @@ namespace Veltatec.Win.UI.Utils
         /// Turns AutoSize on for the control and every container above it, so the form grows with
         /// its content.
         /// </summary>
+        /// <summary>
+        /// Keeps only the digits typed in the box; the caret stays after the digits before it.
+        /// </summary>
+        public static void OnlyNumber(this TextBoxBase textBox)
+        {
+            var texto = textBox.Text;
+            var digitos = new string(texto.Where(char.IsDigit).ToArray());
+            if (digitos == texto)
+                return;
+
+            var posicao = texto.Substring(0, Math.Min(textBox.SelectionStart, texto.Length)).Count(char.IsDigit);
+            textBox.Text = digitos;
+            textBox.SelectionStart = posicao;
+        }
+
         public static void SetAutoSizeModelWhithAllParents(this Control control, AutoSizeMode autoSizeMode = AutoSizeMode.GrowAndShrink)
         {
             for (var c = control; c != null; c = c.Parent)

@@ -8,10 +8,10 @@ namespace Veltatec.Win.UI.Utils
     /// </summary>
     public static class DrawingHelper
     {
-        public static void SuspendDrawing(Control control)
+        public static void SuspendDrawing(this Control control)
             => control.SuspendLayout();
 
-        public static void ResumeDrawing(Control control, bool redraw = true)
+        public static void ResumeDrawing(this Control control, bool redraw = true)
         {
             control.ResumeLayout(true);
 

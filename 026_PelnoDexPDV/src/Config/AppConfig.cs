@@ -1008,6 +1008,14 @@ namespace PelnoDex.PDV.Config
             public static TabelaPrecoVO TabelaPreco => GetTabelaPreco();
             public static OperadorVO Operador => GetOperador();
             public static VendedorVO Vendedor => vendedor;
+            /// <summary>
+            /// The seller identified when the session opened, who opens the sales.
+            /// </summary>
+            public static VendedorVO VendedorIdentificadoNaAberturaDeVenda => vendedor;
+            /// <summary>
+            /// A terminal of a food-service house: one with table service enabled.
+            /// </summary>
+            public static bool IsTerminalParaFoodService => Restaurante.IsHabilita;
             public static FinanceiroRegistradoraVO Registradora => Operador.Registradora;
             public static bool ContemAbertura => IsOperadorValido && FinanceiroRegistradoraMovimentoBusiness.ContemAbertura(Operador);
             /// <summary>

@@ -83,14 +83,14 @@ namespace PelnoDex.PDV.Helpers
                 switch (e.Operacao)
                 {
                     case OpenAC.Net.TEF.OperacaoMensagem.MostrarMensagem:
-                        e.Result = GetCurrentForm()
-                            .InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, e.Mensagem, "Informação", MessageBoxButtons.OK, MessageBoxIcon.Information));
+                        e.Result = (ModalResult)GetCurrentForm()
+                            .InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, e.Mensagem, "Informação", MessageBoxButtons.OK, MessageBoxIcon.Information));
 
                         break;
 
                     case OpenAC.Net.TEF.OperacaoMensagem.MostrarMensagemPerguntaSimNao:
-                        e.Result = GetCurrentForm()
-                            .InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, e.Mensagem, "Informação", MessageBoxButtons.YesNo, MessageBoxIcon.Information));
+                        e.Result = (ModalResult)GetCurrentForm()
+                            .InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, e.Mensagem, "Informação", MessageBoxButtons.YesNo, MessageBoxIcon.Information));
                         break;
                 }
 
@@ -424,7 +424,7 @@ namespace PelnoDex.PDV.Helpers
                             break;
 
                         var msg = $"Ativando TEF ({GetDescription()}):{NewLine(2)}O {SistemaUtils.GetFriendlyName()} aguardou sem resposta por '{TimeoutAtivacaoTefSegundos}' segundos.{NewLine(2)}Dejesa continuar aguardando?";
-                        var dialogResult = owner.InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Warning));
+                        var dialogResult = owner.InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Warning));
 
                         if (dialogResult != DialogResult.Yes)
                         {
@@ -510,7 +510,7 @@ namespace PelnoDex.PDV.Helpers
         {
             var msg = pResposta + NewLine(2) + "Deseja digitar novamente?";
 
-            return Global.FrmMain.InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Warning)) == DialogResult.Yes;
+            return Global.FrmMain.InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Warning)) == DialogResult.Yes;
         }
 
         public static bool VerificaPresencaPinPad(OpenTEF openTef)
@@ -1016,13 +1016,13 @@ namespace PelnoDex.PDV.Helpers
         internal static FinanceiroFormaPagamentoVO GetFormaPagamentoPorModalidade(IEntityManager pEm)
         {
             var formaPagamentoVO = new FinanceiroFormaPagamentoVO();
-            return pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Dinheiro == true), 0, 1).ToArray().FirstOrDefault();
+            return pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Dinheiro == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>().FirstOrDefault();
         }
 
         private static FinanceiroFormaPagamentoVO GetFormaPagamentoCheque(IEntityManager pEm, StringBuilder pErroList, ref ModalidaPagamentoTefEnum modalidadePagamento)
         {
             var formaPagamentoVO = new FinanceiroFormaPagamentoVO();
-            var formaPagamentoList = pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Cheque == true), 0, 1).ToArray();
+            var formaPagamentoList = pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Cheque == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>();
             BuscaCriterioAlternativo(formaPagamentoList, pErroList, ref modalidadePagamento);
             return formaPagamentoList.Length == 0 ? GetFormaPagamentoPorModalidade(pEm) : formaPagamentoList.FirstOrDefault();
         }
@@ -1030,7 +1030,7 @@ namespace PelnoDex.PDV.Helpers
         private static FinanceiroFormaPagamentoVO GetFormaPagamentoPix(IEntityManager pEm, StringBuilder pErroList, ref ModalidaPagamentoTefEnum modalidadePagamento)
         {
             var formaPagamentoVO = new FinanceiroFormaPagamentoVO();
-            var formaPagamentoList = pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Pix == true), 0, 1).ToArray();
+            var formaPagamentoList = pEm.Query(formaPagamentoVO, DetachedCriteria.New(() => formaPagamentoVO.MeioPagamento.Pix == true), 0, 1).ToArray<FinanceiroFormaPagamentoVO>();
             BuscaCriterioAlternativo(formaPagamentoList, pErroList, ref modalidadePagamento);
             return formaPagamentoList.Length == 0 ? GetFormaPagamentoPorModalidade(pEm) : formaPagamentoList.FirstOrDefault();
         }
@@ -1107,7 +1107,7 @@ namespace PelnoDex.PDV.Helpers
                 OrderBy.New(() => redeCartaoVO.Rede));
 
             var redeCartao = pEm.Query(redeCartaoVO, searchCriteria, orderBy, 0, 1)
-                .ToArray()
+                .ToArray<FinanceiroRedeCartaoVO>()
                 .FirstOrDefault();
 
             if (redeCartao == null)
@@ -1116,7 +1116,7 @@ namespace PelnoDex.PDV.Helpers
 
                 // Obter a primeira da lista não ordenada
                 redeCartao = pEm.Query(redeCartaoVO, 1)
-                .ToArray()
+                .ToArray<FinanceiroRedeCartaoVO>()
                 .FirstOrDefault();
             }
 
@@ -1147,7 +1147,7 @@ namespace PelnoDex.PDV.Helpers
                 OrderBy.New(() => bandeiraCartaoVO.Bandeira));
 
             var bandeiraCartao = pEm.Query(bandeiraCartaoVO, searchCriteria, orderBy, 0, 1)
-                .ToArray()
+                .ToArray<FinanceiroBandeiraCartaoVO>()
                 .FirstOrDefault();
 
             if (bandeiraCartao == null)

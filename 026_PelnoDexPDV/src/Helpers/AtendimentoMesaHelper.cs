@@ -35,7 +35,6 @@ using System.Drawing;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
-using PelnoDex.PDV.Model.Models.Operacoes.Delivery;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.PDV.Data;
@@ -52,7 +51,7 @@ namespace PelnoDex.PDV.Helpers
         public static void ReceiveComandas(Form owner)
         {
             // A failed sync is not raised as an exception here, unlike the Receive calls below.
-            DataSyncHelper.ReceiveWithoutThrowException(owner, receive => receive.ReceberComandas(), 5000, () => "Falha ao atualizar comandas");
+            DataSyncHelper.ReceiveWithoutThrowException(owner, receive => receive.ReceberComandas(), 5000, () => "Falha ao atualizar comandas", true);
         }
 
         public static ComandaVO ReceiveAndGetComanda(ComandaVO comanda)
@@ -473,7 +472,7 @@ namespace PelnoDex.PDV.Helpers
 
         public static ComandaVO EfetuarAtendimentoTranferencia(ComandaVO comandaDestino, AtendimentoTempVW atendimento, IList<AtendimentoItemTempVW> atendimentoItens)
         {
-            return EfetuarAtendimentoTranferencia(FrmMain, comandaDestino, atendimento, atendimentoItens);
+            return EfetuarAtendimentoTranferencia(PDV.Sistema.Global.FrmMain, comandaDestino, atendimento, atendimentoItens);
         }
 
         public static ComandaVO EfetuarAtendimentoTranferencia(IWin32Window owner, ComandaVO comandaDestino, AtendimentoTempVW atendimento, IList<AtendimentoItemTempVW> atendimentoItens)
@@ -814,7 +813,7 @@ namespace PelnoDex.PDV.Helpers
             GetComandaInputBox(title, null);
 
         public static ComandaVO GetComandaInputBox(string title, ComandaVO comandaAtual) =>
-            GetComandaInputBox(FrmMain, title, comandaAtual);
+            GetComandaInputBox(PDV.Sistema.Global.FrmMain, title, comandaAtual);
 
         public static ComandaVO GetComandaInputBox(IWin32Window owner, string title, ComandaVO comandaAtual)
         {
@@ -861,7 +860,7 @@ namespace PelnoDex.PDV.Helpers
         }
 
         public static ComandaVO GetComandaLivreNaoBloqueadaInputBox(string title, ComandaVO comandaAtual) =>
-            GetComandaLivreNaoBloqueadaInputBox(FrmMain, title, comandaAtual);
+            GetComandaLivreNaoBloqueadaInputBox(PDV.Sistema.Global.FrmMain, title, comandaAtual);
 
         public static ComandaVO GetComandaLivreNaoBloqueadaInputBox(IWin32Window owner, string title, ComandaVO comandaAtual)
         {
@@ -939,7 +938,7 @@ namespace PelnoDex.PDV.Helpers
         #region Localizacao
 
         public static LocalizacaoComandaVO GetLocalizacaoInputBox(LocalizacaoComandaVO localizacaoAtual = null) =>
-            GetLocalizacaoInputBox(FrmMain, localizacaoAtual: localizacaoAtual);
+            GetLocalizacaoInputBox(PDV.Sistema.Global.FrmMain, localizacaoAtual: localizacaoAtual);
 
         /// <summary>
         /// Obtem localização de comanda via input box
@@ -985,7 +984,7 @@ namespace PelnoDex.PDV.Helpers
         /// <returns></returns>
         public static int GetNumeroIntegrantesInputBox(int? numeroIntegrantesAtual)
         {
-            return GetNumeroIntegrantesInputBox(FrmMain, numeroIntegrantesAtual);
+            return GetNumeroIntegrantesInputBox(PDV.Sistema.Global.FrmMain, numeroIntegrantesAtual);
         }
 
         public static int GetNumeroIntegrantesInputBox(IWin32Window owner, int? numeroIntegrantesAtual)
@@ -1357,7 +1356,7 @@ namespace PelnoDex.PDV.Helpers
             // Staleness is judged only by ValorTotal and TotalItens. A change that keeps both
             // equal, such as swapping one item for another of the same price, is not detected
             // here.
-            return atendimentoAtual.ValorTotal == atendimentoResult.ValorTotal && atendimentoAtual.TotalItens == atendimentoResult.TotalItens;
+            return atendimentoAtual.ValorTotal == atendimentoResult.ValorTotal && atendimentoAtual.QuantidadeTotalItens == atendimentoResult.QuantidadeTotalItens;
         }
 
         public static void ChecarSeAtendimentoEstaNulo(AtendimentoTempVO atendimento)
@@ -1545,7 +1544,7 @@ namespace PelnoDex.PDV.Helpers
 
         public static bool AutenticarSupervisor(string title, string extra)
         {
-            return AutenticarSupervisor(FrmMain, title, extra);
+            return AutenticarSupervisor(PDV.Sistema.Global.FrmMain, title, extra);
         }
 
         public static bool AutenticarSupervisor(string extra)
@@ -1925,7 +1924,7 @@ namespace PelnoDex.PDV.Helpers
         /// </summary>
         private static T RunTask<T>(IWin32Window owner, string msg, Func<T> function) => BackgroundWorkerHelper.RunTask(owner, msg, function, 0.01);
 
-        private static T RunTask<T>(string msg, Func<T> function) => RunTask(FrmMain, msg, function);
+        private static T RunTask<T>(string msg, Func<T> function) => RunTask(PDV.Sistema.Global.FrmMain, msg, function);
 
         private static void RunTask(IWin32Window owner, string msg, Action action) => BackgroundWorkerHelper.RunTask(owner, msg, action, 0.01);
         #endregion

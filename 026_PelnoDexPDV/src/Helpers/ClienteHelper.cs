@@ -132,7 +132,7 @@ namespace PelnoDex.PDV.Helpers
                 () => cliente.ImagemChecksum));
             if (cliente == null || string.IsNullOrEmpty(cliente.ImagemChecksum))
             {
-                return isMostrarImgSemFotoSeNaoExistir ? Resources.ImgSemFoto : null;
+                return isMostrarImgSemFotoSeNaoExistir ? Properties.Resources.ImgSemFoto : null;
             }
 
             string GetClienteImagemFileName() =>
@@ -157,7 +157,7 @@ namespace PelnoDex.PDV.Helpers
 
             if (imagem == null)
             {
-                return isMostrarImgSemFotoSeNaoExistir ? Resources.ImgSemFoto : null;
+                return isMostrarImgSemFotoSeNaoExistir ? Properties.Resources.ImgSemFoto : null;
             }
 
             // The result is read from the file named by the checksum loaded at the start, not from
@@ -330,7 +330,7 @@ namespace PelnoDex.PDV.Helpers
             return clienteId == AppConfig.Ambiente.ClienteConsumidorId;
         }
 
-        public static bool IsClienteConsumidor(ClienteVO cliente) => IsClienteConsumidor(cliente?.Id);
+        public static bool IsClienteConsumidor(this ClienteVO cliente) => IsClienteConsumidor(cliente?.Id);
 
         public static void ChecarSeClienteConsumidorPadrao(ClienteVO cliente)
         {

@@ -13,7 +13,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Model.Venda;
 using PelnoDex.PDV.Sistema;
 using System;
 using System.Collections.Generic;

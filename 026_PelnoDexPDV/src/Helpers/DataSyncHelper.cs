@@ -30,11 +30,11 @@ using PelnoDex.PDV.Model.Models.Cadastros.Pessoa;
 using PelnoDex.PDV.Model.Models.Cadastros.PostoCombustivel;
 using PelnoDex.PDV.Model.Models.Cadastros.Produto;
 using PelnoDex.PDV.Model.Models.Cadastros.Promocao;
+using PelnoDex.PDV.Model.Models.Cadastros.Sistema;
 using PelnoDex.PDV.Model.Models.Cadastros.Supervisor;
 using PelnoDex.PDV.Model.Models.Cadastros.Vendedor;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro;
 using PelnoDex.PDV.Model.Models.Operacoes.PreVenda;
-using PelnoDex.PDV.Model.Models.Operacoes.Venda;
 using PelnoDex.PDV.Model.Results;
 using static PelnoDex.PDV.Sistema.Global;
 using PelnoDex.PDV.Utils;
@@ -269,7 +269,7 @@ namespace PelnoDex.PDV.Helpers
 					ORDER BY cAgendamento";
 
 				dadosAgendamentoList = entityManager.Connection.Query<DadosAgendamentoModel>(sqlQuery,
-					new { Estado = (int)SistemaRecebimentoDadosAgendamentoEnumEstado.Aguardando, DataHora = DateTime.Now });
+					new { Estado = (int)RecebimentoDadosAgendamentoEstadoEnum.EmEspera, DataHora = DateTime.Now });
 			}
 
 			var dadosAgendamentoArray = dadosAgendamentoList.ToArray();
@@ -432,7 +432,7 @@ namespace PelnoDex.PDV.Helpers
 		public static T ReceiveWithoutThrowException<T>(Func<ReceiveData, T> func, int timeout,
 			Func<string> onWritingLog, bool isChecarSeEstaOnline)
 		{
-			return ReceiveWithoutThrowException(FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline);
+			return ReceiveWithoutThrowException(PDV.Sistema.Global.FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline);
 		}
 
 		public static T ReceiveWithoutThrowException<T>(Form owner, Func<ReceiveData, T> func, int timeout,
@@ -444,7 +444,7 @@ namespace PelnoDex.PDV.Helpers
 		public static void ReceiveWithoutThrowException(Action<ReceiveData> action, int timeout,
 			Func<string> onWritingLog, bool isChecarSeEstaOnline)
 		{
-			ReceiveWithoutThrowException(FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline);
+			ReceiveWithoutThrowException(PDV.Sistema.Global.FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline);
 		}
 
 		public static void ReceiveWithoutThrowException(Form owner, Action<ReceiveData> action, int timeout,
@@ -460,7 +460,7 @@ namespace PelnoDex.PDV.Helpers
 
 		public static void Receive(Action<ReceiveData> action, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline)
 		{
-			Receive(FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline);
+			Receive(PDV.Sistema.Global.FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline);
 		}
 
 		public static void Receive(Form owner, Action<ReceiveData> action, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline)
@@ -481,7 +481,7 @@ namespace PelnoDex.PDV.Helpers
 
 		public static T Receive<T>(Func<ReceiveData, T> func, int timeout, Func<string> onWritingLog)
 		{
-			return Receive(FrmMain, func, timeout, onWritingLog);
+			return Receive(PDV.Sistema.Global.FrmMain, func, timeout, onWritingLog);
 		}
 
 		public static T Receive<T>(Form owner, Func<ReceiveData, T> func, int timeout, Func<string> onWritingLog)
@@ -491,7 +491,7 @@ namespace PelnoDex.PDV.Helpers
 
 		public static T Receive<T>(Func<ReceiveData, T> func, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline)
 		{
-			return Receive(FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, true);
+			return Receive(PDV.Sistema.Global.FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, true);
 		}
 
 		public static T Receive<T>(Form owner, Func<ReceiveData, T> func, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline)
@@ -558,12 +558,12 @@ namespace PelnoDex.PDV.Helpers
 
 		public static T Send<T>(Func<SendData, T> func, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline)
 		{
-			return Send(FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, true);
+			return Send(PDV.Sistema.Global.FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, true);
 		}
 
 		private static T Send<T>(Func<SendData, T> func, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline, bool isThrowException)
 		{
-			return Send(FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, isThrowException);
+			return Send(PDV.Sistema.Global.FrmMain, func, timeout, onWritingLog, isChecarSeEstaOnline, isThrowException);
 		}
 
 		/// <summary>
@@ -590,7 +590,7 @@ namespace PelnoDex.PDV.Helpers
 
 		private static void Send(Action<SendData> action, int timeout, Func<string> onWritingLog, bool isChecarSeEstaOnline, bool isThrowException)
 		{
-			if (!SendAct(FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline, out var errorMessage))
+			if (!SendAct(PDV.Sistema.Global.FrmMain, action, timeout, onWritingLog, isChecarSeEstaOnline, out var errorMessage))
 			{
 				if (isThrowException)
 				{

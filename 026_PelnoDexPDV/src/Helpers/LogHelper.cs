@@ -23,7 +23,7 @@ namespace PelnoDex.PDV.Helpers
         public static void GravarLogTask(Exception ex, SistemaLogTipoEnum tipoLog = SistemaLogTipoEnum.Erro)
             => GravarLogTask(ex, null, tipoLog);
 
-        public static void GravarLogTask(Exception ex, string msg, SistemaLogTipoEnum tipoLog = SistemaLogTipoEnum.Erro)
+        public static void GravarLogTask(this Exception ex, string msg, SistemaLogTipoEnum tipoLog = SistemaLogTipoEnum.Erro)
             => TaskUtils.StartNew(() => LogBusiness.GravarLog(ex, msg, GetUsuario(), tipoLog));
 
         public static void GravarLogTask(Exception ex, string metodo, string msg, SistemaLogTipoEnum tipoLog = SistemaLogTipoEnum.Erro)

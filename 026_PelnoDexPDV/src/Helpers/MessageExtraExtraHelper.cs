@@ -17,7 +17,7 @@ namespace PelnoDex.PDV.Helpers
         public static Color SucessColor => ColorTranslator.FromHtml("#4CAF50");
         public static Color WarningColor => ColorTranslator.FromHtml("#FF9800");
         public static Color DefaultColor => Color.WhiteSmoke;
-        public static Color GetExtraForeColor(MessageExtraIcon extraIcon, bool isOutlined)
+        public static Color GetExtraForeColor(this MessageExtraIcon extraIcon, bool isOutlined = false)
         {
             // Outlined: the text takes the icon colour because the background stays DefaultColor.
             if (isOutlined)
@@ -42,7 +42,7 @@ namespace PelnoDex.PDV.Helpers
             return Color.Black;
         }
 
-        public static Color GetExtraBackColor(MessageExtraIcon extraIcon, bool isOutlined)
+        public static Color GetExtraBackColor(this MessageExtraIcon extraIcon, bool isOutlined = false)
         {
             if (isOutlined)
                 return DefaultColor;

@@ -13,6 +13,7 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Shared.Constants;
 using Dom = Veltatec.NFe.Model.InfNFe;
+using InfNFeDetImposto = Veltatec.NFe.Business.BusinessArgs;
 
 using Veltatec.Base;
 using Veltatec.Base.Utils;
@@ -135,7 +136,7 @@ namespace PelnoDex.PDV.Helpers
                 // The flag tells whether the customer was identified on the sale, as opposed to
                 // being the registered customer of the sale. The two branches treat an invalid
                 // document differently.
-                var cliente = ClienteBusiness.GetClienteIdentificadoNaVenda(em, venda, ref clienteIdentifcadoNaVenda);
+                var cliente = ClienteBusiness.GetClienteIdentificadoNaVenda(em, venda, out clienteIdentifcadoNaVenda);
                 // For an identified customer, an invalid CPF/CNPJ stops model 55 only. For model
                 // 65 the customer is dropped and the document is issued without a recipient.
                 if (clienteIdentifcadoNaVenda)
@@ -194,19 +195,19 @@ namespace PelnoDex.PDV.Helpers
                     // clienteMsgInvalida is filled by the call and used only to describe the
                     // blocking customer. The ?. accesses keep the message from failing when it
                     // stays null.
-                    if (!ClienteBusiness.IsPodeEmitirDocumentoFiscal(cliente.CpfCnpj, (int)modelo, ref clienteMsgInvalida))
+                    if (!ClienteBusiness.IsPodeEmitirDocumentoFiscal(cliente.CpfCnpj, (int)modelo, out clienteMsgInvalida))
                     {
                         throw new InvalidOperationException($"Não é permitido emissão de {modelo.Description()} para o cliente '{clienteMsgInvalida?.Id}' ({clienteMsgInvalida?.DefaultText}).");
                     }
                 }
 
                 var destDANFE = IsModelo55(modelo) ? Dom.Identificacao.TipoImpressao.DANFE_Retrato : Dom.Identificacao.TipoImpressao.DANFE_NFCe;
-                var destIndPres = Dom.Identificacao.IndicadorPresencaComprador.Atendimento_Presencial;
+                var destIndPres = Dom.Identificacao.IndicadorPresencaComprador.OperacaoPresencial;
                 // Home delivery is flagged only for model 65, when the setting is on and the sale
                 // has delivery control. Everything else is in-person.
                 if (IsModelo65(modelo) && AppConfig.Nfce.IsGerarOperacaoEntregaDomicilio && VendaBusiness.ContemControleEntrega(em, venda))
                 {
-                    destIndPres = Dom.Identificacao.IndicadorPresencaComprador.Entrega_Domicilio;
+                    destIndPres = Dom.Identificacao.IndicadorPresencaComprador.EntregaDomicilio;
                 }
 
                 /* IDE */
@@ -223,9 +224,9 @@ namespace PelnoDex.PDV.Helpers
                 ideArgs.Municipio = Convert.ToString(AppConfig.Empresa.MunicipioId);
                 ideArgs.TipoEmissao = args.NFe.TipoEmissao;
                 ideArgs.TipoImpressaoDanfe = destDANFE.GetValueAsString();
-                ideArgs.IndicaOperacaoConsumidorFinal = Dom.Identificacao.IndicaConsumidorFinal.Consumidor_Final.GetValueAsString();
+                ideArgs.IndicaOperacaoConsumidorFinal = Dom.Identificacao.IndicaConsumidorFinal.SimConsumidorFinal.GetValueAsString();
                 ideArgs.IndicaPresencaComprador = destIndPres.GetValueAsString();
-                ideArgs.IndicadorLocalDestinatario = Dom.Identificacao.IdentificadorDestinoOperacao.Operacao_Interna.GetValueAsString();
+                ideArgs.IndicadorLocalDestinatario = Dom.Identificacao.IdentificadorDestinoOperacao.OperacaoInterna.GetValueAsString();
 
                 /* Emitente */
                 var emitArgs = new InfNFeEmitArgs();
@@ -252,7 +253,7 @@ namespace PelnoDex.PDV.Helpers
                 {
                     // Non-contributor is the default. Only a model 55 CNPJ with a numeric IE or an
                     // exempt marker below changes it.
-                    destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.Nao_Contribuinte;
+                    destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.NaoContribuinte;
                     destArgs.CpfCnpj = cliente.CpfCnpj;
                     destArgs.Nome = cliente.NomeRazao;
                     destArgs.Email = cliente.Email.FormatString();
@@ -292,7 +293,7 @@ namespace PelnoDex.PDV.Helpers
                             // is sent.
                             if (rgIe.Equals("ISENTO", StringComparison.OrdinalIgnoreCase) || rgIe == "0")
                             {
-                                destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.Contribuinte_Isento;
+                                destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.ContribuinteIsento;
                             }
                             else
                             {
@@ -302,7 +303,7 @@ namespace PelnoDex.PDV.Helpers
                                 if (!string.IsNullOrEmpty(rgIe))
                                 {
                                     destArgs.Ie = rgIe;
-                                    destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.Contribuinte_ICMS;
+                                    destArgs.IndIeDestinatario = Dom.Destinatario.IndicadorIeDestinatario.Contribuinte;
                                 }
                             }
                         }
@@ -313,7 +314,7 @@ namespace PelnoDex.PDV.Helpers
                 var regime = EnumUtils.GetEnumByValue<Dom.Emitente.CRT>(AppConfig.Empresa.Crt);
                 // Both Simples Nacional CRTs count as simplified regime. This gates the 3-digit
                 // CSOSN check and the IBS/CBS block below.
-                var simplesNacional = regime == Dom.Emitente.CRT.Simples_Nacional || regime == Dom.Emitente.CRT.Simples_Nacional_MEI;
+                var simplesNacional = regime == Dom.Emitente.CRT.SimplesNacional || regime == Dom.Emitente.CRT.MicroempreendedorIndividual;
 
                 var vendaItensDetArgs = new List<InfNFeDetArgs>();
                 var vendaTributosIcmsValor = 0m;
@@ -355,7 +356,7 @@ namespace PelnoDex.PDV.Helpers
                     }
 
                     /* Corrige alíquota, cst dos tributos informado pela aplicação conforme destinatário contribuinte */
-                    var usaCstAliqEspecificoDestinatarioContribuinte = IsModelo55(modelo) && destArgs.IndIeDestinatario == Dom.Destinatario.IndicadorIeDestinatario.Contribuinte_ICMS;
+                    var usaCstAliqEspecificoDestinatarioContribuinte = IsModelo55(modelo) && destArgs.IndIeDestinatario == Dom.Destinatario.IndicadorIeDestinatario.Contribuinte;
                     if (usaCstAliqEspecificoDestinatarioContribuinte)
                     {
                         var produtoContribuinte = item.Produto;
@@ -557,7 +558,7 @@ namespace PelnoDex.PDV.Helpers
                         // of 1.47, that gives 58.80.
                         if (CombustivelUtils.IsCstCombustivelSujeitoTributacaoMonofasica(item.IcmsCst))
                         {
-                            if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(vendaItemDetArgs.Produto, ref adRemICMSRet))
+                            if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(vendaItemDetArgs.Produto, out adRemICMSRet))
                             {
                                 icmsArgs.adRemICMSRet = adRemICMSRet;
                             }
@@ -764,20 +765,20 @@ namespace PelnoDex.PDV.Helpers
                         // reported as static PIX.
                         if (!string.IsNullOrEmpty(nfePag_cAut))
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.PagamentoInstantaneoPix;
                         }
                         else
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX_Estatico;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.PixEstatico;
                         }
                     }
                     else if (venda.IsCartaoCreditoConfirmado(out nfePag_cAut, out nfePag_CNPJ, out nfePag_Integrado, ref em))
                     {
-                        nfePag_tPag = Dom.Pagamento.FormaPagamento.Cartao_Credito;
+                        nfePag_tPag = Dom.Pagamento.FormaPagamento.CartaoCredito;
                     }
                     else if (venda.IsCartaoDebitoConfirmado(out nfePag_cAut, out nfePag_CNPJ, out nfePag_Integrado, ref em))
                     {
-                        nfePag_tPag = Dom.Pagamento.FormaPagamento.Cartao_Debito;
+                        nfePag_tPag = Dom.Pagamento.FormaPagamento.CartaoDebito;
                     }
 
                     var detPag = new Dom.Pagamento.detPag
@@ -786,10 +787,10 @@ namespace PelnoDex.PDV.Helpers
                         vPag = nfePag_vPag
                     };
 
-                    if (detPag.tPag.In(Dom.Pagamento.FormaPagamento.Cartao_Credito, Dom.Pagamento.FormaPagamento.Cartao_Debito))
+                    if (detPag.tPag.In(Dom.Pagamento.FormaPagamento.CartaoCredito, Dom.Pagamento.FormaPagamento.CartaoDebito))
                     {
-                        var nfePag_card_tBand = Dom.Pagamento.BandeiraCartao.Nao_Definido;
-                        var nfePag_card_tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.Nao_Integrado;
+                        string nfePag_card_tBand = null;
+                        var nfePag_card_tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.NaoIntegrado;
                         if (nfePag_Integrado && !string.IsNullOrEmpty(nfePag_cAut))
                             nfePag_card_tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.Integrado;
 
@@ -806,11 +807,11 @@ namespace PelnoDex.PDV.Helpers
                             CNPJ = nfePag_CNPJ
                         };
                     }
-                    else if (detPag.tPag == Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX)
+                    else if (detPag.tPag == Dom.Pagamento.FormaPagamento.PagamentoInstantaneoPix)
                     {
                         detPag.card = new Dom.Pagamento.card
                         {
-                            tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.Nao_Integrado,
+                            tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.NaoIntegrado,
                             cAut = nfePag_cAut
                         };
                     }
@@ -828,7 +829,7 @@ namespace PelnoDex.PDV.Helpers
                         var nfePag_vPag = IsModelo55(modelo) ? vendaPagamento.Valor : vendaPagamento.ValorIntegral;
                         // Store credit is the default when no payment means matches. Card means
                         // without a credit or debit flag also end up here.
-                        var nfePag_tPag = Dom.Pagamento.FormaPagamento.Credito_Loja;
+                        var nfePag_tPag = Dom.Pagamento.FormaPagamento.CreditoLoja;
                         var isCartao = meioPagamento.Cartao || meioPagamento.TEF;
                         if (meioPagamento.Dinheiro)
                         {
@@ -840,34 +841,34 @@ namespace PelnoDex.PDV.Helpers
                         }
                         else if (isCartao && formaPagamento.IsCartaoCredito)
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Cartao_Credito;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.CartaoCredito;
                         }
                         else if (isCartao && formaPagamento.IsCartaoDebito)
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Cartao_Debito;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.CartaoDebito;
                         }
                         else if (meioPagamento.Prazo)
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Credito_Loja;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.CreditoLoja;
                         }
                         else if (meioPagamento.Boleto)
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Boleto_Bancario;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.BoletoBancario;
                         }
                         else if (meioPagamento.Pix)
                         {
                             if (!string.IsNullOrEmpty(vendaPagamento.EndToEndIdPix))
                             {
-                                nfePag_tPag = Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX;
+                                nfePag_tPag = Dom.Pagamento.FormaPagamento.PagamentoInstantaneoPix;
                             }
                             else
                             {
-                                nfePag_tPag = Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX_Estatico;
+                                nfePag_tPag = Dom.Pagamento.FormaPagamento.PixEstatico;
                             }
                         }
                         else if (meioPagamento.Deposito)
                         {
-                            nfePag_tPag = Dom.Pagamento.FormaPagamento.Deposito_Bancario;
+                            nfePag_tPag = Dom.Pagamento.FormaPagamento.DepositoBancario;
                         }
 
                         var detPag = new Dom.Pagamento.detPag
@@ -876,10 +877,10 @@ namespace PelnoDex.PDV.Helpers
                             vPag = nfePag_vPag
                         };
 
-                        if (detPag.tPag.In(Dom.Pagamento.FormaPagamento.Cartao_Credito, Dom.Pagamento.FormaPagamento.Cartao_Debito))
+                        if (detPag.tPag.In(Dom.Pagamento.FormaPagamento.CartaoCredito, Dom.Pagamento.FormaPagamento.CartaoDebito))
                         {
-                            var nfePag_card_tBand = Dom.Pagamento.BandeiraCartao.Nao_Definido;
-                            var nfePag_card_tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.Nao_Integrado;
+                            string nfePag_card_tBand = null;
+                            var nfePag_card_tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.NaoIntegrado;
                             string nfePag_card_cAut;
                             string nfePag_card_CNPJ;
                             // Integrated status and authorization come from a card lookup for this
@@ -898,12 +899,12 @@ namespace PelnoDex.PDV.Helpers
                                 CNPJ = nfePag_card_CNPJ
                             };
                         }
-                        else if (nfePag_tPag == Dom.Pagamento.FormaPagamento.Pagamento_Instantaneo_PIX)
+                        else if (nfePag_tPag == Dom.Pagamento.FormaPagamento.PagamentoInstantaneoPix)
                         {
                             var nfePag_card_cAut = vendaPagamento.EndToEndIdPix;
                             detPag.card = new Dom.Pagamento.card
                             {
-                                tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.Nao_Integrado,
+                                tpIntegra = Dom.Pagamento.TipoIntegracaoPagamento.NaoIntegrado,
                                 cAut = nfePag_card_cAut
                             };
                         }

@@ -365,7 +365,7 @@ namespace PelnoDex.PDV.Helpers
             {
                 if (!contemIdentificacao && showDialog)
                 {
-                    contemIdentificacao = owner.InvokeIfRequired(frm => VendaClienteHelper.IdentificarConsumidor());
+                    contemIdentificacao = owner.InvokeIfRequired(frm => IdentificarConsumidor());
                 }
 
                 if (!contemIdentificacao)
@@ -528,6 +528,52 @@ namespace PelnoDex.PDV.Helpers
                 }
                     
                 return identificacaoConsumidor;
+            }
+
+            // NFC-e requires the consumer above the configured amount when that option is on.
+            bool IsModelo65_Obrigatorio_ConsumidorNaoIdentificadoAcimaDoValor()
+            {
+                return IsModelo65(modelo) && AppConfig.Nfce.IsSolicitarIdentificacaoConsumidorQuandoAtingirLimiteMax && valorTotal > AppConfig.Nfce.LimiteMaxSemIdentificacao;
+            }
+
+            string Modelo65_Orientacao()
+            {
+                return $"Para vendas acima de {AppConfig.Nfce.LimiteMaxSemIdentificacao:C} é necessário identificar o consumidor para emissão de {modelo.Description()}.";
+            }
+
+            // A terminal that does not register customers can only issue NF-e to a registered one.
+            bool IsModelo55_Obrigatorio_ClienteDesconhecido()
+            {
+                return !AppConfig.Nfce.IsCadastrarAtualizarClienteIdentificacao(venda);
+            }
+
+            bool IsClienteCadastrado(VendaIdentificaConsumidorVO identificacao)
+            {
+                return (identificacao != null ? identificacao.ClienteId : cliente?.Id).HasValue;
+            }
+
+            bool IdentificarConsumidor()
+            {
+                if (!FrmIdentificaConsumidor.IdentificarConsumidorVenda(venda, out var clienteIdentificado))
+                    return false;
+
+                cliente = clienteIdentificado;
+                return true;
+            }
+
+            // Yes drops the current identification, so the next pass shows the dialog again.
+            bool Yesno(string msg)
+            {
+                var ok = owner.InvokeIfRequired(form => PMessageBox.Show(form, msg + NewLine(2) + "Deseja identificar o consumidor?",
+                    modelo.Description(), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes);
+                if (ok)
+                {
+                    contemIdentificacao = false;
+                    showDialog = true;
+                    identificacaoConsumidor = null;
+                    cliente = null;
+                }
+                return ok;
             }
         }
 

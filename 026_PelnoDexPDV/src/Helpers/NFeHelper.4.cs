@@ -16,6 +16,8 @@ using Veltatec.NFe.Model.InfNFe.Identificacao;
 using Veltatec.NFe.Util.Utils;
 using Veltatec.Serialization;
 using Veltatec.Win.UI;
+using Veltatec.Win.UI.Gui.CustomMessageBox;
+using Veltatec.Win.UI.Extensions;
 using Newtonsoft.Json.Linq;
 using PelnoDex.PDV.Args;
 using PelnoDex.PDV.Business.Operacoes.Venda;
@@ -37,7 +39,6 @@ using System.Net;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using PelnoDex.PDV.Model.Models.Operacoes.Venda;
 using System.Linq.Expressions;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
@@ -122,7 +123,7 @@ namespace PelnoDex.PDV.Helpers
                     // offline before the XML is built. This decides the emission type carried into
                     // generation and signing.
                     if (IsDataHoraEmissaoRequerEmissaoNFCeEmContingencia(modelo, dataHoraEmissao))
-                        AtribuirTipoEmissaoNFe(nfe, TipoEmissao.OffLine);
+                        AtribuirTipoEmissaoNFe(nfe, TipoEmissao.ContingenciaOffLine);
 
                     nfeGeradaResult = GerarVersaoAssinadaValidada(nfe);
                 }
@@ -304,6 +305,38 @@ namespace PelnoDex.PDV.Helpers
             var isConfirmouImpressaDanfe = onAntesImprimirNFe?.Invoke(modeloDescricao) ?? true;
             if (isConfirmouImpressaDanfe)
                 ImprimirNFe(nfe, onImprimeNFe, onFalhaImpressaoNFe);
+
+            // Builds, signs and validates the XML. A contingency reason first turns the NFC-e
+            // into an offline emission, and that XML is not checked against the schema again.
+            NFeXmlResult GerarVersaoAssinadaValidada(NfeVO nfeGerar, string motivoContingencia = null)
+            {
+                if (motivoContingencia != null)
+                {
+                    onGeraNFeEmContingencia?.Invoke($@"Gerando {modeloDescricao} em contingência: {motivoContingencia}");
+                    AtribuirTipoEmissaoNFe(nfeGerar, TipoEmissao.ContingenciaOffLine);
+                }
+
+                onGeraAssinaValidaXml?.Invoke($@"Gerando {modeloDescricao}");
+                var args = new BusinessArgs.GerarNfeBusinessArgs
+                {
+                    Venda = venda,
+                    NFe = nfeGerar,
+                    DataHoraEmissao = dataHoraEmissao,
+                    IsValidarXml = motivoContingencia == null && AppConfig.Nfce.IsValidarXml
+                };
+                return GerarAssinarValidarNFeXml(GetCertificadoDigital(), args);
+            }
+
+            string GetMensagemFalhaGerarAssinarValidarNFe(NfeVO nfeFalha, Exception ex)
+            {
+                return $@"Falha ao gerar {modeloDescricao} série {nfeFalha.Serie} número {nfeFalha.NumeroNf}: {ex.Message}";
+            }
+
+            bool ShowQuestion(string msg)
+            {
+                return owner.InvokeIfRequired(form => PMessageBox.Show(form, msg + NewLine(2) + "Deseja continuar?", modelo.Description(),
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes);
+            }
         }
 
         #endregion GerarAssinarValidarEnviarNFe
@@ -477,6 +510,12 @@ namespace PelnoDex.PDV.Helpers
         {
             if (ContemSerieNFCeValida(out var serie))
                 _AtualizarUltimoNumeroNFCe(Convert.ToString(serie), owner);
+        }
+
+        private static void _AtualizarUltimoNumeroNFCe(string serie, Form owner)
+        {
+            DataSyncHelper.ReceiveWithoutThrowException(owner, r => r.AtualizarUltimoNumeroNFCe(serie), 15_000,
+                () => $@"Falha ao atualizar último número da NFC-e série {serie}", true);
         }
 
         public static double ReceiveAndGetNfceUltimoNumero(int empresaId, string ip, string porta, string diretorioVirtual, string serie)

@@ -114,7 +114,7 @@ namespace PelnoDex.PDV.Helpers
                 // The new instance is only the query template; the query result replaces it.
                 globlaPreferences = new SistemaGlobalOperPreferencesVO();
 
-                globlaPreferences = em.Query(globlaPreferences, 0, 1).ToArray()
+                globlaPreferences = em.Query(globlaPreferences, 0, 1).ToArray<SistemaGlobalOperPreferencesVO>()
                     .FirstOrDefault();
             }
 
@@ -202,7 +202,7 @@ namespace PelnoDex.PDV.Helpers
             {
                 singlePreferences = new SistemaSingleOperPreferencesVO();
 
-                singlePreferences = em.Query(singlePreferences, 0, 1).ToArray()
+                singlePreferences = em.Query(singlePreferences, 0, 1).ToArray<SistemaSingleOperPreferencesVO>()
                                                   .FirstOrDefault();
                 if (singlePreferences == null)
                     throw new InvalidOperationException("Preferencias da empresa não econtrada.");

@@ -25,7 +25,6 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Model;
-using PelnoDex.PDV.Model.Common;
 
 namespace PelnoDex.PDV.Helpers
 {

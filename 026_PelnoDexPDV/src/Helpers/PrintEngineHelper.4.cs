@@ -29,10 +29,6 @@ using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Model;
 using PelnoDex.PDV.Model.Models;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Vale;
-using PelnoDex.PDV.Model.Requests.Abastecimento;
-using PelnoDex.PDV.Model.Requests.Venda;
-using PelnoDex.PDV.Model.Responses.Venda;
-using PelnoDex.PDV.Model.Shared;
 using PelnoDex.PDV.Shared;
 using System;
 using System.Collections.Generic;
@@ -78,7 +74,7 @@ namespace PelnoDex.PDV.Helpers
             #region inicio
 
             // Recuperando largura da pagina
-            double width = printEngine.PageWidth;
+            int width = printEngine.PageWidth;
 
             // Cabecalho
             PrintDoubleLine();
@@ -585,7 +581,7 @@ namespace PelnoDex.PDV.Helpers
 
                                 nextLine = printEngine.NextLine;
                                 WriteToLogicalPage(valueVencimento, 1, nextLine, 8, TextAlignment.Right);
-                                WriteToLogicalPage(StringUtils.PadLeftZero(ConvertibleUtils.ToDouble(lastClienteId), 6), 10, nextLine, 6, TextAlignment.Right);
+                                WriteToLogicalPage(Veltatec.Base.Utils.StringUtils.PadLeftZero(ConvertibleUtils.ToDouble(lastClienteId), 6), 10, nextLine, 6, TextAlignment.Right);
                                 WriteToLogicalPage(valueClienteNome, 18, nextLine, 18, TextAlignment.Left);
                                 WriteToLogicalPage(valueValor, 36, nextLine, 12, TextAlignment.Right);
 
@@ -610,7 +606,7 @@ namespace PelnoDex.PDV.Helpers
                 // printer.
                 if (dataHoraEncerramento != null)
                 {
-                    FinanceiroRegistradoraAberturaVW regAberturaVW = EntityManagerHelper.NewEm().GetById<FinanceiroRegistradoraAberturaVW>(abertura.Id.ToInt32());
+                    FinanceiroRegistradoraAberturaVW regAberturaVW = EntityManagerHelper.NewEm().GetById<FinanceiroRegistradoraAberturaVW>(abertura.Id);
                     if (regAberturaVW == null)
                     {
                         throw new Exception(string.Format("Abertura da registradora '{0}' com encerramento não efetuado corretamente.", registradora.Id));
@@ -763,6 +759,7 @@ namespace PelnoDex.PDV.Helpers
             // The nozzle and attendant section is not filtered.
             void ImprimirRegistradoraMovimentoParcial()
             {
+#if false // another version of the fuel section: FrentistaVendaMovVW, its filter and query, and a per-nozzle-and-attendant movement view exist nowhere (AbastecimentoBicoMovimentacaoVW here is the per-nozzle one)
                 #region Abastecimentos por frentista
 
                 IList<FrentistaVendaMovVW> frentistaVendaMovCollection = new List<FrentistaVendaMovVW>();
@@ -878,6 +875,7 @@ namespace PelnoDex.PDV.Helpers
                 }
 
                 #endregion Abastecimento por frentista
+#endif
             }
         }
 

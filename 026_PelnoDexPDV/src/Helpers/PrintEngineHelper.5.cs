@@ -205,6 +205,26 @@ namespace PelnoDex.PDV.Helpers
             ImprimirRelatorioGerencial(printEngine.ToList());
 
             return true;
+
+            // Item columns: product (1-22), quantity (23-28), unit price (29-36) and the total
+            // under the sale subtotals (37-48).
+            void ColunasVendaItens()
+            {
+                var linha = printEngine.NextLine;
+                WriteToLogicalPage("Produto", 1, linha, 22);
+                WriteToLogicalPage("Qtd", 23, linha, 6, TextAlignment.Right);
+                WriteToLogicalPage("Unit.", 29, linha, 8, TextAlignment.Right);
+                WriteToLogicalPage("Total", 37, linha, 12, TextAlignment.Right);
+            }
+
+            void ItensVendasCanceladas(VendaItemCanceladoVW item)
+            {
+                var linha = printEngine.NextLine;
+                WriteToLogicalPage($"{item.ProdutoId} {item.ProdutoDescricao}", 1, linha, 22);
+                WriteToLogicalPage(FormaterUtils.FormatDoubleOrLong(item.Quantidade), 23, linha, 6, TextAlignment.Right);
+                WriteToLogicalPage(FormaterUtils.FormatNumber(item.PrecoUnitarioLiquido, 2, 0, true), 29, linha, 8, TextAlignment.Right);
+                WriteToLogicalPage(FormaterUtils.FormatNumber(item.PrecoTotalLiquido, 2, 0, true), 37, linha, 12, TextAlignment.Right);
+            }
         }
 
         #region Methods
@@ -303,7 +323,7 @@ namespace PelnoDex.PDV.Helpers
         {
             // Turns the expression's member path into the column name the data table uses for that
             // field.
-            return ExpressionProcessor.GetFullQualifiedAccessPath(expression).ParseServerMapping();
+            return Veltatec.Data.Framework.Util.ManagedEntityUtils.ParseServerMapping(ExpressionProcessor.GetFullQualifiedAccessPath(expression));
         }
 
         #endregion

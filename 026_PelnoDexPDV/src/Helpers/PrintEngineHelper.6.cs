@@ -10,6 +10,7 @@ using FastReport;
 using FastReport.Utils;
 using FastReport.WinForms;
 using FastReport.WinForms.Forms;
+using FastReport.WinForms.Enums;
 using FastReport.WinForms.Utils;
 using PelnoDex.PDV.Business;
 using PelnoDex.PDV.Business.BusinessArgs;
@@ -110,6 +111,17 @@ namespace PelnoDex.PDV.Helpers
                         }
                     }
                 }
+
+                // Sets the sale, company, payment and instalment of one slip and prints it on the
+                // configured printer; false when printing did not happen.
+                bool Rpt(Report report, string fileParameterName, string cVenda, string cEmpresa, VendaPagamentoVO vendaPagamento, int? parcela = null)
+                {
+                    report.SetParameterValue("cVenda", cVenda);
+                    report.SetParameterValue("cEmpresa", cEmpresa);
+                    report.SetParameterValue("cVendaPagamento", Convert.ToString(vendaPagamento.Id));
+                    report.SetParameterValue(PARCELA_PARAMETER_NAME, parcela ?? 0);
+                    return report.Print(GetPrinterName(), UnlimitedHeight);
+                }
             }
             finally
             {
@@ -151,12 +163,12 @@ namespace PelnoDex.PDV.Helpers
                 DestinoImpressaoResult printResult = default(DestinoImpressaoResult);
                 // The user picks the destination once, before the loop. Cancelling returns before
                 // anything is printed, and the report is still disposed.
-                if (FrmSelecionaDestinoImpressao.SelecionarDestinoImpressao(report, GetPrinterName(), ref printResult) == false)
+                if (FrmSelecionaDestinoImpressao.SelecionarDestinoImpressao(report, GetPrinterName(), out printResult) == false)
                 {
                     return;
                 }
                 String impressora = printResult.Impressora;
-                OrigemDestinoImpressaoTipoDomain destinoImpressaoTipo = printResult.DestinoImpressaoTipo.Value;
+                DestinoImpressaoTipo destinoImpressaoTipo = printResult.DestinoImpressaoTipo.Value;
                 String cVenda = (String)Convert.ToString(venda.Id);
                 String cEmpresa = Convert.ToString(AppConfig.Ambiente.EmpresaId);
                 Boolean containsParameterParcela = ContemParametroParcela(report);
@@ -195,6 +207,16 @@ namespace PelnoDex.PDV.Helpers
                             return;
                         }
                     }
+                }
+
+                // Same as the duplicate slip, but to the printer and destination chosen above.
+                bool Rpt(Report report, string fileParameterName, string cVenda, string cEmpresa, VendaPagamentoVO vendaPagamento, int? parcela = null)
+                {
+                    report.SetParameterValue("cVenda", cVenda);
+                    report.SetParameterValue("cEmpresa", cEmpresa);
+                    report.SetParameterValue("cVendaPagamento", Convert.ToString(vendaPagamento.Id));
+                    report.SetParameterValue(PARCELA_PARAMETER_NAME, parcela ?? 0);
+                    return report.Print(impressora, UnlimitedHeight, destinoImpressaoTipo);
                 }
             }
             finally
@@ -243,7 +265,7 @@ namespace PelnoDex.PDV.Helpers
         private static Report LoadReportCupomSuprimentoSangria(DataSet dataSet)
         {
             return LoadReport(
-                fileName: "CupomSuprimentoSangria.frx",
+                reportName: "CupomSuprimentoSangria.frx",
                 dataSet: dataSet
             );
         }
@@ -371,7 +393,7 @@ namespace PelnoDex.PDV.Helpers
         private static Report LoadReportCupomBaixaTitulo(DataSet dataSet)
         {
             return LoadReport(
-                fileName: "CupomBaixaTitulo.frx",
+                reportName: "CupomBaixaTitulo.frx",
                 dataSet: dataSet
             );
         }
@@ -552,6 +574,7 @@ namespace PelnoDex.PDV.Helpers
             if (cliente?.Id == null || operacaoId == null) return;
             if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0) return;
 
+#if false // another version: EntityManagerContext, FinanceiroContasReceberBaixaBusiness and a customer on the settled title exist nowhere; every caller passes isImprimirRefatura false
             if (isImprimirRefatura)
             {
                 using (EntityManagerContext context = new EntityManagerContext(typeof(PdvEntity)))
@@ -572,6 +595,7 @@ namespace PelnoDex.PDV.Helpers
                     }
                 }   
             }
+#endif
             // Open titles are refreshed from the management system here only on the refatura path.
             // The short overload does this itself before calling in.
             if (isImprimirTitulosAbertos && isImprimirRefatura)

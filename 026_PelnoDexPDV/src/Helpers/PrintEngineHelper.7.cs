@@ -1,5 +1,6 @@
 using FastReport;
 using FastReport.WinForms.Utils;
+using FastReport.Data;
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
@@ -127,15 +128,15 @@ namespace PelnoDex.PDV.Helpers
             {
                 // Informações dos títulos
                 PrintSimpleLine();
-                WriteToLogicalPage("TITULOS EM ABERTO", 1, COLUNA_MAX, TextAlignment.Centro);
+                WriteToLogicalPage("TITULOS EM ABERTO", 1, COLUNA_MAX, TextAlignment.Center);
                 PrintSimpleLine();
                 int linha = printEngine.NextLine;
                 // Fixed columns: Emissao 1–11, Vencimento 13–23, Valor 25–35 and C/ Juros 36–47.
                 // The widest one ends at column 47, so the page must be at least that wide.
                 WriteToLogicalPage("Emissao", 1, linha, 11);
                 WriteToLogicalPage("Vencimento", 13, linha, 11);
-                WriteToLogicalPage("Valor", 25, linha, 11, TextAlignment.Direita);
-                WriteToLogicalPage("C/ Juros", 36, linha, 12, TextAlignment.Direita);
+                WriteToLogicalPage("Valor", 25, linha, 11, TextAlignment.Right);
+                WriteToLogicalPage("C/ Juros", 36, linha, 12, TextAlignment.Right);
                 PrintSimpleLine();
                 decimal valorTotal = 0, valorComJurosTotal = 0;
                 foreach (FinanceiroContasReceberVW financeiroContaReceber in financeiroContasReceberCollection)
@@ -149,13 +150,13 @@ namespace PelnoDex.PDV.Helpers
                     valorComJurosTotal += valorComJuros;
                     WriteToLogicalPage(FormaterUtils.FormatDate(financeiroContaReceber.Emissao), 1, linha, 11);
                     WriteToLogicalPage(FormaterUtils.FormatDate(financeiroContaReceber.Vencimento), 13, linha, 11);
-                    WriteToLogicalPage(FormaterUtils.FormatNumber(valor, 2, 0, true), 25, linha, 11, TextAlignment.Direita);
-                    WriteToLogicalPage(FormaterUtils.FormatNumber(valorComJuros, 2, 0, true), 36, linha, 12, TextAlignment.Direita);
+                    WriteToLogicalPage(FormaterUtils.FormatNumber(valor, 2, 0, true), 25, linha, 11, TextAlignment.Right);
+                    WriteToLogicalPage(FormaterUtils.FormatNumber(valorComJuros, 2, 0, true), 36, linha, 12, TextAlignment.Right);
                 }
                 PrintSimpleLine();
                 linha = printEngine.NextLine;
-                WriteToLogicalPage(FormaterUtils.FormatNumber(valorTotal, 2, 0, true), 25, linha, 11, TextAlignment.Direita);
-                WriteToLogicalPage(FormaterUtils.FormatNumber(valorComJurosTotal, 2, 0, true), 36, linha, 12, TextAlignment.Direita);
+                WriteToLogicalPage(FormaterUtils.FormatNumber(valorTotal, 2, 0, true), 25, linha, 11, TextAlignment.Right);
+                WriteToLogicalPage(FormaterUtils.FormatNumber(valorComJurosTotal, 2, 0, true), 36, linha, 12, TextAlignment.Right);
             }
 
             if (onStatus != null)
@@ -502,7 +503,11 @@ namespace PelnoDex.PDV.Helpers
             }
         }
 
-        public static void LoadAndPrinReport(string reportName, IDictionary<string, object> parameters, short vias = 1, bool showDialog = false, string printerName = null)
+        /// <summary>
+        /// printTickets prints on the roll (ticket) layout, the page growing to fit, whatever the
+        /// printer's form.
+        /// </summary>
+        public static void LoadAndPrinReport(string reportName, IDictionary<string, object> parameters, short vias = 1, bool showDialog = false, string printerName = null, bool printTickets = false)
         {
             // With no installed printer, printing goes ahead only when the dialog is shown, so the
             // user can still pick an output.
@@ -516,7 +521,7 @@ namespace PelnoDex.PDV.Helpers
             using (var report = LoadReport(reportName))
             {
                 report.SetParameters(parameters);
-                PrintUtils.Print(report, printerName, UnlimitedHeight, vias, showDialog);
+                PrintUtils.Print(report, printerName, printTickets || UnlimitedHeight, vias, showDialog);
             }
         }
 
@@ -572,11 +577,11 @@ namespace PelnoDex.PDV.Helpers
             // Item header columns: Codigo 1–8 right-aligned, Descricao 10–22, Valor 26–32, Qtd
             // 34–39 and Total 41–48. The item rows are expected to use the same positions.
             var linha = printEngine.NextLine;
-            WriteToLogicalPage("Codigo", 1, linha, 8, TextAlignment.Direita);
+            WriteToLogicalPage("Codigo", 1, linha, 8, TextAlignment.Right);
             WriteToLogicalPage("Descricao", 10, linha, 13);
-            WriteToLogicalPage("Valor", 26, linha, 7, TextAlignment.Direita);
-            WriteToLogicalPage("Qtd", 34, linha, 6, TextAlignment.Direita);
-            WriteToLogicalPage("Total", 41, linha, 8, TextAlignment.Direita);
+            WriteToLogicalPage("Valor", 26, linha, 7, TextAlignment.Right);
+            WriteToLogicalPage("Qtd", 34, linha, 6, TextAlignment.Right);
+            WriteToLogicalPage("Total", 41, linha, 8, TextAlignment.Right);
         }
 
         #endregion

@@ -60,7 +60,7 @@ namespace PelnoDex.PDV.Helpers
 
         private static void WriteToLogicalPage(String[] values, int x, int length)
         {
-            WriteToLogicalPage(values, x, length, Veltatec.Base.Enums.TextAlignment.LEFT);
+            WriteToLogicalPage(values, x, length, Veltatec.Base.Enums.TextAlignment.Left);
         }
 
         private static void WriteToLogicalPage(String value, int x, int length, Veltatec.Base.Enums.TextAlignment alignment)
@@ -71,7 +71,7 @@ namespace PelnoDex.PDV.Helpers
         private static void WriteToLogicalPage(String value, int x, int length)
         {
             // Writes on the engine's next line with the given width, aligned left.
-            WriteToLogicalPage(value, x, printEngine.NextLine, length, Veltatec.Base.Enums.TextAlignment.LEFT);
+            WriteToLogicalPage(value, x, printEngine.NextLine, length, Veltatec.Base.Enums.TextAlignment.Left);
         }
 
         private static void WriteToLogicalPage(String value, int x, int y, int length, Veltatec.Base.Enums.TextAlignment alignment)
@@ -81,7 +81,7 @@ namespace PelnoDex.PDV.Helpers
 
         private static void WriteToLogicalPage(String value, int x, int y, int length)
         {
-            WriteToLogicalPage(value, x, y, length, Veltatec.Base.Enums.TextAlignment.LEFT);
+            WriteToLogicalPage(value, x, y, length, Veltatec.Base.Enums.TextAlignment.Left);
         }
 
         private static void PrintSimpleLine()
@@ -416,7 +416,7 @@ namespace PelnoDex.PDV.Helpers
 
                 PrintSimpleLine();
 
-                WriteToLogicalPage("DUPLICATA", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.JUSTIFY);
+                WriteToLogicalPage("DUPLICATA", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.Center);
 
                 PrintSimpleLine();
 
@@ -478,7 +478,7 @@ namespace PelnoDex.PDV.Helpers
                 {
                     PrintSimpleLine();
 
-                    WriteToLogicalPage("ITENS DA VENDA", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.JUSTIFY);
+                    WriteToLogicalPage("ITENS DA VENDA", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.Center);
 
                     PrintSimpleLine();
 
@@ -492,9 +492,9 @@ namespace PelnoDex.PDV.Helpers
                     // 20+8=28, 29+6=35, 36+12=48).
                     int y = printEngine.NextLine;
                     WriteToLogicalPage("Descricao", 1, y, 18);
-                    WriteToLogicalPage("Valor", 20, y, 8, Veltatec.Base.Enums.TextAlignment.RIGHT);
-                    WriteToLogicalPage("Qtd", 29, y, 6, Veltatec.Base.Enums.TextAlignment.RIGHT);
-                    WriteToLogicalPage("Total", 36, y, 12, Veltatec.Base.Enums.TextAlignment.RIGHT);
+                    WriteToLogicalPage("Valor", 20, y, 8, Veltatec.Base.Enums.TextAlignment.Right);
+                    WriteToLogicalPage("Qtd", 29, y, 6, Veltatec.Base.Enums.TextAlignment.Right);
+                    WriteToLogicalPage("Total", 36, y, 12, Veltatec.Base.Enums.TextAlignment.Right);
 
                     PrintSimpleLine();
 
@@ -511,9 +511,9 @@ namespace PelnoDex.PDV.Helpers
                         String vendaItemQtd = item.Quantidade.FormatDoubleOrLong(3);
 
                         WriteToLogicalPage(vendaItemDescricao, 1, y, 18);
-                        WriteToLogicalPage(vendaItemValorUnitario, 20, y, 8, Veltatec.Base.Enums.TextAlignment.RIGHT);
-                        WriteToLogicalPage(vendaItemQtd, 29, y, 6, Veltatec.Base.Enums.TextAlignment.RIGHT);
-                        WriteToLogicalPage(vendaItemValorTotal, 36, y, 12, Veltatec.Base.Enums.TextAlignment.RIGHT);
+                        WriteToLogicalPage(vendaItemValorUnitario, 20, y, 8, Veltatec.Base.Enums.TextAlignment.Right);
+                        WriteToLogicalPage(vendaItemQtd, 29, y, 6, Veltatec.Base.Enums.TextAlignment.Right);
+                        WriteToLogicalPage(vendaItemValorTotal, 36, y, 12, Veltatec.Base.Enums.TextAlignment.Right);
                     }
 
                     //Coloca linha em branco
@@ -570,7 +570,7 @@ namespace PelnoDex.PDV.Helpers
 
                 PrintSimpleLine();
 
-                WriteToLogicalPage("Assinatura", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.JUSTIFY);
+                WriteToLogicalPage("Assinatura", 1, pageWidth, Veltatec.Base.Enums.TextAlignment.Center);
                 #endregion
 
                 // The slip is printed as a single managerial report right after it is built. Each

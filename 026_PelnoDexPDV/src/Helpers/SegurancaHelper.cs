@@ -45,7 +45,7 @@ namespace PelnoDex.PDV.Helpers
             return msg;
         }
 
-        public static bool ChecarCredencialSupervisor(SupervisorVO supervisor, SupervisorCredencialEnum credencial)
+        public static bool ChecarCredencialSupervisor(this SupervisorVO supervisor, SupervisorCredencialEnum credencial)
         {
             return ChecarCredencialSupervisor(supervisor, new AutenticaSupervisorBusinessArgs(credencial));
         }

@@ -34,7 +34,7 @@ namespace PelnoDex.PDV.Helpers
         {
             // Queries the back-office system with a timeout of 100000.
             var receiveData = new ReceiveData(100000);
-            var checaLiberacao = receiveData.ChecarLiberacaoSistema();
+            (bool IsLiberado, bool IsBloqueado, string Mensagem) checaLiberacao = receiveData.ChecarLiberacaoSistema();
             // Both branches log any message and return the same result. The check only decides
             // nothing else.
             if (!checaLiberacao.IsLiberado)
@@ -81,7 +81,7 @@ namespace PelnoDex.PDV.Helpers
                 throw new InvalidOperationException(sistemaLiberacao.Mensagem);
             }
             
-            var contratoLiberado = ContratoHelper.IsModuloLiberado(AppConfig.Empresa.Cnpj, sistemaLiberacao.Contrato, modulo);
+            (bool IsLiberado, string Mensagem) contratoLiberado = ContratoHelper.IsModuloLiberado(AppConfig.Empresa.Cnpj, sistemaLiberacao.Contrato, modulo);
             if (contratoLiberado.IsLiberado is false)
             {
                 throw new InvalidOperationException(contratoLiberado.Mensagem);

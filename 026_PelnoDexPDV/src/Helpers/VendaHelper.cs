@@ -100,7 +100,7 @@ namespace PelnoDex.PDV.Helpers
             return Business.Operacoes.Venda.VendaBusiness.FormatVendaValeIdOrigem(venda, AppConfig.Venda.PontoVendaPadraoId.Value, tipoOrigemId);
         }
 
-        private static string FormatControleId(VendaVO venda)
+        internal static string FormatControleId(VendaVO venda)
         {
             // The origin type is 2 when the safe back-office mode is on, otherwise 0. Vouchers
             // created and checked through this overload must agree on this value or the ids will
@@ -578,6 +578,15 @@ namespace PelnoDex.PDV.Helpers
             AtribuirClienteVenda(venda, cliente, AppConfig.Nfce.IsCadastrarAtualizarClienteIdentificacao(venda));
         }
 
+        /// <summary>
+        /// Whether the sale's consumer is identified with a name and an address.
+        /// </summary>
+        public static bool IsVendaIdentificadaPreenchida(VendaVO venda)
+        {
+            var identificacao = Business.Operacoes.Venda.VendaBusiness.GetConsumidorIdentificado(venda);
+            return identificacao != null && !string.IsNullOrEmpty(identificacao.NomeRazao) && !string.IsNullOrEmpty(identificacao.Endereco);
+        }
+
         public static bool IdentificarConsumidorControleEntrega(VendaVO venda)
         {
             ClienteVO cliente = null;
@@ -613,7 +622,7 @@ namespace PelnoDex.PDV.Helpers
                     break;
                 }
 
-                var result = FrmMain.InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning));
+                var result = FrmMain.InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, msg, "Atenção", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning));
                 if (result != DialogResult.OK)
                 {
                     return false;
@@ -638,7 +647,7 @@ namespace PelnoDex.PDV.Helpers
                 }
 
                 // Tem produto com exigência, não confirmou o comprovante, é obrigatório
-                if (FrmMain.InvokeIfRequired(form => CustomMessageBox.PMessageBox.Show(form, $"É necessário preencher o controle de entrega para o produto '{produtoControleEntrega.Id}' ({produtoControleEntrega.DefaultText}).", "Atenção", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning)) != DialogResult.OK)
+                if (FrmMain.InvokeIfRequired(form => Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(form, $"É necessário preencher o controle de entrega para o produto '{produtoControleEntrega.Id}' ({produtoControleEntrega.DefaultText}).", "Atenção", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning)) != DialogResult.OK)
                 {
                     return false;
                 }
@@ -710,7 +719,7 @@ namespace PelnoDex.PDV.Helpers
                 string serieDefinida = null;
                 if (vendaTipo == VendaTipoEnum.FinalizarControleEntrega || AppConfig.Ambiente.IsNaoFiscal)
                 {
-                    modeloDefinido = Veltatec.NFe.Model.InfNFe.Identificacao.ModeloDocumento.NFC.GetValueAsString();
+                    modeloDefinido = "2";
                 }
                 else
                 {

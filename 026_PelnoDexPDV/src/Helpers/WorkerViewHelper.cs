@@ -14,6 +14,23 @@ namespace PelnoDex.PDV.Helpers
         public static readonly RunEventArgs Empty = new RunEventArgs();
 
         public object Result { get; set; }
+
+        /// <summary>
+        /// Completed by the worker's Complete (with its state) or cancelled by its Cancel, for
+        /// handlers that wait on it instead of polling.
+        /// </summary>
+        public TaskCompletionSource<object> CompletionSource { get; } = new TaskCompletionSource<object>();
+    }
+
+    internal static class TaskCompletionSourceExtension
+    {
+        /// <summary>
+        /// Runs the action once the source's task ends, whatever the outcome.
+        /// </summary>
+        public static void RegisterTaskCompleteResult<T>(this TaskCompletionSource<T> tcs, Action<object, TaskCompletionResult> action)
+        {
+            tcs.Task.ContinueWith(task => action(tcs, TaskCompletionResult.Default(task)));
+        }
     }
 
     /// <summary>
@@ -29,6 +46,8 @@ namespace PelnoDex.PDV.Helpers
         private object State { get; set; }
 
         private CancellationTokenSource cTokenSource;
+
+        private RunEventArgs runArgs;
 
 
         public bool IsCancellationRequested
@@ -51,6 +70,7 @@ namespace PelnoDex.PDV.Helpers
                 return;
 
             cTokenSource.Cancel();
+            runArgs?.CompletionSource.TrySetCanceled();
         }
 
         /// <summary>
@@ -60,6 +80,7 @@ namespace PelnoDex.PDV.Helpers
         {
             State = null;
             IsCompletionRequested = true;
+            runArgs?.CompletionSource.TrySetResult(null);
         }
 
         public void Complete(object state)
@@ -67,6 +88,7 @@ namespace PelnoDex.PDV.Helpers
             // Null is rejected because a null State means "use args.Result".
             State = state ?? throw new ArgumentNullException(nameof(state));
             IsCompletionRequested = true;
+            runArgs?.CompletionSource.TrySetResult(state);
         }
 
         public void ThrowIfCancellationRequested()
@@ -88,6 +110,19 @@ namespace PelnoDex.PDV.Helpers
             Run(null, asyncEventHandler, actionCompleted, scheduler);
         }
 
+        /// <summary>
+        /// For a handler that only sets up the wait: the run lasts until Complete or Cancel ends
+        /// the args' completion source.
+        /// </summary>
+        public void Run<T>(string processName, Action<object, RunEventArgs> eventHandler, Action<TaskCompletionResult<T>> actionCompleted, TaskScheduler scheduler)
+        {
+            Run(processName, (sender, e) =>
+            {
+                eventHandler(sender, e);
+                return e.CompletionSource.Task;
+            }, actionCompleted, scheduler);
+        }
+
         public void Run<T>(string processName, RunEventHandler asyncEventHandler, Action<TaskCompletionResult<T>> actionCompleted, TaskScheduler scheduler)
         {
             IsRunning = true;
@@ -96,12 +131,12 @@ namespace PelnoDex.PDV.Helpers
             // A new source for each run; Cancel and ThrowIfCancellationRequested act on the latest
             // run.
             cTokenSource = new CancellationTokenSource();
+            RunEventArgs args = runArgs = new RunEventArgs();
 
             // The token only prevents the task from starting. Once the handler runs, it must call
             // ThrowIfCancellationRequested itself to stop.
             Task.Run(async () =>
             {
-                RunEventArgs args = new RunEventArgs();
                 await asyncEventHandler.Invoke(this, args);
                 // A value passed to Complete(object) wins over args.Result. Either is cast to T,
                 // and a wrong type faults the task, which is then reported through

@@ -116,7 +116,7 @@ namespace PelnoDex.PDV.Utils
 				return;
 			}
 
-			LogHelper.GravarLogTask(nameof(ChecarStatusServicoSefazAsync), GetMessages(ex), SistemaLogTipoEnum.Error);
+			LogHelper.GravarLogTask(nameof(ChecarStatusServicoSefazAsync), ex.GetMessages(), SistemaLogTipoEnum.Error);
 		}
 
 		private sealed class StatusServicoArgs
@@ -294,7 +294,7 @@ namespace PelnoDex.PDV.Utils
 
 		internal static string GetErrorMessage(Exception pException, string pContentString)
 		{
-			var message = GetMessages(pException);
+			var message = pException.GetMessages();
 			if (!string.IsNullOrEmpty(pContentString))
 			{
 				message += NewLine() + pContentString;

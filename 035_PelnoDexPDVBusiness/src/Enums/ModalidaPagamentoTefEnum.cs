@@ -15,6 +15,27 @@ namespace PelnoDex.PDV.Business.Enums
         CartaoCreditoParceladoAdministradora,
         CartaoVoucher,
         Pix,
-        Outros
+        Outros,
+
+        // The names the TEF screens use: the card answers (AcbrTefHelper) and the administrative
+        // answers (PanelMenuAdm).
+        CreditoPreDatado,
+        CarteraDigital,
+        CarteraDigitalCashback,
+        Prazo,
+        DESCONHECIDO = Outros,
+        OutrasModalidades = Outros,
+        ChequeAVista = Cheque,
+        Cash = Dinheiro,
+        Debito = CartaoDebitoVista,
+        DebitoPreDatado = CartaoDebitoPredatado,
+        DebitoParcelado = CartaoDebitoParceladoEstabelecimento,
+        CreditoAVista = CartaoCreditoVista,
+        Vista = CartaoCreditoVista,
+        CreditoParceladoemprestimo = CartaoCreditoParceladoAdministradora,
+        ParceladoEmissor = CartaoCreditoParceladoAdministradora,
+        ParceladoLojista = CartaoCreditoParceladoEstabelecimento,
+        Voucher = CartaoVoucher,
+        PIX = Pix
     }
 }

@@ -618,6 +618,26 @@ namespace Veltatec.Data.Utils
             return SaveSingleOperation(entity, expressions);
         }
 
+        /// <summary>
+        /// Saves inside the caller's manager and transaction. With an exceptions handler a failure
+        /// goes to the handler instead of the caller, and 0 rows are reported.
+        /// </summary>
+        public static int Save(this IManagedEntity entity, IEntityManager em, Action<Exception> exceptions = null)
+        {
+            if (exceptions == null)
+                return em.Save(entity);
+
+            try
+            {
+                return em.Save(entity);
+            }
+            catch (Exception ex)
+            {
+                exceptions(ex);
+                return 0;
+            }
+        }
+
         public static int SaveSingleOperation(this IManagedEntity entity)
         {
             return SaveSingleOperation(entity, new Expression<Func<object>>[0]);

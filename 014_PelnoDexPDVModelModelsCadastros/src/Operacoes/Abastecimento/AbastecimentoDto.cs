@@ -5,7 +5,8 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.Abastecimento
 {
     /// <summary>
-    /// A pending fuel dispensing as the PDV lists them, with its nozzle, product and salesperson.
+    /// A pending fueling as the PDV lists it: the nozzle, product and attendant by id and name,
+    /// the values, and whether it is locked.
     /// </summary>
     public class AbastecimentoDto : Entity
     {
@@ -14,7 +15,7 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.Abastecimento
         [Column("cAbastecimento")]
         public double Id { get; set; }
         [Column("cAbastecimentoBico")]
-        public double BicoId { get; set; }
+        public double? BicoId { get; set; }
         public string Bico { get; set; }
         public string BicoDescricao { get; set; }
         public string BicoAlternativo { get; set; }

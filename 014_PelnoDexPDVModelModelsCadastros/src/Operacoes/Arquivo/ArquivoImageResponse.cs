@@ -1,10 +1,12 @@
+using PelnoDex.PDV.Model.Contracts;
 
 namespace PelnoDex.PDV.Model.Models.Operacoes.Arquivo
 {
     /// <summary>
-    /// A register's image for the PDV: its checksum, and the image when the PDV's copy differs.
+    /// The answer to an image request: the current checksum, and the zipped image bytes only when
+    /// the checksum the PDV holds differs.
     /// </summary>
-    public class ArquivoImageResponse
+    public class ArquivoImageResponse : Entity
     {
         public string Checksum { get; set; }
         public byte[] Imagem { get; set; }

@@ -4,7 +4,8 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// A payment agreed in a pre-sale.
+    /// A payment planned for a pre-sale (TbOpr_AtendimentoFaturamTemp): the payment form, value
+    /// and installments, and the card, cheque or voucher details.
     /// </summary>
     public class PreVendaFaturamento : Entity
     {
@@ -12,7 +13,6 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         public double Id { get; set; }
         [Column("cAtendimento")]
         public double AtendimentoId { get; set; }
-        public int Tipo { get; set; }
         [Column("cFormaPagamento")]
         public double? FormaPagamentoId { get; set; }
         public decimal Valor { get; set; }
@@ -36,5 +36,6 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         public string TitularNome { get; set; }
         public string TitularFone { get; set; }
         public string ValeControle { get; set; }
+        public int Tipo { get; set; }
     }
 }

@@ -4,17 +4,16 @@ using PelnoDex.PDV.Model.Contracts;
 namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
 {
     /// <summary>
-    /// An item of a pre-sale.
+    /// An item of a pre-sale (TbOpr_AtendimentoItemTemp).
     /// </summary>
     public class PreVendaItem : Entity
     {
         [Column("cAtendimentoItem")]
-        public double Id { get; set; }
+        public int Id { get; set; }
         [Column("cAtendimento")]
         public double AtendimentoId { get; set; }
-        public int Tipo { get; set; }
         [Column("cProduto")]
-        public double? ProdutoId { get; set; }
+        public double ProdutoId { get; set; }
         public string Ean { get; set; }
         public string Descricao { get; set; }
         public decimal PrecoVenda { get; set; }
@@ -28,5 +27,6 @@ namespace PelnoDex.PDV.Model.Models.Operacoes.PreVenda
         public decimal PrecoTotalLiquido { get; set; }
         [Column("cVendedor")]
         public double? VendedorId { get; set; }
+        public int Tipo { get; set; }
     }
 }

@@ -114,6 +114,12 @@ namespace Veltatec.Win.UI.Gui.Controls
             => LoadEntity(string.IsNullOrEmpty(codigo) ? null : Buscar(codigo));
 
         /// <summary>
+        /// The entity of a numeric code; null clears the box.
+        /// </summary>
+        public void LoadEntity(double? codigo)
+            => LoadEntity(codigo.HasValue ? codigo.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : null);
+
+        /// <summary>
         /// Shows the entity without raising FillEntity; null clears the box.
         /// </summary>
         public void LoadEntity(IEntity value)

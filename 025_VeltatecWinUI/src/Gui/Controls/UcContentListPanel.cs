@@ -54,6 +54,9 @@ namespace Veltatec.Win.UI.Gui.Controls
         public T GetItem<T>(int index) where T : UcListItem
             => Controls.OfType<T>().ElementAtOrDefault(index);
 
+        public void SelectItem(int index)
+            => SelecionarIndice(index);
+
         public void SelectNextItem()
             => SelecionarIndice(CurrentItemIndex + 1);
 

@@ -24,6 +24,11 @@ namespace Veltatec.Win.UI.Gui.Controls
 
         protected VeltatecColorTheme Tema => VeltatecColorThemeEnviroment.Tema;
 
+        /// <summary>
+        /// Set by a child's own click handler: the row's click that follows is not raised.
+        /// </summary>
+        protected bool SupressClick { get; set; }
+
         public bool IsSelected
         {
             get => isSelected;
@@ -92,7 +97,7 @@ namespace Veltatec.Win.UI.Gui.Controls
                 e.Graphics.DrawRectangle(pen, 1, 1, ClientSize.Width - 2, ClientSize.Height - 2);
         }
 
-        internal void SelectItem()
+        public void SelectItem()
         {
             Select?.Invoke(this, EventArgs.Empty);
             IsSelected = true;
@@ -100,6 +105,12 @@ namespace Veltatec.Win.UI.Gui.Controls
 
         protected virtual void Control_MouseClick(object sender, MouseEventArgs e)
         {
+            if (SupressClick)
+            {
+                SupressClick = false;
+                return;
+            }
+
             if (CanFocus)
                 Focus();
             else

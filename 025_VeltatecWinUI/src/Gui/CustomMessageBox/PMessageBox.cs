@@ -14,6 +14,11 @@ namespace Veltatec.Win.UI.Gui.CustomMessageBox
                 ? MessageBox.Show(text, caption, buttons, icon)
                 : MessageBox.Show(owner, text, caption, buttons, icon);
 
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+            => owner == null
+                ? MessageBox.Show(text, caption, buttons, icon, defaultButton)
+                : MessageBox.Show(owner, text, caption, buttons, icon, defaultButton);
+
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
             => Show(null, text, caption, buttons, icon);
 

@@ -237,6 +237,9 @@ namespace Veltatec.Win.UI.Gui.Forms
         protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, DataGridViewContentAlignment alignment)
             => AddColumn(expression, null, autoSizeMode, null, alignment);
 
+        protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, string format)
+            => AddColumn(expression, null, autoSizeMode, format, DataGridViewContentAlignment.MiddleLeft);
+
         protected void AddColumn<TProperty>(Expression<Func<TProperty>> expression, DataGridViewAutoSizeColumnMode autoSizeMode, string format, DataGridViewContentAlignment alignment)
             => AddColumn(expression, null, autoSizeMode, format, alignment);
 

@@ -11,6 +11,7 @@ using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Helpers;
 using System;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace PelnoDex.PDV.Data.Sync
 {
@@ -51,7 +52,7 @@ namespace PelnoDex.PDV.Data.Sync
             Configure(timeout, (int)AppConfig.Empresa.Id, uri.Scheme, uri.Host, uri.Port.ToString(), uri.Segments[1].Replace("/", ""));
         }
 
-        protected void Configure(int timeout, int empresaId, string ip, string porta, string diretorioVirtual)
+        public void Configure(int timeout, int empresaId, string ip, string porta, string diretorioVirtual)
         {
             Configure(timeout, empresaId, new Uri(AppConfig.Sistema.WebServiceUrl).Scheme, ip, porta, diretorioVirtual);
         }
@@ -73,12 +74,16 @@ namespace PelnoDex.PDV.Data.Sync
 
         protected T GetAsModel<T>(string resource) => PdvApiHelper.GetAsModel<T>(UrlBase, resource, EmpresaId, GetTimeout());
 
+        protected Task<T> GetAsModelAsync<T>(string resource) => PdvApiHelper.GetAsModelAsync<T>(UrlBase, resource, EmpresaId, GetTimeout());
+
         protected (T, ApplicationType?) GetAsModelWithApplicationType<T>(string resource) =>
             PdvApiHelper.GetAsModelWithApplicationType<T>(UrlBase, resource, EmpresaId, GetTimeout());
 
         protected T PostAsModel<T>(string resource, object obj) => PdvApiHelper.PostAsModel<T>(UrlBase, resource, obj, EmpresaId, GetTimeout());
 
         protected void Post(string resource) => PdvApiHelper.Post(UrlBase, resource, EmpresaId, GetTimeout());
+
+        protected Task PostAsync(string resource, object obj) => PdvApiHelper.PostAsync(UrlBase, resource, obj, EmpresaId, GetTimeout());
 
         /// <summary>
         /// JSON of the object, zipped, as the service's importer unpacks it.

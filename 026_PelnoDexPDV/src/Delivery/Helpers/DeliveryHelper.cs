@@ -318,7 +318,7 @@ namespace PelnoDex.PDV.Delivery.Helpers
             return cliente.Id == clienteDelivery.Id;
         }
 
-        public static Veltatec.Api.eCommerce.Client.Enums.TipoProvider GetProvider(Domain.Entities.Operacao.Venda.VendaVO venda)
+        public static Veltatec.Api.eCommerce.Client.Enums.TipoProvider GetProvider(this Domain.Entities.Operacao.Venda.VendaVO venda)
             => GetProvider(venda?.DeliveryProvider);
 
         /// <summary>

@@ -177,7 +177,7 @@ namespace PelnoDex.PDV.Delivery.Services
                 }
                 // Accepted and cancelled orders do not raise the inconsistent-values warning, but
                 // they are still rechecked.
-                if (itens.Count > 0 && StatusMapper.Map(pedido.Status).IsNotIn(StatusPedido.Aceito, StatusPedido.Cancelado))
+                if (itens.Count > 0 && StatusMapper.Map(pedido.Status).IsNotIn(StatusPedido.CONFIRMED, StatusPedido.CANCELLED))
                 {
                     onDadosInconsistentesWarning?.Invoke(DeliveryHelper.GetPedidoComValoresInconsistentesMsg(pedido));
                 }
@@ -220,7 +220,7 @@ namespace PelnoDex.PDV.Delivery.Services
 
             var status = StatusMapper.Map(pedido.Status);
             // Statuses other than in delivery or concluded need user confirmation before the sale.
-            if (status.IsNotIn(StatusPedido.EmEntrega, StatusPedido.Concluido) && !ConfirmVendaStatus(status))
+            if (status.IsNotIn(StatusPedido.DISPATCHED, StatusPedido.CONCLUDED) && !ConfirmVendaStatus(status))
             {
                 return (null, null);
             }
@@ -406,7 +406,7 @@ namespace PelnoDex.PDV.Delivery.Services
                     // Load only the fields needed here from the existing accepted order. If none
                     // exists, create it; creation validates that the order has items.
                     pedidoAceito = 
-                        DeliveryBusiness.GetPedidoByIdePedido(item.IdePedido, whereFields: ExpressionList.New(
+                        DeliveryBusiness.GetPedidoByIdePedido(item.IdePedido, expressions: ExpressionList.New(
                             () => pedidoAceito.Id,
                             () => pedidoAceito.PedidoId,
                             () => pedidoAceito.CodigoColeta,
@@ -715,7 +715,7 @@ namespace PelnoDex.PDV.Delivery.Services
         {
             var pedidoAceito = new PedidoAceitoVO();
             // Only these fields are loaded from the accepted order.
-            pedidoAceito = DeliveryBusiness.GetPedidoAceitoByVenda(venda, whereFields: ExpressionList.New(
+            pedidoAceito = DeliveryBusiness.GetPedidoAceitoByVenda(venda, expressions: ExpressionList.New(
                 () => pedidoAceito.PedidoId,
                 () => pedidoAceito.IdePedido,
                 () => pedidoAceito.VendaId,

@@ -12,6 +12,8 @@ using PelnoDex.PDV.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace PelnoDex.PDV.Delivery.Services
 {
@@ -29,7 +31,32 @@ namespace PelnoDex.PDV.Delivery.Services
         /// <summary>
         /// A new array is built on each read, so callers changing the list never touch later reads.
         /// </summary>
-        public override IList<TipoPedido> TiposPedidos => new[] { TipoPedido.Entrega, TipoPedido.Delivery };
+        public override IList<TipoPedido> TiposPedidos => new[] { TipoPedido.Comum, TipoPedido.Retirada };
+
+        /// <summary>
+        /// The statuses the hub reports for VipCommerce orders.
+        /// </summary>
+        public override IList<StatusPedido> StatusPedidos => new[] { StatusPedido.CREATED, StatusPedido.CONFIRMED, StatusPedido.INVOICING, StatusPedido.DISPATCHED, StatusPedido.CONCLUDED, StatusPedido.CANCELLED };
+
+        public override async Task AceitarPedido(Pedido pedido, Action<string> onSucess, Action<string> onWarning, Action<string> onError, Action<string> onImprimePedidoError, CancellationToken cancellationToken = default)
+        {
+            // Only an order still in attendance (created) may be accepted.
+            await AceitarPedido(pedido, new[] { StatusPedido.CREATED }, onSucess, onWarning, onError, onImprimePedidoError, cancellationToken);
+        }
+
+        public override async Task AceitarPedidos(IList<Pedido> pedidos, Action<string> onSucess, Action<string> onWarning, Action<string> onError, Action<string> onImprimePedidoError, CancellationToken cancellationToken = default)
+        {
+            if (pedidos == null || pedidos.Count == 0)
+            {
+                return;
+            }
+
+            var statusArray = new[] { StatusPedido.CREATED };
+            foreach (var pedido in pedidos.Where(p => StatusMapper.Map(p.Status).In(statusArray) && p.Itens?.Count > 0))
+            {
+                await AceitarPedido(pedido, statusArray, onSucess, onWarning, onError, onImprimePedidoError, cancellationToken);
+            }
+        }
 
         public override void ImprimirPedido(
             Pedido pedido,

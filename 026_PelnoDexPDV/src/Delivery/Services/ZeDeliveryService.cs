@@ -30,12 +30,17 @@ namespace PelnoDex.PDV.Delivery.Services
         /// <summary>
         /// Also accepts VendaVoz orders, which VipCommerce does not list.
         /// </summary>
-        public override IList<TipoPedido> TiposPedidos => new[] { TipoPedido.Entrega, TipoPedido.Delivery, TipoPedido.VendaVoz };
+        public override IList<TipoPedido> TiposPedidos => new[] { TipoPedido.Comum, TipoPedido.Retirada, TipoPedido.Turbo };
+
+        /// <summary>
+        /// The statuses the hub reports for ZeDelivery orders.
+        /// </summary>
+        public override IList<StatusPedido> StatusPedidos => new[] { StatusPedido.CREATED, StatusPedido.CONFIRMED, StatusPedido.DISPATCHED, StatusPedido.CONCLUDED, StatusPedido.DISREGARDED, StatusPedido.CANCELLED };
 
         public override async Task AceitarPedido(Pedido pedido, Action<string> onSucess, Action<string> onWarning, Action<string> onError, Action<string> onImprimePedidoError, CancellationToken cancellationToken = default)
         {
             // Only orders that are still Pendente may be accepted.
-            var statusArray = new[] { StatusPedido.Pendente };
+            var statusArray = new[] { StatusPedido.CREATED };
             await AceitarPedido(pedido, statusArray, onSucess, onWarning, onError, onImprimePedidoError, cancellationToken);
         }
 
@@ -47,7 +52,7 @@ namespace PelnoDex.PDV.Delivery.Services
                 return;
             }
 
-            var statusArray = new[] { StatusPedido.Pendente };
+            var statusArray = new[] { StatusPedido.CREATED };
             // Orders with null or no items are skipped, because a null count compared with zero
             // yields false.
             var pedidosFind = pedidos.Where(p => StatusMapper.Map(p.Status).In(statusArray) && p.Itens?.Count > 0);
@@ -58,6 +63,30 @@ namespace PelnoDex.PDV.Delivery.Services
                 // order, never concurrently.
                 await AceitarPedido(pedido, statusArray, onSucess, onWarning, onError, onImprimePedidoError, cancellationToken);
             }
+        }
+
+        public override void ImprimirPedido(Pedido pedido, Action<string> onSucess)
+        {
+            // Only an accepted order, or one already on its way, is printed.
+            ValidarStatus(pedido, new[] { StatusPedido.CONFIRMED, StatusPedido.DISPATCHED });
+            var pedidoAceito = GetPedidoAceitoValido(pedido);
+            PrintEngineHelper.ImprimirZeDeliveryPedidoAceito(pedidoAceito, Impressora, QuantidadeViasPedido, false);
+            onSucess?.Invoke(DeliveryHelper.GetPedidoImpressoComSucessoMsg(pedidoAceito));
+        }
+
+        public override void ImprimirPedidosPendendes(IList<Pedido> pedidos, Action onCriaNovoPedido, Action<string> onWarning, Action<string> onError)
+        {
+            // Accepted orders not yet printed are printed; an order without its pickup code is
+            // only warned about.
+            ImprimirPedidosPendendesValidos(pedidos, new[] { StatusPedido.CONFIRMED }, onCriaNovoPedido, onError, (pedido, pedidoAceito, formataMsg) =>
+            {
+                if (!string.IsNullOrEmpty(pedido.CodigoColeta))
+                {
+                    return true;
+                }
+                onWarning?.Invoke(formataMsg(DeliveryHelper.GetPedidoNaoContemCodigoDeColetaNaoPodeSerImpressoMsg(pedidoAceito)));
+                return false;
+            });
         }
 
         public override void ImprimirPedidoAceito(PedidoAceitoVO pedidoAceito, Action<string> onError)

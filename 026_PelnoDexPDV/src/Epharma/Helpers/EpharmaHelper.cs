@@ -2,6 +2,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Utils;
 using PelnoDex.PDV.Business.Operacoes.Epharma;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Config;
@@ -137,6 +138,32 @@ namespace PelnoDex.PDV.Epharma.Helpers
         /// Returns true at once when session parameters are already cached, and msg stays null in
         /// that case.
         /// </summary>
+        /// <summary>
+        /// Gives each item of an approved medicine (matched by its EAN) the e-Pharma sale price,
+        /// and recomputes its taxes on the new total.
+        /// </summary>
+        public static void AplicarMedicamentoPrecoECF(VendaVO venda, IList<Model.MedicamentoRetorno> informacoesMedicamentos)
+        {
+            var precos = informacoesMedicamentos
+                .Where(m => m.QuantidadeAprovada > 0 && m.PrecoVenda > 0 && !string.IsNullOrEmpty(m.CodigoMedicamento))
+                .GroupBy(m => m.CodigoMedicamento)
+                .ToDictionary(g => g.Key, g => g.First().PrecoVenda.Value);
+            if (precos.Count == 0)
+                return;
+
+            var itemVW = new VendaItemVW();
+            var itens = VendaBusiness.GetVendaItens(venda, ExpressionList.New<object>(() => itemVW)).Where(i => !i.Cancelado && precos.ContainsKey(i.Ean));
+            foreach (var item in itens)
+            {
+                item.Preco = precos[item.Ean];
+                item.PrecoTotal = MathUtils.RoundD(item.Preco * item.Quantidade, 2);
+                item.TipoPreco = TipoPrecoEnum.TabelaEpharma;
+                item.IsEpharma = true;
+                VendaBusiness.CalcularGravarImpostosVendaItem(item, item.PrecoTotal, item.DescontoValor, item.AcrescimoValor, venda.Modelo);
+                EntityUtils.Save(item, () => item.Preco, () => item.PrecoTotal, () => item.TipoPreco, () => item.IsEpharma);
+            }
+        }
+
         public static bool Inicializar(out string msg)
         {
             msg = null;
@@ -841,7 +868,7 @@ namespace PelnoDex.PDV.Epharma.Helpers
             var documentoFiscalNFe = new Model.DocumentoFiscalNFe
             {
                 SerieNota = venda.Serie,
-                NumeroNota = FormaterUtils.FormatString(venda.NumeroNf)
+                NumeroNota = Veltatec.Base.Utils.FormaterUtils.FormatString(venda.NumeroNf)
             };
             var informacaoFiscal = new Model.InformacaoFiscal
             {

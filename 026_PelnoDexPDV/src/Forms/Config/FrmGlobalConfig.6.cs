@@ -11,8 +11,6 @@ using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.Extensions;
 using PelnoDex.PDV.Model.Models.Cadastros.Empresa;
-using PelnoDex.PDV.Model.Models.Cadastros.Geral;
-using PelnoDex.PDV.Model.VOs.Empresa;
 using PelnoDex.PDV.Properties;
 using PelnoDex.PDV.Utils;
 using System;

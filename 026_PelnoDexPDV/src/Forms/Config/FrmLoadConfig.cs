@@ -893,10 +893,10 @@ namespace PelnoDex.PDV.Forms.Config
 
         private void AplicarTema()
         {
-            btnEntrar.SetImage(Resources.ImgBtnConfirmar);
-            btnSair.SetImage(Resources.ImgBtnSair);
-            btnConfigurar.SetImage(Resources.ImgBtnConfigurar);
-            btnEntrarIntervencao.SetImage(Resources.ImgBtnLocked);
+            btnEntrar.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnConfirmar);
+            btnSair.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnSair);
+            btnConfigurar.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnConfigurar);
+            btnEntrarIntervencao.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnLocked);
 
             VeltatecColorThemeHelper.AplicarTema(this, AppConfig.Sistema.Tema);
 
@@ -1586,7 +1586,7 @@ namespace PelnoDex.PDV.Forms.Config
 
                 Update(); //Força atualização da tela, principalmente show status, enable botão
 
-                Sistema.Global.IniciarFrmMain(pIsLiberacaoSistemaChecada);
+                PDV.Sistema.Global.IniciarFrmMain(pIsLiberacaoSistemaChecada);
 
                 DialogResult = DialogResult.OK;
                 Close();

@@ -120,15 +120,15 @@ namespace PelnoDex.PDV.Forms.Data
                 Title = "Sincronia de Dados";
 
                 btnRecebimentoTotal.Tag = MenuDataSyncItemEnum.RecebimentoTotal;
-                btnRecebimentoTotal.SetImage(Resources.ImgBtnDownload);
+                btnRecebimentoTotal.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnDownload);
                 AddNewActionKey(btnRecebimentoTotal, Keys.NumPad1, true);
 
                 btnRecebimentoParcial.Tag = MenuDataSyncItemEnum.RecebimentoParcial;
-                btnRecebimentoParcial.SetImage(Resources.ImgBtnDownload);
+                btnRecebimentoParcial.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnDownload);
                 AddNewActionKey(btnRecebimentoParcial, Keys.NumPad2, true);
 
                 btnEnvio.Tag = MenuDataSyncItemEnum.Envio;
-                btnEnvio.SetImage(Resources.ImgBtnUpload);
+                btnEnvio.SetImage(Veltatec.Win.UI.Properties.Resources.ImgBtnUpload);
                 // Sending is disabled while the environment is in intervention mode; the NumPad3
                 // key is still registered for the button.
                 btnEnvio.Enabled = !AppConfig.Ambiente.IsModoIntervencao;

@@ -49,7 +49,7 @@ namespace PelnoDex.PDV.Forms.Epharma
 
             using (var form = new FrmEpharmaSolicitaAutorizacao(venda))
             {
-                if (form.ShowDialog(FrmMain) == DialogResult.OK)
+                if (form.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK)
                 {
                     informacoesMedicamentos = form.InformacoesMedicamentos;
                 }
@@ -261,7 +261,7 @@ namespace PelnoDex.PDV.Forms.Epharma
 
                 if (saldoRetorno.ValidadeSaldo != null)
                 {
-                    ShowInformation("Validade: " + FormaterUtils.FormatDate(saldoRetorno.ValidadeSaldo.Value, "MM/YY"));
+                    ShowInformation("Validade: " + Veltatec.Base.Utils.FormaterUtils.FormatDate(saldoRetorno.ValidadeSaldo.Value, "MM/YY"));
                 }
             }
         }
@@ -486,7 +486,7 @@ namespace PelnoDex.PDV.Forms.Epharma
         {
             if ((saldo ?? 0) > 0)
             {
-                lblSaldo.Text = FormaterUtils.FormatCurrency(saldo, 2);
+                lblSaldo.Text = Veltatec.Base.Utils.FormaterUtils.FormatCurrency(saldo, 2);
                 lblSaldo.Font = new Font(lblSaldo.Font, FontStyle.Bold);
             }
             else

@@ -242,7 +242,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             }
 
             //Se for Cliente Consumidor, não é permitido efetuar troco em crédito
-            if (meioPagamentoTroco.Credito && cliente?.Id == Config.AppConfig.Ambiente.ClienteConsumidorId && !Config.AppConfig.Venda.IsPermitePagamentoComCreditoClienteConsumidor)
+            if (meioPagamentoTroco.Credito && cliente?.Id == PDV.Config.AppConfig.Ambiente.ClienteConsumidorId && !PDV.Config.AppConfig.Venda.IsPermitePagamentoComCreditoClienteConsumidor)
             {
                 ShowWarning("ValidarPermissaoMeioPagamentoTroco", "Não é permitido troco em crédito para o cliente consumidor padrão."); 
                 return false;
@@ -272,7 +272,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
         protected bool ValidarPermissaoPagamentoAoClienteConsumidor(string meioPagamentoDescricao, ClienteVO cliente, bool isPermitePagamentoClienteConsumidor, SupervisorCredencialEnum? supervisorCredencial = null)
         {
             //Não é cliente consumidor ???
-            if (cliente == null || cliente.Id != Config.AppConfig.Ambiente.ClienteConsumidorId) 
+            if (cliente == null || cliente.Id != PDV.Config.AppConfig.Ambiente.ClienteConsumidorId) 
                 return true;
 
             //Permite pagamento a consumidor ???
@@ -302,7 +302,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
         protected bool ValidarPemicaoClienteComSenha(ClienteVW cliente, decimal valorPagamento)
         {
             //Senha sera validada atraves da biometria
-            if (Config.AppConfig.Biometria.IsHabilita)
+            if (PDV.Config.AppConfig.Biometria.IsHabilita)
                 return true;
 
             //Cliente sem senha para validar ???
@@ -315,7 +315,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
         protected bool ValidarPemicaoClienteComBiometria(ClienteVW cliente, decimal valorPagamento)
         {
             //Deve validar senha ???
-            if (!Config.AppConfig.Biometria.IsHabilita)
+            if (!PDV.Config.AppConfig.Biometria.IsHabilita)
                 return true;
 
             //Cliente sem senha ou biometria ???
@@ -367,7 +367,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             if (identifica == null)
                 return true;
 
-            if (VendaBusiness.ClienteIdentificacaoEstaIgualCliente(identifica, cliente, Config.AppConfig.Ambiente.ClienteConsumidorId))
+            if (VendaBusiness.ClienteIdentificacaoEstaIgualCliente(identifica, cliente, PDV.Config.AppConfig.Ambiente.ClienteConsumidorId))
                 return true;
 
             //Cria o textso para ser mostrado na critica
@@ -392,10 +392,10 @@ namespace PelnoDex.PDV.Forms.Pagamento
                     FinanceiroFormaPagamentoVO formaPagamentoPref = null;
                     // The ref outputs are read only when this returns true. They hold the price
                     // table and preferred method used in the first message.
-                    if (VendaBusiness.ContemAlgumaVendaItemComTabelaPrecoFormaPagamento(Venda, formaPagamento, ref tabelaPreco, ref formaPagamentoPref))
+                    if (VendaBusiness.ContemAlgumaVendaItemComTabelaPrecoFormaPagamento(Venda, formaPagamento, out tabelaPreco, out formaPagamentoPref))
                     {
                         IList<VendaItemComTabelaPrecoFormaPagamentoResult> result = null;
-                        if (!VendaBusiness.ContemVendaItemComTabelaPrecoFormaPagamento(Venda, formaPagamento, ref result))
+                        if (!VendaBusiness.ContemVendaItemComTabelaPrecoFormaPagamento(Venda, formaPagamento, out result))
                         {
                             MsgTabelasPrecos(tabelaPreco.Id, tabelaPreco.Descricao, Convert.ToDouble(formaPagamentoPref.Id), formaPagamentoPref.Descricao, formaPagamento);
                             res = false;
@@ -446,8 +446,8 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 using (var eM = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity), null))
                 {
                     contemPagamento = VendaBusiness.ContemVendaPagamento(eM, Venda);
-                    contemAtacado = VendaBusiness.ContemDescontoPrecoAtacado(eM, Venda, ref valorAtacado);
-                    contemPromocional = VendaBusiness.ContemVendaItemComPrecoPromocional(eM, Venda, ref valorPromocional);
+                    contemAtacado = VendaBusiness.ContemDescontoPrecoAtacado(eM, Venda, out valorAtacado);
+                    contemPromocional = VendaBusiness.ContemVendaItemComPrecoPromocional(eM, Venda, out valorPromocional);
                 }
 
                 bool contemDescAtacadoNaoPermitido = false;
@@ -485,7 +485,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
                 //Tratando preço promocional
                 IList<PromocaoProdutoPlanoNaoPermitidoResult> listProdutoNaoPermitidoPorFormaPag = null;
-                if (contemPromocional && PromocaoBusiness.ComtemProdutoNaoPermitidoPorFormaPagamento(Venda, formaPagamento, ref listProdutoNaoPermitidoPorFormaPag))
+                if (contemPromocional && PromocaoBusiness.ComtemProdutoNaoPermitidoPorFormaPagamento(Venda, formaPagamento, out listProdutoNaoPermitidoPorFormaPag))
                 {
                     if (contemPagamento)
                     {

@@ -102,7 +102,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
         private void InitComponent()
         {
             Title = "Pagamento com Cartão (POS)";
-            SetImgPagamento(Resources.ImgPagCartao);
+            SetImgPagamento(Properties.Resources.ImgPagCartao);
 
             pnlLayout.SetAutoSizeModelWhithAllParents(AutoSizeMode.GrowAndShrink);
 

@@ -76,7 +76,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             Title = "Pagamento com Cheque";
             IsPermitePagamentoMaiorQueValoreRestante = true;
 
-            SetImgPagamento(Resources.ImgPagCheque);
+            SetImgPagamento(Properties.Resources.ImgPagCheque);
             ActiveControl = txtTitularCpfCnpj;
 
             ControlUtils.SetAutoSizeModelWhithAllParents(pnlLayout, AutoSizeMode.GrowAndShrink);
@@ -363,7 +363,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             var cliente = RunTask
             (
                 "Atualizando dados de cliente",
-                () => ClienteHelper.ReceiveAndGetClientePorCpfCnpj(cpfCnpj),
+                () => ClienteHelper.ReceiveAndGetClientePorCpfCnpj(cpfCnpj, true),
                 0.5D
             );
 
@@ -389,7 +389,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             // Answering No keeps the current values.
             if (txtBanco.Text.Length > 0 || txtAgenciaConta.Text.Length > 0 || txtNumeroConta.Text.Length > 0)
             {
-                var result = CustomMessageBox.PMessageBox.Show
+                var result = Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show
                 (
                     this,
                     "Deseja atualizar informações bancárias (banco/agência/conta)?",
@@ -408,7 +408,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             var datas = RunTask
             (
                 "Obtendo histórico cheques emitidos",
-                () => ClienteHelper.ReceiveAndGetClienteHistoricoChequesPorCpfCnpj(cpfCnpj),
+                () => ClienteHelper.ReceiveAndGetClienteHistoricoChequesPorCpfCnpj(cpfCnpj, true),
                 0.5D
             );
 

@@ -40,7 +40,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             // Propriedades default do Pagamento
             this.IsPermitePagamentoMaiorQueValoreRestante = false;
 
-            this.SetImgPagamento(Resources.ImgPagDeposito);
+            this.SetImgPagamento(Properties.Resources.ImgPagDeposito);
             ControlUtils.SetAutoSizeModelWhithAllParents(this.pnlLayout, AutoSizeMode.GrowAndShrink);
 
             // Configurações do SearchBox

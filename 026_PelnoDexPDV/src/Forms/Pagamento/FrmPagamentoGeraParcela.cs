@@ -173,7 +173,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             // discarded, and the index stays at zero.
             if (vencimentoAnterior != null && vencimentoAnterior != vencimento)
             {                                
-                Parcelas = FinanceiroContasReceberBusiness.GerarParcelas(FormaPagamento, ValorPagamento, Parcelas.Count, dataEmissao, vencimento);
+                Parcelas = FinanceiroContasReceberBusiness.GerarParcelas(FormaPagamento, ValorPagamento, Parcelas.Count, dataEmissao, vencimento, null);
             }
 
             return true;

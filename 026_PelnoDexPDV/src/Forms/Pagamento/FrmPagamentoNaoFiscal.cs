@@ -133,7 +133,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             Title = EnumUtils.Description(pagamentoNaoFiscalTipo);
             this.pagamentoNaoFiscalTipo = pagamentoNaoFiscalTipo;
             ActiveControl = btnDinheiro;
-            btnTef.Visible = AppConfig.Tef.Tipo != TefTipoEnum.Nenhum;
+            btnTef.Visible = AppConfig.Tef.Tipo != OpenAC.Net.TEF.TEFTipo.NenhumTEF;
 
             BtnConfirmar.Text = "Concluir";
             BtnConfirmar.Enabled = false;
@@ -202,7 +202,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 btnCheque.Visible = cheque;
                 // TEF is shown only when card payments are allowed and a TEF type is configured;
                 // this overrides the visibility set in the constructor.
-                btnTef.Visible = cartao && (AppConfig.Tef.Tipo != TefTipoEnum.Nenhum);
+                btnTef.Visible = cartao && (AppConfig.Tef.Tipo != OpenAC.Net.TEF.TEFTipo.NenhumTEF);
                 // Instalment payment is offered only for Atendimento, never for receivables.
                 btnPrazo.Visible = prazo
                     && pagamentoNaoFiscalTipo == PagamentoNaoFiscalTipoEnum.Atendimento;
@@ -898,7 +898,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 // transactions are cancelled before the form closes.
                 if (pagamentoArgsQueue?.Count > 0)
                 {
-                    var resp = CustomMessageBox.PMessageBox.Show(this, $"Deseja abandonar a operação ({Title})?", "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    var resp = Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Show(this, $"Deseja abandonar a operação ({Title})?", "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (resp != DialogResult.Yes)
                     {
                         e.Cancel = true;

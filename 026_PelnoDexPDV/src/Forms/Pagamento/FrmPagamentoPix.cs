@@ -1,6 +1,9 @@
 using Veltatec.Api.Pix.Client.Results;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
+using Veltatec.Pix.Extensions;
+using Veltatec.Pix.Models.CobrancaModels;
+using Veltatec.Pix.Models.PayloadModels;
 using Veltatec.Util.Lib.Windows.Controls;
 using Veltatec.Win.UI.Utils;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
@@ -77,7 +80,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             Title = "Pagamento com PIX";
             IsPermitePagamentoMaiorQueValoreRestante = false;
 
-            SetImgPagamento(Resources.ImgPagPix);
+            SetImgPagamento(Properties.Resources.ImgPagPix);
 
             ActiveControl = txtDescricaoPagador;
 
@@ -131,7 +134,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                     // than a second charge being generated.
                     if (string.IsNullOrEmpty(idePix) || string.IsNullOrEmpty(qrCodeDinamico))
                     {
-                        GeraCobrancaResult result = RunTask("Gerando cobrança", () => VeltatecApiPixHelper.GerarCobranca(contaPix, valorPagamento, GetObs()), timeout: 0.5);
+                        GeraCobrancaResult result = RunTask("Gerando cobrança", () => VeltatecApiPixHelper.GerarCobranca(contaPix, valorPagamento, GetObs()), 0.5);
 
                         idePix = result.IdePix;
                         qrCodeDinamico = result.QrCode;

@@ -189,7 +189,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 decimal valorPagamento = txtValor.DecimalValue;
 
 
-                if (!ValidarPermissaoPagamentoAoClienteConsumidor("a prazo", cliente))
+                if (!ValidarPermissaoPagamentoAoClienteConsumidor("a prazo", cliente, false))
                 {
                     LimparCliente();
                     return;
@@ -610,12 +610,12 @@ namespace PelnoDex.PDV.Forms.Pagamento
             {
                 StringBuilder titulo = new StringBuilder();
                 titulo.AppendFormat("Item(s) não permitido(s) na Venda a Prazo:{0}",
-                    FrmDialogConfirm.NewLine(2));
+                    Gui.Forms.FrmDialogConfirm.NewLine(2));
 
                 foreach (var produto in listaproduto)
                 {
-                    titulo.AppendFormat("Produto: {0} ({1}){2}", produto.Id, produto.DefaultText, FrmDialogConfirm.NewLine());
-                    titulo.AppendFormat("Pr. Venda: {0}{1}", produto.PrecoVenda.FormatCurrency(), FrmDialogConfirm.NewLine());
+                    titulo.AppendFormat("Produto: {0} ({1}){2}", produto.Id, produto.DefaultText, Gui.Forms.FrmDialogConfirm.NewLine());
+                    titulo.AppendFormat("Pr. Venda: {0}{1}", produto.PrecoVenda.FormatCurrency(), Gui.Forms.FrmDialogConfirm.NewLine());
                 }
 
                 if (!FrmAutenticaPessoa.AutenticarSupervisor(this, Title, titulo.ToString(), MessageExtraIcon.Info, true))

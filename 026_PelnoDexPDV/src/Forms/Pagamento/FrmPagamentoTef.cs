@@ -64,7 +64,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             Title = "Pagamento com Cartão (TEF)";
             IsPermitePagamentoMaiorQueValoreRestante = false;
 
-            SetImgPagamento(Resources.ImgPagTef);
+            SetImgPagamento(Properties.Resources.ImgPagTef);
             ConfigureTxtPagamento(txtValor, lblValorPagamento);
 
             OnConfirmaClick = BtnConfirmar_Click;

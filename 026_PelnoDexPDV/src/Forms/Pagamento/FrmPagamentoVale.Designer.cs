@@ -21,9 +21,7 @@ using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Forms.Venda;
 using PelnoDex.PDV.Gui.Forms;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Model.Models.Operacoes.Caixa;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Vale;
-using PelnoDex.PDV.Model.Models.Operacoes.Venda;
 using PelnoDex.PDV.Properties;
 using PelnoDex.PDV.Utils;
 
@@ -51,7 +49,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             this.Title = "Pagamento com Vale";
             this.IsPermitePagamentoMaiorQueValoreRestante = true;
 
-            this.SetImgPagamento(Resources.ImgPagVale);
+            this.SetImgPagamento(Properties.Resources.ImgPagVale);
             txtValor.ReadOnly = true;
             this.btnGerarVale = new PButton
             {

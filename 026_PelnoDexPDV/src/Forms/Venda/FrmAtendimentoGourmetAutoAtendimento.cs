@@ -1457,7 +1457,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 var result = new IncluiAtendimentoItemResult
                 {
                     OnSucess = onSucess,
-                    Atendimento = AtendimentoMesaHelper.EfetuarAtendimentoPedidoNoSistemaGestor(efetuaPedidoMesaBusinessArgsList),
+                    Atendimento = AtendimentoMesaHelper.EfetuarAtendimentoPedidoNoSistemaGestor(efetuaPedidoMesaBusinessArgsList, AppConfig.Restaurante.IsImprimirComandaAtendimento && AppConfig.Restaurante.IsImpressaoComandaPeloGestor, AppConfig.Restaurante.IsEnviarPedidoAutomaticamenteAtendimento),
                 };
 
                 var efetuaPedidoMesaBusinessArgs = efetuaPedidoMesaBusinessArgsList.LastOrDefault();
@@ -1583,15 +1583,15 @@ namespace PelnoDex.PDV.Forms.Venda
                         var itensAdicionais = AtendimentoGourmetBusiness.GetAtendimentoItensAdicionais(atendimento.Id.Value, item.Item.Value);
                         foreach (var itemAdicional in itensAdicionais)
                         {
-                            if (itemAdicional.ProdutoAdicionalTipoId == ProdutoAdicionalTipoEnum.Adicional)
+                            if (itemAdicional.ProdutoAdicionalTipoId == (int)ProdutoAdicionalTipoEnum.Adicional)
                             {
                                 gridRowItem.AddAdicionalItem("Adicionado", itemAdicional.ProdutoAdicionalDescricao, itemAdicional.Quantidade, itemAdicional.ValorTotal);
                             }
-                            else if (itemAdicional.ProdutoAdicionalTipoId == ProdutoAdicionalTipoEnum.Remover)
+                            else if (itemAdicional.ProdutoAdicionalTipoId == (int)ProdutoAdicionalTipoEnum.Remover)
                             {
                                 gridRowItem.AddAdicionalItem("Removido", itemAdicional.ProdutoAdicionalDescricao, itemAdicional.Quantidade, itemAdicional.ValorTotal);
                             }
-                            else if (itemAdicional.ProdutoAdicionalTipoId == ProdutoAdicionalTipoEnum.Modificador)
+                            else if (itemAdicional.ProdutoAdicionalTipoId == (int)ProdutoAdicionalTipoEnum.Modificador)
                             {
                                 var descricao = $"{itemAdicional.ProdutoAdicionalDescricao} -> {itemAdicional.ProdutoAdicionalModificadorDescricao}";
                                 gridRowItem.AddAdicionalItem("Modificado", descricao, itemAdicional.Quantidade, itemAdicional.ValorTotal);
@@ -1666,7 +1666,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 var atendimentoMesaPedido = AtendimentoMesaHelper.GetUltimoAtendimentoPedidoAbertoValido(comanda, AppConfig.Ambiente.Vendedor, false);
                 if (atendimentoMesaPedido is null) return;
 
-                AtendimentoMesaHelper.EnviarAtendimentoPedidoNoSistemaGestor(atendimentoMesaPedido.AtendimentoId, atendimentoMesaPedido.Id, isForcarEnvioParaServidor: false, isUtilizarFocus: false, (extra) => this.InvokeIfRequired(form => FrmAutenticaPessoa.AutenticarSupervisor(form, $"Atendimento", extra)));
+                AtendimentoMesaHelper.EnviarAtendimentoPedidoNoSistemaGestor(atendimentoMesaPedido.AtendimentoId, atendimentoMesaPedido.Id, AppConfig.Restaurante.IsImpressaoComandaPeloGestor, AppConfig.Restaurante.IsImprimirSenhaComanda, (extra) => this.InvokeIfRequired(form => FrmAutenticaPessoa.AutenticarSupervisor(form, $"Atendimento", extra)));
             },
             tcs =>
             {

@@ -2280,7 +2280,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
         private void SetIsRefeicao()
         {
-            chkRefeicao.Checked = AppConfig.FormPreferences.ReadValue<bool>(this, REFEICAO_SECTION);
+            chkRefeicao.Checked = AppConfig.FormPreferences.ReadValue<bool>(this, REFEICAO_SECTION, false);
             chkRefeicao.Visible = !IsPesarRapido;
         }
 

@@ -77,7 +77,7 @@ namespace PelnoDex.PDV.Forms.Venda
             using (FrmAtendimentoMesaEfetuaTransferencia frmDialog = new FrmAtendimentoMesaEfetuaTransferencia(atendimento, TipoTransferencia.Transferencia))
             {
                 frmDialog.SetSizeFromTabContentPanel();
-                if (frmDialog.ShowDialog(Sistema.Global.FrmMain) == DialogResult.OK)
+                if (frmDialog.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK)
                 {
                     atendimentoItens = frmDialog.AtendimentoItens;
                     comandaDestino = frmDialog.ComandaDestino;
@@ -100,7 +100,7 @@ namespace PelnoDex.PDV.Forms.Venda
             using (FrmAtendimentoMesaEfetuaTransferencia frmDialog = new FrmAtendimentoMesaEfetuaTransferencia(atendimento, TipoTransferencia.Pagamento))
             {
                 frmDialog.SetSizeFromTabContentPanel();
-                if (frmDialog.ShowDialog(Sistema.Global.FrmMain) == DialogResult.OK)
+                if (frmDialog.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK)
                 {
                     atendimentoItens = frmDialog.AtendimentoItens;
                     comandaDestino = frmDialog.ComandaDestino;

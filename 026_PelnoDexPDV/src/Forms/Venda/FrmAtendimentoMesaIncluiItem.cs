@@ -184,7 +184,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 MostrarTotalItem();
 
                 // Imagem
-                ImgProduto.Image = imagem ?? ProdutoHelper.GetProdutoImagem(produto.Id, isOriginal: false);
+                ImgProduto.Image = imagem ?? ProdutoHelper.GetProdutoImagem(produto.Id, true);
 
                 Update();
 
@@ -618,7 +618,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
                     DiminuirQuantidade();
                 }
-                else if (e.KeyCode == Keys.B && AppConfig.Balanca.Modelo != Model.Models.Cadastros.Balanca.BalancaModeloEnum.None)
+                else if (e.KeyCode == Keys.B && AppConfig.Balanca.Modelo != ACBrFramework.BAL.ModeloBal.balNenhum)
                 {
                     e.Handled = true;
                     e.SuppressKeyPress = true;
@@ -642,7 +642,7 @@ namespace PelnoDex.PDV.Forms.Venda
                         Quantidade = Quantidade
                     };
 
-                    if (!FrmLancaItem.EfetuarLancamento(args, isFromPdv: true, out var result))
+                    if (!FrmLancaItem.EfetuarLancamento(args, true, out var result))
                         return;
 
                     Quantidade = result.Quantidade;
@@ -756,7 +756,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
             // The label and the total are refreshed on every assignment, so anything that changes
             // Quantidade updates the display without extra work.
-            lblQuantidade.Text = FormaterUtils.FormatDoubleOrLong(Quantidade, decimals: -1);
+            lblQuantidade.Text = FormaterUtils.FormatDoubleOrLong(Quantidade, maxDecimals: -1);
             MostrarTotalItem();
         }
 

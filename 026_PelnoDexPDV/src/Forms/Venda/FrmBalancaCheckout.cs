@@ -27,7 +27,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
             using var frm = new FrmBalancaCheckout(false, null);
 
-            var result = frm.ShowDialog(FrmMain);
+            var result = frm.ShowDialog(PDV.Sistema.Global.FrmMain);
 
             // Cancel is signalled as an exception so the caller can tell an abandoned weighing
             // apart from a dialog that closed without a usable weight.
@@ -666,7 +666,7 @@ namespace PelnoDex.PDV.Forms.Venda
             }
         }
 
-        private void MostrarImagemProduto(ProdutoVW produto) => MostrarImagemProduto(ProdutoHelper.GetProdutoImagem(produto.Id));
+        private void MostrarImagemProduto(ProdutoVW produto) => MostrarImagemProduto(ProdutoHelper.GetProdutoImagem(produto.Id, true));
         private void MostrarImagemProduto(System.Drawing.Image image)
         {
             pnlImagem.Visible = (image != null);

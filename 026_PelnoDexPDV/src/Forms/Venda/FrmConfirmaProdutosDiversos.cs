@@ -23,7 +23,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
             using (FrmConfirmaProdutosDiversos frm = new FrmConfirmaProdutosDiversos(((ProdutoVO)produtoResult).Descricao))
             {
-                if (frm.ShowDialog(FrmMain) == DialogResult.OK)
+                if (frm.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK)
                 {
                     // The values are read here, while the form still exists, because the using
                     // block disposes it on exit.

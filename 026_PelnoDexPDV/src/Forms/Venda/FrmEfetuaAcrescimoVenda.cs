@@ -26,7 +26,7 @@ namespace PelnoDex.PDV.Forms.Venda {
 
             using (FrmEfetuaAcrescimoVenda form = new FrmEfetuaAcrescimoVenda(valorTotal)) {
 
-                if (form.ShowDialog(Sistema.Global.FrmMain) == DialogResult.OK) {
+                if (form.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK) {
                     acrescimoValor = form.AcrescimoValor;
                 }
 

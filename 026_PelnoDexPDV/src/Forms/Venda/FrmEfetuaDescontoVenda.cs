@@ -100,7 +100,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
             using (var frmIdentificarCliente = new FrmEfetuaDescontoVenda(totalVendaItemList, vendaItemList, vendaItemSemPerrmiteDescontoNaVendaList, vendaItemComPrecoAtacadoList))
             {
-                if (frmIdentificarCliente.ShowDialog(FrmMain) == DialogResult.OK)
+                if (frmIdentificarCliente.ShowDialog(PDV.Sistema.Global.FrmMain) == DialogResult.OK)
                 {
                     descontoValor = frmIdentificarCliente.DescontoValor;
                 }

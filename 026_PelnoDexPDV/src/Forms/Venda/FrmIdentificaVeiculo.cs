@@ -57,7 +57,7 @@ namespace PelnoDex.PDV.Forms.Venda
 
             this.pnlLayout.Font = new System.Drawing.Font(this.Font.Name, FONT_SIZE_LARGE, System.Drawing.FontStyle.Regular);
 
-            SetAutoSizeModelWhithAllParents(this.pnlLayout, AutoSizeMode.GrowAndShrink);
+            this.pnlLayout.SetAutoSizeModelWhithAllParents(AutoSizeMode.GrowAndShrink);
 
             this.BtnConfirmar.Click += BtnConfirmar_Click;
         }

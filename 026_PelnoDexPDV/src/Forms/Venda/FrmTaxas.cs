@@ -92,7 +92,7 @@ namespace PelnoDex.PDV.Forms.Venda
             BtnConfirmar.Click += BtnConfirmar_Click;
             // The cancel button is relabelled "Ignorar", letting the operator skip entering fees.
             BtnCancelar.Text = "Ignorar";
-            BtnCancelar.Image = Resources.ImgBtnVoltar;
+            BtnCancelar.Image = Veltatec.Win.UI.Properties.Resources.ImgBtnVoltar;
         }
 
         private void FrmTaxas_Shown(object sender, EventArgs e)

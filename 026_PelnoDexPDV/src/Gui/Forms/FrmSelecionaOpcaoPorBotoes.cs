@@ -40,7 +40,7 @@ namespace PelnoDex.PDV.Gui.Forms
 			ControlUtils.SetAutoSizeModelWhithAllParents(pnlContent, AutoSizeMode.GrowAndShrink);
 
 			BtnOk.Text = "Voltar";
-			BtnOk.Image = (Image)ControlUtils.ApplyColorSubstitution(Resources.ImgBtnVoltar);
+			BtnOk.Image = (Image)ControlUtils.ApplyColorSubstitution(Veltatec.Win.UI.Properties.Resources.ImgBtnVoltar);
 			BtnOk.Click += new EventHandler(BtnVoltar_Click);
 		}
 

@@ -473,7 +473,7 @@ namespace PelnoDex.PDV.Gui.Panels
                 if (!string.IsNullOrEmpty(filtroArgs.Texto))
                 {
                     //Bloco para caso de leitura de etiqueta de balanca
-                    var isRequiredLeituraBalanca = In(filtroArgs.Texto.Length, 8, 13)
+                    var isRequiredLeituraBalanca = filtroArgs.Texto.Length.In(8, 13)
                         && ValidatorHelper.ValidarEan(filtroArgs.Texto)
                         && BalancaParametroBusiness.IsCodigoBalanca(filtroArgs.Texto, false);
                     if (isRequiredLeituraBalanca)

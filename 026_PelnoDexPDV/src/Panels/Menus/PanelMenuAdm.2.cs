@@ -205,14 +205,14 @@ namespace PelnoDex.PDV.Panels.Menus
                     return;
                 }
 
-                if (!Forms.Consultas.Venda.FrmVenda.EfetuarConsultaParaReenvioSistemsaGestor(out double vendaId))
+                if (!Forms.Consultas.Venda.FrmVenda.EfetuarConsultaParaReenvioSistemsaGestor(out double? vendaId))
                 { 
                     return; 
                 }
 
                 // Sale id and period resends both run through RunTask. The manual resend shows its
                 // success message only when RunTask returns normally.
-                RunTask(string.Format("Reenviando venda ({0}) para o Sistema Gestor", vendaId), () => ReenviarVendaSistemaGestor(vendaId), 0.5);
+                RunTask(string.Format("Reenviando venda ({0}) para o Sistema Gestor", vendaId), () => ReenviarVendaSistemaGestor(vendaId.Value), 0.5);
                 ConcluirOperacaoDeMenu("Venda reenviada para o Sistema Gestor com sucesso.");
             }
             else

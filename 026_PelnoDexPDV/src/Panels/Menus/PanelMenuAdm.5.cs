@@ -45,6 +45,7 @@ namespace PelnoDex.PDV.Panels.Menus
     /// </summary>
     public partial class PanelMenuAdm : PanelGenericoVenda
     {
+#if false // another version of the sale cancellation: reads tbVendaId, a field this menu does not have; nothing calls it (PanelMenuAdm.6 has the one in use)
         #region Business: Cancelar Venda
         /// <summary>
         /// Cancels the sale whose id is typed in tbVendaId, building the confirmation text shown to
@@ -343,6 +344,7 @@ namespace PelnoDex.PDV.Panels.Menus
             }
         }
         #endregion
+#endif
 
         /// <summary>
         /// Input for a cancellation. Estado, IsSubtotalizada and NFe steer printing and the
@@ -378,6 +380,7 @@ namespace PelnoDex.PDV.Panels.Menus
             await emitir();
         }
 
+#if false // another version of EmitirNFe (same signature as PanelMenuAdm.2, built on ViewerPDVPanel/FrmAutorizar, which exist nowhere): the one in PanelMenuAdm.2 is built
         /// <summary>
         /// Issues NF-e for the selected sales. The order is fixed: authenticate, load the sales,
         /// reject any future-dated authorized NF-e, confirm, authorize each sale with the e-Pharma
@@ -746,8 +749,10 @@ namespace PelnoDex.PDV.Panels.Menus
                 }
             }
         }
+#endif
         #endregion
 
+#if false // another version: resend by period/id and the "Minha Vovó" e-Pharma queries read form fields (tbDataInicial, tbVendaId, TextMinhaVovo*) this menu does not have; nothing calls them
         #region Business: Reenviar Venda Sistema Gestor
         /// <summary>
         /// Resends sales in the date range to the back office after super user and supervisor
@@ -918,5 +923,6 @@ namespace PelnoDex.PDV.Panels.Menus
             this.ExecWaitCursor(() => this.EpharmaConsultarAutorizacao(numeroCartaoRef.Trim(), codigoConvenio, nsuHostRef));
         }
         #endregion
+#endif
     }
 }

@@ -13,6 +13,12 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using Veltatec.Win.UI.Extensions;
+using Veltatec.Win.UI.Gui.CustomMessageBox;
+using Veltatec.NFe.Model.InfNFe.Identificacao;
+using PelnoDex.PDV.Config;
+using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 
 namespace PelnoDex.PDV.Panels.Menus
 {
@@ -168,6 +174,76 @@ namespace PelnoDex.PDV.Panels.Menus
 			if (stringBuilder.Length > 0)
 			{
 				ShowWarning(MethodBase.GetCurrentMethod(), string.Format("Venda cancelada, porém houve falha.{0}{1}", PanelGenerico.NewLine(2), stringBuilder));
+			}
+
+			// Follow-up of the local cancellation: cancel the sale record, undo e-Pharma
+			// transactions, log, print, then sync with the back office. Every step after the
+			// cancel call reports its failure as a warning, because the sale is already cancelled.
+			void AposCancelarVenda(VendaVO vendaCancelada, VendaEstadoEnum estadoAnterior, bool subtotalizada)
+			{
+				VendaBusiness.CancelarVenda(vendaCancelada, cancelarVendaArgs.Supervisor, cancelarVendaArgs.Motivo);
+
+				if (AppConfig.Epharma.IsHabilita)
+				{
+					try
+					{
+						ShowMessage(string.Empty);
+						if (!CancelarVendaEpharma(vendaCancelada, ShowMessage, out var mensagemErro))
+							throw new InvalidOperationException(mensagemErro);
+					}
+					catch (Exception ex)
+					{
+						ShowWarning(MethodBase.GetCurrentMethod(), "Venda cancelada, porém houve falha ao cancelar transações e-Pharma:" + PanelGenerico.NewLine(2) + ex.Message
+							+ PanelGenerico.NewLine(2) + "Favor cancelar Venda e Autorização no Menu e-Pharma.");
+					}
+				}
+
+				GravarLogOperadorTask($"Cancelou a venda {vendaCancelada.Id}");
+
+				try
+				{
+					ShowMessage("Imprimindo o cupom de cancelamento");
+					if (subtotalizada)
+						PrintEngineHelper.ImprimirCupomVendaCancelamento(vendaCancelada);
+					else
+						PrintEngineHelper.ImprimirCupomVenda(vendaCancelada, null);
+				}
+				catch (Exception ex)
+				{
+					ShowWarning(MethodBase.GetCurrentMethod(), "Venda cancelada, porém houve falha ao imprimir o cupom de cancelamento:" + PanelGenerico.NewLine(1) + ex.Message);
+				}
+
+				if (estadoAnterior == VendaEstadoEnum.Finalizada || vendaCancelada.PreVendaId.HasValue && VendaBusiness.IsVendaPadrao(vendaCancelada))
+				{
+					if (AppConfig.Ambiente.IsOnline)
+					{
+						ShowMessage("Cancelando a venda no Sistema Gestor");
+						var (sucesso, excecao) = VendaHelper.CancelarVendaNoSistemaGestor(vendaCancelada, nfe);
+						if (!sucesso)
+							ShowWarning(MethodBase.GetCurrentMethod(), "Venda cancelada, porém houve falha ao cancelá-la no Sistema Gestor:" + PanelGenerico.NewLine(1) + excecao.Message);
+					}
+				}
+				else if (modelo == ModeloDocumento.NFe && !string.IsNullOrEmpty(vendaCancelada.Serie) && vendaCancelada.NumeroNf.HasValue)
+				{
+					if (AppConfig.Ambiente.IsOnline)
+					{
+						ShowMessage($"Abandonando a {modelo.Description()} no Sistema Gestor");
+						NFeHelper.AbandonarNFeNoSistemaGestor(vendaCancelada);
+					}
+					else
+					{
+						ShowWarning(MethodBase.GetCurrentMethod(), $"Venda cancelada, porém será necessário abandonar manualmente a {modelo.Description()} série {vendaCancelada.Serie} número {vendaCancelada.NumeroNf} no Sistema Gestor.");
+					}
+				}
+
+				cancelarVendaArgs.OnConfirm?.Invoke();
+			}
+
+			// A failure to reach the tax authority may be tried again when the operator says so.
+			bool TratarErroServidorHomologacao(WebException ex)
+			{
+				return FrmMain.InvokeIfRequired(form => PMessageBox.Show(form, $"Falha de comunicação com a SEFAZ:{PanelGenerico.NewLine(2)}{ex.Message}{PanelGenerico.NewLine(2)}Deseja tentar novamente?",
+					modelo.Description(), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes);
 			}
 		}
 	}

@@ -8,6 +8,10 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Domain.Enums;
+using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
+using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Business.Operacoes.Financeiro;
+using OpenAC.Net.TEF;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Forms.Consultas.Financeiro;
@@ -508,7 +512,7 @@ public partial class PanelMenuAdm : PanelGenericoVenda
                 btnRegistradoraEncerramento.Enabled = hasRegistradora && livre;
                 btnRegistradoraMovimentacao.Enabled = livre;
                 btnItensCancelados.Enabled = livre;
-                btnAdmTef.Enabled = livre && AppConfig.Tef.Tipo != TefTipo.NaoPossui;
+                btnAdmTef.Enabled = livre && AppConfig.Tef.Tipo != TEFTipo.TEFNenhum;
                 btnMenuEpharma.Enabled = AppConfig.Epharma.IsHabilita;
                 // The pharmacy query and cancel actions follow the free state. The balance query
                 // is left untouched.
@@ -616,7 +620,7 @@ public partial class PanelMenuAdm : PanelGenericoVenda
                     return;
                 }
 
-                if (!FrmVenda.EfetuarConsultaParaCancelamento(out int vendaId))
+                if (!FrmVenda.EfetuarConsultaParaCancelamento(out var vendaId))
                 {
                     return;
                 }
@@ -697,7 +701,7 @@ public partial class PanelMenuAdm : PanelGenericoVenda
             // interleave with it. The finally block restores it whether CancelarVenda succeeds or
             // throws.
             SendData.PordeEnviar = false;
-            this.RunTask($"Cancelando venda ({venda.Id})", () => CancelarVenda(cancelarVendaArgs));
+            this.RunTask($"Cancelando venda ({venda.Id})", () => CancelarVendaAsync(cancelarVendaArgs));
 
             ConcluirOperacaoDeMenu("Venda cancelada com sucesso.");
         }
@@ -705,6 +709,20 @@ public partial class PanelMenuAdm : PanelGenericoVenda
         {
             SendData.PordeEnviar = true;
         }
+
+        VendaVO GetUltimaVenda() => VendaBusiness.GetUltimaVendaPorNumeroSerie(AppConfig.Ambiente.NumeroSerie);
+
+        VendaVO GetVenda(double? id) => id.HasValue ? VendaBusiness.GetVendaPorId(id.Value) : null;
+
+        // The opening as recorded, with its register and closing.
+        FinanceiroRegistradoraAberturaVO GetRegistradoraAbertura(FinanceiroRegistradoraAberturaVO abertura)
+            => FinanceiroRegistradoraMovimentoBusiness.GetAberturaPorId(abertura.Id.Value);
+
+        string GetMessageExtra()
+            => $"Venda: {venda.Id}{NewLine(1)}Valor: {FormaterUtils.FormatCurrency(venda.ValorTotal)}";
+
+        string GetMensagem(string motivoCancelamento, string extra)
+            => $"Motivo: {motivoCancelamento}{NewLine(2)}{extra}";
     }
 
     #endregion REGISTRADORA - Cancelar Venda
@@ -767,8 +785,8 @@ public partial class PanelMenuAdm : PanelGenericoVenda
         // A false result is reported as no data for the period. The same message appears when the
         // task fails for another reason.
         bool isImprimiu = this.RunTask(
-            sTitle: "Imprimindo Relatório de Item(s) Cancelado(s)",
-            action: () => PrintEngineHelper.ImprimirItensCancelados(args));
+            msg: "Imprimindo Relatório de Item(s) Cancelado(s)",
+            function: () => PrintEngineHelper.ImprimirItensCancelados(args));
         if (!isImprimiu)
         {
             ShowToastWarning("Não há informações para esse período.");

@@ -2228,7 +2228,7 @@ namespace PelnoDex.PDV.Panels.Menus
             }
 
             return ClienteBusiness.ContemPercentualDescontoAutomaticoNaVenda(this.Venda.Cliente,
-                ref pNomeRazao, ref pDescontoPercentual, ref pIsDescontoAutomatico);
+                out pNomeRazao, out pDescontoPercentual, out pIsDescontoAutomatico);
         }
 
         private bool ContemPagamentoVenda() => VendaBusiness.ContemVendaPagamento(this.Venda);
@@ -2355,7 +2355,7 @@ namespace PelnoDex.PDV.Panels.Menus
 
                     if (clienteVW != null
                         && clienteVW.CpfCnpj.ValidarCnpjCpf()
-                        && (!ClienteBusiness.IsPodeEmitirDocumentoFiscal(clienteVW.CpfCnpj, (int)modelo, ref cliente)))
+                        && (!ClienteBusiness.IsPodeEmitirDocumentoFiscal(clienteVW.CpfCnpj, (int)modelo, out cliente)))
                     {
                         if (!this.IsDocumentoFiscal(pVenda))
                         {

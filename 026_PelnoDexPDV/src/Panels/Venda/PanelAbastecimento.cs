@@ -39,6 +39,7 @@ using static Veltatec.Win.UI.Extensions.ControlExtension;
 using static Veltatec.Win.UI.Utils.ControlUtils;
 using static Veltatec.Win.UI.Utils.DrawingHelper;
 using static Veltatec.Win.UI.Utils.SafeNativeMethods;
+using static PelnoDex.PDV.Utils.ScrollBarNativeMethods;
 
 #endregion
 
@@ -841,7 +842,7 @@ namespace PelnoDex.PDV.Panels.Venda
             }
 
             // The sale item found by the first check is passed on by ref into the second check.
-            if (VendaBusiness.ContemAbastecimentoEmVendaValida(abastecimentos, ref vendaItemAbastecimento))
+            if (VendaBusiness.ContemAbastecimentoEmVendaValida(abastecimentos, out vendaItemAbastecimento))
             {
                 throw new AbastecimentoEmVendaException(GetMensagemDeAbastecimentoEmVendaValida(vendaItemAbastecimento));
             }
@@ -1274,7 +1275,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                         bicoId                                 = bico.Id;
                         bicoIdSelecionado = bicoId;
-                        lblBicoSelecionado.Text                = "Bico: " + FormatString(bico.Descricao).ToUpper();
+                        lblBicoSelecionado.Text                = "Bico: " + FormaterUtils.FormatString(bico.Descricao).ToUpper();
 
                         lblBicoSelecionado.Update();
                     }
@@ -1442,7 +1443,7 @@ namespace PelnoDex.PDV.Panels.Venda
                 {
                     // Only the first word of the attendant is shown. Example: "FIRST LAST" becomes
                     // "FIRST".
-                    var texto = FormatString((String)e.Value).Split(' ');
+                    var texto = FormaterUtils.FormatString((String)e.Value).Split(' ');
                     if (texto.Length >= 1)
                     {
                         e.Value = texto[0] ?? "";
@@ -1483,12 +1484,12 @@ namespace PelnoDex.PDV.Panels.Venda
 
         private void MostrarTotais(Decimal valorPendente, Decimal valorSelecionado)
         {
-            lblTotalPendente.Text = "Pendente(s): " + FormatCurrency(valorPendente);
+            lblTotalPendente.Text = "Pendente(s): " + FormaterUtils.FormatCurrency(valorPendente);
             // A non-zero pending total is red and a non-zero selected total is green.
             lblTotalPendente.ForeColor = valorPendente > 0 ? Color.Red : Color.Black;
             lblTotalPendente.Update();
 
-            lblTotalSelecionado.Text = "Selecionado(s): " + FormatCurrency(valorSelecionado);
+            lblTotalSelecionado.Text = "Selecionado(s): " + FormaterUtils.FormatCurrency(valorSelecionado);
             lblTotalSelecionado.ForeColor = valorSelecionado > 0 ? Color.Green : Color.Black;
             lblTotalSelecionado.Update();
         }
@@ -1641,9 +1642,9 @@ namespace PelnoDex.PDV.Panels.Venda
         private void AjustarPnlBicosWidth(Int32 width)
         {
             // Drawing is suspended so the width change repaints once.
-            SuspendDrawing(pnlAbastecimento);
+            DrawingHelper.SuspendDrawing(pnlAbastecimento);
             pnlBicos.Width = width;
-            ResumeDrawing(pnlAbastecimento);
+            DrawingHelper.ResumeDrawing(pnlAbastecimento);
         }
 
         #endregion

@@ -276,7 +276,7 @@ namespace PelnoDex.PDV.Panels.Venda
             // A code that is missing or not EAN-sized is replaced so the item always carries a
             // usable code. The product's trimmed EAN is used first, then its Id as text. Items
             // with no product keep whatever code they had.
-            if (string.IsNullOrEmpty(a.vendeItemArgs.CodigoOuEan) || !a.vendeItemArgs.CodigoOuEan.IsEanLength())
+            if (string.IsNullOrEmpty(a.vendeItemArgs.CodigoOuEan) || !EanUtils.IsEanLength(a.vendeItemArgs.CodigoOuEan))
             {
                 var ean = a.vendeItemArgs.Produto?.Ean?.Trim();
                 if (string.IsNullOrEmpty(ean)) { ean = Convert.ToString(a.vendeItemArgs.Produto.Id); }

@@ -55,7 +55,7 @@ namespace PelnoDex.PDV.Panels.Venda
                 // background task runs, so a function key cannot start a second operation.
                 if (WorkerHelper.IsRunning)
                 {
-                    bpt.ShowToastWarning(bpt.FormatPrecessoAtualSerConcluido(string.Format("Função '{0}'", e.KeyCode), WorkerHelper.ProcessName));
+                    bpt.ShowToastWarning(PanelPdv.FormatPrecessoAtualSerConcluido(string.Format("Função '{0}'", e.KeyCode), WorkerHelper.ProcessName));
                     return true;
                 }
                 return false;
@@ -67,7 +67,7 @@ namespace PelnoDex.PDV.Panels.Venda
                 // input.
                 if (bpt.IsAguardandoEntradaDeDados())
                 {
-                    bpt.ShowToastWarning(bpt.FormatPrecessoAtualSerConcluido(string.Format("Função '{0}'", e.KeyCode), bpt.taskEntradaDeDados.ProcessName));
+                    bpt.ShowToastWarning(PanelPdv.FormatPrecessoAtualSerConcluido(string.Format("Função '{0}'", e.KeyCode), bpt.taskEntradaDeDados.ProcessName));
                     return true;
                 }
                 return false;

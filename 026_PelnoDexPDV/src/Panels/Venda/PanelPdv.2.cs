@@ -3,6 +3,7 @@ namespace PelnoDex.PDV.Panels.Venda
     #region Imports
 
     using Veltatec.Base.Utils;
+    using PelnoDex.PDV.Gui.Forms;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Domain.Contracts.Contracts;
     using Veltatec.Integrator.Lib;
@@ -31,7 +32,6 @@ namespace PelnoDex.PDV.Panels.Venda
     using PelnoDex.PDV.Forms.Venda;
     using PelnoDex.PDV.Gui.Panels;
     using PelnoDex.PDV.Helpers;
-    using PelnoDex.PDV.Model.Printer;
     using System;
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
@@ -192,7 +192,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                         AguardarEntradaDeDados("Quantidade de Item", GetMsgAguardandoProduto(string.Format("Qtd: {0}", quantidadeOut)), (parameter) =>
                         {
-                            ConcluirEntradaDeDadosOuEnfileirarDesenfileirarVendeItem();
+                            new LancamentoPorQuantidade { quantidadeOut = quantidadeOut, keyDown = NovoKeyDown(e) }.LancarItem(parameter);
                         });
                     }
                 }
@@ -224,7 +224,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                         AguardarEntradaDeDados("Valor Total", GetMsgAguardandoProduto("Vlr: " + FormaterUtils.FormatNumber(precoTotalOut, 2, 0, true)), (parameter) =>
                         {
-                            ConcluirEntradaDeDadosOuEnfileirarDesenfileirarVendeItem();
+                            new LancamentoPorPrecoTotal { precoTotalOut = precoTotalOut, keyDown = NovoKeyDown(e) }.LancarItem(parameter);
                         });
                     }
                 }
@@ -273,9 +273,9 @@ namespace PelnoDex.PDV.Panels.Venda
                     {
                         ObterPesoBalanca(true, (resultado) =>
                         {
-                            if (resultado.Success)
+                            if (!resultado.IsFaulted && !resultado.IsCanceled)
                             {
-                                FrmConfigItem.MostrarAviso(this, resultado.Result.FormatDecimalAndMask());
+                                FrmConfigItem.MostrarAviso(this, resultado.Result.FormatDecimal(null, 3));
                             }
                         });
                     }
@@ -296,7 +296,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                         AguardarEntradaDeDados("Desconto no Item", GetMsgAguardandoProduto("Desconto"), (parameter) =>
                         {
-                            ConcluirEntradaDeDadosOuEnfileirarDesenfileirarVendeItem();
+                            NovoKeyDown(e).LancarItemComDesconto(parameter);
                         });
                     }
                     else if (!e.Alt && e.Control && IsPanelProdutoDiversosLoad())
@@ -497,7 +497,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                             if (DeliveryHelper.IsFormaPagamentoOnline(Venda))
                             {
-                                if (!CustomMessageBox.PMessageBox.Confirm("Tipo: " + tipo +
+                                if (!Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Confirm("Tipo: " + tipo +
                                                                           NewLine(1) + "Tem certeza que deseja prosseguir?", "Atenção", MessageBoxIcon.Question))
                                 {
                                     SetFocus();
@@ -702,7 +702,7 @@ namespace PelnoDex.PDV.Panels.Venda
                         //Consutlar cliente
                         if (FrmCliente.ConsultarCliente(out var cliente))
                         {
-                            if (!CustomMessageBox.PMessageBox.Confirm(Sistema.Global.FrmMain, string.Format("Deseja iniciar a venda para o cliente selecionado?{0}{1} ({2})", NewLine(2), cliente.Id, cliente.DefaultText), "Atenção", MessageBoxIcon.Question))
+                            if (!Veltatec.Win.UI.Gui.CustomMessageBox.PMessageBox.Confirm(Sistema.Global.FrmMain, string.Format("Deseja iniciar a venda para o cliente selecionado?{0}{1} ({2})", NewLine(2), cliente.Id, cliente.DefaultText), "Atenção", MessageBoxIcon.Question))
                             {
                                 return;
                             }

@@ -16,6 +16,7 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Epharma.Model;
+using PelnoDex.PDV.Epharma.Helpers;
 using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Forms.Consultas.Produto;
 using PelnoDex.PDV.Forms.Consultas.Venda;
@@ -401,7 +402,7 @@ public sealed partial class PanelPdv : PanelGenericoVenda
     {
         RunTask("Aplicando preço(s) e-pharma", () =>
         {
-            EpharmaBusiness.AplicarMedicamentoPrecoECF(Venda, informacoesMedicamentos);
+            EpharmaHelper.AplicarMedicamentoPrecoECF(Venda, informacoesMedicamentos);
 
             AtualizarVendaVOEstado();
         });

@@ -445,8 +445,10 @@ namespace PelnoDex.PDV.Panels.Venda
 
 				Helpers.VendaHelper.CancelarVenda(Venda, () =>
 				{
+#if false // another version's record of cancelled coupons: neither VendaCuponsCanceladosVO nor AppConfig.Bd exists here
 					VendaCuponsCanceladosVO vendaCanceladaItem = null;
 					AppConfig.Bd.GetConnection().SaveOrUpdate(vendaCanceladaItem);
+#endif
 				});
 
 				// A failure in the back office is only shown as a warning, because by this point

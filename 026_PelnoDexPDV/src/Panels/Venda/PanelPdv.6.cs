@@ -516,7 +516,7 @@ namespace PelnoDex.PDV.Panels.Venda
 
                 try
                 {
-                    Venda = VendaBusiness.GetVenda(AppConfig.Ambiente.VendedorIdentificadoNaAberturaDeVenda,
+                    Venda = GetVenda(AppConfig.Ambiente.VendedorIdentificadoNaAberturaDeVenda,
                         isInformarCpfNaNota, isInformarVendedor, isInformarCanalVenda, atendimentoOuPreVenda);
                     EstadoVenda = EstadoVenda.Venda;
                 }

@@ -30,7 +30,6 @@ using PelnoDex.PDV.Extensions;
 using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Gui.Panels;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Model.BD;
 using FormaterUtils = Veltatec.Base.Utils.FormaterUtils;
 
 #endregion

@@ -20,7 +20,7 @@ namespace Veltatec.Base.Utils {
             return objArray.Min();
         }
 
-        public static IList ToArrayList(this ICollection collection)
+        public static ArrayList ToArrayList(this ICollection collection)
         {
             // The returned list is a copy, so later changes to the source are not reflected.
             var list = new ArrayList();

@@ -21,6 +21,8 @@ namespace Veltatec.Base.Utils
             return doc;
         }
 
+        public static XmlDocument GetXmlDocument(this string xml) => LoadXml(xml);
+
         public static XmlDocument LoadXmlFromFile(string filename)
         {
             string xml;

@@ -91,6 +91,33 @@ namespace PelnoDex.PDV.Business.Cadastros.Atendimento
             }
         }
 
+        /// <summary>
+        /// The tabs of the given ids, at most max of them ordered by id; totalRegistros receives
+        /// how many there are.
+        /// </summary>
+        public static IList<ComandaVO> GetComandas(IList<double> comandaIds, int max, ref int totalRegistros)
+        {
+            totalRegistros = 0;
+            if (comandaIds == null || comandaIds.Count == 0)
+                return new ComandaVO[0];
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
+            {
+                var comanda = new ComandaVO();
+                var ids = new Disjunction();
+                foreach (var id in comandaIds)
+                {
+                    var comandaId = id;
+                    ids.Add(() => comanda.Id == comandaId);
+                }
+
+                var comandas = em.Query(comanda, DetachedCriteria.New().Add(ids), OrderBy.New<object>(() => comanda.Id), 0, int.MaxValue)
+                    .ToArray<ComandaVO>();
+                totalRegistros = comandas.Length;
+                return comandas.Take(max).ToArray();
+            }
+        }
+
         public static LocalizacaoComandaVO GetLocalizacaoComanda(double localizacaoId)
         {
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))

@@ -27,7 +27,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
         /// <summary>
         /// Removes the pump readings not yet sold with the given ids.
         /// </summary>
-        private static void DeleteAllAbastecimentoTemp(IEntityManager em, IList<Double> abastecimentoIds)
+        public static void DeleteAllAbastecimentoTemp(IEntityManager em, IList<Double> abastecimentoIds)
         {
             AbastecimentoTempVO abastecimentoTemp = new AbastecimentoTempVO();
             foreach (Double abastecimentoId in abastecimentoIds)

@@ -308,6 +308,34 @@ namespace PelnoDex.PDV.Business.Operacoes.Epharma
         }
 
         /// <summary>
+        /// The approved authorization ("0100") and sale ("0200") transactions of a sale that
+        /// reached the host, newest first.
+        /// </summary>
+        public static IList<EpharmaTransacaoVO> GetTransacaoAutorizacaoEVendaByVendaCollection(VendaVO venda, IEnumerable<Expression<Func<object>>> expressions = null)
+        {
+            if (venda?.Id == null)
+                return new EpharmaTransacaoVO[0];
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
+            {
+                var epharmaTransacao = new EpharmaTransacaoVO();
+                var transacoes = new Disjunction();
+                transacoes.Add(() => epharmaTransacao.Transacao == "0100");
+                transacoes.Add(() => epharmaTransacao.Transacao == "0200");
+
+                QueryCommand qc = QueryCommand.Of(em, epharmaTransacao)
+                    .Select(ExpressionList.New(() => epharmaTransacao.Id).Concat(expressions ?? ExpressionList.New(() => epharmaTransacao)))
+                    .Where(DetachedCriteria.New(
+                        () => epharmaTransacao.Venda.Id == venda.Id,
+                        () => epharmaTransacao.NSUHost != null,
+                        () => epharmaTransacao.CodigoResposta == "00").Add(transacoes))
+                    .OrderBy(new OrderBy[] { OrderByDesc.New(() => epharmaTransacao.Id) });
+
+                return qc.ToArray<EpharmaTransacaoVO>();
+            }
+        }
+
+        /// <summary>
         ///  Retorna a lista de todas as tranascoes de uma venda
         /// </summary>
         public static IList<EpharmaTransacaoVO> GetlAllTransacao(IEntityManager em, VendaVO venda)

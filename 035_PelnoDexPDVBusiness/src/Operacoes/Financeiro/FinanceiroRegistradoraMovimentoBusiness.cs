@@ -1223,5 +1223,31 @@ namespace PelnoDex.PDV.Business.Operacoes.Financeiro
             return EntityUtils.GetSumValue<decimal>(em, movimentacaoVO, () => movimentacaoVO.Credito, 
                 DetachedCriteria.New(() => movimentacaoVO.Venda.Id == venda.Id));
         }
+            /// <summary>
+        /// The titles settled at a till opening: the settlements whose operation made a movement
+        /// of that opening.
+        /// </summary>
+        public static IList<Domain.Entities.Operacao.Financeiro.ContasReceber.FinanceiroContasReceberBaixaVO> GetMovimentacaoRecebimentoCollection(IEntityManager em, double registradoraAberturaId, IEnumerable<Expression<Func<object>>> expressionsUsed = null)
+        {
+            var movimentacao = new FinanceiroRegistradoraMovimentacaoVO();
+            var operacaoIds = em.GetAllArray<FinanceiroRegistradoraMovimentacaoVO>(movimentacao, ExpressionList.New<object>(() => movimentacao.Operacao.Id),
+                    DetachedCriteria.New(() => movimentacao.Abertura.Id == registradoraAberturaId, () => movimentacao.Operacao.Id != null))
+                .Select(m => m.Operacao.Id)
+                .Distinct()
+                .ToList();
+
+            var baixa = new Domain.Entities.Operacao.Financeiro.ContasReceber.FinanceiroContasReceberBaixaVO();
+            if (operacaoIds.Count == 0)
+                return new Domain.Entities.Operacao.Financeiro.ContasReceber.FinanceiroContasReceberBaixaVO[0];
+
+            var operacoes = new Disjunction();
+            foreach (var id in operacaoIds)
+            {
+                var operacaoId = id;
+                operacoes.Add(() => baixa.Operacao.Id == operacaoId);
+            }
+
+            return em.GetAllArray(baixa, expressionsUsed, DetachedCriteria.New().Add(operacoes));
+        }
     }
 }

@@ -17,10 +17,10 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento
         public int? Numero { get; set; }
 
         [Column(Name = "IsBloqueada", Header = "Is Bloqueada", IsNullable = true)]
-        public bool? IsBloqueada { get; set; }
+        public bool IsBloqueada { get; set; }
 
         [Column(Name = "IsEntrega", Header = "Is Entrega", IsNullable = true)]
-        public bool? IsEntrega { get; set; }
+        public bool IsEntrega { get; set; }
 
         public override string DefaultText
             => Descricao ?? base.DefaultText;

@@ -46,6 +46,12 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro
         [Column(Name = "Troca", Header = "Troca")]
         public bool Troca { get; set; }
 
+        /// <summary>
+        /// The code the e-commerce side gives this means of payment; the terminal's data does not
+        /// carry it.
+        /// </summary>
+        public string CodigoMeioPagamentoEcommerce { get; set; }
+
         public override string DefaultText
             => Descricao ?? base.DefaultText;
     }

@@ -8,7 +8,7 @@ namespace PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro
     {
         [CompositeKeyPart]
         [Column(Name = "cRegistradora", Header = "Código")]
-        public double? Id { get; set; }
+        public double Id { get; set; }
 
         [Column(Name = "Descricao", Header = "Descricao", Length = 40, IsNullable = true)]
         public string Descricao { get; set; }

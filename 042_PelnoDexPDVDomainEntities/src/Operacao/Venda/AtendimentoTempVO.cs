@@ -28,6 +28,11 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         [Column(Name = "cCanalVenda", Header = "Canal Venda Id", IsNullable = true)]
         public double? CanalVendaId { get; set; }
 
+        /// <summary>
+        /// The sales channel by its id alone, for callers that pass the channel on.
+        /// </summary>
+        public CanalVendaVO CanalVenda => CanalVendaId.HasValue ? new CanalVendaVO { Id = CanalVendaId } : null;
+
         [Column(Name = "DataHora", Header = "Data Hora", DbType = DbType.DateTime, IsOnlyDatePart = false)]
         public DateTime DataHora { get; set; }
 

@@ -8,6 +8,9 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
     [Table(Name = "VwOpr_AtendimentoTemp", Description = "Atendimentos e Pré-Vendas")]
     public class AtendimentoTempVW : AtendimentoTempVO
     {
+        [Column(Name = "TotalItens", Header = "Total Itens")]
+        public decimal TotalItens { get; set; }
+
         [Column(Name = "QuantidadeTotalItens", Header = "Quantidade Total Itens")]
         public decimal QuantidadeTotalItens { get; set; }
 
@@ -16,5 +19,10 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 
         [Column(Name = "ValorTotalFaturamentos", Header = "Valor Total Faturamentos")]
         public decimal ValorTotalFaturamentos { get; set; }
+
+        /// <summary>
+        /// What is still to be paid: the total less what its invoicing already covers.
+        /// </summary>
+        public decimal ValorTotalEmAberto => ValorTotal - ValorTotalFaturamentos;
     }
 }

@@ -18,5 +18,23 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 
         [Column(Name = "AcrescimoValor", Header = "Acrescimo Valor")]
         public decimal AcrescimoValor { get; set; }
+
+        [Column(Name = "DescontoTotalValor", Header = "Desconto Total Valor")]
+        public decimal DescontoTotalValor { get; set; }
+
+        [Column(Name = "AcrescimoTotalValor", Header = "Acrescimo Total Valor")]
+        public decimal AcrescimoTotalValor { get; set; }
+
+        [Column(Name = "ValorTotal", Header = "Valor Total")]
+        public decimal ValorTotal { get; set; }
+
+        [Column(Name = "DescontoScanntechValor", Header = "Desconto Scanntech Valor")]
+        public decimal DescontoScanntechValor { get; set; }
+
+        [Column(Name = "DescontoAtacadoValor", Header = "Desconto Atacado Valor")]
+        public decimal DescontoAtacadoValor { get; set; }
+
+        [Column(Name = "DescontoConvenioValor", Header = "Desconto Convenio Valor")]
+        public decimal DescontoConvenioValor { get; set; }
     }
 }

@@ -27,6 +27,19 @@ namespace Veltatec.NFe.Model.InfNFe.Identificacao
     }
 
     /// <summary>
+    /// Formato de impressão do DANFE (tpImp).
+    /// </summary>
+    public enum TipoImpressao
+    {
+        [XmlEnum("0")] Sem_DANFE = 0,
+        [XmlEnum("1")] DANFE_Retrato = 1,
+        [XmlEnum("2")] DANFE_Paisagem = 2,
+        [XmlEnum("3")] DANFE_Simplificado = 3,
+        [XmlEnum("4")] DANFE_NFCe = 4,
+        [XmlEnum("5")] DANFE_NFCe_Mensagem_Eletronica = 5
+    }
+
+    /// <summary>
     /// Identificador de local de destino da operação (idDest).
     /// </summary>
     public enum IdentificadorDestinoOperacao

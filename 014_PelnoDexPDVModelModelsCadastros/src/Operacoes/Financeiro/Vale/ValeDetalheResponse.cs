@@ -4,13 +4,15 @@ using System;
 namespace PelnoDex.PDV.Model.Models.Operacoes.Financeiro.Vale
 {
     /// <summary>
-    /// A voucher's issue date, value and what is left of it.
+    /// A voucher's issue date, value and remaining value. Its text is the control number.
     /// </summary>
     public class ValeDetalheResponse : Entity
     {
-        public string ControleId { get; set; }
         public DateTime Emissao { get; set; }
+        public string ControleId { get; set; }
         public decimal ValorVale { get; set; }
         public decimal ValorRestante { get; set; }
+
+        public override string ToString() => this.ControleId;
     }
 }

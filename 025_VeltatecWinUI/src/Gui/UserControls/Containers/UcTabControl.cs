@@ -167,13 +167,14 @@ namespace Veltatec.Win.UI.Gui.UserControls.Containers
         }
         public void AddTab(Control tab, string text)
         {
-            AddTab(tab, text, out _);
+            PButton button = null;
+            AddTab(tab, text, ref button);
         }
         /// <summary>
         /// An already registered tab keeps its button and text. A new tab's button goes straight
         /// onto the header bar in unselected colours; the tab is not shown.
         /// </summary>
-        public void AddTab(Control tab, string text, out PButton button)
+        public void AddTab(Control tab, string text, ref PButton button)
         {
             if(ContainsTab(tab)) button = buttonPanelDict[tab];
             else

@@ -21,13 +21,13 @@ namespace PelnoDex.PDV.Forms.Consultas.Cliente
         {
             using (FrmCliente frmCliente = new FrmCliente() { IsApenasConsulta = true })
             {
-                frmCliente.Consultar(FrmMain);
+                frmCliente.Consultar(PDV.Sistema.Global.FrmMain);
             }
         }
 
         public static Boolean ConsultarCliente(out ClienteVW clienteResult)
         {
-            return ConsultarCliente(FrmMain, out clienteResult);
+            return ConsultarCliente(PDV.Sistema.Global.FrmMain, out clienteResult);
         }
 
         public static Boolean ConsultarCliente(IWin32Window owner, out ClienteVW clienteResult)

@@ -22,7 +22,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Entregador
             AddColumnWithFilter(() => entity.Id);
             AddColumnWithFilter(() => entity.Nome, DataGridViewAutoSizeColumnMode.Fill);
 
-            SetOrder(() => entity.Nome, OrderByEnum.Asc);
+            SetOrder(() => entity.Nome, OrderByEnum.ASC);
 
             return base.Consultar();
         }

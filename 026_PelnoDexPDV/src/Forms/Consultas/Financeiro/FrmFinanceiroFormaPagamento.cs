@@ -20,7 +20,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Financeiro
         /// </summary>
         public static bool SelecionarFormaPagamento(out FinanceiroFormaPagamentoVO formaPagamento)
         {
-            return SelecionarFormaPagamento(FrmMain, out formaPagamento);
+            return SelecionarFormaPagamento(PDV.Sistema.Global.FrmMain, out formaPagamento);
         }
 
         /// <summary>

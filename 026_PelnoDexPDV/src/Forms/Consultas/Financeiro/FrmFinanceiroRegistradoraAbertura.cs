@@ -26,7 +26,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Financeiro
 
             using (var frmConsulta = new FrmFinanceiroRegistradoraAbertura())
             {
-                var result = frmConsulta.Consultar(FrmMain);
+                var result = frmConsulta.Consultar(PDV.Sistema.Global.FrmMain);
                 if (!string.IsNullOrEmpty(result))
                 {
                     // Only the id is taken from the grid row. The opening is then fetched again so
@@ -100,7 +100,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Financeiro
             AddColumnWithFilter(() => entity.RegistradoraAberturaGestorId, "ID Gestor", DataGridViewAutoSizeColumnMode.AllCells);
 
             // Descending id puts the most recent openings at the top.
-            SetOrder(() => entity.Id, OrderByEnum.Desc);
+            SetOrder(() => entity.Id, OrderByEnum.DESC);
 
             return base.Consultar();
         }

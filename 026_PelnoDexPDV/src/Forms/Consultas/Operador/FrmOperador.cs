@@ -24,7 +24,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Operador
             AddColumnWithFilter(() => entity.Id);
             AddColumnWithFilter(() => entity.Nome, DataGridViewAutoSizeColumnMode.Fill);
 
-            SetOrder(() => entity.Nome, OrderByEnum.Asc);
+            SetOrder(() => entity.Nome, OrderByEnum.ASC);
 
             return base.Consultar();
         }

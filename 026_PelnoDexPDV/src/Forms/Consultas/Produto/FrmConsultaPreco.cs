@@ -138,7 +138,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
                 }
 
                 ACBrLCB acbrlcb = (ACBrLCB)sender;
-                LeitorSerialHelper.GetLeituraWithKeyDownEvent(acbrlcb, this.txtCodigo, TxtCodigo_KeyDown);
+                LeitorSerialHelper.GetLeituraWithKeyDownEvent(acbrlcb, this.txtCodigo, TxtCodigo_KeyDown, AppConfig.LeitorSerial.ValidarEan);
             }
             catch (Exception ex)
             {
@@ -196,7 +196,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
         {
             if (produto == null)
             {
-                this.imgProduto.Image = Resources.ImgSemFoto;
+                this.imgProduto.Image = Properties.Resources.ImgSemFoto;
                 return;
             }
 

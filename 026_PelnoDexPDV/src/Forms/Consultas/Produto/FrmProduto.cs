@@ -285,7 +285,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
 
             // SetCriteria turns the typed text into id, EAN, description and reference filters.
             OnSetCriteria = SetCriteria;
-            SetOrder(() => entity.Descricao, Veltatec.Data.Framework.Enum.OrderByEnum.Asc);
+            SetOrder(() => entity.Descricao, Veltatec.Data.Framework.Enum.OrderByEnum.ASC);
             HabilitarDesabilitarColuna(() => entity.Id, AppConfig.Venda.IsMostrarProdutoCodigoF9);
 
             return base.Consultar();

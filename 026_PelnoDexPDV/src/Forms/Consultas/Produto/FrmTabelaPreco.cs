@@ -33,7 +33,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Produto
             {
                 frmTabelaPreco.Title = "Selecionar Tabela de Preços";
 
-                var id = frmTabelaPreco.Consultar(Sistema.Global.FrmMain);
+                var id = frmTabelaPreco.Consultar(PDV.Sistema.Global.FrmMain);
 
                 if (!string.IsNullOrEmpty(id))
                 {

@@ -34,7 +34,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
         /// </summary>
         public static bool EfetuarConsultaParaEmissaoNFe(out IList<double> vendaIdListResult)
         {
-            return EfetuarConsultaParaEmissaoNFe(Sistema.Global.FrmMain, out vendaIdListResult);
+            return EfetuarConsultaParaEmissaoNFe(PDV.Sistema.Global.FrmMain, out vendaIdListResult);
         }
 
         public static bool EfetuarConsultaParaEmissaoNFe(IWin32Window owner, out IList<double> vendaIdListResult)
@@ -89,7 +89,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
             vendaIdResult = null;
             using (var frmVenda = new FrmVenda(tipoConsulta))
             {
-                var result = frmVenda.Consultar(Sistema.Global.FrmMain);
+                var result = frmVenda.Consultar(PDV.Sistema.Global.FrmMain);
                 if (!string.IsNullOrEmpty(result))
                 {
                     var venda = frmVenda.DataGrid.GetCurrentDataRow<VendaVO>();
@@ -171,7 +171,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
             AddFilter<object>(() => __.Cliente.NomeRazao, "", columnName: "ClienteNome");
             AddFilter<object>(() => __.Operador.Id, "Operador");
             AddFilter<object>(() => __.Operador.Nome, "", columnName: "OperadorNome");
-            if (Config.AppConfig.ZeDelivery.IsHabilita)
+            if (PDV.Config.AppConfig.ZeDelivery.IsHabilita)
             {
                 AddFilter<object>(() => __.DeliveryPedidoId, "Pedido Zé Delivery");
             }
@@ -184,7 +184,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
             AddFilter<object>(() => __.NumeroNf, "Nr. NF");
 
             // Newest sales come first.
-            SetOrder<object>(() => __.Id, Veltatec.Data.Framework.Enum.OrderByEnum.Descending);
+            SetOrder<object>(() => __.Id, Veltatec.Data.Framework.Enum.OrderByEnum.DESC);
             // Reprint and cancel hide sales that are not finished or were voided, along with
             // generated pre-sales.
             if (tipoConsulta == VendaTipoConsultaEnum.Padrao || tipoConsulta == VendaTipoConsultaEnum.Cancelamento)
@@ -210,9 +210,9 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
 
             // Grid column names are resolved from the entity mapping, so CellFormatting can tell
             // which columns to rewrite.
-            estadoColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute<object>(() => __.Estado).Name;
-            numeroNfColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute<object>(() => __.NumeroNf).Name;
-            tipoColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute<object>(() => __.Tipo).Name;
+            estadoColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute(() => __.Estado).Name;
+            numeroNfColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute(() => __.NumeroNf).Name;
+            tipoColumnName = Veltatec.Data.Framework.Util.ManagedEntityUtils.GetColumnAttribute(() => __.Tipo).Name;
 
             return base.Consultar();
         }

@@ -94,7 +94,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
                 {
                     TxtPesquisa.Focus();
                 }
-                LeitorSerialHelper.GetLeituraWithKeyDownEvent((ACBrLCB)sender, TxtPesquisa, TxtPesquisa_KeyDown);
+                LeitorSerialHelper.GetLeituraWithKeyDownEvent((ACBrLCB)sender, TxtPesquisa, TxtPesquisa_KeyDown, AppConfig.LeitorSerial.ValidarEan);
             }
             catch (Exception ex)
             {
@@ -137,7 +137,7 @@ namespace PelnoDex.PDV.Forms.Consultas.Venda
             AddFilter<object>(() => __.Produto.Id);
             AddFilter<object>(() => __.Descricao);
 
-            SetOrder<object>(() => __.Id, OrderByEnum.Ascending);
+            SetOrder<object>(() => __.Id, OrderByEnum.ASC);
             // Only items of the sale given at construction are listed.
             AddPreFilter(() => __.Venda.Id, venda.Id);
 

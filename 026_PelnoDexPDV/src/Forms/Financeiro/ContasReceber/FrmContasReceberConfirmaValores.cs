@@ -63,7 +63,7 @@ namespace PelnoDex.PDV.Forms.Financeiro.ContasReceber
 			this.pnlLayout.Font = new Font(this.Font.Name, FONT_SIZE_LARGE, FontStyle.Regular);
 			ControlUtils.SetAutoSizeModelWhithAllParents(this.pnlLayout, AutoSizeMode.GrowAndShrink);
 			BtnConfirmar.Click += new EventHandler(this.BtnConfirmar_Click);
-			this.BtnCancelar.Image = Resources.ImgBtnVoltar;
+			this.BtnCancelar.Image = Veltatec.Win.UI.Properties.Resources.ImgBtnVoltar;
 
 			// The principal discount fields are visible only in this environment. Focus starts on
 			// the first editable field that is shown.

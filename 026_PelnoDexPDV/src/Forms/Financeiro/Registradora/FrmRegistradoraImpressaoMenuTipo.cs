@@ -31,7 +31,7 @@ namespace PelnoDex.PDV.Forms.Financeiro.Registradora
             showDialog = AppConfig.Financeiro.IsPermitirVisualizacaoMovRegistradora;
             using(var form = new FrmRegistradoraImpressaoMenuTipo(isPodeIgnorar))
             {
-                if (form.ShowDialog(Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
+                if (form.ShowDialog(PDV.Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
                     tipoImpressao = form.TipoImpressao;
             }
             return tipoImpressao != null;

@@ -31,7 +31,7 @@ namespace PelnoDex.PDV.Forms.Financeiro.SangriaSuprimento
             args = null;
             using(var form = new FrmSangriaSuprimento(PDV_BUS.SangriaSuprimentoTipoEnum.Sangria))
             {
-                if (form.ShowDialog(Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
+                if (form.ShowDialog(PDV.Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
                 {
                     // These are the args filled by BtnConfirmar_Click just before it set
                     // DialogResult to OK.
@@ -50,7 +50,7 @@ namespace PelnoDex.PDV.Forms.Financeiro.SangriaSuprimento
             args = null;
             using (FrmSangriaSuprimento form = new FrmSangriaSuprimento(PDV_BUS.SangriaSuprimentoTipoEnum.Suprimento))
             {
-                if (form.ShowDialog(Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
+                if (form.ShowDialog(PDV.Sistema.Global.FrmMain) == System.Windows.Forms.DialogResult.OK)
                     args = form.SangriaSuprimentoArgs;
             }
             return args != null;

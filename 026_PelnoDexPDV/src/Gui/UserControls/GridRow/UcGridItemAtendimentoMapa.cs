@@ -82,7 +82,7 @@ namespace PelnoDex.PDV.Gui.UserControls.GridRow
 
             // The info icon goes through the shared colour substitution so it matches the other
             // themed icons.
-            imgInfo.Image = (Image)ControlUtils.ApplyColorSubstitution(Resources.ImgBtnInfo);
+            imgInfo.Image = (Image)ControlUtils.ApplyColorSubstitution(Veltatec.Win.UI.Properties.Resources.ImgBtnInfo);
         }
         #endregion
 
