@@ -17,9 +17,9 @@ namespace PelnoDex.PDV.Web.Tests
     /// The Basic authentication of the Web API routes: the PDV sends user "veltatec" with the
     /// installation's support password, encrypted (PdvRestExtension.SetHttpBasicAuthenticator).
     /// </summary>
+    [Collection("Site")]
     public class AuthorizationTests
     {
-        private const string ConfigName = "test_pdvweb_auth";
 
         private static string Basic(string user, string password) =>
             "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
@@ -27,10 +27,8 @@ namespace PelnoDex.PDV.Web.Tests
         [Fact]
         public void BasicAuth_RefusesAnythingButThePdvCredential()
         {
-            // The support password is derived from the configured database password, as the site's is.
-            if (!ConfigurationEnvironment.Configurations.ContainsKey(ConfigName))
-                EntityManagerHelper.AddConfiguration(ConfigName, typeof(PelnoDexEntity).Assembly, MariaDb.Server, ConfigName,
-                    DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            // The support password is derived from the configured database password (the site
+            // fixture's configuration), as the site's is.
             var senha = EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword());
 
             Assert.False(AuthorizationUtils.IsAuthenticated((string)null));
