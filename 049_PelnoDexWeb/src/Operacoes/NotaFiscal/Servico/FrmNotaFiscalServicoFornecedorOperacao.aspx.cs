@@ -6,6 +6,7 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Fornecedor;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -192,7 +193,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             btnConfirmarProduto.DirectClick += new DirectEventHandler(btnConfirmarProduto_Click);
             btnCancelarProduto.DirectClick += new DirectEventHandler(btnCancelarProduto_Click);
             btnExcluirProduto.DirectEvents.Click.Event += new DirectEventHandler(btnExcluirProduto_Click);
-            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", gridProduto.ClientID), ParameterMode.Raw));
+            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", gridProduto.ClientID), ParameterMode.Raw));
             btnDetalharProduto.DirectEvents.Click.Event += new DirectEventHandler(btnDetalharProduto_Click);
             btnVoltarProduto.DirectEvents.Click.Event += new DirectEventHandler(btnVoltarProduto_Click);
 
@@ -943,7 +944,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 NotaFiscalServicoFornecedor.Observacoes = txtObservacoes.Text;
                 // Setting this state is what finishes the invoice. Until this point it exists only
                 // as started.
-                NotaFiscalServicoFornecedor.Estado = Domain.Enums.NotaFiscal.NotaFiscalServicoFornecedorEstado.FinalizadoParaEntrada;
+                NotaFiscalServicoFornecedor.Estado = Domain.Enums.NotaFiscal.NotaFiscalServicoFornecedorEstado.Gerada;
                 NotaFiscalServicoFornecedor.DataEmissao = txtDataEmissao.GetDateTime().ToDateTime();
                 NotaFiscalServicoFornecedor.DataLancamento = txtDataLancamento.GetDateTime().ToDateTime();
 
