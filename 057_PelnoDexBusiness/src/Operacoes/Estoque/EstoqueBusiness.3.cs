@@ -491,6 +491,14 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 INNER JOIN TbOpr_CompraNaoFiscal C ON C.cEmpresa = I.cEmpresa AND C.cCompraNaoFiscal = I.cCompraNaoFiscal
                 INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
                 WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND C.IsEstoqueConfirmado = 1 AND C.Estado IN (1, 2)") },
+            { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe, new KeyValuePair<string, string>("EntradasNFe", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_NotaFiscalFornecedorItem I
+                INNER JOIN TbCad_EFD_CFOP C ON C.cCfop = I.cCfop
+                INNER JOIN TbOpr_NotaFiscalFornecedor NF ON NF.cEmpresa = I.cEmpresa AND NF.cPessoa = I.cPessoa
+                    AND NF.cNotaFiscalModelo = I.cNotaFiscalModelo AND NF.Serie = I.Serie AND NF.Numero = I.Numero
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND NF.IsEstoqueConfirmado = 1
+                AND C.IsConsumo = 0 AND C.IsComodato = 0 AND C.IsNaoContabilizaEstoqueNFFornecedor = 0 AND NF.IsNaoContabilizaEstoque = 0") },
             { TipoOperacaoEstoqueEnum.VendaEstorno, new KeyValuePair<string, string>("VendaEstorno", @"
                 SELECT SUM(VEI.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_VendaEstornoItem VEI
                 INNER JOIN TbOpr_VendaEstorno VE ON VE.cEmpresa = VEI.cEmpresa AND VE.cOperacao = VEI.cOperacao
