@@ -61,6 +61,9 @@ namespace PelnoDex.Domain.Entities.Cadastro.OrdemServico
         [Column(Name = "AliquotaCofins", Header = "Alíquota COFINS", Default = 0)]
         public decimal AliquotaCofins { get; set; }
 
+        [Column(Name = "IsInativo", Header = "Inativo?", Description = "Serviço Inativo?", Default = false)]
+        public bool IsInativo { get; set; }
+
         public override string DefaultText => Descricao;
 
         public override IEnumerable<Expression<Func<object>>> DefaultTextExpressions

@@ -312,7 +312,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                             this.txtServicoQuantidade.SetTextValue(1, false);
                             // Focus is set through a timeout so it is applied after the client has
                             // finished processing the clearing of the fields.
-                            ControlUtils.Call(ExtHelper.SetTimeout(ExtHelper.SetFocus(this.txtServicoConsulta)));
+                            ControlUtils.Call(ExtHelper.SetTimeout(ExtHelper.SetFocus(this.txtServicoConsulta), 300));
                         }
 
                         if (PreferenciaEmpresaOrdemServicoBusiness.AutoPreencherTecnicoServico((EmpresaVO)empresaVW))

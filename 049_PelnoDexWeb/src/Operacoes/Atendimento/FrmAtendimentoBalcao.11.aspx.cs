@@ -133,7 +133,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // Runs only after a successful commit. Cancelling an item changes the totals, so the
             // final discount, surcharge and other expenses are zeroed and existing billings are
             // deleted before the record is saved and the totals are redrawn.
-            ucAtendimentoDescontoAcrescimoOutrasDespesas.ZerarDescontoAcrescimoOutrasDespesasFinalEExcluirFaturamentos(Atendimento);
+            ucAtendimentoDescontoAcrescimoOutrasDespesas.ZerarDescontoAcrescimoOutrasDespesasFinalEExcluirFaturamentos(Atendimento, false);
             SaveAtendimento();
             AtualizarTotaisAtendimentoInterface(Atendimento);
             ucAtendimentoInformacoesFooter.MostrarEquilibrioValor(false);

@@ -16,6 +16,7 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Ext.Net;
+using PelnoDex.Domain.Enums.Atendimento;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -471,8 +472,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 gridAtendimentoItens.GridPanel.AddPreFilter(() => entityInstance.Atendimento.Empresa.Id,
                     this.Atendimento.Empresa.Id, true);
 
-                // Items in the Removido state stay stored but are never listed here.
-                gridAtendimentoItens.GridPanel.AddPreFilter(() => entityInstance.Estado != EstadoAtendimentoItem.Removido);
+                // Items in the Inválido state stay stored but are never listed here.
+                gridAtendimentoItens.GridPanel.AddPreFilter(() => entityInstance.Estado != AtendimentoItemEstadoEnum.Invalido);
             }
             catch
             {

@@ -3,7 +3,11 @@ using Veltatec.Data.Framework.SqlCommand;
 using Ext.Net;
 using PelnoDex.Business.Preferencias.Empresa.OrdemServico;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
+using PelnoDex.Domain.Enums.Atendimento;
+using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns; 
@@ -190,6 +194,125 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // visible column shows it.
             args.GridPanel.SearchConfig.ExtraExpressions.Add(() => entityInstance.Id);
 
+        }
+
+        /// <summary>
+        /// Builds the product-item grid the same way as the service-item grid: the sale's lines
+        /// with their packaging, description, state, prices, discounts, total and seller.
+        /// </summary>
+        private void gridAtendimentoItens_PrepareGrid(ConsultaEventArgs args)
+        {
+            AtendimentoItemVO entityInstance = new AtendimentoItemVO();
+            args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => entityInstance.Id);
+            args.GridPanel.StorePrimary.AutoLoad = false;
+            args.GridPanel.SearchConfig.EntityInstance = entityInstance;
+            args.GridPanel.EntityType = entityInstance.GetType();
+            args.GridPanel.SearchConfig.UseClientSideRenderer = true;
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProdutoEmbalagem.Id, new ColumnMetaData()
+            {
+                Alignment = Alignment.Left,
+                Header = "Embalagem",
+                Width = 80,
+                Renderer = new IntegerRenderer()
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Ean, new ColumnMetaData()
+            {
+                Header = "Ean",
+                Width = 120
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Descricao, new ColumnMetaData()
+            {
+                Header = "Descrição",
+                Width = 300
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Estado, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Estado",
+                Width = 100,
+                Renderer = new EnumRenderer()
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ValorUnitarioBruto, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Valor Un.",
+                Width = 100,
+                Renderer = new DecimalFlexRenderer(),
+                Alignment = Alignment.Left
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Quantidade, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Qtde",
+                Width = 100,
+                Renderer = new DecimalFlexRenderer(),
+                Alignment = Alignment.Left
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DescontoProdutoValor, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Desconto (R$)",
+                Width = 110,
+                Renderer = new DecimalFlexRenderer(),
+                Alignment = Alignment.Left
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DescontoValor, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Desc. Final (R$)",
+                Width = 120,
+                Renderer = new DecimalFlexRenderer(),
+                Alignment = Alignment.Left
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ValorTotalLiquido, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Pr. Total",
+                Width = 100,
+                Renderer = new DecimalFlexRenderer(),
+                Alignment = Alignment.Left
+            });
+
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Vendedor.PessoaFisica.Pessoa.NomeRazao, new ColumnMetaData()
+            {
+                Sortable = true,
+                Header = "Vendedor",
+                Width = 250
+            });
+
+            args.GridPanel.SearchConfig.ExtraExpressions.Add(() => entityInstance.Id);
+        }
+
+        /// <summary>
+        /// Limits the service-item grid to the current order, as the product-item grid is.
+        /// </summary>
+        private void gridServicoItens_PrepareGridFilters()
+        {
+            ServicoItemVO entityInstance = new ServicoItemVO();
+
+            gridServicoItens.GridPanel.InitFilters(entityInstance, false, false, false);
+
+            ManagedEntityUtils.SetPrimaryKey(
+                this.Atendimento, FormaterUtils.FormatString(this.HiddenAtendimento.StatelessValue));
+
+            gridServicoItens.GridPanel.HideBtnFiltroTodos();
+
+            gridServicoItens.GridPanel.AddPreFilter(() => entityInstance.Atendimento.Id,
+                this.Atendimento.Id, true);
+
+            gridServicoItens.GridPanel.AddPreFilter(() => entityInstance.Atendimento.Empresa.Id,
+                this.Atendimento.Empresa.Id, true);
+
+            gridServicoItens.GridPanel.AddPreFilter(() => entityInstance.Estado != ServicoItemEstadoEnum.Invalido);
         }
 
         private void UcConsultaEquivalencia_PrepareGridFilters()

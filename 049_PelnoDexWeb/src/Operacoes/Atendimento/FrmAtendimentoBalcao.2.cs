@@ -1,4 +1,3 @@
-using ACBr.Net.Core.Extensions;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
 using Veltatec.Data;
@@ -40,7 +39,6 @@ using System.Globalization;
 using System.Linq;
 using System.Transactions;
 using System.Web.UI;
-using Boleto2Net;
 using Veltatec.Mobile.Coletor.Domain;
 using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
@@ -195,7 +193,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                 else if (ValidatorHelper.ValidarCnpjCpf(cpfCnpj))
                                 {
                                     pessoaNovaOuExistente.TipoPessoa = "J";
-                                    pessoaNovaOuExistente.IndicadorIe = PessoaIndicadorIeEnum.ContribuinteIcms;
+                                    pessoaNovaOuExistente.IndicadorIe = PessoaIndicadorIeEnum.ICMSPagamentoAVista;
 
                                     entityManager.Save(pessoaNovaOuExistente);
 
@@ -268,7 +266,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         txtCliente.SearchEntity(atendimento.Cliente);
 
                         ControlUtils.ShowNotification("Cliente cadastrado com sucesso.",
-                            type: Icon.Information);
+                            icon: Icon.Information);
 
                         windowCliente.Hide();
                     }
@@ -283,7 +281,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // Runs only after a successful commit. It rebuilds the billing entries that have
                 // not been generated yet, since they depend on the client and address.
-                ExcluirEAtualizarTodosFaturamentosNaoGeradosEAtualizarInterface();
+                ExcluirEAtualizarTodosFaturamentosNaoGeradosEAtualizarInterface(true);
             }
             catch (Exception ex)
             {
@@ -369,7 +367,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // The selected grid line is null when nothing is selected. The ?. check below
                 // handles that case.
-                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(atendimentoItemSelecionado,
+                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(
                     ExpressionList.New(() => atendimentoItemSelecionado.DescontoProdutoValor,
                     () => atendimentoItemSelecionado.Quantidade));
 
@@ -661,7 +659,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 queryCommand.Where(
                     () => atendimentoItem.Atendimento.Id == atendimento.Id,
                     () => atendimentoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id,
-                    () => atendimentoItem.Estado == EntityStateEnum.Loaded,
+                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido,
                     () => atendimentoItem.IdTabelaPreco != tabelaPreco.Id
                     );
 

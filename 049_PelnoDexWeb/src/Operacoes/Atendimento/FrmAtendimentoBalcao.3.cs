@@ -55,8 +55,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 // so lookup, grid and equivalence buttons stay disabled in both modes.
                 txtProdutoConsulta.Disabled = true;
                 txtProdutoConsultaDescricao.Disabled = true;
-                ControlUtils.CallJavascript(btnProdutoGrade.SetEnable(false));
-                ControlUtils.CallJavascript(btnProdutoEquivalencia.SetEnable(false));
+                ControlUtils.CallJavascript(ExtHelper.SetEnable(btnProdutoGrade, false));
+                ControlUtils.CallJavascript(ExtHelper.SetEnable(btnProdutoEquivalencia, false));
 
                 // The item's own seller takes precedence, falling back to the sale's seller.
                 txtVendedorItem.SearchEntity(atendimentoItem.Vendedor ?? atendimentoItem.Atendimento.Vendedor);

@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 // Sale-level final discount, surcharge and other expenses are zeroed and billings
                 // are removed before the line changes. The billing is rebuilt from fresh totals
                 // after commit, in the LoadValores call below.
-                ucAtendimentoDescontoAcrescimoOutrasDespesas.ZerarDescontoAcrescimoOutrasDespesasFinalEExcluirFaturamentos(atendimento);
+                ucAtendimentoDescontoAcrescimoOutrasDespesas.ZerarDescontoAcrescimoOutrasDespesasFinalEExcluirFaturamentos(atendimento, false);
 
                 TabelaPrecoVO tabela_preco_desconto = new TabelaPrecoVO();
                 ManagedEntityUtils.SetPrimaryKey(tabela_preco_desconto, txtTabelaPreco.TextKey);

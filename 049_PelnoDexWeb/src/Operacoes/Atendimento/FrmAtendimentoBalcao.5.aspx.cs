@@ -40,7 +40,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
-using static PelnoDex.Business.Cadastros.OrdemServico.ServicoBusiness;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -69,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 //defined event to liberacao
 
-                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_SERVICO_LIBERACAO)
+                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_SERVICO_LIBERACAO)
                 {
                     // Approval handlers are attached again on every request, because a postback
                     // does not keep event subscriptions; the hidden finalization type chooses
@@ -81,27 +80,27 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // nothing.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarServico;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_PRODUTO_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_PRODUTO_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.SupervisorPodeLiberar += this.SupervisorPodeLiberar_ConfirmarProduto;
 
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarProduto;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONDICIONAL_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONDICIONAL_LIBERACAO)
                 {
                     // Conditional and pre-sale finalization only react to acceptance and attach no
                     // supervisor check of their own.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarCondicional;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.PREVENDA_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == PREVENDA_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarPreVenda;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CALCULAR_PONTO_EQUILIBRIO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CALCULAR_PONTO_EQUILIBRIO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.CalcularPontoEquilibrio;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.EXIBIR_PONTO_EQUILIBRIO_ITEM)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == EXIBIR_PONTO_EQUILIBRIO_ITEM)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ExibirPontoEquilibrioItem;
                 }

@@ -389,7 +389,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         {
             // If the user preference asks for it, a new service tab opens before this one is
             // destroyed.
-            if (this.Page.GetUsuarioLogado().IsAbrirNovoAtendimentoSequencia())
+            if (PreferenciaUsuarioAtendimentoBusiness.IsAbrirNovoAtendimentoSequencia(PageUtils.GetEmpresaLogada(Page), this.Page.GetUsuarioLogado()))
             {
                 var tabId = TabId;
 

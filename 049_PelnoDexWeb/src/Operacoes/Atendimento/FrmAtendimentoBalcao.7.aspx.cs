@@ -27,6 +27,7 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Validation;
+using PelnoDex.WebUtils.Utils;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {

@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             this.AtualizarTotaisAtendimentoInterface(this.Atendimento);
 
             // This is the single write of the header; nothing before this point is persisted.
-            EntityUtils.SaveSingleOperation(this.Atendimento, this.ExpressionArrayAtendimento);
+            EntityUtils.SaveSingleOperation(this.Atendimento, ExpressionArrayAtendimento);
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         () => atendimentoItem.Atendimento.Empresa.Id == this.Atendimento.Empresa.Id,
                         () => atendimentoItem.ProdutoEmbalagem.Id == produtoPesquisaAtendimento.ProdutoEmbalagem.Id,
                         () => atendimentoItem.Estado != AtendimentoItemEstadoEnum.Cancelado),
-                    SqlCommand.OrderBy.New(() => atendimentoItem.Id), 1).FirstOrDefault();
+                    Veltatec.Data.Framework.SqlCommand.OrderBy.New(() => atendimentoItem.Id), 1).FirstOrDefault();
 
 
                 if (atendimentoItem != null)

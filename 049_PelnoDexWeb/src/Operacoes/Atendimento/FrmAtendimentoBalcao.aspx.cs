@@ -9,7 +9,6 @@ using PelnoDex.Liberacao.Model;
 using PelnoDex.Web.Operacoes.Atendimento.Faturamento;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using StructureMap;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,8 +16,6 @@ using System.Data.SqlClient;
 using System.Linq.Expressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using static Veltatec.Data.Framework.Context.SqlContext;
-using Agendamento = Veltatec.Domain.Ambiente.Agendamento;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {

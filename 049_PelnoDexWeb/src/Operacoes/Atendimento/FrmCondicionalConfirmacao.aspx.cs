@@ -31,6 +31,7 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 
 using PelnoDex.Web.Gui.Master.Pages;
+using PelnoDex.WebUtils.Utils;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {

@@ -280,7 +280,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 							() => condicionalItemControleVW.Condicional.Empresa.Id == CondicionalDevolucao.Condicional.Empresa.Id,
 							() => condicionalItemControleVW.CodProdutoEmbalagem == produtoEmbalagem.Id,
 							() => condicionalItemControleVW.QuantidadeRestante > 0),
-						SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
+						Veltatec.Data.Framework.SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
 
 				// Null means the packaging was never lent on this loan or every item for it has
 				// been fully settled.

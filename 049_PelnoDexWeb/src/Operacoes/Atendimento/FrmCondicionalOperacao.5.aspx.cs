@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                     o.Condicional.Empresa.Id.Equals(this.CondicionalDevolucao.Condicional.Empresa.Id) &&
                                     o.CodProdutoEmbalagem == produtoEmbalagem.Id &&
                                     condicionalItemControleVW.QuantidadeRestante > 0),
-                            SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
+                            Veltatec.Data.Framework.SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
 
                     if (condicionalItemControle == null)
                     {

@@ -63,6 +63,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Mail;
 using Ext.Net;
+using PelnoDex.WebUtils.Utils;
+using PelnoDex.WebUtils.Result;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {

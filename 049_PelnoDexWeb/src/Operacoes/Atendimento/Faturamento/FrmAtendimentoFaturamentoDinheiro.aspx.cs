@@ -225,10 +225,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                         atendimentoFaturamento.Atendimento = atendimento;
 
                         // Cash is always saved as an upfront payment in one installment, typed as
-                        // Promissoria.
+                        // Dinheiro.
                         atendimentoFaturamento.FormaPagamento = FormaPagamentoBusiness.GetFormaAvista();
                         atendimentoFaturamento.QtdParcelas = 1;
-                        atendimentoFaturamento.Tipo = FaturamentoTipoEnum.Promissoria;
+                        atendimentoFaturamento.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                         atendimentoFaturamento.ValorPago = valorPagamento;
 
@@ -263,7 +263,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                         // immediately.
                         atendimentoFaturamentoParcela.Emissao = DateTime.Now;
                         atendimentoFaturamentoParcela.Vencimento = DateTime.Now;
-                        atendimentoFaturamentoParcela.Tipo = FaturamentoTipoEnum.Promissoria;
+                        atendimentoFaturamentoParcela.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                         em.Save(atendimentoFaturamentoParcela);
 
@@ -277,7 +277,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                                 AtendimentoFaturamentoParcelaList = new List<AtendimentoFaturamentoParcelaVO>() { atendimentoFaturamentoParcela }
                             };
 
-                            VendaBusiness.GerarPagamentoParcial(em, Page.GetUsuarioLogado(), atendimento, args, TipoOperacaoFinanceiraEnum.Dinheiro);
+                            VendaBusiness.GerarPagamentoParcial(em, Page.GetUsuarioLogado(), atendimento, args, TipoOperacaoFinanceiraEnum.VendaParcial);
                         }
 
                         

@@ -48,7 +48,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
         FinanceiroFormaPagamentoVO GetFormaPagamentoPadrao(EmpresaVO empresa)
         {
             var formaPagamento = PreferenciaEmpresaFinanceiroBusiness.GetFormaPagamentoDuplicata(empresa);
-            if (formaPagamento != null && formaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.DUPLICATA))
+            if (formaPagamento != null && formaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Duplicata))
             {
                 return formaPagamento;
             }
@@ -85,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                 FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
 
                 // Limits the payment-method lookup to methods whose means of payment is DUPLICATA.
-                Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.DUPLICATA);
+                Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Duplicata);
 
                 Master.PnlDados.Title = "Duplicata";
             }

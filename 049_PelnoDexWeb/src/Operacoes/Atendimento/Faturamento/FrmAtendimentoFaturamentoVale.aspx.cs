@@ -10,6 +10,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
+    using Veltatec.Data;
     using Veltatec.Data.Utils;
     using PelnoDex.Business.Operacoes.Atendimento;
     using PelnoDex.Business.Operacoes.Financeiro;
@@ -253,7 +254,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                                 );
                             manager.Delete(parcela, DetachedCriteria.New
                                 (
-                                ExpressionList.New(() => parcela.AtendimentoFaturamento.Id == entity.Id, () => parcela.AtendimentoFaturamento.Atendimento.Id == entity.Atendimento.Id, () => parcela.AtendimentoFaturamento.Atendimento.Empresa.Id == entity.Atendimento.Empresa.Id)
+                                () => parcela.AtendimentoFaturamento.Id == entity.Id, () => parcela.AtendimentoFaturamento.Atendimento.Id == entity.Atendimento.Id, () => parcela.AtendimentoFaturamento.Atendimento.Empresa.Id == entity.Atendimento.Empresa.Id
                                 ));
 
                             manager.Delete(entity, DetachedCriteria.NewFromKeys(entity, FaturamentoPrimaryKey));
@@ -263,7 +264,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                         entity.Atendimento = entityAtendimento;
                         entity.FormaPagamento = formaPagamento;
                         entity.QtdParcelas = 1;
-                        entity.Tipo = FaturamentoTipoEnum.ValeCredito;
+                        entity.Tipo = FaturamentoTipoEnum.Vale;
                         entity.ValorPago = valorPago;
                         entity.ValorFatura = valorFatura;
 
@@ -288,7 +289,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 
                         parcela.Emissao = DateTime.Now;
                         parcela.Vencimento = DateTime.Now;
-                        parcela.Tipo = FaturamentoTipoEnum.ValeCredito;
+                        parcela.Tipo = FaturamentoTipoEnum.Vale;
                         manager.Save(parcela);
 
                         manager.CommitTransaction();

@@ -225,7 +225,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 
             // If the attendance was closed meanwhile, the user is warned, the window is closed and
             // an exception is thrown. The throw stops the caller from continuing with the save.
-            if (atendimento.Estado != Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberta)
+            if (atendimento.Estado != Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberto)
             {
                 ControlUtils.ShowMessageBox("Não é possível alterar um atendimento que não está aberto.");
                 ControlUtils.Call(ControlUtils.GetDestroyParentControl());

@@ -214,7 +214,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                 // panels, is shown only when the company has service-order permission for this
                 // service type. Without it, the service width is still set, but the panel is not
                 // shown.
-                bool hasPermissionTipoServico = OrdemServicoBusiness.HasPermission(empresa, Atendimento.Tipo == AtendimentoTipoEnum.ATENDIMENTO_COMPLETO);
+                bool hasPermissionTipoServico = OrdemServicoBusiness.HasPermission(empresa, Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico);
 
                 if (hasPermissionTipoServico)
                 {
@@ -889,6 +889,49 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 
             return true;
 
+        }
+
+        //Desconto
+        /// <summary>
+        /// The product twin of the service check: an order without items is refused, and with
+        /// partial billing the new final discount may not take the net total below what is
+        /// already billed.
+        /// </summary>
+        private void VerificarDescontoLiberacoesProduto(AtendimentoVO atendimento = null, IList<AtendimentoItemVO> atendimentoItemList = null)
+        {
+            if (atendimento == null)
+            {
+                AtendimentoVO atendimentoRefresh = new AtendimentoVO();
+                atendimento = EntityUtils.GetEntityByCriteria(atendimentoRefresh,
+                    ExpressionList.New(
+                        () => atendimentoRefresh.Id,
+                        () => atendimentoRefresh.Empresa.Id,
+                        () => atendimentoRefresh.ValorTotalLiquido,
+                        () => atendimentoRefresh.DescontoProdutoValorFinal),
+                    DetachedCriteria.NewFromKeys(atendimentoRefresh, this.Atendimento.PrimaryKey));
+            }
+
+            if (atendimentoItemList == null)
+            {
+                atendimentoItemList = AtendimentoBusiness.GetAtendimentoItemList(atendimento);
+            }
+
+            if (atendimentoItemList.Count == 0)
+            {
+                throw new Exception("Este atendimento não possui items.");
+            }
+
+            if (PreferenciaEmpresaAtendimentoBusiness.IsRealizarPagamentoParcial(atendimento.Empresa))
+            {
+                decimal descontoValorProdutoInformado = txtDescontoValorProdutoFinal.GetDecimalValue();
+                decimal valorFaturamentoGerado = AtendimentoFaturamentoBusiness.GetTotalLancado(atendimento, null, true);
+                decimal valorComDescontoNovo = atendimento.ValorTotalLiquido + atendimento.DescontoProdutoValorFinal - descontoValorProdutoInformado;
+
+                if (valorComDescontoNovo - valorFaturamentoGerado < 0)
+                {
+                    throw new Exception($"Não é possível dar desconto abaixo do valor do faturamento já lançado.\nValor com novo desconto: R${valorComDescontoNovo:0.00}\nValor faturamento já gerado: R${valorFaturamentoGerado:0.00}");
+                }
+            }
         }
 
         /// <summary>

@@ -408,7 +408,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
             var totalLancadoBoleto = AtendimentoFaturamentoBusiness.GetTotalLancadoBoleto(Atendimento, true);
             var totalLancadoCredito = AtendimentoFaturamentoBusiness.GetTotalLancadoCredito(Atendimento, true);
             var totalLancadoVale = AtendimentoFaturamentoBusiness.GetTotalLancadoVale(Atendimento, true);
-            var totalLancadoPix = AtendimentoFaturamentoBusiness.GetTotalLancadoPix(Atendimento, true);
+            var totalLancadoPixConfirmado = AtendimentoFaturamentoBusiness.GetTotalLancadoPix(Atendimento, true);
             var totalLancadoTrocoPendente = AtendimentoFaturamentoBusiness.GetTotalTrocoPendente(Atendimento, true);
 
             var valorCalculado = totalLancadoDinheiro
@@ -418,7 +418,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                                 + totalLancadoBoleto
                                 + totalLancadoCredito
                                 + totalLancadoVale
-                                + totalLancadoPix;
+                                + totalLancadoPixConfirmado;
 
             lblValorConfirmado.Text = valorCalculado.FormatDecimal();
             // This replaces the text set earlier with charged minus confirmed.
@@ -769,7 +769,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                     LoadPageFaturamento(CHEQUE_URL, IsConfirmar || isConsultar, queryStringArray, isConsultar);
                     break;
 
-                case FaturamentoTipoEnum.CartaoDebitoCredito:
+                case FaturamentoTipoEnum.Cartao:
                     LoadPageFaturamento(CARTAO_URL, IsConfirmar || isConsultar, queryStringArray, isConsultar);
                     break;
 

@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
         /// </summary>
         private void AtualizarLabelsPagamentoParcial(AtendimentoVO atendimento)
         {
-            if (atendimento.Estado == Domain.Enums.Atendimento.AtendimentoEstadoEnum.Liberado)
+            if (atendimento.Estado == Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberto)
             {
                 // The result is the amount already charged against this order. The remaining
                 // amount is the net total minus it, for example 100,00 - 30,00 = 70,00.

@@ -3,6 +3,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Arguments;
@@ -414,7 +415,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages {
 					cont++;
 					if (FormaterUtils.FormatInteger(parcela.Parcela) == id) {
 						parcela.Valor = valor;
-						parcela.Vencimento = vencimento.Value.ConvertToDateTime();
+						parcela.Vencimento = vencimento.Value;
 
 						parcelaId = parcela.Parcela;
 
@@ -722,7 +723,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages {
 									AtendimentoFaturamento = atendimentoFaturamento,
 									AtendimentoFaturamentoParcelaList = parcelaList
 								};
-								VendaBusiness.GerarPagamentoParcial(manager, PageUtils.GetUsuarioLogado(this.Page), atendimento, args, Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.RecebimentoAtendimento);
+								VendaBusiness.GerarPagamentoParcial(manager, PageUtils.GetUsuarioLogado(this.Page), atendimento, args, Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.VendaParcial);
 							}
 							AtualizarAcrescimoAtendimento(atendimento);
 						}

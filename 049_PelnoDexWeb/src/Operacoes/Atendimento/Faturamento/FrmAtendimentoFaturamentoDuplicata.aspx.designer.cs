@@ -1,0 +1,7 @@
+namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
+{
+    public partial class FrmAtendimentoFaturamentoDuplicata
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtValorParcela;
+    }
+}
