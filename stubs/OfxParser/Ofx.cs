@@ -7,7 +7,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace OfxParser
+namespace Veltatec.Ofx
 {
     public enum OfxTransactionType
     {

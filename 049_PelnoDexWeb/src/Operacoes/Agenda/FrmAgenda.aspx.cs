@@ -28,6 +28,7 @@ using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Services;
 using Google.Apis.Util.Store;
+using Event = Ext.Net.Event;
 
 namespace PelnoDex.Web.Operacoes.Agenda
 {
@@ -383,10 +384,10 @@ namespace PelnoDex.Web.Operacoes.Agenda
                 agendaCompromisso.DataInicio = DateTimeUtils.CreateDateTime(dtInicial.Date, dtInicial.TimeOfDay);
                 agendaCompromisso.DataFinal = DateTimeUtils.CreateDateTime(dtFinal.Date, dtFinal.TimeOfDay);
 
-                agendaCompromisso.SaveSingleOperation(ExpressionList.New<AgendaCompromissoVO>(
+                agendaCompromisso.SaveSingleOperation(
                     () => agendaCompromissoVO.DataInicio,
                     () => agendaCompromissoVO.DataFinal
-                ));
+                );
 
                 // The event is sent again with the new dates so the client calendar redraws it;
                 // the meaning of the true flag lives in AgendaBusiness.ToEventJson.

@@ -569,7 +569,7 @@ namespace PelnoDex.Web.Operacoes.Upload
                 btnWindowDownload.DirectEvents.Click.Event += MenuDownloadClick_Event;
                 btnWindowDownload.DirectEvents.Click.IsUpload = true;
 
-                btnWindowVoltar.DirectEvents.Click.Event += new DirectEventHandler(btnWindowVoltar_Click);
+                btnWindowVoltar.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(btnWindowVoltar_Click);
 
                 if (!IsPostBack)
                 {

@@ -1,4 +1,4 @@
-using Google.Apis.Auth.OAuth2.Web.AuthorizationCodeWebApp;
+using static Google.Apis.Auth.OAuth2.Web.AuthorizationCodeWebApp;
 using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Services;

@@ -59,7 +59,7 @@ namespace PelnoDex.Web.Util.Google
 
             // Work is done synchronously; a completed delay task just satisfies the async
             // interface.
-            return TaskEx.Delay(0);
+            return Task.Delay(0);
         }
 
         public Task DeleteAsync<T>(string key)
@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Util.Google
 
             EntityUtils.DeleteSingleOperation(oAuthToken, DetachedCriteria.New(() => oAuthToken.UserKey == key));
 
-            return TaskEx.Delay(0);
+            return Task.Delay(0);
         }
 
         public Task<T> GetAsync<T>(string key)
@@ -133,7 +133,7 @@ namespace PelnoDex.Web.Util.Google
                     finally { entityManager.CloseConnection(); }
                 }
 
-                return TaskEx.Delay(0);
+                return Task.Delay(0);
             }
             catch (Exception ex) { throw ex; }
         }

@@ -1,7 +1,7 @@
+using Veltatec.Ofx;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OfxParser;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;

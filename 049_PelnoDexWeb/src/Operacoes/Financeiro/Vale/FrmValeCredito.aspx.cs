@@ -63,7 +63,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 					Text = "Incluir",
 					IconCls = "css-class-btnIncluir"
 				};
-				menuIncluir.DirectEvents.Click.Event += new DirectEventHandler(menuIncluir_DirectClick);
+				menuIncluir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuIncluir_DirectClick);
 				this.consulta.AddMenuItemAcoes(menuIncluir);
 			}
 
@@ -84,7 +84,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 				Text = "Detalhar",
 				IconCls = "css-class-btnDetalhar"
 			};
-			menuDetalhar.DirectEvents.Click.Event += new DirectEventHandler(this.menuDetalhar_DirectClick);
+			menuDetalhar.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.menuDetalhar_DirectClick);
 			this.consulta.AddMenuItemAcoes(menuDetalhar);
 
 			// Reprint is offered only when the user's preference allows it.
@@ -110,7 +110,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 					Text = "Pagar Vale em Dinheiro",
 					IconCls = "css-class-icon-Pagamento"
 				};
-				menuPagarVale.DirectEvents.Click.Event += new DirectEventHandler(menuPagarVale_DirectClick);
+				menuPagarVale.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuPagarVale_DirectClick);
 				this.consulta.AddMenuItemAcoes(menuPagarVale);
 			}
 
