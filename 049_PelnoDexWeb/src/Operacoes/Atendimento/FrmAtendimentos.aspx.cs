@@ -418,7 +418,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.ConcluirOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -448,7 +448,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.LiberarOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -956,7 +956,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // the attendance are left as loaded.
             EntityUtils.SaveSingleOperation(atendimento, () => atendimento.Estado, () => atendimento.DataHoraCancelamento, () => atendimento.UsuarioCancelamento);
 
-            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 
@@ -966,7 +966,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         /// </summary>
         private void FinalizarJustificar(TipoOperacaoDesistenciaMotivoEnum tipoOperacaoDesistenciaMotivo)
         {
-            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 

@@ -531,8 +531,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.Atendimento.Id, "Atendimento", true);
             // The state filter starts at Pendente, so by default only open loans are shown.
             GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.Estado, "Estado", false, new object[] { CondicionalEstadoEnum.Pendente });
-            GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.DataCondicional, OperatorEnum.GreaterThanOrEqual_LessThanOrEqual, "Data Condic", prefix: "DtCondic");
-            GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.RetornoCondicional, OperatorEnum.GreaterThanOrEqual_LessThanOrEqual, "Data Retorno", true, prefix: "DtRetorno");
+            GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.DataCondicional, OperatorEnum.GreaterThanOrEqual_LessThanOrEqual, "Data Condic", filterName: "DtCondic");
+            GridConsulta.GridPanel.AddFilter(() => entityInstance.Condicional.RetornoCondicional, OperatorEnum.GreaterThanOrEqual_LessThanOrEqual, "Data Retorno", true, filterName: "DtRetorno");
 
             EmpresaUtils.ControleGridUsuarioPorEmpresa(GridConsulta.GridPanel);
         }

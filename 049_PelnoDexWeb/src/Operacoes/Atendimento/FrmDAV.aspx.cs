@@ -1161,8 +1161,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
 
-            GridConsulta.GridPanel.InitFilters(dav, autoCompleteView: false, addAutoCompleteEntity: false, hasClearFiltersButton: false);
-            GridConsulta.GridPanel.AddFilter(() => dav.Empresa, "Empresa", true, null, "Empresa", false, StringUtil: true);
+            GridConsulta.GridPanel.InitFilters(dav, false, false, false);
+            GridConsulta.GridPanel.AddFilter(() => dav.Empresa, "Empresa", true, null, "Empresa", false);
             GridConsulta.GridPanel.AddFilter(() => dav.Id, "Atendimento");
             GridConsulta.GridPanel.AddFilter(() => dav.Atendimento.Vendedor, "Vendedor");
             GridConsulta.GridPanel.AddFilter(() => dav.Atendimento.Cliente, "Cliente");
@@ -1225,9 +1225,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     Fixed = true,
                     Width = 25,
                     Renderer = new ConditionalRenderer(
-                        returnRenderer: new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() },
-                        nextRenderer: new EmptyRenderer(),
-                        condition: x => x != null
+                        trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() },
+                        falseRenderer: new EmptyRenderer(),
+                        conditionDelegate: x => x != null
                     )
                 }
             );
@@ -1247,9 +1247,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         Fixed = true,
                         Width = 25,
                         Renderer = new ConditionalRenderer(
-                            returnRenderer: new ImageRenderer() { ImageClass = "css-class-icon-DeliveryGrid", Renderer = new EmptyRenderer() },
-                            nextRenderer: new ImageRenderer() { Renderer = new EmptyRenderer() },
-                            condition: x => (Boolean)x
+                            trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-DeliveryGrid", Renderer = new EmptyRenderer() },
+                            falseRenderer: new ImageRenderer() { Renderer = new EmptyRenderer() },
+                            conditionDelegate: x => (Boolean)x
                         )
                     }
                 );
@@ -1266,9 +1266,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     Fixed = true,
                     Width = 25,
                     Renderer = new ConditionalRenderer(
-                        returnRenderer: new ImageRenderer() { ImageClass = "css-class-icon-justificar", Renderer = new EmptyRenderer() },
-                        nextRenderer: new EmptyRenderer(),
-                        condition: x => x != null
+                        trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-justificar", Renderer = new EmptyRenderer() },
+                        falseRenderer: new EmptyRenderer(),
+                        conditionDelegate: x => x != null
                     ),
                     CustomConfig = new List<ConfigItem>
                     {
@@ -1507,9 +1507,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         Fixed = true,
                         Width = 25,
                         Renderer = new ConditionalRenderer(
-                            returnRenderer: new ImageRenderer() { ImageClass = "css-class-icon-DeliveryGrid", Renderer = new EmptyRenderer() },
-                            nextRenderer: new ImageRenderer() { Renderer = new EmptyRenderer() },
-                            condition: x => (Boolean)x
+                            trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-DeliveryGrid", Renderer = new EmptyRenderer() },
+                            falseRenderer: new ImageRenderer() { Renderer = new EmptyRenderer() },
+                            conditionDelegate: x => (Boolean)x
                         )
                     }
                 );

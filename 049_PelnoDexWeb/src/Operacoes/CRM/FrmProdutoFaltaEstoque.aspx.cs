@@ -225,7 +225,7 @@ namespace PelnoDex.Web.Operacoes.CRM
 
             // Empresa is the only required filter and the only one applied as a pre-search, so the
             // grid is narrowed to a company before the first query.
-            consulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa", preSearch: true);
+            consulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa");
             consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem, "Embalagem");
             consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem.Descricao, "Descricao");
             consulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição Avulsa");

@@ -404,7 +404,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
             consulta.GridPanel.InitFilters(contrato, false, false, false);
 
             consulta.GridPanel.AddFilter(() => contrato.Id, "Código", true);
-            consulta.GridPanel.AddFilter(() => contrato.Cliente, "Cliente", true, columnHeaderName: "Cliente");
+            consulta.GridPanel.AddFilter(() => contrato.Cliente, "Cliente", true);
             consulta.GridPanel.AddFilter(() => contrato.Cliente.Pessoa.NomeRazao, "Nome/Razão", true);
             // The date filter uses the Tempo operator and is the only filter added with false as
             // its fourth argument.

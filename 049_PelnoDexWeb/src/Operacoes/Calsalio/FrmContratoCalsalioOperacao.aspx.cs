@@ -211,7 +211,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                 if (cliente.Endereco.Municipio == null) throw new InvalidOperationException("Cliente sem município padrão cadastrado.");
                 if (cliente.Fone == null) throw new InvalidOperationException("Cliente sem telefone padrão cadastrado.");
 
-                using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(entityManagerType: typeof(PelnoDexEntity)))
+                using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(type: typeof(PelnoDexEntity)))
                 {
                     try
                     {

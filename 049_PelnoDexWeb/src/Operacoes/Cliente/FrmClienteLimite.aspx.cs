@@ -260,22 +260,19 @@ namespace PelnoDex.Web.Operacoes.Cliente
             var entityInstance = new ClienteLimiteVO();
             // Filters are initialised from the entity, then three extra filters on the customer's
             // person data are added.
-            this.consulta.GridPanel.InitFilters(entityInstance, pShowUpDownEntityControls: false, pCleanFilters: false, pSkipFilterValidation: false);
+            this.consulta.GridPanel.InitFilters(entityInstance, false, false, false);
 
             consulta.GridPanel.AddFilter(() => entityInstance.Cliente.Pessoa.NomeRazao,
-                                           "Nome/Razão", true, porOperador: null, cssLabelClass: null, filterNull: false,
-                                           filterConfig: null, forcarTrimFromDatabase: false,
-                                           textFilterOperator: null, defaultvalue: null);
+                                           "Nome/Razão", true,
+                                           filterConfig: null);
 
             consulta.GridPanel.AddFilter(() => entityInstance.Cliente.Pessoa.ApelidoFantasia,
-                                            "Apelido/Fantasia", true, porOperador: null, cssLabelClass: null, filterNull: false,
-                                            filterConfig: null, forcarTrimFromDatabase: false,
-                                            textFilterOperator: null, defaultvalue: null);
+                                            "Apelido/Fantasia", true,
+                                            filterConfig: null);
 
             consulta.GridPanel.AddFilter(() => entityInstance.Cliente.Pessoa,
-                                            "Pessoa", true, porOperador: null, cssLabelClass: null, filterNull: false,
-                                            filterConfig: null, forcarTrimFromDatabase: false,
-                                            textFilterOperator: null, defaultvalue: null);
+                                            "Pessoa", true,
+                                            filterConfig: null);
         }
 
         private void GridLoad(ConsultaEventArgs args)

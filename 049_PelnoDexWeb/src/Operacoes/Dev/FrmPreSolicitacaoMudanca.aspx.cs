@@ -531,8 +531,8 @@ namespace PelnoDex.Web.Operacoes.Dev
         private void consulta_PrepareGridFilters()
         {
             var entityInstance = new PreSolicitacaoMudancaVO();
-            consulta.GridPanel.InitFilters(entityInstance, lookup: false,
-                selection: false, delete: false);
+            consulta.GridPanel.InitFilters(entityInstance, false,
+                false, false);
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
 

@@ -366,13 +366,13 @@ namespace PelnoDex.Web.Operacoes.Estorno
             this.consulta.GridPanel.InitFilters(entityInstance);
             // The three prefilters (company, customer, sale code) go into HiddenPreFilters,
             // assigned to the grid in Page_Load.
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, descricao: "Empresa", preFilter: true);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Pessoa, descricao: "Pessoa", preFilter: true);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Id, descricao: "Código Venda", preFilter: true);
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, header: "Empresa");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Pessoa, header: "Pessoa");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Id, header: "Código Venda");
             // The date filters use Equal, so each one matches a single day and not a range.
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Data, descricao: "Dt. Venda", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, descricao: "Dt. Estorno", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.DataFaturamento, descricao: "Dt. Faturamento", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Venda");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Estorno");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.DataFaturamento, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Faturamento");
 
             //caso o usuario possua empresa dependencia ativa, aplica filtro para exibir apenas registros referente as regras de acesso por empresa dependencia
             Util.EmpresaUtils.ControleGridUsuarioPorEmpresa(this.consulta.GridPanel);

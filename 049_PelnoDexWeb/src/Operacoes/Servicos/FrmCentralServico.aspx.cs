@@ -757,7 +757,7 @@ namespace PelnoDex.Web.Operacoes.Servicos
                 // panel next to this page.
                 string tabId = Request.QueryString["TabId"];
 
-                ControlUtils.AddTabOnTabPanelPrincipal(Page.Request, menu, tabId: tabId);
+                ControlUtils.AddTabOnTabPanelPrincipal(Page.Request, menu, null, tabId);
             }
             catch (Exception ex)
             {

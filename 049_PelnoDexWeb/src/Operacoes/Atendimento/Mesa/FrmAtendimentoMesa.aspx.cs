@@ -785,7 +785,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                             true
                         );
 
-                        var erroEx = GourmetBusiness.IncluirAtedimentoItem(em, empresa, vendedor.Id.ToDouble(), comanda.Id.ToDouble(), produtoEmbalagem.Id.ToDouble(), quantidade, atendimentoMesaPedido: atendimentoMesa, listAdicional: listAdicional);
+                        var erroEx = GourmetBusiness.IncluirAtedimentoItem(em, empresa, vendedor.Id.ToDouble(), comanda.Id.ToDouble(), produtoEmbalagem.Id.ToDouble(), quantidade, false, atendimentoMesaPedido: atendimentoMesa, atendimentoItemAdicionalList: listAdicional);
                         if (erroEx.Item3 != null)
                         {
                             throw erroEx.Item3;

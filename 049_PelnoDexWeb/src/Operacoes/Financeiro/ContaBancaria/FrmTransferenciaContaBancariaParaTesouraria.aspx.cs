@@ -162,8 +162,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                         // share this manager and transaction, so a failed check on either side
                         // rolls back the operation as well. Example: valor 150 gives a bank
                         // movement of -150 and a drawer movement of +150.
-                        var contaBancariaMovimentacao = ContaBancariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, contaBancaria, (valor * -1), centroCusto, descricao, null, validarSaldo: true, dataMovimentacao: data);
-                        var tesourariaMovimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, tesouraria, valor, centroCusto, descricao, null, validarSaldo: true, dataMovimentacao: data);
+                        var contaBancariaMovimentacao = ContaBancariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, contaBancaria, (valor * -1), centroCusto, descricao, null, dataParam: data);
+                        var tesourariaMovimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, tesouraria, valor, centroCusto, descricao, null, dataParam: data);
 
 
                         // Each movement is linked to the other side's account so either one can be

@@ -180,7 +180,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.CreditoFornecedor
                 }
 
                 CreditoFornecedorBusiness.InserirMovimentacaoEspecie(empresa, usuario, operacao, pessoa, valor, entidadeFiscal, txtObservacao.Text,
-                    txtNumeroDocumento.Text, isAutomatico: true, this.txtData.GetDateTime());
+                    txtNumeroDocumento.Text, persisted: true, this.txtData.GetDateTime());
                 ControlUtils.ShowNotification("Inclusão realizada com sucesso.", Icon.Information, 3500);
 
                 if (!(this.ParentButton is null))

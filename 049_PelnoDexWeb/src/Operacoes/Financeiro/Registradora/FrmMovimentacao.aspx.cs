@@ -695,7 +695,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 if (vlDinheiro == 0.00M || vlCartao == 0.00M || vlDuplicata == 0.00M || vlCheque == 0.00M || vlBoleto == 0.00M || vlCredito == 0.00M)
                 {
                     MessageUtils.ConfirmYesNo("Confirmação", "Alguns valores estão conferidos como zero, deseja realmente confirmar a operação?",
-                        ChecarEncerrarRegistradoraPDV, iconMessageBox: MessageBox.Icon.QUESTION, showCancel: true);
+                        ChecarEncerrarRegistradoraPDV, MessageBox.Icon.QUESTION);
                 }
                 else
                 {
@@ -932,7 +932,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     //RegistradoraMovimentacao Zerada
                     RegistradoraBusiness.InserirMovimentacaoEspecie(em,
                        empresaLogada, usuarioLogado, operacao, null,
-                       registradoraAbertura, 0.00M, 0.00M, centroCusto, obsEncerramentoGeral, operacaoId, true, estorno: true);
+                       registradoraAbertura, 0.00M, 0.00M, centroCusto, obsEncerramentoGeral, operacaoId, true, isEncerramento: true);
 
                     registradoraAbertura.DataEncerramento = DateTime.Now.Date;
                     registradoraAbertura.HoraEncerramento = DateTime.Now.TimeOfDay;
@@ -1207,19 +1207,19 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
             var parameters = registradoraPadrao == null ? null : new object[] { registradoraPadrao };
 
-            consulta.GridPanel.InitFilters(registradoraMovimentacao, inner: false, manager: false, others: false);
+            consulta.GridPanel.InitFilters(registradoraMovimentacao, false, false, false);
 
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.Operacao.Empresa,
                 "Empresa", true, null, "Empresa", false, null, true);
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.RegistradoraAbertura, "Abertura", true,
-                name: "RegistradoraAbertura");
+                filterName: "RegistradoraAbertura");
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.RegistradoraAbertura.Registradora, "Registradora", true,
                 parameters);
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.CentroCusto, "Centro de Custo", true);
 
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.NumeroDocumento, "Num. Doc.", true);
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.Observacao, "Observação", true);
-            consulta.GridPanel.AddFilter(() => registradoraMovimentacao.Data, OperatorEnum.Between, "Data", name: "Data");
+            consulta.GridPanel.AddFilter(() => registradoraMovimentacao.Data, OperatorEnum.Between, "Data", filterName: "Data");
 
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.Tipo, "Tipo");
             consulta.GridPanel.AddFilter(() => registradoraMovimentacao.IsEncerramentoRegistradora, "Encerramento?");
@@ -1434,7 +1434,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
             var relatorio = RegistradoraBusiness.GetMovimentacaoReciboReport();
 
-            ReportUtils.PrintReportTab(Page, consulta.TabPanel.ClientID, "Recibo - " + reciboImpressao.Id.ToString(), relatorio, parameters, printFast: true);
+            ReportUtils.PrintReportTab(Page, consulta.TabPanel.ClientID, "Recibo - " + reciboImpressao.Id.ToString(), relatorio, parameters);
         }
 
         #region Broker

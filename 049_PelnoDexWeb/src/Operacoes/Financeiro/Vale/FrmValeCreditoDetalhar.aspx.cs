@@ -290,7 +290,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                                                                                                       TextRenderer = new DoubleRenderer(),
                                                                                                       Color = ColorTranslator.FromHtml("#CC3333"),
                                                                                                   },
-                                                                                predicado: RegistradoraBusiness.IsDebito
+                                                                                conditionDelegate: RegistradoraBusiness.IsDebito
                                                                             ),
                                                        });
 

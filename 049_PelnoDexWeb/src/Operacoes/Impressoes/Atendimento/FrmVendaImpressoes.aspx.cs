@@ -118,7 +118,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             AtendimentoFaturamentoVO atendimentoFaturamentoVO = new AtendimentoFaturamentoVO();
             int boletosGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                            () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                           () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Boleto));
+                                                                                                           () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Boleto));
             // The boleto button needs two things: at least one boleto billing row, and a default
             // payee account for the sale's company.
             if (boletosGerados > 0)
@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
 
             Int32 duplicatasGeradas = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Duplicata));
+                                                                                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Duplicata));
             if (duplicatasGeradas > 0)
             {
                 this.Master.AddButton("Duplicatas", "E_Duplicatas", this.DuplicatasImpressao_Click, this.DuplicatasEmail_Click, false, "Duplicatas", this.DuplicatasEmailAnexo);
@@ -144,7 +144,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             {
                 Int32 ValesGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Vale,
+                                                                                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Vale,
                                                                                                          () => atendimentoFaturamentoVO.IsTroco == false));
                 // This count covers vouchers that are not change. Change vouchers are counted
                 // separately below, so each kind gets its own button.
@@ -155,7 +155,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
 
                 Int32 ValeTrocoGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                               () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Vale,
+                                                                                               () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Vale,
                                                                                                () => atendimentoFaturamentoVO.IsTroco == true));
                 // A change voucher is a voucher with IsTroco true; each is counted apart from the
                 // plain vouchers.
@@ -194,11 +194,11 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             if (ExibirApenasImpressoes)
             {
 
-                if (venda.Estado == VendaEstadoEnum.AtendendoNFe)
+                if (venda.Estado == VendaEstadoEnum.EmitidaNFe)
                 {
                     this.Master.AddButton("NFe", idIconesNfe, this.NFe_Click, this.NFeEmail_Click, false, "NFe", this.DanfeEmailAnexo);
                 }
-                if (venda.Estado == VendaEstadoEnum.AtendendoNFCe)
+                if (venda.Estado == VendaEstadoEnum.EmitidaNFCe)
                 {
                     this.Master.AddButton("NFCe", idIconesNfce, this.NFCe_Click, this.NFCeEmail_Click, false, "NFCe", this.DanfceEmailAnexo);
                 }
@@ -221,7 +221,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             EntregaVO entrega = EntityUtils.GetAll(entregaVO, ExpressionList.New(() => entregaVO.Id),
                                                                 DetachedCriteria.New(() => entregaVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                      () => entregaVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                     () => entregaVO.Estado == EntregaEstado.Aberto),
+                                                                                     () => entregaVO.Estado == EntregaEstadoEnum.Incompleto),
                                                                 OrderByDesc.New(() => entregaVO.Id), 1).FirstOrDefault();
             
             if (entrega != null)
@@ -406,7 +406,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 IList<AtendimentoFaturamentoVO> faturamentoLista = EntityUtils.GetAll(atendimentoFaturamentoVO, ExpressionList.New(() => atendimentoFaturamentoVO.Cedente.RelatorioVenda.Id),
                     DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Empresa.Id,
-                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Boleto));
+                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Boleto));
 
                 // Of the boleto billing rows for this service, the first one that has a payee
                 // account decides the report layout. Rows without one are skipped.
@@ -1015,7 +1015,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             EntregaVO entrega = EntityUtils.GetAll(entregaVO, ExpressionList.New(() => entregaVO.Id),
                                                                 DetachedCriteria.New(() => entregaVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                      () => entregaVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                     () => entregaVO.Estado == EntregaEstado.Aberto),
+                                                                                     () => entregaVO.Estado == EntregaEstadoEnum.Incompleto),
                                                                 OrderByDesc.New(() => entregaVO.Id), 1).FirstOrDefault();
 
 

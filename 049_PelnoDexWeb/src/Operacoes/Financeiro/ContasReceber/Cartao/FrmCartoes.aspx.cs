@@ -166,16 +166,16 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
             var isFiltroClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuario);
 
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.Id, "Código");
-            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa, "Empresa", optionsSource: "Empresa", isKeyEqual: true);
+            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa, "Empresa", filterName: "Empresa");
             // The status filter uses the master's status options and is included when filtering
             // over all fields.
-            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.Situacao, "Situação", optionsSource: Master.FILTER_SITUACAO, filterConfig: new FilterConfig() { IsConsiderOnFilterAll = true });
+            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.Situacao, "Situação", filterName: Master.FILTER_SITUACAO, filterConfig: new FilterConfig() { IsConsiderOnFilterAll = true });
             Master.GridConsulta.GridPanel.AddFilter(() => entity.Convenio, "Convênio");
             // The client lookup page is found by the MD5 of the ClienteVW type's full name. The
             // indexer throws if no page is registered under that key. Whether the client must
             // match exactly follows the user's financial preference.
-            Master.GridConsulta.GridPanel.AddFilterUrl(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente, "Cliente", isAllowBlank: true, descricao: "Cliente", isKeyEqual: isFiltroClienteObrigatorio, url: Core.Repository.PaginasByEntityMd5[EncryptUtils.EncryptMd5(typeof(Domain.Entities.Cadastro.Cliente.Views.ClienteVW).FullName)].Url, filterConfig: null, isRefreshPage: false);
-            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao, "Nome/Razão", isAllowBlank: true);
+            Master.GridConsulta.GridPanel.AddFilterUrl(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente, "Cliente", filterName: "Cliente", required: isFiltroClienteObrigatorio, url: Core.Repository.PaginasByEntityMd5[EncryptUtils.EncryptMd5(typeof(Domain.Entities.Cadastro.Cliente.Views.ClienteVW).FullName)].Url, filterConfig: null);
+            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao, "Nome/Razão");
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Regiao, "Região");
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Rota, "Rota");
             Master.GridConsulta.GridPanel.AddFilterExtra(() => entity.DocumentoParcelaReceber.Portador, "Portador");
@@ -189,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
             Master.GridConsulta.GridPanel.AddFilter(() => entity.CartaoContratoReceber.NumeroDoc, "NSU/Doc");
 
             // Due date is filtered as a range, with the master's preset due-date options.
-            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DataVencimento, OperatorEnum.Between, "Vencimento", optionsSource: Master.FILTER_VENCIMENTO);
+            Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DataVencimento, OperatorEnum.Between, "Vencimento", filterName: Master.FILTER_VENCIMENTO);
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DataEmissao, OperatorEnum.Between, "Emissão");
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DataRecebimento, OperatorEnum.Between, "Recebimento");
             Master.GridConsulta.GridPanel.AddFilter(() => entity.DocumentoParcelaReceber.DataCancelamento, OperatorEnum.Between, "Cancelamento");

@@ -570,7 +570,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 Renderer = new ConditionalRenderer(
                     trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() },
                     falseRenderer: new EmptyRenderer(),
-                    condition: x => x != null
+                    conditionDelegate: x => x != null
                 )
             });
 

@@ -217,8 +217,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque {
             // Filter order sets the order shown to the user. The true argument in some calls
             // likely marks filters shown at first; this is unconfirmed.
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.Id, "Código", true);
-            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa, "Empresa", descriptionList: "Empresa", useCustomEntity: true);
-            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.Situacao, "Situação", fvConfig: new FilterConfig { IsConsiderOnFilterAll = true }, descriptionList: this.Master.FILTER_SITUACAO);
+            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa, "Empresa", filterName: "Empresa");
+            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.Situacao, "Situação", filterConfig: new FilterConfig { IsConsiderOnFilterAll = true }, filterName: this.Master.FILTER_SITUACAO);
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.Convenio, "Convênio");
             // When the user's preference makes the client filter mandatory, the client picker uses
             // the page registered for ClienteVW. It is found by the MD5 of the type's full name,
@@ -226,9 +226,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque {
             this.Master.GridConsulta.GridPanel.AddFilterUrl(() => 
                     entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente, "Cliente", 
                     true, 
-                    descriptionList: "Cliente",
-                    useCustomEntity: isFiltroClienteObrigatorio, 
-                    descCustomEntity: Repository.PaginasByEntityMd5[EncryptUtils.EncryptMd5(typeof(ClienteVW).FullName)].Url);
+                    filterName: "Cliente",
+                    required: isFiltroClienteObrigatorio, 
+                    url: Repository.PaginasByEntityMd5[EncryptUtils.EncryptMd5(typeof(ClienteVW).FullName)].Url);
 
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao, "Nome/Razão", true);
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Regiao, "Região");
@@ -246,7 +246,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque {
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.Agencia, "Agência");
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.NumeroConta, "Conta");
 
-            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DataVencimento, OperatorEnum.RANGE_DATE, "Vencimento", descriptionList: this.Master.FILTER_VENCIMENTO);
+            this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DataVencimento, OperatorEnum.RANGE_DATE, "Vencimento", filterName: this.Master.FILTER_VENCIMENTO);
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DataEmissao, OperatorEnum.RANGE_DATE, "Emissão");
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DataRecebimento, OperatorEnum.RANGE_DATE, "Recebimento");
             this.Master.GridConsulta.GridPanel.AddFilter(() => entityInstance.DocumentoParcelaReceber.DataCancelamento, OperatorEnum.RANGE_DATE, "Cancelamento");
