@@ -537,7 +537,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Não é possível cancelar um atendimento que não está aberto.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelarAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception eX)
             {
@@ -556,12 +556,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
 
                 // Justification is allowed for both Cancelado and Desistido attendances.
-                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.Desistido)
+                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.CanceladoSemConclusao)
                 {
                     throw new Exception("Só é possível justificar um atendimento Cancelado.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificativaCancelamentoAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception e)
             {
@@ -582,7 +582,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // Open or Distrato attendances print from the attendance itself. Any other state
                 // prints through its sale, which must exist and must not be cancelled.
-                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Distrato)
+                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Condicional)
                 {
                     PelnoDex.Web.Relatorios.Operacoes.Atendimento.AtendimentoReportUtils.PrintAtendimentoTab(
                         Page,

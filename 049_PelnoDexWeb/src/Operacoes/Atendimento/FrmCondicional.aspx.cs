@@ -432,7 +432,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // already committed, and the merged sale stays saved.
                     EstoqueBusiness.ExecuteProcedureCalcularEstoque(atendimento.Empresa, atendimento.Id,
                         atendimentoItens.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                        new[] { TipoOperacaoEstoqueEnum.DevolucaoCondicional, TipoOperacaoEstoqueEnum.ConfirmacaoDevolucao }, null,
+                        new[] { TipoOperacaoEstoqueEnum.CondicionalEntrada, TipoOperacaoEstoqueEnum.CondicionalSaida }, null,
                         atendimento.DataHora);
 
                 }

@@ -287,7 +287,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 EstoqueBusiness.ExecuteProcedureCalcularEstoque(this.Atendimento.Empresa,
                                                                 condicional.Id,
                                                                 itens.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                                                new[] { TipoOperacaoEstoqueEnum.CondicionalSaida, TipoOperacaoEstoqueEnum.CondicionalRetorno },
+                                                                new[] { TipoOperacaoEstoqueEnum.CondicionalSaida, TipoOperacaoEstoqueEnum.CondicionalEntrada },
                                                                 (EfdCfopVO)null,
                                                                 condicional.DataCondicional,
                                                                 null);
@@ -404,7 +404,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             gridProdutos.AddPreFilter(() => fieldMap.Atendimento.Id, this.Atendimento.Id);
             gridProdutos.AddPreFilter(() => fieldMap.Atendimento.Empresa.Id, this.Atendimento.Empresa.Id);
             // Items already handled in another state are left out of the list.
-            gridProdutos.AddPreFilter(() => fieldMap.Estado, AtendimentoItemEstadoEnum.Pendente);
+            gridProdutos.AddPreFilter(() => fieldMap.Estado, AtendimentoItemEstadoEnum.Valido);
         }
 
         /// <summary>

@@ -237,7 +237,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     }
 
                     // Mostrar motivos de desistência
-                    ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CondicionalDevolucaoDesistencia, condicionalItemControle.Condicional.PrimaryKey);
+                    ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItemCondicional, condicionalItemControle.Condicional.PrimaryKey);
                 }
                 else
                 {

@@ -119,7 +119,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 				EstoqueBusiness.ExecuteProcedureCalcularEstoque(atendimentoItem.Atendimento.Empresa,
 					atendimentoItem.Atendimento.Id,
 					new List<double?>() { atendimentoItem.ProdutoEmbalagem.Id },
-					new[] { TipoOperacaoEstoqueEnum.SaidaCondicional, TipoOperacaoEstoqueEnum.EntradaCondicional },
+					new[] { TipoOperacaoEstoqueEnum.CondicionalSaida, TipoOperacaoEstoqueEnum.CondicionalEntrada },
 					null,
 					atendimentoItem.DataInclusao,
 					null);
@@ -186,7 +186,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 				EstoqueBusiness.ExecuteProcedureCalcularEstoque(CondicionalDevolucao.Condicional.Empresa,
 					CondicionalDevolucao.Id,
 					lstCondicionalItensVO.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).Distinct().ToList(),
-					new[] { TipoOperacaoEstoqueEnum.EntradaCondicional, TipoOperacaoEstoqueEnum.SaidaCondicional },
+					new[] { TipoOperacaoEstoqueEnum.CondicionalEntrada, TipoOperacaoEstoqueEnum.CondicionalSaida },
 					null,
 					CondicionalDevolucao.DataCondicionalDevolucao,
 					null);

@@ -48,7 +48,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             }
 
             Atendimento = AtendimentoBusiness.GravarNovoAtendimento(em, Condicional.Atendimento.Empresa, usuarioLogado, Condicional.Atendimento.Cliente, Condicional.Atendimento.Vendedor,
-                AtendimentoTipoEnum.Venda, Condicional.Atendimento.Operacao);
+                AtendimentoTipoEnum.Atendimento, Condicional.Atendimento.Operacao);
 
             foreach (CondicionalItemVO condicionalItem in lstCondicionalItensConfirmados)
             {

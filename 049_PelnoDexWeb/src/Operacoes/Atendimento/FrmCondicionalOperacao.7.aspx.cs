@@ -112,7 +112,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         // with 3 confirmed and 2 returned closes it, while 3 confirmed and 1
                         // returned leaves it open.
                         if (listaCondicionalControle.Sum(x => x.Quantidade) == (listaCondicionalControle.Sum(x => x.QuantidadeConfirmada) + listaCondicionalControle.Sum(x => x.QuantidadeDevolvida)))
-                            Condicional.Estado = PelnoDex.Domain.Enums.Atendimento.CondicionalEstadoEnum.Finalizada;
+                            Condicional.Estado = PelnoDex.Domain.Enums.Atendimento.CondicionalEstadoEnum.Concluido;
                     }                    
 
                     manager.Save(Condicional, () => Condicional.AtendimentoDestinoUltimo, () => Condicional.Estado);

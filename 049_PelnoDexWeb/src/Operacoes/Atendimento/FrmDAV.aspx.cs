@@ -515,7 +515,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 AtendimentoVO selectedAtendimento = new AtendimentoVO();
                 AtendimentoVO atendimento = EntityUtils.GetAll(selectedAtendimento, ExpressionList.New(() => selectedAtendimento), EntityUtils.GetCriteria(() => selectedAtendimento.Id == dav.Atendimento.Id, () => selectedAtendimento.Empresa.Id == dav.Empresa.Id)).FirstOrDefault();
 
-                if (dav.Estado != DAVEstadoEnum.PENDENTE) throw new Exception("Este DAV não pode ser editado.");
+                if (dav.Estado != DAVEstadoEnum.Pendente) throw new Exception("Este DAV não pode ser editado.");
 
                 string command = string.Format("addTabById('{0}', 'atendimento:{1}', 'DAV - {6}', 'FrmAtendimentoBalcao.aspx', true, false, {{ TabId : '{0}', VendedorKeys:'{2}', AtendimentoKeys:'{3}', LblStatusId:'{4}', GridId : '{5}' }});", GridConsulta.TabPanel.ClientID, atendimento.Id, atendimento.Vendedor.PrimaryKey, atendimento.PrimaryKey, "", GridConsulta.GridPanel.ClientID, dav.Id);
                 ControlUtils.Call(command);
@@ -617,9 +617,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 if (selectedDavToDelete != null)
                 {
-                    if (selectedDavToDelete.Estado != DAVEstadoEnum.PENDENTE) throw new Exception("Este DAV não pode ser cancelado.");
+                    if (selectedDavToDelete.Estado != DAVEstadoEnum.Pendente) throw new Exception("Este DAV não pode ser cancelado.");
 
-                    ucDesistenciaMotivo.ShowAtendimento(selectedDavToDelete.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CANCELAMENTO);
+                    ucDesistenciaMotivo.ShowAtendimento(selectedDavToDelete.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
                 }
                 else throw new Exception("É necessário selecionar um DAV.");
             }
@@ -643,9 +643,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 if (dav != null)
                 {
-                    if (dav.Estado != DAVEstadoEnum.CANCELADO) throw new Exception("Só é possível justificar DAVs Canceladas.");
+                    if (dav.Estado != DAVEstadoEnum.Cancelado) throw new Exception("Só é possível justificar DAVs Canceladas.");
 
-                    ucDesistenciaMotivo.ShowAtendimento(dav.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JUSTIFICAR);
+                    ucDesistenciaMotivo.ShowAtendimento(dav.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
                 }
                 else throw new Exception("É necessário selecionar um DAV.");
             }
@@ -669,7 +669,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 if (dav != null)
                 {
-                    if (dav.Estado == DAVEstadoEnum.CANCELADO) throw new Exception("Não é possível atribuir Situação à uma DAV Cancelada.");
+                    if (dav.Estado == DAVEstadoEnum.Cancelado) throw new Exception("Não é possível atribuir Situação à uma DAV Cancelada.");
 
                     ucAtendimentoSituacao.ShowAtendimentoSituacao(dav.Atendimento.PrimaryKey);
                 }
@@ -868,7 +868,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 // The state is read again here because it may have changed while the reason dialog
                 // was open.
-                if (dav.Estado != DAVEstadoEnum.PENDENTE) throw new Exception("Este DAV não pode ser cancelado. Apenas DAVs pendentes podem ser cancelados.");
+                if (dav.Estado != DAVEstadoEnum.Pendente) throw new Exception("Este DAV não pode ser cancelado. Apenas DAVs pendentes podem ser cancelados.");
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
                 using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
@@ -877,7 +877,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     {
                         em.BeginTransaction();
 
-                        dav.Estado = DAVEstadoEnum.CANCELADO;
+                        dav.Estado = DAVEstadoEnum.Cancelado;
                         dav.DataHoraCancelamento = DateTime.Now;
                         dav.UsuarioCancelamento = usuario;
                         // Only the three cancellation fields are written; other columns of the
@@ -885,7 +885,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         em.Save(dav, () => dav.Estado, () => dav.DataHoraCancelamento, () => dav.UsuarioCancelamento);
 
                         AtendimentoVO atendimento = dav.Atendimento;
-                        atendimento.Estado = AtendimentoEstadoEnum.CANCELADO;
+                        atendimento.Estado = AtendimentoEstadoEnum.Cancelado;
                         atendimento.DataHoraCancelamento = DateTime.Now;
                         atendimento.UsuarioCancelamento = usuario;
                         em.Save(atendimento, () => atendimento.Estado, () => atendimento.DataHoraCancelamento, () => atendimento.UsuarioCancelamento);
@@ -950,7 +950,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         // BAIXADO, both saved in the same commit.
                         PreVendaVO preVenda = PreVendaBusiness.GerarPreVenda(usuario, dav.Atendimento);
                         dav.PreVendaGerada = preVenda;
-                        dav.Estado = DAVEstadoEnum.BAIXADO;
+                        dav.Estado = DAVEstadoEnum.ConcluidoPreVenda;
                         em.Save(dav, () => dav.PreVendaGerada, () => dav.Estado);
 
                         em.CommitTransaction();
@@ -1086,7 +1086,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
                 else if (hiddenLiberacaoOperacao.StatelessValue.ToString() == OPERACAO_RETORNAR_DAV)
                 {
-                    if (dav.Estado != DAVEstadoEnum.PENDENTE) throw new Exception("Esta DAV não está pendente pa'ra ser retornada.");
+                    if (dav.Estado != DAVEstadoEnum.Pendente) throw new Exception("Esta DAV não está pendente pa'ra ser retornada.");
 
                     DAVBusiness.RetornarDAV(dav, usuario, empresa);
                     ControlUtils.ShowMessageBox("DAV retornada com sucesso.", null);
@@ -1125,7 +1125,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         public void AbrirAtendimento(AtendimentoVO atendimento, OperacaoTipoEnum operacaoTipo = OperacaoTipoEnum.Editar)
         {
             if (atendimento == null) throw new Exception("É necessário selecionar um atendimento.");
-            if (atendimento.Estado != AtendimentoEstadoEnum.PENDENTE) throw new Exception("O atendimento não esta aberto.");
+            if (atendimento.Estado != AtendimentoEstadoEnum.Aberto) throw new Exception("O atendimento não esta aberto.");
 
             var baseUrl = this.Page.Request.Url.Scheme + "://" + this.Page.Request.Url.Authority + this.ResolveUrl("~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx");
             string command = string.Format("addOnTabPrincipalById('atendimento:{1}', 'Atendimento - {1}', '{6}', true, false, {{ TabId : '{0}', VendedorKeys:'{2}', AtendimentoKeys:'{3}', LblStatusId:'{4}', OperacaoTipo : '{5}' }});", GridConsulta.TabPanel.ClientID, atendimento.Id, atendimento.Vendedor.PrimaryKey, atendimento.PrimaryKey, "", EnumUtils.GetValueAsString(operacaoTipo), baseUrl);
@@ -1184,7 +1184,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => dav.Atendimento.DataHora, OperatorEnum.MoreEqualLess, "Data", false);
             // The state filter starts at PENDENTE, so by default the grid lists only pending
             // quotes.
-            GridConsulta.GridPanel.AddFilter(() => dav.Estado, "Estado", false, new object[] { PreVendaEstadoEnum.PENDENTE });
+            GridConsulta.GridPanel.AddFilter(() => dav.Estado, "Estado", false, new object[] { PreVendaEstadoEnum.Pendente });
             GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.Tipo, "Tipo");
 
             if (Repository.ModulosPorEmpresa[PageUtils.GetEmpresaLogada(Page).PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
@@ -1417,7 +1417,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 AtendimentoSelecionadoHiddenField.SetValueCall(dav.Atendimento.PrimaryKey);
                 // The services tab is shown and loaded only for ASSISTENCIA services; for every
                 // other type it is hidden.
-                if (dav.Atendimento.Tipo == AtendimentoTipoEnum.ASSISTENCIA)
+                if (dav.Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico)
                 {
                     TabPanelGridInfo.UnhideTabStripItem(this.PnlServicoItem);
                     UcGridServicoItens.ReloadSync();
@@ -1476,7 +1476,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 var atendimento = new AtendimentoVO();
                 atendimento.SetPrimaryKey(this.AtendimentoSelecionadoHiddenField.StatelessValue.ToString());
-                criteria.Conjunction.Add(() => entity.Estado == AtendimentoItemEstadoEnum.VALIDO, () => entity.Atendimento.Id == atendimento.Id, () => entity.Atendimento.Empresa.Id == atendimento.Empresa.Id);
+                criteria.Conjunction.Add(() => entity.Estado == AtendimentoItemEstadoEnum.Valido, () => entity.Atendimento.Id == atendimento.Id, () => entity.Atendimento.Empresa.Id == atendimento.Empresa.Id);
             }
             else
             {
@@ -1542,7 +1542,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 var atendimento = new AtendimentoVO();
                 atendimento.SetPrimaryKey(this.AtendimentoSelecionadoHiddenField.StatelessValue.ToString());
-                criteria.Conjunction.Add(() => entity.Estado == ServicoItemEstadoEnum.VALIDO, () => entity.Atendimento.Id == atendimento.Id, () => entity.Atendimento.Empresa.Id == atendimento.Empresa.Id);
+                criteria.Conjunction.Add(() => entity.Estado == ServicoItemEstadoEnum.Valido, () => entity.Atendimento.Id == atendimento.Id, () => entity.Atendimento.Empresa.Id == atendimento.Empresa.Id);
             }
             else
             {

@@ -93,7 +93,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 // Always opens a counter service; the true argument is passed to the business
                 // layer as given.
-                AtendimentoVO atendimento = AtendimentoBusiness.IniciarAtendimento(empresa, usuario, vendedor, true, AtendimentoTipoEnum.Balcao);
+                AtendimentoVO atendimento = AtendimentoBusiness.IniciarAtendimento(empresa, usuario, vendedor, true, AtendimentoTipoEnum.Atendimento);
 
                 PageVO page = Repository.Paginas["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"];
                 string tabId = Request["TabId"];

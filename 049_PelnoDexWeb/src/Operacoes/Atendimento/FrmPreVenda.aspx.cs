@@ -502,7 +502,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     preVenda.Atendimento.Empresa = preVenda.Empresa;
                     AtendimentoReportUtils.PrintAtendimentoTab(this.Page, this.tabPanel.ClientID, preVenda.Atendimento);
                 }
-                else if (preVenda.Estado == PreVendaEstadoEnum.Venda)
+                else if (preVenda.Estado == PreVendaEstadoEnum.ConcluidoVenda)
                 {
                     VendaVO venda = new VendaVO();
                     venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.Id),
@@ -549,7 +549,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Esta pré-venda não está pendente para ser cancelada.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Cancelar);
+                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception ex)
             {
@@ -660,12 +660,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                if (preVenda.Estado != PreVendaEstadoEnum.Cancelada)
+                if (preVenda.Estado != PreVendaEstadoEnum.Cancelado)
                 {
                     throw new Exception("Esta pré-venda não está cancelada para ser justificada.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Justificar);
+                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception ex)
             {
@@ -874,7 +874,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         produtos = itens.Select(x => x.ProdutoEmbalagem).ToList();
 
                         //Caso exista uma nota gerada, precisa retornar os itens que foram descarregados da atendimento e também a nfe dada entrada
-                        tipo = new[] { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.EntradaEstornoReserva };
+                        tipo = new[] { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.VendaEstorno };
                     }
                     else
                     {
@@ -889,7 +889,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         produtos = itens.Select(x => x.AtendimentoItem.ProdutoEmbalagem).ToList();
 
-                        tipo = new[] { TipoOperacaoEstoqueEnum.EntradaEstorno };
+                        tipo = new[] { TipoOperacaoEstoqueEnum.VendaEstorno };
                     }
 
                     // Stock is recalculated after the cancellation is committed, not inside it.
@@ -981,7 +981,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             // A billing type followed by "|". It is sent encrypted to the return billing page as
             // its Tipo parameter.
-            this.TipoPagamento = PelnoDex.Domain.Enums.Financeiro.FaturamentoTipoEnum.ContasReceber.ToString() + "|" ;
+            this.TipoPagamento = PelnoDex.Domain.Enums.Financeiro.FaturamentoTipoEnum.Credito.ToString() + "|" ;
 
             ControlUtils.Call(string.Format("{0}.setWidth('auto');", this.gridEstornoItens.ClientID)); //coluna estorno
             ControlUtils.Call(string.Format("{0}.fbar.container.setWidth('auto');", this.gridEstornoItens.ClientID)); //total lancamentos
@@ -1045,7 +1045,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
                 // An operation exists only after the pre-sale has become a sale.
-                if (preVenda.Estado != PreVendaEstadoEnum.Venda)
+                if (preVenda.Estado != PreVendaEstadoEnum.ConcluidoVenda)
                 {
                     throw new Exception("Esta pré-venda não é uma venda.");
                 }
@@ -1117,7 +1117,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Only the listed fields are written. Any other field changed on these objects
                     // is not saved.
-                    preVenda.Estado = PreVendaEstadoEnum.Cancelada;
+                    preVenda.Estado = PreVendaEstadoEnum.Cancelado;
                     preVenda.UsuarioCancelamento = usuario;
                     preVenda.DataHoraCancelamento = DateTime.Now;
                     em.Save(preVenda,
@@ -1730,7 +1730,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var atendimento = new AtendimentoVO();
                 ManagedEntityUtils.SetPrimaryKey(atendimento, this.atendimentoSelecionadoHiddenField.StatelessValue.ToString());
                 criteria.Conjunction.Add(
-                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.PreVenda
+                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido
                     , () => atendimentoItem.Atendimento.Id == atendimento.Id
                     , () => atendimentoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id
                 );
@@ -1863,7 +1863,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var atendimento = new AtendimentoVO();
                 ManagedEntityUtils.SetPrimaryKey(atendimento, this.atendimentoSelecionadoHiddenField.StatelessValue.ToString());
                 criteria.Conjunction.Add(
-                    () => servicoItem.Estado == ServicoItemEstadoEnum.PreVenda
+                    () => servicoItem.Estado == ServicoItemEstadoEnum.Valido
                     , () => servicoItem.Atendimento.Id == atendimento.Id
                     , () => servicoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id
                 );

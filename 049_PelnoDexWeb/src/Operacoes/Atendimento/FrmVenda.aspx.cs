@@ -553,7 +553,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         throw new Exception("Não é possível gerar Nota Fiscal de vendas que já possuem uma nota fiscal gerada.");
                     }
 
-                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.EmitidaECF)
                     {
                         throw new Exception("É possível apenas gerar Nota Fiscal de vendas com estado Concluída ou Cupom Fiscal Emitido.");
                     }
@@ -563,7 +563,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         existeVendaConcluida = true;
                     }
 
-                    if (vendaEntity.Estado == VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado == VendaEstadoEnum.EmitidaECF)
                     {
                         existeVendaCupomFiscalEmitido = true;
                     }
@@ -710,7 +710,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                if (venda.Estado == VendaEstadoEnum.Cancelado)
+                if (venda.Estado == VendaEstadoEnum.Cancelada)
                 {
                     throw new Exception("Esta venda está cancelada.");
                 }
@@ -756,11 +756,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 switch (venda.Estado)
                 {
                     case VendaEstadoEnum.Concluida:
-                    case VendaEstadoEnum.CupomFiscalEmitido:
+                    case VendaEstadoEnum.EmitidaECF:
                         break;
 
-                    case VendaEstadoEnum.Cancelado:
-                    case VendaEstadoEnum.EmAbertoEmTransferencia:
+                    case VendaEstadoEnum.Cancelada:
+                    case VendaEstadoEnum.PendenteEntrega:
                         throw new Exception("Não é possível realizar o estorno de uma venda com o estado: \"" + venda.Estado.Description() + "\"");
                 }
 
@@ -919,7 +919,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Cancelar);
+                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception exception)
             {
@@ -942,12 +942,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                if(venda.Estado != VendaEstadoEnum.Cancelado)
+                if(venda.Estado != VendaEstadoEnum.Cancelada)
                 {
                     throw new Exception("Só é possível justificar Vendas Canceladas");
                 }
 
-                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarVendaCancelada);
+                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception exception)
             {
@@ -968,7 +968,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var venda = GetSelectedEntity();
                 ValidarVendaSelecionada(venda);
 
-                if (venda.Estado == VendaEstadoEnum.EmAbertoEmTransferencia)
+                if (venda.Estado == VendaEstadoEnum.PendenteEntrega)
                 {
                     throw new Exception("Não é possível reabrir uma venda com o estado: " + venda.Estado.Description() + ".");
                 }
@@ -977,7 +977,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 if (Repository.ModulosPorEmpresa[empresaLogada.PrimaryKey].Contains("Distribuidora"))
                 {
                     DistribuicaoCargaItemVO distribuicaoCargaItem = DistribuidoraBusiness.GetDistribuicaoCargaItemEstado(venda);
-                    if (distribuicaoCargaItem != null && distribuicaoCargaItem.DistribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Concluida)
+                    if (distribuicaoCargaItem != null && distribuicaoCargaItem.DistribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Finalizada)
                     {
                         throw new Exception($"Não é possível reabrir. A venda está vinculada à distribuicão de carga concluida: {distribuicaoCargaItem.Id}");
                     }
@@ -1499,7 +1499,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         throw new Exception("Não é possível gerar Nota Fiscal de vendas que já possuem uma nota fiscal gerada.");
                     }
 
-                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.EmitidaECF)
                     {
                         throw new Exception("É possível apenas gerar Nota Fiscal de vendas com estado Concluída ou Cupom Fiscal Emitido.");
                     }
@@ -1509,7 +1509,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         consumidorGeral = true;
                     }
 
-                    if (vendaEntity.Estado == VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado == VendaEstadoEnum.EmitidaECF)
                     {
                         cupomFiscal = true;
                     }
@@ -1685,7 +1685,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                        if (vendas.First().Estado == VendaEstadoEnum.CupomFiscalEmitido && modelo.Id != "55")
+                        if (vendas.First().Estado == VendaEstadoEnum.EmitidaECF && modelo.Id != "55")
                         {
                             throw new Exception("Não é possível gerar um documento fiscal com modelo diferente de 55 a partir de uma venda ECF.");
                         }

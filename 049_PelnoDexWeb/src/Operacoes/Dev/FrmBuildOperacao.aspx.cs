@@ -138,7 +138,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuAnalisar.ID = "menuAnalisar_" + menu.ClientID;
                     menuAnalisar.Text = "Analisar";
                     menuAnalisar.IconCls = "css-class-btnEditar";
-                    menuAnalisar.Tag = SolicitacaoMudancaEstadoEnum.Analise;
+                    menuAnalisar.Tag = SolicitacaoMudancaEstadoEnum.EmAnalise;
                     menuAnalisar.CommandName = "Solicitação em análise.";
                     menuAnalisar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuAnalisar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -148,7 +148,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuDesenvolvimento.ID = "menuDesenvolvimento_" + menu.ClientID;
                     menuDesenvolvimento.Text = "Desenvolvimento";
                     menuDesenvolvimento.IconCls = "css-class-btnEditar";
-                    menuDesenvolvimento.Tag = SolicitacaoMudancaEstadoEnum.Desenvolvimento;
+                    menuDesenvolvimento.Tag = SolicitacaoMudancaEstadoEnum.EmDesenvolvimento;
                     menuDesenvolvimento.CommandName = "Solicitação em desenvolvimento.";
                     menuDesenvolvimento.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuDesenvolvimento.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -168,7 +168,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuRejeitar.ID = "menuRejeitar_" + menu.ClientID;
                     menuRejeitar.Text = "Rejeitar";
                     menuRejeitar.IconCls = "css-class-btnEditar";
-                    menuRejeitar.Tag = SolicitacaoMudancaEstadoEnum.Rejeitada;
+                    menuRejeitar.Tag = SolicitacaoMudancaEstadoEnum.Rejeitado;
                     menuRejeitar.CommandName = "Solicitação rejeitada.";
                     menuRejeitar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuRejeitar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -191,7 +191,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuConcluir.ID = "menuConcluir_" + menu.ClientID;
                     menuConcluir.Text = "Concluir";
                     menuConcluir.IconCls = "css-class-btnEditar";
-                    menuConcluir.Tag = SolicitacaoMudancaEstadoEnum.Concluida;
+                    menuConcluir.Tag = SolicitacaoMudancaEstadoEnum.Concluido;
                     menuConcluir.CommandName = "Solicitação concluída.";
                     menuConcluir.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuConcluir.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -233,7 +233,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuCancelar.ID = "menuCancelar_" + menu.ClientID;
                     menuCancelar.Text = "Cancelar";
                     menuCancelar.IconCls = "css-class-btnCancelar";
-                    menuCancelar.Tag = SolicitacaoMudancaEstadoEnum.Cancelada;
+                    menuCancelar.Tag = SolicitacaoMudancaEstadoEnum.Cancelado;
                     menuCancelar.CommandName = "Solicitação cancelada.";
                     menuCancelar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuCancelar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -521,7 +521,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     () => solicitacaoMudanca.PrioridadeOrdem,
                     () => solicitacaoMudanca.DataUltimaPrevisao);
 
-                if (estado == SolicitacaoMudancaEstadoEnum.Concluida ||
+                if (estado == SolicitacaoMudancaEstadoEnum.Concluido ||
                     estado == SolicitacaoMudancaEstadoEnum.Revisada)
                 {
                     solicitacaoMudanca.ObservacaoRelease = this.txtObservacao.Text;

@@ -102,7 +102,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 menuAutorizar.ID = "menuAutorizar";
                 menuAutorizar.Text = "Autorizar";
                 menuAutorizar.IconCls = "css-class-btnEditar";
-                menuAutorizar.Tag = PreSolicitacaoMudancaEstadoEnum.Autorizado;
+                menuAutorizar.Tag = PreSolicitacaoMudancaEstadoEnum.Autorizada;
                 menuAutorizar.CommandName = "Solicitação autorizada.";
                 menuAutorizar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
                 consulta.AddMenuItemAcoes(menuAutorizar);
@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 menuConcluirObs.ID = "menuConcluirObs";
                 menuConcluirObs.Text = "Concluir com Observação";
                 menuConcluirObs.IconCls = "css-class-btnEditar";
-                menuConcluirObs.Tag = PreSolicitacaoMudancaEstadoEnum.ConcluidoComObs;
+                menuConcluirObs.Tag = PreSolicitacaoMudancaEstadoEnum.ConcluidaObservacao;
                 menuConcluirObs.CommandName = "Solicitação concluída com observação.";
                 menuConcluirObs.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
                 consulta.AddMenuItemAcoes(menuConcluirObs);
@@ -327,11 +327,11 @@ namespace PelnoDex.Web.Operacoes.Dev
                 {
                     case PreSolicitacaoMudancaEstadoEnum.Pendente:
                     case PreSolicitacaoMudancaEstadoEnum.Cancelado:
-                    case PreSolicitacaoMudancaEstadoEnum.ConcluidoComObs:
+                    case PreSolicitacaoMudancaEstadoEnum.ConcluidaObservacao:
                     case PreSolicitacaoMudancaEstadoEnum.Concluido:
                         isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;
-                    case PreSolicitacaoMudancaEstadoEnum.Autorizado:
+                    case PreSolicitacaoMudancaEstadoEnum.Autorizada:
                     case PreSolicitacaoMudancaEstadoEnum.Rejeitado:
                         isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;

@@ -140,7 +140,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuRejeitar",
                     Text = "Rejeitar",
                     IconCls = "css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitado,
                     CommandName = "Solicitação rejeitada."
                 };
                 menuRejeitar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -195,7 +195,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuCancelar",
                     Text = "Cancelar",
                     IconCls = "css-class-btnCancelar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Cancelada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Cancelado,
                     CommandName = "Solicitação cancelada."
                 };
                 menuCancelada.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -205,7 +205,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuConcluirObs",
                     Text = "Concluir com Observação",
                     IconCls="css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao,
+                    Tag = SolicitacaoMudancaEstadoEnum.ConcluidaObservacao,
                     CommandName = "Solicitação concluída com observação."
                 };
                 menuConcluirObs.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -216,7 +216,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuConcluir",
                     Text = "Concluir",
                     IconCls="css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Concluida,
+                    Tag = SolicitacaoMudancaEstadoEnum.Concluido,
                     CommandName = "Solicitação concluída."
                 };
                 menuConcluir.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -407,7 +407,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     () => solicitacaoMudanca.PrioridadeOrdem,
                     () => solicitacaoMudanca.DataUltimaPrevisao
                 );
-                if (estado == SolicitacaoMudancaEstadoEnum.Concluida || estado == SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao) {
+                if (estado == SolicitacaoMudancaEstadoEnum.Concluido || estado == SolicitacaoMudancaEstadoEnum.ConcluidaObservacao) {
                     solicitacaoMudanca.ObservacaoRelease = this.txtObservacao.Text;
                     campos.Add(() => solicitacaoMudanca.ObservacaoRelease);
                 }
@@ -440,16 +440,16 @@ namespace PelnoDex.Web.Operacoes.Dev {
                 case SolicitacaoMudancaEstadoEnum.EmAnalise:
                 case SolicitacaoMudancaEstadoEnum.EmDesenvolvimento:
                 case SolicitacaoMudancaEstadoEnum.Desenvolvida:
-                case SolicitacaoMudancaEstadoEnum.Rejeitada:
+                case SolicitacaoMudancaEstadoEnum.Rejeitado:
                     return PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
                 case SolicitacaoMudancaEstadoEnum.Pendente:
                 case SolicitacaoMudancaEstadoEnum.EnviadaRevisao:
                 case SolicitacaoMudancaEstadoEnum.EmRevisao:
                 case SolicitacaoMudancaEstadoEnum.Revisada:
                 case SolicitacaoMudancaEstadoEnum.Falha:
-                case SolicitacaoMudancaEstadoEnum.Cancelada:
-                case SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao:
-                case SolicitacaoMudancaEstadoEnum.Concluida:
+                case SolicitacaoMudancaEstadoEnum.Cancelado:
+                case SolicitacaoMudancaEstadoEnum.ConcluidaObservacao:
+                case SolicitacaoMudancaEstadoEnum.Concluido:
                     return PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                 default:
                     return false;

@@ -86,9 +86,9 @@ namespace PelnoDex.Web.Operacoes.Dev
                 if (!IsPostBack)
                 {
                     cmbTipo.FillFromEnum<SolicitacaoMudancaTipoEnum>();
-                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.ERRO);
+                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.Bug);
                     cmbPrioridade.FillFromEnum<SolicitacaoMudancaPrioridadeEnum>();
-                    cmbPrioridade.SetValueAndFireSelect(SolicitacaoMudancaPrioridadeEnum.BAIXA);
+                    cmbPrioridade.SetValueAndFireSelect(SolicitacaoMudancaPrioridadeEnum.Baixa);
 
                     // "Outros" is added first, before the repository modules, and is selected by
                     // default.
@@ -159,7 +159,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         solicitacaoMudanca.Tipo = cmbTipo.GetValue<SolicitacaoMudancaTipoEnum>();
                         solicitacaoMudanca.Prioridade = cmbPrioridade.GetValue<SolicitacaoMudancaPrioridadeEnum>();
                         
-                        solicitacaoMudanca.Estado = SolicitacaoMudancaEstadoEnum.NOVO;
+                        solicitacaoMudanca.Estado = SolicitacaoMudancaEstadoEnum.Pendente;
                         // DateTime.Now is read three times, so the date, time and combined fields
                         // can differ slightly, for example across midnight.
                         solicitacaoMudanca.DataSolicitacao = DateTime.Now;

@@ -114,8 +114,8 @@ namespace PelnoDex.Web.Operacoes.Dev
                 if (!IsPostBack)
                 {
                     UserControlsExtension.FillFromEnum<SolicitacaoMudancaTipoEnum>(cmbTipo);
-                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.Problema);
-                    cmbTipo.Value = SolicitacaoMudancaTipoEnum.Problema;
+                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.Bug);
+                    cmbTipo.Value = SolicitacaoMudancaTipoEnum.Bug;
                     UserControlsExtension.FillFromEnum<SolicitacaoMudancaEstadoEnum>(cmbEstado);
                     cmbEstado.SetValueAndFireSelect(SolicitacaoMudancaEstadoEnum.Autorizada);
                     cmbEstado.Value = SolicitacaoMudancaEstadoEnum.Autorizada;
@@ -219,7 +219,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     ID = "menuAnalisar",
                     Text = "Analisar",
                     IconCls = "css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Analisada,
+                    Tag = SolicitacaoMudancaEstadoEnum.EmAnalise,
                     CommandName = "Solicitação em análise."
                 };
                 menuAnalisar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -255,7 +255,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     ID = "menuRejeitar",
                     Text = "Rejeitar",
                     IconCls = "css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitado,
                     CommandName = "Solicitação rejeitada."
                 };
                 menuRejeitar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -286,7 +286,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     ID = "menuCancelar",
                     Text = "Cancelar",
                     IconCls = "css-class-btnCancelar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Cancelada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Cancelado,
                     CommandName = "Solicitação cancelada."
                 };
                 menuCancelar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -442,7 +442,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 SolicitacaoMudancaBusiness.SaveHistorico(empresa, solicitacaoMudanca, usuario, estado, txtObservacao.Text, dataHoraPrevisao);
 
-                if (estado == SolicitacaoMudancaEstadoEnum.Pendente || estado == SolicitacaoMudancaEstadoEnum.Aguardando)
+                if (estado == SolicitacaoMudancaEstadoEnum.Pendente || estado == SolicitacaoMudancaEstadoEnum.EmAnalise)
                 {
                     solicitacaoMudanca.PrioridadeOrdem = null;
                 }
@@ -459,7 +459,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         () => solicitacaoMudanca.DataUltimaPrevisao
                     );
 
-                if (estado == SolicitacaoMudancaEstadoEnum.Liberada || estado == SolicitacaoMudancaEstadoEnum.Revisada)
+                if (estado == SolicitacaoMudancaEstadoEnum.Autorizada || estado == SolicitacaoMudancaEstadoEnum.Revisada)
                 {
                     solicitacaoMudanca.ObservacaoRelease = txtObservacao.Text;
                     expressoes.Add(() => solicitacaoMudanca.ObservacaoRelease);
@@ -587,7 +587,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     () => solicitacaoMudancaPrioridadeVO.Solicitacao.IsAtiva == true,
                     () => solicitacaoMudancaPrioridadeVO.SolicitacaoMudancaAlteracaoPrioridade.Projeto.Id == projeto.Id,
                     () => solicitacaoMudancaPrioridadeVO.Solicitacao.Tipo == solicitacaoTipo)
-                .Or(() => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == solicitacaoEstado, () => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == SolicitacaoMudancaEstadoEnum.Aguardando)).ToDictionary(x => x.Solicitacao.PrimaryKey);
+                .Or(() => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == solicitacaoEstado, () => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == SolicitacaoMudancaEstadoEnum.EmAnalise)).ToDictionary(x => x.Solicitacao.PrimaryKey);
 
             var solicitacaoMudancaVO = new SolicitacaoMudancaVO();
             var dt = EntityUtils.GetAll(solicitacaoMudancaVO, OrderByDescList.NewArray<SolicitacaoMudancaVO>(() => solicitacaoMudancaVO.Id), ExpressionList.New<SolicitacaoMudancaVO>(
@@ -600,7 +600,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     () => solicitacaoMudancaVO.IsAtiva == true,
                     () => solicitacaoMudancaVO.Projeto.Id == projeto.Id,
                     () => solicitacaoMudancaVO.Tipo == solicitacaoTipo)
-                .Or(() => solicitacaoMudancaVO.Estado == solicitacaoEstado, () => solicitacaoMudancaVO.Estado == SolicitacaoMudancaEstadoEnum.Aguardando));
+                .Or(() => solicitacaoMudancaVO.Estado == solicitacaoEstado, () => solicitacaoMudancaVO.Estado == SolicitacaoMudancaEstadoEnum.EmAnalise));
 
             var index = 0;
             var solicitacoes = new List<SolicitacaoPortletData>();
@@ -650,7 +650,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             {
                 label.Icon = Icon.Exclamation;
             }
-            else if (solicitacaoMudanca.Estado == SolicitacaoMudancaEstadoEnum.Aguardando)
+            else if (solicitacaoMudanca.Estado == SolicitacaoMudancaEstadoEnum.EmAnalise)
             {
                 label.Icon = Icon.Clock;
             }

@@ -254,7 +254,7 @@ using System;
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                TarefaBusiness.IniciarAtividade(tarefa, usuario, TarefaEstadoEnum.EmAtendimento);
+                TarefaBusiness.IniciarAtividade(tarefa, usuario, TarefaEstadoEnum.EmAtividade);
 
                 // The user is reloaded with Nome, because the notification text prints the user's
                 // name and the session user object is not relied on to carry it.
@@ -316,7 +316,7 @@ using System;
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.AguardandoInformacoes);
+                TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.EmEspera);
 
                 usuario = new UsuarioVO();
                 // The user is reloaded with Nome for the notification text.
@@ -375,7 +375,7 @@ using System;
 
                 // A task in EmAtendimento already has an open activity, so closing that activity
                 // as Concluida is enough.
-                if (tarefa.Estado == TarefaEstadoEnum.EmAtendimento)
+                if (tarefa.Estado == TarefaEstadoEnum.EmAtividade)
                 {
                     TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.Concluida);
                 }
@@ -632,7 +632,7 @@ using System;
                     {
                         return new ImageRenderer { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
                     }
-                    else if (item.Estado == TarefaEstadoEnum.EmAtendimento)
+                    else if (item.Estado == TarefaEstadoEnum.EmAtividade)
                     {
                         return new ImageRenderer { ImageClass = "css-class-icon-BlueCircle", Renderer = new EmptyRenderer() };
                     }

@@ -177,7 +177,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         tarefa.HorasDuracao = txtDuracao.GetIntegerValue();
                         tarefa.Projeto = projeto;
                         tarefa.SolicitacaoMudanca = solicitacao;
-                        tarefa.Estado = TarefaEstadoEnum.Inicial;
+                        tarefa.Estado = TarefaEstadoEnum.NaoAtribuida;
                         tarefa.UsuarioDelegador = usuario;
                         tarefa.DataPrazo = prazo.ToDateTime();
                         // The time box may be empty; only the date is checked before this point,
@@ -193,7 +193,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                             tarefa.Desenvolvedor = desenvolvedor;
                             // Picking a developer at creation skips the initial state and marks
                             // the task as accepted.
-                            tarefa.Estado = TarefaEstadoEnum.Aceito;
+                            tarefa.Estado = TarefaEstadoEnum.Atribuida;
                         }
 
                         if (desenvolvedorTeste != null)

@@ -154,7 +154,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 VendaEstornoVO vendaEstornoConsulta = vendaEstorno.GetEntityByCriteria<VendaEstornoVO>(ExpressionList.New(() => vendaEstorno.Operacao.Id, () => vendaEstorno.Estado), DetachedCriteria.NewFromKeys<VendaEstornoVO>(vendaEstorno, selectionModel.SelectedRecordID));
                 // Invoiced reversals, fully or partially, and cancelled ones are read-only here;
                 // only the remaining states reach the edit tab.
-                if (vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturado || vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturadoparcial)
+                if (vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturado || vendaEstornoConsulta.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     ControlUtils.ShowMessageBox("Não é possível editar devoluções faturada.");
                     return;
@@ -268,8 +268,8 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 VendaEstornoVO vendaEstorno = new VendaEstornoVO();
                 VendaEstornoVO vendaEstornoConsulta = vendaEstorno.GetEntityByCriteria<VendaEstornoVO>(ExpressionList.New(() => vendaEstorno.Operacao.Id, () => vendaEstorno.Estado), DetachedCriteria.NewFromKeys<VendaEstornoVO>(vendaEstorno, selectionModel.SelectedRecordID));
                 // Printing is the mirror of editing: it is allowed only for reversals in the
-                // Faturado or Faturadoparcial state.
-                if (vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturado && vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturadoparcial)
+                // Faturado or FaturadoNfe state.
+                if (vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturado && vendaEstornoConsulta.Estado != EstornoEstadoEnum.FaturadoNfe)
                 {
                     ControlUtils.ShowMessageBox("Não é possível imprimnir estornos não faturado.");
                     return;
@@ -292,13 +292,13 @@ namespace PelnoDex.Web.Operacoes.Estorno
         /// <returns></returns>
         public static UI.Rendering.Renderer VendaEstornoEstado(EstornoEstadoEnum estado)
         {
-            // Maps each state to a status icon: red circle for Novo and Fechado, green circle for
+            // Maps each state to a status icon: red circle for Aberto and EmFaturamento, green circle for
             // either invoiced state, red cross for Cancelado. Any other value renders nothing.
-            if (estado == EstornoEstadoEnum.Novo || estado == EstornoEstadoEnum.Fechado)
+            if (estado == EstornoEstadoEnum.Aberto || estado == EstornoEstadoEnum.EmFaturamento)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-RedCircle", Renderer = new EmptyRenderer() };
             }
-            else if (estado == EstornoEstadoEnum.Faturado || estado == EstornoEstadoEnum.Faturadoparcial)
+            else if (estado == EstornoEstadoEnum.Faturado || estado == EstornoEstadoEnum.FaturadoNfe)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
             }

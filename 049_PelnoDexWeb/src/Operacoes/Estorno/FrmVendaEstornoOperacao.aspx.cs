@@ -496,7 +496,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                             (
                                 () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Id == VendaEstorno.Venda.Atendimento.Id,
                                 () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Empresa.Id == VendaEstorno.Venda.Atendimento.Empresa.Id,
-                                () => vendaEstornoItemNaoDevolvidoVW.Estado == AtendimentoItemEstadoEnum.Pendente
+                                () => vendaEstornoItemNaoDevolvidoVW.Estado == AtendimentoItemEstadoEnum.Valido
                             )
                         );
 
@@ -1062,9 +1062,9 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 }
                 if (cliente.Id != clienteConsumidor.Pessoa.Id)
                 {
-                    TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Crediario.ToString();
+                    TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Credito.ToString();
                 }
-                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.VPS.ToString();
+                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Vale.ToString();
                 pnlFaturamento.ClearContent();
                 // The billing page is reloaded on every activation. Its total comes from
                 // ValorTotalDevolvido as last loaded for this request.
@@ -1168,7 +1168,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                     // A return tax code and a named customer are required only when the sale has
                     // an authorised invoice of its own, or the sale is already in the Devolvida
                     // state.
-                    if ((venda.NotaFiscalPropria != null && venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado) || venda.Estado == VendaEstadoEnum.Devolvida)
+                    if ((venda.NotaFiscalPropria != null && venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada) || venda.Estado == VendaEstadoEnum.Devolvida)
                     {
                         // The store's general consumer customer cannot receive an invoiced return.
                         // This throws when the selected person is that consumer.
@@ -1255,7 +1255,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 ValidaFaturamento();
 
                 VendaEstorno.Pessoa = cliente;
-                VendaEstorno.Estado = EstornoEstadoEnum.Confirmada;
+                VendaEstorno.Estado = EstornoEstadoEnum.EmFaturamento;
                 VendaEstorno.UsuarioUltimaAlteracao = PageUtils.GetUsuarioLogado(Page);
                 VendaEstorno.DataUltimaAlteracao = DateTime.Now;
                 VendaEstorno.NotaDevolucaoFoiEmitidaPeloCliente = chkNotaDevolucaoFoiEmitidaPeloCliente.Checked;
@@ -1316,7 +1316,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
 
                 // The product grid lists only pending lines of this sale, matched by both
                 // attendance and company.
-                gridProdutos.AddPreFilter(() => entityInstance.Estado, AtendimentoItemEstadoEnum.Pendente, true);
+                gridProdutos.AddPreFilter(() => entityInstance.Estado, AtendimentoItemEstadoEnum.Valido, true);
                 gridProdutos.AddPreFilter(() => entityInstance.Atendimento.Id, VendaEstorno.Venda.Atendimento.Id, true);
                 gridProdutos.AddPreFilter(() => entityInstance.Atendimento.Empresa.Id, VendaEstorno.Venda.Atendimento.Empresa.Id, true);
             }

@@ -198,10 +198,10 @@ namespace PelnoDex.Web.Operacoes.Ralbeto
 
             var entity = new RalbetoVO();
             var ralbeto = EntityUtils.GetEntityByCriteria(entity, ExpressionList.New(() => entity.Id, () => entity.Estado), DetachedCriteria.NewFromKeys(entity, id));
-            // Reagendar is allowed from two states, Enviando and Reenvio, though the message names
-            // only Enviando; a row in any other state (Agendado, sent, failed) throws before
+            // Reagendar is allowed from two states, Enviando and Erro, though the message names
+            // only Enviando; a row in any other state (AEnviar, sent) throws before
             // anything is written.
-            if (ralbeto.Estado != RalbetoEstadoEnum.Enviando && ralbeto.Estado != RalbetoEstadoEnum.Reenvio)
+            if (ralbeto.Estado != RalbetoEstadoEnum.Enviando && ralbeto.Estado != RalbetoEstadoEnum.Erro)
             {
                 throw new Exception("Só é possivel reagendar Ralbeto no estado 'Enviando'.");
             }
@@ -210,7 +210,7 @@ namespace PelnoDex.Web.Operacoes.Ralbeto
             // setters, and SaveSingleOperation writes just the three listed columns. Every other
             // column on the row is left as stored.
             ralbeto.MakeLoaded();
-            ralbeto.Estado = RalbetoEstadoEnum.Agendado;
+            ralbeto.Estado = RalbetoEstadoEnum.AEnviar;
             ralbeto.IsErroEnvio = false;
             // The error text is cleared with an empty string rather than null, together with
             // IsErroEnvio, so a rescheduled row no longer shows the earlier failure in the Erro

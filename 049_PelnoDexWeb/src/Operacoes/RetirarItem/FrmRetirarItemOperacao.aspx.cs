@@ -261,13 +261,13 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
 
                         // The order matters. First the operation must still be pending, then every
                         // item must belong to the operation's person, then at least one item must
-                        // exist. Only after that is the operation stamped and marked Finalizado.
+                        // exist. Only after that is the operation stamped and marked Confirmado.
                         VerificarRetirarOperacaoEstado(em);
                         VerificarRetirarOperacaoPessoa(em, this.RetirarOperacao);
                         VerificaItens(em);
                         this.RetirarOperacao.Data = DateTime.Now;
                         this.RetirarOperacao.Usuario = PageUtils.GetUsuarioLogado(Page);
-                        this.RetirarOperacao.Estado = RetiradaOperacaoEnum.Finalizado;
+                        this.RetirarOperacao.Estado = RetiradaOperacaoEnum.Confirmado;
                         this.RetirarOperacao.IsConfirmado = true;
                         // Only these four columns are written, so other fields loaded on the page
                         // entity are not overwritten.
@@ -537,7 +537,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 // Only a finalized operation that has no cancellation operation yet may be
                 // cancelled. Pending, invoiced or already cancelled ones are refused here, before
                 // any supervisor approval is asked for.
-                if (retirarOperacaoSearch.Estado != RetiradaOperacaoEnum.Finalizado ||
+                if (retirarOperacaoSearch.Estado != RetiradaOperacaoEnum.Confirmado ||
                     retirarOperacaoSearch.RetirarOperacaoCancelamento != null)
                 {
                     throw new Exception("Só é possivel cancelar uma Operação de Retirada que tenha o estado Confirmado");
@@ -627,7 +627,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                     // link and the cancellation user and date.
                     var operacaoCancelamento = RetirarItemBusiness.GerarRetirarOperacao(_em, retirarOperacaoSearch.Pessoa,
                         retirarOperacaoSearch.Empresa, usuarioLogado,
-                        "Operação de Cancelamento de Retirada", RetiradaOperacaoEnum.Cancelado, true
+                        "Operação de Cancelamento de Retirada", RetiradaOperacaoEnum.CanceladoRetirada, true
                     );
                     var observacao =
                         $"Cancelamento deste Item à Retirar foi evetuado devido ao cancelamento da Operação de Retirada [{retirarOperacaoSearch.Id}] - [{retirarOperacaoSearch.Data.FormatDateTime()}]";
@@ -635,7 +635,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                     {
                         RetirarItemBusiness.GerarRetirarOperacaoItem(_em, operacaoCancelamento, operacaoCancelamento.Empresa,
                             operacaoCancelamento.Pessoa, itemSearch.ProdutoEmbalagem, itemSearch.Quantidade,
-                            RetirarItemOperacaoEnum.Cancelado, true, observacao);
+                            RetirarItemOperacaoEnum.CanceladoRetirada, true, observacao);
                     }
 
                     // Setting RetirarOperacaoCancelamento is what the check in
@@ -655,7 +655,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                     EstoqueBusiness.ExecuteProcedureCalcularEstoque(retirarOperacaoSearch.Empresa, retirarOperacaoSearch.Id,
                         itensSearch.Select(x => x.ProdutoEmbalagem.Id).Distinct(), new[]
                         {
-                        TipoOperacaoEstoqueEnum.CanceladoNoRetirar
+                        TipoOperacaoEstoqueEnum.EntregaFuturaRetirada
                         }, null, operacaoCancelamento.Data, null
                     );
                 }
@@ -677,15 +677,15 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 var retirarOperacao = new RetirarOperacaoVO();
                 this.RetirarOperacao = this.gridOperacaoRetirada.GetSelectedEntity<RetirarOperacaoVO>(ExpressionList.New(() => retirarOperacao.Id, () => retirarOperacao.Estado, () => retirarOperacao.NotaFiscalPropria.Numero, () => retirarOperacao.NotaFiscalPropria.Serie, () => retirarOperacao.NotaFiscalPropria.Modelo.Id, () => retirarOperacao.NotaFiscalPropria.Empresa.Id));
 
-                // State Retirado is only set together with a Nota Fiscal Própria in Finalizar, so
+                // State EmitidaNFe is only set together with a Nota Fiscal Própria in Finalizar, so
                 // either condition means an invoice was already issued.
-                if (this.RetirarOperacao.NotaFiscalPropria != null || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.Retirado)
+                if (this.RetirarOperacao.NotaFiscalPropria != null || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.EmitidaNFe)
                 {
                     throw new Exception("Nota Fiscal Própria já emitida para esta operação.");
                 }
 
                 // Cancelled operations, whether invoiced or not, cannot be invoiced.
-                if (this.RetirarOperacao.Estado == RetiradaOperacaoEnum.Cancelado || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladaFaturado) {
+                if (this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoRetirada || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoVenda) {
                     throw new Exception("Não é possivel emitir Nota Fiscal Propria para uma Operacão Cancelada.");
                 }
                 Finalizar(true);
@@ -815,7 +815,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
 
         /// <summary>
         /// Concludes the operation. Fiscal issues a Nota Fiscal Própria, saves it and moves the
-        /// operation to Retirado in one transaction, then opens the invoice tab. Non-fiscal only
+        /// operation to EmitidaNFe in one transaction, then opens the invoice tab. Non-fiscal only
         /// prints the receipt. Both then recalculate stock for the operation's items.
         /// </summary>
         private void Finalizar(bool isFiscal = false)
@@ -849,9 +849,9 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                         notaFiscalPropria = RetirarItemBusiness.AdaptarNotaFiscalEntrega(em, notaFiscalPropria);
 
                         this.RetirarOperacao.NotaFiscalPropria = notaFiscalPropria;
-                        // Retirado marks the invoice as issued. RetirarOperacaoNfe and
+                        // EmitidaNFe marks the invoice as issued. RetirarOperacaoNfe and
                         // btnRetirarOperacaoNfe_Click rely on this.
-                        this.RetirarOperacao.Estado = RetiradaOperacaoEnum.Retirado;
+                        this.RetirarOperacao.Estado = RetiradaOperacaoEnum.EmitidaNFe;
 
                         em.Save(notaFiscalPropria);
                         em.Save(this.RetirarOperacao, () => this.RetirarOperacao.NotaFiscalPropria, () => this.RetirarOperacao.Estado);
@@ -888,7 +888,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
             // Distinct makes each embalagem recalculate once even if it appears in several items.
             EstoqueBusiness.ExecuteProcedureCalcularEstoque(RetirarOperacao.Empresa, RetirarOperacao.Id, itens.Select(x => x.ProdutoEmbalagem.Id).Distinct(), new[]
             {
-                TipoOperacaoEstoqueEnum.Retirado
+                TipoOperacaoEstoqueEnum.EntregaFuturaRetirada
             }, null, RetirarOperacao.Data, null
          );
         }
@@ -993,7 +993,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 var retirarOperacao = RetirarItemBusiness.GerarRetirarOperacao(em,
                         clienteSearch.Pessoa, PageUtils.GetEmpresaLogada(Page),
                         PageUtils.GetUsuarioLogado(Page), "Operação de Retirada",
-                        RetiradaOperacaoEnum.Pendente, false);
+                        RetiradaOperacaoEnum.Aberto, false);
                 // Flushing writes the new operation without committing, so it gets its key.
                 // FillEntity and the hidden field further down need that key.
                 em.FlushTransaction();
@@ -1080,7 +1080,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                     () => retirarOperacao.Empresa.Id == PageUtils.GetEmpresaLogada(this.Page).Id,
                     () => retirarOperacao.Pessoa.Id == pessoa.Id,
                     () => retirarOperacao.IsConfirmado == false,
-                    () => retirarOperacao.Estado == RetiradaOperacaoEnum.Pendente
+                    () => retirarOperacao.Estado == RetiradaOperacaoEnum.Aberto
                 )
             );
         }
@@ -1115,10 +1115,10 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
         {
             VerificaRetirarOperacao(em);
 
-            // The operation can be confirmed or moved out of Pendente from another tab, because
+            // The operation can be confirmed or moved out of Aberto from another tab, because
             // its key lives in a hidden field on each open page. Every change re-reads the record
             // first and refuses to act unless it is still pending and unconfirmed.
-            if (this.RetirarOperacao == null || this.RetirarOperacao.IsConfirmado || this.RetirarOperacao.Estado != RetiradaOperacaoEnum.Pendente)
+            if (this.RetirarOperacao == null || this.RetirarOperacao.IsConfirmado || this.RetirarOperacao.Estado != RetiradaOperacaoEnum.Aberto)
             {
                 throw new Exception("A Operação já foi finalizada em outra aba.");
             }
@@ -1272,7 +1272,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
 
                 RetirarOperacaoItemControleVW retirarOperacaoItemControleVW = new RetirarOperacaoItemControleVW();
 
-                if (situacao == RetirarItemEnum.Todos)
+                if (situacao == RetirarItemEnum.TodosProdutos)
                 {
                     detachedCriteria.Conjunction.Add(() => retirarOperacaoItemControleVW.QuantidadeRestante > 0);
                 }
@@ -1350,7 +1350,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
             args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => columnMetaData.RetirarOperacao.Data);
 
             var gridColumns = args.GridPanel.SearchConfig;
-            // Green means the item's state is Finalizado or Retirado. Any other state shows red.
+            // Green means the item's state is Confirmado or EmitidaNFe. Any other state shows red.
             gridColumns.AddColumn(() => columnMetaData.Estado, new Columns.ColumnMetaData
             {
                 Sortable = false,
@@ -1366,7 +1366,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 {
                     ImageClass = "css-class-icon-RedCircle",
                     Renderer = new EmptyRenderer()
-                }, x => (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Finalizado || (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Retirado)
+                }, x => (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Confirmado || (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.EmitidaNFe)
             });
 
             gridColumns.AddColumn(() => columnMetaData.Id, new Columns.ColumnMetaData { Header = "Código", Width = 80, Renderer = new IntegerRenderer(), Alignment = Ext.Net.Alignment.Center });
@@ -1424,7 +1424,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 {
                     ImageClass = "css-class-icon-RedCircle",
                     Renderer = new EmptyRenderer()
-                }, x => (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Finalizado || (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Retirado)
+                }, x => (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.Confirmado || (RetiradaOperacaoEnum)x == RetiradaOperacaoEnum.EmitidaNFe)
             });
             gridColumns.AddColumn(() => columnMetaData.NotaFiscalPropria.Numero, new Columns.ColumnMetaData
             {

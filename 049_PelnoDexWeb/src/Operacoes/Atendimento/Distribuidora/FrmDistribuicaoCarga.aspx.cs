@@ -112,7 +112,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                     // The checks run in this order, so the first failing rule is the one reported.
                     // A finalised record is rejected before vehicle, driver and sales are looked
                     // at.
-                    if (distribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Finalizado)
+                    if (distribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Finalizada)
                         throw new Exception("Esta distribuição de carga já está finalizada.");
 
                     if (distribuicaoCarga.Veiculo == null)
@@ -134,7 +134,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                     // On finalisation the date is overwritten with the server's current time,
                     // replacing whatever date the record had before.
                     distribuicaoCarga.Data = System.DateTime.Now;
-                    distribuicaoCarga.Estado = DistribuicaoCargaEstadoEnum.Finalizado;
+                    distribuicaoCarga.Estado = DistribuicaoCargaEstadoEnum.Finalizada;
 
                     // Only Estado and Data are saved. Other loaded fields are written back only if
                     // they are added to this list.
@@ -197,7 +197,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
 
                 // Every state other than Incompleto is refused, including finalised and cancelled
                 // ones.
-                if (Distribuidora.Estado != DistribuicaoCargaEstadoEnum.Incompleto)
+                if (Distribuidora.Estado != DistribuicaoCargaEstadoEnum.Aberto)
                     throw new Exception("Só é possivel editar distribuições com o estado incompleto.");
 
                 // The same operation page as "Nova Distribuição" is used. Passing PrimaryKey is

@@ -361,8 +361,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                             DistribuicaoCarga.Data       = ConvertibleUtils.ToDateTime(txtData.GetDateTime());
 
                             DistribuicaoCarga.Estado = chkFinalizar.Checked
-                                                     ? DistribuicaoCargaEstadoEnum.Concluida
-                                                     : DistribuicaoCargaEstadoEnum.Aberta;
+                                                     ? DistribuicaoCargaEstadoEnum.Finalizada
+                                                     : DistribuicaoCargaEstadoEnum.Aberto;
 
                             // Only the listed fields are written. Empresa, Operacao and the
                             // distribution timestamps set when the run was started stay as they
@@ -412,7 +412,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                         // hence the order of the two Save calls.
                         distribuicao.Operacao = OperacaoBusiness.GerarOperacao(empresa, usuario, true);
                         distribuicao.Operacao.Descricao = "Distribuição de Carga";
-                        distribuicao.Estado = DistribuicaoCargaEstadoEnum.Aberta;
+                        distribuicao.Estado = DistribuicaoCargaEstadoEnum.Aberto;
                         distribuicao.Veiculo = veiculo;
                         distribuicao.Entregador = motorista;
                         distribuicao.Data = txtData.GetDateTime();

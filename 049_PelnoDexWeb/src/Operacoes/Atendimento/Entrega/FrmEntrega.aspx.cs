@@ -222,7 +222,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                 var entrega = GetSelectedEntity();
                 // A delivery that is already out, cancelled or completed is locked for editing.
                 // Only a scheduled delivery reaches the edit tab.
-                if(entrega.Estado == EntregaEstadoEnum.Enviada)
+                if(entrega.Estado == EntregaEstadoEnum.SaiuParaEntrega)
                 {
                     throw new InvalidOperationException("O item já saiu para entrega.");
                 }
@@ -283,7 +283,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
 
                 // Dispatch is allowed only from the scheduled state. Sent, cancelled and completed
                 // deliveries are rejected before the business call.
-                if (entrega.Estado == EntregaEstadoEnum.Enviada)
+                if (entrega.Estado == EntregaEstadoEnum.SaiuParaEntrega)
                 {
                     throw new InvalidOperationException("Entrega já enviada.");
                 }

@@ -1060,7 +1060,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                     }
 
                     this.Entrega.Fone = pessoaFone;
-                    this.Entrega.Estado = EntregaEstadoEnum.Confirmada;
+                    this.Entrega.Estado = EntregaEstadoEnum.Agendado;
                     this.Entrega.Veiculo = txtVeiculo.GetEntity<VeiculoVO>(em);
                     this.Entrega.Entregador = txtEntregador.GetEntity<EntregadorVO>(em);
 

@@ -156,7 +156,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                                 grupo.Descricao,
                                 GourmetUtils.SquareGrupo,
                                 grupo.Id,
-                                ImagemUtils.GetImagemItem(Request.Url, grupo.Id, Business.Enums.ImageConfigEnum.PDVProdutoGrupo, false)
+                                ImagemUtils.GetImagemItem(Request.Url, grupo.Id, Business.Enums.ImageConfigEnum.GrupoPDV, false)
                             );
                         }
                         this.pnlGrupos.Html = divGrupos;
@@ -362,7 +362,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                             p.Descricao ?? "Sem Descrição",
                             GourmetUtils.SquareProduto,
                             p.Id,
-                            ImagemUtils.GetImagemItem(em, Request.Url, p.Produto.Id, Business.Enums.ImageConfigEnum.PDVProduto, false)
+                            ImagemUtils.GetImagemItem(em, Request.Url, p.Produto.Id, Business.Enums.ImageConfigEnum.ProdutoMesa, false)
                         );
                     }
                     this.pnlProdutos.Html = divProdutos;
@@ -422,7 +422,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                     this.AtualizaValor();
 
                     ProdutoEmbalagemVO produtoEmbalagem = GourmetBusiness.GetProdutoEmbalagem(em, id);
-                    this.pnlImagemConfirmacao.Html = String.Format(GourmetUtils.divImagemConfirmacao, ImagemUtils.GetImagemItem(Request.Url, produtoEmbalagem.Produto.Id, Business.Enums.ImageConfigEnum.PDVProdutoEmbalagem, false));
+                    this.pnlImagemConfirmacao.Html = String.Format(GourmetUtils.divImagemConfirmacao, ImagemUtils.GetImagemItem(Request.Url, produtoEmbalagem.Produto.Id, Business.Enums.ImageConfigEnum.ProdutoAtendimento, false));
 
                     ControlUtils.Call("clearAdicionais();");
 

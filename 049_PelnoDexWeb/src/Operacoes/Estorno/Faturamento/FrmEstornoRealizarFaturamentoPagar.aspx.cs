@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             // becomes 1234.56.
             ValorTotal = ConvertibleUtils.ToDecimalPTBR(EncryptUtils.Decrypt(ValorTotalString));
             PessoaPrimaryKey = EncryptUtils.Decrypt(Request.QueryString["Pessoa"]);
-            TipoPagamento = FaturamentoTipoEnum.Faturar.ToString();
+            TipoPagamento = FaturamentoTipoEnum.Dinheiro.ToString();
 
             // The default consumer must be set up; a customer other than it also allows billing
             // through accounts receivable.
@@ -143,12 +143,12 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             }
             if (PessoaPrimaryKey != clienteVW.Pessoa.PrimaryKey)
             {
-                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.ContasReceber;
+                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Credito;
             }
 
             // Example: for an identified customer the type becomes
             // "Faturar|ContasReceber|Estorno"; for the default consumer "Faturar|Estorno".
-            TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Estorno;
+            TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Vale;
 
             OperacaoLiberacaoControl.HiddenLiberacaoKey = hiddenLiberacaoKeys;
             OperacaoLiberacaoControl.GridPanel.HiddenPreFilters = hiddenLiberacaoPreFilters;
@@ -383,7 +383,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                             empresaVW,
                             VendaEstorno.Operacao.Id,
                             vendaOperacaoItens.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).Distinct(),
-                            new[] { TipoOperacaoEstoqueEnum.Faturamento }, null, VendaEstorno.DataFaturamento
+                            new[] { TipoOperacaoEstoqueEnum.VendaEstorno }, null, VendaEstorno.DataFaturamento
                             );
 
                         Imprimir(EncryptUtils.Encrypt(VendaEstorno.PrimaryKey));
@@ -453,7 +453,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             // invoice is issued.
             if (VendaEstorno.Venda.NotaFiscalPropria != null)
             {
-                if (VendaEstorno.Venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                if (VendaEstorno.Venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                 {
                     // An authorized invoice can only be reversed against an identified customer,
                     // never the default consumer.
@@ -496,7 +496,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                 throw new Exception("Não é possível gerar uma nota de devolução a partir de uma outra nota de devolução!");
             }
             // Only authorized or contingency invoices can be returned.
-            if (nota.Estado != NotaFiscalPropriaEstado.Autorizado && nota.Estado != NotaFiscalPropriaEstado.Contingencia)
+            if (nota.Estado != NotaFiscalPropriaEstado.Autorizada && nota.Estado != NotaFiscalPropriaEstado.Contingencia)
             {
 
                 throw new Exception("Não é possível formar preço de uma nota não autorizada.");
@@ -642,7 +642,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                     }
                     //efetuar deposito de tudo que for feito em registradora "GENERICA" do usuario logado.
 
-                    else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.CreditoFinanceiro))
+                    else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.Credito))
                     {
                         // Credit and voucher rows always use the logged user's default register,
                         // not the register stored on the row, and need it to be open.

@@ -167,7 +167,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 				// Only released items are listed; items in any other state are hidden even when
 				// they belong to this attendance.
 				gridProdutos.AddPreFilter(() => entityInstance.Estado,
-					AtendimentoItemEstadoEnum.LIBERADO, true);
+					AtendimentoItemEstadoEnum.Valido, true);
 			}
 		}
 

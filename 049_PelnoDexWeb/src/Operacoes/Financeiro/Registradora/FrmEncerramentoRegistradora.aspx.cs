@@ -576,7 +576,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em Cartão
                         RegistradoraMovimentacaoDocumentoVO regMovDocCartao = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorCartao, FaturamentoTipoEnum.CARTAO, registroNaOrigem, descricaoCartao, null, 1);
+                            operacao, usuario, -valorCartao, FaturamentoTipoEnum.Cartao, registroNaOrigem, descricaoCartao, null, 1);
 
                         regMovDocCartao.CentroCusto = centroCusto;
 
@@ -584,7 +584,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em Duplicata
                         RegistradoraMovimentacaoDocumentoVO regMovDocDuplicata = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorDuplicata, FaturamentoTipoEnum.DUPLICATA, registroNaOrigem, descricaoDupliacata, null, 1);
+                            operacao, usuario, -valorDuplicata, FaturamentoTipoEnum.Duplicata, registroNaOrigem, descricaoDupliacata, null, 1);
 
                         regMovDocDuplicata.CentroCusto = centroCusto;
 
@@ -592,7 +592,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em Cheque
                         RegistradoraMovimentacaoDocumentoVO regMovDocCheque = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorCheque, FaturamentoTipoEnum.CHEQUE, registroNaOrigem, descricaoCheque, null, 1);
+                            operacao, usuario, -valorCheque, FaturamentoTipoEnum.Cheque, registroNaOrigem, descricaoCheque, null, 1);
 
                         regMovDocCheque.CentroCusto = centroCusto;
 
@@ -600,7 +600,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em boleto
                         RegistradoraMovimentacaoDocumentoVO regMovDocBoleto = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorBoleto, FaturamentoTipoEnum.BOLETO, registroNaOrigem, descricaoBoleto, null, 1);
+                            operacao, usuario, -valorBoleto, FaturamentoTipoEnum.Boleto, registroNaOrigem, descricaoBoleto, null, 1);
 
                         regMovDocBoleto.CentroCusto = centroCusto;
 
@@ -608,7 +608,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em crédito
                         RegistradoraMovimentacaoDocumentoVO regMovDocCredito = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorCredito, FaturamentoTipoEnum.TROCA, registroNaOrigem, descricaoCredito, null, 1);
+                            operacao, usuario, -valorCredito, FaturamentoTipoEnum.Transferencia, registroNaOrigem, descricaoCredito, null, 1);
 
                         regMovDocCredito.CentroCusto = centroCusto;
 
@@ -616,7 +616,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em Vale
                         RegistradoraMovimentacaoDocumentoVO regMovDocVale = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorVale, FaturamentoTipoEnum.VALE, registroNaOrigem, descricaoVale, null, 1);
+                            operacao, usuario, -valorVale, FaturamentoTipoEnum.Vale, registroNaOrigem, descricaoVale, null, 1);
 
                         regMovDocVale.CentroCusto = centroCusto;
 
@@ -624,7 +624,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // gerar movimentação em documento - inserindo SANGRIA em Pix
                         RegistradoraMovimentacaoDocumentoVO regMovDocPix = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(aberturaSelecionada, null,
-                            operacao, usuario, -valorPix, FaturamentoTipoEnum.PIX, registroNaOrigem, descricaoPix, null, 1);
+                            operacao, usuario, -valorPix, FaturamentoTipoEnum.Pix, registroNaOrigem, descricaoPix, null, 1);
 
                         regMovDocPix.CentroCusto = centroCusto;
 

@@ -674,7 +674,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                     // invoice can be issued from here.
                     if (venda.NotaFiscalPropria.Modelo.Id == "55")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfeImpressao_Click(sender, e);
                         }
@@ -713,7 +713,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 {
                     if (venda.NotaFiscalPropria.Modelo.Id == "55")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfeEmail_Click(sender, e);
                         }
@@ -811,7 +811,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                     // reopened when not, and a model 55 invoice blocks it.
                     if (venda.NotaFiscalPropria.Modelo.Id == "65")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfceImpressao_Click(sender, e);
                         }
@@ -846,7 +846,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 {
                     if (venda.NotaFiscalPropria.Modelo.Id == "65")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfceEmail_Click(sender, e);
                         }
@@ -987,7 +987,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.NotaFiscalPropria.Estado), DetachedCriteria.NewFromKeys(venda, this.VendaPrimaryKey));
             // This assumes the sale already has an invoice; the invoice click handlers check for
             // that before getting here.
-            return venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado;
+            return venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada;
         }
 
         private Dictionary<String, ParameterItem> Master_OnGetParameterList()

@@ -525,7 +525,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.ReciboImpressao
         /// </summary>
         public static Renderer VendaTipoOperacao(ReciboImpressaoEnum reciboImpressaoEnum)
         {
-            if (reciboImpressaoEnum == ReciboImpressaoEnum.Recebimento)
+            if (reciboImpressaoEnum == ReciboImpressaoEnum.Receber)
             {
                 return new ImageRenderer { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
             }
@@ -549,7 +549,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.ReciboImpressao
             parameters.Add("cReciboImpressao", new ParameterItem() { Type = typeof(string).ToString(), Value = FormaterUtils.FormatInteger(reciboImpressao.Id) });
 
             // Recebimento uses the receipt report. Any other type uses the payment report.
-            var relatorio = reciboImpressao.TipoOperacao == ReciboImpressaoEnum.Recebimento ? GetRelatorioReciboRecebimento() : GetRelatorioReciboPagamento();
+            var relatorio = reciboImpressao.TipoOperacao == ReciboImpressaoEnum.Receber ? GetRelatorioReciboRecebimento() : GetRelatorioReciboPagamento();
 
             // The report opens in a tab of the query's tab panel, titled with the receipt id, for
             // example "Recibo - 57".
