@@ -68,7 +68,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             ExtNet.AddScript(strScript);
         }
 
-        public static void ShowMessageBox(Exception ex)
+        public static void ShowMessageBox(this Exception ex)
         {
             string strScript = MessageBoxScript(ex.Message, null);
             ExtNet.AddScript(strScript);
@@ -735,7 +735,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             ShowNotificationError(validationNotification);
         }
 
-        public static void ShowNotificationError(Exception ex, TabPanel tabPanel = null, int tabIndex = 0)
+        public static void ShowNotificationError(this Exception ex, TabPanel tabPanel = null, int tabIndex = 0)
         {
             ShowNotificationError(ex.Message, tabPanel, tabIndex);
         }

@@ -1,3 +1,5 @@
+using PelnoDex.Web.UI.Entity.Extensions;
+
 namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
 {
     public partial class FrmTransferenciaContaBancariaParaContaBancaria : PelnoDex.Web.Gui.Web.Pages.WPGenerica
@@ -39,7 +41,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     txtData.SetTextValue(System.DateTime.Now);
 
                     PelnoDex.Domain.Entities.Cadastro.Seguranca.UsuarioVO usuarioLogado = PelnoDex.Web.UI.Utils.PageUtils.GetUsuarioLogado(this.Page);
-                    bool escolherData = PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+                    bool escolherData = PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PelnoDex.Web.UI.Utils.PageUtils.GetEmpresaLogada(this.Page), usuarioLogado);
 
                     // The date field is only ever made visible here, when the user preference
                     // allows choosing the transfer date.
@@ -88,8 +90,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                 if (valor == decimal.Zero)
                     throw new System.Exception("O valor não pode ser zero.");
 
-                using PelnoDex.Web.UI.Utils;
-using (Veltatec.Data.Framework.Manager.IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+                using (Veltatec.Data.Framework.Manager.IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
                 {
                     try
                     {

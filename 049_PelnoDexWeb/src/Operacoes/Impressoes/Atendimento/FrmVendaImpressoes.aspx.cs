@@ -17,6 +17,8 @@ using PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Atendimento;
+using PelnoDex.Domain.Enums.Atendimento.Entrega;
+using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui.Controls.Operacao.Atendimento;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
