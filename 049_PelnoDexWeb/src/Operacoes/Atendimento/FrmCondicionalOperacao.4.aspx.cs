@@ -134,7 +134,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 			try {
 				CondicionalDevolucaoVO condicionalDevolucaoVO = new CondicionalDevolucaoVO();
 				int qtd = condicionalDevolucaoVO.Count<CondicionalDevolucaoVO>(
-					ExpressionList.New(() => condicionalDevolucaoVO.Id),
+					() => condicionalDevolucaoVO.Id,
 					DetachedCriteria.New(
 						() => condicionalDevolucaoVO.Condicional.Id == Condicional.Id,
 						() => condicionalDevolucaoVO.Condicional.Empresa.Id == Condicional.Empresa.Id));

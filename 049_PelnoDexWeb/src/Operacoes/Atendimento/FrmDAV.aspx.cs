@@ -41,7 +41,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using static PelnoDex.Web.UI.Entity.Controls.Grids.Filters.ExtraFilter;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -102,7 +101,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
-            PageUtils.SetLockingGridView(Context);
+            UcGridPanel.SetLockingGridView(Context);
         }
 
         protected override void OnInit(EventArgs e)
@@ -225,7 +224,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.AddMenuItemAcoes(menuCancelar);
 
             // Justifying and Situação menu items appear only when the company has the CRM module.
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 PMenuItem menuJustificar = new PMenuItem()
                 {
@@ -1169,14 +1168,14 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => dav.Atendimento.Cliente.Pessoa.NomeRazao, "Nome/Razão");
             GridConsulta.GridPanel.AddFilter(() => dav.Atendimento.Comprador, "Comprador");
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.Entrega.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("Entrega"))
             {
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.Entregador, "Entregador");
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.Veiculo, "Veículo");
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.HasEntrega, "Entrega?", false);
             }
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.CanalVenda, "Canal de Venda");
             }
@@ -1187,7 +1186,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => dav.Estado, "Estado", false, new object[] { PreVendaEstadoEnum.Pendente });
             GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.Tipo, "Tipo");
 
-            if (Repository.ModulosPorEmpresa[PageUtils.GetEmpresaLogada(Page).PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
+            if (Repository.ModulosPorEmpresa[PageUtils.GetEmpresaLogada(Page).PrimaryKey].Contains("CRM"))
             {
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.AtendimentoSituacaoLog.AtendimentoSituacao, "Situação");
                 GridConsulta.GridPanel.AddFilterExtra(() => dav.Atendimento.AtendimentoSituacaoLog.Observacao, "Situação Obs");
@@ -1234,7 +1233,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.Entrega.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("Entrega"))
             {
                 ControlUtils.AddColumn(
                     searchConfig: args.GridPanel.SearchConfig,
@@ -1317,7 +1316,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Left, Width = 200, Header = "Comprador", Renderer = new TextRenderer() }
             );
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 ControlUtils.AddColumnExtra(
                     searchConfig: args.GridPanel.SearchConfig,
@@ -1368,7 +1367,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Left, Width = 300, Header = "Nome", Renderer = new TextRenderer() }
             );
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.CRM.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 ControlUtils.AddColumnExtra(
                     searchConfig: args.GridPanel.SearchConfig,
@@ -1495,7 +1494,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
 
-            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains(EnumCPModulo.Entrega.ToString()))
+            if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("Entrega"))
             {
                 ControlUtils.AddColumn(
                     searchConfig: args.GridPanel.SearchConfig,

@@ -37,6 +37,7 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.CRM;
 using PelnoDex.Domain.Enums.Estoque;
+using EstornoEstadoEnum = PelnoDex.Domain.Enums.Atendimento.EstornoEstadoEnum;
 using PelnoDex.Web.Gui.Controls.Operacao.CRM;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -771,7 +772,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
                 // Both billed states block billing a second time.
-                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoPracaPagar)
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     throw new Exception("Este estorno já foi faturado.");
                 }
@@ -1011,7 +1012,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoPracaPagar)
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     throw new Exception("Este estorno já foi faturado.");
                 }
@@ -1955,7 +1956,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsultaEstorno.GridPanel.InitFilters(entityInstance);
             GridConsultaEstorno.GridPanel.HideTxtFiltroTodos();
             // Returns are always pre-filtered to the open state.
-            GridConsultaEstorno.GridPanel.AddPreFilter(() => entityInstance.Estado,(EstornoEstadoEnum)EstornoEstadoEnum.EmAberto, true);
+            GridConsultaEstorno.GridPanel.AddPreFilter(() => entityInstance.Estado,EstornoEstadoEnum.Aberto, true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, "Empresa", true, null, "Empresa", false, null, true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Id, "Venda", true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Atendimento.Vendedor, "Vendedor", true);

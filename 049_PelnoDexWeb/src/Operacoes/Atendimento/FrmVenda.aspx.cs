@@ -818,7 +818,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 ));
 
                 MailMessage mailMessage = EmailUtils.CreateEmailDestinatario(
-                        EntityUtils.FillEntity(venda.Empresa, null),
+                        EntityUtils.FillEntity(venda.Empresa, (string)null),
                         pessoa,
                         $"Pedido de Venda: {venda.Id:0}",
                         null,

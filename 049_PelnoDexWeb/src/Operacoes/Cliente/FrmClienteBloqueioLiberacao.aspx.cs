@@ -299,7 +299,7 @@ namespace PelnoDex.Web.Operacoes.Cliente
             // The "Encerrado" filter tests DataEncerramento for null. Its default argument is
             // false, which appears to start the grid with only open entries listed.
             consulta.GridPanel.AddFilter(() => entityInstance.DataEncerramento, "Encerrado", false, ObjectArray.New(false), null, 
-                                         false, new FilterConfig() {FilterType = FilterTypeEnum.NullValue}, false);
+                                         false, new FilterConfig() {FilterType = FilterTypeEnum.IsNull}, false);
 
         }
 

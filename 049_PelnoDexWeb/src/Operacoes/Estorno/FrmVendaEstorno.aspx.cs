@@ -17,6 +17,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
+using PelnoDex.Business.Operacoes.Atendimento;
+using PelnoDex.Business.Operacoes.Estoque;
+using PelnoDex.Web.UI.Utils;
+using System.Collections.Generic;
 
 namespace PelnoDex.Web.Operacoes.Estorno
 {
@@ -128,6 +133,96 @@ namespace PelnoDex.Web.Operacoes.Estorno
             }
 
             return localizarOperacao;
+        }
+
+        /// <summary>
+        /// Cancela o estorno selecionado (answer of the confirmation): the reversal, its
+        /// financial entries and its return invoice, if any, are cancelled by the business in one
+        /// transaction; then the stock of its products is recalculated. An already cancelled
+        /// reversal is refused.
+        /// </summary>
+        [DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Estorno")]
+        public void menuCancelar_Click(bool resposta)
+        {
+            try
+            {
+                if (!resposta)
+                {
+                    return;
+                }
+
+                RowSelectionModel selectionModel = this.consulta.GridPanel.SelectionModel[0] as RowSelectionModel;
+                if (selectionModel.SelectedIndex < 0)
+                {
+                    ControlUtils.ShowMessageBox("É necessário selecionar uma linha do grid!");
+                    return;
+                }
+
+                VendaEstornoVO vendaEstornoVO = new VendaEstornoVO();
+                VendaEstornoVO vendaEstorno = EntityUtils.GetEntityByCriteria(vendaEstornoVO, ExpressionList.New(
+                                                                        () => vendaEstornoVO.Operacao.Id,
+                                                                        () => vendaEstornoVO.Operacao.Empresa.Id,
+                                                                        () => vendaEstornoVO.Estado,
+                                                                        () => vendaEstornoVO.Venda.Id,
+                                                                        () => vendaEstornoVO.Venda.Empresa.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Numero,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Empresa.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Modelo.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Serie,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Chave,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Operacao.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Operacao.Empresa.Id,
+                                                                        () => vendaEstornoVO.DataFaturamento
+                                                                    ),
+                                                                    DetachedCriteria.NewFromKeys(vendaEstornoVO, selectionModel.SelectedRecordID));
+
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Cancelado)
+                {
+                    ControlUtils.ShowMessageBox("Este estorno já está cancelado.");
+                    return;
+                }
+
+                UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
+                string mensagem = VendaEstornoBusiness.CancelarVendaEstorno(usuario, vendaEstorno, this.Server.MapPath("~"));
+
+                this.consulta.ReloadGrid();
+
+                if (!string.IsNullOrEmpty(mensagem)) ControlUtils.ShowMessageBox(mensagem);
+                ControlUtils.ShowMessageBox("Estorno cancelado com sucesso.");
+
+                // As the pre-sale page does: with a return invoice the stock comes back from its
+                // items (own entry and reversal), otherwise from the reversed sale items.
+                IEnumerable<double?> produtos;
+                PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum[] tipo;
+                if (vendaEstorno.NotaFiscalPropriaGerada != null)
+                {
+                    NotaFiscalPropriaItemVO notaFiscalPropriaItemVO = new NotaFiscalPropriaItemVO();
+                    var itens = EntityUtils.GetAll(notaFiscalPropriaItemVO, ExpressionList.New(() => notaFiscalPropriaItemVO.ProdutoEmbalagem.Id),
+                        DetachedCriteria.New(() => notaFiscalPropriaItemVO.NotaFiscalPropria.Empresa.Id == vendaEstorno.NotaFiscalPropriaGerada.Empresa.Id,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Modelo.Id == vendaEstorno.NotaFiscalPropriaGerada.Modelo.Id,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Serie == vendaEstorno.NotaFiscalPropriaGerada.Serie,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Numero == vendaEstorno.NotaFiscalPropriaGerada.Numero));
+                    produtos = itens.Select(x => x.ProdutoEmbalagem.Id).ToList();
+                    tipo = new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.EntradaPropriaNFe, PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.VendaEstorno };
+                }
+                else
+                {
+                    VendaEstornoItemVO vendaEstornoItem = new VendaEstornoItemVO();
+                    var itens = EntityUtils.GetAll(vendaEstornoItem, ExpressionList.New(() => vendaEstornoItem.AtendimentoItem.ProdutoEmbalagem.Id),
+                        DetachedCriteria.New(
+                            () => vendaEstornoItem.VendaEstorno.Operacao.Id == vendaEstorno.Operacao.Id,
+                            () => vendaEstornoItem.VendaEstorno.Operacao.Empresa.Id == vendaEstorno.Operacao.Empresa.Id));
+                    produtos = itens.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).ToList();
+                    tipo = new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.VendaEstorno };
+                }
+
+                EstoqueBusiness.ExecuteProcedureCalcularEstoque(vendaEstorno.Operacao.Empresa, vendaEstorno.Operacao.Id,
+                    produtos.Distinct(), tipo, null, vendaEstorno.DataFaturamento);
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowApplicationError(ex.Message);
+            }
         }
 
         /// <summary>

@@ -324,7 +324,7 @@ DetachedCriteria.New(() => vendaEstorno.Operacao.Id == vendaEstornoVO.Operacao.I
                                                                                 , true);
                     break;
 
-                case Business.Enums.TipoMovimentacaoFinanceiraEnum.Conta_Bancaria:
+                case Business.Enums.TipoMovimentacaoFinanceiraEnum.ContaBancaria:
                     var paginaMovimentacaoContaBancaria = Repository.Paginas["~/Operacoes/Financeiro/ContaBancaria/FrmDetalharMovimentacao.aspx"];
                     treeNodeMovimentacao.Listeners.Click.Handler = ControlUtils.ShowTabCadOperacaoScript(TabId, null, "Detalhar", Page, string.Format("{0}?TabId={1}&GridId={2}&EntityPrimaryKey={3}&Operacao={4}",
                                                                                 paginaMovimentacaoContaBancaria.Url, TabId, null, detalheMovimentacao.PrimaryKey, OperacaoTipoEnum.Detalhar)

@@ -162,7 +162,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
             // An accepted approval always routes through ConfirmarEstorno, which dispatches on
             // hiddenTipoLiberacao.
             OperacaoLiberacaoControl.LiberacaoAceita += new Action(ConfirmarEstorno);
-            TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.VendaEstorno;
+            TipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.Estorno;
             OperacaoLiberacaoControl.HiddenLiberacaoKey = hiddenLiberacaoKeys;
             OperacaoLiberacaoControl.GridPanel.HiddenPreFilters = hiddenLiberacaoPreFilters;
 
@@ -253,7 +253,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                     chkNotaDevolucaoFoiEmitidaPeloCliente.Hidden = true;
                     txtChaveDevolucaoEmitidaPeloCliente.Hidden = true;
                 }
-                if (VendaEstorno.Venda.NotaFiscalPropria != null || VendaEstorno.Venda.Estado == VendaEstadoEnum.Devolvida)
+                if (VendaEstorno.Venda.NotaFiscalPropria != null || VendaEstorno.Venda.Estado == VendaEstadoEnum.EmitidaNFe)
                 {
                     cpfCfop.Hidden = false;
                 }
@@ -1166,9 +1166,8 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 if (!chkNotaDevolucaoFoiEmitidaPeloCliente.Checked)
                 {
                     // A return tax code and a named customer are required only when the sale has
-                    // an authorised invoice of its own, or the sale is already in the Devolvida
-                    // state.
-                    if ((venda.NotaFiscalPropria != null && venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada) || venda.Estado == VendaEstadoEnum.Devolvida)
+                    // an authorised invoice of its own, or the sale is in the EmitidaNFe state.
+                    if ((venda.NotaFiscalPropria != null && venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada) || venda.Estado == VendaEstadoEnum.EmitidaNFe)
                     {
                         // The store's general consumer customer cannot receive an invoiced return.
                         // This throws when the selected person is that consumer.

@@ -38,7 +38,6 @@ using System;
 using System.Linq;
 using System.Web.UI;
 using static Veltatec.Data.Framework.Filtering.FilterTypeEnum;
-using static PelnoDex.Web.UI.Rendering.StyleFontRenderer;
 using Grids = PelnoDex.Web.UI.Entity.Controls.Grids;
 using Columns = PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 
@@ -1220,7 +1219,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 this.gridProduto.AddPreFilter(() => columnEntity.Pessoa.Id, pessoaSearch.Pessoa.Id);
             }
             this.gridProduto.GridPanel.AddFilter(() => columnEntity.ProdutoEmbalagem, "Embalagem");
-            this.gridProduto.GridPanel.AddFilter(() => columnEntity.FiltarProdutosRestantes, PickList, "Filtrar Produtos", false, null, configAlias: "FiltrarProdutos");
+            this.gridProduto.GridPanel.AddFilter(() => columnEntity.FiltarProdutosRestantes, SelectRequired, "Filtrar Produtos", false, null, filterName: "FiltrarProdutos");
         }
 
         private void gridProduto_FrmLoad(Grids.Delegates.Arguments.ConsultaEventArgs args)

@@ -41,6 +41,7 @@ using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Estoque;
+using EstornoEstadoEnum = PelnoDex.Domain.Enums.Atendimento.EstornoEstadoEnum;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui;
@@ -300,11 +301,11 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                         VendaEstorno.DataFaturamento = DateTime.Now;
 
                         // Without a generated invoice the reversal is final, so it goes straight
-                        // to Concluido and is committed here.
+                        // to Faturado and is committed here.
                         if (notaFiscalPropria == null)
                         {
                             VendaEstorno.MakeLoaded();
-                            VendaEstorno.Estado = EstornoEstadoEnum.Concluido;
+                            VendaEstorno.Estado = EstornoEstadoEnum.Faturado;
                             em.Save(VendaEstorno,
                                 () => VendaEstorno.UsuarioFaturamento,
                                 () => VendaEstorno.DataFaturamento,
@@ -317,7 +318,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                             // that NotaFiscalPropriaGerada references a persisted row.
                             em.Save(notaFiscalPropria);
                             VendaEstorno.MakeLoaded();
-                            VendaEstorno.Estado = EstornoEstadoEnum.NotaPropriaGerada;
+                            VendaEstorno.Estado = EstornoEstadoEnum.FaturadoNfe;
                             VendaEstorno.NotaFiscalPropriaGerada = notaFiscalPropria;
                             em.Save(VendaEstorno,
                                 () => VendaEstorno.UsuarioFaturamento,
@@ -508,7 +509,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             NotaFiscalPropriaVO notaPropria = NotaFiscalPropriaDevolucaoBusiness.GerarNotaFiscalPropriaDevolucao(em, usuario, this.VendaEstorno);
             NotaFiscalPropriaBusiness.GerarFaturaFromEstorno(em, this.VendaEstorno, notaPropria);
-            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.CreditoEstornoVenda, true);
+            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.Estorno, true);
 
             return notaPropria;
         }
@@ -532,7 +533,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             EmpresaVO empresaVO = VendaEstorno.Operacao.Empresa;
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-            var opFinanceiraOrigem = TipoOperacaoFinanceiraEnum.EstornoVendaDevolucaoFaturamento;
+            var opFinanceiraOrigem = TipoOperacaoFinanceiraEnum.Estorno;
 
 
             // Prevents billing the same reversal twice when the page is reopened or confirmed
@@ -646,7 +647,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                     {
                         // Credit and voucher rows always use the logged user's default register,
                         // not the register stored on the row, and need it to be open.
-                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, empresaVO, usuario);
                         if (registradora == null)
                         {
                             throw new Exception("Este usuário não possui registradora.");
@@ -675,7 +676,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                     }
                     else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.Vale))
                     {
-                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, empresaVO, usuario);
                         if (registradora == null)
                         {
                             throw new Exception("Este usuário não possui registradora.");
@@ -719,7 +720,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             NotaFiscalPropriaVO notaPropria = NotaFiscalBusiness.GerarNotaFiscalPropriaVendaEcf(em, usuario, this.VendaEstorno);
             NotaFiscalPropriaBusiness.GerarFaturaFromEstorno(em, this.VendaEstorno, notaPropria);
-            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.CreditoEstornoVenda, true);
+            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.Estorno, true);
             return notaPropria;
 
         }

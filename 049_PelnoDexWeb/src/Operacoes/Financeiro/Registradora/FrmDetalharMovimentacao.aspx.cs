@@ -24,7 +24,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq.Expressions;
 using PelnoDex.Web.Gui.Master.Pages;
-using TriggerClickEventArgs = Ext.Net.TriggerClickEventArgs;
 using TriggerClickMode = Ext.Net.TriggerClickMode;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
@@ -413,8 +412,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                             movimentacaoEspecie.Id = registradoraMovimentacaoVW.Id;
 
-                            movimentacaoEspecie = movimentacaoEspecie.GetEntityByCriteria(
-                                db,
+                            movimentacaoEspecie = db.GetEntityByCriteria(
                                 movimentacaoEspecie,
                                 colunas,
                                 DetachedCriteria.NewFromKeys(movimentacaoEspecie,
@@ -452,8 +450,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                             // Only the Id is read here. The list in "colunas" still decides which
                             // columns the save writes.
-                            movimentacaoDocumento = movimentacaoDocumento.GetEntityByCriteria(
-                                db,
+                            movimentacaoDocumento = db.GetEntityByCriteria(
                                 movimentacaoDocumento,
                                 ExpressionList.New(
                                     () => movimentacaoDocumento.Id

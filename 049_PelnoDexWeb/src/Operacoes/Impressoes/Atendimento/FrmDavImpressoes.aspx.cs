@@ -16,8 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using DevExpress.PivotGrid;
-using DevExpress.Data.PivotGrid;
 using PelnoDex.Domain.Entities.Operacao.Atendimento.Distribuidora;
 using PelnoDex.Business.Operacoes.Atendimento.Distribuidora;
 

@@ -205,6 +205,33 @@ namespace PelnoDex.Web.Operacoes.Impressoes.ContasReceber
             }
             return parcelaReceberVO.DocumentoContratoReceber.Cliente.Pessoa;
         }
+
+        /// <summary>
+        /// The person the e-mail of the selected installments goes to: their client, who must be
+        /// the same for all of them (one e-mail goes to one client).
+        /// </summary>
+        private PessoaVO Master_OnGetPessoaDocumentoParcelaEmail()
+        {
+            PessoaVO pessoa = null;
+            foreach (var primaryKey in this.PrimaryKeyList)
+            {
+                DocumentoParcelaReceberVO parcelaReceberVO = new DocumentoParcelaReceberVO();
+                parcelaReceberVO = EntityUtils.GetEntityByCriteria<DocumentoParcelaReceberVO>(parcelaReceberVO, ExpressionList.New(() => parcelaReceberVO.DocumentoContratoReceber.Cliente.Pessoa.Id),
+                                                        DetachedCriteria.NewFromKeys<DocumentoParcelaReceberVO>(parcelaReceberVO, primaryKey));
+                if (parcelaReceberVO == null || parcelaReceberVO.DocumentoContratoReceber == null || parcelaReceberVO.DocumentoContratoReceber.Cliente == null)
+                {
+                    return null;
+                }
+
+                var pessoaParcela = parcelaReceberVO.DocumentoContratoReceber.Cliente.Pessoa;
+                if (pessoa != null && !Equals(pessoa.Id, pessoaParcela.Id))
+                {
+                    throw new Exception("As parcelas selecionadas são de clientes diferentes; o e-mail vai a um só cliente.");
+                }
+                pessoa = pessoaParcela;
+            }
+            return pessoa;
+        }
         #endregion
 
         #region Recibo

@@ -18,10 +18,8 @@ using Veltatec.Base.Utils;
 using Ext.Net;
 using Veltatec.Data.Framework.Criteria;
 using System.Linq.Expressions;
-using static PelnoDex.Web.Operacoes.Financeiro.ContasReceber.FrmRecebimento;
 using static PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.ContasReceberReportUtils;
 using static PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils;
-using static PelnoDex.Web.Gui.Utils.WindowUtils;
 
 namespace PelnoDex.Web.Operacoes.Impressoes.ContasReceber
 {
