@@ -13,6 +13,13 @@ namespace FastReport.Data
 
         public string Description { get; set; }
 
+        public string FullName => Name;
+
+        /// <summary>
+        /// The parameter's own sub-parameters.
+        /// </summary>
+        public ParameterCollection Parameters { get; } = new ParameterCollection();
+
         /// <summary>
         /// Forgets the value and the expression.
         /// </summary>
@@ -54,6 +61,14 @@ namespace FastReport.Data
     }
 
     public class XmlDataConnection : DataConnectionBase
+    {
+    }
+
+    public class MySqlDataConnection : DataConnectionBase
+    {
+    }
+
+    public class FirebirdDataConnection : DataConnectionBase
     {
     }
 
