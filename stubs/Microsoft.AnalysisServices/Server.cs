@@ -34,6 +34,8 @@ namespace Microsoft.AnalysisServices
     {
         public string Name { get; set; }
 
+        public string Description { get; set; }
+
         /// <summary>
         /// Reads the cube's definition again from the server.
         /// </summary>

@@ -249,7 +249,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByCriteria<T>(entity, criteria);
         }
 
-        public static T GetEntityByKeys<T>(T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static T GetEntityByKeys<T>(this T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             // A null or empty key string returns default without opening a connection.
@@ -730,7 +730,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int DeleteSingleOperation(IManagedEntity entity)
+        public static int DeleteSingleOperation(this IManagedEntity entity)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))

@@ -1206,6 +1206,10 @@ namespace PelnoDex.Web.UI.Entity.Controls {
             return GetEntity<T>(TextFullKey, expressions.ToArray());
         }
 
+        public T GetEntity<T>(params Expression<Func<object>>[] expressions) where T : IEntity {
+            return GetEntity<T>(TextFullKey, expressions);
+        }
+
         public T GetEntity<T>(T entity, IEnumerable<Expression<Func<object>>> expressions) where T : IEntity {
             return GetEntity<T>(expressions.ToArray());
         }

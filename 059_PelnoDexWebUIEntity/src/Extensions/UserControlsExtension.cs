@@ -959,6 +959,15 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             }
         }
 
+        /// <summary>
+        /// Selects the item of the value (an enum by its number, as FillFromEnum adds them) and fires
+        /// the select event on the client.
+        /// </summary>
+        public static void SetValueAndFireSelect(this PComboBox field, object value)
+        {
+            ExtHelper.CallSetValueAndFireSelect(field, DbTypeUtils.GetStringValue(value));
+        }
+
         public static void SetTextValue(this PComboBox field, object value)
         {
             string strValue = DbTypeUtils.GetStringValue(value);

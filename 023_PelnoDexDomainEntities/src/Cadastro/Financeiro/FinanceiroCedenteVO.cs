@@ -102,6 +102,15 @@ namespace PelnoDex.Domain.Entities.Cadastro.Financeiro
         public int LayoutRetorno { get; set; }
 
         /// <summary>
+        /// Valores de Layout e LayoutRetorno (0 gera o arquivo CNAB240, os demais CNAB400)
+        /// </summary>
+        public enum LayoutType
+        {
+            CNAB240 = 0,
+            CNAB400 = 1
+        }
+
+        /// <summary>
         /// Relatorio da entidade.
         /// </summary>
         [BelongsTo(Name = "cRelatorio", ForeignKey = "cRelatorio", IsNullable = true)]

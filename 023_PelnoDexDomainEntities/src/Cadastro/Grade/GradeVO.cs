@@ -22,6 +22,9 @@ namespace PelnoDex.Domain.Entities.Cadastro.Grade
         [Column(Name = "Linha", Header = "Linha", Description = "Nome das Linhas da Grade", IsNullable = false, Length = 60)]
         public string Linha { get; set; }
 
+        [Column(Name = "IsInativo", Header = "Inativo", Description = "Grade Inativa?", Default = false)]
+        public bool IsInativo { get; set; }
+
         public override string DefaultText => Descricao ?? base.DefaultText;
     }
 }

@@ -210,19 +210,19 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                         }
 
                         // Salva a registradora padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "RegistradoraPadrao", registradora, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "RegistradoraPadrao", registradora, true);
 
                         // Salva a tesouraria padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "TesourariaPadrao", tesouraria, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "TesourariaPadrao", tesouraria, true);
 
                         // Salva o vendedor padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "AtendimentoVendedor", vendedor, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "AtendimentoVendedor", vendedor, true);
 
                         // Salva que é o operador de PDV
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "IsOperadorPDV", true, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "IsOperadorPDV", true, true);
 
                         // Salva a preferência de cancelamento de pré-venda
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "CancelarPreVenda", this.chkCancelarPreVenda.Checked, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "CancelarPreVenda", this.chkCancelarPreVenda.Checked, true);
 
 
                         // The commit comes before the message and the closing of the window, so

@@ -15,6 +15,7 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {

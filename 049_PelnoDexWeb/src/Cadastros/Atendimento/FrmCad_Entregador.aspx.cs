@@ -51,10 +51,10 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
             Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, txt: "Código");
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.PessoaFisica, txt: "Pessoa");
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Cnh, txt: "CNH");
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CategoriaCnh, txt: "Categoria");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Código");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.PessoaFisica, "Pessoa");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Cnh, "CNH");
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CategoriaCnh, "Categoria");
         }
 
         /// <summary>

@@ -247,7 +247,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                 consulta.GridPanel.AddFilter(() => entityInstance.Coluna, "Coluna", true);
                 consulta.GridPanel.AddFilter(() => entityInstance.Linha, "Linha", true);
                 // Inativo? is passed an extra false that the other filters do not get.
-                consulta.GridPanel.AddFilter(() => entityInstance.IsInativo, "Inativo?", false, false);
+                consulta.GridPanel.AddFilter(() => entityInstance.IsInativo, "Inativo?", false, new object[] { false });
             }
             catch (Exception exception) { ControlUtils.ShowApplicationError(exception.Message); }
         }

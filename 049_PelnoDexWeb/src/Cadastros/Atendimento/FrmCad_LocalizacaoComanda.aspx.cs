@@ -13,7 +13,6 @@ using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using DomainException = Veltatec.Data.DomainValidation.Exceptions.DomainException;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {

@@ -67,9 +67,9 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
                 Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
-                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, txt: "Código");
-                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Descricao, txt: "Descrição");
-                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagemBase.Descricao, txt: "Embalagem");
+                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Código");
+                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição");
+                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagemBase.Descricao, "Embalagem");
                 // Defaults the Inactive filter to false, so only active add-ons show until
                 // changed; IsConsiderOnFilterAll makes the general search apply it too.
                 Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.IsInativo, "Inativo", false, new object[] { false }, null, false, new FilterConfig() { IsConsiderOnFilterAll = true });

@@ -401,8 +401,8 @@ namespace PelnoDex.Web.Cadastros.Atendimento
         {
             ProdutoAdicionalCategoriaVO produtoAdicionalCategoria = (ProdutoAdicionalCategoriaVO)args.FatherEntity;
             // Items are saved on the master's entity manager, so they commit or roll back together
-            // with the category. isValidatePersist is false.
-            this.cadProdutoAdicionalCategoriaItem.SaveEntity(args.EntityManager, produtoAdicionalCategoria, isValidatePersist: false);
+            // with the category.
+            this.cadProdutoAdicionalCategoriaItem.SaveEntity(args.EntityManager, produtoAdicionalCategoria);
 
             args.IsOperationOk = true;
         }

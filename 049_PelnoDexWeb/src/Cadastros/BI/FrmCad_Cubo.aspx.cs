@@ -14,7 +14,6 @@ using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.Enumeradores;
 using System.Linq.Expressions;
 using System.Web.UI;
-using Ntfs2Xsd07;
 using Veltatec.Common.Collections;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Web.UI.Entity.Extensions;

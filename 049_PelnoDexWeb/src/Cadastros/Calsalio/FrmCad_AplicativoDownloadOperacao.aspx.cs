@@ -66,8 +66,8 @@ namespace PelnoDex.Web.Cadastros.Calsalio
             this.txtAplicativoCategoria.DefaultTextControl = this.txtAplicativoCategoriaDescricao;
             this.txtAplicativoCategoria.ConsultaUrl = @"~/Cadastros/Calsalio/FrmCad_AplicativoDownloadCategoria.aspx";
 
-            this.txtAplicativoCategoria.TriggerField.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
-            this.txtAplicativoCategoria.TriggerField.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+            this.txtAplicativoCategoria.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+            this.txtAplicativoCategoria.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
 
             this.txtAplicativoCategoria.Validate = false;
         }

@@ -156,7 +156,7 @@ namespace PelnoDex.Web.Cadastros.CentralCredito
             CredenciadoPessoaJuridicaVO credenciado;
             credenciado = (CredenciadoPessoaJuridicaVO)args.EntityInstance;
 
-            if (args.Operation.Equals(Operation.Inclusao))
+            if (args.Operation.Equals(Operation.Insert))
             {
                 credenciado.PessoaJuridica = new PessoaJuridicaVO();
                 credenciado.PessoaJuridica.Pessoa = new PessoaVO();

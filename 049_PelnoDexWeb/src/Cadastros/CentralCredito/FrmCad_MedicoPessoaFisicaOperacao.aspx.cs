@@ -199,7 +199,7 @@ namespace PelnoDex.Web.Cadastros.CentralCredito
 
             medico = (MedicoPessoaFisicaVO)args.EntityInstance;
 
-            if (args.Operation.Equals(Operation.Inclusao))
+            if (args.Operation.Equals(Operation.Insert))
             {
                 medico.PessoaFisica = new PessoaFisicaVO();
                 medico.PessoaFisica.Pessoa = new PessoaVO();

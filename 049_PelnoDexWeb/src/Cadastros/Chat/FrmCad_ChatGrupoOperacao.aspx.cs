@@ -1,5 +1,4 @@
 using Veltatec.Common.Collections;
-using Ntfs2Xsd07;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Balanca;
 using PelnoDex.Domain.Entities.Cadastro.Chat;

@@ -4,6 +4,7 @@ using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Generic;
+using Veltatec.Business.Cadastros.Seguranca;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
@@ -464,16 +465,16 @@ namespace PelnoDex.Web.Cadastros.Cliente
 
             var usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                var rotaUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuarioLogado);
+                var rotaUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (null != rotaUsuario)
                     Master.CadastroConsulta.AddPreFilter(() => clienteMostraVO.Rota.Id, rotaUsuario.Id, true);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                var regiaoUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuarioLogado);
+                var regiaoUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (null != regiaoUsuario)
                     Master.CadastroConsulta.AddPreFilter(() => clienteMostraVO.Regiao.Id, regiaoUsuario.Id, true);
             }

@@ -129,7 +129,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
             // is read directly, with the columns listed below.
             if (!this.Pessoa.IsLoaded)
             {
-                this.Pessoa = this.Pessoa.GetEntityByCriteria(ExpressionList.New(new[] {
+                this.Pessoa = this.Pessoa.GetEntityByCriteria(ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                     () => this.Pessoa.Id,
                     () => this.Pessoa.ApelidoFantasia,
                     () => this.Pessoa.CpfCnpj,
@@ -169,7 +169,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
             // two different clients.
             if (!this.Cliente.IsLoaded)
             {
-                this.Cliente = this.Cliente.GetEntityByCriteria(em, ExpressionList.New(new[] {
+                this.Cliente = this.Cliente.GetEntityByCriteria(em, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                     () => this.Cliente.Id,
                     () => this.Cliente.Senha,
                     () => this.Cliente.DiaVencimento,
@@ -338,7 +338,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
                     ClienteRegiaoVO clienteRegiao = new ClienteRegiaoVO();
                     // The query is limited to one row ordered by Id, so only the first record is
                     // fetched.
-                    txtRegiao.SearchEntity<ClienteRegiaoVO>(EntityUtils.GetAll(clienteRegiao, ExpressionList.New(new[] {
+                    txtRegiao.SearchEntity<ClienteRegiaoVO>(EntityUtils.GetAll(clienteRegiao, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                         () => clienteRegiao.Id,
                         () => clienteRegiao.Descricao,
                     }), OrderBy.NewArray(() => clienteRegiao.Id), 1).FirstOrDefault());
@@ -352,7 +352,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
                 if (rota == null)
                 {
                     ClienteRotaVO clienteRota = new ClienteRotaVO();
-                    txtRota.SearchEntity<ClienteRotaVO>(EntityUtils.GetAll(clienteRota, ExpressionList.New(new[] {
+                    txtRota.SearchEntity<ClienteRotaVO>(EntityUtils.GetAll(clienteRota, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                         () => clienteRota.Id,
                         () => clienteRota.Descricao,
                     }), OrderBy.NewArray(() => clienteRota.Id), 1).FirstOrDefault());
@@ -363,19 +363,19 @@ namespace PelnoDex.Web.Cadastros.Cliente
                 }
 
                 var conceito = new ClienteConceitoVO();
-                txtConceito.SearchEntity<ClienteConceitoVO>(EntityUtils.GetAll(conceito, ExpressionList.New(new[] {
+                txtConceito.SearchEntity<ClienteConceitoVO>(EntityUtils.GetAll(conceito, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                         () => conceito.Id,
                         () => conceito.Descricao,
                     }), OrderBy.NewArray(() => conceito.Id), 1).FirstOrDefault());
 
                 var segmento = new ClienteSegmentoVO();
-                txtSegmento.SearchEntity<ClienteSegmentoVO>(EntityUtils.GetAll(segmento, ExpressionList.New(new[] {
+                txtSegmento.SearchEntity<ClienteSegmentoVO>(EntityUtils.GetAll(segmento, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                         () => segmento.Id,
                         () => segmento.Descricao,
                     }), OrderBy.NewArray(() => segmento.Id), 1).FirstOrDefault());
 
                 var tipo = new ClienteTipoVO();
-                txtTipo.SearchEntity<ClienteTipoVO>(EntityUtils.GetAll(tipo, ExpressionList.New(new[] {
+                txtTipo.SearchEntity<ClienteTipoVO>(EntityUtils.GetAll(tipo, ExpressionList.New(new System.Linq.Expressions.Expression<Func<object>>[] {
                         () => tipo.Id,
                         () => tipo.Descricao,
                     }), OrderBy.NewArray(() => tipo.Id), 1).FirstOrDefault());
@@ -437,7 +437,7 @@ namespace PelnoDex.Web.Cadastros.Cliente
             var cliente = (ClientePessoaFisicaVO)args.EntityInstance;
 
             // inclusão
-            if (args.Operation.Equals(Operation.New))
+            if (args.Operation.Equals(Operation.Insert))
             {
                 // On insert the client has no person yet. A fresh PessoaFisica with its own
                 // PessoaVO is attached so FillEntity has a complete object graph to fill.

@@ -11,6 +11,7 @@ using Ext.Net;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Business.Operacoes.Generic;
+using Veltatec.Business.Cadastros.Seguranca;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids;

@@ -43,9 +43,9 @@ namespace PelnoDex.Web.Cadastros.EFD
 
             if (!IsPostBack)
             {
-                // Lists only long-term certificates, including non-exportable ones; the subject is
-                // HTML-encoded because it is shown as combo text.
-                foreach (X509Certificate2 cert in SignUtils.CertificateCollection(exportableOnly: false, longTermOnly: true))
+                // Lists only the certificates in their validity period; the subject is HTML-encoded
+                // because it is shown as combo text.
+                foreach (X509Certificate2 cert in SignUtils.CertificateCollection())
                 {
                     ListItem listItem = new ListItem()
                     {
@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Cadastros.EFD
 
             // The serial is looked up again on save, so a certificate removed since the page
             // loaded is reported, not stored.
-            X509Certificate2 certificado = SignUtils.FindCertificateBySerialNumber(serialNumber, exportableOnly: false, longTermOnly: true)
+            X509Certificate2 certificado = SignUtils.FindCertificateBySerialNumber(serialNumber)
                 ?? throw new Exception($"Certificado {serialNumber} inválido ou não instalado.");
 
             bool isValid;

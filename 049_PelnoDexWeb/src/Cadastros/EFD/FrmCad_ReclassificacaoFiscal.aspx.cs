@@ -74,14 +74,13 @@ namespace PelnoDex.Web.Cadastros.EFD
                 // go in the query string, with the entity name encrypted.
                 var pagina = PelnoDex.Core.Repository.Paginas["~/Cadastros/EFD/FrmCad_ReclassificacaoFiscalOperacao.aspx"];
                 ControlUtils.ShowTabCadOperacao(
-                            idControlTab: GridConsulta.TabPanel.ClientID,
-                            tabId: "ReclassificacaoFiscal",
-                            tabTitle: "Reclassificação Fiscal",
-                            owner: Page,
-                            url: String.Format("{0}?EntityFullName={1}&Operacao={2}",
+                            GridConsulta.TabPanel.ClientID,
+                            "ReclassificacaoFiscal",
+                            "Reclassificação Fiscal",
+                            Page,
+                            String.Format("{0}?EntityFullName={1}&Operacao={2}",
                                     pagina.Url, EncryptUtils.Encrypt(typeof(ReclassificacaoFiscalVO).FullName),
-                                        OperacaoTipoEnum.Incluir.GetValueAsString()),
-                            appendOwnerForm: true);
+                                        OperacaoTipoEnum.Incluir.GetValueAsString()));
             }
             catch (Exception erro)
             {
@@ -107,14 +106,13 @@ namespace PelnoDex.Web.Cadastros.EFD
 
                 var pagina = PelnoDex.Core.Repository.Paginas["~/Cadastros/EFD/FrmCad_ReclassificacaoFiscalOperacao.aspx"];
                 ControlUtils.ShowTabCadOperacao(
-                            idControlTab: GridConsulta.TabPanel.ClientID,
-                            tabId: "ReclassificacaoFiscal" + itens,
-                            tabTitle: "Reclassificação Fiscal - " + StringUtils.RemoveSimbols(itens),
-                            owner: Page,
-                            url: String.Format("{0}?EntityKeyValues={1}&EntityFullName={2}&Operacao={3}",
+                            GridConsulta.TabPanel.ClientID,
+                            "ReclassificacaoFiscal" + itens,
+                            "Reclassificação Fiscal - " + StringUtils.RemoveSimbols(itens),
+                            Page,
+                            String.Format("{0}?EntityKeyValues={1}&EntityFullName={2}&Operacao={3}",
                                     pagina.Url, EncryptUtils.Encrypt(itens), EncryptUtils.Encrypt(typeof(ReclassificacaoFiscalVO).FullName),
-                                        OperacaoTipoEnum.Editar.GetValueAsString()),
-                            appendOwnerForm: true);
+                                        OperacaoTipoEnum.Editar.GetValueAsString()));
             }
             catch (Exception erro)
             {

@@ -190,16 +190,16 @@ namespace PelnoDex.Web.Cadastros.EFD
             // this check in step with the matching column in consulta_PrepareGrid.
             if (ModuloBusiness.HasModuloCalreLia(empresa))
             {
-                this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CalreLiaRegraTributaria.Id, label: "Cod. CalreLia");
+                this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CalreLiaRegraTributaria.Id, "Cod. CalreLia");
             }
 
             // These filters use the outgoing-operation fields, the same ones shown as grid
             // columns.
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CfopSaida, label: "CFOP");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIcmsSaida, label: "CST ICMS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstPisSaida, label: "CST PIS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstCofinsSaida, label: "CST COFINS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIpiSaida, label: "CST IPI");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CfopSaida, "CFOP");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIcmsSaida, "CST ICMS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstPisSaida, "CST PIS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstCofinsSaida, "CST COFINS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIpiSaida, "CST IPI");
         }
 
         private void consulta_PrepareGrid(ConsultaEventArgs args)

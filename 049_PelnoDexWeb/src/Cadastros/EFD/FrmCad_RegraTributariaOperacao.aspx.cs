@@ -425,7 +425,7 @@ namespace PelnoDex.Web.Cadastros.EFD
             regraTributaria.SetTextValue(txtCodigo);
             
             // The i-Mendes id is shown without trimming. A null link leaves the field empty.
-            textBoxCodigoCalreLia.SetTextValue(regraTributaria.CalreLiaRegraTributaria?.Id, executarTrim: false);
+            textBoxCodigoCalreLia.SetTextValue(regraTributaria.CalreLiaRegraTributaria?.Id);
             txtEmpresa.SetTextValue(regraTributaria.Empresa);
             txtRegraNaoContribuinte.SetTextValue(regraTributaria.RegraTributariaNaoContribuinte);
             txtRegraSimplesNacional.SetTextValue(regraTributaria.RegraTributariaSimplesNacional);
@@ -859,7 +859,7 @@ namespace PelnoDex.Web.Cadastros.EFD
 
                 
                 // valida a operação incluir
-                if (args.Operation == Veltatec.Data.Framework.Enum.Operation.Include)
+                if (args.Operation == Veltatec.Data.Framework.Enum.Operation.Insert)
                 {
                     if (RegraTributariaBusiness.ExistsRegraTributaria(args.EntityManager, regraTributaria))
                     {

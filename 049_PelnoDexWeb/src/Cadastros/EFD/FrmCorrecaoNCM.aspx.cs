@@ -1,4 +1,4 @@
-using DevExpress.XtraPrinting.Native;
+using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;
@@ -144,6 +144,16 @@ namespace PelnoDex.Web.Cadastros.EFD
             // After each load the selection is cleared, so rows selected on a previous page or
             // filter are never sent as the selected set.
             consultaProduto.GridPanel.ClearSelectionModel();
+        }
+
+        /// <summary>
+        /// The NCM list holds the codes whose validity has ended, the same codes whose products the
+        /// product grid shows when no code is chosen.
+        /// </summary>
+        private void ConsultaNCM_AlterCriteria(IEntityManager em, Veltatec.Data.Framework.Criteria.DetachedCriteria detachedCriteria, PelnoDex.Web.UI.Entity.Controls.Grids.PaginationConfig paginationConfig)
+        {
+            EfdNcmVO ncmVO = new EfdNcmVO();
+            detachedCriteria.Conjunction.Add(() => ncmVO.DataVigenciaFim <= DateTime.Now.Date);
         }
 
         private void consultaProduto_AlterCriteria(IEntityManager em, Veltatec.Data.Framework.Criteria.DetachedCriteria detachedCriteria, PelnoDex.Web.UI.Entity.Controls.Grids.PaginationConfig paginationConfig)

@@ -20,7 +20,7 @@ namespace PelnoDex.Web.Cadastros.Empresa
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
-            Controls.Grids.UcGridPanel.SetLockingGridView(Context);
+            UI.Entity.Controls.Grids.UcGridPanel.SetLockingGridView(Context);
         }
 
         /// <summary>

@@ -55,11 +55,11 @@ namespace PelnoDex.Web.Cadastros.Estoque
                 // failure there skips the save and leaves the stored state unchanged.
                 if (this.chkAtivarBuscaPreco.Checked)
                 {
-                    Recursos.BuscaPrecoGertec.BuscaPrecoGertecAssistent.Executar();
+                    global::PelnoDex.Web.Recursos.BuscaPrecoGertec.BuscaPrecoGertecAssistent.Executar();
                 }
                 else
                 {
-                    Recursos.BuscaPrecoGertec.BuscaPrecoGertecAssistent.Parar();
+                    global::PelnoDex.Web.Recursos.BuscaPrecoGertec.BuscaPrecoGertecAssistent.Parar();
                 }
 
                 BuscaPrecoVO record = new BuscaPrecoVO();

@@ -5,6 +5,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
@@ -265,7 +266,7 @@ namespace PelnoDex.Web.Cadastros.Estoque
 
             // Only on update: checks that no other technical sheet already points to the selected
             // product, then detaches the sheet's previous product if the product changed.
-            if (args.Operation.Equals(global::Veltatec.Data.Framework.Enum.Operation.UPDATE))
+            if (args.Operation.Equals(global::Veltatec.Data.Framework.Enum.Operation.Update))
             {
                 var produto = fichaTecnicaProducao.Produto;
                 // Counts sheets with the same product id and a different id; any count above zero

@@ -26,7 +26,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using EmbededXtype = PelnoDex.Web.UI.Entity.Controls.EmbededXtype;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Util;

@@ -4,6 +4,7 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Web.Pages;
+using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;

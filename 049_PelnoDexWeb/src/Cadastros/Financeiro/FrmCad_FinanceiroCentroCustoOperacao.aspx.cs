@@ -69,13 +69,13 @@ namespace PelnoDex.Web.Cadastros.Financeiro
                     ExpressionList.New(() => centroDeCusto.Tipo),
                     DetachedCriteria.NewFromKeys<FinanceiroCentroCustoVO>(centroDeCusto, Request.QueryString["EntityKeyValues"].Decrypt()));
 
-                // No record found means a new cost center, so the type defaults to Sintetico.
+                // No record found means a new cost center, so the type defaults to Receita.
                 // SetValueAndFireSelect also raises the select event, so anything that reacts to
                 // the type runs on load.
                 if (centroDeCusto != null)
                     cmbTipoCentroDeCusto.SetValueAndFireSelect((int)centroDeCusto.Tipo);
                 else
-                    cmbTipoCentroDeCusto.SetValueAndFireSelect((int)CentroDeCustoTipoEnum.Sintetico);
+                    cmbTipoCentroDeCusto.SetValueAndFireSelect((int)CentroDeCustoTipoEnum.Receita);
             }
         }
 

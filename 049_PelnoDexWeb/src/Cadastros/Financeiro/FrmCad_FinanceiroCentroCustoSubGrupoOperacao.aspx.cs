@@ -37,7 +37,7 @@ namespace PelnoDex.Web.Cadastros.Financeiro
 
             // The parent group is editable only on insert; on any other operation the lookup is
             // disabled so an existing subgroup keeps its group.
-            if (args.Operation != PelnoDex.Web.Gui.Operation.Insert)
+            if (args.Operation != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
             {
                 txtGrupo.Disabled = true;
             }

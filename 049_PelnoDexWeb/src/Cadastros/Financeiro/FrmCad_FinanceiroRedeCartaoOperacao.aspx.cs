@@ -135,7 +135,7 @@ namespace PelnoDex.Web.Cadastros.Financeiro
         {
             FinanceiroRedeCartaoVO entityInstance = (FinanceiroRedeCartaoVO)args.EntityInstance;
 
-            if (args.Operation.Equals(Operation.INSERT) || entityInstance.PessoaJuridica == null)
+            if (args.Operation.Equals(Operation.Insert) || entityInstance.PessoaJuridica == null)
             {
                 entityInstance.PessoaJuridica = new PessoaJuridicaVO();
                 entityInstance.PessoaJuridica.Pessoa = new PessoaVO();

@@ -930,7 +930,7 @@ namespace PelnoDex.Web.Cadastros.Grade
             // Columns are listed in Id order, which is their creation order, with paging and
             // footer turned off so all of them show at once.
             args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => entityInstance.Id);
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Código", Width = 100, Fixed = true, Alignment = Alignment.right, Renderer = new IntegerRenderer() });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Código", Width = 100, Fixed = true, Alignment = Alignment.Right, Renderer = new IntegerRenderer() });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Descricao, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Coluna", Width = 200, Renderer = new TextRenderer() });
 
         }
@@ -962,7 +962,7 @@ namespace PelnoDex.Web.Cadastros.Grade
             // Rows are listed in Id order with paging and footer turned off so all of them show at
             // once.
             args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => entityInstance.Id);
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Código", Width = 100, Alignment = Alignment.right, Renderer = new IntegerRenderer() });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Código", Width = 100, Alignment = Alignment.Right, Renderer = new IntegerRenderer() });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Descricao, new UI.Entity.Controls.Grids.Columns.ColumnMetaData { Sortable = false, Header = "Linha", Width = 200, Renderer = new TextRenderer() });
         }
 

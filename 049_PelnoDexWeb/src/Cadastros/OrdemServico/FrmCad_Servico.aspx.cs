@@ -59,30 +59,30 @@ namespace PelnoDex.Web.Cadastros.OrdemServico
 				// shown is exactly the one declared here.
 				Master.CadastroConsulta.GridPanel.InitFilters(entityInstance, false, false, false);
 				
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, titulo: "Código");
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Descricao, titulo: "Descrição");
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CodigoSPED, titulo: "Cod. SPED");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Código");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CodigoSPED, "Cod. SPED");
 
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ValorUnitario, titulo: "Valor Uni.");
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ValorBaseComissao, titulo: "Vlr Base");
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Comissao, titulo: "Comissão");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ValorUnitario, "Valor Uni.");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ValorBaseComissao, "Vlr Base");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Comissao, "Comissão");
 
 				
 				// Grupo filters on the related group entity itself, not on one of its fields.
-				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ServicoGrupo, titulo: "Grupo");
+				Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.ServicoGrupo, "Grupo");
 
 				
 				// The tax code and rate filters go in the extra filter set, apart from the main
 				// ones above.
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.Cfop, titulo: "Cód. CFOP");
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstIssqn, titulo: "CST ISSQN");
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaIssqn, titulo: "Aliq. ISSQN");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.Cfop, "Cód. CFOP");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstIssqn, "CST ISSQN");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaIssqn, "Aliq. ISSQN");
 
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstPis, titulo: "CST PIS");
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaPis, titulo: "Aliq. PIS");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstPis, "CST PIS");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaPis, "Aliq. PIS");
 
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstCofins, titulo: "CST COFINS");
-				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaCofins, titulo: "Aliq. COFINS");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.CstCofins, "CST COFINS");
+				Master.CadastroConsulta.GridPanel.AddFilterExtra(() => entityInstance.AliquotaCofins, "Aliq. COFINS");
 			}
 			catch (Exception ex)
 			{

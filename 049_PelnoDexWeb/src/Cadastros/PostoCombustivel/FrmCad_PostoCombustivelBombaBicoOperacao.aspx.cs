@@ -36,9 +36,8 @@ namespace PelnoDex.Web.Cadastros.PostoCombustivel
 			args.IsAutomaticallyFillEntity = false;
 
 			var entityInstance = new PostoCombustivelBombaBicoVO();
-			// Tank and pump stay editable only for the ManipulationGridView operation; every other
-			// operation locks them.
-			if (args.Operation != UIOperation.ManipulationGridView)
+			// Tank and pump stay editable only on insert; every other operation locks them.
+			if (args.Operation != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
 			{
 				txtTanque.Disabled = true;
 				txtBomba.Disabled = true;

@@ -10,6 +10,7 @@ using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Sistema;
+using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -157,7 +158,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 // page receives it together with the edit operation type.
                 QueryStringArray queryStrings = QueryStringArray.New(
                     QueryString.New("PrimaryKey", EncryptUtils.Encrypt(entity.PrimaryKey)),
-                    QueryString.New("OperacaoTipo", FormaterUtils.FormatInteger(OperacaoTipoEnum.Alterar))
+                    QueryString.New("OperacaoTipo", FormaterUtils.FormatInteger(OperacaoTipoEnum.Editar))
                 );
                 String url = queryStrings.Url("~/Cadastros/Produto/FrmCad_FormacaoPrecoOperacao.aspx", false);
                 // The tab id includes the primary key so each row opens in its own tab, while the
@@ -187,7 +188,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 // operation page opens read-only data for the row.
                 QueryStringArray queryStrings = QueryStringArray.New(
                     QueryString.New("PrimaryKey", EncryptUtils.Encrypt(entity.PrimaryKey)),
-                    QueryString.New("OperacaoTipo", FormaterUtils.FormatInteger(OperacaoTipoEnum.Visualizar))
+                    QueryString.New("OperacaoTipo", FormaterUtils.FormatInteger(OperacaoTipoEnum.Detalhar))
                 );
                 String url = queryStrings.Url("~/Cadastros/Produto/FrmCad_FormacaoPrecoOperacao.aspx", false);
                 ControlUtils.ShowTabCadOperacao(this.GridConsulta.TabPanel.ClientID, "detalhar" + entity.PrimaryKey, string.Format("Detalhar - {0:0} - {1:0}", entity.TabelaPreco.Id, entity.ProdutoEmbalagem.Id), Page, url, true);

@@ -25,6 +25,7 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Serialization.Serializers;
 using Veltatec.Data.Utils;
+using Veltatec.Data.Framework.Util;
 
 namespace PelnoDex.Web.Cadastros.Produto
 {
@@ -497,7 +498,7 @@ namespace PelnoDex.Web.Cadastros.Produto
 
                 // The list is stored as compressed, base64-encoded JSON. The else branch can then
                 // rebuild identical checkboxes without another query.
-                hiddenTabelasClonagem.StatelessValue = lst.ToJson().ZipToBase64String();
+                hiddenTabelasClonagem.StatelessValue = JsonSerializer.ToJson(lst).ZipToBase64String();
 
             }
             else
@@ -505,7 +506,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 // This must mirror the encoding above: unzip from base64, then deserialize to the
                 // same TabelaPrecoClone shape.
                 var lstjsonzip = hiddenTabelasClonagem.StatelessValue.FormatString().UnZipFromBase64String();
-                foreach (var tabelaPreco in lstjsonzip.ToObject<IList<TabelaPrecoClone>>())
+                foreach (var tabelaPreco in JsonSerializer.ToObject<IList<TabelaPrecoClone>>(lstjsonzip))
                 {
                     AddTabelaClonar(tabelaPreco.PrimaryKey, tabelaPreco.Id, tabelaPreco.Descricao);
                 }
@@ -1412,7 +1413,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             var usuario = PageUtils.GetUsuarioLogado(Page);
             // The permission check uses the same entity manager as the save, so it reads inside
             // the open transaction.
-            var isFormarPreco = PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(em,usuario);
+            var isFormarPreco = PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(em, PageUtils.GetEmpresaLogada(Page), usuario);
             if (!isFormarPreco)
             {
                 throw new Exception("Este usuário não possui permissão para alterar formações de preço.");
@@ -1723,7 +1724,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 // Each selected table goes through SaveFormacaoPreco, which opens its own
                 // transaction. If one table fails, the tables saved before it stay saved, and the
                 // exception stops the loop.
-                foreach (var tabelaPrecoPrimaryKey in listaItensMarcados.Select(x => x.Tag))
+                foreach (var tabelaPrecoPrimaryKey in listaItensMarcados.Select(x => x.Tag.ToString()))
                 {
                     var tabelaPreco = new TabelaPrecoVO();
                     // The target table is looked up again by the key stored in the checkbox Tag. A

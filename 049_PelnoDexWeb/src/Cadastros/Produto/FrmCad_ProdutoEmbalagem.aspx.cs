@@ -161,7 +161,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                     menuFormacaoPrecoSimples.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuFormacaoPrecoSimples_Click);
                     this.Master.CadastroConsulta.AddMenuItemAcoes(menuFormacaoPrecoSimples);
                 }
-                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simplificado)
+                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     PMenuItem menuFormulacaoPrecoSimplificada = new PMenuItem();
                     menuFormulacaoPrecoSimplificada.ID = "menuFormulacaoPrecoSimplificada";

@@ -3,6 +3,7 @@ namespace PelnoDex.Web.Cadastros.Produto
     #region Imports
 
     using System;
+    using System.Linq;
     using Veltatec.Base.Utils;
     using PelnoDex.Domain.Entities.Cadastro.Produto;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -189,6 +190,34 @@ namespace PelnoDex.Web.Cadastros.Produto
             {
                 ControlUtils.ShowApplicationError(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// The supplier filter is custom: it names the purchase order's supplier, not a column of
+        /// the stock, so the search keeps the packagings that this supplier's purchase orders hold.
+        /// </summary>
+        private void AlterCriteria(Veltatec.Data.Framework.Manager.IEntityManager em, DetachedCriteria criteria, UI.Entity.Controls.Grids.PaginationConfig paginationConfig)
+        {
+            Filter filtroFornecedor;
+            if (!Master.CadastroConsulta.GridPanel.SearchConfig.FiltersByName.TryGetValue("Fornecedor", out filtroFornecedor))
+            {
+                return;
+            }
+
+            var valor = (filtroFornecedor.Value as object[])?.FirstOrDefault();
+            var fornecedorId = valor is FornecedorVO fornecedor ? fornecedor.Id : ConvertibleUtils.ToDouble(FormaterUtils.FormatString(valor).Split('|')[0]);
+            if (!fornecedorId.HasValue || fornecedorId.Value == 0)
+            {
+                return;
+            }
+
+            var pedidoCompraItem = new PedidoCompraItemVO();
+            var embalagemIds = em.GetAll(pedidoCompraItem, ExpressionList.New(() => pedidoCompraItem.ProdutoEmbalagem.Id),
+                    DetachedCriteria.New(() => pedidoCompraItem.PedidoCompra.Fornecedor.Id == fornecedorId))
+                .Cast<PedidoCompraItemVO>().Select(x => x.ProdutoEmbalagem.Id).Distinct().ToArray();
+
+            var entityInstance = new ProdutoEstoqueVO();
+            criteria.Conjunction.Add(() => entityInstance.ProdutoEmbalagem.Id.In(embalagemIds));
         }
 
         /// <summary>

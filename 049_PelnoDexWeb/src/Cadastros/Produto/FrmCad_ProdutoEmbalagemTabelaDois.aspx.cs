@@ -68,9 +68,9 @@ namespace PelnoDex.Web.Cadastros.Produto
             UsuarioVO usu = PageUtils.GetUsuarioLogado(this.Page);
 
             // The simplified price formation action is offered only when the company's price
-            // formation type is Simplificada.
+            // formation type is SimplificadaTabelaDois.
             FormacaoPrecoTipoEnum paramformacaoPrecoTipo = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(emp);
-            if (paramformacaoPrecoTipo == FormacaoPrecoTipoEnum.Simplificada)
+            if (paramformacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
             {
                 PMenuItem menuFormulacaoPrecoSimplificada = new PMenuItem
                 {
@@ -409,7 +409,7 @@ namespace PelnoDex.Web.Cadastros.Produto
         {
             ProdutoCadastroTabelaDoisVW entityInstance = new ProdutoCadastroTabelaDoisVW();
 
-            Master.CadastroConsulta.GridPanel.InitFilters(entityInstance, filterDescription: false, filterIdLike: false, filterId: false);
+            Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
             EmpresaVO emp = PageUtils.GetEmpresaLogada(this.Page);
 

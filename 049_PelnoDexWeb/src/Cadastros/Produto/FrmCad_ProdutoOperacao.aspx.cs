@@ -1,5 +1,6 @@
 using Dapper;
 using Veltatec.Base.Utils;
+using Veltatec.Business.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -630,11 +631,11 @@ namespace PelnoDex.Web.Cadastros.Produto
             var produtoEmbalagemVO = new ProdutoEmbalagemVO();
             var produtoEmbalagens = EntityUtils.GetAll(produtoEmbalagemVO, ExpressionList.New<object>(() => produtoEmbalagemVO.Id), 
                 DetachedCriteria.New(() => produtoEmbalagemVO.Produto.Id == produto.Id));
-            // Stock is recalculated only for this product's saved packagings, with the
-            // ZeroPorcento operation type and the current time. Distinct guards against repeated
-            // ids.
+            // Stock is recalculated only for this product's saved packagings, with no movement
+            // type (only the current stock from the initial stock and the columns) and the current
+            // time. Distinct guards against repeated ids.
             EstoqueBusiness.ExecuteProcedureCalcularEstoque(empresa, null, 
-                produtoEmbalagens.Select(x => x.Id).Distinct(), new[] { TipoOperacaoEstoqueEnum.ZeroPorcento }, null, DateTime.Now);
+                produtoEmbalagens.Select(x => x.Id).Distinct(), new TipoOperacaoEstoqueEnum[0], null, DateTime.Now);
 
             // Price setup is offered only when the form was opened from a grid, the user's
             // preference allows price forming, and the product is active.

@@ -190,7 +190,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 {
                     // Promotions that are closed or cancelled cannot have their dates changed. The
                     // same rule guards editing, starting and finalising.
-                    if (promocao.Estado == PromocaoEstadoEnum.Encerrado || promocao.Estado == PromocaoEstadoEnum.Cancelado)
+                    if (promocao.Estado == PromocaoEstadoEnum.Encerrada || promocao.Estado == PromocaoEstadoEnum.Cancelada)
                     {
                         throw new Exception("Promoção já encerrada ou cancelada.");
                     }
@@ -208,7 +208,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                     // An active promotion has already started, so only its end date can be
                     // changed. The start-date box is re-enabled when the window closes (see
                     // Hide_Event).
-                    if(promocao.Estado == PromocaoEstadoEnum.Ativo)
+                    if(promocao.Estado == PromocaoEstadoEnum.Valida)
                     {
                         txtDataAgendamento.Disabled = true;
                     }
@@ -285,7 +285,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 m.PromocaoVO promocaoVO = new m.PromocaoVO();
                 m.PromocaoVO promocao = this.consulta.GetSelectedEntity<m.PromocaoVO>(ExpressionList.New(() => promocaoVO.Id, () => promocaoVO.Estado, () => promocaoVO.Descricao, () => promocaoVO.Observacoes, () => promocaoVO.Operacao.Empresa.Id));
 
-                if (promocao.Estado == PromocaoEstadoEnum.Encerrado || promocao.Estado == PromocaoEstadoEnum.Cancelado)
+                if (promocao.Estado == PromocaoEstadoEnum.Encerrada || promocao.Estado == PromocaoEstadoEnum.Cancelada)
                 {
                     throw new Exception("Promoção já encerrada ou cancelada.");
                 }
@@ -316,7 +316,7 @@ namespace PelnoDex.Web.Cadastros.Produto
         {
             try
             {
-                FinalizarPromocao(PromocaoEstadoEnum.Cancelado);
+                FinalizarPromocao(PromocaoEstadoEnum.Cancelada);
 
                 ControlUtils.ShowMessageBox("Promoção Cancelada");
 
@@ -360,8 +360,8 @@ namespace PelnoDex.Web.Cadastros.Produto
                     m.PromocaoVO promocaoVO = new m.PromocaoVO();
                     m.PromocaoVO promocao = this.consulta.GetSelectedEntity<m.PromocaoVO>(ExpressionList.New(() => promocaoVO.Id, () => promocaoVO.Estado, () => promocaoVO.TabelaPreco.Id, () => promocaoVO.Operacao.Empresa.Id));
 
-                    // Labels are generated only for promotions in the Ativo state.
-                    if (promocao.Estado != PromocaoEstadoEnum.Ativo)
+                    // Labels are generated only for promotions in the Valida state.
+                    if (promocao.Estado != PromocaoEstadoEnum.Valida)
                     {
                         throw new Exception("Somente promoções válidas podem gerar etiqueta.");
                     }
@@ -454,7 +454,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             // allowed in every state.
             if (operacao == OperacaoTipoEnum.Editar)
             {
-                if (promocao.Estado == PromocaoEstadoEnum.Encerrado || promocao.Estado == PromocaoEstadoEnum.Cancelado)
+                if (promocao.Estado == PromocaoEstadoEnum.Encerrada || promocao.Estado == PromocaoEstadoEnum.Cancelada)
                 {
                     throw new Exception("Promoção já encerrada ou cancelada.");
                 }
@@ -490,16 +490,16 @@ namespace PelnoDex.Web.Cadastros.Produto
             m.PromocaoVO promocaoVO = new m.PromocaoVO();
             m.PromocaoVO promocao = this.consulta.GetSelectedEntity<m.PromocaoVO>(ExpressionList.New(() => promocaoVO.Id, () => promocaoVO.Estado, () => promocaoVO.Descricao));
 
-            if (promocao.Estado == PromocaoEstadoEnum.Encerrado || promocao.Estado == PromocaoEstadoEnum.Cancelado)
+            if (promocao.Estado == PromocaoEstadoEnum.Encerrada || promocao.Estado == PromocaoEstadoEnum.Cancelada)
             {
                 throw new Exception("Promoção já encerrada ou cancelada.");
             }
 
             // Closing requires an active promotion, while cancelling is allowed from any state
             // that is neither closed nor cancelled.
-            if (acao == PromocaoEstadoEnum.Encerrado)
+            if (acao == PromocaoEstadoEnum.Encerrada)
             {
-                if (promocao.Estado != PromocaoEstadoEnum.Ativo)
+                if (promocao.Estado != PromocaoEstadoEnum.Valida)
                 {
                     throw new Exception("Não é possível encerrar uma promoção não válida.");
                 }
@@ -507,7 +507,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                 PromocaoBusiness.DesativarPromocao(promocao,acao,PageUtils.GetUsuarioLogado(this.Page));
             }
 
-            if (acao == PromocaoEstadoEnum.Cancelado)
+            if (acao == PromocaoEstadoEnum.Cancelada)
             {
                 PromocaoBusiness.DesativarPromocao(promocao, acao, PageUtils.GetUsuarioLogado(this.Page));
             }
@@ -564,15 +564,15 @@ namespace PelnoDex.Web.Cadastros.Produto
         {
             m.PromocaoVO entityInstance = new m.PromocaoVO();
 
-            consulta.GridPanel.InitFilters(entityInstance, hasSearchArea: false, showButtonFilter: false, visibleCombo: false);
+            consulta.GridPanel.InitFilters(entityInstance, isTxtFiltroTodosHide: true, isBtnMenuFiltroHide: true);
 
             // The company filter and the per-company grid control below limit the listing to
             // companies available to the user.
             consulta.GridPanel.AddFilter(() => entityInstance.Operacao.Empresa, "Empresa", true, null, "Empresa", false, null, true);
 
-            consulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição", fieldCompositeAddCheck: true);
+            consulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição");
 
-            consulta.GridPanel.AddFilter(() => entityInstance.DataEncerramento, "Dt. Encerramento", fieldCompositeAddCheck: true);
+            consulta.GridPanel.AddFilter(() => entityInstance.DataEncerramento, "Dt. Encerramento");
 
             consulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", true, null, "Estado");
 

@@ -15,6 +15,7 @@ using PelnoDex.Business.Cadastros.Sistema;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Domain.Entities.Cadastro.Promocao;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -507,7 +508,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                     throw new Exception("Não é possível confirmar uma promoção sem produtos com estado 'Aguardando'.");
                 }
 
-                promocao.Estado = PromocaoEstadoEnum.Andamento;
+                promocao.Estado = PromocaoEstadoEnum.Aguardando;
                 promocao.Observacoes = this.txtObservacoes.Text;
                 // The promotion is saved as in progress before it is started, in a separate save,
                 // not in one transaction with IniciarPromocao. If the start throws, the state
@@ -632,7 +633,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             // Only an item in progress is deactivated first. Waiting items just change state,
             // since nothing is live for them yet. The item is never removed; it is marked Excluido
             // with who and when.
-            if (promocaoItem.Estado == PromocaoItemEstadoEnum.Andamento)
+            if (promocaoItem.Estado == PromocaoItemEstadoEnum.Aberto)
             {
                PromocaoBusiness.DesativarItem(em, promocaoItem, usuario);
             }
@@ -689,7 +690,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                         // instead of duplicated.
                         if (StringUtils.IsEmpty(FormaterUtils.FormatString(this.hiddenProdutoPrimaryKey.StatelessValue)) && produtoNessaPromocao != null)
                         {
-                            if (produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Andamento || produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Aguardando)
+                            if (produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Aberto || produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Aguardando)
                                 throw new Exception("Produto já adicionado.");
                         }
 
@@ -711,11 +712,11 @@ namespace PelnoDex.Web.Cadastros.Produto
                         if (produtoNessaPromocao != null)
                         {
                             isAlteracao = true;
-                            if (produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Andamento)
+                            if (produtoNessaPromocao.Estado == PromocaoItemEstadoEnum.Aberto)
                             {
                                 ExcluirProduto(em, produtoNessaPromocao);
 
-                                PromocaoBusiness.PromocaoItemLog(em, produtoNessaPromocao, PageUtils.GetUsuarioLogado(this.Page), PromocaoItemEstadoEnum.Andamento, produtoNessaPromocao.Estado, produtoNessaPromocao.ValorPromocao, string.Format("Item {0}[{1}] da Promoção {2}[{3}] Excluido devido edição por {4}",
+                                PromocaoBusiness.PromocaoItemLog(em, produtoNessaPromocao, PageUtils.GetUsuarioLogado(this.Page), PromocaoItemEstadoEnum.Aberto, produtoNessaPromocao.Estado, produtoNessaPromocao.ValorPromocao, string.Format("Item {0}[{1}] da Promoção {2}[{3}] Excluido devido edição por {4}",
                                         produtoNessaPromocao.ProdutoEmbalagem.Produto.Descricao,
                                         produtoNessaPromocao.ProdutoEmbalagem.Produto.Id,
                                         produtoNessaPromocao.Promocao.Descricao,
@@ -888,14 +889,14 @@ namespace PelnoDex.Web.Cadastros.Produto
 
                         // Deleting an already excluded row only shows a message. The transaction
                         // is committed with nothing written so the using block ends normally.
-                        if (promocaoFormaPagamento.Estado == PromocaoFormaPagamentoEstadoEnum.Excluida)
+                        if (promocaoFormaPagamento.Estado == PromocaoFormaPagamentoEstadoEnum.Excluido)
                         {
                             ControlUtils.ShowMessageBox(String.Format("Forma de pagamendo [{0}] ({1}) já encontra-se excluida.", promocaoFormaPagamento.FormaPagamento.Id, promocaoFormaPagamento.FormaPagamento.DefaultText));
                             em.CommitTransaction();
                             return;
                         }
 
-                        promocaoFormaPagamento.Estado = PromocaoFormaPagamentoEstadoEnum.Excluida;
+                        promocaoFormaPagamento.Estado = PromocaoFormaPagamentoEstadoEnum.Excluido;
                         promocaoFormaPagamento.DataExcluida = DateTime.Now;
                         promocaoFormaPagamento.UsuarioExcluida = PageUtils.GetUsuarioLogado(this.Page);
 
@@ -983,9 +984,9 @@ namespace PelnoDex.Web.Cadastros.Produto
 
                         promocaoFormaPagamento.Promocao = promocao;
                         promocaoFormaPagamento.FormaPagamento = formaPagamento;
-                        // Both new and edited rows go back to Processamento. Editing a row
+                        // Both new and edited rows go back to Valido. Editing a row
                         // replaces its payment method in place.
-                        promocaoFormaPagamento.Estado = PromocaoFormaPagamentoEstadoEnum.Processamento;
+                        promocaoFormaPagamento.Estado = PromocaoFormaPagamentoEstadoEnum.Valido;
 
                         em.Save(promocaoFormaPagamento, () => promocaoFormaPagamento.Promocao, () => promocaoFormaPagamento.FormaPagamento, () => promocaoFormaPagamento.Estado);
 

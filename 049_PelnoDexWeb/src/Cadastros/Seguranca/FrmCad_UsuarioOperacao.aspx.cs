@@ -17,6 +17,7 @@ using PelnoDex.Business.Preferencias.Usuario;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Domain.Contracts;
+using PelnoDexRepository = PelnoDex.Core.Repository;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.BI;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -227,7 +228,7 @@ namespace PelnoDex.Web.Cadastros.Seguranca
                 if (Master.OperacaoTipoEnum == PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Editar)
                 {
                     UsuarioVO usuarioLogado = new UsuarioVO();
-                    usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New<UsuarioVO>(x => x.Master));
+                    usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New(() => usuarioLogado.Master));
                     if (!usuarioLogado.Master)
                         txtSenha.ControleDeDado = Veltatec.Base.Enums.DataControl.SecurityDataReadOnly;
                 }
@@ -277,7 +278,7 @@ namespace PelnoDex.Web.Cadastros.Seguranca
                 bool isOperacaoEditar = Master.OperacaoTipoEnum == PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Editar;
 
                 UsuarioVO usuarioLogado = new UsuarioVO();
-                usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New<UsuarioVO>(x => x.Master));
+                usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New(() => usuarioLogado.Master));
 
                 if (!usuarioLogado.Master || usuario.Login == "sysadmin")
                 {
@@ -348,12 +349,12 @@ namespace PelnoDex.Web.Cadastros.Seguranca
 
             bool isOperador = chkIsOperador.Checked;
 
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "AtendimentoVendedor", vendedor, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "IsOperadorPDV", chkIsOperador.Checked, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "AtendimentoVendedor", vendedor, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "IsOperadorPDV", chkIsOperador.Checked, false);
 
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "RegistradoraPadrao", registradora, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "TesourariaPadrao", tesouraria, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "ContaBancariaPadrao", contaBancaria, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "RegistradoraPadrao", registradora, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "TesourariaPadrao", tesouraria, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "ContaBancariaPadrao", contaBancaria, false);
 
             // Acessos menu
             BuildMenuAcessosTree();

@@ -17,7 +17,7 @@ namespace PelnoDex.Web.Cadastros.Sistema
 
             // The locking grid view is set in OnPreInit, before Page_Load runs, so the grid is
             // built with it from the start.
-            UcGridPanel.SetLockingGridView();
+            UcGridPanel.SetLockingGridView(this.Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)

@@ -192,9 +192,9 @@ namespace PelnoDex.Web.Cadastros.Transportadora
         {
             TransportadoraVO transportadora = (TransportadoraVO)args.EntityInstance;
 
-            // On Save the carrier gets a fresh company and person, so FillEntity fills new objects
+            // On insert the carrier gets a fresh company and person, so FillEntity fills new objects
             // rather than the ones that were loaded.
-            if (args.Operation.Equals(Operation.Save))
+            if (args.Operation.Equals(Operation.Insert))
             {
                 transportadora.PessoaJuridica = new PessoaJuridicaVO()
                     {

@@ -65,7 +65,7 @@ namespace PelnoDex.Web.Consultas.EFD
             {
                 EfdCestVO entityInstance = new EfdCestVO();
 
-                this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance, hasCreateFromEvents: false, doPrepareFilters: false, autoForm: false);
+                this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
                 this.Master.CadastroConsulta.GridPanel.AddFilter(() =>
                     entityInstance.Id, "Código"
@@ -78,7 +78,7 @@ namespace PelnoDex.Web.Consultas.EFD
                 // NCMs is matched with Like, so a partial code also finds the CEST entries whose
                 // list contains it.
                 this.Master.CadastroConsulta.GridPanel.AddFilter(() =>
-                    entityInstance.NCMs, OperatorEnum.Like,columnCaption: "NCMs"
+                    entityInstance.NCMs, OperatorEnum.Like,header: "NCMs"
                 );
 
             }

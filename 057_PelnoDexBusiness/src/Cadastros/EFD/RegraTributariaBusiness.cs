@@ -4,10 +4,13 @@ using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Business.Arguments.EFD;
 
+using System;
+using System.Linq;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.SqlCommand;
 
 namespace PelnoDex.Business.Cadastros.EFD
 {
@@ -21,6 +24,28 @@ namespace PelnoDex.Business.Cadastros.EFD
         public static bool ExistsRegraTributaria(IEntityManager em, RegraTributariaVO regraTributaria)
         {
             return false;
+        }
+
+        /// <summary>
+        /// Marks as changed now the products whose packagings use the tax rule.
+        /// </summary>
+        public static void AtualizarDataAlteracaoProdutos(IEntityManager em, RegraTributariaVO regraTributaria)
+        {
+            ProdutoEmbalagemVO produtoEmbalagem = new ProdutoEmbalagemVO();
+            var embalagens = em.GetAll(produtoEmbalagem, ExpressionList.New(() => produtoEmbalagem.Id, () => produtoEmbalagem.Produto.Id),
+                DetachedCriteria.New(() => produtoEmbalagem.RegraTributaria.Id == regraTributaria.Id));
+
+            var produtoIds = embalagens.Cast<ProdutoEmbalagemVO>().Select(x => x.Produto.Id).Distinct().ToArray();
+            if (produtoIds.Length == 0)
+            {
+                return;
+            }
+
+            ProdutoVO produto = new ProdutoVO { DataAlteracao = DateTime.Now };
+            UpdateCommand.Update(em, produto, true)
+                .Set(() => produto.DataAlteracao)
+                .Where(DetachedCriteria.New(() => produto.Id.In(produtoIds)))
+                .Execute();
         }
 
         #endregion

@@ -80,7 +80,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             ExtNet.AddScript(strScript);
         }
 
-        public static void ShowApplicationError(Exception ex)
+        public static void ShowApplicationError(this Exception ex)
         {
             string strScript = MessageBoxScript(ex.Message);
             ExtNet.AddScript(strScript);
@@ -735,7 +735,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             ShowNotificationError(validationNotification);
         }
 
-        public static void ShowNotificationError(Exception ex, TabPanel tabPanel = null, int tabIndex = 0)
+        public static void ShowNotificationError(this Exception ex, TabPanel tabPanel = null, int tabIndex = 0)
         {
             ShowNotificationError(ex.Message, tabPanel, tabIndex);
         }
@@ -1016,7 +1016,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return retorno;
         }
 
-        public static bool IsCampoObrigatorioNoContainer(Control container)
+        public static bool IsCampoObrigatorioNoContainer(this Control container)
         {
             var retorno = false;
             if (container != null)
@@ -1728,7 +1728,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             configure.JsonReader.Fields.Add(idRecordField);
         }
 
-        public static ColumnBase AddColumnExtra(SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
+        public static ColumnBase AddColumnExtra(this SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
         {
             var accessPath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);
 
@@ -1742,7 +1742,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return AddColumn(configure, accessPath, columnMetaData, GridConfigPage.Hidden);
         }
 
-        public static ColumnBase AddColumn(SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
+        public static ColumnBase AddColumn(this SearchConfig configure, Expression<Func<Object>> expression, ColumnMetaData columnMetaData, IEntityControl control = null)
         {
             var accessPath = ExpressionProcessor.GetFullQualifiedAccessPath(expression);
 
@@ -1756,7 +1756,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return AddColumn(configure, accessPath, columnMetaData);
         }
 
-        public static ColumnBase AddColumn(SearchConfig configure, string accessPath, ColumnMetaData columnMetaData, GridConfigPage gridConfigPage = null)
+        public static ColumnBase AddColumn(this SearchConfig configure, string accessPath, ColumnMetaData columnMetaData, GridConfigPage gridConfigPage = null)
         {
             var columnAttribute = ManagedEntityUtils.GetColumnAttribute(accessPath);
             var columnKey = configure.GetUniqueGridName(accessPath);
@@ -2028,7 +2028,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return cId;
         }
 
-        public static ImageCommandColumn  AddImageCommandColumn(PGridPanel grid, string header, string name, int width, bool hidden, Alignment alignment)
+        public static ImageCommandColumn  AddImageCommandColumn(this PGridPanel grid, string header, string name, int width = 20, bool hidden = false, Alignment alignment = Alignment.Left)
         {
             var cId = new ImageCommandColumn();
             cId.Header = header;
@@ -2042,7 +2042,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return cId;
         }
 
-        public static ImageCommandColumn AddImageCommand(ImageCommandColumn column, string iconCls, string name)
+        public static ImageCommandColumn AddImageCommand(this ImageCommandColumn column, string iconCls, string name)
         {
             var icon = new ImageCommand
                            {

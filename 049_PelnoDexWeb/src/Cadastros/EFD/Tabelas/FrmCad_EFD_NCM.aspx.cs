@@ -12,6 +12,7 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Web.UI.Rendering;
 using Ext.Net;
@@ -95,14 +96,12 @@ namespace PelnoDex.Web.Cadastros.EFD.Tabelas
 
         private void CorrigirNcm()
         {
-            // allowMultiTab lets a correction tab be opened again while one is already open.
             ControlUtils.ShowTabCadOperacao(
                 Master.CadastroConsulta.TabPanel.ClientID,
                 null,
                 "Correção NCM",
                 this.Page,
-                "~/Cadastros/EFD/FrmCorrecaoNCM.aspx",
-                allowMultiTab: true);
+                "~/Cadastros/EFD/FrmCorrecaoNCM.aspx");
         }
 
         private void PrepareGridFiltersAfterXml()
@@ -116,7 +115,7 @@ namespace PelnoDex.Web.Cadastros.EFD.Tabelas
                 Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
                 // "Data Vigência" keeps codes whose end date is on or after the chosen date, for
                 // example choosing 10 March keeps a code ending 31 March.
-                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataVigenciaFim, OperatorEnum.GreaterThanOrEqual, "Data Vigência", dataAlias: "dataVigencia");
+                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataVigenciaFim, OperatorEnum.GreaterThanOrEqual, "Data Vigência", filterName: "dataVigencia");
 
             }
             catch (Exception ex)

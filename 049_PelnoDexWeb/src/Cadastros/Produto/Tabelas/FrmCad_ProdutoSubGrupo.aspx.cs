@@ -24,7 +24,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
-using ActionType = PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ActionType;
 using ColumnMetaData = PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData;
 using Image = Ext.Net.Image;
 

@@ -157,7 +157,7 @@ namespace PelnoDex.Web.Cadastros.Sistema.Impressao
 
                 #region Salvar
 
-                if (args.Operation == Veltatec.Data.Framework.Enum.Operation.Edit)
+                if (args.Operation == Veltatec.Data.Framework.Enum.Operation.Update)
                 {
                     // The record is matched on the report and page ids read before the controls
                     // overwrote them, so an edit that changes either link still finds the existing

@@ -17,7 +17,7 @@ namespace PelnoDex.Web.Cadastros.Sistema.Relatorio
             base.OnPreInit(e);
 
             // Set in OnPreInit so the locking grid view is in place before the grid is built.
-            UcGridPanel.SetLockingGridView();
+            UcGridPanel.SetLockingGridView(this.Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)
