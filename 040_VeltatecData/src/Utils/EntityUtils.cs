@@ -1280,6 +1280,16 @@ namespace Veltatec.Data.Utils
             command.Execute();
         }
 
+        /// <summary>
+        /// Sets the persisted flag in memory only (nothing is written) and returns the entity, so
+        /// it can close an object initializer.
+        /// </summary>
+        public static T SetPersisted<T>(this T entity, bool persisted) where T : IPersistable
+        {
+            entity.Persisted = persisted;
+            return entity;
+        }
+
         private static string FormatMsgCampoNaoPodeSerNulo(string name, string entityName)
         {
             return "O campo " + name + " da entidade " + entityName + " não pode ser nulo ou vázio.";

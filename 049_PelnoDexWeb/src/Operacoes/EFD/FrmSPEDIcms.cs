@@ -22,6 +22,7 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 using PelnoDex.Fiscal.SpedFiscal;
 using PelnoDex.Fiscal.EnumsFiscal;
 
@@ -170,7 +171,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 string CodigoReceitaE116 = this.textBoxE116CodigoReceita.Text;
 
                 // Document date is used unless the authorization-date radio is checked.
-                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataDoc;
+                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataEmissao;
                 if (this.radioDataAutorizacao.Checked)
                     tipoData = SpedTipoDataEnum.DataAutorizacao;
 
