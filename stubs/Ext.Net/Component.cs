@@ -13,6 +13,15 @@ namespace Ext.Net
 
         public Component(HtmlTextWriterTag tag) : base(tag) { }
 
+        /// <summary>
+        /// Renders the component into a container of the page during a direct event: it is added to
+        /// the container's controls and written with the page.
+        /// </summary>
+        public virtual void Render(Control container)
+        {
+            container.Controls.Add(this);
+        }
+
         public virtual bool Hidden
         {
             get => (bool?)ViewState["Hidden"] ?? false;

@@ -369,6 +369,14 @@ namespace FastReport
             File.WriteAllLines(PrintSettings.Printer, PreparedPages.SelectMany(p => p.Lines.Append("\f")));
         }
 
+        /// <summary>
+        /// Prints the pages the report has already prepared, as Print does.
+        /// </summary>
+        public void PrintPrepared()
+        {
+            Print();
+        }
+
         public void Dispose()
         {
             dados.Clear();

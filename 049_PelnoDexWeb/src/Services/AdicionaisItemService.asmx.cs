@@ -82,7 +82,7 @@ namespace PelnoDex.Web.Services
                     produtoAdicionalDesc = itemAdd.ProdutoAdicionalCategoriaItem.ProdutoAdicional.Descricao;
                 }
 
-                if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificado)
+                if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador)
                 {
                     String produtoAdicionalModificadoDesc = "";
 
@@ -101,7 +101,7 @@ namespace PelnoDex.Web.Services
                     ";
                   
                 }
-                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Adicionado)
+                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Adicional)
                 {
                     AdicionadoTemplate +=
                     @"
@@ -113,7 +113,7 @@ namespace PelnoDex.Web.Services
                     </tr>
                     ";
                 }
-                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Removido)
+                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Removedor)
                 {
                     RemovidoTemplate +=
                     @"

@@ -24,6 +24,8 @@ using System.Linq;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.IO;
+using EstoqueBalancoItemVW = Veltatec.Mobile.Coletor.Domain.Entities.EstoqueBalancoItemVW;
+using EstoqueBalancoItemVO = PelnoDex.Domain.Entities.Cadastro.Estoque.EstoqueBalancoItemVO;
 
 namespace PelnoDex.Web.Services
 {
@@ -203,7 +205,7 @@ namespace PelnoDex.Web.Services
                         (
                             () => estoqueBalanco.Empresa.Id == this.UserCredentialsSoapHeader.Empresa,
                             //Precisa ser sempre aberto
-                            () => estoqueBalanco.Estado == SelsaRio.Net.Enum.StatusBalanco.Aberto
+                            () => estoqueBalanco.Estado == PelnoDex.Domain.Enums.Estoque.EstoqueBalancoEstadoEnum.Aberto
                         )
                     );
 
@@ -636,7 +638,7 @@ namespace PelnoDex.Web.Services
                         (
                             () => estoqueBalanco.Empresa.Id == this.UserCredentialsSoapHeader.Empresa,
                             //Precisa ser sempre aberto
-                            () => estoqueBalanco.Estado == SelsaRio.Net.Enum.StatusBalanco.Aberto
+                            () => estoqueBalanco.Estado == PelnoDex.Domain.Enums.Estoque.EstoqueBalancoEstadoEnum.Aberto
                         )
                     );
 
@@ -718,7 +720,7 @@ namespace PelnoDex.Web.Services
                             );
 
                         //valida se o balanco que está com os coletores abertos, está no mesmo estado (Aberto) que o gestor.
-                        if (estoqueBalanco.Estado != SelsaRio.Net.Enum.StatusBalanco.Aberto)
+                        if (estoqueBalanco.Estado != PelnoDex.Domain.Enums.Estoque.EstoqueBalancoEstadoEnum.Aberto)
                             throw new Exception(String.Format("O Balanço de código {0} não está em estado ABERTO no sistema gestor", estoqueBalancoId));
 
                         var empresa = EntityUtils.NewLoaded<EmpresaVO>(empresaId);

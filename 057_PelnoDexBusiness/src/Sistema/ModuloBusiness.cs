@@ -12,7 +12,12 @@ namespace PelnoDex.Business.Sistema
     /// </summary>
     public static class ModuloBusiness
     {
-        public static bool HasModulo(EmpresaVO empresa, string modulo)
+        /// <summary>
+        /// The module of the collector's stock count (the stock balance).
+        /// </summary>
+        public const string MODULO_COLETOR_BALANCO = Repository.MODULO_BALANCO;
+
+        public static bool HasModulo(this EmpresaVO empresa, string modulo)
         {
             try
             {

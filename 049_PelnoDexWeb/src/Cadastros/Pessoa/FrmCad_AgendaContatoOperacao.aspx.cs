@@ -4,6 +4,8 @@ using System;
 using System.Linq;
 
 using Veltatec.Data.Utils;
+using PelnoDex.WebUtils.Result;
+using PelnoDex.WebUtils.Utils;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

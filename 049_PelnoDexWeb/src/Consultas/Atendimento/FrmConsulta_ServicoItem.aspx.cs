@@ -57,8 +57,8 @@ namespace PelnoDex.Web.Consultas.Atendimento
 
             Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Código");
             Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Descricao, "Descrição");
-            // Estado passes INDEFINIDO as its fourth argument.
-            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", true, ServicoItemEstadoEnum.INDEFINIDO);
+            // Estado starts with no value chosen.
+            Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", true, null);
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Criteria;
+using PelnoDex.Web.UI.Utils;
 using Veltatec.Data.Framework.Filtering;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
@@ -147,7 +149,7 @@ namespace PelnoDex.Web.Consultas.Fornecedor
         {
             PelnoDex.Domain.Entities.Cadastro.Fornecedor.Views.FornecedorVW entityInstance = new PelnoDex.Domain.Entities.Cadastro.Fornecedor.Views.FornecedorVW();
 
-            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance, hasCreateFromEvents: false, doPrepareFilters: false, autoForm: false);
+            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
             this.Master.CadastroConsulta.GridPanel.AddFilter(() =>
                 entityInstance.Pessoa.Id, "Código"
@@ -263,8 +265,8 @@ namespace PelnoDex.Web.Consultas.Fornecedor
                 // The command name "infos" is what the command event above receives. If the two
                 // differ, the tab never opens.
                 ImageCommandColumn ccInfos = ControlUtils.AddImageCommandColumn(
-                    gridPanel: args.GridPanel, header: "", commandName: "infos", width: 20,
-                    hideable: false, align: Ext.Net.Alignment.Center
+                    args.GridPanel, "", "infos", 20,
+                    false, Ext.Net.Alignment.Center
                 );
 
                 ControlUtils.AddImageCommand(ccInfos, "css-class-iconPesquisar", "infos");

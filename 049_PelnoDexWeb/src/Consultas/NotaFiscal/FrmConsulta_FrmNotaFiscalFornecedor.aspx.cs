@@ -48,8 +48,7 @@ namespace PelnoDex.Web.Consultas.NotaFiscal
         {
             var entityInstance = new NotaFiscalFornecedorVO();
 
-            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance,
-                hasCreateFromEvents: false, doPrepareFilters: false, autoForm: false);
+            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
             // The filter lambdas point at this local instance. Only the member path matters, not
             // the instance's values.

@@ -1,6 +1,7 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Utils;
+using Veltatec.Data.Framework.SqlCommand;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;

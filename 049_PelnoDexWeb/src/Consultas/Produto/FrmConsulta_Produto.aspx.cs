@@ -36,7 +36,7 @@ namespace PelnoDex.Web.Consultas.Produto
             Master.CadastroConsulta.GridPanel.DirectEvents.Command.Event += CadastroConsulta_Command;
             // The record's primaryKey travels raw with each grid command. The handler reads it
             // back by this exact name.
-            Master.CadastroConsulta.GridPanel.DirectEvents.Command.ExtraParams.Add(new Parameter("primaryKey", "record.data.primaryKey", ParameterMode.Raw));
+            Master.CadastroConsulta.GridPanel.DirectEvents.Command.ExtraParams.Add(new Ext.Net.Parameter("primaryKey", "record.data.primaryKey", ParameterMode.Raw));
             Master.CadastroConsulta.MenuAcoes.Visible = false;
         }
 

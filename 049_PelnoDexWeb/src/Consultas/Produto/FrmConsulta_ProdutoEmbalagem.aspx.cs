@@ -33,7 +33,7 @@ namespace PelnoDex.Web.Consultas.Produto
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
-            PageUtils.UcGridPanelLockingGrid = true;
+            UcGridPanel.SetLockingGridView(Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)

@@ -41,5 +41,17 @@ namespace PelnoDex.Web.Controllers.Generic
             Skip = skip;
             Max = max;
         }
+
+        /// <summary>
+        /// A whole result (or the page the query read): the query that read it, when there is one,
+        /// is kept for the totals the callers compute from the same criteria.
+        /// </summary>
+        public UcGridPanelDataPrepareDTO(UcGridPanelPresentation ucGridPanelPresentation, IList<IEntity> entityList, int total, QueryCommand query = null) : this(new T())
+        {
+            UcGridPanelPresentation = ucGridPanelPresentation;
+            EntityList = entityList;
+            Total = total;
+            Query = query;
+        }
     }
 }

@@ -6,6 +6,7 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento;
 using PelnoDex.Business.Sistema;
+using Veltatec.Business.Cadastros.Seguranca;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Agenda;

@@ -7,6 +7,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Serialization.Enums;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
+using PelnoDex.Common.Sistema;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
@@ -15,6 +16,7 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using PelnoDex.Domain.Entities.Sistema.Widget;
 using PelnoDex.Liberacao;
+using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -423,7 +425,7 @@ namespace PelnoDex.Web.Mobile.Sistema
 
                 portlet.Title = widgetVO.Descricao;
 
-                ISerializer serializer = SerializerFactory.CreateSerializer(SerializationType.BinaryObject);
+                ISerializer serializer = SerializerFactory.CreateSerializer(SerializationType.Json);
 
                 // The stored list of query names is decrypted and deserialized; a null result
                 // becomes an empty set so the loop below simply does nothing.

@@ -5,6 +5,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Ext.Net;
+using PelnoDex.Business.Enums;
 using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
@@ -112,7 +113,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoParcelaReceberDoc = new BoletoParcelaReceberVW();
             IList<BoletoParcelaReceberVW> boletoParcelaReceberDocs = EntityUtils.GetAll(boletoParcelaReceberDoc, ExpressionList.New(() => boletoParcelaReceberDoc.DocumentoParcelaReceber.Id), DetachedCriteria.New(() => boletoParcelaReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                         () => boletoParcelaReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                        () => boletoParcelaReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                        () => boletoParcelaReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             // This count comes from its own query, separate from the one whose dates are summed
             // below. It only uses the number of rows.
@@ -121,7 +122,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoDuplicataReceberDoc = new DuplicataParcelaReceberVW();
             IList<DuplicataParcelaReceberVW> duplicataParcelaReceberDocs = EntityUtils.GetAll(boletoDuplicataReceberDoc, ExpressionList.New(() => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Id), DetachedCriteria.New(() => boletoDuplicataReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                         () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                        () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                        () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             int TotalQtdDuplicataFechadoPago = duplicataParcelaReceberDocs.Count;
 
@@ -129,7 +130,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var chequeDoc = new ChequeParcelaReceberVO();
             IList<ChequeParcelaReceberVO> chequeDocs = EntityUtils.GetAll(chequeDoc, ExpressionList.New(() => chequeDoc.DocumentoParcelaReceber.Id, () => chequeDoc.DocumentoParcelaReceber.DataVencimento, () => chequeDoc.DocumentoParcelaReceber.DataRecebimento), DetachedCriteria.New(() => chequeDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                     () => chequeDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                    () => chequeDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                    () => chequeDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             int TotalQtdCheckFechadoPago = chequeDocs.Count;
 
@@ -142,7 +143,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoParcelaReceberDias = new BoletoParcelaReceberVW();
             IList<BoletoParcelaReceberVW> boletoParcelaReceberDiasCollection = EntityUtils.GetAll(boletoParcelaReceberDias, ExpressionList.New(() => boletoParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento, () => boletoParcelaReceberDias.DocumentoParcelaReceber.DataVencimento), DetachedCriteria.New(() => boletoParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                        () => boletoParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                       () => boletoParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                       () => boletoParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             int TotalDiasBoletoFechadoPago = 0;
             // A received slip is expected to always have a receipt date. Meeting one without it
@@ -165,7 +166,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var duplicataParcelaReceberDias = new DuplicataParcelaReceberVW();
             IList<DuplicataParcelaReceberVW> duplicataParcelaReceberDiasCollection = EntityUtils.GetAll(duplicataParcelaReceberDias, ExpressionList.New(() => duplicataParcelaReceberDias.DocumentoParcelaReceber.Id, () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DataVencimento, () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento), DetachedCriteria.New(() => duplicataParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                        () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                       () => duplicataParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                       () => duplicataParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             int TotalDiasDuplicataFechadoPago = 0;
             foreach (DuplicataParcelaReceberVW documento in duplicataParcelaReceberDiasCollection)
@@ -185,7 +186,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var chequeParcelaReceberDias = new ChequeParcelaReceberVO();
             IList<ChequeParcelaReceberVO> chequeDocsCollection = EntityUtils.GetAll(chequeParcelaReceberDias, ExpressionList.New(() => chequeParcelaReceberDias.DocumentoParcelaReceber.Id, () => chequeParcelaReceberDias.DocumentoParcelaReceber.DataVencimento, () => chequeParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento), DetachedCriteria.New(() => chequeParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                     () => chequeParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                    () => chequeParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Recebido));
+                                                    () => chequeParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Liquidado));
 
             int TotalDiasChequeFechadoPago = 0;
 
@@ -219,7 +220,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoParcelaReceberDoc = new BoletoParcelaReceberVW();
             IList<BoletoParcelaReceberVW> boletoParcelaReceberDocs = EntityUtils.GetAll(boletoParcelaReceberDoc, ExpressionList.New(() => boletoParcelaReceberDoc.DocumentoParcelaReceber.Id), DetachedCriteria.New(() => boletoParcelaReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                             () => boletoParcelaReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                            () => boletoParcelaReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                            () => boletoParcelaReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                                                             () => boletoParcelaReceberDoc.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
             // This count comes from its own query, filtered the same way as the day sum below.
@@ -228,7 +229,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoDuplicataReceberDoc = new DuplicataParcelaReceberVW();
             IList<DuplicataParcelaReceberVW> duplicataParcelaReceberDocs = EntityUtils.GetAll(boletoDuplicataReceberDoc, ExpressionList.New(() => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Id), DetachedCriteria.New(() => boletoDuplicataReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                         () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                        () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                        () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                                                         () => boletoDuplicataReceberDoc.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
             int TotalQtdDuplicataAbertoAtrasado = duplicataParcelaReceberDocs.Count;
@@ -237,7 +238,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var chequeDoc = new ChequeParcelaReceberVO();
             IList<ChequeParcelaReceberVO> chequeDocs = EntityUtils.GetAll(chequeDoc, ExpressionList.New(() => chequeDoc.DocumentoParcelaReceber.Id), DetachedCriteria.New(() => chequeDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                     () => chequeDoc.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                    () => chequeDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                    () => chequeDoc.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                     () => chequeDoc.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
 
@@ -251,7 +252,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var boletoParcelaReceberDias = new BoletoParcelaReceberVW();
             IList<BoletoParcelaReceberVW> boletoParcelaReceberDiasCollection = EntityUtils.GetAll(boletoParcelaReceberDias, ExpressionList.New(() => boletoParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento, () => boletoParcelaReceberDias.DocumentoParcelaReceber.DataVencimento), DetachedCriteria.New(() => boletoParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                        () => boletoParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                       () => boletoParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                       () => boletoParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                                              () => boletoParcelaReceberDias.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
             int TotalDiasBoletoAbertoAtrasado = 0;
@@ -270,7 +271,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var duplicataParcelaReceberDias = new DuplicataParcelaReceberVW();
             IList<DuplicataParcelaReceberVW> duplicataParcelaReceberDiasCollection = EntityUtils.GetAll(duplicataParcelaReceberDias, ExpressionList.New(() => duplicataParcelaReceberDias.DocumentoParcelaReceber.Id, () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DataVencimento, () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento), DetachedCriteria.New(() => duplicataParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                        () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                       () => duplicataParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                       () => duplicataParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                                                        () => duplicataParcelaReceberDias.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
             int TotalDiasDuplicataAbertoAtrasado = 0;
@@ -285,7 +286,7 @@ namespace PelnoDex.Web.Widget.Cliente
             var chequeParcelaReceberDias = new ChequeParcelaReceberVO();
             IList<ChequeParcelaReceberVO> chequeDocsCollection = EntityUtils.GetAll(chequeParcelaReceberDias, ExpressionList.New(() => chequeParcelaReceberDias.DocumentoParcelaReceber.Id, () => chequeParcelaReceberDias.DocumentoParcelaReceber.DataVencimento, () => chequeParcelaReceberDias.DocumentoParcelaReceber.DataRecebimento), DetachedCriteria.New(() => chequeParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id == cliente.Id,
                                                     () => chequeParcelaReceberDias.DocumentoParcelaReceber.DocumentoContratoReceber.Empresa.Id == Empresa.Id,
-                                                    () => chequeParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacao.Aberto,
+                                                    () => chequeParcelaReceberDias.DocumentoParcelaReceber.Situacao.Id == (int)DocumentoSituacaoEnum.Aberto,
                     () => chequeParcelaReceberDias.DocumentoParcelaReceber.DataVencimento < DataAtual));
 
             int TotalDiasChequeAbertoAtrasado = 0;

@@ -87,7 +87,7 @@ namespace PelnoDex.Web.Widget.Cliente
                                                             () => primeiraVenda.Atendimento.ValorTotalLiquido),
                           DetachedCriteria.New(() => primeiraVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => primeiraVenda.Empresa.Id == empresa.Id,
-                                               () => primeiraVenda.Estado != EstadoRegistro.Excluido,
+                                               () => primeiraVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada,
                                                () => primeiraVenda.Atendimento.ValorTotalLiquido > 0m),
                           OrderBy.New(() => primeiraVenda.DataHora), 1).FirstOrDefault();
             var widgetPrimeiraVenda = new WidgetClienteMovimentacaoVendaVC();
@@ -108,7 +108,7 @@ namespace PelnoDex.Web.Widget.Cliente
                                                           () => ultimaVenda.Atendimento.ValorTotalLiquido),
                           DetachedCriteria.New(() => ultimaVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => ultimaVenda.Empresa.Id == empresa.Id,
-                                               () => ultimaVenda.Estado != EstadoRegistro.Excluido,
+                                               () => ultimaVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada,
                                                () => ultimaVenda.Atendimento.ValorTotalLiquido > 0m),
                           OrderByDesc.New(() => ultimaVenda.DataHora), 1).FirstOrDefault();
             var widgetUltimaVenda = new WidgetClienteMovimentacaoVendaVC();
@@ -127,7 +127,7 @@ namespace PelnoDex.Web.Widget.Cliente
                                                          () => maiorVenda.Atendimento.ValorTotalLiquido),
                           DetachedCriteria.New(() => maiorVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => maiorVenda.Empresa.Id == empresa.Id,
-                                               () => maiorVenda.Estado != EstadoRegistro.Excluido,
+                                               () => maiorVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada,
                                                () => maiorVenda.Atendimento.ValorTotalLiquido > 0m),
                           OrderByDesc.New(() => maiorVenda.Atendimento.ValorTotalLiquido), 1).FirstOrDefault();
             var widgetMaiorVenda = new WidgetClienteMovimentacaoVendaVC();
@@ -146,7 +146,7 @@ namespace PelnoDex.Web.Widget.Cliente
                                                          () => menorVenda.Atendimento.ValorTotalLiquido),
                           DetachedCriteria.New(() => menorVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => menorVenda.Empresa.Id == empresa.Id,
-                                               () => menorVenda.Estado != EstadoRegistro.Excluido,
+                                               () => menorVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada,
                                                () => menorVenda.Atendimento.ValorTotalLiquido > 0m),
                           OrderBy.New(() => menorVenda.Atendimento.ValorTotalLiquido), 1).FirstOrDefault();
             var widgetMenorVenda = new WidgetClienteMovimentacaoVendaVC();
@@ -168,7 +168,7 @@ namespace PelnoDex.Web.Widget.Cliente
                           DetachedCriteria.New(() => quantidadeVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => quantidadeVenda.Empresa.Id == empresa.Id,
                                                () => quantidadeVenda.Atendimento != null,
-                                               () => quantidadeVenda.Estado != EstadoRegistro.Excluido));
+                                               () => quantidadeVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada));
             var qtd = vendas.Count();
             var total = vendas.Sum(x => x.Atendimento.ValorTotalLiquido);
             decimal media = 0;
@@ -193,7 +193,7 @@ namespace PelnoDex.Web.Widget.Cliente
                           DetachedCriteria.New(() => totalVenda.Atendimento.Cliente.Id == cliente.Id,
                                                () => totalVenda.Empresa.Id == empresa.Id,
                                                () => totalVenda.Atendimento != null,
-                                               () => totalVenda.Estado != EstadoRegistro.Excluido));
+                                               () => totalVenda.Estado != PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada));
             // Summing an empty result gives 0, so a customer without sales still gets a "Valor
             // Total" row with zero.
             var totalValor = vendasTotal.Sum(x => x.Atendimento.ValorTotalLiquido);

@@ -82,7 +82,7 @@ namespace PelnoDex.Web.Widget.Cliente
                                                             ),
                                                             DetachedCriteria.New(() => vendaItem.Atendimento.Cliente.Id == objCliente.Id,
                                                                                     () => vendaItem.Venda.Empresa.Id == EmpresaLogada.Id),
-                                                                                    SqlCommand.OrderByDesc.New(() => vendaItem.Venda.Data), 5);
+                                                                                    Veltatec.Data.Framework.SqlCommand.OrderByDesc.New(() => vendaItem.Venda.Data), 5);
 
             // Copies each item into the grid's view type so it matches the columns set up in
             // GridConsultaPrepareGrid.

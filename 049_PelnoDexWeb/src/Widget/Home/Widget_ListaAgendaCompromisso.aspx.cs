@@ -42,7 +42,7 @@ namespace PelnoDex.Web.Widget.Home
             {
                 // The click does nothing unless the signed-in company has the "Agenda" module in
                 // its list; the lookup is keyed by the company primary key.
-                if (!Repository.ModulosPorEmpresa[this.PageUtils.GetEmpresaLogada(this.Page).PrimaryKey].Contains("Agenda")) { return; }
+                if (!Repository.ModulosPorEmpresa[PageUtils.GetEmpresaLogada(this.Page).PrimaryKey].Contains("Agenda")) { return; }
 
                 // Menu 418 is the entry this widget opens. When the repository returns null for
                 // it, the click is ignored.

@@ -1,4 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Data.Framework.Util;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
+using PelnoDex.Domain.Enums.NotaFiscal;
+using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
@@ -42,6 +50,37 @@ namespace PelnoDex.Web.Widget.Produto
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// The last purchases of the package (the key comes encrypted in the PrimaryKey query
+        /// string): the company's supplier invoice items, newest first, cancelled invoices left out.
+        /// </summary>
+        private IList<IEntity> GridPanel_FillDataCustom()
+        {
+            var produtoEmbalagem = new ProdutoEmbalagemVO();
+            produtoEmbalagem.SetPrimaryKey(EncryptUtils.Decrypt(Request.QueryString["PrimaryKey"]));
+            var empresa = PageUtils.GetEmpresaLogada(this.Page);
+
+            var item = new NotaFiscalFornecedorItemVO();
+            var itens = Veltatec.Data.Utils.EntityUtils.GetAll(item, ExpressionList.New(() => item.Quantidade,
+                                                                                        () => item.ValorUnitarioLiquido,
+                                                                                        () => item.ValorTotalLiquido,
+                                                                                        () => item.NotaFiscalFornecedor.DataLancamento,
+                                                                                        () => item.NotaFiscalFornecedor.EmitentePessoa.NomeRazao),
+                DetachedCriteria.New(() => item.ProdutoEmbalagem.Id == produtoEmbalagem.Id,
+                                     () => item.NotaFiscalFornecedor.Empresa.Id == empresa.Id,
+                                     () => item.NotaFiscalFornecedor.Estado != NotaFiscalFornecedorEstado.Cancelada),
+                OrderByDesc.New(() => item.NotaFiscalFornecedor.DataLancamento), 5);
+
+            return itens.Select(x => (IEntity)new WidgetFornecedoresProdutoVC
+            {
+                DataLancamento = x.NotaFiscalFornecedor.DataLancamento,
+                Quantidade = x.Quantidade,
+                Fornecedor = x.NotaFiscalFornecedor.EmitentePessoa?.NomeRazao,
+                ValorUnitarioLiquido = x.ValorUnitarioLiquido,
+                ValorTotalLiquido = x.ValorTotalLiquido
+            }).ToList();
+        }
 
         /// <summary>
         /// Método para preparar grid de consulta

@@ -21,7 +21,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.ViewModels.Generic;
-using WebActivatorEx;
 
 namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {
     public class AtendimentoBalcaoController : UcGridPanelBaseController {
@@ -153,7 +152,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {
                 DetachedCriteria.New(
                         () => itemInstance.Atendimento.Id == atendimento.Id,
                         () => itemInstance.Atendimento.Empresa.Id == atendimento.Empresa.Id,
-                        () => itemInstance.Estado != EstadoProdutoItemAtendimentoEnum.CANCELADO
+                        () => itemInstance.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoItemEstadoEnum.Cancelado
                 )
             );
 

@@ -16,6 +16,7 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.MVC.Controllers;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
+using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util.Image;
 using Veltatec.Data;
 
@@ -140,7 +141,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {
             }
             catch (Exception e) {
 
-                directResponse.Script = $"window.alert(\"{e.Message.ToJavaScript()}\");";
+                directResponse.Script = $"window.alert(\"{e.Message.EscapeString()}\");";
                 return directResponse;
             }
         }

@@ -29,7 +29,7 @@ namespace PelnoDex.Web.Controllers.Services.Pessoa
             {
                 // Validation runs inside the try, so a rejected request comes back as a JSON error
                 // result and not as an HTTP error.
-                this.ValidarRequest(ServiceTipoEnum.CpfServico);
+                this.ValidarRequest(ServiceTipoEnum.ConsultaCpf);
 
                 // Punctuation is stripped before the lookup, so formatted and bare numbers are
                 // accepted alike.
@@ -56,7 +56,7 @@ namespace PelnoDex.Web.Controllers.Services.Pessoa
 
             try
             {
-                this.ValidarRequest(ServiceTipoEnum.CnpjServico);
+                this.ValidarRequest(ServiceTipoEnum.ConsultaCnpj);
 
                 // As with Cpf, a null cnpj throws here and is returned as an error result.
                 result = PessoaServiceUtils.ConsultarCnpj(cnpj.RemoveSimbols(), true);

@@ -13,12 +13,12 @@ using System.Linq.Expressions;
 
 namespace PelnoDex.Web.Mobile.Consulta.Cliente
 {
-    public partial class FrmCad_ClienteConsulta : PelnoDex.Web.Mobile.Gui.Web.Pages.WPCadastro
+    public partial class FrmCad_ClienteConsulta : PelnoDex.Web.Gui.Web.Pages.WPCadastro
     {                
         #region Propriedades
-        public new PelnoDex.Web.Mobile.Gui.Master.Pages.WMCadastro Master
+        public new PelnoDex.Web.Gui.Master.Pages.WMCadastro Master
         {
-            get { return (PelnoDex.Web.Mobile.Gui.Master.Pages.WMCadastro)base.Master; }
+            get { return (PelnoDex.Web.Gui.Master.Pages.WMCadastro)base.Master; }
         }
         #endregion
 

@@ -10,7 +10,7 @@ using PelnoDex.Domain.Entities.Sistema;
 
 namespace PelnoDex.Web.Mobile.Consulta.Cliente
 {
-    public partial class FrmCad_ClienteConsultaOperacao : PelnoDex.Web.Mobile.Gui.Web.Pages.WPGenerica
+    public partial class FrmCad_ClienteConsultaOperacao : PelnoDex.Web.Gui.Web.Pages.WPGenerica
     {
         #region Controles ASP.Net
 

@@ -4,6 +4,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
+using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -182,10 +183,10 @@ namespace PelnoDex.Web.Mobile.Operacoes.Supervisao
                 // Sorted by Id descending, so the latest requests come first.
                 args.GridPanel.SearchConfig.Order = OrderByDesc.NewList(() => entityInstance.Id);
 
-                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new ColumnMetaData { Header = "Código", Renderer = new Renderer(formatter: null) }, null);
+                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new ColumnMetaData { Header = "Código", Renderer = new Renderer(format: null) }, null);
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Observacao, new ColumnMetaData { Header = "Observação" }, null);
-                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.UsuarioRequisitou.Nome, new ColumnMetaData { Header = "Usuário", Renderer = new IntegerRenderer(formatter: null) }, null);
-                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Data, new ColumnMetaData { Header = "Data", Renderer = new DateRenderer(formatter: null) }, null);
+                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.UsuarioRequisitou.Nome, new ColumnMetaData { Header = "Usuário", Renderer = new IntegerRenderer(format: null) }, null);
+                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Data, new ColumnMetaData { Header = "Data", Renderer = new DateRenderer(format: null) }, null);
 
                 // Kept as hidden columns so the selected row's entity carries Liberada and
                 // Respondida; the answer handler reads Respondida.

@@ -1,4 +1,6 @@
 using Veltatec.Base.Utils;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
@@ -39,7 +41,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Financeiro.Registradora
                 var dc = query.Criteria;
                 // The same criteria from the grid query feed every total below, so the totals use
                 // its filters and are not limited to the returned page.
-                dc.SetPrintTableNameAsAlias();
+                DetachedCriteria.SetPrintTableNameAsAlias(dc);
 
                 responseViewModel.SaldoTipoDinheiro = RegistradoraBusiness.GetSaldoTipoDinheiro(em, dc);
                 responseViewModel.SaldoTipoDuplicata = RegistradoraBusiness.GetSaldoTipoDuplicata(em, dc);

@@ -45,7 +45,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 
 			// Totals are filled only when the user's preference asks for them. Otherwise the grid
 			// data goes back with the totals left unset.
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -92,7 +92,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				// reported beside it but are not part of it.
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					// Each other-document total has its own empty catch. If one of them fails,
@@ -154,7 +154,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -189,7 +189,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				// The other-document totals run against this same criteria, now with table-name
 				// aliases turned on.
 				if (mostrarTotaisDeTodasContasRecebers)
@@ -246,7 +246,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -280,7 +280,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					try
@@ -336,7 +336,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -371,7 +371,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					// Unlike the card figures above, the other document types include their own

@@ -6,6 +6,7 @@ using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
+using PelnoDex.Web.Gui.Master.Pages;
 
 namespace PelnoDex.Web.Mobile.Gui.Master.Pages
 {

@@ -1,0 +1,8 @@
+namespace PelnoDex.Web.Widget.Home
+{
+    public partial class Widget_ResumoRegistradora
+    {
+        protected global::PelnoDex.Web.UI.Entity.Controls.Grids.UcGridPanel WidGetGridPanel;
+        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden widGetGridPanelHiddenField;
+    }
+}
