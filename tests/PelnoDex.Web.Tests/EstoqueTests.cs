@@ -20,18 +20,20 @@ namespace PelnoDex.Web.Tests
     /// the logged company is read, and the difference to the correct stock typed is recorded as a
     /// stock entry or exit, the stock being recalculated in the same transaction.
     /// </summary>
-    [Collection("CompraEstoqueFaturamento")]
+    [Collection("NotaFiscal")]
     public class EstoqueTests
     {
-        private readonly CompraEstoqueFaturamentoFixture fixture;
+        private readonly NotaFiscalFixture fixture;
 
-        public EstoqueTests(CompraEstoqueFaturamentoFixture fixture)
+        public EstoqueTests(NotaFiscalFixture fixture)
         {
             this.fixture = fixture;
-            fixture.Execute(
-                "DELETE FROM TbOpr_EntradaEstoque", "DELETE FROM TbOpr_SaidaEstoque", "DELETE FROM TbCad_ProdutoEstoque", "DELETE FROM TbCad_ProdutoEstoqueInicial",
+            CompraEstoqueFaturamento.Semear(fixture);
+            fixture.Executar(
+                "DELETE FROM TbOpr_EntradaEstoque WHERE cProdutoEmbalagem = 90", "DELETE FROM TbOpr_SaidaEstoque WHERE cProdutoEmbalagem = 90",
+                "DELETE FROM TbCad_ProdutoEstoque WHERE cProdutoEmbalagem = 90", "DELETE FROM TbCad_ProdutoEstoqueInicial WHERE cProdutoEmbalagem = 90",
                 // 10 units of the packaging as the initial stock of company 1
-                "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (50, 1, 10, 10)");
+                "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (90, 1, 10, 10)");
         }
 
         private static T ComId<T>(T entity, double id) where T : PelnoDexEntity
@@ -58,7 +60,7 @@ namespace PelnoDex.Web.Tests
         {
             var empresa = ComId(new EmpresaVO(), 1);
             var usuario = ComId(new UsuarioVO(), 1);
-            var estoqueProduto = GetProdutoEstoque(50, 1);
+            var estoqueProduto = GetProdutoEstoque(90, 1);
             decimal estoqueNovo = 14;
 
             // As btnConfirmar_Click: the operation, the entry of the difference, the recalculation
@@ -73,7 +75,7 @@ namespace PelnoDex.Web.Tests
                     ProdutoEmbalagem = estoqueProduto.ProdutoEmbalagem,
                     DataHora = DateTime.Now
                 };
-                entrada.Operacao.Descricao = "Entrada de Estoque Produto[50 - Arroz Tipo 1] Quantidade: 4";
+                entrada.Operacao.Descricao = "Entrada de Estoque Produto[90 - ARROZ TIPO 1] Quantidade: 4";
                 entrada.Observacao = entrada.Operacao.Descricao;
                 em.Save(entrada.Operacao);
                 em.Save(entrada);
@@ -82,30 +84,29 @@ namespace PelnoDex.Web.Tests
                 em.CommitTransaction();
             }
 
-            Assert.Equal("Arroz Tipo 1", estoqueProduto.ProdutoEmbalagem.Produto.Descricao);
+            Assert.Equal("ARROZ TIPO 1", estoqueProduto.ProdutoEmbalagem.Produto.Descricao);
             Assert.False(estoqueProduto.ProdutoEmbalagem.IsEstoqueFracionado);
-            Assert.Equal(14m, GetProdutoEstoque(50, 1).EstoqueAtual);
+            Assert.Equal(14m, GetProdutoEstoque(90, 1).EstoqueAtual);
             var entradas = new EntradaEstoqueVO();
-            Assert.Equal(4m, entradas.GetAll(ExpressionList.New(() => entradas.Quantidade), DetachedCriteria.New(() => entradas.Empresa.Id == 1d)).Single().Quantidade);
+            Assert.Equal(4m, entradas.GetAll(ExpressionList.New(() => entradas.Quantidade), DetachedCriteria.New(() => entradas.ProdutoEmbalagem.Id == 90d)).Single().Quantidade);
         }
 
         [Fact]
         public void StockCountTakesEachProductsStockOnTheCountDate()
         {
-            fixture.Execute(
-                "DELETE FROM TbCad_ProdutoEstoqueInicial",
-                "INSERT INTO TbCad_ProdutoEstoqueInicial (cProdutoEmbalagem, cEmpresa, EstoqueInicial) VALUES (50, 1, 7)",
+            fixture.Executar(
+                "INSERT INTO TbCad_ProdutoEstoqueInicial (cProdutoEmbalagem, cEmpresa, EstoqueInicial) VALUES (90, 1, 7)",
                 "INSERT INTO TbOpr_EntradaEstoque (cEntradaEstoque, cEmpresa, cOperacao, cProdutoEmbalagem, DataHora, Quantidade) VALUES " +
-                "(900, 1, 1, 50, '2026-11-01 10:00:00', 5), (901, 1, 1, 50, '2026-12-20 10:00:00', 100)");
+                "(900, 1, 1, 90, '2026-11-01 10:00:00', 5), (901, 1, 1, 90, '2026-12-20 10:00:00', 100)");
 
             // As FrmEstoqueBalancoItem: the count of 2026-12-01 for the product, in company 1
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
             {
-                var linha = em.GetDataTable(string.Format(EstoqueBusiness.QueryEstoque, new DateTime(2026, 12, 1).ToString("yyyy.MM.dd"), " AND P.cProduto = 10") +
+                var linha = em.GetDataTable(string.Format(EstoqueBusiness.QueryEstoque, new DateTime(2026, 12, 1).ToString("yyyy.MM.dd"), " AND P.cProduto = 90") +
                     string.Format(" AND QF.cEmpresa = {0:0}", 1)).Rows.Cast<System.Data.DataRow>().Single();
 
                 // The entry after the date is left out; the fiscal stock is the initial stock alone
-                Assert.Equal(50d, Convert.ToDouble(linha["cProdutoEmbalagem"]));
+                Assert.Equal(90d, Convert.ToDouble(linha["cProdutoEmbalagem"]));
                 Assert.Equal(12m, Convert.ToDecimal(linha["EstoqueAtual"]));
                 Assert.Equal(7m, Convert.ToDecimal(linha["EstoqueFiscalAtual"]));
             }
@@ -115,8 +116,8 @@ namespace PelnoDex.Web.Tests
         public void PackagingWithoutStockInTheLoggedCompanyIsNotFound()
         {
             // The page refuses the adjustment when the packaging has no stock row in the company
-            Assert.NotNull(GetProdutoEstoque(50, 1));
-            Assert.Null(GetProdutoEstoque(50, 2));
+            Assert.NotNull(GetProdutoEstoque(90, 1));
+            Assert.Null(GetProdutoEstoque(90, 2));
         }
     }
 }

@@ -27,22 +27,21 @@ namespace PelnoDex.Web.Tests
     /// the duplicate page saves them, then confirmed as FrmOperacaoRealizarFaturamentoPagar does,
     /// which writes the payable contract and its instalments.
     /// </summary>
-    [Collection("CompraEstoqueFaturamento")]
+    [Collection("NotaFiscal")]
     public class FaturamentoPagarTests
     {
-        private readonly CompraEstoqueFaturamentoFixture fixture;
+        private readonly NotaFiscalFixture fixture;
 
-        public FaturamentoPagarTests(CompraEstoqueFaturamentoFixture fixture)
+        public FaturamentoPagarTests(NotaFiscalFixture fixture)
         {
             this.fixture = fixture;
-            fixture.Execute(
-                "DELETE FROM TbFin_DuplicataParcelaPagar", "DELETE FROM TbFin_DuplicataContratoPagar", "DELETE FROM TbFin_DocumentoParcelaPagar",
-                "DELETE FROM TbFin_DocumentoContratoPagar", "DELETE FROM TbOpr_OperacaoFaturamentoParcela", "DELETE FROM TbOpr_OperacaoFaturamento",
+            CompraEstoqueFaturamento.Semear(fixture);
+            fixture.Executar(
                 "INSERT IGNORE INTO TbCad_FinanceiroDocumentoSituacao (cDocumentoSituacao, Descricao, Liquidado) VALUES (1, 'Aberto', 0), (2, 'Liquidado', 1)",
-                "INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao, IsCompra) VALUES (1, 'Compras', 1)",
+                "INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao, IsCompra) VALUES (90, 'COMPRAS', 1)",
                 "INSERT IGNORE INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Prazo) VALUES (4, 'Duplicata', 1)",
                 "INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, Compra) " +
-                "VALUES (2, 4, '2x 30 dias', 2, 30, 1)");
+                "VALUES (90, 4, '2X 30 DIAS', 2, 30, 1)");
         }
 
         private static T ComId<T>(T entity, double id) where T : PelnoDexEntity
@@ -57,7 +56,7 @@ namespace PelnoDex.Web.Tests
         /// </summary>
         private static OperacaoVO LancarDuplicatas(decimal valor, FinanceiroCentroCustoVO centroCusto)
         {
-            var formaPagamento = EntityUtils.GetEntityByKeys<FinanceiroFormaPagamentoVO>(new FinanceiroFormaPagamentoVO(), "2");
+            var formaPagamento = EntityUtils.GetEntityByKeys<FinanceiroFormaPagamentoVO>(new FinanceiroFormaPagamentoVO(), "90");
             var parcelas = FinanceiroBusiness.GetParcelasGeneric(formaPagamento, valor, new DateTime(2026, 12, 1));
 
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
@@ -126,7 +125,7 @@ namespace PelnoDex.Web.Tests
                             Empresa = empresa,
                             Usuario = ComId(new UsuarioVO(), 1),
                             Operacao = operacao,
-                            Pessoa = ComId(new PessoaVO(), 2),
+                            Pessoa = ComId(new PessoaVO(), 90),
                             OperacaoFaturamentoPagar = item,
                             CentroCusto = item.CentroCusto,
                             TipoOperacaoFinanceiraOrigem = TipoOperacaoFinanceiraEnum.CompraNaoFiscal,
@@ -143,6 +142,12 @@ namespace PelnoDex.Web.Tests
             }
         }
 
+        /// <summary>
+        /// The payable contracts the billing of the operation wrote.
+        /// </summary>
+        private const string Contratos = "TbFin_DocumentoContratoPagar C INNER JOIN TbOpr_OperacaoPagamento OP ON OP.cOperacaoPagamento = C.cOperacaoPagamento " +
+            "AND OP.cEmpresa = C.cEmpresa WHERE OP.cOperacao = {0:0}";
+
         private string[] Consultar(string sql)
         {
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
@@ -152,17 +157,19 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void BillingInDuplicatesBecomesTheSuppliersPayableInstalments()
         {
-            var operacao = LancarDuplicatas(300m, ComId(new FinanceiroCentroCustoVO(), 1));
+            var operacao = LancarDuplicatas(300m, ComId(new FinanceiroCentroCustoVO(), 90));
             Assert.Equal(300m, OperacaoFaturamentoPagarBusiness.GetTotalLancado(operacao));
             Assert.False(OperacaoFaturamentoPagarBusiness.HasFaturamentoConfirmado(operacao));
 
             Faturar(operacao);
 
-            Assert.Equal(new[] { "2|300.00|2.00" }, Consultar("SELECT CONCAT(cPessoa, '|', ValorTotal, '|', QuantidadeParcelas) FROM TbFin_DocumentoContratoPagar"));
+            Assert.Equal(new[] { "90|300.00|2.00" }, Consultar(string.Format("SELECT CONCAT(C.cPessoa, '|', C.ValorTotal, '|', C.QuantidadeParcelas) FROM " + Contratos, operacao.Id)));
             // One open payable instalment for each instalment entered, due when it was entered due
-            Assert.Equal(Consultar("SELECT CONCAT(Valor, '|', DATE(Vencimento)) FROM TbOpr_OperacaoFaturamentoParcela ORDER BY Vencimento"),
-                Consultar("SELECT CONCAT(ValorRestante, '|', DATE(DataVencimento)) FROM TbFin_DocumentoParcelaPagar ORDER BY DataVencimento"));
-            Assert.Equal(new[] { "150.00", "150.00" }, Consultar("SELECT CONCAT(ValorRestante) FROM TbFin_DocumentoParcelaPagar"));
+            var parcelas = Consultar(string.Format("SELECT CONCAT(P.ValorRestante, '|', DATE(P.DataVencimento)) FROM TbFin_DocumentoParcelaPagar P " +
+                "INNER JOIN TbOpr_OperacaoPagamento OP ON OP.cOperacaoPagamento = P.cOperacaoPagamento AND OP.cEmpresa = P.cEmpresa " +
+                "WHERE OP.cOperacao = {0:0} ORDER BY P.DataVencimento", operacao.Id));
+            Assert.Equal(Consultar(string.Format("SELECT CONCAT(Valor, '|', DATE(Vencimento)) FROM TbOpr_OperacaoFaturamentoParcela WHERE cOperacao = {0:0} ORDER BY Vencimento", operacao.Id)), parcelas);
+            Assert.Equal(new[] { "150.00", "150.00" }, parcelas.Select(x => x.Split('|')[0]));
             // The page refuses to bill an operation a second time
             Assert.True(OperacaoFaturamentoPagarBusiness.HasFaturamentoConfirmado(operacao));
         }
@@ -175,7 +182,7 @@ namespace PelnoDex.Web.Tests
             var erro = Assert.Throws<Exception>(() => Faturar(operacao));
 
             Assert.Equal("Centro de custo inválido para esta forma de pagamento.", erro.Message);
-            Assert.Empty(Consultar("SELECT cDocumentoContratoPagar FROM TbFin_DocumentoContratoPagar"));
+            Assert.Empty(Consultar(string.Format("SELECT C.cDocumentoContratoPagar FROM " + Contratos, operacao.Id)));
             Assert.False(OperacaoFaturamentoPagarBusiness.HasFaturamentoConfirmado(operacao));
         }
     }

@@ -18,14 +18,15 @@ namespace PelnoDex.Web.Tests
     /// started for the supplier, items are added, the totals recalculated, and the order is
     /// concluded to wait for the goods; an order with no products can't be concluded.
     /// </summary>
-    [Collection("CompraEstoqueFaturamento")]
+    [Collection("NotaFiscal")]
     public class PedidoCompraTests
     {
-        private readonly CompraEstoqueFaturamentoFixture fixture;
+        private readonly NotaFiscalFixture fixture;
 
-        public PedidoCompraTests(CompraEstoqueFaturamentoFixture fixture)
+        public PedidoCompraTests(NotaFiscalFixture fixture)
         {
             this.fixture = fixture;
+            CompraEstoqueFaturamento.Semear(fixture);
         }
 
         private static T ComId<T>(T entity, double id) where T : PelnoDexEntity
@@ -43,7 +44,7 @@ namespace PelnoDex.Web.Tests
             {
                 Empresa = ComId(new EmpresaVO(), 1),
                 Usuario = ComId(new UsuarioVO(), 1),
-                Fornecedor = ComId(new FornecedorVO(), 1),
+                Fornecedor = ComId(new FornecedorVO(), 90),
                 DataEmissao = new DateTime(2026, 12, 1),
                 DataPrevisao = new DateTime(2026, 12, 15)
             });
@@ -60,10 +61,10 @@ namespace PelnoDex.Web.Tests
                 var item = new PedidoCompraItemVO
                 {
                     PedidoCompra = pedido,
-                    ProdutoEmbalagem = ComId(new ProdutoEmbalagemVO(), 50),
-                    Unidade = ComId(new ProdutoUnidadeVO(), 1),
+                    ProdutoEmbalagem = ComId(new ProdutoEmbalagemVO(), 90),
+                    Unidade = ComId(new ProdutoUnidadeVO(), 90),
                     Ncm = "00",
-                    Descricao = "Arroz Tipo 1",
+                    Descricao = "ARROZ TIPO 1",
                     Ean = "7891234567895",
                     Quantidade = quantidade,
                     ValorUnitarioBruto = preco,

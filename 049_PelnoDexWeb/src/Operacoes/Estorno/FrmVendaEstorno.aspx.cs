@@ -17,6 +17,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
+using PelnoDex.Business.Operacoes.Atendimento;
+using PelnoDex.Business.Operacoes.Estoque;
+using PelnoDex.Web.UI.Utils;
+using System.Collections.Generic;
 
 namespace PelnoDex.Web.Operacoes.Estorno
 {
@@ -131,6 +136,96 @@ namespace PelnoDex.Web.Operacoes.Estorno
         }
 
         /// <summary>
+        /// Cancela o estorno selecionado (answer of the confirmation): the reversal, its
+        /// financial entries and its return invoice, if any, are cancelled by the business in one
+        /// transaction; then the stock of its products is recalculated. An already cancelled
+        /// reversal is refused.
+        /// </summary>
+        [DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Estorno")]
+        public void menuCancelar_Click(bool resposta)
+        {
+            try
+            {
+                if (!resposta)
+                {
+                    return;
+                }
+
+                RowSelectionModel selectionModel = this.consulta.GridPanel.SelectionModel[0] as RowSelectionModel;
+                if (selectionModel.SelectedIndex < 0)
+                {
+                    ControlUtils.ShowMessageBox("É necessário selecionar uma linha do grid!");
+                    return;
+                }
+
+                VendaEstornoVO vendaEstornoVO = new VendaEstornoVO();
+                VendaEstornoVO vendaEstorno = EntityUtils.GetEntityByCriteria(vendaEstornoVO, ExpressionList.New(
+                                                                        () => vendaEstornoVO.Operacao.Id,
+                                                                        () => vendaEstornoVO.Operacao.Empresa.Id,
+                                                                        () => vendaEstornoVO.Estado,
+                                                                        () => vendaEstornoVO.Venda.Id,
+                                                                        () => vendaEstornoVO.Venda.Empresa.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Numero,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Empresa.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Modelo.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Serie,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Chave,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Operacao.Id,
+                                                                        () => vendaEstornoVO.NotaFiscalPropriaGerada.Operacao.Empresa.Id,
+                                                                        () => vendaEstornoVO.DataFaturamento
+                                                                    ),
+                                                                    DetachedCriteria.NewFromKeys(vendaEstornoVO, selectionModel.SelectedRecordID));
+
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Cancelado)
+                {
+                    ControlUtils.ShowMessageBox("Este estorno já está cancelado.");
+                    return;
+                }
+
+                UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
+                string mensagem = VendaEstornoBusiness.CancelarVendaEstorno(usuario, vendaEstorno, this.Server.MapPath("~"));
+
+                this.consulta.ReloadGrid();
+
+                if (!string.IsNullOrEmpty(mensagem)) ControlUtils.ShowMessageBox(mensagem);
+                ControlUtils.ShowMessageBox("Estorno cancelado com sucesso.");
+
+                // As the pre-sale page does: with a return invoice the stock comes back from its
+                // items (own entry and reversal), otherwise from the reversed sale items.
+                IEnumerable<double?> produtos;
+                PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum[] tipo;
+                if (vendaEstorno.NotaFiscalPropriaGerada != null)
+                {
+                    NotaFiscalPropriaItemVO notaFiscalPropriaItemVO = new NotaFiscalPropriaItemVO();
+                    var itens = EntityUtils.GetAll(notaFiscalPropriaItemVO, ExpressionList.New(() => notaFiscalPropriaItemVO.ProdutoEmbalagem.Id),
+                        DetachedCriteria.New(() => notaFiscalPropriaItemVO.NotaFiscalPropria.Empresa.Id == vendaEstorno.NotaFiscalPropriaGerada.Empresa.Id,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Modelo.Id == vendaEstorno.NotaFiscalPropriaGerada.Modelo.Id,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Serie == vendaEstorno.NotaFiscalPropriaGerada.Serie,
+                            () => notaFiscalPropriaItemVO.NotaFiscalPropria.Numero == vendaEstorno.NotaFiscalPropriaGerada.Numero));
+                    produtos = itens.Select(x => x.ProdutoEmbalagem.Id).ToList();
+                    tipo = new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.EntradaPropriaNFe, PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.VendaEstorno };
+                }
+                else
+                {
+                    VendaEstornoItemVO vendaEstornoItem = new VendaEstornoItemVO();
+                    var itens = EntityUtils.GetAll(vendaEstornoItem, ExpressionList.New(() => vendaEstornoItem.AtendimentoItem.ProdutoEmbalagem.Id),
+                        DetachedCriteria.New(
+                            () => vendaEstornoItem.VendaEstorno.Operacao.Id == vendaEstorno.Operacao.Id,
+                            () => vendaEstornoItem.VendaEstorno.Operacao.Empresa.Id == vendaEstorno.Operacao.Empresa.Id));
+                    produtos = itens.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).ToList();
+                    tipo = new[] { PelnoDex.Domain.Enums.Estoque.TipoOperacaoEstoqueEnum.VendaEstorno };
+                }
+
+                EstoqueBusiness.ExecuteProcedureCalcularEstoque(vendaEstorno.Operacao.Empresa, vendaEstorno.Operacao.Id,
+                    produtos.Distinct(), tipo, null, vendaEstorno.DataFaturamento);
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowApplicationError(ex.Message);
+            }
+        }
+
+        /// <summary>
         /// Edita a operação do estorno.
         /// </summary>
         /// <param name="sender"></param>
@@ -154,7 +249,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 VendaEstornoVO vendaEstornoConsulta = vendaEstorno.GetEntityByCriteria<VendaEstornoVO>(ExpressionList.New(() => vendaEstorno.Operacao.Id, () => vendaEstorno.Estado), DetachedCriteria.NewFromKeys<VendaEstornoVO>(vendaEstorno, selectionModel.SelectedRecordID));
                 // Invoiced reversals, fully or partially, and cancelled ones are read-only here;
                 // only the remaining states reach the edit tab.
-                if (vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturado || vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturadoparcial)
+                if (vendaEstornoConsulta.Estado == EstornoEstadoEnum.Faturado || vendaEstornoConsulta.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     ControlUtils.ShowMessageBox("Não é possível editar devoluções faturada.");
                     return;
@@ -268,8 +363,8 @@ namespace PelnoDex.Web.Operacoes.Estorno
                 VendaEstornoVO vendaEstorno = new VendaEstornoVO();
                 VendaEstornoVO vendaEstornoConsulta = vendaEstorno.GetEntityByCriteria<VendaEstornoVO>(ExpressionList.New(() => vendaEstorno.Operacao.Id, () => vendaEstorno.Estado), DetachedCriteria.NewFromKeys<VendaEstornoVO>(vendaEstorno, selectionModel.SelectedRecordID));
                 // Printing is the mirror of editing: it is allowed only for reversals in the
-                // Faturado or Faturadoparcial state.
-                if (vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturado && vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturadoparcial)
+                // Faturado or FaturadoNfe state.
+                if (vendaEstornoConsulta.Estado != EstornoEstadoEnum.Faturado && vendaEstornoConsulta.Estado != EstornoEstadoEnum.FaturadoNfe)
                 {
                     ControlUtils.ShowMessageBox("Não é possível imprimnir estornos não faturado.");
                     return;
@@ -292,13 +387,13 @@ namespace PelnoDex.Web.Operacoes.Estorno
         /// <returns></returns>
         public static UI.Rendering.Renderer VendaEstornoEstado(EstornoEstadoEnum estado)
         {
-            // Maps each state to a status icon: red circle for Novo and Fechado, green circle for
+            // Maps each state to a status icon: red circle for Aberto and EmFaturamento, green circle for
             // either invoiced state, red cross for Cancelado. Any other value renders nothing.
-            if (estado == EstornoEstadoEnum.Novo || estado == EstornoEstadoEnum.Fechado)
+            if (estado == EstornoEstadoEnum.Aberto || estado == EstornoEstadoEnum.EmFaturamento)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-RedCircle", Renderer = new EmptyRenderer() };
             }
-            else if (estado == EstornoEstadoEnum.Faturado || estado == EstornoEstadoEnum.Faturadoparcial)
+            else if (estado == EstornoEstadoEnum.Faturado || estado == EstornoEstadoEnum.FaturadoNfe)
             {
                 return new ImageRenderer() { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
             }
@@ -366,13 +461,13 @@ namespace PelnoDex.Web.Operacoes.Estorno
             this.consulta.GridPanel.InitFilters(entityInstance);
             // The three prefilters (company, customer, sale code) go into HiddenPreFilters,
             // assigned to the grid in Page_Load.
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, descricao: "Empresa", preFilter: true);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Pessoa, descricao: "Pessoa", preFilter: true);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Id, descricao: "Código Venda", preFilter: true);
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, header: "Empresa");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Pessoa, header: "Pessoa");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Id, header: "Código Venda");
             // The date filters use Equal, so each one matches a single day and not a range.
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Data, descricao: "Dt. Venda", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, descricao: "Dt. Estorno", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
-            this.consulta.GridPanel.AddFilter(() => entityInstance.DataFaturamento, descricao: "Dt. Faturamento", comparer: Veltatec.Data.Framework.Enum.OperatorEnum.Equal);
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Venda");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Operacao.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Estorno");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.DataFaturamento, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Dt. Faturamento");
 
             //caso o usuario possua empresa dependencia ativa, aplica filtro para exibir apenas registros referente as regras de acesso por empresa dependencia
             Util.EmpresaUtils.ControleGridUsuarioPorEmpresa(this.consulta.GridPanel);
