@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -32,6 +34,22 @@ namespace PelnoDex.PDV.Web.Tests
             var csv = Csv(data);
             Assert.Equal("ProdutoGrupo", (string)csv["Name"]);
             Assert.Contains("\r\n3;Bebidas frias;1;", (string)csv["Csv"]);
+        }
+
+        [Fact]
+        public void Customer_SentWithTheErpPersonsNameAndDocument()
+        {
+            site.Execute("INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (5, 'Maria Souza', '12345678909', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (5, 5)");
+
+            var (status, body) = site.Send(HttpMethod.Get, "api/cliente/clientePorId/5");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var reply = JObject.Parse(body);
+            Assert.True((bool)reply["IsCompressed"]);
+            using (var gzip = new GZipStream(new MemoryStream(System.Convert.FromBase64String((string)reply["Data"])), CompressionMode.Decompress))
+            using (var reader = new StreamReader(gzip))
+                Assert.Contains("\r\n5;Maria Souza;;12345678909;", (string)JObject.Parse(reader.ReadToEnd())["Csv"]);
         }
 
         [Fact]

@@ -315,6 +315,43 @@ public class DetachedCriteria
 	}
 
 	/// <summary>
+	/// The criteria of a condition over the members of the lambda's parameter (a => a.X == y &amp;&amp;
+	/// a.Z != w): the parameter is read as an entity instance held by the expression, as New's
+	/// conditions read a captured one, and each operand of the &amp;&amp; chain is one condition.
+	/// </summary>
+	public static DetachedCriteria New<T>(Expression<Func<T, bool>> expression) where T : new()
+	{
+		var entity = Expression.Field(Expression.Constant(new EntityHolder<T> { Entity = new T() }), nameof(EntityHolder<T>.Entity));
+		var body = new ParameterReplacer(expression.Parameters[0], entity).Visit(expression.Body);
+		var conditions = new List<Expression<Func<bool>>>();
+		for (; body is BinaryExpression and && and.NodeType == ExpressionType.AndAlso; body = and.Left)
+		{
+			conditions.Insert(0, Expression.Lambda<Func<bool>>(and.Right));
+		}
+		conditions.Insert(0, Expression.Lambda<Func<bool>>(body));
+		return New(conditions.ToArray());
+	}
+
+	private sealed class EntityHolder<T>
+	{
+		public T Entity;
+	}
+
+	private sealed class ParameterReplacer : ExpressionVisitor
+	{
+		private readonly ParameterExpression parameter;
+		private readonly Expression replacement;
+
+		public ParameterReplacer(ParameterExpression parameter, Expression replacement)
+		{
+			this.parameter = parameter;
+			this.replacement = replacement;
+		}
+
+		protected override Expression VisitParameter(ParameterExpression node) => node == parameter ? replacement : node;
+	}
+
+	/// <summary>
 	/// Same as New, but a later OR group is joined to the AND group with AND instead of OR.
 	/// </summary>
 	public static DetachedCriteria NewAnd(params Expression<Func<bool>>[] expressions)

@@ -601,7 +601,7 @@ namespace PelnoDex.PDV.Web.Importer
             if (estado == null)
                 return;
 
-            if (estado == NFeEstado.EnviandoSefaz)
+            if (estado == NFeEstado.Enviada)
             {
                 throw new InvalidOperationException(string.Format("Contém uma NF-e modelo {0} série {1} número {2} sendo enviada para a SEFAZ no Sistema Gestor.{3}Tente novamente mais tarde.", modelo, serie, numero, NewLine()));
             }
@@ -611,7 +611,7 @@ namespace PelnoDex.PDV.Web.Importer
                 throw new InvalidOperationException(string.Format("Contém uma NF-e modelo {0} série {1} número {2} '{3}' no Sistema Gestor.", modelo, serie, numero, EnumUtils.Description(estado)));
             }
 
-            if (estado == NFeEstado.FalhaNaoGerenciada)
+            if (estado == NFeEstado.ErroNaoCatalogado)
             {
                 throw new InvalidOperationException(string.Format("Contém uma NF-e modelo {0} série {1} número {2} com falha não gerenciada pela SEFAZ no Sistema Gestor.", modelo, serie, numero));
             }

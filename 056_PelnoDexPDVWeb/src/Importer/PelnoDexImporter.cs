@@ -15,6 +15,7 @@ namespace PelnoDex.PDV.Web.Importer
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
     using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
+    using PelnoDex.PDV.Web.IntegratorBusiness;
     using PelnoDex.PDV.Web.Utils;
     using PelnoDex.Domain.Entities.Cadastro.CRM;
     using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;

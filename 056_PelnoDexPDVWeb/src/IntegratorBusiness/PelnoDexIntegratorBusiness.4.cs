@@ -73,8 +73,8 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             atendimento.Cliente = cliente;
             atendimento.Vendedor = vendedor;
             atendimento.Estado = AtendimentoEstadoEnum.Aberto;
-            atendimento.OrdemServicoEstado = OrdemServicoEstadoEnum.Nova;
-            atendimento.Tipo = AtendimentoTipoEnum.Padrao;
+            atendimento.OrdemServicoEstado = OrdemServicoEstadoEnum.Aberto;
+            atendimento.Tipo = AtendimentoTipoEnum.Atendimento;
             atendimento.Operacao = operacao;
             // DateTime.Now is read separately for each of these three fields, so their values can
             // differ by a few ticks.
@@ -201,12 +201,12 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
             // Besides the order id, the item must belong to the same session and company as the
             // order. Because of that, atendimentoMesa.Atendimento and its Empresa must be set.
-            // Only items still in the Pendente state are returned.
+            // Only items still pending (not sent: Invalido until the order is sent) are returned.
             var result = em.GetAllArray<AtendimentoItemVO>(atendimentoItem, expressions, DetachedCriteria.New(
                  () => atendimentoItem.AtendimentoMesaPedido.Id == atendimentoMesa.Id,
                 () => atendimentoItem.AtendimentoMesaPedido.Atendimento.Id == atendimentoMesa.Atendimento.Id,
                 () => atendimentoItem.AtendimentoMesaPedido.Atendimento.Empresa.Id == atendimentoMesa.Atendimento.Empresa.Id,
-                () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Pendente));
+                () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Invalido));
 
             return result;
         }
@@ -273,6 +273,42 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             {
                 return GetAllPreVendasNaoAbertas(em, preVendaIds, empresaId, expressions);
             }
+        }
+
+        /// <summary>
+        /// The company's open attendances on a tab (table or delivery), on the given tabs only when
+        /// some are given.
+        /// </summary>
+        public static IList<AtendimentoVO> GetAtendimentosMesa(IEntityManager em, double empresaId, IList<double> comandaIds, IEnumerable<Expression<Func<object>>> expressions)
+        {
+            var atendimento = new AtendimentoVO();
+            var criteria = DetachedCriteria.New(
+                () => atendimento.Empresa.Id == empresaId,
+                () => atendimento.Estado == AtendimentoEstadoEnum.Aberto,
+                () => atendimento.Comanda.Id != null);
+
+            if (comandaIds != null)
+            {
+                var ids = comandaIds.Cast<object>().ToArray();
+                criteria.Add(() => RestrictionExtensions.In(atendimento.Comanda.Id, ids));
+            }
+
+            return em.GetAllList(atendimento, expressions, criteria);
+        }
+
+        /// <summary>
+        /// The company's pre-sales among the given ids that are no longer open (pending): concluded,
+        /// cancelled or returned. By default with their id and state.
+        /// </summary>
+        private static IList<PreVendaVO> GetAllPreVendasNaoAbertas(IEntityManager em, IList<double> preVendaIds, double empresaId, IEnumerable<Expression<Func<object>>> expressions = null)
+        {
+            var preVenda = new PreVendaVO();
+            var ids = preVendaIds.Cast<object>().ToArray();
+
+            return em.GetAllList(preVenda, expressions ?? ExpressionList.New(() => preVenda.Id, () => preVenda.Estado), DetachedCriteria.New(
+                () => RestrictionExtensions.In(preVenda.Id, ids),
+                () => preVenda.Empresa.Id == empresaId,
+                () => preVenda.Estado != PreVendaEstadoEnum.Pendente));
         }
 
         public static IList<PreVendaPdvVW> GetPreVendasPdv(IEntityManager em, DateTime? dataInicial, DateTime? dataFinal, IEnumerable<Expression<Func<object>>> expressions = null)

@@ -8,6 +8,7 @@ using PelnoDex.Business;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Atendimento.Mesa;
 using PelnoDex.Business.Operacoes.Estoque;
+using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using PelnoDex.Core;
@@ -54,7 +55,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness {
 					() => valeCredito.Empresa.Id == empresaId
 					, () => valeCredito.IdControle == controleId.PadLeft(13, '0')
 				)
-				, OrderBy.New<ValeCreditoVO>(() => valeCredito.Id), startRow: 0, pageSize: 1).ToArray<ValeCreditoVO>().FirstOrDefault();
+				, OrderBy.New<ValeCreditoVO>(() => valeCredito.Id), skip: 0, max: 1).ToArray<ValeCreditoVO>().FirstOrDefault();
 		}
 
 		public static decimal GetValeCreditoSaldo(IEntityManager em, double empresaId, string idControle) {
@@ -251,17 +252,17 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness {
 				DetachedCriteria.New<AtendimentoMesaPedidoVO>(() => atendimentoMesaPedidoElretec.Atendimento.Id == atendimentoElretec.Id,
 					() => atendimentoMesaPedidoElretec.Atendimento.Empresa.Id == atendimentoElretec.Empresa.Id,
 					() => atendimentoMesaPedidoElretec.IsEnviado == false, () => atendimentoMesaPedidoElretec.IsCancelado == false),
-				startRow: 0, pageSize: 1).ToArray<AtendimentoMesaPedidoVO>().FirstOrDefault();
+				skip: 0, max: 1).ToArray<AtendimentoMesaPedidoVO>().FirstOrDefault();
 
 			if (atendimentoMesaPedidoElretec != null) {
 				var atendimentoItemElretec = new AtendimentoItemVO();
-				// Only that one order's items still in the Pedido state are counted. An order
+				// Only that one order's items still pending (Invalido until sent) are counted. An order
 				// whose items have all moved past Pedido does not block.
 				var quantidadeItemNaoProcessado = EntityUtils.GetCountValue(em, atendimentoItemElretec,
 						DetachedCriteria.New<AtendimentoItemVO>(() => atendimentoItemElretec.Atendimento.Id == atendimentoMesaPedidoElretec.Atendimento.Id,
 					() => atendimentoItemElretec.Atendimento.Empresa.Id == atendimentoMesaPedidoElretec.Atendimento.Empresa.Id,
 					() => atendimentoItemElretec.AtendimentoMesaPedido.Id == atendimentoMesaPedidoElretec.Id, 
-					() => atendimentoItemElretec.Estado == AtendimentoItemEstadoTipoVO.Pedido));
+					() => atendimentoItemElretec.Estado == AtendimentoItemEstadoEnum.Invalido));
 
 				if (quantidadeItemNaoProcessado > 0) {
 					var vendedor = atendimentoMesaPedidoElretec.Vendedor;

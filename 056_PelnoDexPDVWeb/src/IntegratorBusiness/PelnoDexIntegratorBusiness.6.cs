@@ -82,10 +82,10 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                                                                                                             criteria: DetachedCriteria.New<AtendimentoItemVO>(a => a.AtendimentoMesaPedido.Id == atendimentoMesaPedidoElretec.Id
                                                                                                                                                                         && a.Atendimento.Id == atendimentoMesaPedidoElretec.Atendimento.Id
                                                                                                                                                                         && a.Atendimento.Empresa.Id == atendimentoMesaPedidoElretec.Atendimento.Empresa.Id
-                                                                                                                                                                        && a.Estado != AtendimentoItemEstadoEnum.Cancelado_1));
+                                                                                                                                                                        && a.Estado != AtendimentoItemEstadoEnum.Cancelado));
                 foreach (AtendimentoItemVO atendimentoItem in atendimentoItems)
                 {
-                    atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado_1;
+                    atendimentoItem.Estado = AtendimentoItemEstadoEnum.Cancelado;
 
                     // Only the state column is saved, leaving the item's other fields as stored.
                     em.Save(atendimentoItem, () => atendimentoItem.Estado);
@@ -94,8 +94,8 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                                                                                                atendimento.Empresa,
                                                                                                usuarioCancelamento,
                                                                                                atendimentoItem,
-                                                                                               AtendimentoItemLogTipoEnum.Cancelado_2,
-                                                                                               isGerarAguardar: true);
+                                                                                               AtendimentoItemLogTipoEnum.Cancelamento,
+                                                                                               isCarregarAtendimentoItem: true);
                     // One log row is written per item cancelled, attributed to the cancelling user
                     // and the ticket's company rather than the user who placed the order.
                     em.Save(atendimentoItemLog);
@@ -122,7 +122,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
                 // Item states are changed before the order is saved as sent. The confirmation slip
                 // below is generated after both writes.
-                GourmetBusiness.AlterarEstadoAtendimentoItens(em, atendimentoMesaPedidoElretec, AtendimentoItemEstadoEnum.Confirmado_0); 
+                GourmetBusiness.AlterarEstadoAtendimentoItens(em, atendimentoMesaPedidoElretec, AtendimentoItemEstadoEnum.Valido); 
 
                 // SALVAR O PEDIDO
                 em.Save(atendimentoMesaPedidoElretec, () => atendimentoMesaPedidoElretec.DataEnvio, () => atendimentoMesaPedidoElretec.IsEnviado);
@@ -402,6 +402,24 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                                                                  criteria: DetachedCriteria.New<PromocaoScanntechMovimentoVO>(a => a.Venda.Id ==  venda.Id 
                                                                  && a.Venda.Empresa.Id == venda.Empresa.Id));
             return scanntechMovimento;
+        }
+
+        /// <summary>
+        /// The kitchen slips of a sent order, recorded for its user; false when nothing may be
+        /// printed.
+        /// </summary>
+        private static bool ImprimirComandaConfirmacaoPedido(IEntityManager em, AtendimentoMesaPedidoVO atendimentoMesaPedido)
+        {
+            GourmetBusiness.GravarImpressaoComanda(em, atendimentoMesaPedido.Usuario, atendimentoMesaPedido, ImpressaoComandaTipoEnum.Novo, out bool canPrint);
+            return canPrint;
+        }
+
+        /// <summary>
+        /// The cancellation slip of an order, recorded for the user who cancelled it.
+        /// </summary>
+        private static void ImprimirComandaCancelamentoPedido(IEntityManager em, AtendimentoMesaPedidoVO atendimentoMesaPedido)
+        {
+            GourmetBusiness.GravarImpressaoComanda(em, atendimentoMesaPedido.UsuarioCancelamento, atendimentoMesaPedido, ImpressaoComandaTipoEnum.ComandaCancelada, out _);
         }
 
     }

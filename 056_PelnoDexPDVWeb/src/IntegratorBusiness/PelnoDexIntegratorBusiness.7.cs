@@ -5,6 +5,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Generic;
+using PelnoDex.Business.Operacoes.Upload;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
@@ -66,7 +67,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             {
                 // Only the id is copied into a new ClienteVO, so the later save logic treats it as
                 // existing and never inserts a second customer.
-                var cliente = GetCliente(em, clienteId.Value, IsCarregarPessoa());
+                var cliente = GetCliente(em, clienteId.Value);
 
                 if (cliente == null)
                 {
@@ -108,7 +109,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 {
                     // A person can exist without being a customer; a null here makes a customer
                     // record get created later for the existing person.
-                    clienteElretec = GetClienteByPessoa(em, pessoaElretec, IsCarregarPessoa());
+                    clienteElretec = GetClienteByPessoa(em, pessoaElretec);
                 }
             }
 
@@ -186,7 +187,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 // individual; this relies on the number being stored without punctuation, e.g.
                 // "12345678000199" gives "J".
                 pessoaElretec.TipoPessoa = cpfCnpj.Length == 14 ? "J" : "F";
-                pessoaElretec.IndicadorIe = cpfCnpj.Length == 14 ? PessoaIndicadorIeEnum.Contribuinte : PessoaIndicadorIeEnum.NaoContribuinte_NaoInformado;
+                pessoaElretec.IndicadorIe = cpfCnpj.Length == 14 ? PessoaIndicadorIeEnum.ICMSPagamentoAVista : PessoaIndicadorIeEnum.NaoContribuinte;
                 pessoaElretec.FormatValues(e => e.NomeRazao, e => e.CpfCnpj, e => e.RgIe, e => e.IeProdutor);
                 em.Save(pessoaElretec, () => pessoaElretec.NomeRazao, () => pessoaElretec.CpfCnpj, () => pessoaElretec.RgIe, () => pessoaElretec.IeProdutor, () => pessoaElretec.DataInclusao, () => pessoaElretec.DataAlteracao, () => pessoaElretec.TipoPessoa, () => pessoaElretec.IndicadorIe);
 
@@ -257,7 +258,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                     {
                         // Reuses the registration operation when there is one, otherwise creates
                         // an upload operation for this customer.
-                        var operacaoCadastro = GetOperacaoCadastro() ?? OperacaoBusiness.SaveOperacaoUpload(em, clienteElretec, 0, atendimentoElretec.Empresa, usuarioElretec, 19);
+                        var operacaoCadastro = UploadBusiness.GetOperacaoCadastro(em, 0, 19, clienteElretec.Id.Value) ?? OperacaoBusiness.SaveOperacaoUpload(em, clienteElretec, 0, atendimentoElretec.Empresa, usuarioElretec, 19);
 
                         arquivoUpload = new ArquivoUploadVO();
                         arquivoUpload.Operacao = operacaoCadastro.Operacao;
@@ -298,7 +299,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
                         arquivoOperacao.IsPadrao = false;
 
-                        var arquivoOperacaoUpdateCommand = UpdateCommand.Update(em, arquivoOperacao, withoutPrimaryKeys: true)
+                        var arquivoOperacaoUpdateCommand = UpdateCommand.Update(em, arquivoOperacao, true)
                             .Set(() => arquivoOperacao.IsPadrao)
                             .Where(DetachedCriteria.New(
                                     () => arquivoOperacao.Arquivo.Operacao.Id == arquivoUpload.Operacao.Id,
@@ -313,7 +314,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                 {
                     // A gourmet request with no image removes the customer's stored photo: links,
                     // uploads, then the operation itself, children before parent.
-                    var operacaoCadastro = GetOperacaoCadastro();
+                    var operacaoCadastro = UploadBusiness.GetOperacaoCadastro(em, 0, 19, clienteElretec.Id.Value);
 
                     if (operacaoCadastro != null)
                     {

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// One product of a table/tab order: package, price table, quantity and unit price, the kit's
-    /// main product when it is a kit component, the note and its add-ons.
+    /// One product of a table/tab order: the attendance item it is (when moved), package, price
+    /// table, quantity and unit price, the kit's main product when it is a kit component, the note
+    /// and its add-ons.
     /// </summary>
     public class AtendimentoMesaItem
     {
+        public double? ItemId { get; set; }
         public double ProdutoId { get; set; }
         public string ProdutoEan { get; set; }
         public string ProdutoDescricao { get; set; }
