@@ -65,6 +65,33 @@ namespace PelnoDex.PDV.Web.Tests
         }
 
         [Fact]
+        public void PaymentRegisters_SendThePaymentMeansAsCsv()
+        {
+            site.Execute("INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo, Cartao, Cheque, Vale) VALUES " +
+                "(1, 'Dinheiro', 1, 0, 0, 0, 0), (4, 'Cartão', 0, 0, 1, 0, 0)");
+
+            var (status, data, _) = site.Get("api/formaPagamento/meiosPagamentos");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var csv = (string)Csv(data)["Csv"];
+            Assert.Contains("\r\n1;Dinheiro;1;0;0;", csv);
+            Assert.Contains("\r\n4;Cartão;0;0;1;", csv);
+        }
+
+        [Fact]
+        public void People_SendTheCompanysSellers()
+        {
+            site.Execute($"INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, Senha) VALUES (2, {SiteFixture.EmpresaId}, 21, '1234'), (3, 2, 22, '9999')");
+
+            var (status, data, _) = site.Get("api/vendedor/vendedores");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var csv = Csv(data);
+            Assert.Equal(1, (int)csv["Count"]);
+            Assert.Contains("\r\n2;;1234;", (string)csv["Csv"]);
+        }
+
+        [Fact]
         public void SalesChannels_NotSentWithoutTheCrmModule()
         {
             site.Execute("INSERT INTO TbCad_CanalVenda (cCanalVenda, Descricao) VALUES (1, 'Balcão')");
