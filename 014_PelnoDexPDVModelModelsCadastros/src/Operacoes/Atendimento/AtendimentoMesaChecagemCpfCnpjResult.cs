@@ -1,9 +1,11 @@
+using PelnoDex.PDV.Model.Contracts;
+
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// Whether an open table/tab attendance already has the consumer with a CPF/CNPJ, and which.
+    /// Whether another open attendance already holds a CPF/CNPJ, with the message to show.
     /// </summary>
-    public class AtendimentoMesaChecagemCpfCnpjResult
+    public class AtendimentoMesaChecagemCpfCnpjResult : Entity
     {
         public bool IsExiste { get; set; }
         public string Mensagem { get; set; }

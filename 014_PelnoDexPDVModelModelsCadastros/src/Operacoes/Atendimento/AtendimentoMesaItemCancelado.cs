@@ -1,9 +1,11 @@
+using PelnoDex.PDV.Model.Contracts;
+
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// An item the PDV cancels on a table/tab attendance, with the operator who cancels it.
+    /// An item of an attendance the operator cancels (MesaId is the tab's id).
     /// </summary>
-    public class AtendimentoMesaItemCancelado
+    public class AtendimentoMesaItemCancelado : Entity
     {
         public double MesaId { get; set; }
         public double AtendimentoId { get; set; }

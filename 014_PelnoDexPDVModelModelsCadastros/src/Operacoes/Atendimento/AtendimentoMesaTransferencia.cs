@@ -1,12 +1,12 @@
 using System.Collections.Generic;
+using PelnoDex.PDV.Model.Contracts;
 
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// Items the PDV moves from a table/tab attendance to another tab (a new attendance when no
-    /// destination tab is given).
+    /// Items of an attendance moved to another tab (a new one when no destination is given).
     /// </summary>
-    public class AtendimentoMesaTransferencia
+    public class AtendimentoMesaTransferencia : Entity
     {
         public double? ComandaDestinoId { get; set; }
         public AtendimentoMesa AtendimentoMesa { get; set; }

@@ -41,6 +41,7 @@ using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Estoque;
+using EstornoEstadoEnum = PelnoDex.Domain.Enums.Atendimento.EstornoEstadoEnum;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui;
@@ -132,7 +133,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             // becomes 1234.56.
             ValorTotal = ConvertibleUtils.ToDecimalPTBR(EncryptUtils.Decrypt(ValorTotalString));
             PessoaPrimaryKey = EncryptUtils.Decrypt(Request.QueryString["Pessoa"]);
-            TipoPagamento = FaturamentoTipoEnum.Faturar.ToString();
+            TipoPagamento = FaturamentoTipoEnum.Dinheiro.ToString();
 
             // The default consumer must be set up; a customer other than it also allows billing
             // through accounts receivable.
@@ -143,12 +144,12 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             }
             if (PessoaPrimaryKey != clienteVW.Pessoa.PrimaryKey)
             {
-                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.ContasReceber;
+                TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Credito;
             }
 
             // Example: for an identified customer the type becomes
             // "Faturar|ContasReceber|Estorno"; for the default consumer "Faturar|Estorno".
-            TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Estorno;
+            TipoPagamento = TipoPagamento + "|" + FaturamentoTipoEnum.Vale;
 
             OperacaoLiberacaoControl.HiddenLiberacaoKey = hiddenLiberacaoKeys;
             OperacaoLiberacaoControl.GridPanel.HiddenPreFilters = hiddenLiberacaoPreFilters;
@@ -300,11 +301,11 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                         VendaEstorno.DataFaturamento = DateTime.Now;
 
                         // Without a generated invoice the reversal is final, so it goes straight
-                        // to Concluido and is committed here.
+                        // to Faturado and is committed here.
                         if (notaFiscalPropria == null)
                         {
                             VendaEstorno.MakeLoaded();
-                            VendaEstorno.Estado = EstornoEstadoEnum.Concluido;
+                            VendaEstorno.Estado = EstornoEstadoEnum.Faturado;
                             em.Save(VendaEstorno,
                                 () => VendaEstorno.UsuarioFaturamento,
                                 () => VendaEstorno.DataFaturamento,
@@ -317,7 +318,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                             // that NotaFiscalPropriaGerada references a persisted row.
                             em.Save(notaFiscalPropria);
                             VendaEstorno.MakeLoaded();
-                            VendaEstorno.Estado = EstornoEstadoEnum.NotaPropriaGerada;
+                            VendaEstorno.Estado = EstornoEstadoEnum.FaturadoNfe;
                             VendaEstorno.NotaFiscalPropriaGerada = notaFiscalPropria;
                             em.Save(VendaEstorno,
                                 () => VendaEstorno.UsuarioFaturamento,
@@ -383,7 +384,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                             empresaVW,
                             VendaEstorno.Operacao.Id,
                             vendaOperacaoItens.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).Distinct(),
-                            new[] { TipoOperacaoEstoqueEnum.Faturamento }, null, VendaEstorno.DataFaturamento
+                            new[] { TipoOperacaoEstoqueEnum.VendaEstorno }, null, VendaEstorno.DataFaturamento
                             );
 
                         Imprimir(EncryptUtils.Encrypt(VendaEstorno.PrimaryKey));
@@ -453,7 +454,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
             // invoice is issued.
             if (VendaEstorno.Venda.NotaFiscalPropria != null)
             {
-                if (VendaEstorno.Venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                if (VendaEstorno.Venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                 {
                     // An authorized invoice can only be reversed against an identified customer,
                     // never the default consumer.
@@ -496,7 +497,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                 throw new Exception("Não é possível gerar uma nota de devolução a partir de uma outra nota de devolução!");
             }
             // Only authorized or contingency invoices can be returned.
-            if (nota.Estado != NotaFiscalPropriaEstado.Autorizado && nota.Estado != NotaFiscalPropriaEstado.Contingencia)
+            if (nota.Estado != NotaFiscalPropriaEstado.Autorizada && nota.Estado != NotaFiscalPropriaEstado.Contingencia)
             {
 
                 throw new Exception("Não é possível formar preço de uma nota não autorizada.");
@@ -508,7 +509,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             NotaFiscalPropriaVO notaPropria = NotaFiscalPropriaDevolucaoBusiness.GerarNotaFiscalPropriaDevolucao(em, usuario, this.VendaEstorno);
             NotaFiscalPropriaBusiness.GerarFaturaFromEstorno(em, this.VendaEstorno, notaPropria);
-            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.CreditoEstornoVenda, true);
+            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.Estorno, true);
 
             return notaPropria;
         }
@@ -532,7 +533,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             EmpresaVO empresaVO = VendaEstorno.Operacao.Empresa;
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-            var opFinanceiraOrigem = TipoOperacaoFinanceiraEnum.EstornoVendaDevolucaoFaturamento;
+            var opFinanceiraOrigem = TipoOperacaoFinanceiraEnum.Estorno;
 
 
             // Prevents billing the same reversal twice when the page is reopened or confirmed
@@ -642,11 +643,11 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                     }
                     //efetuar deposito de tudo que for feito em registradora "GENERICA" do usuario logado.
 
-                    else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.CreditoFinanceiro))
+                    else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.Credito))
                     {
                         // Credit and voucher rows always use the logged user's default register,
                         // not the register stored on the row, and need it to be open.
-                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, empresaVO, usuario);
                         if (registradora == null)
                         {
                             throw new Exception("Este usuário não possui registradora.");
@@ -675,7 +676,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
                     }
                     else if (item.FormaPagamento.MeioPagamento.Id == Veltatec.Base.Utils.ConvertibleUtils.ToInteger(MeioPagamentoEnum.Vale))
                     {
-                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, usuario);
+                        FinanceiroRegistradoraVO registradora = RegistradoraBusiness.GetRegistradoraPadrao(em, empresaVO, usuario);
                         if (registradora == null)
                         {
                             throw new Exception("Este usuário não possui registradora.");
@@ -719,7 +720,7 @@ namespace PelnoDex.Web.Operacoes.Estorno.Faturamento
 
             NotaFiscalPropriaVO notaPropria = NotaFiscalBusiness.GerarNotaFiscalPropriaVendaEcf(em, usuario, this.VendaEstorno);
             NotaFiscalPropriaBusiness.GerarFaturaFromEstorno(em, this.VendaEstorno, notaPropria);
-            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.CreditoEstornoVenda, true);
+            OperacaoFaturamentoReceberBusiness.GerarFaturamento(em, empresaVO, usuario, notaPropria.Operacao.PrimaryKey, this.PessoaPrimaryKey, this.ValorTotal, TipoOperacaoFinanceiraEnum.Estorno, true);
             return notaPropria;
 
         }

@@ -17,6 +17,8 @@ using PelnoDex.Domain.Entities.Operacao.Atendimento.Entrega;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Boleto;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Atendimento;
+using PelnoDex.Domain.Enums.Atendimento.Entrega;
+using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui.Controls.Operacao.Atendimento;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
@@ -118,7 +120,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             AtendimentoFaturamentoVO atendimentoFaturamentoVO = new AtendimentoFaturamentoVO();
             int boletosGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                            () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                           () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Boleto));
+                                                                                                           () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Boleto));
             // The boleto button needs two things: at least one boleto billing row, and a default
             // payee account for the sale's company.
             if (boletosGerados > 0)
@@ -132,7 +134,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
 
             Int32 duplicatasGeradas = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Duplicata));
+                                                                                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Duplicata));
             if (duplicatasGeradas > 0)
             {
                 this.Master.AddButton("Duplicatas", "E_Duplicatas", this.DuplicatasImpressao_Click, this.DuplicatasEmail_Click, false, "Duplicatas", this.DuplicatasEmailAnexo);
@@ -144,7 +146,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             {
                 Int32 ValesGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Vale,
+                                                                                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Vale,
                                                                                                          () => atendimentoFaturamentoVO.IsTroco == false));
                 // This count covers vouchers that are not change. Change vouchers are counted
                 // separately below, so each kind gets its own button.
@@ -155,7 +157,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
 
                 Int32 ValeTrocoGerados = EntityUtils.GetCountValue(atendimentoFaturamentoVO, DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                                () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                               () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Vale,
+                                                                                               () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Vale,
                                                                                                () => atendimentoFaturamentoVO.IsTroco == true));
                 // A change voucher is a voucher with IsTroco true; each is counted apart from the
                 // plain vouchers.
@@ -194,11 +196,11 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             if (ExibirApenasImpressoes)
             {
 
-                if (venda.Estado == VendaEstadoEnum.AtendendoNFe)
+                if (venda.Estado == VendaEstadoEnum.EmitidaNFe)
                 {
                     this.Master.AddButton("NFe", idIconesNfe, this.NFe_Click, this.NFeEmail_Click, false, "NFe", this.DanfeEmailAnexo);
                 }
-                if (venda.Estado == VendaEstadoEnum.AtendendoNFCe)
+                if (venda.Estado == VendaEstadoEnum.EmitidaNFCe)
                 {
                     this.Master.AddButton("NFCe", idIconesNfce, this.NFCe_Click, this.NFCeEmail_Click, false, "NFCe", this.DanfceEmailAnexo);
                 }
@@ -221,7 +223,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             EntregaVO entrega = EntityUtils.GetAll(entregaVO, ExpressionList.New(() => entregaVO.Id),
                                                                 DetachedCriteria.New(() => entregaVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                      () => entregaVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                     () => entregaVO.Estado == EntregaEstado.Aberto),
+                                                                                     () => entregaVO.Estado == EntregaEstadoEnum.Incompleto),
                                                                 OrderByDesc.New(() => entregaVO.Id), 1).FirstOrDefault();
             
             if (entrega != null)
@@ -406,7 +408,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 IList<AtendimentoFaturamentoVO> faturamentoLista = EntityUtils.GetAll(atendimentoFaturamentoVO, ExpressionList.New(() => atendimentoFaturamentoVO.Cedente.RelatorioVenda.Id),
                     DetachedCriteria.New(() => atendimentoFaturamentoVO.Atendimento.Id == venda.Atendimento.Id,
                                          () => atendimentoFaturamentoVO.Atendimento.Empresa.Id == venda.Empresa.Id,
-                                         () => atendimentoFaturamentoVO.Tipo == AtendimentoFaturamentoTipo.Boleto));
+                                         () => atendimentoFaturamentoVO.Tipo == FaturamentoTipoEnum.Boleto));
 
                 // Of the boleto billing rows for this service, the first one that has a payee
                 // account decides the report layout. Rows without one are skipped.
@@ -674,7 +676,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                     // invoice can be issued from here.
                     if (venda.NotaFiscalPropria.Modelo.Id == "55")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfeImpressao_Click(sender, e);
                         }
@@ -713,7 +715,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 {
                     if (venda.NotaFiscalPropria.Modelo.Id == "55")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfeEmail_Click(sender, e);
                         }
@@ -811,7 +813,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                     // reopened when not, and a model 55 invoice blocks it.
                     if (venda.NotaFiscalPropria.Modelo.Id == "65")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfceImpressao_Click(sender, e);
                         }
@@ -846,7 +848,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
                 {
                     if (venda.NotaFiscalPropria.Modelo.Id == "65")
                     {
-                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado)
+                        if (venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada)
                         {
                             this.DanfceEmail_Click(sender, e);
                         }
@@ -987,7 +989,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.NotaFiscalPropria.Estado), DetachedCriteria.NewFromKeys(venda, this.VendaPrimaryKey));
             // This assumes the sale already has an invoice; the invoice click handlers check for
             // that before getting here.
-            return venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizado;
+            return venda.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada;
         }
 
         private Dictionary<String, ParameterItem> Master_OnGetParameterList()
@@ -1015,7 +1017,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
             EntregaVO entrega = EntityUtils.GetAll(entregaVO, ExpressionList.New(() => entregaVO.Id),
                                                                 DetachedCriteria.New(() => entregaVO.Atendimento.Id == venda.Atendimento.Id,
                                                                                      () => entregaVO.Atendimento.Empresa.Id == venda.Atendimento.Empresa.Id,
-                                                                                     () => entregaVO.Estado == EntregaEstado.Aberto),
+                                                                                     () => entregaVO.Estado == EntregaEstadoEnum.Incompleto),
                                                                 OrderByDesc.New(() => entregaVO.Id), 1).FirstOrDefault();
 
 
