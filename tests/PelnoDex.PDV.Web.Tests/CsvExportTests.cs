@@ -15,7 +15,7 @@ namespace PelnoDex.PDV.Web.Tests
     /// </summary>
     public class CsvExportTests : IDisposable
     {
-        private const string Database = "test_pdvweb";
+        private static readonly string Database = "test_pdvweb_" + System.Diagnostics.Process.GetCurrentProcess().Id;
         private const string View = "VwCad_FinanceiroBandeiraCartaoPDV";
 
         private sealed class BandeiraRepository : Repositories.Contracts.Repository

@@ -15,7 +15,7 @@ namespace PelnoDex.PDV.Web.Tests
     /// </summary>
     public class QueryBuilderTests : IDisposable
     {
-        private const string Database = "test_pdvweb_query";
+        private static readonly string Database = "test_pdvweb_query_" + System.Diagnostics.Process.GetCurrentProcess().Id;
         private const string View = "VwOpr_PreVendaPDV";
 
         public QueryBuilderTests()

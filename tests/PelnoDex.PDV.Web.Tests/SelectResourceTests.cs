@@ -15,7 +15,7 @@ namespace PelnoDex.PDV.Web.Tests
     /// </summary>
     public class SelectResourceTests : IDisposable
     {
-        private const string Database = "test_pdvweb_select";
+        private static readonly string Database = "test_pdvweb_select_" + System.Diagnostics.Process.GetCurrentProcess().Id;
 
         public SelectResourceTests()
         {

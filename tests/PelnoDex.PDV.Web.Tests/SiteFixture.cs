@@ -35,7 +35,8 @@ namespace PelnoDex.PDV.Web.Tests
     /// </summary>
     public class SiteFixture : IDisposable
     {
-        public const string Database = "test_pdvweb_site";
+        /// <summary>The test database: one per test run, as other runs share the server.</summary>
+        public static readonly string Database = "test_pdvweb_site_" + Process.GetCurrentProcess().Id;
 
         public const int EmpresaId = 1;
 
