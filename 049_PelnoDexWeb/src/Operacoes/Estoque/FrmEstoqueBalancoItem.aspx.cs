@@ -15,7 +15,9 @@ using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
+using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -140,7 +142,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             consulta.AddMenuItemAcoes(menuImportarEmbalagens);
 
             //IMPORTAR
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 PMenuItem menuImportarTodasEmbalagens = new PMenuItem();
                 menuImportarTodasEmbalagens.ID = "menuImportarTodasEmbalagens";
@@ -628,7 +630,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                 if (!IsPostBack)
                 {
-                    if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+                    if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
                     {
                         EstoqueBalancoVO estoqueBalanco = new EstoqueBalancoVO();
                         estoqueBalanco = EntityUtils.FillEntity(estoqueBalanco, EncryptUtils.Decrypt(Request["BalancoPrimaryKey"]), ExpressionList.New(
@@ -775,7 +777,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     }
                 }
 
-                if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(usuarioLogado))
+                if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     CalcularTotal();
                 }
@@ -1022,14 +1024,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
             ControlUtils.AddColumnExtra(args.GridPanel.SearchConfig, () => estoqueBalancoItem.ProdutoEmbalagem.Referencia, new ColumnMetaData { Header = "Ref.", Width = 150, CustomConfig = new List<ConfigItem> { new ConfigItem("tooltipService", "AtendimentoProdutoReferencia", ParameterMode.Value) } });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.ProdutoEmbalagem.Descricao, new ColumnMetaData { Header = "Descrição", Width = 300, Renderer = new TextRenderer() });
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueAtual, new ColumnMetaData { Sortable = true, Header = "Estoque Atual", Width = 150, Renderer = new DecimalFlexRenderer() });
             }
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueContabilizado, new ColumnMetaData { Sortable = true, Header = "Estoque Contabilizado", Width = 150, Renderer = new DecimalFlexRenderer() });
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => estoqueBalancoItem.EstoqueDiferenca, new ColumnMetaData { Sortable = true, Header = "Estoque Diferença", Width = 150, Renderer = new DecimalFlexRenderer() });
             }
@@ -1043,12 +1045,12 @@ namespace PelnoDex.Web.Operacoes.Estoque
         {
             consulta.GridPanel.RefreshData(-1, -1, 
                                     consulta.GridPanel.StorePrimary.SortInfo.Direction, 
-                                    consulta.GridPanel.StorePrimary.SortInfo.Field);
+                                    consulta.GridPanel.StorePrimary.SortInfo.Field, new StoreRefreshDataEventArgs());
             consulta.GridPanel.RowSelecionModel.SelectById(estoqueBalancoItem.PrimaryKey);
             consulta.GridPanel.PrepareDataControls();
 
             UcGridPanel.UpdateRangeGrid(consulta.GridPanel
-                                              , UcGridPanel.GetJsonDataStrict(consulta.GridPanel.SearchConfig, new[] { estoqueBalancoItem }.ToList(), ExpressionProcessor.GetAccessPaths(() => estoqueBalancoItem.EstoqueContabilizado))
+                                              , UcGridPanel.GetJsonDataStrict(consulta.GridPanel.SearchConfig, new[] { estoqueBalancoItem }.ToList(), ExpressionProcessor.GetAccessPaths(ExpressionList.NewArray(() => estoqueBalancoItem.EstoqueContabilizado)))
                                               , 0
             );
 

@@ -122,7 +122,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 {
                     NameValueCollection requestValues = Page.Request.QueryString;
 
-                    this.PageId = Convert.ToInt32(requestValues[this.QUERY_STRING_PAGE_ID]);
+                    this.PageId = Convert.ToInt32(requestValues[QUERY_STRING_PAGE_ID]);
                     // Operacao, ValorMaximo, ValorPrePreenchido, Cliente and ParentButton arrive
                     // encrypted. The two Is* flags arrive as plain integers, where non-zero is
                     // treated as true by ToBoolean.
@@ -172,12 +172,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
 
                 //Pegar preferencias padrões de apenas uma vez
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
-                FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 //Caso o usuario não tenha liberação de todas as registradoras, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (registradoraPadrao != null)
                         txtRegistradora.AddPreFilter(() => registradora.Id, registradoraPadrao.Id, false);
@@ -186,7 +186,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
 
                 //Caso o usuario não tenha liberação de todas as tesourarias, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (tesourariaPadrao != null)
                         txtTesouraria.AddPreFilter(() => tesouraria.Id, tesourariaPadrao.Id, false);
@@ -195,7 +195,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
 
                 //Caso o usuario não tenha liberação de todas as contas bancárias, carrega a prefenrecia
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     if (contaBancariaPadrao != null)
                         txtContaBancaria.AddPreFilter(() => contaBancaria.Id, contaBancariaPadrao.Id, false);
@@ -294,9 +294,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                     // The lookup filter from Page_Load only limits the search dialog. The
                     // restriction is checked again here against the user preference.
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                        FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (registradoraPadrao == null || registradoraPadrao.Id != registradora.Id)
                             throw new Exception("Esta registradora não está liberada para este usuário.");
                     }
@@ -308,9 +308,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                     if (tesouraria.Empresa.Id != empresa.Id)
                         throw new Exception("Esta tesouraria não pertence à empresa logada.");
 
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasTesourarias(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
+                        FinanceiroTesourariaVO tesourariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (tesourariaPadrao == null || tesourariaPadrao.Id != tesouraria.Id)
                             throw new Exception("Esta tesouraria não está liberada para este usuário.");
                     }
@@ -322,9 +322,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                     if (contaBancaria.Empresa.Id != empresa.Id)
                         throw new Exception("Esta conta bancária não pertence à empresa logada.");
 
-                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(usuario))
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasContasBancarias(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
-                        FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+                        FinanceiroContaBancariaVO contaBancariaPadrao = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                         if (contaBancariaPadrao == null || contaBancariaPadrao.Id != contaBancaria.Id)
                             throw new Exception("Esta conta bancária não está liberada para este usuário.");
                     }
@@ -553,7 +553,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                         args.Pessoa, registradoraAbertura, args.Valor, 0, args.CentroCusto, observacao, numeroDocumento);
 
                     // The receipt operation is saved before the movement that references it.
-                    registradoraDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE);
+                    registradoraDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
                     em.Save(registradoraDinheiro.OperacaoRecebimento);
                     em.Save(registradoraDinheiro);
 
@@ -570,7 +570,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 TesourariaMovimentacaoEspecieVO tesourariaDinheiro = TesourariaBusiness.InserirMovimentacaoEspecie(em, empresa, usuario, args.RecebimentoOperacao.Operacao,
                     args.Pessoa, args.Tesouraria, args.Valor, args.CentroCusto, observacao, numeroDocumento);
 
-                tesourariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_TESOURARIA_ESPECIE);
+                tesourariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.TesourariaEspecie);
                 em.Save(tesourariaDinheiro.OperacaoRecebimento);
                 em.Save(tesourariaDinheiro);
 
@@ -581,7 +581,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 ContaBancariaMovimentacaoEspecieVO contaBancariaDinheiro = ContaBancariaBusiness.InserirMovimentacaoEspecie(em, empresa, usuario, args.RecebimentoOperacao.Operacao,
                     args.Pessoa, args.ContaBancaria, args.Valor, args.CentroCusto, observacao, numeroDocumento);
 
-                contaBancariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.RECEBER_MOVIMENTACAO_REALIZACAO_REGISTRADORA_ESPECIE, TipoOperacaoFinanceiraEnum.MOVIMENTACAO_CONTABANCARIA_ESPECIE);
+                contaBancariaDinheiro.OperacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(args.RecebimentoOperacao.Operacao, args.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.ContaBancariaEspecie);
                 em.Save(contaBancariaDinheiro.OperacaoRecebimento);
                 em.Save(contaBancariaDinheiro);
 

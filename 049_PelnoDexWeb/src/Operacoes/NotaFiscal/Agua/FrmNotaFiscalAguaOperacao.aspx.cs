@@ -871,7 +871,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                         var contaContabil = new ContaContabilVO();
                         // If no account was chosen, one is derived from the logged company and the
                         // item CFOP.
-                        contaContabil = txtContaContabil.GetEntity(iEntityManager, () => contaContabil.Id);
+                        contaContabil = txtContaContabil.GetEntity<ContaContabilVO>(iEntityManager, () => contaContabil.Id);
                         if (contaContabil == null)
                         {
                             pNfAguaProdutoVO.ContaContabil = TributacaoBusiness.GetContaContabil(iEntityManager, empresa, pNfAguaProdutoVO.Cfop);
@@ -1049,7 +1049,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                 NotaFiscalAgua.NumeroCliente = txtNumeroCliente.Text;
                 // Marks the invoice as confirmed and saves the header fields that are still
                 // editable. Afterwards the containing window is closed.
-                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Confirmada;
+                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Autorizada;
                 NotaFiscalAgua.SaveSingleOperation();
                 ControlUtils.ShowMessageBox("Nota de Água concluída com sucesso.");
                 ControlUtils.Call(ControlUtils.GetDestroyParentControl());

@@ -330,33 +330,33 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 			/** Preferências do usuário **/
 			if (!IsPostBack)
 			{
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuIncluir.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuEditar.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuIncluirSPC.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuRecebimento.Visible = false;
 					menuDetalhesRecebimento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelamento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelarRecebimento.Visible = false;
 				}
@@ -1181,7 +1181,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
 				GridConsulta.GridPanel.HiddenPreFilters = this.HiddenPreFilters;
 
-				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					GridConsulta.FillDataComplete += GridConsultaFillDataComplete;
 				}
@@ -1204,12 +1204,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				if (!IsPostBack)
 				{
 					/** Preferências **/
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelInformacoes.Visible = false; // Não mostra o painel de informações
 					}
 
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelOutrasContasReceber.Visible = false; // Não mostra o painel de informações
 					}
@@ -1245,7 +1245,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnRecebido_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.Recebidas);
+			this.ExecutarCustomSearch(CustomSearchEnum.Recebido);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1257,7 +1257,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnVencer_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.AVencer);
+			this.ExecutarCustomSearch(CustomSearchEnum.Vencer);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1280,7 +1280,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue("");
 			}
 
-			if (customSearchEnum == CustomSearchEnum.Recebidas)
+			if (customSearchEnum == CustomSearchEnum.Recebido)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Liquidado);
 				situacaoField.SetTextValue(situacao);
@@ -1294,7 +1294,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue(DateTime.Now);
 			}
 
-			if (customSearchEnum == CustomSearchEnum.AVencer)
+			if (customSearchEnum == CustomSearchEnum.Vencer)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Aberto);
 				situacaoField.SetTextValue(situacao);
@@ -1321,10 +1321,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				DocumentoParcelaReceberImpl entityInstance = ((DocumentoParcelaReceberImpl)this.EntityInstance);
 
 				UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 
-					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (rota == null)
 					{
@@ -1336,9 +1336,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 					GridConsulta.AddPreFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Rota.Id, rota.Id);
 				}
 
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
-					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (regiao == null)
 					{
