@@ -84,7 +84,9 @@ namespace Veltatec.NFe.Monitor
                     // the single-instance check.
                     var dIndex = Array.IndexOf(args, "-d");
                     var nIndex = Array.IndexOf(args, "-n");
-                    if (dIndex >= 0 && nIndex >= 0)
+                    // The -v mode takes -d and -n as its database and number options: it is
+                    // left to its own branch below.
+                    if (dIndex >= 0 && nIndex >= 0 && args[0] != "-v")
                     {
                         ChecarSePrecisaAbrirNovamenteAplicacao(closeApplication);
                         // The value is the next argument, split on ';'. A flag given last makes

@@ -43,6 +43,26 @@ namespace Veltatec.NFe.Monitor.Tests
         }
 
         [Fact]
+        public void ContingenciaExigeOBancoDeDados()
+        {
+            using (var monitor = fixture.Iniciar("-d", "Server=127.0.0.1", "-n", "\"Serie=1;Numero=5\""))
+            {
+                Assert.True(monitor.Aguardar(60), monitor.Saida);
+                Assert.Equal(0, monitor.ExitCode);
+                Assert.Contains("Parâmetro 'Database' não configurado.", monitor.Saida);
+            }
+        }
+
+        [Fact]
+        public void EmissaoAbreAJanela()
+        {
+            using (var monitor = fixture.Iniciar("-v", "1", "-h", "127.0.0.1", "-d", MonitorFixture.Database, "-m", "65", "-s", "1", "-n", "7"))
+            {
+                Assert.True(Janela("Veltatec NFe"), monitor.Saida);
+            }
+        }
+
+        [Fact]
         public void CorrecaoAbreAJanela()
         {
             using (var monitor = fixture.Iniciar("-p"))
