@@ -1,13 +1,17 @@
+using PelnoDex.PDV.Model.Contracts;
 using PelnoDex.PDV.Model.Enums;
 
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// The back office's answer to whether a table/tab attendance may be closed or cancelled, with
-    /// the reason when it may not.
+    /// The back office's answer whether an attendance may be closed or cancelled, with its reason.
     /// </summary>
-    public class AtendimentoMesaChecagemIntegridadeResult
+    public class AtendimentoMesaChecagemIntegridadeResult : Entity
     {
+        public AtendimentoMesaChecagemIntegridadeResult()
+        {
+        }
+
         public AtendimentoMesaChecagemIntegridadeResult(AtendimentoMesaChecagemIntegridadeEnum checagemIntegridadeAtendimentoMesa)
         {
             ChecagemIntegridadeAtendimentoMesa = checagemIntegridadeAtendimentoMesa;

@@ -418,7 +418,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.ConcluirOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -448,7 +448,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.LiberarOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -537,7 +537,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Não é possível cancelar um atendimento que não está aberto.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelarAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception eX)
             {
@@ -556,12 +556,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
 
                 // Justification is allowed for both Cancelado and Desistido attendances.
-                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.Desistido)
+                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.CanceladoSemConclusao)
                 {
                     throw new Exception("Só é possível justificar um atendimento Cancelado.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificativaCancelamentoAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception e)
             {
@@ -582,7 +582,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // Open or Distrato attendances print from the attendance itself. Any other state
                 // prints through its sale, which must exist and must not be cancelled.
-                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Distrato)
+                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Condicional)
                 {
                     PelnoDex.Web.Relatorios.Operacoes.Atendimento.AtendimentoReportUtils.PrintAtendimentoTab(
                         Page,
@@ -956,7 +956,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // the attendance are left as loaded.
             EntityUtils.SaveSingleOperation(atendimento, () => atendimento.Estado, () => atendimento.DataHoraCancelamento, () => atendimento.UsuarioCancelamento);
 
-            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 
@@ -966,7 +966,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         /// </summary>
         private void FinalizarJustificar(TipoOperacaoDesistenciaMotivoEnum tipoOperacaoDesistenciaMotivo)
         {
-            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 
