@@ -1,7 +1,7 @@
 // Creates the PDV's local database on MariaDB (run by scripts/pdv.sh with Mono's csharp): the
 // MySQL scripts of 006 in the order the PDV runs them, then the registers a terminal needs to
 // start: register 1 with one operator (password 1234), cash as payment, the consumer customer,
-// the default price table and the terminal settings (NFC-e series 1, back office on this machine).
+// one product in the default price table, the cash cost centres and the terminal settings (NFC-e series 1, back office on this machine).
 // An existing database is left as it is.
 using MySql.Data.MySqlClient;
 using Veltatec.Base.Utils;
@@ -61,6 +61,10 @@ Executar(new[] { "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, Descr
     "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro) VALUES (1, 'Dinheiro', 1)",
     "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas) VALUES (1, 'Dinheiro', 1, 1)",
     "INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'Padrão')",
-    "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao) VALUES (1, 1)",
+    "INSERT INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, IsPermiteDescontoNaVenda, DescontoMaximoPercentual, NCM) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.00, 1, 100, '10063021')",
+    "INSERT INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 10, 25.00)",
+    "INSERT INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao, IsCredito, IsDebito) VALUES (1, 'Venda Dinheiro', 1, 0), (13, 'Suprimento', 1, 0), (14, 'Sangria Dinheiro', 0, 1)",
+    "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao, VendaClienteConsumidor) VALUES (1, 1, 1)",
+    "INSERT INTO TbSys_SingleOperPreferences (EcfLinhasEntreCupons) VALUES (5)",
     "INSERT INTO TbSys_GlobalOperPreferences (SistemaEmpresa, NfceSerie, NfceUltimoNumero, TefTipo, SistemaWebServiceUrl) VALUES (1, '1', '0', 'TEFNenhum', 'http://localhost:8989/PDVWeb/Services/PDVService.asmx')" });
 Console.WriteLine($"Banco '{banco}' criado.");
