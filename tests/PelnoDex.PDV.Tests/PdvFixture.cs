@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using MySql.Data.MySqlClient;
+using Tests.Shared;
+using Veltatec.Base.Utils;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Enum;
+using Veltatec.Data.Framework.Manager;
+using PelnoDex.PDV.Domain.Contracts;
+using PelnoDex.PDV.Resources.DB;
+using PelnoDex.PDV.Resources.Enums;
+using Xunit;
+
+namespace PelnoDex.PDV.Tests
+{
+    /// <summary>
+    /// A terminal's local database on MariaDB, made by the MySQL scripts of 006 in the order the
+    /// PDV runs them, with what the start needs: register 1 with one operator (password 1234) and
+    /// its seller, the consumer customer, one product and the terminal settings, whose back office
+    /// is on a closed local port.
+    /// </summary>
+    public class PdvFixture
+    {
+        public const string Database = "test_pdv";
+
+        public PdvFixture()
+        {
+            MariaDb.Recreate(Database);
+            if (!EntityManagerHelper.HasConfiguration())
+            {
+                EntityManagerHelper.AddConfiguration("PDV", typeof(PdvEntity).Assembly, MariaDb.Server, Database,
+                    DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password, "ReadCommitted");
+            }
+
+            var script = DBResourceScriptFactory.CreateDBResourceScript(DBResourceScriptType.MySql);
+            var scripts = new List<string>();
+            scripts.AddRange(script.GetPreScripts());
+            scripts.AddRange(script.GetDeprecatedsScripts());
+            scripts.AddRange(script.GetDropViewsScripts());
+            scripts.AddRange(script.GetDropProceduresScripts());
+            scripts.AddRange(script.GetCreateTablesScripts());
+            scripts.AddRange(script.GetCreateViewsScripts());
+            scripts.AddRange(script.GetCreateProceduresScripts());
+            scripts.AddRange(script.GetUpdateDatabaseInfoScripts(script.GetVersao()));
+            Run(scripts.ToArray());
+
+            Run("INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, Descricao) VALUES (1, 'Caixa 1')",
+                "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, Descricao) VALUES (1, 'Tesouraria')",
+                "INSERT INTO TbCad_Vendedor (cVendedor, Descricao) VALUES (1, 'Vendedor Balcão')",
+                $"INSERT INTO TbCad_Operador (cOperador, Nome, Senha, cVendedor, cRegistradora, cTesouraria) VALUES (1, 'Operador 1', '{EncryptUtils.Encrypt("1234")}', 1, 1, 1)",
+                "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj) VALUES (1, 'CONSUMIDOR', NULL)",
+                "INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'Padrão')",
+                "INSERT INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, NCM) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.00, '10063021')",
+                "INSERT INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 10, 25.00)",
+                "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao, VendaClienteConsumidor) VALUES (1, 1, 1)",
+                "INSERT INTO TbSys_SingleOperPreferences (EcfLinhasEntreCupons) VALUES (5)",
+                "INSERT INTO TbSys_GlobalOperPreferences (SistemaEmpresa, NfceSerie, NfceUltimoNumero, TefTipo, SistemaWebServiceUrl) " +
+                "VALUES (1, '1', '0', 'TEFNenhum', 'http://127.0.0.1:9/PDVWeb/Services/PDVService.asmx')");
+        }
+
+        public static void Run(params string[] statements)
+        {
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
+            {
+                em.BeginTransaction();
+                foreach (var statement in statements)
+                    em.ExecuteStatement(statement);
+                em.CommitTransaction();
+            }
+        }
+    }
+
+    [CollectionDefinition("pdv")]
+    public class PdvCollection : ICollectionFixture<PdvFixture>
+    {
+    }
+}
