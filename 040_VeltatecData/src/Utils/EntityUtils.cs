@@ -28,12 +28,12 @@ namespace Veltatec.Data.Utils
             return ManagedEntityUtils.InitializeEntity<T>();
         }
 
-        public static T InitializeEntity<T>(System.Type type)
+        public static T InitializeEntity<T>(this System.Type type)
         {
             return ManagedEntityUtils.InitializeEntity<T>(type);
         }
 
-        public static T InitializeEntity<T>(string entityFullName)
+        public static T InitializeEntity<T>(this string entityFullName)
         {
             return ManagedEntityUtils.InitializeEntity<T>(entityFullName);
         }
@@ -249,7 +249,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByCriteria<T>(entity, criteria);
         }
 
-        public static T GetEntityByKeys<T>(T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static T GetEntityByKeys<T>(this T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             // A null or empty key string returns default without opening a connection.
@@ -484,7 +484,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByKeys<T>(entityType, SerializeFirstKeyValue(value));
         }
 
-        public static T GetEntityByFirstKey<T>(object value)
+        public static T GetEntityByFirstKey<T>(this object value)
             where T : IManagedEntity
         {
             return GetEntityByKeys<T>(SerializeFirstKeyValue(value));
@@ -750,7 +750,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int DeleteSingleOperation(IManagedEntity entity)
+        public static int DeleteSingleOperation(this IManagedEntity entity)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1298,6 +1298,16 @@ namespace Veltatec.Data.Utils
                 .Set(() => entity.Persisted);
 
             command.Execute();
+        }
+
+        /// <summary>
+        /// Sets the persisted flag in memory only (nothing is written) and returns the entity, so
+        /// it can close an object initializer.
+        /// </summary>
+        public static T SetPersisted<T>(this T entity, bool persisted) where T : IPersistable
+        {
+            entity.Persisted = persisted;
+            return entity;
         }
 
         private static string FormatMsgCampoNaoPodeSerNulo(string name, string entityName)
@@ -1872,6 +1882,42 @@ namespace Veltatec.Data.Utils
             }
 
             return allList.FirstOrDefault();
+        }
+
+        public static T GetEntityByCriteria<T>(this T entity, Expression<Func<object>> expression, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(entity, new[] { expression }, criteria);
+        }
+
+        public static IList<T> GetAll<T>(this T entity, Expression<Func<object>> expression1, Expression<Func<object>> expression2, Expression<Func<object>> expression3, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetAll<T>(entity, new[] { expression1, expression2, expression3 }, criteria);
+        }
+
+        public static int Count<T>(this T entity, Expression<Func<object>> expression, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return Count<T>(entity, new[] { expression }, criteria);
+        }
+
+        public static T FillEntity<T>(this T entity, string primaryKey, IEnumerable<Expression<Func<object>>> expressions)
+            where T : IManagedEntity
+        {
+            return FillEntity<T>(entity, primaryKey, expressions.ToList());
+        }
+
+        public static T GetEntityByCriteria<T>(this T entity, IEntityManager em, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(em, entity, expressions, criteria);
+        }
+
+        public static T GetEntityByCriteria<T>(this T entity, IEntityManager em, DetachedCriteria criteria)
+            where T : IManagedEntity
+        {
+            return GetEntityByCriteria<T>(em, entity, criteria);
         }
 
         public static T GetEntityByCriteria<T>(this T entity, IEnumerable<Expression<Func<object>>> expressions, DetachedCriteria criteria)

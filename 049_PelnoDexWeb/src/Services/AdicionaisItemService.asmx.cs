@@ -4,12 +4,8 @@ using System.Collections;
 using System;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using Veltatec.Data;
-using Veltatec.Data.Linq;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Query;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.HQL.Constructor;
-using Veltatec.Data.Framework.Linq.Linq2Sql;
 using Veltatec.Data.Framework.Mapping;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
@@ -86,7 +82,7 @@ namespace PelnoDex.Web.Services
                     produtoAdicionalDesc = itemAdd.ProdutoAdicionalCategoriaItem.ProdutoAdicional.Descricao;
                 }
 
-                if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificado)
+                if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador)
                 {
                     String produtoAdicionalModificadoDesc = "";
 
@@ -105,7 +101,7 @@ namespace PelnoDex.Web.Services
                     ";
                   
                 }
-                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Adicionado)
+                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Adicional)
                 {
                     AdicionadoTemplate +=
                     @"
@@ -117,7 +113,7 @@ namespace PelnoDex.Web.Services
                     </tr>
                     ";
                 }
-                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Removido)
+                else if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Removedor)
                 {
                     RemovidoTemplate +=
                     @"

@@ -3,7 +3,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Operacoes.Calsalio;
-using PelnoDex.Common.Sistema.GlobalObjetos;
 using PelnoDex.Core.Schema;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Calsalio;
@@ -14,6 +13,8 @@ using PelnoDex.Web.UI.Entity.Sistema;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using System;
+using System.Linq;
+using PelnoDex.Common.Sistema;
 
 namespace PelnoDex.Web.Sistema
 {

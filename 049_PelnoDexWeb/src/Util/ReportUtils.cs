@@ -15,13 +15,10 @@ namespace PelnoDex.Web.Util
     using Business;
     using Business.Reports;
     using Core;
-    using DataAccess;
-    using Domain.Entities.Business;
     using Domain.Entities.Cadastro.Seguranca;
     using Domain.Entities.Cadastro.Tabelas;
     using Domain.Entities.Sistema.Etiqueta;
     using Domain.Entities.Sistema.Relatorio;
-    using Domain.Extensions;
     using Veltatec.Base.Utils;
     using Veltatec.Data.Utils;
     using FastReport;
@@ -35,11 +32,7 @@ namespace PelnoDex.Web.Util
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Utils;
     using UI;
-    using UI.Controllers;
-    using UI.Controls;
     using UI.Entity.Controls;
-    using UI.Entity.Controls.Windows;
-    using UI.FastReport;
     using Veltatec.Data.Framework.Criteria;
 
     public static class ReportUtils
@@ -185,9 +178,9 @@ namespace PelnoDex.Web.Util
         /// <param name="server">HttpServerUtility</param>
         public static void Init(HttpServerUtility server)
         {
-            Config.ReportSettings.ImageLocationRoot = server.MapPath("~/Rpt");
-            Config.ReportSettings.ShowProgress = false;
-            Config.ReportSettings.ShowPerformance = false;
+            FastReport.Utils.Config.ReportSettings.ImageLocationRoot = server.MapPath("~/Rpt");
+            FastReport.Utils.Config.ReportSettings.ShowProgress = false;
+            FastReport.Utils.Config.ReportSettings.ShowPerformance = false;
         }
 
         /// <summary>
@@ -771,7 +764,7 @@ namespace PelnoDex.Web.Util
             }
 
             //O header page do report
-            ReportPage page = null;
+            Report page = null;
 
             //Adiciona o cabeçalho na página
             if (autoHeader)

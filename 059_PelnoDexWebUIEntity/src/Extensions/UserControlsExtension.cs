@@ -46,7 +46,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             ControlUtils.EfetuaConsultaOnTriggerTextBox(triggerField.Parent, sender as PEntitySearchField, triggerField.DefaultTextControl, preRequisite);
         }
 
-        public static void TriggerFieldConsultaClick_Event(object sender, DirectEventArgs e)
+        public static void TriggerFieldConsultaClick_Event(this object sender, DirectEventArgs e)
         {
             var triggerField = sender as PEntitySearchField;
 
@@ -959,6 +959,15 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             }
         }
 
+        /// <summary>
+        /// Selects the item of the value (an enum by its number, as FillFromEnum adds them) and fires
+        /// the select event on the client.
+        /// </summary>
+        public static void SetValueAndFireSelect(this PComboBox field, object value)
+        {
+            ExtHelper.CallSetValueAndFireSelect(field, DbTypeUtils.GetStringValue(value));
+        }
+
         public static void SetTextValue(this PComboBox field, object value)
         {
             string strValue = DbTypeUtils.GetStringValue(value);
@@ -1122,7 +1131,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
 
         public static void FillFromEnum(this PComboBox field, Type enumType)
         {
-            foreach (var enumItem in Enum.GetValues(enumType))
+            foreach (System.Enum enumItem in System.Enum.GetValues(enumType))
             {
                 field.Items.Add(new ListItem(enumItem.Description() ?? enumType.ToString(), ConvertibleUtils.ToInteger(enumItem).FormatString()));
             }

@@ -2,25 +2,19 @@ using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Returns;
-using Veltatec.Data.Framework.Returns.Utils;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Listing;
 using Veltatec.Domain.Contracts;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Atendimento.Venda;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using PelnoDex.Web.UI.Entity.Cadastro.Tabelas;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Cadastro.Atendimento;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Business.Preferencias.Usuario;
 
@@ -216,19 +210,19 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                         }
 
                         // Salva a registradora padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "RegistradoraPadrao", registradora, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "RegistradoraPadrao", registradora, true);
 
                         // Salva a tesouraria padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "TesourariaPadrao", tesouraria, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "TesourariaPadrao", tesouraria, true);
 
                         // Salva o vendedor padrão
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "AtendimentoVendedor", vendedor, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "AtendimentoVendedor", vendedor, true);
 
                         // Salva que é o operador de PDV
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "IsOperadorPDV", true, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "IsOperadorPDV", true, true);
 
                         // Salva a preferência de cancelamento de pré-venda
-                        PreferenciaUsuarioBusiness.SetParametroConfig(em, usuario, "CancelarPreVenda", this.chkCancelarPreVenda.Checked, true);
+                        PreferenciaUsuarioBusiness.SetParametroConfig(em, empresa, usuario, "CancelarPreVenda", this.chkCancelarPreVenda.Checked, true);
 
 
                         // The commit comes before the message and the closing of the window, so

@@ -1,4 +1,5 @@
 #region 0 USINGS
+using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Filtering;
@@ -7,38 +8,20 @@ using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Domain.Entities.Cadastro.Grade;
 using PelnoDex.Domain.Entities.Sistema;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.UI.Entity.Controls.Buttons;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Controls.Search;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Domain.Entities.Enumeration;
-using PelnoDex.Domain.Entities.Cadastro.SeguradoraOperadora;
-using PelnoDex.Domain.Entities.Cadastro.Seguradora;
-using PelnoDex.Domain.Entities.Cadastro.Operadora;
-using PelnoDex.Domain.Entities.Cadastro.OperadoraPlano;
-using PelnoDex.Domain.Entities.Cadastro.Plano;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Domain.Entities.Enumeration.Administracao.Cadastro;
 using PelnoDex.Business;
-using PelnoDex.Web.Gui.Grids;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using Ext.Net;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Domain.Entities.Cadastro.PlanoCobertura;
-using PelnoDex.Domain.Entities.Cadastro.MotivoBonificacao;
-using PelnoDex.Domain.Entities.Cadastro.Prestador.Pestrador;
 using PelnoDex.Core;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoUnidade;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoGrupo;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.Business.Cadastros.Empresas;
 using PelnoDex.Business.Cadastros.Grade;
 #endregion
 namespace PelnoDex.Web.Cadastros.Atendimento
@@ -86,9 +69,9 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
             UsuarioVO usuarioLogado = UI.Utils.PageUtils.GetUsuarioLogado(Page);
 
-            bool incluir = PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(usuarioLogado);
-            bool editar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuarioLogado);
-            bool excluir = PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(usuarioLogado);
+            bool incluir = PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool editar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool excluir = PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             if (incluir)
             {
@@ -264,7 +247,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                 consulta.GridPanel.AddFilter(() => entityInstance.Coluna, "Coluna", true);
                 consulta.GridPanel.AddFilter(() => entityInstance.Linha, "Linha", true);
                 // Inativo? is passed an extra false that the other filters do not get.
-                consulta.GridPanel.AddFilter(() => entityInstance.IsInativo, "Inativo?", false, false);
+                consulta.GridPanel.AddFilter(() => entityInstance.IsInativo, "Inativo?", false, new object[] { false });
             }
             catch (Exception exception) { ControlUtils.ShowApplicationError(exception.Message); }
         }

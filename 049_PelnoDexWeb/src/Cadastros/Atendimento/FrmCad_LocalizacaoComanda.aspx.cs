@@ -1,5 +1,4 @@
 using Veltatec.Data;
-using Veltatec.Data.DomainValidation.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
@@ -7,7 +6,6 @@ using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -15,12 +13,10 @@ using PelnoDex.Web.UI.Utils;
 using System;
 using System.Linq;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using DomainException = Veltatec.Data.DomainValidation.Exceptions.DomainException;
 
 namespace PelnoDex.Web.Cadastros.Atendimento
 {
     using Veltatec.Data.Framework.Manager;
-    using Veltatec.Data.Manager;
     using PelnoDex.Domain.Contracts;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
     

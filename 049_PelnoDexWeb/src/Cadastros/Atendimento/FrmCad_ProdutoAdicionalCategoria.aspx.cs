@@ -1,11 +1,11 @@
 namespace PelnoDex.Web.Cadastros.Atendimento
 {
-    using System;
+    using PelnoDex.Web.UI.Utils;
+using System;
     using System.Linq.Expressions;
     using Business.Cadastros.Produto;
     using Business.Preferencias.Usuario.Cadastro;
     using Domain.Entities.Cadastro.Produto;
-    using Domain.Preferencias.Usuario.Cadastro;
     using Veltatec.Data;
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Filtering;
@@ -18,7 +18,6 @@ namespace PelnoDex.Web.Cadastros.Atendimento
     using UI.Entity.Controls.Grids.Columns;
     using UI.Entity.Controls.Grids.Delegates;
     using UI.Entity.Controls.Grids.Delegates.Arguments;
-    using UI.Entity.Controls.Grids.Events;
     using UI.Entity.Controls.Utils;
     using UI.Utils;
 
@@ -42,7 +41,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             base.OnInit(e);
 
             // Verificando se é possível duplicar categoria
-            if (PreferenciaUsuarioComandaBusiness.IsDuplicarProdutoAdicionalCategoria(this.GetUsuarioLogado()))
+            if (PreferenciaUsuarioComandaBusiness.IsDuplicarProdutoAdicionalCategoria(PageUtils.GetEmpresaLogada(Page), this.GetUsuarioLogado()))
             {
                 // The menu item is only created when the logged-in user's preference allows
                 // duplication, so menuDuplicar_Click is reachable only from this button's

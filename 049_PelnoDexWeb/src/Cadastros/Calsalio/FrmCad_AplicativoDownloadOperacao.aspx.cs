@@ -4,11 +4,7 @@ using Veltatec.Data.Framework.Manager;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Cadastros.Calsalio;
-using PelnoDex.Business.Enumeradores;
-using PelnoDex.Business.Enumeradores.Cadastros.Calsalio;
-using PelnoDex.Business.Interfaces.Cadastros.Calsalio;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Enumeradores;
 using PelnoDex.Domain.Entities.Cadastro.Calsalio;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -70,8 +66,8 @@ namespace PelnoDex.Web.Cadastros.Calsalio
             this.txtAplicativoCategoria.DefaultTextControl = this.txtAplicativoCategoriaDescricao;
             this.txtAplicativoCategoria.ConsultaUrl = @"~/Cadastros/Calsalio/FrmCad_AplicativoDownloadCategoria.aspx";
 
-            this.txtAplicativoCategoria.TriggerField.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
-            this.txtAplicativoCategoria.TriggerField.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+            this.txtAplicativoCategoria.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+            this.txtAplicativoCategoria.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
 
             this.txtAplicativoCategoria.Validate = false;
         }

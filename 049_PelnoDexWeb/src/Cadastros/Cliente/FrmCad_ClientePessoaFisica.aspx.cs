@@ -2,10 +2,9 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Utils;
-using Veltatec.Web.Services.UI.SearchGrid;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.Seguranca;
 using PelnoDex.Business.Operacoes.Generic;
+using Veltatec.Business.Cadastros.Seguranca;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
@@ -17,7 +16,6 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Cliente;
 using PelnoDex.Web.Relatorios.Operacoes.Cliente;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Configs;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -467,16 +465,16 @@ namespace PelnoDex.Web.Cadastros.Cliente
 
             var usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                var rotaUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuarioLogado);
+                var rotaUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (null != rotaUsuario)
                     Master.CadastroConsulta.AddPreFilter(() => clienteMostraVO.Rota.Id, rotaUsuario.Id, true);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                var regiaoUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuarioLogado);
+                var regiaoUsuario = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (null != regiaoUsuario)
                     Master.CadastroConsulta.AddPreFilter(() => clienteMostraVO.Regiao.Id, regiaoUsuario.Id, true);
             }

@@ -7,11 +7,11 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Base.Tool;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Business.Operacoes.Generic;
+using Veltatec.Business.Cadastros.Seguranca;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -24,18 +24,14 @@ using PelnoDex.Web.Gui.UserControls.Cadastros.Cliente;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Cadastros.Seguranca;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
-using PelnoDex.Web.UI.Entity.Controls.Extjs;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Web.UI.Entity.Controls.DirectEvent;
 using PelnoDex.Business.Cadastros.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Cadastro.Divisoes;
 
 namespace PelnoDex.Web.Cadastros.Cliente
 {
@@ -383,15 +379,15 @@ namespace PelnoDex.Web.Cadastros.Cliente
             var entityInstance = new ClientePessoaJuridicaVW();
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuarioLogado);
+                ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (rota != null) Master.CadastroConsulta.AddPreFilter(() => entityInstance.Rota.Id, rota.Id, true);
             }
 
-            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuarioLogado))
+            if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
-                ClienteRegiaoVO region = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuarioLogado);
+                ClienteRegiaoVO region = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                 if (region != null)
                 {
                     Master.CadastroConsulta.AddPreFilter(() => entityInstance.Regiao.Id, region.Id, true);

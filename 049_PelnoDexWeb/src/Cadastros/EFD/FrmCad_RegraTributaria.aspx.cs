@@ -4,20 +4,13 @@ using Ext.Net;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Seguranca;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Cadastro.EFD;
-using PelnoDex.Domain.Entities.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Filter;
 using Veltatec.Data.Framework.Filtering;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Business.Sistema;
-using PelnoDex.Domain.Entities.Cadastro.Filter.EFD;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Business.Security;
-using PelnoDex.Web.Base.Security;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -26,13 +19,10 @@ using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Fiscal.GNRE;
 using Newtonsoft.Json.Linq;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using FastReport.Utils;
-using PelnoDex.Business.Cadastro.Tabelas;
-using PelnoDex.OCR.Exceptions;
 
 
 namespace PelnoDex.Web.Cadastros.EFD
@@ -200,16 +190,16 @@ namespace PelnoDex.Web.Cadastros.EFD
             // this check in step with the matching column in consulta_PrepareGrid.
             if (ModuloBusiness.HasModuloCalreLia(empresa))
             {
-                this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CalreLiaRegraTributaria.Id, label: "Cod. CalreLia");
+                this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CalreLiaRegraTributaria.Id, "Cod. CalreLia");
             }
 
             // These filters use the outgoing-operation fields, the same ones shown as grid
             // columns.
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CfopSaida, label: "CFOP");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIcmsSaida, label: "CST ICMS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstPisSaida, label: "CST PIS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstCofinsSaida, label: "CST COFINS");
-            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIpiSaida, label: "CST IPI");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CfopSaida, "CFOP");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIcmsSaida, "CST ICMS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstPisSaida, "CST PIS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstCofinsSaida, "CST COFINS");
+            this.Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.CstIpiSaida, "CST IPI");
         }
 
         private void consulta_PrepareGrid(ConsultaEventArgs args)

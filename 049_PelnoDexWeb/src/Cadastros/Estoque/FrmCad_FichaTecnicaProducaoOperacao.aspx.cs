@@ -5,13 +5,13 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Delegates;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Estoque;
 using PelnoDex.Web.Gui.Web.Pages;
@@ -193,8 +193,8 @@ namespace PelnoDex.Web.Cadastros.Estoque
             this.txtFichaTecnicaProducao.SetDataColumn(() => entityInstance);
             txtFichaTecnicaProducao.DefaultTextControl = txtFichaTecnicaProducaoDescricao;
             txtFichaTecnicaProducao.ConsultaUrl = "~/Cadastros/Estoque/FrmCad_FichaTecnicaProducao.aspx";
-            txtFichaTecnicaProducao.DirectEvents.TriggerClick.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
-            txtFichaTecnicaProducao.DirectEvents.SpecialKey.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+            txtFichaTecnicaProducao.DirectEvents.TriggerClick.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
+            txtFichaTecnicaProducao.DirectEvents.SpecialKey.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
             txtFichaTecnicaProducao.SetNextFocusComponent(this.btnConfirmarImportar);
 
             // Importing needs an existing sheet whose key is in the query string, so the button is
@@ -234,8 +234,8 @@ namespace PelnoDex.Web.Cadastros.Estoque
             this.txtProduto.SetDataColumn(() => entityInstance.Produto);
             this.txtProduto.DefaultTextControl = txtProdutoDescricao;
             this.txtProduto.ConsultaUrl = "~/Cadastros/Produto/FrmCad_Produto.aspx";
-            this.txtProduto.DirectEvents.TriggerClick.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
-            this.txtProduto.DirectEvents.SpecialKey.Event += new DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+            this.txtProduto.DirectEvents.TriggerClick.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaClick_Event);
+            this.txtProduto.DirectEvents.SpecialKey.Event += new ComponentDirectEvent.DirectEventHandler(PelnoDex.Web.UI.Entity.Extensions.UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
         }
         #endregion
 
@@ -266,7 +266,7 @@ namespace PelnoDex.Web.Cadastros.Estoque
 
             // Only on update: checks that no other technical sheet already points to the selected
             // product, then detaches the sheet's previous product if the product changed.
-            if (args.Operation.Equals(global::Veltatec.Data.Framework.Enum.Operation.UPDATE))
+            if (args.Operation.Equals(global::Veltatec.Data.Framework.Enum.Operation.Update))
             {
                 var produto = fichaTecnicaProducao.Produto;
                 // Counts sheets with the same product id and a different id; any count above zero

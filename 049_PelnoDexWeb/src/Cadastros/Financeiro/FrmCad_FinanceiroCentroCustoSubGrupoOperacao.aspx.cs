@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls.WebParts;
-using Veltatec.Data.Framework.Clauses;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -38,7 +37,7 @@ namespace PelnoDex.Web.Cadastros.Financeiro
 
             // The parent group is editable only on insert; on any other operation the lookup is
             // disabled so an existing subgroup keeps its group.
-            if (args.Operation != PelnoDex.Web.Gui.Operation.Insert)
+            if (args.Operation != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
             {
                 txtGrupo.Disabled = true;
             }

@@ -9,20 +9,13 @@ using PelnoDex.Web.Arguments;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Validation;
-using PelnoDex.Business.Services.Comum;
-using PelnoDex.Business.Services.Comum.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
 using Veltatec.Domain.Contracts;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.SqlCommand;
-using PelnoDex.CrossCutting.Constants.Entities.Comum;
-using PelnoDex.Business.Services.Comum.Results;
-using PelnoDex.Business.Services.Comum.Dtos;
-using PelnoDex.Business.Services.Sistema.Arguments;
 using PelnoDex.Domain.Entities.Sistema;
 
 using Ext.Net;
@@ -142,7 +135,7 @@ namespace PelnoDex.Web.Cadastros.Financeiro
         {
             FinanceiroRedeCartaoVO entityInstance = (FinanceiroRedeCartaoVO)args.EntityInstance;
 
-            if (args.Operation.Equals(Operation.INSERT) || entityInstance.PessoaJuridica == null)
+            if (args.Operation.Equals(Operation.Insert) || entityInstance.PessoaJuridica == null)
             {
                 entityInstance.PessoaJuridica = new PessoaJuridicaVO();
                 entityInstance.PessoaJuridica.Pessoa = new PessoaVO();

@@ -4,6 +4,8 @@ using System;
 using System.Linq;
 
 using Veltatec.Data.Utils;
+using PelnoDex.WebUtils.Result;
+using PelnoDex.WebUtils.Utils;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -12,9 +14,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.WebUtils;
-using PelnoDex.WebUtils.Result;
-using PelnoDex.WebUtils.Utils;
 
 namespace PelnoDex.Web.Cadastros.Pessoa
 {

@@ -1,12 +1,9 @@
 using System;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Contracts.Arguments;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Entities.Cadastro.ControleGeral;
 using PelnoDex.Domain.Entities.Cadastro.PostoCombustivel;
-using PelnoDex.Domain.Enumerators;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
@@ -39,9 +36,8 @@ namespace PelnoDex.Web.Cadastros.PostoCombustivel
 			args.IsAutomaticallyFillEntity = false;
 
 			var entityInstance = new PostoCombustivelBombaBicoVO();
-			// Tank and pump stay editable only for the ManipulationGridView operation; every other
-			// operation locks them.
-			if (args.Operation != UIOperation.ManipulationGridView)
+			// Tank and pump stay editable only on insert; every other operation locks them.
+			if (args.Operation != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
 			{
 				txtTanque.Disabled = true;
 				txtBomba.Disabled = true;

@@ -12,7 +12,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.Filiais;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Extensions;
 using PelnoDex.Business.Operacoes.Estoque;
@@ -20,7 +19,6 @@ using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
-using PelnoDex.Business.Ribbon;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
@@ -48,8 +46,6 @@ using System.Web.Services;
 using System.Web.UI;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Generics.Cadastros;
-using PelnoDex.Business.Sistemas;
 using PelnoDex.Business;
 using PelnoDex.Web.Gui.Controls;
 using System.Linq.Expressions;
@@ -139,12 +135,12 @@ namespace PelnoDex.Web.Cadastros.Produto
 
             // This edit permission controls Kardex, labels, attachments, inactivate or reactivate,
             // clone and add-ons. Price setup and stock adjustment have their own permissions.
-            Boolean isUsuarioEditar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuarioLogado);
+            Boolean isUsuarioEditar = PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
 
             #region MenuItem FORMAÇÃO DE PREÇO
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuFormacaoPreco = new PMenuItem();
                 menuFormacaoPreco.ID = "menuFormacaoPreco";
@@ -165,7 +161,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                     menuFormacaoPrecoSimples.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuFormacaoPrecoSimples_Click);
                     this.Master.CadastroConsulta.AddMenuItemAcoes(menuFormacaoPrecoSimples);
                 }
-                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simplificado)
+                else if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     PMenuItem menuFormulacaoPrecoSimplificada = new PMenuItem();
                     menuFormulacaoPrecoSimplificada.ID = "menuFormulacaoPrecoSimplificada";
@@ -203,7 +199,7 @@ namespace PelnoDex.Web.Cadastros.Produto
 
             #region MenuItem AJUSTAR ESTOQUE
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsAjustarEstoque(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuAjustarEstoque = new PMenuItem();
                 menuAjustarEstoque.ID = "menuAjustarEstoque";

@@ -26,7 +26,6 @@ using PelnoDex.Web.Delegates;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Extensions;
 using PelnoDex.Web.UI.Validation;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Web.UI.Utils;
@@ -632,18 +631,18 @@ namespace PelnoDex.Web.Cadastros.Produto
             var produtoEmbalagemVO = new ProdutoEmbalagemVO();
             var produtoEmbalagens = EntityUtils.GetAll(produtoEmbalagemVO, ExpressionList.New<object>(() => produtoEmbalagemVO.Id), 
                 DetachedCriteria.New(() => produtoEmbalagemVO.Produto.Id == produto.Id));
-            // Stock is recalculated only for this product's saved packagings, with the
-            // ZeroPorcento operation type and the current time. Distinct guards against repeated
-            // ids.
+            // Stock is recalculated only for this product's saved packagings, with no movement
+            // type (only the current stock from the initial stock and the columns) and the current
+            // time. Distinct guards against repeated ids.
             EstoqueBusiness.ExecuteProcedureCalcularEstoque(empresa, null, 
-                produtoEmbalagens.Select(x => x.Id).Distinct(), new[] { TipoOperacaoEstoqueEnum.ZeroPorcento }, null, DateTime.Now);
+                produtoEmbalagens.Select(x => x.Id).Distinct(), new TipoOperacaoEstoqueEnum[0], null, DateTime.Now);
 
             // Price setup is offered only when the form was opened from a grid, the user's
             // preference allows price forming, and the product is active.
             if (!StringUtils.IsEmpty(Request.QueryString["GridPanel"]))
             {
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     return;
                 }

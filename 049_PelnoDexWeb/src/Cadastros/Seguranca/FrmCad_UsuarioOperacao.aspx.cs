@@ -12,21 +12,18 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Domains.BI;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Business.Preferencias.Usuario;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
-using PelnoDex.Business.Preferencias.Usuario.Operacoes.Tesouraria;
-using PelnoDex.Core.Repository;
 using PelnoDex.Domain.Contracts;
+using PelnoDexRepository = PelnoDex.Core.Repository;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.BI;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Domain.Entities.Sistema.MedioPagamento;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using PelnoDex.Domain.Entities.Sistema.Widget;
@@ -34,7 +31,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Enumerations.Operacoes;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 
@@ -232,7 +228,7 @@ namespace PelnoDex.Web.Cadastros.Seguranca
                 if (Master.OperacaoTipoEnum == PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Editar)
                 {
                     UsuarioVO usuarioLogado = new UsuarioVO();
-                    usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New<UsuarioVO>(x => x.Master));
+                    usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New(() => usuarioLogado.Master));
                     if (!usuarioLogado.Master)
                         txtSenha.ControleDeDado = Veltatec.Base.Enums.DataControl.SecurityDataReadOnly;
                 }
@@ -282,7 +278,7 @@ namespace PelnoDex.Web.Cadastros.Seguranca
                 bool isOperacaoEditar = Master.OperacaoTipoEnum == PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Editar;
 
                 UsuarioVO usuarioLogado = new UsuarioVO();
-                usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New<UsuarioVO>(x => x.Master));
+                usuarioLogado = EntityUtils.FillEntity<UsuarioVO>(PageUtils.GetUsuarioLogado(this.Page), ExpressionList.New(() => usuarioLogado.Master));
 
                 if (!usuarioLogado.Master || usuario.Login == "sysadmin")
                 {
@@ -298,12 +294,12 @@ namespace PelnoDex.Web.Cadastros.Seguranca
             FillMenuMobileAcessosTree();
             FillCuboAcessosTree();
 
-            VendedorVO vendedor = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario); //Carrega o vendedor
-            bool isOperador = PreferenciaUsuarioAtendimentoBusiness.IsOperadorPDV(usuario); //Carrega se é operador PDV
+            VendedorVO vendedor = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario); //Carrega o vendedor
+            bool isOperador = PreferenciaUsuarioAtendimentoBusiness.IsOperadorPDV(PageUtils.GetEmpresaLogada(Page), usuario); //Carrega se é operador PDV
 
-            FinanceiroRegistradoraVO registradora = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-            FinanceiroTesourariaVO tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(usuario);
-            FinanceiroContaBancariaVO contaBancaria = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(usuario);
+            FinanceiroRegistradoraVO registradora = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+            FinanceiroTesourariaVO tesouraria = PreferenciaUsuarioFinanceiroBusiness.GetTesourariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+            FinanceiroContaBancariaVO contaBancaria = PreferenciaUsuarioFinanceiroBusiness.GetContaBancariaPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
             txtVendedor.SearchEntity(vendedor);
             txtRegistradora.SearchEntity<FinanceiroRegistradoraVO>(registradora);
@@ -353,12 +349,12 @@ namespace PelnoDex.Web.Cadastros.Seguranca
 
             bool isOperador = chkIsOperador.Checked;
 
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "AtendimentoVendedor", vendedor, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "IsOperadorPDV", chkIsOperador.Checked, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "AtendimentoVendedor", vendedor, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "IsOperadorPDV", chkIsOperador.Checked, false);
 
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "RegistradoraPadrao", registradora, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "TesourariaPadrao", tesouraria, false);
-            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, usuario, "ContaBancariaPadrao", contaBancaria, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "RegistradoraPadrao", registradora, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "TesourariaPadrao", tesouraria, false);
+            PreferenciaUsuarioBusiness.SetParametroConfig(args.EntityManager, PageUtils.GetEmpresaLogada(Page), usuario, "ContaBancariaPadrao", contaBancaria, false);
 
             // Acessos menu
             BuildMenuAcessosTree();

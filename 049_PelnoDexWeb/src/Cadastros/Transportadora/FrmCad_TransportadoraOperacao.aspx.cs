@@ -9,8 +9,6 @@ using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Enum;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -194,9 +192,9 @@ namespace PelnoDex.Web.Cadastros.Transportadora
         {
             TransportadoraVO transportadora = (TransportadoraVO)args.EntityInstance;
 
-            // On Save the carrier gets a fresh company and person, so FillEntity fills new objects
+            // On insert the carrier gets a fresh company and person, so FillEntity fills new objects
             // rather than the ones that were loaded.
-            if (args.Operation.Equals(Operation.Save))
+            if (args.Operation.Equals(Operation.Insert))
             {
                 transportadora.PessoaJuridica = new PessoaJuridicaVO()
                     {

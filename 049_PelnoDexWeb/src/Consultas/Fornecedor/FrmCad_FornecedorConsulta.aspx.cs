@@ -1,26 +1,17 @@
 using System;
-using PelnoDex.Web.UI.Entity.Controls.Filters;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Master.Pages;
-using Veltatec.Domain.Contracts.Enums;
 using Veltatec.Data.Framework.Data;
 using System.Linq.Expressions;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Contracts.Interface.Entity.Cadastro;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Core.Env;
-using PelnoDex.Web.UI.Entity.Controls.Windows;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Commands.Enums;
 using Veltatec.Base.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Wizard;
-using PelnoDex.Web.UI.Entity.Controls.Menu;
-using PelnoDex.Web.UI.Params;
-using PelnoDex.Web.UI.Entity.Controls.Buttons;
+using Veltatec.Data.Framework.Criteria;
+using PelnoDex.Web.UI.Utils;
 using Veltatec.Data.Framework.Filtering;
-using PelnoDex.Core.Params.Keys.Web.Geral;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -31,47 +22,7 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.Gui.Controls;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Business.Especialista.Cadastros.Pessoas;
-using PelnoDex.Web.UI.Entity.Controls.Tabs;
-using Veltatec.Base.Config;
-using Veltatec.Base.Utils.XMLManager;
-using PelnoDex.Core.Params.Keys.Domain.Entities.Cadastro;
-using PelnoDex.Core.Help;
-using PelnoDex.Domain.Entities.Cadastro.Telefone;
-using PelnoDex.WebUtils.FileUpload;
-using PelnoDex.Domain.Entities.Cadastro.Email;
-using PelnoDex.Domain.Entities.Cadastro.Endereco;
-using PelnoDex.Domain.Entities.Cadastro.Arquivo;
-using PelnoDex.Domain.Entities.Cadastro.Representante;
-using PelnoDex.Domain.Entities.Cadastro.Representante.Views;
-using PelnoDex.Domain.Entities.Cadastro.Representante.Relations;
-using PelnoDex.Domain.Entities.Cadastro.AppMobile.Usuario;
-using PelnoDex.Domain.Entities.Cadastro.Convenio.Subsidio;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Cadastro.Cliente.Relations;
-using PelnoDex.Domain.Entities.Cadastro.Fornecedor.Relations;
-using PelnoDex.Web.Gui.Controls.Assistentes.Cadastro.Fornecedor;
-using PelnoDex.Web.Gui.Controls.Assistentes.Cadastro.Cliente;
-using PelnoDex.Web.UI.Util;
-using Veltatec.Base.Utils.FormValues;
-using Veltatec.Domain.Contracts.Contracts.Props;
-using PelnoDex.Web.UI.Rendering.Templates;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Baixa.Modal;
-using PelnoDex.Service.Especialista.Gerenciamento.Licenca;
-using PelnoDex.Core.Exceptions.Restricoes;
-using PelnoDex.Domain.Entities.Cadastro.Licenca.Relations;
-using PelnoDex.Web.UI.Entity.Controls.Inputs;
-using PelnoDex.Domain.Entities.Cadastro.Licenca;
-using PelnoDex.Domain.Contracts.Interface.Entity.Cadastro.Pessoa.Views;
-using PelnoDex.Domain.Contracts.Interface.Entity.Cadastro.Pessoa;
-using PelnoDex.Web.UI.Entity.Controls.CustomField.Vinculo;
-using PelnoDex.WebUtils.MasterPage;
-using PelnoDex.Domain.Entities.Cadastro.AppMobile.Licenca;
-using PelnoDex.Domain.Entities.Cadastro.Endereco.Relations;
-using PelnoDex.Domain.Entities.Regionalizacao.Cep.Views;
-using PelnoDex.Domain.Entities.Cadastro.Endereco.Vinculador;
-using PelnoDex.Service.Especialista.Cadastros.Fornecedores;
-using PelnoDex.Web.UI.Entity.Controls.Form;
 
 namespace PelnoDex.Web.Consultas.Fornecedor
 {
@@ -198,7 +149,7 @@ namespace PelnoDex.Web.Consultas.Fornecedor
         {
             PelnoDex.Domain.Entities.Cadastro.Fornecedor.Views.FornecedorVW entityInstance = new PelnoDex.Domain.Entities.Cadastro.Fornecedor.Views.FornecedorVW();
 
-            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance, hasCreateFromEvents: false, doPrepareFilters: false, autoForm: false);
+            this.Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
 
             this.Master.CadastroConsulta.GridPanel.AddFilter(() =>
                 entityInstance.Pessoa.Id, "Código"
@@ -314,8 +265,8 @@ namespace PelnoDex.Web.Consultas.Fornecedor
                 // The command name "infos" is what the command event above receives. If the two
                 // differ, the tab never opens.
                 ImageCommandColumn ccInfos = ControlUtils.AddImageCommandColumn(
-                    gridPanel: args.GridPanel, header: "", commandName: "infos", width: 20,
-                    hideable: false, align: Ext.Net.Alignment.Center
+                    args.GridPanel, "", "infos", 20,
+                    false, Ext.Net.Alignment.Center
                 );
 
                 ControlUtils.AddImageCommand(ccInfos, "css-class-iconPesquisar", "infos");

@@ -1,6 +1,4 @@
-using Veltatec.Base.Config;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
@@ -8,9 +6,7 @@ using Ext.Net;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Report;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -40,7 +36,7 @@ namespace PelnoDex.Web.Consultas.Produto
             Master.CadastroConsulta.GridPanel.DirectEvents.Command.Event += CadastroConsulta_Command;
             // The record's primaryKey travels raw with each grid command. The handler reads it
             // back by this exact name.
-            Master.CadastroConsulta.GridPanel.DirectEvents.Command.ExtraParams.Add(new Parameter("primaryKey", "record.data.primaryKey", ParameterMode.Raw));
+            Master.CadastroConsulta.GridPanel.DirectEvents.Command.ExtraParams.Add(new Ext.Net.Parameter("primaryKey", "record.data.primaryKey", ParameterMode.Raw));
             Master.CadastroConsulta.MenuAcoes.Visible = false;
         }
 
@@ -156,7 +152,7 @@ namespace PelnoDex.Web.Consultas.Produto
                 UsuarioVO Usuario = PageUtils.GetUsuarioLogado(this.Page);
                 // The purchase price column is added only when the user's stock preference allows
                 // it. Every column after it shifts by one when it is absent.
-                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(Usuario)) {
+                if (PreferenciaUsuarioEstoqueBusiness.IsPrecoCompraConsultaProduto(PageUtils.GetEmpresaLogada(Page), Usuario)) {
                     ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProdutoEmbalagem.PrecoCompra, new ColumnMetaData() { Header = "Pr. Compra", Width = 20, Renderer = new DoubleRenderer(), Alignment = Alignment.Left });
                 }
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.PrecoVenda, new ColumnMetaData() { Header = "Preço", Width = 20, Renderer = new DoubleRenderer(), Alignment = Alignment.Left });

@@ -2,14 +2,11 @@ using System;
 using ext = Ext.Net;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.UI.Entity.Controls.Data;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Columns.Buttons;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Fields;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
@@ -36,7 +33,7 @@ namespace PelnoDex.Web.Consultas.Produto
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
-            PageUtils.UcGridPanelLockingGrid = true;
+            UcGridPanel.SetLockingGridView(Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)

@@ -13,7 +13,6 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Constants;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -23,7 +22,6 @@ using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Contracts;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
 
@@ -31,12 +29,9 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Contracts.Mappings.Cadastro.Seguranca;
 
 using PelnoDex.Core;
-using PelnoDex.Core.Constants;
 
-using PelnoDex.Web.UI.Entity.Filtering;
 namespace PelnoDex.Web.Gui.Controls
 {
     /// <summary>
@@ -135,7 +130,7 @@ namespace PelnoDex.Web.Gui.Controls
 
                 // Editing is chosen only when the user's preference allows it and operations are
                 // on. Otherwise the double click falls back to the view action.
-                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuario) && HasOperacoes)
+                if (PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuario) && HasOperacoes)
                 {
                     GridPanel.DirectEvents.RowDblClick.Event += (x, ev) => ItemToolbar_DirectClick(MenuEditar, ev); ;
                 }
@@ -158,17 +153,17 @@ namespace PelnoDex.Web.Gui.Controls
 
                 // Visibility is set only on the first load. On postbacks the items keep their
                 // state from the earlier requests.
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroIncluir(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuIncluir.Visible = false;
                 }
 
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroEditar(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuEditar.Visible = false;
                 }
 
-                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(usuario) || !HasOperacoes)
+                if (!PreferenciaUsuarioCadastroBusiness.IsCadastroExcluir(PageUtils.GetEmpresaLogada(Page), usuario) || !HasOperacoes)
                 {
                     MenuExcluir.Visible = false;
                 }

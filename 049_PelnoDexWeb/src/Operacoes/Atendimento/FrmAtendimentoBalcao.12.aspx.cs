@@ -2,13 +2,8 @@ using System;
 using System.Web.UI;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.UI.Grid;
 using PelnoDex.Web.UI.Entity.Controls;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Web.UI.Controls;
-using PelnoDex.Web.UI.Entity.Securities.Logins;
-using PelnoDex.Domain.Entities.Securities.Logins;
-using PelnoDex.Web.UI.Entity.Controls.Entities;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Business.Operacoes.Atendimento;
@@ -18,24 +13,14 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias;
-using PelnoDex.Web.Cache;
-using PelnoDex.Core.Constants.Empresa;
 using Veltatec.Base.Utils;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Filters.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Ext.Net;
 using PelnoDex.Business.Utils;
-using PelnoDex.ModelosImpressao;
-using PelnoDex.Domain.SaveHistoryModels;
-using PelnoDex.Web.UI.Utils.Modelos;
 using Veltatec.Base.Enums;
-using PelnoDex.Domain.Entities.Cadastro.Usuario;
-using PelnoDex.Business.Licenca;
-using PelnoDex.Web.Base.Relatorios;
 using Veltatec.Data.Framework.Manager;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
@@ -502,14 +487,14 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                                                         Boolean isObrigatorioCampo, Boolean isSearchCampo, ref Control control, String campo)
         {
 
-            if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+            if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
             {
                 control = new PCheckBox();
                 control.ID = "chkCampo_" + campo;
                 ((PCheckBox)control).FieldLabel = descricaoCampo;
                 fieldSetOrdemServico.ContentControls.Add(control);
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
             {
                 control = new PTextArea();
                 control.ID = "txaCampo_" + campo;
@@ -528,12 +513,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     ((PTextBox)control).ControleDeDado = DataControl.Requerido;
                 }
-                if (tipoCampo == OrdemServicoCampoTipoEnum.String)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Texto)
                 {
                     ((PTextBox)control).TipoDeDado = DataType.String;
                     ((PTextBox)control).Width = 350;
                 }
-                if (tipoCampo == OrdemServicoCampoTipoEnum.Integer)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Numero)
                 {
                     ((PTextBox)control).TipoDeDado = DataType.Integer;
                     ((PTextBox)control).Width = 100;
@@ -550,19 +535,19 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
         private String GetOrdemServicoCampoValue(Control control, OrdemServicoCampoTipoEnum? tipoCampo)
         {
-            if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+            if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
             {
                 return ((PCheckBox)control).Checked.ToString();
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
             {
                 return ((PTextArea)control).Text;
             }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.String)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.Texto)
             {
                 return ((PTextBox)control).Text;
                 }
-            else if (tipoCampo == OrdemServicoCampoTipoEnum.Integer)
+            else if (tipoCampo == OrdemServicoCampoTipoEnum.Numero)
             {
                     return ((PTextBox)control).GetIntegerValue().ToString();
                 
@@ -580,11 +565,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         {
             if (control != null)
             {
-                if (tipoCampo == OrdemServicoCampoTipoEnum.Boolean)
+                if (tipoCampo == OrdemServicoCampoTipoEnum.Bool)
                 {
                     ((PCheckBox)control).Checked = ConvertibleUtils.ToBoolean(value);
                 }
-                else if (tipoCampo == OrdemServicoCampoTipoEnum.TextArea)
+                else if (tipoCampo == OrdemServicoCampoTipoEnum.AreaTexto)
                 {
                     ((PTextArea)control).SetValue(value);
                 }

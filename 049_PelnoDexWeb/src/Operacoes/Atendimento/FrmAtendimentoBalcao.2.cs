@@ -1,10 +1,5 @@
-using ACBr.Net.Core.Extensions;
-using Veltatec.Base.Dao.Connection;
-using Veltatec.Base.Messages.Constants;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
-using Veltatec.Base.Xml;
-using Veltatec.Base.Xml.Extensions;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -14,154 +9,44 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.Tabelas;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Business.Operacoes.Avulso;
-using PelnoDex.Business.Operacoes.CrmOperador;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.OrdemServico;
 using PelnoDex.Business.Operacoes.Supervisao;
-using PelnoDex.Business.Operacoes.WhatsappChatBot;
-using PelnoDex.Business.Preferencias.Empresa.Atendimento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Preferencias.Empresa.Carrinho;
-using PelnoDex.Business.Preferencias.Empresa.Fiscal;
-using PelnoDex.Business.Preferencias.Empresa.Geral;
-using PelnoDex.Business.Preferencias.Empresa.Operacao;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
-using PelnoDex.Business.Preferencias.Usuario.Estoque;
-using PelnoDex.Business.Preferencias.Usuario.Financeiro;
-using PelnoDex.Core.Common;
-using PelnoDex.Domain.Constants;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Cadastro.Entrega;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Empresa;
-using PelnoDex.Domain.Entities.Empresa.Preferencia;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Avulso;
-using PelnoDex.Domain.Entities.Operacao.CrmOperador;
-using PelnoDex.Domain.Entities.Operacao.Entrega;
-using PelnoDex.Domain.Entities.Operacao.Expedicao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Contas.Receber;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Parcelamento;
-using PelnoDex.Domain.Entities.Operacao.Frota;
-using PelnoDex.Domain.Entities.Operacao.OrdemCompra;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
-using PelnoDex.Domain.Entities.Operacao.WhatsappChatBot;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Generics;
-using PelnoDex.Domain.Enums.Operacao.Atendimento;
-using PelnoDex.Domain.Enums.Operacao.CrmOperador;
-using PelnoDex.Domain.Enums.Operacao.Financeiro.Contas;
-using PelnoDex.Domain.Enums.Operacao.Frota;
-using PelnoDex.Domain.Enums.Operacao.MaxiPedido;
-using PelnoDex.Domain.Enums.Operacao.Supervisao;
-using PelnoDex.Domain.Enums.Operacao.WhatsappChatBot;
 using PelnoDex.Domain.Enums.Pessoa;
-using PelnoDex.Ext.Net.Form.Extensions;
-using PelnoDex.Otto.Shared.Model.Notification;
-using PelnoDex.Otto.Shared.Notification.Models;
-using PelnoDex.Otto.Shared.Request;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Cadastros.Pessoa;
-using PelnoDex.Web.UI.Entity.Controls.Cadastros.Produto;
-using PelnoDex.Web.UI.Entity.Controls.Cadastros.Tabelas;
-using PelnoDex.Web.UI.Entity.Controls.Operacoes.Atendimento;
-using PelnoDex.Web.UI.Entity.Controls.Operacoes.OrdemServico;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils;
 using System;
 using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Transactions;
 using System.Web.UI;
-using Boleto2Net;
-using Veltatec.Base.MensagemFormatacao;
-using Veltatec.Base.Service.Envio;
-using Veltatec.Business.Email.Vavi.Email;
-using Veltatec.Business.Enumerators;
-using Veltatec.Business.Model.Vavi;
-using Veltatec.Business.Service.Vavi;
-using Veltatec.Data.Framework.Util.Builders;
-using Veltatec.MegaApi;
 using Veltatec.Mobile.Coletor.Domain;
-using Veltatec.NFe.Adapter.Common;
-using Veltatec.NFe.Adapter.Enums.Operacao.Fiscal.NotaFiscal;
-using Veltatec.NFe.Adapter.Extensions;
-using PelnoDex.Business.Cadastros.Pagamento;
-using Veltatec.NFe.Adapter.Entities;
-using Veltatec.NFe.Adapter.Manager;
-using Veltatec.NFe.Model.Models.Entities;
-using Veltatec.NFe.Model.Models.Enums;
 using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Services;
 using Newtonsoft.Json;
-using PelnoDex.Ext.Net.Form.Entity.Extensions;
-using PelnoDex.Ext.Net.Grid.Entity.Extensions;
-using PelnoDex.Fiscal.Adapter.Extensions;
-using PelnoDex.Otto.Shared.Chat;
-using Veltatec.NFe.Adapter.Loader;
-using Veltatec.NFe.Adapter.Utils;
-using PelnoDex.Otto.Api.Client;
-using PelnoDex.Business.Operacoes.Fidelidade;
-using PelnoDex.Domain.Entities.Operacao.Fidelidade;
-using PelnoDex.Web.Utils.Vavi.ImageLink;
-using PelnoDex.Domain.Enums.Operacao.Fidelidade;
-using PelnoDex.Domain.Enums.Operacao.Financeiro;
 using Ext.Net;
-using PelnoDex.Web.UI.Entity.Controls.NFe;
-using PelnoDex.Domain.Entities.Cadastro.Console;
-using PelnoDex.Business.Operacoes.NFe;
-using PelnoDex.Ext.Net.Window;
-using PelnoDex.Application.Services.Televendas.Carrinho;
-using Veltatec.Data.Utils.Criteria.Extensions;
-using PelnoDex.Application.Operacoes.Televendas.Carrinho.Shared;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Application.Operacoes.Televendas.Shared;
-using PelnoDex.Core.Constants.TelaInformer;
-using PelnoDex.Otto.Shared.Preference.Clone;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Geracao;
-using PelnoDex.Domain.Entities.Operacao.MaxiPedido;
-using PelnoDex.Domain.Entities.Cadastro.Operacoes.Geracao;
-using PelnoDex.Domain.Entities.Operacao.IndeterminacaoValor;
-using PelnoDex.Business.Operacoes.IndeterminacaoValor;
-using PelnoDex.Domain.Enums.Operacao.IndeterminacaoValor;
-using PelnoDex.Domain.Enums.Atendimento.FormaPagamento;
-using PelnoDex.Domain.Enums.Operacao.Atendimento.Pagamento;
-using PelnoDex.Domain.Enums.Operacao.Financeiro.Contas.Receber;
-using PelnoDex.Otto.Shared.Notification.Model.Base;
-using PelnoDex.Application.Operacoes.Televendas.Avulso;
-using PelnoDex.Domain.Entities.Operacao.Integracao;
-using PelnoDex.Domain.Entities.Operacao.IntegracaoDependencia;
-using PelnoDex.Domain.Enums.Operacao.Integracao;
-using PelnoDex.Domain.Enums.Operacao.IntegracaoDependencia;
-using PelnoDex.Application.Notificacoes;
-using PelnoDex.Otto.Shared.Notification;
-using PelnoDex.Application.Notificacoes.Models;
-using PelnoDex.Otto.Shared.Preference.Models;
-using PelnoDex.Otto.Shared.Chat.Notification.Models;
-using PelnoDex.Business.Cadastros.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Cliente.Cobranca;
-using PelnoDex.Domain.Enums.Operacao.Financeiro.Caixa;
 using Newtonsoft.Json.Linq;
-using PelnoDex.Otto.Shared.Extensions;
-using Veltatec.Data.Utils.Extensions;
-using PelnoDex.Otto.Shared.Utils;
-using PelnoDex.Ext.Net.Window.Entity.Extensions;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -308,7 +193,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                 else if (ValidatorHelper.ValidarCnpjCpf(cpfCnpj))
                                 {
                                     pessoaNovaOuExistente.TipoPessoa = "J";
-                                    pessoaNovaOuExistente.IndicadorIe = PessoaIndicadorIeEnum.ContribuinteIcms;
+                                    pessoaNovaOuExistente.IndicadorIe = PessoaIndicadorIeEnum.ICMSPagamentoAVista;
 
                                     entityManager.Save(pessoaNovaOuExistente);
 
@@ -381,7 +266,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         txtCliente.SearchEntity(atendimento.Cliente);
 
                         ControlUtils.ShowNotification("Cliente cadastrado com sucesso.",
-                            type: Icon.Information);
+                            icon: Icon.Information);
 
                         windowCliente.Hide();
                     }
@@ -396,7 +281,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // Runs only after a successful commit. It rebuilds the billing entries that have
                 // not been generated yet, since they depend on the client and address.
-                ExcluirEAtualizarTodosFaturamentosNaoGeradosEAtualizarInterface();
+                ExcluirEAtualizarTodosFaturamentosNaoGeradosEAtualizarInterface(true);
             }
             catch (Exception ex)
             {
@@ -482,7 +367,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // The selected grid line is null when nothing is selected. The ?. check below
                 // handles that case.
-                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity(atendimentoItemSelecionado,
+                atendimentoItemSelecionado = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(
                     ExpressionList.New(() => atendimentoItemSelecionado.DescontoProdutoValor,
                     () => atendimentoItemSelecionado.Quantidade));
 
@@ -517,7 +402,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     // The shortage is logged whenever the user preference asks for it, even when
                     // the company allows selling without stock.
-                    if (PreferenciaUsuarioEstoqueBusiness.IsGerarLogProdutoEmFalta(usuario))
+                    if (PreferenciaUsuarioEstoqueBusiness.IsGerarLogProdutoEmFalta(PageUtils.GetEmpresaLogada(Page), usuario))
                     {
                         EstoqueBusiness.GerarLogProdutoEmFalta(
                             Atendimento, produtoConsulta.ProdutoEmbalagem, produtoConsulta.EstoqueAtual, itemQuantidade,
@@ -774,7 +659,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 queryCommand.Where(
                     () => atendimentoItem.Atendimento.Id == atendimento.Id,
                     () => atendimentoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id,
-                    () => atendimentoItem.Estado == EntityStateEnum.Loaded,
+                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido,
                     () => atendimentoItem.IdTabelaPreco != tabelaPreco.Id
                     );
 

@@ -10,7 +10,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
-using Veltatec.Domain.Contracts.ExtJs.Ext_Net.Versao_2._3;
 using Veltatec.Serialization;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
@@ -56,8 +55,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 // so lookup, grid and equivalence buttons stay disabled in both modes.
                 txtProdutoConsulta.Disabled = true;
                 txtProdutoConsultaDescricao.Disabled = true;
-                ControlUtils.CallJavascript(btnProdutoGrade.SetEnable(false));
-                ControlUtils.CallJavascript(btnProdutoEquivalencia.SetEnable(false));
+                ControlUtils.CallJavascript(ExtHelper.SetEnable(btnProdutoGrade, false));
+                ControlUtils.CallJavascript(ExtHelper.SetEnable(btnProdutoEquivalencia, false));
 
                 // The item's own seller takes precedence, falling back to the sale's seller.
                 txtVendedorItem.SearchEntity(atendimentoItem.Vendedor ?? atendimentoItem.Atendimento.Vendedor);

@@ -7,27 +7,16 @@ using System.Dynamic;
 using Ext.Net;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Data;
-using Veltatec.Data.Framework.Helper;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Enumerator;
-using Veltatec.Data.Sql;
-using Veltatec.Data.Sql.Utils;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Core;
-using PelnoDex.Core.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Business.Cadastros.OrdemServico;
-using PelnoDex.Business.Cadastros.Conta;
-using PelnoDex.Business.Cadastros.Fiscal;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Sistema;
-using PelnoDex.Business.Operacoes.Venda;
-using PelnoDex.Business.Operacoes.OrdemServico;
-using PelnoDex.Business.Recebiveis;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
@@ -36,26 +25,14 @@ using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Atendimento.Views;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Views;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Operacao.Venda;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
-using PelnoDex.Domain.Entities.Receber;
-using PelnoDex.Domain.Entities.Util;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Domain.Enums.Operacao.Relatorio;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Operacao.Venda;
-using PelnoDex.Domain.Enums.Seguranca;
-using PelnoDex.Domain.Relatorio.Operacao;
-using PelnoDex.Web.Operacoes.Atendimento.Dashboard_Balcao;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Enum;
-using PelnoDex.Web.UI.Services.Sistema;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.Util;
@@ -63,8 +40,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
-using static PelnoDex.Business.Cadastros.OrdemServico.ServicoBusiness;
-using PelnoDex.Core.Preferencias.Usuario.Cadastro;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -93,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 //defined event to liberacao
 
-                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_SERVICO_LIBERACAO)
+                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_SERVICO_LIBERACAO)
                 {
                     // Approval handlers are attached again on every request, because a postback
                     // does not keep event subscriptions; the hidden finalization type chooses
@@ -105,27 +80,27 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // nothing.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarServico;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_PRODUTO_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_PRODUTO_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.SupervisorPodeLiberar += this.SupervisorPodeLiberar_ConfirmarProduto;
 
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarProduto;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONDICIONAL_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONDICIONAL_LIBERACAO)
                 {
                     // Conditional and pre-sale finalization only react to acceptance and attach no
                     // supervisor check of their own.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarCondicional;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.PREVENDA_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == PREVENDA_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarPreVenda;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CALCULAR_PONTO_EQUILIBRIO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CALCULAR_PONTO_EQUILIBRIO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.CalcularPontoEquilibrio;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.EXIBIR_PONTO_EQUILIBRIO_ITEM)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == EXIBIR_PONTO_EQUILIBRIO_ITEM)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ExibirPontoEquilibrioItem;
                 }
@@ -415,13 +390,13 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     this.txtCliente.SetTextValue(Atendimento.Cliente);
 
                     // The finalization tab is hidden unless the sale is still in progress.
-                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.EmAndamento)
+                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.Aberto)
                     {
                         this.tabAtendimento.HideTabStripItem(pnlFinalizacao);
                     }
 
-                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(usuarioLogado);
-                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(usuarioLogado);
+                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     // View mode always opens on the items tab; otherwise the start-tab preference
                     // is checked first and takes priority over the items-tab preference.
@@ -481,7 +456,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     this.txtServicoValorBaseComissao.NextComponentFocus = this.btnConfirmarServico;
 
-                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(usuarioLogado);
+                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     if (isMostrarDescontoMaximoPermitidoProduto)
                     {
@@ -490,7 +465,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // The services tab is hidden when the company lacks service-order permission
                     // for this sale type.
-                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         this.tabAtendimento.HideTabStripItem(this.pnlServicos);
                     }
@@ -516,7 +491,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     // On postback, a sale that is no longer in progress was finished by another
                     // screen, so editing stops and the window closes; view mode is exempt.
-                    if (atendimento.Estado != AtendimentoEstadoEnum.EmAndamento
+                    if (atendimento.Estado != AtendimentoEstadoEnum.Aberto
                         && OperacaoTipo != OperacaoTipoEnum.Detalhar)
                     {
                         ControlUtils.ShowMessageBox("O atendimento foi finalizado em outra tela.");
@@ -526,7 +501,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Service-order buttons are refreshed on each postback, only when permission
                     // allows.
-                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         VerificarBotoesOrdemServico(atendimento);
                     }

@@ -1,37 +1,14 @@
-using Veltatec.Business.Operacao.Venda;
-using Veltatec.Data.Framework.Context;
-using Veltatec.Domain.Ambiente;
-using Veltatec.Ofx.Model;
 using Ext.Net;
-using PelnoDex.Business.Cadastro;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Cadastro.Empresa;
-using PelnoDex.Business.Cadastro.OrdemServico;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Liberacao;
-using PelnoDex.Business.Operacao.Atendimento;
 using PelnoDex.Core;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Cadastro.Equivalencia;
-using PelnoDex.Domain.Entities.Cadastro.General;
 using PelnoDex.Domain.Entities.Cadastro.OrdemServico;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Financeiro.PosVenda;
-using PelnoDex.Domain.Entities.General;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Condicional;
-using PelnoDex.Domain.Entities.Operacao.Venda;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.Liberacao.Model.OperacoesModel.PontoEquilibrioModel;
-using PelnoDex.OrdemProducao.Business.Entities;
-using PelnoDex.Web.Business;
-using PelnoDex.Web.Instancias;
 using PelnoDex.Web.Operacoes.Atendimento.Faturamento;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.Utils;
-using StructureMap;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,8 +16,6 @@ using System.Data.SqlClient;
 using System.Linq.Expressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using static Veltatec.Data.Framework.Context.SqlContext;
-using Agendamento = Veltatec.Domain.Ambiente.Agendamento;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -123,28 +98,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         /// domain; fill them only once and treat them as read-only afterwards, since concurrent
         /// writes are not synchronised.
         /// </summary>
-        private static HashSet<string> expressionArrayUpdateGridItem;
-        private static string[] expressionArrayAtendimento;
-        private static string[] expressionArrayAtendimentoItem;
-        private static string[] expressionArrayServicoItem;
         /// <summary>
         /// Expression lists pick the entity properties that get mirrored into hidden fields for
         /// each part of the screen.
         /// </summary>
-        private static ICollection<Expression<Func<object>>> atendimentoEstadoExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoCanalVendaExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoVendedorExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoClienteExpressionList;
-        private static ICollection<Expression<Func<object>>> atendimentoClienteVendedorExpressionList;
-        private static ICollection<Expression<Func<object>>> tabelaPrecoIdExpressionList;
-        private static List<Expression<Func<object>>> servicoDescricaoExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoConsultaExpressionList;
-        private static ICollection<Expression<Func<object>>> gradeProdutoEmbalagemExpressionList;
-        private static ICollection<Expression<Func<object>>> produtoConsultaExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemQuantidadeExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemEstadoExpressionList;
-        private static ICollection<Expression<Func<object>>> servicoItemCheioExpressionList;
-        private static ICollection<Expression<Func<object>>> pontoEquilibrioAtendimentoItemExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemQuantidadeExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemEstadoExpressionList;
         private static ICollection<Expression<Func<object>>> atendimentoItemCheioExpressionList;

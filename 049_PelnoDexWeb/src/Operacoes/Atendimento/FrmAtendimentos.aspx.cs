@@ -10,7 +10,6 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.OrdemServico;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Supervisao;
@@ -31,10 +30,7 @@ using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.CRM;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Controls.Operacao.Atendimento.Balcao;
-using PelnoDex.Web.Gui.Controls.Operacao.Atendimento.Balcao.ProdutoSearch;
 using PelnoDex.Web.Gui.Controls.Operacao.CRM;
-using PelnoDex.Web.Gui.Controls.Operacao.FinanceiroReceber;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -42,8 +38,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Filters;
-using PelnoDex.Web.UI.Entity.Controls.Grids.SearchFilters;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
@@ -424,7 +418,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.ConcluirOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -454,7 +448,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ));
 
                 OrdemServicoBusiness.LiberarOrdemServico(atendimento, PageUtils.GetUsuarioLogado(Page));
-                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, msecs: 3500);
+                ControlUtils.ShowNotification("Ordem de serviço liberada.", icon: Icon.Accept, hideDelay: 3500);
                 GridConsulta.ReloadGrid();
             }
             catch (Exception e)
@@ -543,7 +537,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Não é possível cancelar um atendimento que não está aberto.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelarAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception eX)
             {
@@ -562,12 +556,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
 
                 // Justification is allowed for both Cancelado and Desistido attendances.
-                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.Desistido)
+                if (atendimento.Estado != AtendimentoEstadoEnum.Cancelado && atendimento.Estado != AtendimentoEstadoEnum.CanceladoSemConclusao)
                 {
                     throw new Exception("Só é possível justificar um atendimento Cancelado.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificativaCancelamentoAtendimento);
+                ucDesistenciaMotivo.ShowAtendimento(atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception e)
             {
@@ -588,7 +582,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 // Open or Distrato attendances print from the attendance itself. Any other state
                 // prints through its sale, which must exist and must not be cancelled.
-                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Distrato)
+                if (atendimento.Estado == AtendimentoEstadoEnum.Aberto || atendimento.Estado == AtendimentoEstadoEnum.Condicional)
                 {
                     PelnoDex.Web.Relatorios.Operacoes.Atendimento.AtendimentoReportUtils.PrintAtendimentoTab(
                         Page,
@@ -879,7 +873,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // Users who may not see other salespeople's attendances get a hard pre-filter on the
             // authenticated salesperson id. Users who may see them only get the salesperson filter
             // prefilled, which they can change.
-            if (!PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(usuario))
+            if (!PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 var atendimento = new AtendimentoVW();
                 GridConsulta.AddPreFilter(() => atendimento.Vendedor.Id, vendedor.Id);
@@ -962,7 +956,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // the attendance are left as loaded.
             EntityUtils.SaveSingleOperation(atendimento, () => atendimento.Estado, () => atendimento.DataHoraCancelamento, () => atendimento.UsuarioCancelamento);
 
-            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Cancelado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 
@@ -972,7 +966,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         /// </summary>
         private void FinalizarJustificar(TipoOperacaoDesistenciaMotivoEnum tipoOperacaoDesistenciaMotivo)
         {
-            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, msecs: 3500);
+            ControlUtils.ShowNotification("Atendimento Justificado com sucesso", icon: Icon.Accept, hideDelay: 3500);
             GridConsulta.ReloadGrid();
         }
 
@@ -1092,7 +1086,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         private AtendimentoVO GetAtendimentoSelecionado(ICollection<Expression<Func<object>>> expressionList = null)
         {
             var atendimentoVW = new AtendimentoVW();
-            atendimentoVW = GridConsulta.GetSelectedEntity(ExpressionList.New(
+            atendimentoVW = GridConsulta.GetSelectedEntity<AtendimentoVW>(ExpressionList.New(
                     () => atendimentoVW.Id,
                     () => atendimentoVW.Empresa.Id
                 ));
@@ -1136,7 +1130,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsulta.GridPanel.AddFilter(() => atendimento.Empresa, "Empresa", true, null, "Empresa", false, null, true);
             GridConsulta.GridPanel.AddFilter(() => atendimento.Id, "Atendimento", true);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsVisualizarAtendimentoDeQualquerVendedor(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 Filter filter = GridConsulta.GridPanel.AddFilter(() => atendimento.Vendedor, VENDEDOR_FILTER_NAME, true, null, VENDEDOR_FILTER_NAME, false, null, true);
                 if (!IsPostBack)
@@ -1280,7 +1274,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 panelConsulta.Hide();
 
-                VendedorVO vendedorVO = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario);
+                VendedorVO vendedorVO = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario);
                 if (vendedorVO != null)
                 {
                     txtVendedor.SearchEntity(vendedorVO);

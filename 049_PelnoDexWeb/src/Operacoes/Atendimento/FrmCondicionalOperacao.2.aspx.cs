@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using PelnoDex.Business.SYS.Validacao;
 using Ext.Net;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -8,23 +7,16 @@ using EN = PelnoDex.Domain.Entities;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Pages.Utils;
-using PelnoDex.Web.UI.Constants;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Web.UI.Constants.Helpers;
-using PelnoDex.Web.UI.Entity.Navigation.Params;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
-using PelnoDex.Business.Cadastros.Base;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.Operacao.Atendimento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Core.Constants;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -197,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             // *** Atendimento *** //
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsEditarCondicionais(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsEditarCondicionais(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 txtProdutoEmbalagemAtendimentoItem.SetDataColumn(() => produtoEmbalagem);
                 txtProdutoEmbalagemAtendimentoItem.AddUniqueKeyExpression(() => produtoEmbalagem.Id);

@@ -2,7 +2,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 {
     using Veltatec.Base.Utils;
     using Veltatec.Data.Framework.Criteria;
-    using Veltatec.Data.Framework.Sql;
     using Ext.Net;
     using PelnoDex.Business.Cadastros;
     using PelnoDex.Business.Cadastros.Pessoa;
@@ -11,9 +10,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
     using PelnoDex.Business.Preferencias.Usuario.Cadastro;
     using PelnoDex.Core;
     using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-    using PelnoDex.Domain.Entities.Cadastro.Equipamentos;
     using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-    using PelnoDex.Domain.Entities.Cadastro.Produtos;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -23,7 +20,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.Expression;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Entity.Extensions;
     using PelnoDex.Web.UI.Utils;
@@ -52,7 +48,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             //Carregar tela
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-            VendedorVO vendedorAtendimento = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(usuario);
+            VendedorVO vendedorAtendimento = PreferenciaUsuarioAtendimentoBusiness.GetAtendimentoVendedor(PageUtils.GetEmpresaLogada(Page), usuario);
             if (vendedorAtendimento != null)
             {
                 // With a preferred salesperson no password is asked: the service starts on every
@@ -97,7 +93,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 // Always opens a counter service; the true argument is passed to the business
                 // layer as given.
-                AtendimentoVO atendimento = AtendimentoBusiness.IniciarAtendimento(empresa, usuario, vendedor, true, AtendimentoTipoEnum.Balcao);
+                AtendimentoVO atendimento = AtendimentoBusiness.IniciarAtendimento(empresa, usuario, vendedor, true, AtendimentoTipoEnum.Atendimento);
 
                 PageVO page = Repository.Paginas["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"];
                 string tabId = Request["TabId"];

@@ -1,3 +1,4 @@
+using PelnoDex.Web.UI.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,6 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Service.Contract;
 using Veltatec.Base.Utils;
 
 using Ext.Net;
@@ -18,9 +18,6 @@ using Ext.Net;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.FaturamentoPagar;
-using PelnoDex.Business.Operacoes.NFe;
-using PelnoDex.Business.Operacoes.NFe.Relatorios.Danfe;
-using PelnoDex.Business.Operacoes.OrdemServico;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
@@ -28,7 +25,6 @@ using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -41,28 +37,18 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.CRM;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Domain.Enums.FaturamentoPagar;
-using PelnoDex.Domain.Enums.NFe;
-using PelnoDex.Domain.Enums.Operacao.NotaFiscal;
-using PelnoDex.Domain.Enums.Util;
+using EstornoEstadoEnum = PelnoDex.Domain.Enums.Atendimento.EstornoEstadoEnum;
 using PelnoDex.Web.Gui.Controls.Operacao.CRM;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Helper;
 using PelnoDex.Web.Relatorios.Operacoes.Atendimento;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Resources;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.Util;
 using PelnoDex.Web.Gui.Controls;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.LanctoTipo;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using Veltatec.Base.Mapping.Context;
-using PelnoDex.Business.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Mdfe;
-using PelnoDex.WebUtils.Util;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -188,7 +174,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             this.GridConsultaPreVenda.AddMenuItemAcoes(menuImprimir);
             
             // The cancel menu appears only for users whose preferences allow cancelling pre-sales.
-            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarPreVenda(usuario))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarPreVenda(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 var menuCancelar = new PMenuItem();
                 menuCancelar.ID = "menuCancelar";
@@ -517,7 +503,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     preVenda.Atendimento.Empresa = preVenda.Empresa;
                     AtendimentoReportUtils.PrintAtendimentoTab(this.Page, this.tabPanel.ClientID, preVenda.Atendimento);
                 }
-                else if (preVenda.Estado == PreVendaEstadoEnum.Venda)
+                else if (preVenda.Estado == PreVendaEstadoEnum.ConcluidoVenda)
                 {
                     VendaVO venda = new VendaVO();
                     venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.Id),
@@ -564,7 +550,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("Esta pré-venda não está pendente para ser cancelada.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Cancelar);
+                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception ex)
             {
@@ -675,12 +661,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                if (preVenda.Estado != PreVendaEstadoEnum.Cancelada)
+                if (preVenda.Estado != PreVendaEstadoEnum.Cancelado)
                 {
                     throw new Exception("Esta pré-venda não está cancelada para ser justificada.");
                 }
 
-                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Justificar);
+                ucDesistenciaMotivo.ShowAtendimento(preVenda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception ex)
             {
@@ -786,7 +772,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
                 // Both billed states block billing a second time.
-                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoPracaPagar)
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     throw new Exception("Este estorno já foi faturado.");
                 }
@@ -889,7 +875,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         produtos = itens.Select(x => x.ProdutoEmbalagem).ToList();
 
                         //Caso exista uma nota gerada, precisa retornar os itens que foram descarregados da atendimento e também a nfe dada entrada
-                        tipo = new[] { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.EntradaEstornoReserva };
+                        tipo = new[] { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.VendaEstorno };
                     }
                     else
                     {
@@ -904,7 +890,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         produtos = itens.Select(x => x.AtendimentoItem.ProdutoEmbalagem).ToList();
 
-                        tipo = new[] { TipoOperacaoEstoqueEnum.EntradaEstorno };
+                        tipo = new[] { TipoOperacaoEstoqueEnum.VendaEstorno };
                     }
 
                     // Stock is recalculated after the cancellation is committed, not inside it.
@@ -996,7 +982,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
             // A billing type followed by "|". It is sent encrypted to the return billing page as
             // its Tipo parameter.
-            this.TipoPagamento = PelnoDex.Domain.Enums.Financeiro.FaturamentoTipoEnum.ContasReceber.ToString() + "|" ;
+            this.TipoPagamento = PelnoDex.Domain.Enums.Financeiro.FaturamentoTipoEnum.Credito.ToString() + "|" ;
 
             ControlUtils.Call(string.Format("{0}.setWidth('auto');", this.gridEstornoItens.ClientID)); //coluna estorno
             ControlUtils.Call(string.Format("{0}.fbar.container.setWidth('auto');", this.gridEstornoItens.ClientID)); //total lancamentos
@@ -1026,7 +1012,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoPracaPagar)
+                if (vendaEstorno.Estado == EstornoEstadoEnum.Faturado || vendaEstorno.Estado == EstornoEstadoEnum.FaturadoNfe)
                 {
                     throw new Exception("Este estorno já foi faturado.");
                 }
@@ -1060,7 +1046,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
                 // An operation exists only after the pre-sale has become a sale.
-                if (preVenda.Estado != PreVendaEstadoEnum.Venda)
+                if (preVenda.Estado != PreVendaEstadoEnum.ConcluidoVenda)
                 {
                     throw new Exception("Esta pré-venda não é uma venda.");
                 }
@@ -1132,7 +1118,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Only the listed fields are written. Any other field changed on these objects
                     // is not saved.
-                    preVenda.Estado = PreVendaEstadoEnum.Cancelada;
+                    preVenda.Estado = PreVendaEstadoEnum.Cancelado;
                     preVenda.UsuarioCancelamento = usuario;
                     preVenda.DataHoraCancelamento = DateTime.Now;
                     em.Save(preVenda,
@@ -1745,7 +1731,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var atendimento = new AtendimentoVO();
                 ManagedEntityUtils.SetPrimaryKey(atendimento, this.atendimentoSelecionadoHiddenField.StatelessValue.ToString());
                 criteria.Conjunction.Add(
-                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.PreVenda
+                    () => atendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido
                     , () => atendimentoItem.Atendimento.Id == atendimento.Id
                     , () => atendimentoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id
                 );
@@ -1878,7 +1864,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var atendimento = new AtendimentoVO();
                 ManagedEntityUtils.SetPrimaryKey(atendimento, this.atendimentoSelecionadoHiddenField.StatelessValue.ToString());
                 criteria.Conjunction.Add(
-                    () => servicoItem.Estado == ServicoItemEstadoEnum.PreVenda
+                    () => servicoItem.Estado == ServicoItemEstadoEnum.Valido
                     , () => servicoItem.Atendimento.Id == atendimento.Id
                     , () => servicoItem.Atendimento.Empresa.Id == atendimento.Empresa.Id
                 );
@@ -1970,7 +1956,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             GridConsultaEstorno.GridPanel.InitFilters(entityInstance);
             GridConsultaEstorno.GridPanel.HideTxtFiltroTodos();
             // Returns are always pre-filtered to the open state.
-            GridConsultaEstorno.GridPanel.AddPreFilter(() => entityInstance.Estado,(EstornoEstadoEnum)EstornoEstadoEnum.EmAberto, true);
+            GridConsultaEstorno.GridPanel.AddPreFilter(() => entityInstance.Estado,EstornoEstadoEnum.Aberto, true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, "Empresa", true, null, "Empresa", false, null, true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Id, "Venda", true);
             GridConsultaEstorno.GridPanel.AddFilter(() => entityInstance.Venda.Atendimento.Vendedor, "Vendedor", true);

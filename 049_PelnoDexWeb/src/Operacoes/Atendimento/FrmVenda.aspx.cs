@@ -57,14 +57,14 @@ using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.WebUtils.Result;
-using PelnoDex.WebUtils.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Mail;
 using Ext.Net;
+using PelnoDex.WebUtils.Utils;
+using PelnoDex.WebUtils.Result;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -167,7 +167,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuDetalharDependencia.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuDetalharDependencia_Click);
             GridConsulta.AddMenuItemAcoes(menuDetalharDependencia);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsGerarNfeNfceVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsGerarNfeNfceVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuGerarNFe = new PMenuItem();
                 menuGerarNFe.ID = "menuGerarNFe";
@@ -185,7 +185,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuImprimir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuImprimir_Click);
             GridConsulta.AddMenuItemAcoes(menuImprimir);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsEstornarVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsEstornarVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuEstorno = new PMenuItem();
                 menuEstorno.ID = "menuEstorno";
@@ -202,7 +202,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             menuEnviarEmail.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(MenuEnviarEmail_Click);
             GridConsulta.AddMenuItemAcoes(menuEnviarEmail);
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsReabrirVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsReabrirVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuReabrir = new PMenuItem();
                 menuReabrir.ID = "menuReabrir";
@@ -236,7 +236,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 GridConsulta.AddMenuItemAcoes(menuEntrega);
             }
 
-            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarVenda(usuarioLogado))
+            if (PreferenciaUsuarioAtendimentoBusiness.IsCancelarVenda(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuCancelar = new PMenuItem();
                 menuCancelar.ID = "menuCancelar";
@@ -553,7 +553,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         throw new Exception("Não é possível gerar Nota Fiscal de vendas que já possuem uma nota fiscal gerada.");
                     }
 
-                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.EmitidaECF)
                     {
                         throw new Exception("É possível apenas gerar Nota Fiscal de vendas com estado Concluída ou Cupom Fiscal Emitido.");
                     }
@@ -563,7 +563,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         existeVendaConcluida = true;
                     }
 
-                    if (vendaEntity.Estado == VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado == VendaEstadoEnum.EmitidaECF)
                     {
                         existeVendaCupomFiscalEmitido = true;
                     }
@@ -710,7 +710,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                if (venda.Estado == VendaEstadoEnum.Cancelado)
+                if (venda.Estado == VendaEstadoEnum.Cancelada)
                 {
                     throw new Exception("Esta venda está cancelada.");
                 }
@@ -756,11 +756,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 switch (venda.Estado)
                 {
                     case VendaEstadoEnum.Concluida:
-                    case VendaEstadoEnum.CupomFiscalEmitido:
+                    case VendaEstadoEnum.EmitidaECF:
                         break;
 
-                    case VendaEstadoEnum.Cancelado:
-                    case VendaEstadoEnum.EmAbertoEmTransferencia:
+                    case VendaEstadoEnum.Cancelada:
+                    case VendaEstadoEnum.PendenteEntrega:
                         throw new Exception("Não é possível realizar o estorno de uma venda com o estado: \"" + venda.Estado.Description() + "\"");
                 }
 
@@ -818,7 +818,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 ));
 
                 MailMessage mailMessage = EmailUtils.CreateEmailDestinatario(
-                        EntityUtils.FillEntity(venda.Empresa, null),
+                        EntityUtils.FillEntity(venda.Empresa, (string)null),
                         pessoa,
                         $"Pedido de Venda: {venda.Id:0}",
                         null,
@@ -919,7 +919,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.Cancelar);
+                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento);
             }
             catch (Exception exception)
             {
@@ -942,12 +942,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 ValidarVendaSelecionada(venda);
 
-                if(venda.Estado != VendaEstadoEnum.Cancelado)
+                if(venda.Estado != VendaEstadoEnum.Cancelada)
                 {
                     throw new Exception("Só é possível justificar Vendas Canceladas");
                 }
 
-                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarVendaCancelada);
+                this.ucDesistenciaMotivo.ShowAtendimento(venda.Atendimento.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento);
             }
             catch (Exception exception)
             {
@@ -968,7 +968,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 var venda = GetSelectedEntity();
                 ValidarVendaSelecionada(venda);
 
-                if (venda.Estado == VendaEstadoEnum.EmAbertoEmTransferencia)
+                if (venda.Estado == VendaEstadoEnum.PendenteEntrega)
                 {
                     throw new Exception("Não é possível reabrir uma venda com o estado: " + venda.Estado.Description() + ".");
                 }
@@ -977,7 +977,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 if (Repository.ModulosPorEmpresa[empresaLogada.PrimaryKey].Contains("Distribuidora"))
                 {
                     DistribuicaoCargaItemVO distribuicaoCargaItem = DistribuidoraBusiness.GetDistribuicaoCargaItemEstado(venda);
-                    if (distribuicaoCargaItem != null && distribuicaoCargaItem.DistribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Concluida)
+                    if (distribuicaoCargaItem != null && distribuicaoCargaItem.DistribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Finalizada)
                     {
                         throw new Exception($"Não é possível reabrir. A venda está vinculada à distribuicão de carga concluida: {distribuicaoCargaItem.Id}");
                     }
@@ -1304,7 +1304,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             try
             {
                 ClienteVW clienteVW = new ClienteVW();
-                var cliente = this.txtCliente.GetEntity(
+                var cliente = this.txtCliente.GetEntity<ClienteVW>(
                     ExpressionList.New(() => clienteVW.Pessoa.NomeRazao,
                                         () => clienteVW.Pessoa.CpfCnpj,
                                         () => clienteVW.Endereco.Cep,
@@ -1499,7 +1499,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         throw new Exception("Não é possível gerar Nota Fiscal de vendas que já possuem uma nota fiscal gerada.");
                     }
 
-                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado != VendaEstadoEnum.Concluida && vendaEntity.Estado != VendaEstadoEnum.EmitidaECF)
                     {
                         throw new Exception("É possível apenas gerar Nota Fiscal de vendas com estado Concluída ou Cupom Fiscal Emitido.");
                     }
@@ -1509,7 +1509,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         consumidorGeral = true;
                     }
 
-                    if (vendaEntity.Estado == VendaEstadoEnum.CupomFiscalEmitido)
+                    if (vendaEntity.Estado == VendaEstadoEnum.EmitidaECF)
                     {
                         cupomFiscal = true;
                     }
@@ -1531,7 +1531,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 }
 
                 ClienteVW cliente = new ClienteVW();
-                cliente = this.txtCliente.GetEntity(ExpressionList.New(
+                cliente = this.txtCliente.GetEntity<ClienteVW>(ExpressionList.New(
                     () => cliente.Id,
                     () => cliente.Pessoa.Id,
                     () => cliente.Pessoa.CpfCnpj,
@@ -1685,7 +1685,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                         UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                        if (vendas.First().Estado == VendaEstadoEnum.CupomFiscalEmitido && modelo.Id != "55")
+                        if (vendas.First().Estado == VendaEstadoEnum.EmitidaECF && modelo.Id != "55")
                         {
                             throw new Exception("Não é possível gerar um documento fiscal com modelo diferente de 55 a partir de uma venda ECF.");
                         }

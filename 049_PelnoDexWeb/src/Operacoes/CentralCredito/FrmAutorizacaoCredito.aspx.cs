@@ -10,7 +10,6 @@ using PelnoDex.Domain.Entities.Cadastro.CentralCredito;
 using PelnoDex.Domain.Entities.Cadastro.CRM;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Business.Cadastros.CentralCredito;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -18,7 +17,6 @@ using PelnoDex.Business.Preferencias.Usuario.Operacoes.CentralCredito;
 using PelnoDex.Business.Operacoes.CentralCredito;
 using PelnoDex.Domain.Entities.Operacao.CentralCredito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
-using PelnoDex.Business.Operacoes.CRM.CartaoFidelidade;
 using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Base.Utils;
@@ -33,8 +31,6 @@ using PelnoDex.Business.Preferencias.Empresa.Operacoes.CentralCredito;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Enums.Operacao.Liberacao;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
-using Veltatec.Base.LogHelper;
-using PelnoDex.Business.Operacoes.CRM.CartaoFidelidade;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -42,7 +38,6 @@ using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Gui.Utils;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using Veltatec.Data.Framework.SqlCommand;
@@ -284,7 +279,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                 {
                     var usuario = PageUtils.GetUsuarioLogado(Page);
 
-                    var usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(usuario);
+                    var usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     credenciado = CredenciadoBusiness.GetCredenciado(usuario);
 
@@ -890,7 +885,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
         private void VerificarCredenciadoUsuario(CredenciadoVO credenciado)
         {
             var usuario = PageUtils.GetUsuarioLogado(Page);
-            if (PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(usuario))
+            if (PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(PageUtils.GetEmpresaLogada(Page), usuario))
                 return;
 
             var credenciadoUsuario = CredenciadoBusiness.GetCredenciado(usuario);

@@ -1,26 +1,20 @@
 using System;
 using Veltatec.Serialization;
 using Veltatec.Util;
-using PelnoDex.Business.Logs;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Cliente;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.RelacaoLancamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Master.Pages;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Establishment;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Query;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Common.Collections;
 using Veltatec.Data.Framework.Filtering;
-using Veltatec.Extensions;
-using Veltatec.Web.Core;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -34,12 +28,8 @@ using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Domain.Contracts;
 using Ext.Net;
 using PelnoDex.Business.Cadastros.Pessoa;
-using PelnoDex.Domain.Entities.Cadastros.Pessoa;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.LayoutConstants;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.Operacoes.Generic;
-using PelnoDex.Web.UI.Razor;
 using Veltatec.Data;
 using PelnoDex.Web.UI.Entity;
 
@@ -309,7 +299,7 @@ namespace PelnoDex.Web.Operacoes.Cliente
             // The "Encerrado" filter tests DataEncerramento for null. Its default argument is
             // false, which appears to start the grid with only open entries listed.
             consulta.GridPanel.AddFilter(() => entityInstance.DataEncerramento, "Encerrado", false, ObjectArray.New(false), null, 
-                                         false, new FilterConfig() {FilterType = FilterTypeEnum.NullValue}, false);
+                                         false, new FilterConfig() {FilterType = FilterTypeEnum.IsNull}, false);
 
         }
 

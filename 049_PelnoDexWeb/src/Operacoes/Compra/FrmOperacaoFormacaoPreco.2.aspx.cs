@@ -1,19 +1,14 @@
 using System;
 using Ext.Net;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.ProdutoMargemLucro;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
-using PelnoDex.Domain.Entities.Cadastro.Natureza;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Tributacao;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Relatorio.Vendas;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
-using PelnoDex.Web.Gui.Controls.Produto;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using Veltatec.Base.Utils;
@@ -21,9 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Models.Accessors;
-using PelnoDex.Web.UI.Entity.Modules.Grids;
-using PelnoDex.Web.UI.Entity.Renders.Grids;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using CompositeField = Ext.Net.CompositeField;
@@ -278,7 +270,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 ConfigureBlurListenersPadrao();
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
-                var faturarTodosPrecosCompraNotaFiscalFornecedor = Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(usuario);
+                var faturarTodosPrecosCompraNotaFiscalFornecedor = Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 // The button is hidden by a user preference, not a company one, so two users on
                 // the same company can see different buttons.

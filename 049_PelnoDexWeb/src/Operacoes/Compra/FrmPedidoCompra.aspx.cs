@@ -1,6 +1,7 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
@@ -13,10 +14,7 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Compra;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Util;
-using PelnoDex.Web.Operacoes.Compra.Utils;
 using PelnoDex.Web.Relatorios.Operacoes.Compra;
-using PelnoDex.Web.Relatorios.Operacoes.NotaFiscal.Fornecedor;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -374,8 +372,8 @@ namespace PelnoDex.Web.Operacoes.Compra {
 				// is identified by the pair.
 				var conferido = EntityUtils.GetAll<PedidoCompraItemConferenciaVW>(
 					pedidoItemConferencia,
-					properties: ExpressionList.New(() => pedidoItemConferencia.PedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id),
-					criterias: DetachedCriteria.New(() => pedidoItemConferencia.PedidoCompra.Id == pedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id == pedidoCompra.Empresa.Id, () => pedidoItemConferencia.QuantidadeConferida > 0)
+					ExpressionList.New(() => pedidoItemConferencia.PedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id),
+					DetachedCriteria.New(() => pedidoItemConferencia.PedidoCompra.Id == pedidoCompra.Id, () => pedidoItemConferencia.PedidoCompra.Empresa.Id == pedidoCompra.Empresa.Id, () => pedidoItemConferencia.QuantidadeConferida > 0)
 				);
 				if (conferido.Count > 0) {
 					throw new Exception("Não é possível cancelar pedidos que tiveram itens conferidos com notas fiscais.");
@@ -485,8 +483,8 @@ namespace PelnoDex.Web.Operacoes.Compra {
 			PedidoCompraVW entityInstance = new PedidoCompraVW();
 			this.GridConsulta.GridPanel.InitFilters(entityInstance, false, false, false);
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Pedido", downloadListOfValues: true);
-			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Fornecedor, "Fornecedor", downloadListOfValues: true);
+			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Id, "Pedido");
+			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Fornecedor, "Fornecedor");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Between, "Emissão");
 			this.GridConsulta.GridPanel.AddFilter(() => entityInstance.DataPrevisao, OperatorEnum.Between, "Previsão");

@@ -1,35 +1,22 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.Framework.Builders;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.SqlCommand.Contracts;
 using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Business.Preferencias.Usuario.Dev;
-using PelnoDex.Core.Database.Lib;
-using PelnoDex.Domain.Entities.Cadastro.Negocio.Contato;
-using PelnoDex.Domain.Entities.Cadastro.Negocio.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Sistema.Localidade;
-using PelnoDex.Domain.Entities.Cadastro.Tributacao;
-using PelnoDex.Domain.Entities.Cadastro.Vendas;
-using PelnoDex.Domain.Entities.Comercial.Vendas.VendaCondicionalModel;
 using PelnoDex.Domain.Entities.Dev;
-using PelnoDex.Domain.Entities.Lancamento.Estoque;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Pages.TribGrupoTributario.EstadoAliquotaIcms;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Controls.Utils.Extensions;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.WSLiberacao;
 using System;
 using System.Web;
 using System.Web.UI;
@@ -46,7 +33,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             // Only users who may edit tasks get Incluir and Editar. Detalhar is added outside this
             // check, so every user can open a build read-only.
-            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 MenuItem menuIncluir = new MenuItem();
                 menuIncluir.ID = "menuIncluir";

@@ -21,19 +21,15 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Entity.Controls.CustomRenderer;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Core.Queue;
 using PelnoDex.Business.Operacoes.Dev;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Domain.Enums.Dev;
 using PelnoDex.Business.Preferencias.Usuario.Dev;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.FTP;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
-using PelnoDex.Domain.Entities.Cadastro.Seguranca.TO;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Domain.Entities.Dev;
@@ -80,10 +76,10 @@ namespace PelnoDex.Web.Operacoes.Dev
         private void InitMenus()
         {
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
-            var isPreferenciaEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            var isPreferenciaAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            var isPreferenciaAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
-            var isPreferenciaTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+            var isPreferenciaEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isPreferenciaTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
 
             var menus = new Ext.Net.Menu[] { this.gridSolicitacoesContextMenu, this.gridSolicitacoesSelecionadasContextMenu };
 
@@ -142,7 +138,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuAnalisar.ID = "menuAnalisar_" + menu.ClientID;
                     menuAnalisar.Text = "Analisar";
                     menuAnalisar.IconCls = "css-class-btnEditar";
-                    menuAnalisar.Tag = SolicitacaoMudancaEstadoEnum.Analise;
+                    menuAnalisar.Tag = SolicitacaoMudancaEstadoEnum.EmAnalise;
                     menuAnalisar.CommandName = "Solicitação em análise.";
                     menuAnalisar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuAnalisar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -152,7 +148,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuDesenvolvimento.ID = "menuDesenvolvimento_" + menu.ClientID;
                     menuDesenvolvimento.Text = "Desenvolvimento";
                     menuDesenvolvimento.IconCls = "css-class-btnEditar";
-                    menuDesenvolvimento.Tag = SolicitacaoMudancaEstadoEnum.Desenvolvimento;
+                    menuDesenvolvimento.Tag = SolicitacaoMudancaEstadoEnum.EmDesenvolvimento;
                     menuDesenvolvimento.CommandName = "Solicitação em desenvolvimento.";
                     menuDesenvolvimento.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuDesenvolvimento.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -172,7 +168,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuRejeitar.ID = "menuRejeitar_" + menu.ClientID;
                     menuRejeitar.Text = "Rejeitar";
                     menuRejeitar.IconCls = "css-class-btnEditar";
-                    menuRejeitar.Tag = SolicitacaoMudancaEstadoEnum.Rejeitada;
+                    menuRejeitar.Tag = SolicitacaoMudancaEstadoEnum.Rejeitado;
                     menuRejeitar.CommandName = "Solicitação rejeitada.";
                     menuRejeitar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuRejeitar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -195,7 +191,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuConcluir.ID = "menuConcluir_" + menu.ClientID;
                     menuConcluir.Text = "Concluir";
                     menuConcluir.IconCls = "css-class-btnEditar";
-                    menuConcluir.Tag = SolicitacaoMudancaEstadoEnum.Concluida;
+                    menuConcluir.Tag = SolicitacaoMudancaEstadoEnum.Concluido;
                     menuConcluir.CommandName = "Solicitação concluída.";
                     menuConcluir.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuConcluir.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -212,7 +208,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menu.Items.Add(menuFalha);
                 }
 
-                if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario))
+                if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     var menuAnexarArquivo = new Ext.Net.MenuItem();
                     menuAnexarArquivo.ID = "menuAnexar_" + menu.ClientID;
@@ -237,7 +233,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     menuCancelar.ID = "menuCancelar_" + menu.ClientID;
                     menuCancelar.Text = "Cancelar";
                     menuCancelar.IconCls = "css-class-btnCancelar";
-                    menuCancelar.Tag = SolicitacaoMudancaEstadoEnum.Cancelada;
+                    menuCancelar.Tag = SolicitacaoMudancaEstadoEnum.Cancelado;
                     menuCancelar.CommandName = "Solicitação cancelada.";
                     menuCancelar.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.AlterarEstadoMenu_DirectClick);
                     menuCancelar.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("solicitacaoId", script, Ext.Net.ParameterMode.Raw));
@@ -525,7 +521,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     () => solicitacaoMudanca.PrioridadeOrdem,
                     () => solicitacaoMudanca.DataUltimaPrevisao);
 
-                if (estado == SolicitacaoMudancaEstadoEnum.Concluida ||
+                if (estado == SolicitacaoMudancaEstadoEnum.Concluido ||
                     estado == SolicitacaoMudancaEstadoEnum.Revisada)
                 {
                     solicitacaoMudanca.ObservacaoRelease = this.txtObservacao.Text;
@@ -682,7 +678,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     throw new Exception("É necessário selecionar pelo menos uma solicitação para confirmar.");
 
                 var projeto = new ProjetoVO();
-                projeto = this.txtProjeto.GetEntity(ExpressionList.New(() => projeto.Id, () => projeto.Nome));
+                projeto = this.txtProjeto.GetEntity<ProjetoVO>(ExpressionList.New(() => projeto.Id, () => projeto.Nome));
 
                 if (projeto == null)
                 {

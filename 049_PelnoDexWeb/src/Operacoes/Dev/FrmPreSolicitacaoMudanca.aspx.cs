@@ -45,10 +45,10 @@ namespace PelnoDex.Web.Operacoes.Dev
             base.OnInit(e);
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
-            var isIncluir = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(usuario);
-            var isEditar = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            var isAtender = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            var isAutorizar = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+            var isIncluir = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isEditar = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAtender = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            var isAutorizar = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (isIncluir)
             {
@@ -102,7 +102,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 menuAutorizar.ID = "menuAutorizar";
                 menuAutorizar.Text = "Autorizar";
                 menuAutorizar.IconCls = "css-class-btnEditar";
-                menuAutorizar.Tag = PreSolicitacaoMudancaEstadoEnum.Autorizado;
+                menuAutorizar.Tag = PreSolicitacaoMudancaEstadoEnum.Autorizada;
                 menuAutorizar.CommandName = "Solicitação autorizada.";
                 menuAutorizar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
                 consulta.AddMenuItemAcoes(menuAutorizar);
@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 menuConcluirObs.ID = "menuConcluirObs";
                 menuConcluirObs.Text = "Concluir com Observação";
                 menuConcluirObs.IconCls = "css-class-btnEditar";
-                menuConcluirObs.Tag = PreSolicitacaoMudancaEstadoEnum.ConcluidoComObs;
+                menuConcluirObs.Tag = PreSolicitacaoMudancaEstadoEnum.ConcluidaObservacao;
                 menuConcluirObs.CommandName = "Solicitação concluída com observação.";
                 menuConcluirObs.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
                 consulta.AddMenuItemAcoes(menuConcluirObs);
@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 consulta.AddMenuItemAcoes(menuConcluir);
             }
 
-            var isAnexarArq = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario);
+            var isAnexarArq = PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
             if (isAnexarArq)
             {
                 var menuAnexar = new Ext.Net.MenuItem();
@@ -327,13 +327,13 @@ namespace PelnoDex.Web.Operacoes.Dev
                 {
                     case PreSolicitacaoMudancaEstadoEnum.Pendente:
                     case PreSolicitacaoMudancaEstadoEnum.Cancelado:
-                    case PreSolicitacaoMudancaEstadoEnum.ConcluidoComObs:
+                    case PreSolicitacaoMudancaEstadoEnum.ConcluidaObservacao:
                     case PreSolicitacaoMudancaEstadoEnum.Concluido:
-                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
+                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;
-                    case PreSolicitacaoMudancaEstadoEnum.Autorizado:
+                    case PreSolicitacaoMudancaEstadoEnum.Autorizada:
                     case PreSolicitacaoMudancaEstadoEnum.Rejeitado:
-                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+                        isPermitido = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                         break;
                     default:
                         isPermitido = false;
@@ -531,13 +531,13 @@ namespace PelnoDex.Web.Operacoes.Dev
         private void consulta_PrepareGridFilters()
         {
             var entityInstance = new PreSolicitacaoMudancaVO();
-            consulta.GridPanel.InitFilters(entityInstance, lookup: false,
-                selection: false, delete: false);
+            consulta.GridPanel.InitFilters(entityInstance, false,
+                false, false);
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
 
             object[] value = null;
-            var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            var projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             if (projetoPadrao != null)
             {
                 value = new object[] { projetoPadrao };

@@ -44,11 +44,11 @@ namespace PelnoDex.Web.Operacoes.Dev {
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
             //Verifica se o usuário tem permissão para incluir solicitação de mudança
-            bool permissaoIncluirSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(usuario);
-            bool permissaoEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(usuario);
-            bool permissaoAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
-            bool permissaoAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
-            bool permissaoEditarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+            bool permissaoIncluirSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsIncluirSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoEditarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsEditarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoAtenderSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoAutorizarSolicitacaoMudanca = PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool permissaoEditarTarefa = PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
 
 
             if (permissaoIncluirSolicitacaoMudanca) {
@@ -140,7 +140,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuRejeitar",
                     Text = "Rejeitar",
                     IconCls = "css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Rejeitado,
                     CommandName = "Solicitação rejeitada."
                 };
                 menuRejeitar.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -195,7 +195,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuCancelar",
                     Text = "Cancelar",
                     IconCls = "css-class-btnCancelar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Cancelada,
+                    Tag = SolicitacaoMudancaEstadoEnum.Cancelado,
                     CommandName = "Solicitação cancelada."
                 };
                 menuCancelada.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -205,7 +205,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuConcluirObs",
                     Text = "Concluir com Observação",
                     IconCls="css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao,
+                    Tag = SolicitacaoMudancaEstadoEnum.ConcluidaObservacao,
                     CommandName = "Solicitação concluída com observação."
                 };
                 menuConcluirObs.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -216,7 +216,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     ID = "menuConcluir",
                     Text = "Concluir",
                     IconCls="css-class-btnEditar",
-                    Tag = SolicitacaoMudancaEstadoEnum.Concluida,
+                    Tag = SolicitacaoMudancaEstadoEnum.Concluido,
                     CommandName = "Solicitação concluída."
                 };
                 menuConcluir.DirectEvents.Click.Event += AlterarEstadoMenu_DirectClick;
@@ -240,7 +240,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                 consulta.AddMenuItemAcoes(menuMudarPrioridade);
             }
 
-            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(usuario)) {
+            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario)) {
 
                 MenuItem menuAnexar = new MenuItem() {
                     ID = "menuAnexar",
@@ -407,7 +407,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     () => solicitacaoMudanca.PrioridadeOrdem,
                     () => solicitacaoMudanca.DataUltimaPrevisao
                 );
-                if (estado == SolicitacaoMudancaEstadoEnum.Concluida || estado == SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao) {
+                if (estado == SolicitacaoMudancaEstadoEnum.Concluido || estado == SolicitacaoMudancaEstadoEnum.ConcluidaObservacao) {
                     solicitacaoMudanca.ObservacaoRelease = this.txtObservacao.Text;
                     campos.Add(() => solicitacaoMudanca.ObservacaoRelease);
                 }
@@ -436,21 +436,21 @@ namespace PelnoDex.Web.Operacoes.Dev {
 
             switch (estado) {
                 case SolicitacaoMudancaEstadoEnum.Autorizada:
-                    return PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(usuario);
+                    return PreferenciaUsuarioDeveloperBusiness.IsAutorizarSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                 case SolicitacaoMudancaEstadoEnum.EmAnalise:
                 case SolicitacaoMudancaEstadoEnum.EmDesenvolvimento:
                 case SolicitacaoMudancaEstadoEnum.Desenvolvida:
-                case SolicitacaoMudancaEstadoEnum.Rejeitada:
-                    return PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuario);
+                case SolicitacaoMudancaEstadoEnum.Rejeitado:
+                    return PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuario);
                 case SolicitacaoMudancaEstadoEnum.Pendente:
                 case SolicitacaoMudancaEstadoEnum.EnviadaRevisao:
                 case SolicitacaoMudancaEstadoEnum.EmRevisao:
                 case SolicitacaoMudancaEstadoEnum.Revisada:
                 case SolicitacaoMudancaEstadoEnum.Falha:
-                case SolicitacaoMudancaEstadoEnum.Cancelada:
-                case SolicitacaoMudancaEstadoEnum.ConcluidaComObservacao:
-                case SolicitacaoMudancaEstadoEnum.Concluida:
-                    return PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(usuario);
+                case SolicitacaoMudancaEstadoEnum.Cancelado:
+                case SolicitacaoMudancaEstadoEnum.ConcluidaObservacao:
+                case SolicitacaoMudancaEstadoEnum.Concluido:
+                    return PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario);
                 default:
                     return false;
             }
@@ -694,7 +694,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
 
             object[] valuesProjeto = null;
 
-            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (projetoPadrao != null)
                 valuesProjeto = new object[] { projetoPadrao };

@@ -7,22 +7,14 @@ using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Operacao.Dev;
-using PelnoDex.Domain.Entities.Popup;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Enums.Cadastro.Tabelas;
-using PelnoDex.Domain.Enums.Core;
 using PelnoDex.Domain.Enums.Dev;
-using PelnoDex.Domain.Enums.Cadastro.Seguranca;
 using PelnoDex.Core;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Model;
-using PelnoDex.Web.UI.Entity.Model.Filter;
-using PelnoDex.Web.UI.Entity.Model.Parameters;
 using PelnoDex.Business.Operacoes.Dev;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Entities.Dev;
@@ -94,9 +86,9 @@ namespace PelnoDex.Web.Operacoes.Dev
                 if (!IsPostBack)
                 {
                     cmbTipo.FillFromEnum<SolicitacaoMudancaTipoEnum>();
-                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.ERRO);
+                    cmbTipo.SetValueAndFireSelect(SolicitacaoMudancaTipoEnum.Bug);
                     cmbPrioridade.FillFromEnum<SolicitacaoMudancaPrioridadeEnum>();
-                    cmbPrioridade.SetValueAndFireSelect(SolicitacaoMudancaPrioridadeEnum.BAIXA);
+                    cmbPrioridade.SetValueAndFireSelect(SolicitacaoMudancaPrioridadeEnum.Baixa);
 
                     // "Outros" is added first, before the repository modules, and is selected by
                     // default.
@@ -167,7 +159,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         solicitacaoMudanca.Tipo = cmbTipo.GetValue<SolicitacaoMudancaTipoEnum>();
                         solicitacaoMudanca.Prioridade = cmbPrioridade.GetValue<SolicitacaoMudancaPrioridadeEnum>();
                         
-                        solicitacaoMudanca.Estado = SolicitacaoMudancaEstadoEnum.NOVO;
+                        solicitacaoMudanca.Estado = SolicitacaoMudancaEstadoEnum.Pendente;
                         // DateTime.Now is read three times, so the date, time and combined fields
                         // can differ slightly, for example across midnight.
                         solicitacaoMudanca.DataSolicitacao = DateTime.Now;

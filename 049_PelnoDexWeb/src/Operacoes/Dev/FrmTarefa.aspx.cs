@@ -1,6 +1,7 @@
 namespace PelnoDex.Web.Operacoes.Dev
 {
-    using System;
+    using PelnoDex.Web.UI.Utils;
+using System;
     using Ext.Net;
 
     using Veltatec.Base.Utils;
@@ -11,16 +12,13 @@ namespace PelnoDex.Web.Operacoes.Dev
 
     using PelnoDex.Core;
     using PelnoDex.Web.UI.Entity.Controls;
-    using PelnoDex.Web.UI.Entity.Controls.Enumeradores;
     using PelnoDex.Web.UI.Entity.Controls.Grids;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
     using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-    using PelnoDex.Web.Gui.Controls.Tables;
     using PelnoDex.Web.Gui.Master.Pages;
     using PelnoDex.Web.Gui.Enumeradores;
     using PelnoDex.Web.Gui.Web.Pages;
-    using PelnoDex.Web.Gui.Web.Models;
     using PelnoDex.Web.UI.Rendering;
     using UI.Entity.Controls.Utils;
     using UI.Utils;
@@ -59,7 +57,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             //------------------------------------------------------------------------------------------
             // Incluir Tarefa
             //------------------------------------------------------------------------------------------
-            if (PreferenciaUsuarioDeveloperBusiness.IsIncluirTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsIncluirTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuIncluir = new PMenuItem();
                 menuIncluir.ID = "menuIncluir";
@@ -72,7 +70,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             //------------------------------------------------------------------------------------------
             // Editar Tarefa
             //------------------------------------------------------------------------------------------
-            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsEditarTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 PMenuItem menuEditar = new PMenuItem();
                 menuEditar.ID = "menuEditar";
@@ -123,7 +121,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             menuConcluir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuConcluir_DirectClick);
             consulta.AddMenuItemAcoes(menuConcluir);
 
-            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoTarefa(usuarioLogado))
+            if (PreferenciaUsuarioDeveloperBusiness.IsAnexarArquivoTarefa(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
             {
                 //------------------------------------------------------------------------------------------
                 // Anexar Arquivo
@@ -256,7 +254,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                TarefaBusiness.IniciarAtividade(tarefa, usuario, TarefaEstadoEnum.EmAtendimento);
+                TarefaBusiness.IniciarAtividade(tarefa, usuario, TarefaEstadoEnum.EmAtividade);
 
                 // The user is reloaded with Nome, because the notification text prints the user's
                 // name and the session user object is not relied on to carry it.
@@ -318,7 +316,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.AguardandoInformacoes);
+                TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.EmEspera);
 
                 usuario = new UsuarioVO();
                 // The user is reloaded with Nome for the notification text.
@@ -377,7 +375,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 // A task in EmAtendimento already has an open activity, so closing that activity
                 // as Concluida is enough.
-                if (tarefa.Estado == TarefaEstadoEnum.EmAtendimento)
+                if (tarefa.Estado == TarefaEstadoEnum.EmAtividade)
                 {
                     TarefaBusiness.EncerrarAtividade(tarefa, usuario, TarefaEstadoEnum.Concluida);
                 }
@@ -556,7 +554,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             // When the user has a default project in their preferences, it is preselected in the
             // Projeto filter. Otherwise the filter starts empty.
             Object[] values = null;
-            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+            ProjetoVO projetoPadrao = PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             if (projetoPadrao != null)
             {
                 values = new object[] { projetoPadrao };
@@ -634,7 +632,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     {
                         return new ImageRenderer { ImageClass = "css-class-icon-GreenCircle", Renderer = new EmptyRenderer() };
                     }
-                    else if (item.Estado == TarefaEstadoEnum.EmAtendimento)
+                    else if (item.Estado == TarefaEstadoEnum.EmAtividade)
                     {
                         return new ImageRenderer { ImageClass = "css-class-icon-BlueCircle", Renderer = new EmptyRenderer() };
                     }

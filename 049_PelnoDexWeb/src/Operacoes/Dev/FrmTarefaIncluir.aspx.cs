@@ -8,7 +8,6 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Enums.Dev;
 using PelnoDex.Domain.Entities.Dev;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Base;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Domain.Entities.Cadastro.Projeto;
 using PelnoDex.Domain.Entities.Cadastro.Desenvolvedor;
@@ -84,7 +83,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
 
                     // Busca o preferência do usuário
-                    ProjetoVO projetoPadrao = PelnoDex.Business.Preferencias.Usuario.Dev.PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(usuario);
+                    ProjetoVO projetoPadrao = PelnoDex.Business.Preferencias.Usuario.Dev.PreferenciaUsuarioDeveloperBusiness.GetProjetoPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     // Users without a saved default project get an empty project field.
                     if (projetoPadrao != null)
@@ -178,7 +177,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         tarefa.HorasDuracao = txtDuracao.GetIntegerValue();
                         tarefa.Projeto = projeto;
                         tarefa.SolicitacaoMudanca = solicitacao;
-                        tarefa.Estado = TarefaEstadoEnum.Inicial;
+                        tarefa.Estado = TarefaEstadoEnum.NaoAtribuida;
                         tarefa.UsuarioDelegador = usuario;
                         tarefa.DataPrazo = prazo.ToDateTime();
                         // The time box may be empty; only the date is checked before this point,
@@ -194,7 +193,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                             tarefa.Desenvolvedor = desenvolvedor;
                             // Picking a developer at creation skips the initial state and marks
                             // the task as accepted.
-                            tarefa.Estado = TarefaEstadoEnum.Aceito;
+                            tarefa.Estado = TarefaEstadoEnum.Atribuida;
                         }
 
                         if (desenvolvedorTeste != null)

@@ -5,19 +5,12 @@ using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Operacao.EFD;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Web.Gui.Base.Consulta;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Action;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
-using PelnoDex.Business.Operacao.EFD;
-using PelnoDex.Domain.Entities.Operacao.Contabil;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Fachada.Arquivo;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -168,10 +161,10 @@ namespace PelnoDex.Web.Operacoes.EFD
                 // The Empresa filter is the only one that sets the extra positional options. The
                 // others keep their defaults and change only the label.
                 consulta.GridPanel.AddFilter(() => entityInstance.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-                consulta.GridPanel.AddFilter(() => entityInstance.TipoAjuste, label: "Tipo Ajuste");
-                consulta.GridPanel.AddFilter(() => entityInstance.CodigoAjuste, label: "Cód Ajuste");
-                consulta.GridPanel.AddFilter(() => entityInstance.NumeroDocumento, label: "Num Doc");                
-                consulta.GridPanel.AddFilter(() => entityInstance.DescricaoAjuste, label: "Modelo");
+                consulta.GridPanel.AddFilter(() => entityInstance.TipoAjuste, header: "Tipo Ajuste");
+                consulta.GridPanel.AddFilter(() => entityInstance.CodigoAjuste, header: "Cód Ajuste");
+                consulta.GridPanel.AddFilter(() => entityInstance.NumeroDocumento, header: "Num Doc");                
+                consulta.GridPanel.AddFilter(() => entityInstance.DescricaoAjuste, header: "Modelo");
                 // The Data filter starts with today's date and matches it with Like instead of an
                 // exact-equality operator.
                 consulta.GridPanel.AddFilter(() => entityInstance.DataAjuste, OperatorEnum.Like, "Data", false, new object[] { DateTime.Now.Date }, "Data");

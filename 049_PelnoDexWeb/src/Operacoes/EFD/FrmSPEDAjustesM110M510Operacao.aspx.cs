@@ -11,7 +11,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
-using Veltatec.Base.Excecao;
 using Ext.Net;
 using PelnoDex.Web.Gui.Enumeradores;
 using Newtonsoft.Json;
@@ -20,15 +19,10 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Enums.EFD;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Web.Services.Lib.Util;
 using System.Linq.Expressions;
 using System.Data;
-using PelnoDex.Domain.Entities.Cadastro.Funcionarios;
-using PelnoDex.Java.Makers.NF.XML;
-using PelnoDex.Web.Gui.Web.Pages.Combos;
 
 namespace PelnoDex.Web.Operacoes.EFD
 {
@@ -110,7 +104,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 this.btnEditarM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnEditarM115M515_Click);
                 this.btnDetalharM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnDetalharM115M515_Click);
                 this.btnExcluirM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.BtnExcluirM115M515_Click);
-                this.btnExcluirM115M515.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", this.gridM115M515.ClientID), ParameterMode.Raw));
+                this.btnExcluirM115M515.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", this.gridM115M515.ClientID), ParameterMode.Raw));
                 this.btnConfirmarM115M515.DirectClick += new ComponentDirectEvent.DirectEventHandler(BtnConfirmarM115M515Click);
                 this.btnCancelarM115M515.DirectClick += new ComponentDirectEvent.DirectEventHandler(BtnCancelarM115M515Click);
                 this.btnVoltarM115M515.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(BtnVoltarM115M515_Click);
@@ -279,7 +273,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                     if (rdAcrescimo.Checked)
                     {
                         // When neither radio is checked the type is left at the entity's default.
-                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acréscimo;
+                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acrescimo;
                     }
                     else if (rdReducao.Checked)
                     {
@@ -529,7 +523,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 txtCodigo.SetTextValue(AjusteFiscalM110M510.Id);
 
                 // A type outside the two known values leaves both radios as they were.
-                if (AjusteFiscalM110M510.TipoAjuste == IndicadorTipoAjusteEnum.Acréscimo)
+                if (AjusteFiscalM110M510.TipoAjuste == IndicadorTipoAjusteEnum.Acrescimo)
                 {
                     rdAcrescimo.Checked = true;                
                 }
@@ -566,7 +560,7 @@ namespace PelnoDex.Web.Operacoes.EFD
 
                     if (rdAcrescimo.Checked)
                     {
-                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acréscimo;
+                        AjusteFiscalM110M510.TipoAjuste = IndicadorTipoAjusteEnum.Acrescimo;
                     }
                     else if (rdReducao.Checked)
                     {

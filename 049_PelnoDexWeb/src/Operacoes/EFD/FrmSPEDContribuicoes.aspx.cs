@@ -3,24 +3,12 @@ using Veltatec.Data.SqlBuilder;
 using PelnoDex.Business;
 using PelnoDex.Business.Cadastros.Financeiro;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Business.Cadastros.Tabelas;
 using PelnoDex.Business.Operacoes.EFD;
-using PelnoDex.Business.Operacoes.PDV;
-using PelnoDex.Business.Operacoes.Tabelas.Faturamento;
-using PelnoDex.Core.Mail;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.EFD;
-using PelnoDex.Domain.Entities.Operacao.EFD.Vw;
-using PelnoDex.Domain.Entities.Operacao.PDV;
-using PelnoDex.Domain.Entities.Operacao.Tabelas.Faturamento;
-using PelnoDex.Domain.Entities.Operacao.Tabelas.Faturamento.Vw;
 using PelnoDex.Fiscal.Enums;
 using PelnoDex.Fiscal.SpedContribuicoes;
-using PelnoDex.NFe;
-using PelnoDex.NFe.Util;
-using PelnoDex.Utility;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -72,9 +60,9 @@ namespace PelnoDex.Web.Operacoes.EFD
                     this.txtDataInicial.SetTextValue(DateTime.Now);
                     this.txtDataFinal.SetTextValue(DateTime.Now);
                     this.cmbVersaoLayout.FillFromEnum<VersaoLeiauteContribuicoes>();
-                    // Layout version 008 is preselected; the other combos start on their first or
+                    // Layout version 006 is preselected; the other combos start on their first or
                     // null entry.
-                    this.cmbVersaoLayout.SetValueAndFireSelect(VersaoLeiauteContribuicoes.Versao008);
+                    this.cmbVersaoLayout.SetValueAndFireSelect(VersaoLeiauteContribuicoes.Versao006);
                     this.cmbTipoEscrituracao.FillFromEnum<TipoEscrituracao>();
                     this.cmbCodIncidenciaTributaria.FillFromEnum<CodIncidenciaTributaria>();
                     this.cmbCodTipoContribuicao.FillFromEnumNull<CodTipoContribuicao>();
@@ -140,10 +128,10 @@ namespace PelnoDex.Web.Operacoes.EFD
 
                 // Emission date is the default filter; the authorization radio is the only thing
                 // that switches it.
-                SpedTipoDataEnum tipoData = SpedTipoDataEnum.Emissao;
+                SpedTipoDataEnum tipoData = SpedTipoDataEnum.DataEmissao;
                 if (this.radioDataAutorizacao.Checked)
                 {
-                    tipoData = SpedTipoDataEnum.Autorizacao;
+                    tipoData = SpedTipoDataEnum.DataAutorizacao;
                 }
 
                 PelnoDex.Fiscal.SpedContribuicoes.SpedContribuicoes sped = SpedContribuicoesBusiness.GerarSpedContribuicoes(

@@ -17,6 +17,7 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 
 using Ext.Net;
+using DirectEventHandler = Ext.Net.ComponentDirectEvent.DirectEventHandler;
 
 using PelnoDex.Fiscal.EnumsFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -88,7 +89,7 @@ namespace PelnoDex.Web.Operacoes.EFD
 			// The click is sent as an upload request so the browser can receive the file
 			// attachment instead of an Ext.NET JSON reply.
 			this.btnGerarSintegra.DirectEvents.Click.IsUpload = true;
-			this.btnGerarSintegra.DirectClick += new DirectEventHandler(this.BtnBaixarGerarSintegraClick);
+			this.btnGerarSintegra.DirectClick += new ComponentDirectEvent.DirectEventHandler(this.BtnBaixarGerarSintegraClick);
 
 			this.toolbarPrintBoleto.Items.Add(this.btnGerarSintegra);
 		}

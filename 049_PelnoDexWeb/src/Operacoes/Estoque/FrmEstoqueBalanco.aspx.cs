@@ -1,31 +1,21 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.EntityFactory.Sql.Pager;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.Generic;
-using PelnoDex.Business.Operacoes.Vendas;
 using PelnoDex.Business.Preferencias.Usuario;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
-using PelnoDex.Domain.Entities.Cadastro.Estoque.Specialized;
-using PelnoDex.Domain.Entities.Cadastro.Generic;
-using PelnoDex.Domain.Entities.Cadastro.Logs;
-using PelnoDex.Domain.Entities.Cadastro.Representantes;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Vendas;
-using PelnoDex.Domain.Entities.Cadastro.Vendas.Specialized;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Domain.Enums.Vendas;
-using PelnoDex.Liberacao.Model.Rules;
 using PelnoDex.Web.Gui.Controls;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -35,7 +25,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Types;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
@@ -122,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             menuDetalharItens.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(menuDetalharItens_Click);
             consulta.AddMenuItemAcoes(menuDetalharItens);
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(Page.GetUsuarioLogado()))
+            if (PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), Page.GetUsuarioLogado()))
             {
                 PMenuItem menuReverterBalanco = new PMenuItem()
                 {
@@ -271,9 +260,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 EstoqueBalancoVO estoqueBalancoModel = new EstoqueBalancoVO();
                 EstoqueBalancoVO estoqueBalancoVO = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id, () => estoqueBalancoModel.DataHora, () => estoqueBalancoModel.Estado), DetachedCriteria.NewFromKeys(estoqueBalancoModel, consulta.GetSelectedId));
 
-                if (estoqueBalancoVO.Estado == EstoqueBalancoEstadoEnum.Concluido)
+                if (estoqueBalancoVO.Estado == EstoqueBalancoEstadoEnum.Revertido)
                     throw new Exception("O balanço já foi Revertido.");
-                else if (estoqueBalancoVO.Estado != EstoqueBalancoEstadoEnum.Fechado)
+                else if (estoqueBalancoVO.Estado != EstoqueBalancoEstadoEnum.Concluido)
                     throw new Exception("Só é possivel Reverter um balanço concluido.");
 
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(this.Page);
@@ -299,14 +288,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(this.Page);
 
                 EstoqueBalancoVO estoqueBalancoModel = new EstoqueBalancoVO();
-                EstoqueBalancoVO estoqueBalanco = Veltatec.Data.Utils.EntityUtils.GetAll(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id), DetachedCriteria.New(() => (int)estoqueBalancoModel.Estado == (int)EstoqueBalancoEstadoEnum.Fechado, () => estoqueBalancoModel.Empresa.Id == empresaLogada.Id), Veltatec.Data.Framework.SqlCommand.OrderByDesc.New(() => estoqueBalancoModel.DataHora), 1).FirstOrDefault();
+                EstoqueBalancoVO estoqueBalanco = Veltatec.Data.Utils.EntityUtils.GetAll(estoqueBalancoModel, ExpressionList.New(() => estoqueBalancoModel.Id, () => estoqueBalancoModel.Empresa.Id), DetachedCriteria.New(() => (int)estoqueBalancoModel.Estado == (int)EstoqueBalancoEstadoEnum.Concluido, () => estoqueBalancoModel.Empresa.Id == empresaLogada.Id), Veltatec.Data.Framework.SqlCommand.OrderByDesc.New(() => estoqueBalancoModel.DataHora), 1).FirstOrDefault();
 
                 if (estoqueBalanco == null)
                     throw new Exception("Nenhum balanço foi finalizado ainda.");
 
                 EstoqueBusiness.BalancoReverter(estoqueBalanco, PageUtils.GetEmpresaLogada(this.Page), Page.GetUsuarioLogado());
 
-                estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Concluido;
+                estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Revertido;
                 Veltatec.Data.Utils.EntityUtils.SaveSingleOperation(estoqueBalanco, () => estoqueBalanco.Estado);
                  
                 ControlUtils.ShowMessageBox("O Estoque foi revertido com sucesso.", null);

@@ -19,13 +19,10 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Contracts;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Entities.Cadastro.Faturamento;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Financeiro.DocumentoFinanceiro;
-using PelnoDex.Business.Atendimento;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -33,50 +30,30 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Veltatec.Data.Framework.Helpers;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Business.Faturamento;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Business.Estoque;
 using PelnoDex.Business.Utils;
-using PelnoDex.Business.CadastroGerais;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
-using Veltatec.Data.Framework.Persistence.WhereClause;
-using Veltatec.Data.Framework.Pagination;
 using PelnoDex.Web.Gui.Web.Pages;
 using log4net;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Relatorio;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
-using PelnoDex.Domain.Relatorio.Geral;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
-using PelnoDex.Business.Estoque.Posicao;
-using PelnoDex.Business.Estoque;
-using Veltatec.Base.Extension;
 using System.Net.Http;
 using PelnoDex.Business.Cadastros.Atendimento;
-using Veltatec.Business.Utils;
-using Veltatec.Domain.Contracts.Base;
-using PelnoDex.Business.Faturamento;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Faturamento.Relatorio;
-using PelnoDex.Business.Relatorios;
-using PelnoDex.Domain.Entities.Cadastro.Faturamento.Relatorio;
-using PelnoDex.Domain.Entities.Cadastro.Relatorio;
 
 namespace PelnoDex.Web.Operacoes.Estoque
 {
@@ -185,14 +162,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
             try
             {
                 EtiquetaVO etiqueta = PreferenciaUsuarioAtendimentoBusiness
-                    .GetEtiquetaPadrao(usuario);
+                    .GetEtiquetaPadrao(empresa, usuario);
 
                 if (etiqueta == null)
                 {
                     throw new Exception("É necessário configurar a etiqueta padrão deste usuário.");
                 }
 
-                ImpressoraComandaVO impressoraPadraoComanda = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(usuario);
+                ImpressoraComandaVO impressoraPadraoComanda = PreferenciaUsuarioComandaBusiness.GetImpressoraPadraoComanda(empresa, usuario);
 
                 string caminhoImpressora = impressoraPadraoComanda?.Caminho;
 

@@ -16,7 +16,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Helpers.Estoque;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using System;
@@ -61,7 +60,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
             // This runs in PreInit, before the controls are built, so that the grids can be
             // created with the locking view.
-            Gui.Web.Controls.Grids.IndexedDataTableGridView.SetLockingGridView(Context);
+            UcGridPanel.SetLockingGridView(Context);
         }
 
         protected override void Page_Load(object sender, EventArgs e)
@@ -431,9 +430,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
         #endregion
 
-        public new Gui.Web.Master.Pages.WMGenericBase Master
+        public new Gui.Master.Pages.WMGenericBase Master
         {
-            get { return (Gui.Web.Master.Pages.WMGenericBase)base.Master; }
+            get { return (Gui.Master.Pages.WMGenericBase)base.Master; }
         }
     }
 }

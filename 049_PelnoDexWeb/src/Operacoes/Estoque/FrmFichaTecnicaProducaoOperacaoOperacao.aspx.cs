@@ -8,7 +8,6 @@
 	using System.Web.UI;
 
 	using Veltatec.Base.Utils;
-	using Veltatec.Domain.Contracts.Relatorio;
 	using Veltatec.Serialization;
 	using Veltatec.Data.Framework.Criteria;
 	using Veltatec.Data.Framework.Manager;
@@ -21,7 +20,6 @@
 
 	using Ext.Net;
 	using PelnoDex.Web.UI.Entity.Controls.Utils;
-	using Veltatec.Base.Utils.Messages;
 
 	using PageVO = PelnoDex.Domain.Entities.Sistema.PageVO;
 	using RepositorySingleton = PelnoDex.Core.Repository;
@@ -35,7 +33,6 @@
 	using PelnoDex.Domain.Enums.Estoque;
 	using PelnoDex.Business;
 	using PelnoDex.Domain.Entities.Sistema;
-	using PelnoDex.Domain.Enums.Operacao;
 	using PelnoDex.Web.UI.Rendering;
 
 	#endregion
@@ -242,7 +239,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 				// Only open operations that are batch productions may be cancelled; these checks
 				// run before asking for supervisor approval so no approval request is raised for a
 				// row that would be refused anyway.
-				if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Aberta)
+				if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
 					throw new Exception("A Ficha Técnica selecionada já está cancelada.");
 				if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
 
@@ -339,7 +336,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 					// The state and batch flag are checked again here, after supervisor approval,
 					// because the grid row may have changed since the menu click; the same rules
 					// as the menu handler apply.
-					if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Aberta)
+					if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
 						throw new Exception("A Ficha Técnica selecionada já está cancelada.");
 					if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
 
@@ -413,7 +410,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 						// The cell value is cast straight to the enum, so it must hold an Estado
 						// value.
 						FichaTecnicaOperacaoEstadoEnum estadoOperacao = (FichaTecnicaOperacaoEstadoEnum)arg;
-						if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Aberta)
+						if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Valida)
 						{
 							return new ImageRenderer()
 							{

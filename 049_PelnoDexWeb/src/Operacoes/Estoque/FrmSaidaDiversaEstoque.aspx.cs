@@ -1,7 +1,5 @@
-using DevExpress.XtraPrinting;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Framework.Airis.Filter;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
@@ -25,147 +23,33 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Domain.Enums.Compra;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Utils.SqlParser;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Layout;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.WebUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Veltatec.Base.Log;
-using PelnoDex.Application.Config;
-using PelnoDex.Business.Arquivos.Importar.NotaFiscalItem;
-using PelnoDex.Business.Operacoes.Estoque.Request;
-using PelnoDex.Business.Operacoes.NotaFiscal.Convert;
-using PelnoDex.Business.Operacoes.NotaFiscal.Entrada;
-using PelnoDex.Business.Operacoes.NotaFiscal.NotaFiscalEmailSender;
-using PelnoDex.Business.Operacoes.NotaFiscal.ZipUtils;
-using PelnoDex.Business.Operacoes.Utilities;
-using PelnoDex.Business.Util;
-using PelnoDex.Business.Util.BusinessHelper;
-using PelnoDex.Business.Util.Exceptions;
-using PelnoDex.Business.Util.ImportarXML;
-using PelnoDex.ConverterModels.NotaFiscalEletronica.V3_10;
-using PelnoDex.ConverterModels.NotaFiscalEletronica.V4_00.Conversor.FormaPagamento;
-using PelnoDex.Database;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Dtos;
-using PelnoDex.Domain.Entities.Cadastro.CEA;
-using PelnoDex.Domain.Entities.Cadastro.Cfe.Util;
-using PelnoDex.Domain.Entities.Cadastro.CTe.Emissao;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.NFe.Emissao;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas.Viewer;
-using PelnoDex.Domain.Entities.Cadastro.Usuario;
-using PelnoDex.Domain.Entities.Custom.Controllers;
-using PelnoDex.Domain.Entities.Custom.Generic;
-using PelnoDex.Domain.Entities.Custom.ImportarXml;
-using PelnoDex.Domain.Entities.Custom.Reports;
-using PelnoDex.Domain.Entities.Exceptions;
-using PelnoDex.Domain.Entities.Generic.Tabelas.QueryViewer.Metadata.Geral;
-using PelnoDex.Domain.Entities.Generic.Tabelas.QueryViewer.Metadata.Geral.Report;
-using PelnoDex.Domain.Entities.ImportaXML;
-using PelnoDex.Domain.Entities.OrdemCompra;
-using PelnoDex.Domain.Entities.Operacao.Compra.Requisicao;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaFiscalEmailSender;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NotaFiscalEmailSender.Request;
-using PelnoDex.Domain.Entities.Operacao.Vendas;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Domain.Enums.Cadastro.Produto;
-using PelnoDex.Domain.Enums.Cadastro.Seguranca.Usuario;
-using PelnoDex.Domain.Enums.Compra.Requisicao;
-using PelnoDex.Domain.Enums.Generic;
-using PelnoDex.Domain.Enums.NotaFiscal.Propria;
-using PelnoDex.Domain.Enums.NotaFiscal.SPEDFiscal;
-using PelnoDex.Domain.Enums.OrdemCompra;
-using PelnoDex.Provider.Web.UI;
-using PelnoDex.Web.Business;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Util.SendEmail;
 using System.Data;
 using System.Drawing;
-using System.Linq.Dynamic;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
-using PelnoDex.Business.Arquivos.Exportar.io;
-using PelnoDex.Business.Arquivos.Importar.NotaFiscalItem2020;
-using PelnoDex.Business.Compra.Cotacao;
-using PelnoDex.Business.EntityValidation;
-using PelnoDex.Business.EntityValidation.OC;
-using PelnoDex.Business.Operacoes.NotaFiscal.ConversorNFe;
-using PelnoDex.Business.Operacoes.NotaFiscal.ConversorNFe.V3_10;
-using PelnoDex.Business.Operacoes.NotaFiscal.ConversorNFe.V4_00;
-using PelnoDex.Business.Operacoes.NotaFiscal.ConversorNFe.V4_00.Conversor.Boleto;
-using PelnoDex.Business.Operacoes.NotaFiscal.NotasDetalhes;
-using PelnoDex.Business.Operacoes.Tools.Request.Compra.CalreLia;
-using PelnoDex.Business.Operacoes.WhatsApp;
-using PelnoDex.Business.Operacoes.WhatsApp.Requests;
-using PelnoDex.Business.ProdutoFormula;
-using PelnoDex.Business.ProdutoSerial;
-using PelnoDex.Business.Util.Url;
-using PelnoDex.Business.Validations;
-using PelnoDex.Business.Validations.Boleto;
-using PelnoDex.Controller.Util.Exceptions;
-using PelnoDex.Converters.NotaFiscalEletronica.V3_10;
-using PelnoDex.Database.Parameters;
-using PelnoDex.Domain.Dtos.CalreLia.Extrato;
-using PelnoDex.Domain.Dtos.Request.Mobile;
-using PelnoDex.Domain.Dtos.Request.Tools;
-using PelnoDex.Domain.Dtos.Response.Mobile;
-using PelnoDex.Domain.Dtos.Response.Tools;
-using PelnoDex.Domain.Entities.Cadastro.Anp.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.CancelarNota;
-using PelnoDex.Domain.Entities.Cadastro.CTe.CCe.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.NFe.EventoCancelarContingencia;
-using PelnoDex.Domain.Entities.Cadastro.NFe.NfeDownload;
-using PelnoDex.Domain.Entities.Cadastro.NFe.NFeDownload;
-using PelnoDex.Domain.Entities.Cadastro.NFe.NFeDownload.Tabelas;
-using PelnoDex.Domain.Entities.Custom.Generic.Tabelas.MetaData;
-using PelnoDex.Domain.Entities.Custom.Producao;
-using PelnoDex.Domain.Entities.Custom.PumIntegracao;
-using PelnoDex.Domain.Entities.Custom.PumIntegracao.Impressora;
-using PelnoDex.Domain.Entities.Exceptions.NotaFiscal;
-using PelnoDex.Domain.Entities.Generic.Tabelas.ViewerQueryB.Metadata.Geral;
-using PelnoDex.Domain.Entities.InformacoesAdicionaisFisco.Tabelas;
-using PelnoDex.Domain.Entities.OrdemCompra.ExcelImport;
-using PelnoDex.Domain.Entities.OrdemCompra.Validacao.Atendimento;
-using PelnoDex.Domain.Entities.OrdemTransferencia.Tabelas;
-using PelnoDex.Domain.Entities.Producao;
-using PelnoDex.Domain.Entities.Producao.Tabelas;
-using PelnoDex.Domain.Entities.Reports;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Domain.Report;
-using PelnoDex.Domain.ViewObjects;
-using PelnoDex.Domain.ViewObjects.Tools.Devolucao;
-using PelnoDex.Domain.ViewObjects.Tools.EmpresaFilial;
-using PelnoDex.Requests.Arquivos.Importar.Body;
-using PelnoDex.Requests.Arquivos.Importar.Config;
-using PelnoDex.Services;
-using PelnoDex.Utils;
-using PelnoDex.Utils.Ftp;
-using PelnoDex.Utils.HttpClients;
-using PelnoDex.Utils.HttpClients.CalreLia.Dtos.Compras;
-using PelnoDex.Utils.io;
-using PelnoDex.Utils.Mapper;
-using PelnoDex.Utils.PgJson;
-using PelnoDex.Validation;
-using QueryBuilder.SQL;
-using static PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoEmpresaVO;
 
 namespace PelnoDex.Web.Operacoes.Estoque
 {
@@ -275,7 +159,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                 // Printing is allowed only for completed saidas. Only Id and Estado are requested,
                 // but Empresa.Id is read below to build the report parameters.
-                if (saidaDiversaEstoque.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido)
+                if (saidaDiversaEstoque.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida)
                 {
                     throw new Exception("Só é possível fazer a impressão de registros com o estado Concluído.");
                 }
@@ -386,15 +270,15 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 // the edit tab.
                 switch (saidaDiversaEstoque.Estado)
                 {
-                    case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                    case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                         {
                             throw new Exception("Saida Diversa com estado Cancelado não podem ser editada.");
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                    case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                         {
                             throw new Exception("Saida Diversa com emissão de NFe não podem ser editada.");
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                    case SaidaDiversaEstoqueEstadoEnum.Concluida:
                         {
                             MessageUtils.ConfirmYesNo("Atenção",
                                 "A saida está concluida, deseja abrir para edição novamente?",
@@ -402,7 +286,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                 Ext.Net.MessageBox.Icon.QUESTION);
                             break;
                         }
-                    case SaidaDiversaEstoqueEstadoEnum.Aberto:
+                    case SaidaDiversaEstoqueEstadoEnum.Aberta:
                         {
                             this.menuEditar_Click(true);
 
@@ -439,17 +323,17 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     switch (saidaDiversaEstoque.Estado)
                     {                        
-                        case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                        case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                             {
                                 throw new Exception("Saida Diversa com estado Cancelado não podem ser editada.");
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                        case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                             {
                                 throw new Exception("Saida Diversa com emissão de NFe não podem ser editada.");
                             }
                         // Only a Concluido saida is reset to Aberto before the tab opens. An
                         // Aberto saida opens unchanged.
-                        case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                        case SaidaDiversaEstoqueEstadoEnum.Concluida:
                             {
                                 this.EditarSaidaDiversaEstoque(saidaDiversaEstoque);
 
@@ -511,7 +395,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     // These checks happen before the confirmation and the CFOP window are shown.
                     // GerarNFe_Click runs them again inside its transaction.
-                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido))
+                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida))
                     {
                         throw new Exception("Apenas Saidas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                     }
@@ -578,7 +462,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
         /// <summary>
         /// Creates one own invoice (model 55) from the completed saidas selected in the grid. All
         /// of them must share the same empresa, Tipo Saida and destinatário. Their state changes to
-        /// EmissaodeNFe and stock is recalculated, all in one transaction.
+        /// EmitidaNFe and stock is recalculated, all in one transaction.
         /// </summary>
         public void GerarNFe_Click(bool hasTipoRegraTributaria)
         {
@@ -590,7 +474,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             if (!hasTipoRegraTributaria)
             {
                 EfdCfopVO efdCfopVO = new EfdCfopVO();
-                cfop = this.txtCfop.GetEntity(ExpressionList.New(
+                cfop = this.txtCfop.GetEntity<EfdCfopVO>(ExpressionList.New(
                                             () => efdCfopVO.Id,
                                             () => efdCfopVO.Descricao,
                                             () => efdCfopVO.IsEntrada,
@@ -663,7 +547,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         produtosIds.AddRange(saidaDiversaEstoqueItemTemp.Select(x => x.ProdutoEmbalagem.Id));
                     }
 
-                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluido))
+                    if (saidaDiversaEstoqueList.Any(o => o.Estado != SaidaDiversaEstoqueEstadoEnum.Concluida))
                     {
                         throw new Exception("Apenas Saidas de Estoque concluidas podem gerar Nota Fiscal Própria!");
                     }
@@ -729,9 +613,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     foreach (SaidaDiversaEstoqueVO saidaDiversaEstoque in saidaDiversaEstoqueList)
                     {
-                        // Moving a saida to EmissaodeNFe blocks editing it, and from then on
+                        // Moving a saida to EmitidaNFe blocks editing it, and from then on
                         // cancelling it goes through the invoice cancellation path.
-                        saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe;
+                        saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmitidaNFe;
                         saidaDiversaEstoque.NotaFiscalPropria = notaFiscal;
                         saidaDiversaEstoque.UsuarioNotaFiscalPropria = usuario;
                         saidaDiversaEstoque.DataNotaFiscalPropria = DateTime.Now;
@@ -749,7 +633,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                                                 empresaLogada,
                                                                 null,
                                                                 produtosIds.Distinct().Select(x=>x),
-                                                                new[] { TipoOperacaoEstoqueEnum.TransferenciaSaida },
+                                                                new[] { TipoOperacaoEstoqueEnum.SaidaDiversa },
                                                                 null,
                                                                 saidaDiversaEstoque.DataConfirmacao, null);
                     }
@@ -816,12 +700,12 @@ namespace PelnoDex.Web.Operacoes.Estoque
                                                                                 () => saidaDiversaEstoqueVO.CompraNaoFiscalId
                                                                             ));
 
-                    // Aberto and Concluido are cancelled directly. EmissaodeNFe also cancels the
+                    // Aberto and Concluido are cancelled directly. EmitidaNFe also cancels the
                     // invoice. A saida that is already Cancelado only triggers a notice.
                     switch (saidaDiversaEstoque.Estado)
                     {
-                        case SaidaDiversaEstoqueEstadoEnum.Aberto:
-                        case SaidaDiversaEstoqueEstadoEnum.Concluido:
+                        case SaidaDiversaEstoqueEstadoEnum.Aberta:
+                        case SaidaDiversaEstoqueEstadoEnum.Concluida:
                             {
                                 CancelarSaidaDiversaEstoque(saidaDiversaEstoque);
                                 ControlUtils.ShowNotification("Saida Diversa cancelada com sucesso.", Ext.Net.Icon.Accept); ;
@@ -829,13 +713,13 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                                 break;
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.EmissaodeNFe:
+                        case SaidaDiversaEstoqueEstadoEnum.EmitidaNFe:
                             {
                                 this.CancelarSaidaDiversaEstoqueNfe(saidaDiversaEstoque);                                
 
                                 break;
                             }
-                        case SaidaDiversaEstoqueEstadoEnum.Cancelado:
+                        case SaidaDiversaEstoqueEstadoEnum.Cancelada:
                             {
                                 ControlUtils.ShowNotification("Saida Diversa já está cancelada", Ext.Net.Icon.Accept);
 
@@ -905,8 +789,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 this.txtCfop.SetDataColumn(() => cfop);
                 this.txtCfop.DefaultTextControl = this.txtCfopDescricao;
                 this.txtCfop.ConsultaUrl = "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CFOP.aspx";
-                this.txtCfop.TriggerField.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
-                this.txtCfop.TriggerField.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
+                this.txtCfop.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
+                this.txtCfop.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
                 
 
                 this.btnConfirmarWindow.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(this.GerarNFe_Click);
@@ -928,7 +812,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
         #region CancelarSaidaDiversaEstoqueNfe
         /// <summary>
-        /// Cancels the invoice linked to a saida in EmissaodeNFe. It recalculates stock for that
+        /// Cancels the invoice linked to a saida in EmitidaNFe. It recalculates stock for that
         /// invoice and then cancels every saida linked to it (matched by number, series, model and
         /// empresa), all in one transaction. If any linked saida cannot be cancelled, the invoice
         /// cancellation is rolled back too.
@@ -1025,7 +909,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
         {
             this.ChecarSePodeEditarOuCancelarSaidaDiversaEstoque(em, saidaDiversaEstoque);
             
-            saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Cancelado;
+            saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Cancelada;
             // DateTime.Now is read three times, so the date, time and datetime fields can differ
             // slightly from one another.
             saidaDiversaEstoque.DataCancelamento = DateTime.Now;
@@ -1060,7 +944,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     ChecarSePodeEditarOuCancelarSaidaDiversaEstoque(em, saidaDiversaEstoque);
                    
-                    saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Aberto;
+                    saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.Aberta;
 
                     em.Save(saidaDiversaEstoque, ExpressionList.New(
                                                     () => saidaDiversaEstoque.Estado
@@ -1090,14 +974,14 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 return;
             }
 
-            if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Concluido)
+            if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Confirmada)
             {
                 if (compraNaoFiscal.IsEstoqueConfirmado)
                 {
                     throw CriarErroEntradaVinculada("com Estoque Confirmado");
                 }
             }
-            else if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.Importado)
+            else if (compraNaoFiscal.Estado == CompraNaoFiscalEstadoEnum.EmitidoNFe)
             {
                 throw CriarErroEntradaVinculada($"com estado {EnumUtils.Description(compraNaoFiscal.Estado)}");
             }

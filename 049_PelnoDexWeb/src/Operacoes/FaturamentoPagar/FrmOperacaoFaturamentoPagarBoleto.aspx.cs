@@ -2,28 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Resources;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Components.Operacao.Faturamento.Pagar;
 using PelnoDex.Business.Enums;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Util;
-using PelnoDex.Util.Resources;
-using PelnoDex.Web.Gui.Web.Helpers;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Session;
-using PelnoDex.Web.Operacoes.Faturamento.Pagar.MasterPage;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.Utils.Resources.ConfigurationSite.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Components.Operacao;
 using PelnoDex.Business.Enums.Financeiro;
 
 namespace PelnoDex.Web.Operacoes.FaturamentoPagar
@@ -174,12 +165,12 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
         /// </summary>
         private bool GridBoletoParcelas_LancarFaturamento(IEntityManager em, OperacaoFaturamentoPagarVO operacaoFaturamentoPagar, List<OperacaoFaturamentoPagarParcelaVO> parcelaList)
         {
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.BOLETO;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Boleto;
             operacaoFaturamentoPagar.TaxaValor = txtTaxaValor.GetDecimalValue();
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
-                parcela.Tipo = FaturamentoTipoEnum.BOLETO;
+                parcela.Tipo = FaturamentoTipoEnum.Boleto;
             }
 
             return true;

@@ -2,22 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Components.Operacao.Faturamento.Pagar;
 using PelnoDex.Business.Enums;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Util;
-using PelnoDex.Web.Gui.Web.Helpers;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Session;
-using PelnoDex.Web.Operacoes.Faturamento.Pagar.MasterPage;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.Utils.Resources.ConfigurationSite.Controls;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Components.Operacao;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Business.Enums.Financeiro;
 
@@ -105,11 +98,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
         {
             operacaoFaturamentoPagar.NumeroAutorizacao = this.txtAutorizacao.Text;
             operacaoFaturamentoPagar.NumeroDoc = this.txtNumeroDoc.Text;
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.CARTAO_CREDITO;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Cartao;
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
-                parcela.Tipo = FaturamentoTipoEnum.CARTAO_CREDITO;
+                parcela.Tipo = FaturamentoTipoEnum.Cartao;
             }
 
             return true;

@@ -2,18 +2,12 @@ using System;
 using Veltatec.Base.Utils;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using PelnoDex.Business.Components.Cadastro.Financeiro;
-using PelnoDex.Business.Components.Operacao.Faturamento.Pagar;
 using PelnoDex.Business.Enums;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Util;
-using PelnoDex.Web.Gui.Web.Helpers;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Session;
-using PelnoDex.Web.Operacoes.Faturamento.Pagar.MasterPage;
 using PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -21,9 +15,7 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.Utils.Resources.ConfigurationSite.Controls;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Components.Operacao;
 using PelnoDex.Business.Enums.Financeiro;
 using Veltatec.Domain.Contracts.Contracts;
 
@@ -172,7 +164,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             operacaoFaturamentoPagar.Emitente = this.txtEmitente.Text;
             operacaoFaturamentoPagar.CpfCnpjEmitente = this.txtEmitenteCnpjCpf.Text;
             operacaoFaturamentoPagar.Fone = this.txtFone.Text;
-            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.CHEQUE;
+            operacaoFaturamentoPagar.Tipo = FaturamentoTipoEnum.Cheque;
 
             foreach (OperacaoFaturamentoPagarParcelaVO parcela in parcelaList)
             {
@@ -181,7 +173,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                     throw new Exception("Número do cheque é obrigatório em todas as parcelas.");
                 }
                 
-                parcela.Tipo = FaturamentoTipoEnum.CHEQUE;
+                parcela.Tipo = FaturamentoTipoEnum.Cheque;
             }
 
             return true;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Veltatec.Base.Attributes;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -11,7 +10,6 @@ using PelnoDex.Business.Operacoes.FaturamentoReceber;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Pessoa.Generic;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -19,12 +17,10 @@ using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Builders;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Domain.Entities.Faturamento;
 
 namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 {
@@ -213,7 +209,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                             btnCredito.Hidden = false;
                         if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.Vale))
                             btnVale.Hidden = false;
-                        if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.PIX))
+                        if (tipo == FormaterUtils.FormatString(FaturamentoTipoEnum.Pix))
                             btnPix.Hidden = false;
                     }
                 }
@@ -704,7 +700,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                     LoadPageFaturamento(VALE_URL, IsConfirmar, queryStringArray);
                     break;
 
-                case FaturamentoTipoEnum.PIX:
+                case FaturamentoTipoEnum.Pix:
                     queryStringArray = QueryStringArray;
                     queryStringArray = queryStringArray.Appended(QueryString.New(FATURAMENTO_KEYS, EncryptUtils.Encrypt(operacaoFaturamentoReceber.PrimaryKey)));
                     LoadPageFaturamento(PIX_URL, IsConfirmar, queryStringArray);
@@ -792,7 +788,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             // IsConfirmar is set, while delete always appears.
             if (OperacaoTipo != OperacaoTipoEnum.Detalhar)
             {
-                var col = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65);
+                var col = ControlUtils.AddImageCommandColumn(args.GridPanel, "Ações", "acoes", 65, false, Alignment.Right);
 
                 if (IsConfirmar)
                     ControlUtils.AddImageCommand(col, "css-class-icon-GreenCheck", COMMAND_CONFIRMAR);

@@ -14,7 +14,6 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Security;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -244,10 +243,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                         operacaoFaturamento.Operacao = operacao;
                         operacaoFaturamento.FormaPagamento = formaPagamento;
                         operacaoFaturamento.QtdParcelas = 1;
-                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.PIX;
+                        operacaoFaturamento.Tipo = FaturamentoTipoEnum.Pix;
 
                         FinanceiroCentroCustoVO centroCusto = new FinanceiroCentroCustoVO();
-                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(() => centroCusto.Id);
+                        operacaoFaturamento.CentroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>(ExpressionList.New(() => centroCusto.Id));
                         operacaoFaturamento.ValorPago = valorPagar;
                         operacaoFaturamento.ValorFatura = valorFatura;
                         // IsConfirmar is never set on this page, so it is saved as false.

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.DataSource;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
@@ -18,22 +17,17 @@ using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Cadastro.Configuracao;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.OpcaoPagamento;
-using PelnoDex.Domain.Entities.Cadastro.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NFCe;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.NFCe.Enum;
-using PelnoDex.Domain.Entities.Seguranca.Empresa;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
+using PelnoDex.Web.GenericPages.PagesUtil.Pages;
 using ControlUtils = PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils;
 using Grids = PelnoDex.Web.UI.Entity.Controls.Grids;
 using Rendering = PelnoDex.Web.UI.Rendering;
@@ -117,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
         private bool IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel()
         {
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
-            return Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(usuarioLogado);
+            return Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(this.Page), usuarioLogado);
         }
 
         /// <summary>

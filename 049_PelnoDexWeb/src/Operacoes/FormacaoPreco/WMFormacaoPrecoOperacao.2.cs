@@ -1,20 +1,15 @@
+using System.Web;
 using Ext.Net;
 
 using PelnoDex.Business;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Contracts.Queries.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Web.Extensions;
-using PelnoDex.Web.Operacoes.NotasFiscais.Fornecedor;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.ViewData;
-using PelnoDex.Web.UI.Entity.WebMethods;
-using PelnoDex.Web.Util.Analyser;
 
 using System;
 using System.Collections.Generic;
@@ -25,7 +20,6 @@ using Veltatec.Data.Framework.Manager;
 
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao;
-using PelnoDex.Web.Util.Context;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -91,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
                 // Moving on to the next item needs both the user's continuous-pricing preference
                 // and a non-null edit flag. Without either one, the window simply closes.
-                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(usuarioLogado) || this.hiddenEditarFormacaoPreco.StatelessValue == null)
+                if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(PageUtils.GetEmpresaLogada(HttpContext.Current.Session), usuarioLogado) || this.hiddenEditarFormacaoPreco.StatelessValue == null)
                 {
                     this.windowProduto.Hide();
 
@@ -116,7 +110,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 // The two simplified types share one window. Every other type opens the complete
                 // calculation window.
                 var formacaoPrecoTipoEnum = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
-                if (formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SIMPLIFICADA || formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SIMPLIFICADA_TABELA_DOIS)
+                if (formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.Simples || formacaoPrecoTipoEnum == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
                 {
                     ShowWindowFormacaoPrecoSimplesSimplificadaTabelaDois(empresa, GetFormacaoPrecoBase(operacaoNextItenOrigemProduto), operacaoNextItenOrigemProduto.PrimaryKey);
                 }

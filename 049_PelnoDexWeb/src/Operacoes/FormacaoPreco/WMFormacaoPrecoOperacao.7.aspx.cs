@@ -3,101 +3,14 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Veltatec.Data.Framework;
 using Veltatec.Data.SqlBuilder;
-using PelnoDex.Business.Cadastro.Fornecedor.ListaPreco;
-using PelnoDex.Business.Cadastro.Produto;
-using PelnoDex.Business.Cadastro.Produto.ClassificacaoTributaria;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
-using PelnoDex.Domain.Entities.Cadastro.Produto.ClassificacaoTributaria;
-using PelnoDex.Business.Cadastro.Empresa.Filial;
-using PelnoDex.Domain.Shared.TabelaFixa;
 
 namespace PelnoDex.Web.Operacoes.FormacaoPreco
 {
     public partial class WMFormacaoPrecoOperacao : WMGenericClass
     {
-        /// <summary>
-        /// Each field below is bound to a server control declared in the markup under the same ID.
-        /// A field renamed here without the markup leaves that field null, and the first
-        /// SetTextValue on it throws. Fields ending in Anterior hold the previous price breakdown.
-        /// The three ending in AtualDisplayNovo repeat current values in the new-calculation area.
-        /// </summary>
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCompraAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrasDespesasEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrasDespesasEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescontoEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtDescontoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtIcmsDesoneradoEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtIcmsDesoneradoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPautaEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsStEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStCreditoEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStCreditoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFcpStEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsEntradaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtFreteFaturamentoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostosFaturamentoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtOutrosFaturamentoEntradaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEfetivoDeCompraAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCustoAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaSimplesSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostoRendaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtImpostoRendaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCsllPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCsllValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCppPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCppValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMvaSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPautaSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaReducaoIcmsStSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIcmsStSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaIpiSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaPisSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsSaidaPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtAliquotaCofinsSaidaValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCustoFuncionalPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtCustoFuncionalValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtComissaoPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtComissaoValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroAtacadoPercentualAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroAtacadoValorAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoVendaAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtQtdeMinimaPrecoAtacadoAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoAtacadoAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEquilibrioFiscalAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoEquilibrioAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMarkUpAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtMarkUpPrecoCompraAnterior;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCompraAtualDisplayNovo;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoCustoAtualDisplayNovo;
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoVendaAtualDisplayNovo;
-
         /// <summary>
         /// Copies the stored price formation into the read-only "previous" fields and into the
         /// three current-value displays. Nothing is read from the controls or written back to

@@ -2,35 +2,23 @@ using Ext.Net;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Filtering;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.TypeManagement;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Utils;
-using Veltatec.Utils.Types;
-using PelnoDex.Business.Manager;
 using PelnoDex.Business.Operacoes.Ralbeto;
 using PelnoDex.Core.Utils;
 using PelnoDex.Domain.Entities.Operacao.Ralbeto;
 using PelnoDex.Domain.Enums.Servico.Ralbeto;
-using PelnoDex.Web.UI.Components;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Relationship;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Helpers.Sistema;
-using PelnoDex.Domain.Entities.Negocios.Cadastros;
-using PelnoDex.Domain.Entities.Seguranca;
 using PelnoDex.Web.Gui.Controls.Operacao.Ralbeto;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Utils;
 using System;
 using System.Web.UI;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Log;
-using PelnoDex.Domain.Entities.Log;
 using PelnoDex.Web.Gui;
 using PelnoDex.Web.Gui.Web.Pages;
 
@@ -210,10 +198,10 @@ namespace PelnoDex.Web.Operacoes.Ralbeto
 
             var entity = new RalbetoVO();
             var ralbeto = EntityUtils.GetEntityByCriteria(entity, ExpressionList.New(() => entity.Id, () => entity.Estado), DetachedCriteria.NewFromKeys(entity, id));
-            // Reagendar is allowed from two states, Enviando and Reenvio, though the message names
-            // only Enviando; a row in any other state (Agendado, sent, failed) throws before
+            // Reagendar is allowed from two states, Enviando and Erro, though the message names
+            // only Enviando; a row in any other state (AEnviar, sent) throws before
             // anything is written.
-            if (ralbeto.Estado != RalbetoEstadoEnum.Enviando && ralbeto.Estado != RalbetoEstadoEnum.Reenvio)
+            if (ralbeto.Estado != RalbetoEstadoEnum.Enviando && ralbeto.Estado != RalbetoEstadoEnum.Erro)
             {
                 throw new Exception("Só é possivel reagendar Ralbeto no estado 'Enviando'.");
             }
@@ -222,7 +210,7 @@ namespace PelnoDex.Web.Operacoes.Ralbeto
             // setters, and SaveSingleOperation writes just the three listed columns. Every other
             // column on the row is left as stored.
             ralbeto.MakeLoaded();
-            ralbeto.Estado = RalbetoEstadoEnum.Agendado;
+            ralbeto.Estado = RalbetoEstadoEnum.AEnviar;
             ralbeto.IsErroEnvio = false;
             // The error text is cleared with an empty string rather than null, together with
             // IsErroEnvio, so a rescheduled row no longer shows the earlier failure in the Erro

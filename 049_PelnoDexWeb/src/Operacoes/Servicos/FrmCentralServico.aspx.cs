@@ -8,9 +8,7 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Utils;
-using Veltatec.Tool.Util;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Discador;
 using PelnoDex.Domain.Entities.Operacao.Servico;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Recursos.EnvioEmail;
@@ -21,9 +19,7 @@ using PelnoDex.Web.UI.Entity.Enums;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Persistence.Grids;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Enums.Util;
 using PelnoDex.Web.UI.Rendering;
 using Ext.Net;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
@@ -32,7 +28,6 @@ using PelnoDex.Domain.Entities.Operacao.Email;
 using PelnoDex.Domain.Entities.Operacao.Ralbeto;
 using PelnoDex.Domain.Entities.Operacao.Servico.Aniversario;
 using PelnoDex.Domain.Entities.Operacao.Servico.ContasReceber;
-using PelnoDex.Domain.Entities.Operacao.Servico.Email;
 using PelnoDex.Business.Operacoes.Servicos.Backup;
 using PelnoDex.Domain.Entities.Operacao.Backup;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -44,14 +39,10 @@ using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.Aniversario;
 using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Recursos.Backup;
-using PelnoDex.Web.Recursos.ContasReceber;
 using PelnoDex.Web.Recursos.EnvioRalbeto;
-using PelnoDex.Web.Recursos.Comanda;
 using PelnoDex.Web.Recursos.Promocao;
 using PelnoDex.Web.Recursos.TerminalComandaGertec;
-using PelnoDex.Web.UI.Entity.Utils.Extension;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
-using PelnoDex.Web.Utils.Helper;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -766,7 +757,7 @@ namespace PelnoDex.Web.Operacoes.Servicos
                 // panel next to this page.
                 string tabId = Request.QueryString["TabId"];
 
-                ControlUtils.AddTabOnTabPanelPrincipal(Page.Request, menu, tabId: tabId);
+                ControlUtils.AddTabOnTabPanelPrincipal(Page.Request, menu, null, tabId);
             }
             catch (Exception ex)
             {

@@ -14,14 +14,12 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.OCR.Tesseract;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using PelnoDex.Web.Util.Upload;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Extensions;
-using Veltatec.Web.Services.Lib.Extensions;
 
 namespace PelnoDex.Web.Operacoes.Upload
 {
@@ -310,7 +308,7 @@ function getRetornoPasteBase64(){{
                         throw new Exception("Operação Inválida.");
                     }
 
-                    OperacaoVO operacaoAtualVO = operacaoVOCriteria.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+                    OperacaoVO operacaoAtualVO = operacaoVOCriteria.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
 
                     ArquivoOperacaoVO arquivoOperacaoVOCriteria = new ArquivoOperacaoVO();
 
@@ -449,7 +447,7 @@ function getRetornoPasteBase64(){{
                 arquivoUploadVO.MakeLoaded();
             }
 
-            OperacaoVO operacao = operacaoVO.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+            OperacaoVO operacao = operacaoVO.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
 
             if (operacao == null)
             {
@@ -547,7 +545,7 @@ function getRetornoPasteBase64(){{
                                     arquivoUploadVO.MakeLoaded();
                                 }
                                 
-                                operacaoVO = operacaoVO.GetEntityByKeys(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
+                                operacaoVO = operacaoVO.GetEntityByKeys<OperacaoVO>(EncryptUtils.Decrypt(Request.QueryString["cOperacao"]));
                                 
                                 arquivoUploadVO.Operacao = operacaoVO;
 

@@ -3,7 +3,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Servicos;
 using PelnoDex.Domain.Entities.Operacao.Backup;
 using PelnoDex.Web.Recursos.Contracts;
-using PelnoDex.Web.Util.Backup;
 using System;
 using System.Linq;
 using System.Threading;
@@ -22,7 +21,7 @@ namespace PelnoDex.Web.Recursos.Backup
         {
             get
             {
-                return Domain.Enums.Servico.ServicoCodigoEnum.BackupAutomatico;
+                return Domain.Enums.Servico.ServicoCodigoEnum.BackupServicoAutomatico;
             }
         }
 

@@ -3,36 +3,19 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Query;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.Utils;
 using Veltatec.Serialization;
 using PelnoDex.Business.Operacoes.Servicos;
-using PelnoDex.Business.Permissao;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Bi;
 using PelnoDex.Domain.Entities.Cadastro;
-using PelnoDex.Domain.Entities.Cadastro.Instituicao;
 using PelnoDex.Domain.Entities.Cadastro.Mobile;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.PromocaoMultipla;
-using PelnoDex.Domain.Entities.Cubo;
-using PelnoDex.Domain.Entities.Custom;
-using PelnoDex.Domain.Entities.Endereco;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.Gerenciador;
-using PelnoDex.Domain.Entities.Gerenciador.Administrativo;
-using PelnoDex.Domain.Entities.Gerenciador.Configuracao;
-using PelnoDex.Domain.Entities.Gerenciador.Integracao;
-using PelnoDex.Domain.Entities.Seguranca;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Domain.Enums.Gerenciador.Administrativo;
-using PelnoDex.Domain.Enums.Op;
 using PelnoDex.Domain.Enums.Servico;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Entity;
-using PelnoDex.WebUtils;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -120,7 +103,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             {
                 // Failures are logged with the message only and not rethrown, so callers never see
                 // an exception from here.
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -164,7 +147,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -198,7 +181,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -281,7 +264,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 
@@ -394,7 +377,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             }
             catch (Exception ex)
             {
-                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.ServicoIsqlDados, ex.Message);
+                VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
             }
         }
 

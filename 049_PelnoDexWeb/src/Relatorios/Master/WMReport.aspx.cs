@@ -23,7 +23,6 @@ using Veltatec.Base.Enums;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Contracts;
-using Veltatec.Base.Exception;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using PelnoDex.Web.UI.Utils;
@@ -38,10 +37,8 @@ using PelnoDex.Web.UI.Entity.Converters;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.Util;
 using System.Net.Mail;
-using PelnoDex.WebUtils;
 using PelnoDex.Business.Utils;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Adm.Pages;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
 using PelnoDex.Web.Delegates;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -645,7 +642,7 @@ namespace PelnoDex.Web.Relatorios.Master
                 btnExportar.Menu.Primary.Add(miHtml);
 
                 // The server-print entry appears only when the user's preferences enable it.
-                if (PreferenciaUsuarioEmailBusiness.IsImprimirRelatoriosPeloServidor(UsuarioLogado))
+                if (PreferenciaUsuarioEmailBusiness.IsImprimirRelatoriosPeloServidor(PageUtils.GetEmpresaLogada(Page), UsuarioLogado))
                 {
                     PMenuItem miImprimirServidor = new PMenuItem();
                     miImprimirServidor.ID = "menuImprimirServidor";

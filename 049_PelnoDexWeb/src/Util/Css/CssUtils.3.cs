@@ -1,4 +1,4 @@
-using PelnoDex.Common.Sistema.GlobalObjetos;
+using PelnoDex.Common.Sistema;
 using System.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using System.Web.UI.HtmlControls;

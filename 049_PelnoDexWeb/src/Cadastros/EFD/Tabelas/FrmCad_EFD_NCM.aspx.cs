@@ -8,15 +8,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.Arguments;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.WebUtils.Util.Utils.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Searching;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Veltatec.Data.Framework.Criteria;
-using PelnoDex.Core.Util;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
-using PelnoDex.Web.Exceptions;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Web.UI.Rendering;
 using Ext.Net;
@@ -100,14 +96,12 @@ namespace PelnoDex.Web.Cadastros.EFD.Tabelas
 
         private void CorrigirNcm()
         {
-            // allowMultiTab lets a correction tab be opened again while one is already open.
             ControlUtils.ShowTabCadOperacao(
                 Master.CadastroConsulta.TabPanel.ClientID,
                 null,
                 "Correção NCM",
                 this.Page,
-                "~/Cadastros/EFD/FrmCorrecaoNCM.aspx",
-                allowMultiTab: true);
+                "~/Cadastros/EFD/FrmCorrecaoNCM.aspx");
         }
 
         private void PrepareGridFiltersAfterXml()
@@ -121,7 +115,7 @@ namespace PelnoDex.Web.Cadastros.EFD.Tabelas
                 Master.CadastroConsulta.GridPanel.InitFilters(entityInstance);
                 // "Data Vigência" keeps codes whose end date is on or after the chosen date, for
                 // example choosing 10 March keeps a code ending 31 March.
-                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataVigenciaFim, OperatorEnum.GreaterThanOrEqual, "Data Vigência", dataAlias: "dataVigencia");
+                Master.CadastroConsulta.GridPanel.AddFilter(() => entityInstance.DataVigenciaFim, OperatorEnum.GreaterThanOrEqual, "Data Vigência", filterName: "dataVigencia");
 
             }
             catch (Exception ex)

@@ -2,38 +2,25 @@ using Veltatec.Api.Client.Helpers;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Utils;
-using PelnoDex.Web.UI.Factory;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
 using System.Web.Http;
 using PelnoDex.Web.Controllers.Generic;
-using PelnoDex.Web.ViewModels.Operacoes.Atendimento;
 using PelnoDex.Web.Presentation.Operacoes.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Acesso;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Web.Helpers.Presentation;
-using PelnoDex.Web.UI.Entity.Controls.Dropdown;
 using System.Linq.Expressions;
-using PelnoDex.Domain.Entities.Operacao.Frota;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
-using PelnoDex.Domain.Entities.Operacao.RecursosHumanos;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Extensions;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Data.Framework.SqlBuilder;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
-using PelnoDex.Web.Controllers.Helpers.Acesso;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.ViewModels.Generic;
-using PelnoDex.Web.Post.Generic;
-using PelnoDex.Business.Core;
-using WebActivatorEx;
 
 namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {
     public class AtendimentoBalcaoController : UcGridPanelBaseController {
@@ -165,7 +152,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento {
                 DetachedCriteria.New(
                         () => itemInstance.Atendimento.Id == atendimento.Id,
                         () => itemInstance.Atendimento.Empresa.Id == atendimento.Empresa.Id,
-                        () => itemInstance.Estado != EstadoProdutoItemAtendimentoEnum.CANCELADO
+                        () => itemInstance.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoItemEstadoEnum.Cancelado
                 )
             );
 

@@ -9,7 +9,6 @@ using HttpGetAttribute = System.Web.Mvc.HttpGetAttribute;
 using RoutePrefixAttribute = System.Web.Mvc.RoutePrefixAttribute;
 using RouteAttribute = System.Web.Mvc.RouteAttribute;
 using PelnoDex.Web.Controllers.Generic;
-using PelnoDex.Business.Services.Pessoa.Helpers;
 
 namespace PelnoDex.Web.Controllers.Services.Pessoa
 {
@@ -30,7 +29,7 @@ namespace PelnoDex.Web.Controllers.Services.Pessoa
             {
                 // Validation runs inside the try, so a rejected request comes back as a JSON error
                 // result and not as an HTTP error.
-                this.ValidarRequest(ServiceTipoEnum.CpfServico);
+                this.ValidarRequest(ServiceTipoEnum.ConsultaCpf);
 
                 // Punctuation is stripped before the lookup, so formatted and bare numbers are
                 // accepted alike.
@@ -57,7 +56,7 @@ namespace PelnoDex.Web.Controllers.Services.Pessoa
 
             try
             {
-                this.ValidarRequest(ServiceTipoEnum.CnpjServico);
+                this.ValidarRequest(ServiceTipoEnum.ConsultaCnpj);
 
                 // As with Cpf, a null cnpj throws here and is returned as an error result.
                 result = PessoaServiceUtils.ConsultarCnpj(cnpj.RemoveSimbols(), true);

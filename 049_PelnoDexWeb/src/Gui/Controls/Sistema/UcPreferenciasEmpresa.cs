@@ -15,7 +15,6 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Empresa;
 using PelnoDex.Domain.Entities.Sistema.Parametros;
 using PelnoDex.Web.Gui.Controls.Generic;
-using PelnoDex.Web.Gui.UserControls.Entity;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
@@ -48,7 +47,7 @@ namespace PelnoDex.Web.Gui.Controls.Sistema
 
         public string ChangeListener { get; set; }
 
-        public event Action<List<Component>> AfterSetComponents;
+        public event Action<List<Ext.Net.Component>> AfterSetComponents;
 
         /// <summary>
         /// Layout is created during Init so the panel exists before OnLoad adds content to it.

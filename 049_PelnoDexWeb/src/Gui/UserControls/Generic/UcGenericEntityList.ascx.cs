@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Ext.Net;
+using Parameter = Ext.Net.Parameter;
 
 using Veltatec.Base.Utils;
 using Veltatec.Serialization.Serializable;
@@ -13,7 +14,6 @@ using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Common.Info;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Persistence;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;

@@ -5,27 +5,20 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Ext.Net;
 using Veltatec.Data.Utils;
-using PelnoDex.Entity;
-using PelnoDex.Entity.Interface;
-using PelnoDex.Web.Utils;
 using PelnoDex.Domain.Relatorio;
-using PelnoDex.Domain.Entities.Estrutura.Componente;
-using PelnoDex.Domain.Relatorio.Parametrizacao;
 using PelnoDex.Business;
-using PelnoDex.Extensions;
-using PelnoDex.Web.Exceptions;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using System.Linq.Expressions;
 
 namespace PelnoDex.Web.Mobile.Consulta.Cliente
 {
-    public partial class FrmCad_ClienteConsulta : PelnoDex.Web.Mobile.Gui.Web.Pages.WPCadastro
+    public partial class FrmCad_ClienteConsulta : PelnoDex.Web.Gui.Web.Pages.WPCadastro
     {                
         #region Propriedades
-        public new PelnoDex.Web.Mobile.Gui.Master.Pages.WMCadastro Master
+        public new PelnoDex.Web.Gui.Master.Pages.WMCadastro Master
         {
-            get { return (PelnoDex.Web.Mobile.Gui.Master.Pages.WMCadastro)base.Master; }
+            get { return (PelnoDex.Web.Gui.Master.Pages.WMCadastro)base.Master; }
         }
         #endregion
 

@@ -12,7 +12,6 @@ using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.PropertySelectors.Extended.ProxyObjects;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -21,10 +20,8 @@ using Veltatec.Data.Utils;
 using PelnoDex.Domain.Enums.Atendimento.Entrega;
 using PelnoDex.Web.Relatorios.Operacoes.Atendimento;
 using PelnoDex.Web.Util;
-using PelnoDex.Web.UI.Entity.Controls.Utils.Messages;
 using Ext.Net;
 using Veltatec.Data.Framework.Util;
-using PelnoDex.Web.UI.Entity.Controls.Utils.Handler;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.SqlCommand;
@@ -225,7 +222,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                 var entrega = GetSelectedEntity();
                 // A delivery that is already out, cancelled or completed is locked for editing.
                 // Only a scheduled delivery reaches the edit tab.
-                if(entrega.Estado == EntregaEstadoEnum.Enviada)
+                if(entrega.Estado == EntregaEstadoEnum.SaiuParaEntrega)
                 {
                     throw new InvalidOperationException("O item já saiu para entrega.");
                 }
@@ -286,7 +283,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
 
                 // Dispatch is allowed only from the scheduled state. Sent, cancelled and completed
                 // deliveries are rejected before the business call.
-                if (entrega.Estado == EntregaEstadoEnum.Enviada)
+                if (entrega.Estado == EntregaEstadoEnum.SaiuParaEntrega)
                 {
                     throw new InvalidOperationException("Entrega já enviada.");
                 }

@@ -4,7 +4,6 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.Util;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Atendimento.Entrega;
@@ -32,7 +31,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Operacao.Controles.UcOperacaoObservacao;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
@@ -1062,7 +1060,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                     }
 
                     this.Entrega.Fone = pessoaFone;
-                    this.Entrega.Estado = EntregaEstadoEnum.Confirmada;
+                    this.Entrega.Estado = EntregaEstadoEnum.Agendado;
                     this.Entrega.Veiculo = txtVeiculo.GetEntity<VeiculoVO>(em);
                     this.Entrega.Entregador = txtEntregador.GetEntity<EntregadorVO>(em);
 

@@ -6,9 +6,7 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Arguments;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Financeiro;
-using PelnoDex.Business.Preferencias.Empresa.Atendimento;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Administracao;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Enums.Financeiro;
@@ -22,8 +20,6 @@ using Veltatec.Data.Framework.Util;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Core;
-using Veltatec.Data.Utils.IO.Paths;
-using PelnoDex.Business.Operacoes.Imagens;
 using PelnoDex.Business.Enums;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
@@ -229,10 +225,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                         atendimentoFaturamento.Atendimento = atendimento;
 
                         // Cash is always saved as an upfront payment in one installment, typed as
-                        // Promissoria.
+                        // Dinheiro.
                         atendimentoFaturamento.FormaPagamento = FormaPagamentoBusiness.GetFormaAvista();
                         atendimentoFaturamento.QtdParcelas = 1;
-                        atendimentoFaturamento.Tipo = FaturamentoTipoEnum.Promissoria;
+                        atendimentoFaturamento.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                         atendimentoFaturamento.ValorPago = valorPagamento;
 
@@ -267,7 +263,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                         // immediately.
                         atendimentoFaturamentoParcela.Emissao = DateTime.Now;
                         atendimentoFaturamentoParcela.Vencimento = DateTime.Now;
-                        atendimentoFaturamentoParcela.Tipo = FaturamentoTipoEnum.Promissoria;
+                        atendimentoFaturamentoParcela.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                         em.Save(atendimentoFaturamentoParcela);
 
@@ -281,7 +277,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                                 AtendimentoFaturamentoParcelaList = new List<AtendimentoFaturamentoParcelaVO>() { atendimentoFaturamentoParcela }
                             };
 
-                            VendaBusiness.GerarPagamentoParcial(em, Page.GetUsuarioLogado(), atendimento, args, TipoOperacaoFinanceiraEnum.Dinheiro);
+                            VendaBusiness.GerarPagamentoParcial(em, Page.GetUsuarioLogado(), atendimento, args, TipoOperacaoFinanceiraEnum.VendaParcial);
                         }
 
                         

@@ -6,22 +6,13 @@ using PelnoDex.Core;
 using PelnoDex.Business.Enums;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Base.Utils;
-using PelnoDex.Business.Modelos;
-using PelnoDex.Domain.Entities.Cadastro.Administracao;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Domain.Report;
-using PelnoDex.Web.Gui.Utils;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Data;
-using Ext.Net.Utilities;
-using PelnoDex.Web.UI.Entity.Events;
-using PelnoDex.Web.Gui.Utils.MessageBox;
-using PelnoDex.Domain.Entities.Operacao.Vendas;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
@@ -57,7 +48,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
         FinanceiroFormaPagamentoVO GetFormaPagamentoPadrao(EmpresaVO empresa)
         {
             var formaPagamento = PreferenciaEmpresaFinanceiroBusiness.GetFormaPagamentoDuplicata(empresa);
-            if (formaPagamento != null && formaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.DUPLICATA))
+            if (formaPagamento != null && formaPagamento.MeioPagamento.Id == ConvertibleUtils.ToInteger(MeioPagamentoEnum.Duplicata))
             {
                 return formaPagamento;
             }
@@ -94,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                 FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
 
                 // Limits the payment-method lookup to methods whose means of payment is DUPLICATA.
-                Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.DUPLICATA);
+                Master.TxtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Duplicata);
 
                 Master.PnlDados.Title = "Duplicata";
             }

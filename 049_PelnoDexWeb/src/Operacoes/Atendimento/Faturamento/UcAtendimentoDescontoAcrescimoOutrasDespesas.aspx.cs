@@ -2,11 +2,9 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Cadastro.Supervisao;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.OrdemServico;
-using PelnoDex.Business.Preferencias.GerencialVenda;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
@@ -19,20 +17,12 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Veltatec.Domain.Contracts.Enums.Operations;
-using PelnoDex.Business.Operacoes.Atendimento.Enums;
 using PelnoDex.Business.Operacoes.Supervisao;
-using PelnoDex.Domain.Entities.Operacao.Venda;
-using PelnoDex.Domain.Enums.Operacoes;
-using PelnoDex.Domain.Enums.Operacoes.Supervisao;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Veltatec.Base.Utils.StateProcess;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
-using PelnoDex.Domain.Entities.Operacao.Venda.States;
-using PelnoDex.Domain.Entities.Operacao.Venda.StateTransitions.Parameters;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {
@@ -224,7 +214,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                 // panels, is shown only when the company has service-order permission for this
                 // service type. Without it, the service width is still set, but the panel is not
                 // shown.
-                bool hasPermissionTipoServico = OrdemServicoBusiness.HasPermission(empresa, Atendimento.Tipo == AtendimentoTipoEnum.ATENDIMENTO_COMPLETO);
+                bool hasPermissionTipoServico = OrdemServicoBusiness.HasPermission(empresa, Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico);
 
                 if (hasPermissionTipoServico)
                 {
@@ -899,6 +889,49 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 
             return true;
 
+        }
+
+        //Desconto
+        /// <summary>
+        /// The product twin of the service check: an order without items is refused, and with
+        /// partial billing the new final discount may not take the net total below what is
+        /// already billed.
+        /// </summary>
+        private void VerificarDescontoLiberacoesProduto(AtendimentoVO atendimento = null, IList<AtendimentoItemVO> atendimentoItemList = null)
+        {
+            if (atendimento == null)
+            {
+                AtendimentoVO atendimentoRefresh = new AtendimentoVO();
+                atendimento = EntityUtils.GetEntityByCriteria(atendimentoRefresh,
+                    ExpressionList.New(
+                        () => atendimentoRefresh.Id,
+                        () => atendimentoRefresh.Empresa.Id,
+                        () => atendimentoRefresh.ValorTotalLiquido,
+                        () => atendimentoRefresh.DescontoProdutoValorFinal),
+                    DetachedCriteria.NewFromKeys(atendimentoRefresh, this.Atendimento.PrimaryKey));
+            }
+
+            if (atendimentoItemList == null)
+            {
+                atendimentoItemList = AtendimentoBusiness.GetAtendimentoItemList(atendimento);
+            }
+
+            if (atendimentoItemList.Count == 0)
+            {
+                throw new Exception("Este atendimento não possui items.");
+            }
+
+            if (PreferenciaEmpresaAtendimentoBusiness.IsRealizarPagamentoParcial(atendimento.Empresa))
+            {
+                decimal descontoValorProdutoInformado = txtDescontoValorProdutoFinal.GetDecimalValue();
+                decimal valorFaturamentoGerado = AtendimentoFaturamentoBusiness.GetTotalLancado(atendimento, null, true);
+                decimal valorComDescontoNovo = atendimento.ValorTotalLiquido + atendimento.DescontoProdutoValorFinal - descontoValorProdutoInformado;
+
+                if (valorComDescontoNovo - valorFaturamentoGerado < 0)
+                {
+                    throw new Exception($"Não é possível dar desconto abaixo do valor do faturamento já lançado.\nValor com novo desconto: R${valorComDescontoNovo:0.00}\nValor faturamento já gerado: R${valorFaturamentoGerado:0.00}");
+                }
+            }
         }
 
         /// <summary>

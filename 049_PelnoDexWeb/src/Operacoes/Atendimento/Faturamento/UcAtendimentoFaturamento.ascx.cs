@@ -9,7 +9,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Business.Operacoes.Atendimento;
-using PelnoDex.Domain.Factories.Contract.Sistema;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Domain.Enums;
@@ -24,7 +23,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using Veltatec.Domain.Contracts.DTO;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.SqlBuilder;
@@ -32,8 +30,6 @@ using PelnoDex.Domain.Relatorio;
 using PelnoDex.Business.Operacoes.Financeiro;
 using System.Web.Script.Serialization;
 using Veltatec.Web.Services.Lib;
-using Veltatec.TouchScreen.Serialization;
-using Veltatec.Mobile.Coletor.Domain.Enums;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 {
@@ -412,7 +408,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
             var totalLancadoBoleto = AtendimentoFaturamentoBusiness.GetTotalLancadoBoleto(Atendimento, true);
             var totalLancadoCredito = AtendimentoFaturamentoBusiness.GetTotalLancadoCredito(Atendimento, true);
             var totalLancadoVale = AtendimentoFaturamentoBusiness.GetTotalLancadoVale(Atendimento, true);
-            var totalLancadoPix = AtendimentoFaturamentoBusiness.GetTotalLancadoPix(Atendimento, true);
+            var totalLancadoPixConfirmado = AtendimentoFaturamentoBusiness.GetTotalLancadoPix(Atendimento, true);
             var totalLancadoTrocoPendente = AtendimentoFaturamentoBusiness.GetTotalTrocoPendente(Atendimento, true);
 
             var valorCalculado = totalLancadoDinheiro
@@ -422,7 +418,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                                 + totalLancadoBoleto
                                 + totalLancadoCredito
                                 + totalLancadoVale
-                                + totalLancadoPix;
+                                + totalLancadoPixConfirmado;
 
             lblValorConfirmado.Text = valorCalculado.FormatDecimal();
             // This replaces the text set earlier with charged minus confirmed.
@@ -773,7 +769,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                     LoadPageFaturamento(CHEQUE_URL, IsConfirmar || isConsultar, queryStringArray, isConsultar);
                     break;
 
-                case FaturamentoTipoEnum.CartaoDebitoCredito:
+                case FaturamentoTipoEnum.Cartao:
                     LoadPageFaturamento(CARTAO_URL, IsConfirmar || isConsultar, queryStringArray, isConsultar);
                     break;
 

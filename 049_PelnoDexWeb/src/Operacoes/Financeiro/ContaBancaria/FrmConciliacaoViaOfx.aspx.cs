@@ -1,3 +1,4 @@
+using Veltatec.Ofx;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,14 +7,10 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using Veltatec.Ofx;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
-using PelnoDex.Business.Release;
-using PelnoDex.Business.Relatorios;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Conciliacao;
 using PelnoDex.Domain.Relatorio;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -22,7 +19,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils.Info;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Rendering;
 

@@ -4,25 +4,20 @@ using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Result;
 using Ext.Net;
 using FastReport;
 using FastReport.Utils;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
-using PelnoDex.Business.Operacoes.Financeiro.Fatura;
 using PelnoDex.Business.Reports;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Base;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Relatorio.Financeiro;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Entities.Sistema.Sistema;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
@@ -204,7 +199,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     operacao = new OperacaoVO();
                     // The key comes decrypted from the query string and is resolved to the stored
                     // operation here.
-                    operacao = operacao.GetEntityByKeys(OperacaoPrimaryKey);
+                    operacao = operacao.GetEntityByKeys<OperacaoVO>(OperacaoPrimaryKey);
                 }
 
                 PessoaVO pessoa = new PessoaVO();

@@ -16,7 +16,6 @@ using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -32,7 +31,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.Enum;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Util;
 using PelnoDex.Business.Reports;
@@ -65,9 +63,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
         {
             base.OnInit(e);
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuario);
-            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuario);
-            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuario);
+            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario);
+            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuario);
 
             if (incluirContasReceber)
             {

@@ -15,7 +15,6 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Security;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -80,7 +79,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
 
                     UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
 
-                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(usuario);
+                    bool isEscolherDataTransferencia = PreferenciaUsuarioFinanceiroBusiness.IsEscolherDataTransferencia(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (isEscolherDataTransferencia)
                     {
                         txtData.Visible = true;
@@ -163,8 +162,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                         // share this manager and transaction, so a failed check on either side
                         // rolls back the operation as well. Example: valor 150 gives a bank
                         // movement of -150 and a drawer movement of +150.
-                        var contaBancariaMovimentacao = ContaBancariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, contaBancaria, (valor * -1), centroCusto, descricao, null, validarSaldo: true, dataMovimentacao: data);
-                        var tesourariaMovimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, tesouraria, valor, centroCusto, descricao, null, validarSaldo: true, dataMovimentacao: data);
+                        var contaBancariaMovimentacao = ContaBancariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, contaBancaria, (valor * -1), centroCusto, descricao, null, dataParam: data);
+                        var tesourariaMovimentacao = TesourariaBusiness.InserirMovimentacaoEspecie(emOperacao, empresa, usuario, operacao, null, tesouraria, valor, centroCusto, descricao, null, dataParam: data);
 
 
                         // Each movement is linked to the other side's account so either one can be

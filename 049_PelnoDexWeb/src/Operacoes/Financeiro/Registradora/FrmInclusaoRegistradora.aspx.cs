@@ -2,11 +2,8 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
-using PelnoDex.Business.Core;
-using PelnoDex.Business.Exceptions;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Business.Operacoes.Supervisao;
-using PelnoDex.Business.Preferencias.Base;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Business.Reports;
 using PelnoDex.Core;
@@ -19,7 +16,6 @@ using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Vos.Utils;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Web.Pages;
@@ -109,7 +105,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("Não é possível realizar uma inclusão em uma registradora de outra empresa.");
                 }
 
-                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(usuario))
+                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     // The supervisor check is attached only when the user preference asks for it.
                     // Without it, OnVerificarLiberacoes has no approval to add for this entry.
@@ -233,7 +229,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     SetControlsMaxLength();
 
                     //Caso o usuário tenha a preferência pode selecionar qualquer registradora.
-                    bool todasAsRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
+                    bool todasAsRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (todasAsRegistradoras)
                     {
                         this.cmpRegistradora.Hidden = false;
@@ -241,7 +237,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     }
 
                     //Preenche a registradora do usuário.
-                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
                     if (registradora != null)
                     {
                         if (todasAsRegistradoras)
@@ -396,7 +392,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
         private FinanceiroRegistradoraVO GetRegistradora(UsuarioVO usuario)
         {
             FinanceiroRegistradoraVO registradora = null;
-            if (PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 registradora = new FinanceiroRegistradoraVO();
                 // Only Id, Descricao and Empresa.Id are loaded, which is what the company check
@@ -407,7 +403,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
             {
                 // Without the preference the form is ignored and the user's default drawer is
                 // always used, which may be null.
-                registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuario);
+                registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
             }
             return registradora;
         }

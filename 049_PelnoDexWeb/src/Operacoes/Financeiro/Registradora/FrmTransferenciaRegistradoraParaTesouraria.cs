@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Veltatec.Base.Logging;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -18,10 +17,8 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
-using PelnoDex.Domain.Entities.Operacao.Fiscal;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Fiscal;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -30,7 +27,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Utils.Entity.Utils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 {
@@ -122,9 +118,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 if (!IsPostBack)
                 {
                     var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                    bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuarioLogado);
+                    bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
                     
-                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(usuarioLogado);
+                    registradora = RegistradoraBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     formPanel.Title = "Transferência de Registradora para Tesouraria";
 
@@ -193,7 +189,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("É possível apenas transferir de registradoras que não estão vinculadas a PDVs.");
                 }
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuarioLogado))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     throw new Exception("O usuário não possui permissão para realizar transferências financeiras.");
                 }
@@ -234,7 +230,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 // Supervisor approval is requested only when the user preference asks for it.
                 // Without it, OnVerificarLiberacoes is still called, and the control then proceeds
                 // to LiberacaoAceita without a pending approval.
-                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(usuarioLogado))
+                if (PreferenciaUsuarioFinanceiroBusiness.IsPedirSupervisorInclusaoRegistradora(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     OperacaoLiberacaoControl.VerificarLiberacoes += () => VerificarLiberacoesEncerramento(registradora);
                 }

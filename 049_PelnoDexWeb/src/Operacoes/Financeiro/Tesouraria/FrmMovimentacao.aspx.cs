@@ -9,8 +9,6 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Manager;
 using Ext.Net;
-using PelnoDex.Business.Core.Utils;
-using PelnoDex.Business.Operacoes.Financeiro.Registro;
 using PelnoDex.Business.Operacoes.Financeiro.Tesouraria;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Core;
@@ -84,9 +82,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuarioLogado);
-            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuarioLogado);
-            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(usuarioLogado);
+            bool incluirContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool editarContasReceber = PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+            bool realizarTransferenciaFinanceira = PreferenciaUsuarioFinanceiroBusiness.IsRealizarTransferenciaFinanceira(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
             // The credit and debit entries both depend on the receivables-include preference.
             // Debit inclusion has no separate flag.

@@ -1,9 +1,7 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.CustomTypes;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Filtering;
-using Veltatec.Data.Framework.SqlBuilder.Functions;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -11,11 +9,9 @@ using Ext.Net;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Reports;
-using PelnoDex.Business.Sistema.LogErro;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Entities.Sistema.Seguranca;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -59,7 +55,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 			// The Add menu item exists only when the user's preference allows manual voucher
 			// entry.
-			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsLancarValeManual(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsLancarValeManual(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				MenuItem menuIncluir = new MenuItem
 				{
@@ -67,7 +63,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 					Text = "Incluir",
 					IconCls = "css-class-btnIncluir"
 				};
-				menuIncluir.DirectEvents.Click.Event += new DirectEventHandler(menuIncluir_DirectClick);
+				menuIncluir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuIncluir_DirectClick);
 				this.consulta.AddMenuItemAcoes(menuIncluir);
 			}
 
@@ -88,11 +84,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 				Text = "Detalhar",
 				IconCls = "css-class-btnDetalhar"
 			};
-			menuDetalhar.DirectEvents.Click.Event += new DirectEventHandler(this.menuDetalhar_DirectClick);
+			menuDetalhar.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.menuDetalhar_DirectClick);
 			this.consulta.AddMenuItemAcoes(menuDetalhar);
 
 			// Reprint is offered only when the user's preference allows it.
-			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsReimprimirVale(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioAtendimentoBusiness.IsReimprimirVale(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				PMenuItem menuReimprimirVale = new PMenuItem
 				{
@@ -106,7 +102,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 			// Cash payout is offered only when the user's financial preference enables receipt
 			// documents.
-			if (PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(sessionUsuario))
+			if (PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro.PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), sessionUsuario))
 			{
 				PMenuItem menuPagarVale = new PMenuItem
 				{
@@ -114,7 +110,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 					Text = "Pagar Vale em Dinheiro",
 					IconCls = "css-class-icon-Pagamento"
 				};
-				menuPagarVale.DirectEvents.Click.Event += new DirectEventHandler(menuPagarVale_DirectClick);
+				menuPagarVale.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuPagarVale_DirectClick);
 				this.consulta.AddMenuItemAcoes(menuPagarVale);
 			}
 
@@ -241,7 +237,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
 
 				var valeCredito = new ValeCreditoVO();
 				// Only the Id is needed to open the payment window.
-				valeCredito = this.consulta.GetSelectedEntity(ExpressionList.New(() => valeCredito.Id));
+				valeCredito = this.consulta.GetSelectedEntity<ValeCreditoVO>(ExpressionList.New(() => valeCredito.Id));
 
 				FrmValeCreditoPagamentoDinheiro.OpenWindow(this, valeCredito, PAGAR_VALE_CALLBACK);
 			}

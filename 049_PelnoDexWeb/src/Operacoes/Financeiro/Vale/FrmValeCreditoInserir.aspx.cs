@@ -6,11 +6,9 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
-using PelnoDex.Core.Util;
 using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.Financeiro.Credito;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using Veltatec.Base.Business;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Web.Util;
@@ -367,8 +365,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
             {
                 EmpresaVO empresa = this.GetEmpresaLogada();
                 UsuarioVO usuario = this.GetUsuarioLogado();
-                bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
+                bool isTodasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!isTodasRegistradoras && registradoraPadrao == null)
                 {

@@ -8,7 +8,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Credito;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Recebimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Vale;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
-using PelnoDex.Web.Gui.Controls.Operacao.Email.Rules;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber;
@@ -19,10 +18,8 @@ using Veltatec.Base.Utils;
 using Ext.Net;
 using Veltatec.Data.Framework.Criteria;
 using System.Linq.Expressions;
-using static PelnoDex.Web.Operacoes.Financeiro.ContasReceber.FrmRecebimento;
 using static PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.ContasReceberReportUtils;
 using static PelnoDex.Web.UI.Entity.Controls.Utils.ControlUtils;
-using static PelnoDex.Web.Gui.Utils.WindowUtils;
 
 namespace PelnoDex.Web.Operacoes.Impressoes.ContasReceber
 {

@@ -4,14 +4,12 @@ using Veltatec.Data;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.SqlBuilder;
-using PelnoDex.Business.Cadastros.EFD.Tabelas;
 using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Agua;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Enum;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -28,7 +26,6 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Operacoes.NotaFiscal.Agua;
 using Ext.Net;
 using PelnoDex.Business.Cadastros;
 
@@ -874,7 +871,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                         var contaContabil = new ContaContabilVO();
                         // If no account was chosen, one is derived from the logged company and the
                         // item CFOP.
-                        contaContabil = txtContaContabil.GetEntity(iEntityManager, () => contaContabil.Id);
+                        contaContabil = txtContaContabil.GetEntity<ContaContabilVO>(iEntityManager, () => contaContabil.Id);
                         if (contaContabil == null)
                         {
                             pNfAguaProdutoVO.ContaContabil = TributacaoBusiness.GetContaContabil(iEntityManager, empresa, pNfAguaProdutoVO.Cfop);
@@ -1052,7 +1049,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                 NotaFiscalAgua.NumeroCliente = txtNumeroCliente.Text;
                 // Marks the invoice as confirmed and saves the header fields that are still
                 // editable. Afterwards the containing window is closed.
-                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Confirmada;
+                NotaFiscalAgua.Estado = NotaFiscalAguaEstado.Autorizada;
                 NotaFiscalAgua.SaveSingleOperation();
                 ControlUtils.ShowMessageBox("Nota de Água concluída com sucesso.");
                 ControlUtils.Call(ControlUtils.GetDestroyParentControl());

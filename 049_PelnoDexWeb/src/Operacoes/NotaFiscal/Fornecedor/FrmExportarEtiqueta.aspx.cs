@@ -6,29 +6,24 @@ using System.Web.UI.HtmlControls;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using Veltatec.Data;
-using Veltatec.Data.Manager;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Base.Utils;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Business.Preferencias.Pdv;
-using PelnoDex.Business.Financeiro;
 using PelnoDex.Business.Preferencias.Sistema;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Clientscripts;
-using PelnoDex.Web.Gui.Master.Web.Controls;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
@@ -186,7 +181,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     // kept.
                     if (chkSelecionados.Count > 0)
                     {
-                        ControlUtils.Call(gridNotaFiscalFornecedorItems.RowSelecionModel.SelectById(chkSelecionados));
+                        ControlUtils.Call(ExtHelper.SelectById(gridNotaFiscalFornecedorItems.RowSelecionModel, chkSelecionados));
                     }
 
                 }

@@ -11,20 +11,11 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Empresa;
-using PelnoDex.Domain.Entities.Financeiro;
-using PelnoDex.Domain.Entities.Logistica;
-using PelnoDex.Domain.Entities.Operacao.Comissao;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.Pedido.Cliente;
-using PelnoDex.Domain.Entities.Operacao.PedidoCompra;
-using PelnoDex.Domain.Entities.Operacao.SolicitarRemessa;
-using PelnoDex.Domain.Entities.Pessoa;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.Produto;
-using PelnoDex.Liberacao.Model.Operacao;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Relatorios.Operacoes.NotaFiscal;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -39,7 +30,6 @@ using Veltatec.Data.Utils;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.Pedido.Cliente;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Web.Gui.Enumeradores;
@@ -49,15 +39,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Rendering.Columns;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Rendering.Columns;
 using Veltatec.Base.Utils;
-using Veltatec.Data.Exception;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Exception;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -66,7 +52,6 @@ using PelnoDex.Web.Relatorios.Operacoes.NotaFiscal;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Rendering.Columns;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -74,26 +59,17 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Rendering.Columns;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
-using Veltatec.Data.Exception;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Exception;
-using PelnoDex.Business.Base;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cotacao;
-using PelnoDex.Domain.Entities.Empresa;
-using PelnoDex.Domain.Entities.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.SolicitarRemessa;
-using PelnoDex.Domain.Entities.Pessoa;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Master.Pages;
@@ -611,7 +587,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 					QueryString.New("TabId", EncryptUtils.Encrypt(this.consulta.TabPanel.ClientID)),
 					QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscalFornecedor.Operacao.PrimaryKey)),
 					QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaFiscalFornecedor.TotalNotaValor))), 
-					QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.PAGAR_NOTAFISCALFORNECEDOR.ToInteger()))),
+					QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NFFornecedor.ToInteger()))),
 					QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscalFornecedor.Pessoa.PrimaryKey))
 				);
 
@@ -851,9 +827,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
             // Informações das colunas
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.PrimeiroAnexo, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, ConfigLabel = "Anexo", Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => x != null) }, null);
-            // The return icon appears only when the value is the Cancelada state; null shows
+            // The return icon appears only when the value is the Cancelado state; null shows
             // nothing.
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.HasDevolucao, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Refund", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => { if (x != null) { DevolucaoEstadoEnum y = (DevolucaoEstadoEnum)x; return y == DevolucaoEstadoEnum.Cancelada; } else return false; }) }, null);
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.HasDevolucao, new ColumnMetaData() { Sortable = false, Header = "", Fixed = true, Width = 25, Renderer = new ConditionalRenderer(new ImageRenderer() { ImageClass = "css-class-icon-Refund", Renderer = new EmptyRenderer() }, new EmptyRenderer(), x => { if (x != null) { DevolucaoEstadoEnum y = (DevolucaoEstadoEnum)x; return y == DevolucaoEstadoEnum.Cancelado; } else return false; }) }, null);
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsEstoqueConfirmado, new ColumnMetaData { Header = "", Fixed = true, Width = 25, ConfigLabel = "Estoque Confirmado", Renderer = new DelegateRenderer<bool>(NotaFornecedorEstoqueConfirmado) }, null);
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Empresa.Id, new ColumnMetaData() { Alignment = Ext.Net.Alignment.Right, Header = "Empresa", Width = 80, Renderer = new IntegerRenderer() }, null);

@@ -5,12 +5,10 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Web.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Empresa.Entities;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -168,7 +166,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             try
             {
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
-                Boolean porQuantidadeEsperada = PreferenciaUsuarioEstoqueBusiness.RealizaConferenciaCegaPorQuantidade(usuarioLogado);
+                Boolean porQuantidadeEsperada = PreferenciaUsuarioEstoqueBusiness.RealizaConferenciaCegaPorQuantidade(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                 NotaFiscalFornecedorVO notafornecedor = new NotaFiscalFornecedorVO();
                 ManagedEntityUtils.SetPrimaryKey(notafornecedor, EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaFornecedorPrimaryKey.StatelessValue)));

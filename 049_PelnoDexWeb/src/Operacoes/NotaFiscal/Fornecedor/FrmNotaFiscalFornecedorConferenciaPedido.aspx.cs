@@ -1,11 +1,10 @@
 using System;
 using Ext.Net;
 
-using PelnoDex.Business.Core;
-using PelnoDex.Business.Seguranca;
 
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.Compra;
+using PelnoDex.Domain.Enums.Compra;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -18,7 +17,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.NotaFiscal.Fornecedor;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Liberacao.Model;
@@ -520,7 +518,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
 
                 // Shows checked order items for orders in conferência state from this invoice's
                 // issuer only, across all of that issuer's orders and not just this invoice.
-                this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Estado == EnumEstadoNotaFiscalFornecedor.Conferencia);
+                this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Estado == PedidoCompraEstadoEnum.Conferido);
                 this.gridItensConferidos.AddPreFilter(() => entityInstance.PedidoCompra.Fornecedor.Pessoa.Id, this.NotaFiscalFornecedor.Pessoa.Id, true);
             }
         }

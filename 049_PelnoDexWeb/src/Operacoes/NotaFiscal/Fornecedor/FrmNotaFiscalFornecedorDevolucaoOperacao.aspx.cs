@@ -14,7 +14,6 @@ using PelnoDex.Web.Gui.Enumeradores;
 using Ext.Net;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.Enumeradores;
 using PelnoDex.Core;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
@@ -23,8 +22,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Web.UI.Entity.Filters;
-using PelnoDex.Web.UI.Entity.Filters.Enumeradores;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Sistema;
@@ -35,15 +32,11 @@ using Veltatec.Data;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
-using PelnoDex.Web.UI.Utils.Menu;
-using PelnoDex.Domain.Entities.Relatorio.Estoque;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.PedidoVenda.Propostas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Domain.Entities.Operacao.Tabelas;
 using PelnoDex.Web.Operacoes.NotaFiscal.Propria;
 using PelnoDex.Domain.Enums;
 
@@ -630,7 +623,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 this.NotaFiscalFornecedorDevolucao.NotaFiscalFornecedor = EntityUtils.FillEntity<NotaFiscalFornecedorVO>(this.NotaFiscalFornecedorDevolucao.NotaFiscalFornecedor, (string)null);
 
                 // Verifica se devolução já concluida.
-                if (this.NotaFiscalFornecedorDevolucao.Estado == DevolucaoEstadoEnum.Concluida)
+                if (this.NotaFiscalFornecedorDevolucao.Estado == DevolucaoEstadoEnum.Confirmado)
                 {
                     ControlUtils.ShowMessageBox("Devolução já concluida.");
                     return;

@@ -7,35 +7,23 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Ext.Net;
-using Veltatec.Base.Entity.Values;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
-using Veltatec.Data.SqlUi;
 using Veltatec.Data.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Filial.Administrativo;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Web.Externos.MegaDAX;
-using PelnoDex.Web.Externos.Sequoia;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.FormacaoPreco;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Security;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Business.Operacao.Sped;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
-using PelnoDex.Business.Preferencias.Empresa.Operacao;
-using PelnoDex.Business.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Business.Operacao.NotaFiscal.Fornecedor.Servicos.Back;
-using PelnoDex.Business.Operacao.NotaFiscal.Fornecedor.Servicos.Front;
-using PelnoDex.Web.Controls;
 using PelnoDex.Web.UI.Entity.Extensions;
 
 #endregion
@@ -149,7 +137,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
         SaveNotaFiscalFornecedorFormacaoPreco(notaFiscalFormacaoPrecoItem, false);
 
         var usuario = PageUtils.GetUsuarioLogado(Page);
-        if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(usuario) && hiddenEditarFormacaoPreco.StatelessValue != null)
+        if (PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorContinuamente(PageUtils.GetEmpresaLogada(Page), usuario) && hiddenEditarFormacaoPreco.StatelessValue != null)
         {
           NotaFiscalFornecedor = new NotaFiscalFornecedorVO();
           NotaFiscalFornecedor.SetPrimaryKey(EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)));

@@ -3,31 +3,24 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
+using Veltatec.Domain.Contracts.Contracts;
 using Ext.Net;
 using PelnoDex.Business;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Operacoes.Vistorias;
-using PelnoDex.Core.Log4Net;
-using PelnoDex.Data.Utils;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.PostoCombustivel;
-using PelnoDex.Domain.Relatorio.Entities.Cupom;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.Controls.Components.UserControls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using System;
-using UtilitiesControl.Utils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
@@ -121,7 +114,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     {
                         // The index counts added items, so it matches the position of the item
                         // just added.
-                        ControlUtils.Call(cmbEmbalagens.SelectByIndex(index));
+                        ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagens, index));
                     }
 
                     index++;
@@ -419,7 +412,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 var entity = new PostoCombustivelDistribuicaoTanqueVO();
 
-                entity = gridProdutosDistribuicaoCombustivel.GetSelectedEntity(ExpressionList.New(
+                entity = gridProdutosDistribuicaoCombustivel.GetSelectedEntity<PostoCombustivelDistribuicaoTanqueVO>(ExpressionList.New(
                     () => entity.PostoCombustivelTanque.Id,
                     () => entity.PostoCombustivelTanque.Descricao,
                     () => entity.Quantidade

@@ -6,21 +6,15 @@ using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Domain.Contracts.Contracts.Types.Attributes.Hierarquia;
-using Veltatec.Domain.Criteria;
-using Veltatec.Domain.Descriptor;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Fornecedor.VW;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora.Views;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.VW;
 using PelnoDex.Domain.Entities.Operacao.PostoCombustivel;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.Util;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -229,7 +223,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
 						// The state is set to concluded just before the save, so it is committed
 						// only together with the rest of the changes.
-						this.NotaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Concluido;
+						this.NotaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Gerada;
 						this.NotaFiscalFornecedor.Observacao = txtObservacao.Text;
 
 						// Salva a Nota

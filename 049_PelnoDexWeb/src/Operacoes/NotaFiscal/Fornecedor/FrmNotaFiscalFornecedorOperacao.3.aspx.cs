@@ -1,16 +1,8 @@
-using Veltatec.Api.Client.Boleto.Request.CreateDadosCarne;
 using Veltatec.Base.Utils;
-using Veltatec.Business.Utils;
-using Veltatec.Business.Utils.Helpers;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
-using Veltatec.Business.Utils.VeltatecCollections;
 using Microsoft.AnalysisServices;
 using PelnoDex.Business.Cadastros.EFD;
-using PelnoDex.Business.Cadastros.EFD.Tabelas;
-using PelnoDex.Business.Cadastros.Financeiro.TabelasBasicas;
-using PelnoDex.Web.Gui.Wizards;
-using PelnoDex.Web.UI.Entity.Controls.Components;
 using PelnoDex.Web.UI.Entity.Extensions;
 using System;
 using System.Collections.Generic;
@@ -23,33 +15,19 @@ using System.Web.UI.WebControls;
 
 using Veltatec.Domain.Contracts.Contracts;
 
-using ActionType = PelnoDex.Core.Enums.ActionType;
 
-using PelnoDex.Business.Arquivo;
 using PelnoDex.Business.Cadastros;
-using PelnoDex.Business.Cadastros.Financeiro.TabelasBasicas.CondicoesPagamento;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Core;
-using PelnoDex.Business.Impressao;
-using PelnoDex.Business.Liberacao;
-using PelnoDex.Business.NotaFiscal;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.Fornecedor;
-using PelnoDex.Business.Operacoes.Produto;
-using PelnoDex.Business.Operacoes.Produto.View;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Core;
-using PelnoDex.Core.Factory;
-using PelnoDex.Domain.CustomArgs;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.TabelasBasicas;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.TabelasBasicas.CondicoesPagamento;
 using PelnoDex.Domain.Entities.Cadastro.Grade;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -58,38 +36,20 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora.Views;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Views;
 using PelnoDex.Domain.Entities.Operacao.PostoCombustivel;
 using PelnoDex.Domain.Entities.Sistema.Empresa;
-using PelnoDex.Domain.Entities.Sistema.Processo;
-using PelnoDex.Domain.Entities.Sistema.TableFields;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
-using PelnoDex.Domain.Entities.Views;
 using PelnoDex.Domain.Enums;
-using PelnoDex.Domain.Enums.Cadastro.Financeiro;
 using PelnoDex.Domain.Enums.EFD;
 using PelnoDex.Domain.Enums.Estoque;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.Operacoes.NotaFiscal._view;
-using PelnoDex.Domain.Enums.Sistema.Usuario;
-using PelnoDex.Domain.Factories;
-using PelnoDex.Domain.Relatorio.View;
-using PelnoDex.Web.Consulta;
 using PelnoDex.Web.Gui.Controls;
-using PelnoDex.Web.Gui.Controls.Componentes.ExtNet.Formularios;
-using PelnoDex.Web.Gui.Controls.Consulta;
-using PelnoDex.Gui.Wizards;
-using PelnoDex.Web.Gui.Wizards.Enums;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.UserControls;
-using PelnoDex.Web.Gui.UserControls.Inputs;
-using PelnoDex.Web.Gui.UserControls.Inputs.Informacao;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.Controls.Forms;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Web.UI.Enums;
 using PelnoDex.Web.UI.Utils;
 
 using Ext.Net;
@@ -546,7 +506,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                         if (OperacaoTipo == OperacaoTipoEnum.Editar)
                         {
                             NotaFiscalFornecedorVO notaFiscalFornecedor = NotaFiscalFornecedor;
-                            notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Aberta;
+                            notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Incompleta;
                             notaFiscalFornecedor.IsEstoqueConfirmado = false;
                             // Only Estado and IsEstoqueConfirmado are written here, so the rest of
                             // the loaded invoice is saved later by the normal flow. The save comes
@@ -576,7 +536,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                             EstoqueBusiness.ExecuteProcedureCalcularEstoque(notaFiscalFornecedor.Empresa,
                                 notaFiscalFornecedor.Operacao.Id,
                                 itens.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.NotaFiscalFornecedor },
+                                new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaFornecedorNFe },
                                 (EfdCfopVO)null,
                                 notaFiscalFornecedor.DataLancamento,
                                 null);

@@ -2,28 +2,17 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Ext.Net;
-using Veltatec.Base.Annotations;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Expressions;
 using Veltatec.Data.Framework.Extension;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Mobile.Web;
-using PelnoDex.Business.Cadastro.EFD;
-using PelnoDex.Business.Cadastro.Fornecedor.EFD;
-using PelnoDex.Business.Filtros;
 using PelnoDex.Business.Operacoes;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.XML;
-using PelnoDex.Business.Operacoes.NotaFiscal.XML.TabelaDe_Para;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Business.Preferencias.Fornecedor.EFD;
 using PelnoDex.Core;
-using PelnoDex.Domain.Consultas.Cadastro.EFD;
-using PelnoDex.Domain.Consultas.Cadastro.Fornecedor.NotaFiscal.Validacoes;
-using PelnoDex.Domain.Consultas.Cadastro.Operacao;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Fornecedor;
@@ -33,36 +22,18 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Gui.Controls;
-using PelnoDex.Web.Gui.Controls.XML_Abrir.Resultado;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Utils;
-using Enums = PelnoDex.Domain.Entities.Enums;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.EntitySearch;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
     public partial class FrmNotaFiscalFornecedorOperacao : WPGenerica
     {
-        protected UcGridPanel gridProdutosNaoCadastrados;
-        protected PWindow windowVincularEmbalagem;
-        protected PHidden hiddenProdutoNaoCadastradoPrimaryKey;
-        protected PCheckBox chkIsSubstituirReferenciasVincular;
-        protected PWindow windowCadastrarEmbalagemProdutoExistente;
-        protected PEntitySearchField txtProdutoEmbalagemExistente;
-        protected PEntitySearchField txtRegraTributariaProdutoExistente;
-        protected PTextBox txtQtdEmbalagemProdutoExistente;
-        protected PCheckBox chkIsSubstituirReferenciasCadastrar;
-        protected PWindow windowDividirProdutoNaoCadastrado;
-        protected PTextBox txtQuantidadeDividirProdutoNaoCadastrado;
-
-        protected NotaFiscalFornecedorVO NotaFiscalFornecedor { get; set; }
-        protected string TabId { get; set; }
-        public bool SubstituirReferenciasCadastrar { get { return chkIsSubstituirReferenciasCadastrar.Checked; } }
 
         #region BtnsMenu
 
@@ -322,7 +293,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             PageVO page = Repository.Paginas["~/Cadastros/Produto/FrmCad_Produto.aspx"];
             // The class name and the primary key are encrypted before being placed in the editor
             // URL. The editor page id is taken from the product listing page's registry entry.
-            string url = UcCadastroConsulta.GetCadastroUrl("~/Cadastros/Produto/FrmCad_ProdutoOperacao.aspx", className.Encrypt(), primaryKeyValue.Encrypt(), operacaoTipo, string.Empty, tabId: tabId, pageId: page.Id.ToInteger());
+            string url = UcCadastroConsulta.GetCadastroUrl("~/Cadastros/Produto/FrmCad_ProdutoOperacao.aspx", className.Encrypt(), primaryKeyValue.Encrypt(), operacaoTipo, string.Empty, tabPanelId: tabId, fatherPageId: page.Id.ToInteger());
             UcCadastroConsulta.SetCadastroOperacao(tabId, Page, url, operacaoTipo, primaryKeyValue);
         }
 

@@ -2,11 +2,9 @@ using System;
 using Ext.Net;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.NotaFiscal;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Financeiro;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.Almoxarifado.Saida.Gas;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas;
@@ -81,7 +79,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
             // The undo item is added only when the logged-in user's preference allows it. Without
             // that preference the item is never registered, so its handler cannot be reached from
             // this menu.
-            if (Business.Preferencias.Usuario.Operacoes.NotaFiscal.PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(Page)))
+            if (Business.Preferencias.Usuario.Operacoes.NotaFiscal.PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 var menuDesfazerCancelamento = new MenuItem();
                 menuDesfazerCancelamento.ID = "btnDesfazerCancelamento";
@@ -151,9 +149,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 {
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
-                // Only notes in the AUTORIZADO state may go on to payables billing. Every other
+                // Only notes in the Gerada state may go on to payables billing. Every other
                 // state, cancelled included, is rejected with a message.
-                if (nota.Estado != NotaFiscalGasEstado.AUTORIZADO)
+                if (nota.Estado != NotaFiscalGasEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
                 }
@@ -165,7 +163,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                     QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                     QueryString.New("Operacao", EncryptUtils.Encrypt(nota.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(nota.TotalNotaValor))),
-                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger((int)TipoOperacaoFinanceiraEnum.GasMetros))),
+                    QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger((int)TipoOperacaoFinanceiraEnum.NFGas))),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(nota.Pessoa.PrimaryKey)));
 
                 var url = parametros.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
@@ -202,9 +200,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 var nota = consulta.GetSelectedEntity<NotaFiscalGasVO>();
                 // The note is saved only when its state actually changes, so cancelling a note
                 // that is already cancelled writes nothing and just informs the user.
-                if (nota.Estado != NotaFiscalGasEstado.CANCELADO)
+                if (nota.Estado != NotaFiscalGasEstado.Cancelada)
                 {
-                    nota.Estado = NotaFiscalGasEstado.CANCELADO;
+                    nota.Estado = NotaFiscalGasEstado.Cancelada;
                     EntityUtils.SaveSingleOperation(nota);
                     ControlUtils.ShowMessageBox("Nota de Gás cancelada com sucesso.");
                 }
@@ -240,12 +238,12 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas
                 }
 
                 var nota = consulta.GetSelectedEntity<NotaFiscalGasVO>();
-                // Undoing a cancellation always returns the note to INCOMPLETO, whatever state it
+                // Undoing a cancellation always returns the note to Incompleta, whatever state it
                 // had before it was cancelled. It is then saved before the edit tab opens, so the
                 // opened page loads the reverted state.
-                if (nota.Estado == NotaFiscalGasEstado.CANCELADO)
+                if (nota.Estado == NotaFiscalGasEstado.Cancelada)
                 {
-                    nota.Estado = NotaFiscalGasEstado.INCOMPLETO;
+                    nota.Estado = NotaFiscalGasEstado.Incompleta;
                     EntityUtils.SaveSingleOperation(nota);
                     ControlUtils.ShowMessageBox("Nota de Gás modificada para Incompleta.");
 

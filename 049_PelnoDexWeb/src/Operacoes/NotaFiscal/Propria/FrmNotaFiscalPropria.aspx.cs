@@ -1,4 +1,3 @@
-using Veltatec.Base.Attributes;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
 using Veltatec.Data;
@@ -11,24 +10,17 @@ using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.Mobile.Gourmet.Web.Parcelamento;
 using Veltatec.Web.Services.Lib;
-using Veltatec.Web.Services.Lib.Commons;
 using Ext.Net;
 using log4net.Plugin;
-using PelnoDex.Business.Financeiro.Cadastro;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.OrdemProducao;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro;
-using PelnoDex.Business.Preferencias.Usuario.Consulta;
-using PelnoDex.Business.Preferencias.Usuario.Interno;
-using PelnoDex.Business.Preferencias.Usuario.Operacoes.Estoque;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Business.Utils;
 using PelnoDex.Core;
@@ -43,36 +35,22 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.EventosCobrancaBancaria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.OrdemProducao;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Domain.Enumeradores.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Domain.Enums.Fiscal;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Domain.Enums.Cobranca;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.NotaFiscal.Fornecedor;
-using PelnoDex.Domain.Enums.Supervisao;
-using PelnoDex.Domain.Relatorio.Enumeradores;
-using PelnoDex.Domain.Utils;
 using PelnoDex.Fiscal;
 using PelnoDex.Web.Gui;
 using PelnoDex.Web.Gui.Controls.Operacao.Email;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Utils;
-using PelnoDex.Web.Gui.Validators.Implementations.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Operacoes.Financeiro.Cobranca;
-using PelnoDex.Web.Operacoes.Helpers;
 using PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor;
 using PelnoDex.Web.Relatorios.Operacoes.NotaFiscal;
 using PelnoDex.Web.UI;
@@ -82,18 +60,12 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.GetPrint;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Enumeradores;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Resources.Enums.To.JS;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.UI.Utils.JavaScript;
 using PelnoDex.Web.UI.Validation;
-using PelnoDex.Web.UI.Validation.Argument;
 using PelnoDex.Web.Util;
-using PelnoDex.Web.WpPush.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -361,7 +333,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                                 if (venda != null)
                                 {
-                                    venda.Estado = VendaEstadoEnum.Reaberta;
+                                    venda.Estado = VendaEstadoEnum.Concluida;
                                     venda.NotaFiscalPropria = null;
                                     em.Save(venda, () => venda.Estado, () => venda.NotaFiscalPropria);
                                 }
@@ -388,7 +360,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 EstoqueBusiness.ExecuteProcedureCalcularEstoque(notaFiscalPropria.Empresa, notaFiscalPropria.Operacao.Id,
                                                     listNotaFiscalPropriaItem.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-                                                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.Saida },
+                                                    new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.SaidaPropriaNFe },
                                                     notaFiscalPropria.Cfop, notaFiscalPropria.DataEmissao, default(DateTime?));
             }
             catch (Exception e)
@@ -426,7 +398,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                                                                                           () => notaFiscalPropria.DataEmissao),
                                                                                                           DetachedCriteria.NewFromKeys(notaFiscalPropria, primaryKey));
                 bool estornoDevolucaoSave = false;
-                var listEstadoNotaPropriaToUpdateSaldoEstoque = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.Entrada, TipoOperacaoEstoqueEnum.Saida, TipoOperacaoEstoqueEnum.OrdemDeProducaoEntrada, TipoOperacaoEstoqueEnum.OrdemDeProducaoSaida };
+                var listEstadoNotaPropriaToUpdateSaldoEstoque = new List<TipoOperacaoEstoqueEnum> { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, TipoOperacaoEstoqueEnum.SaidaPropriaNFe, TipoOperacaoEstoqueEnum.EntradaPropriaNFeManual, TipoOperacaoEstoqueEnum.SaidaPropriaNFeManual };
                 using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
@@ -633,7 +605,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             itemDetalharDependencia.DirectEvents.Click.Event += menuDetalharDependencia_Click;
             consulta.AddMenuItemAcoes(itemDetalharDependencia);
             
-            if (PreferenciaUsuarioEstoqueBusiness.IsCancelarNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsCancelarNfe(empresa, usuarioLogado))
             {
                 var itemCancelarNfe = new MenuItem
                 {
@@ -652,7 +624,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             }
 
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsCartaCorrecaoNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsCartaCorrecaoNfe(empresa, usuarioLogado))
             {
                 var itemCartaCorrecao = new PMenuItem
                 {
@@ -664,7 +636,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 consulta.AddMenuItemAcoes(itemCartaCorrecao);
             }
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsDevolucaoNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsDevolucaoNfe(empresa, usuarioLogado))
             {
                 var itemDevolucaoNfe = new PMenuItem
                 {
@@ -685,7 +657,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             itemEnviarEmailNfe.DirectEvents.Click.Event += menuEnviarEmailNFe_DirectClick;
             consulta.AddMenuItemAcoes(itemEnviarEmailNfe);
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsGerarNfeReferenciada(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsGerarNfeReferenciada(empresa, usuarioLogado))
             {
                 var itemEnviarEmailNfe2 = new PMenuItem
                 {
@@ -720,7 +692,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             consulta.AddMenuItemAcoes(itemImprimirDanfe);
 
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarNfe(empresa, usuarioLogado))
             {
                 var itemInutilizarNfe = new MenuItem
                 {
@@ -736,7 +708,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 consulta.AddMenuItemAcoes(itemInutilizarNfe);
             }
 
-            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarFaixaNfe(usuarioLogado))
+            if (PreferenciaUsuarioEstoqueBusiness.IsInutilizarFaixaNfe(empresa, usuarioLogado))
             {
                 var itemInutilizarFaixa = new MenuItem
                 {
@@ -1424,7 +1396,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 if (notaFiscalPropria.Cfop.IsDevolucao)
                     throw new Exception(string.Format("Não é possível gerar uma nota de devolução a partir de uma outra nota de devolução!"));
 
-                if ((notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Autorizada) && (notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Digitada))
+                if ((notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Autorizada) && (notaFiscalPropria.Estado != NotaFiscalPropriaEstado.Gerada))
                     throw new Exception("Não é possível formar preço de uma nota não autorizada.");
 
                 string msg = NotaFiscalPropriaDevolucaoBusiness.HasImpedimentoNotaFiscalDevolucao(notaFiscalPropria);
@@ -2176,7 +2148,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     foreach (var vendaVo in vendaList)
                     {
                         vendaVo.NotaFiscalPropria = null;
-                        vendaVo.Estado = VendaEstadoEnum.Reaberta;
+                        vendaVo.Estado = VendaEstadoEnum.Concluida;
                         em.Save(vendaVo, () => vendaVo.NotaFiscalPropria, () => vendaVo.Estado);
                     }
 

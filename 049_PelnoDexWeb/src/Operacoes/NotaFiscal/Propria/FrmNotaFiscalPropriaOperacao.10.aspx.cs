@@ -1,77 +1,33 @@
-using Veltatec.Base.Collection;
+using System;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Domain.Contracts;
 using Veltatec.Serialization;
-using Veltatec.Serialization.Json;
-using Veltatec.Web.Gui.WebControls;
 using ExtNet=Ext.Net;
-using Veltatec.Web.Util;
-using PelnoDex.Business.Estoque;
-using PelnoDex.Business.Financeiro.Movimento.Cobranca.Manual;
-using PelnoDex.Business.Operacoes.Cotacao;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.Propria;
-using PelnoDex.Business.NotaFiscal;
-using PelnoDex.Business.NotaFiscal.Entregue;
-using PelnoDex.Business.Preferencias.Especifica;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Preferencias.Operacao;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Financeiro.Movimento.Cobranca;
 using Veltatec.Data.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Financeiro.Movimento;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias.Web;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias;
-using PelnoDex.Domain.Entities.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias.Operacao;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias.Empresa;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Terminal;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora.Views;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Entregue;
-using PelnoDex.Domain.Entities.NotaFiscal.Entregue.Views;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Views;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Relatorio;
-using PelnoDex.Domain.Entities.Operacao.Pedido;
-using PelnoDex.Domain.Entities.Operacao.Servico.Views;
-using PelnoDex.Domain.Enums.Financeiro.Movimento.Cobranca;
-using PelnoDex.Domain.Enums.Cadastro.Telefone.Pessoa.Telefone;
 using PelnoDex.Domain.Enums;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Exceptions;
-using PelnoDex.Domain.Report;
-using PelnoDex.Domain.Report.Views;
-using PelnoDex.OCR;
-using PelnoDex.Web.Gui.Web.Grid;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.WebControls;
 using PelnoDex.Web.UI;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Operacao.Nfe.Calculo;
-using EnderecosWS = PelnoDex.WebServices.Correio.Busca.ClientProxy;
 using ElretecEnums = PelnoDex.Domain.Enums;
-using Veltatec.Domain.Exceptions;
-using PelnoDex.Data.NotaFiscal.Terminal;
-using PelnoDex.Web.UI.Utils.Session;
-using PelnoDex.Data.NotaFiscal;
 using Veltatec.Data;
-using PelnoDex.Business.Cadastro.Transportadora;
-using PelnoDex.Business.Cadastro;
-using PelnoDex.Business.Cadastro.Cliente;
-using PelnoDex.Business.Cadastro.Pessoa;
-using PelnoDex.Business.Preferencias.Generica;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Business.Operacoes;
 
@@ -177,7 +133,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                      ***********************************************/
 
                     if (CollectionUtils.In(NotaFiscalPropria.Modelo.Id, "55", "65") &&
-                        CollectionUtils.In(NotaFiscalPropria.Estado, NotaFiscalPropriaEstado.Invalida, NotaFiscalPropriaEstado.CalculadoImpostos, NotaFiscalPropriaEstado.PermiteAlterar))
+                        CollectionUtils.In(NotaFiscalPropria.Estado, NotaFiscalPropriaEstado.Rejeitada, NotaFiscalPropriaEstado.Gerada, NotaFiscalPropriaEstado.Incompleta))
                     {
                         DateTime dtEmissaoTemp   = ConvertibleUtils.ToDateTime(txtDataEmissao.GetDateTime());   // apenas a data
                         DateTime hrEmissaoTemp   = ConvertibleUtils.ToDateTime(txtHoraEmissao.GetTime());       // apenas a hora
@@ -295,29 +251,29 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                             NotaFiscalPropria.DestinatarioPais                 = null;
                             NotaFiscalPropria.DestinatarioSuframa              = null;
 
-                            NotaFiscalPropriaVO notaFiscalPropria = new NotaFiscalPropriaVO();
+                            NotaFiscalPropriaVO notaFiscalPropriaDestinatario = new NotaFiscalPropriaVO();
                             // This partial save runs inside the transaction, and the exception
                             // thrown right after it sends control to the catch block, which rolls
                             // the transaction back. So the cleared recipient fields are not
                             // persisted by this path. Only the in-memory entity keeps them
                             // cleared.
                             em.Save(NotaFiscalPropria, 
-                                () => notaFiscalPropria.DestinatarioCpfCnpj, 
-                                () => notaFiscalPropria.DestinatarioNomeRazao,
-                                () => notaFiscalPropria.DestinatarioApelidoFantasia, 
-                                () => notaFiscalPropria.DestinatarioRgIe, 
-                                () => notaFiscalPropria.DestinatarioEmail, 
-                                () => notaFiscalPropria.DestinatarioEndereco, 
-                                () => notaFiscalPropria.DestinatarioNumero, 
-                                () => notaFiscalPropria.DestinatarioComplemento, 
-                                () => notaFiscalPropria.DestinatarioMunicipioId,
-                                () => notaFiscalPropria.DestinatarioMunicipio, 
-                                () => notaFiscalPropria.DestinatarioUF, 
-                                () => notaFiscalPropria.DestinatarioCep, 
-                                () => notaFiscalPropria.DestinatarioBairro, 
-                                () => notaFiscalPropria.DestinatarioTelefone, 
-                                () => notaFiscalPropria.DestinatarioPais, 
-                                () => notaFiscalPropria.DestinatarioSuframa);
+                                () => notaFiscalPropriaDestinatario.DestinatarioCpfCnpj, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioNomeRazao,
+                                () => notaFiscalPropriaDestinatario.DestinatarioApelidoFantasia, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioRgIe, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioEmail, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioEndereco, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioNumero, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioComplemento, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioMunicipioId,
+                                () => notaFiscalPropriaDestinatario.DestinatarioMunicipio, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioUF, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioCep, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioBairro, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioTelefone, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioPais, 
+                                () => notaFiscalPropriaDestinatario.DestinatarioSuframa);
 
                             throw new Exception(string.Format("Não é possível emitir nota fiscal de modelo [{0}] para cliente consumidor.", NotaFiscalPropria.Modelo.Id));
                         }
@@ -495,11 +451,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     // tax and value columns match the current items.
                     CalcularTotais(NotaFiscalPropria);
 
-                    // The ConsultaiCredEM state is kept as it is. Any other state moves to
-                    // CalculadoImpostos.
-                    if (NotaFiscalPropria.Estado != NotaFiscalPropriaEstado.ConsultaiCredEM)
+                    // The Contingencia state is kept as it is. Any other state moves to
+                    // Gerada.
+                    if (NotaFiscalPropria.Estado != NotaFiscalPropriaEstado.Contingencia)
                     {
-                        NotaFiscalPropria.Estado = NotaFiscalPropriaEstado.CalculadoImpostos;
+                        NotaFiscalPropria.Estado = NotaFiscalPropriaEstado.Gerada;
                     }
 
                     /***********************************************

@@ -3,7 +3,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Veltatec.Base.Data;
     using Veltatec.Base.Utils;
     using Veltatec.Base.Validators;
     using Veltatec.Business;
@@ -11,58 +10,27 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
     using Veltatec.Data.Framework.Criteria;
     using Veltatec.Data.Framework.Manager;
     using Veltatec.Data.Framework.SqlCommand;
-    using Veltatec.Data.Framework.SqlCommand.Query;
     using Veltatec.Data.Utils;
     using Veltatec.Domain.Contracts;
-    using Veltatec.Domain.Exceptions;
-    using Veltatec.Domain.Helper;
-    using Veltatec.Terminal.Gertec;
     using Veltatec.Web.Services.Lib;
-    using Veltatec.Web.Services.Lib.Notafiscaleletronica.Nfse;
     using Ext.Net;
-    using Ext.Net.Utilities;
-    using PelnoDex.Business.Financeiro.Util;
     using PelnoDex.Business.Operacoes.Atendimento;
     using PelnoDex.Business.Operacoes.NotaFiscal;
-    using PelnoDex.Business.Operacoes.NotaFiscal.Servico;
-    using PelnoDex.Business.Relatorios;
-    using PelnoDex.Business.Tabelas;
-    using PelnoDex.Business.Tabelas.Bancos;
-    using PelnoDex.Business.Util;
     using PelnoDex.Domain;
     using PelnoDex.Domain.Contracts;
-    using PelnoDex.Domain.Entities.Cadastro.NaturezaOperacao;
     using PelnoDex.Domain.Entities.Cadastro.Pessoa;
     using PelnoDex.Domain.Entities.Cadastro.Seguranca;
     using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-    using PelnoDex.Domain.Entities.Financeiro;
-    using PelnoDex.Domain.Entities.Financeiro.Titulo;
     using PelnoDex.Domain.Entities.Operacao.Atendimento;
-    using PelnoDex.Domain.Entities.Operacao.Conferencia;
     using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
     using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-    using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Util;
     using PelnoDex.Domain.Enums;
-    using PelnoDex.Domain.Enums.Cadastro.NaturezaOperacao;
-    using PelnoDex.Domain.Enums.Cadastro.Tabelas;
     using PelnoDex.Domain.Enums.Financeiro;
-    using PelnoDex.Domain.Enums.Financeiro.Credito;
-    using PelnoDex.Domain.Enums.Fiscal;
     using PelnoDex.Domain.Enums.NotaFiscal;
-    using PelnoDex.Domain.Enums.Operacoes.Trava;
-    using PelnoDex.Domain.Exceptions.Fiscal;
-    using PelnoDex.Domain.Parameters.Financeiro.Modulos.CentroResultado;
-    using PelnoDex.Domain.Parameters.Util.Fiscal;
-    using PelnoDex.Domain.Parameters.Util.Modelo;
-    using PelnoDex.Fiscal.NotaFiscaleletronica.Nfse;
-    using PelnoDex.Fiscal.NotaFiscaleletronica.Nfse.Model;
-    using PelnoDex.Fiscal.SkyNet.Rest.Client.Service;
     using PelnoDex.Web.Gui.Web.Pages;
     using PelnoDex.Web.UI.Entity;
     using PelnoDex.Web.UI.Entity.Controls.Utils;
     using PelnoDex.Web.UI.Entity.Extensions;
-    using PelnoDex.Web.UI.Entity.UserControls;
-    using PelnoDex.Web.UI.Relatorios;
     using PelnoDex.Web.UI.Utils;
     using PelnoDex.Web.Util;
     using System.Web;
@@ -97,13 +65,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 // uses persisted data rather than whatever this page instance last held.
                 LoadNotaFiscal();
 
-                // Items can be added only to an invoice that is still open. Closed, rejected,
-                // URL-rejected and cancelled invoices are refused before any transaction is
+                // Items can be added only to an invoice that is still open. Authorised, rejected,
+                // denied and cancelled invoices are refused before any transaction is
                 // opened.
-                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.FECHADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.REJEITADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.NFE_URL_REJEITADA ||
-                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.CANCELADA)
+                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Rejeitada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Denegada ||
+                    this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Cancelada)
                 {
                     ControlUtils.ShowNotificationError("Só é possivel realizar esta operação em uma nota aberta.");
                     return;
@@ -322,7 +290,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                notaFiscalPropriaChaveRef.DeleteSingleOperation();
+                EntityUtils.DeleteSingleOperation(notaFiscalPropriaChaveRef);
 
                 this.gridChaveRef.Reload();
 
@@ -484,7 +452,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             {
                 this.LoadNotaFiscal();
 
-                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.FECHADA ||
+                if (this.NotaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ||
                     !StringUtils.IsEmpty(this.NotaFiscalPropria.NumeroProtocolo))
                 {
                     throw new Exception("Não é possível realizar esta operação para notas fiscais já autorizadas.");

@@ -1,110 +1,28 @@
 using Veltatec.Api.Client;
-using Veltatec.Api.Contratos.Requests;
-using Veltatec.Api.Contratos.Requests.Pix;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Finder;
-using Veltatec.Data.Framework.Invoke;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Ext.Net;
-using PelnoDex.Business.Cadastro.Pagamento;
-using PelnoDex.Business.Cadastro.Pessoa.DadosMaisPessoais;
-using PelnoDex.Business.Confederacao.Cadastro;
-using PelnoDex.Business.Confederacao.Consulta;
-using PelnoDex.Business.Configurador.Usuario;
-using PelnoDex.Business.Exceptions.Operacao;
-using PelnoDex.Business.Financeiro.Boleto;
-using PelnoDex.Business.Financeiro.Recebimento;
-using PelnoDex.Business.Geral;
-using PelnoDex.Business.Operacoes.Expedicao;
-using PelnoDex.Business.Operacoes.Expedicao.Despacho;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.NotaFiscal.Entrada;
-using PelnoDex.Business.Operacoes.Suprimento;
-using PelnoDex.Business.Operacoes.Suprimento.Solicitacao;
-using PelnoDex.Business.Operacoes.Suprimento.Tabelas;
-using PelnoDex.Business.Operacoes.Venda.Orcamento;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
-using PelnoDex.Business.Preferencias.EstoqueFiscal;
-using PelnoDex.Business.Preferencias.Financeiro.Boleto;
-using PelnoDex.Business.Preferencias.Operacoes;
-using PelnoDex.Business.Preferencias.Operacoes.NotaFiscal;
-using PelnoDex.Business.Preferencias.Operacoes.Venda;
-using PelnoDex.Business.Producao.Planejamento;
-using PelnoDex.Business.Suprimento.PPCP;
-using PelnoDex.Libraries.Ordenation.ComparableExtensions;
-using PelnoDex.Database;
 using PelnoDex.Domain;
-using PelnoDex.Domain.Attributes.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
-using PelnoDex.Domain.Entities.Cadastro.Empresa.Views;
 using PelnoDex.Domain.Entities.Cadastro.Estoque;
-using PelnoDex.Domain.Entities.Cadastro.Estoque.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Estoque.Views;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Boleto;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Pagamento;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal;
-using PelnoDex.Domain.Entities.Cadastro.Fiscal.NotaFiscalSaida;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Contato;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias.Empresa;
-using PelnoDex.Domain.Entities.Cadastro.Transportador;
 using PelnoDex.Domain.Entities.Cadastro.Transportadora.Views;
-using PelnoDex.Domain.Entities.Confederacao.Cadastro;
-using PelnoDex.Domain.Entities.Confederacao.Cadastro.AliquotaImposto;
-using PelnoDex.Domain.Entities.Confederacao.Cadastro.Cfop;
-using PelnoDex.Domain.Entities.Confederacao.Cadastro.StIcmsMva;
-using PelnoDex.Domain.Entities.Financeiro.Boleto;
-using PelnoDex.Domain.Entities.Operacao.Despacho;
-using PelnoDex.Domain.Entities.Operacao.Diversos;
-using PelnoDex.Domain.Entities.Operacao.Documento;
-using PelnoDex.Domain.Entities.Operacao.EnderecoAlmoxarifado;
-using PelnoDex.Domain.Entities.Operacao.Expedicao;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Entrada;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Producao.Planejamento;
-using PelnoDex.Domain.Entities.Producao.Planejamento.Guia;
-using PelnoDex.Domain.Entities.Producao.Planejamento.Views;
-using PelnoDex.Domain.Entities.Producao.Planejamento.Views.Producao;
-using PelnoDex.Domain.Entities.Suprimento.Orcamento;
-using PelnoDex.Domain.Entities.Suprimento.Tabelas;
-using PelnoDex.Domain.Entities.Tributario.ProdEspecifico.Tabelas;
-using PelnoDex.Domain.Entities.Venda.Orcamento;
-using PelnoDex.Domain.Enums.Cadastro.TipoTributacao;
 using PelnoDex.Domain.Enums.Financeiro;
-using PelnoDex.Domain.Enums.Financeiro.Boleto;
 using PelnoDex.Domain.Enums.NotaFiscal;
-using PelnoDex.Domain.Enums.Operacao.Upload;
-using PelnoDex.Domain.Enums.Suprimento.Solicitacao;
 using PelnoDex.Domain.Relatorio;
-using PelnoDex.ECommerce.Runtimes.NFCeServer;
-using PelnoDex.ECommerce.Runtimes.PedidoServer;
-using PelnoDex.Fiscal.AmbietEDocs.Services.Library;
-using PelnoDex.Fiscal.Base.Domain.Enums;
-using PelnoDex.Fiscal.Base.Domain.Fiscal.Entidades;
-using PelnoDex.Fiscal.NFCeX.Lib.Main;
-using PelnoDex.Fiscal.NFeX.Controller;
-using PelnoDex.Fiscal.NFeX.Controller.Enumeradores;
-using PelnoDex.Fiscal.NFeX.Utils.NFe;
 using PelnoDex.Liberacao.Model;
-using PelnoDex.Web.Engenharia.Produto;
-using PelnoDex.Web.Engenharia.Produto.Tabelas;
 using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Seguranca.Restricoes;
-using PelnoDex.Web.UI.Entity.Controls.Fields.SearchEntity;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Tabelas;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils.Helpers;
-using PelnoDex.WebUtils.Loaders;
-using PelnoDex.WebUtils.Responses;
-using StructureMap;
 using System;
 using System.Net.Http;
 using System.Web.UI.WebControls;
@@ -162,7 +80,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             cmbFinalidadeNota.SetValueAndFireSelect(NotaFiscalPropria.Finalidade);
             // A note with no recorded buyer presence is shown as in-person operation rather than
             // left empty.
-            cmbPresencaComprador.SetTextValue(NotaFiscalPropria.PresencaComprador ?? PresencaCompradorEnum.OPERACAO_PRE_SENCIAL);
+            cmbPresencaComprador.SetTextValue(NotaFiscalPropria.PresencaComprador ?? PresencaCompradorEnum.Presencial);
 
             // Primary controls are disabled only after all header values are written, so the
             // fields are already filled before they lock.
@@ -400,9 +318,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     QueryString.New("IsFornecedor", FormaterUtils.FormatBoolean(!notaFiscalPropria.Cfop.IsEntrada)),
                     QueryString.New("IsGerarFinanceiro", notaFiscalPropria.Estado == NotaFiscalPropriaEstado.Autorizada ? "true" : "false"),
                     QueryString.New("Tipo",
-                        EncryptUtils.Encrypt(FormaterUtils.FormatString(FaturamentoTipoEnum.Faturamento) + "|" +
-                                             FormaterUtils.FormatString(FaturamentoTipoEnum.DevolucaoDevedorDuplicata) + "|" +
-                                             FormaterUtils.FormatString(FaturamentoTipoEnum.DevolucaoCredorDuplicata))));
+                        EncryptUtils.Encrypt(FormaterUtils.FormatString(FaturamentoTipoEnum.Dinheiro) + "|" +
+                                             FormaterUtils.FormatString(FaturamentoTipoEnum.Duplicata) + "|" +
+                                             FormaterUtils.FormatString(FaturamentoTipoEnum.Credito))));
 
                 if (OperacaoTipo == OperacaoTipoEnum.Detalhar)
                     defaultLayout.Add(QueryString.New("OperacaoTipo", FormaterUtils.FormatString(ConvertibleUtils.ToInteger(OperacaoTipo))));
@@ -464,7 +382,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         {
             MensagemNFeVO mensagemNFe = new MensagemNFeVO();
 
-            mensagemNFe = txtMensagem.GetEntity(ExpressionList.New(() => mensagemNFe.Id, () => mensagemNFe.Descricao, () => mensagemNFe.Observacao));
+            mensagemNFe = txtMensagem.GetEntity<MensagemNFeVO>(ExpressionList.New(() => mensagemNFe.Id, () => mensagemNFe.Descricao, () => mensagemNFe.Observacao));
 
             if (mensagemNFe != null)
                 txtObservacao.SetTextValue(txtObservacao.Text + "- " + mensagemNFe.Observacao + "\n");

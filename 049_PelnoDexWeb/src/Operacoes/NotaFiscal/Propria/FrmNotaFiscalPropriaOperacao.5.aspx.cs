@@ -1,51 +1,28 @@
 using System;
 using System.Web.UI;
-using DevExpress.Web.ASPxPivotGrid;
-using Veltatec.Base.Service;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Query;
-using Veltatec.Data.Framework.Service;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.SqlBuilder;
 using Veltatec.Data.SqlBuilder.Query;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Entity.Interfaces.Service;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
 using PelnoDex.Business;
-using PelnoDex.Business.CartaCorrecao;
-using PelnoDex.Business.Cfe;
 using PelnoDex.Business.Integracoes;
-using PelnoDex.Business.NotaFiscalEletronica;
 using PelnoDex.Business.Operacoes.NotaFiscal;
-using PelnoDex.Business.Operacoes.Transportador;
-using PelnoDex.Business.Relatorios.Operacao.NotaFiscal.QualidadeDados;
 using PelnoDex.Business.Services;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Acesso.Permissao;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
-using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas.Enum;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Enum;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Consignacao;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Entrada;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Relatorio.FichaEmissaoNFe;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Relatorio.QualidadeDados;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Saida;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Simplificada;
-using PelnoDex.Domain.Entities.Operacao.NotaLote;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Operacoes.NotaFiscal.Propria.Repositories;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.WebUtils;
-using ElretecEnumUtils = PelnoDex.Base.Utils.EnumUtils;
 using FormaterUtils = Veltatec.Base.Utils.FormaterUtils;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
@@ -152,7 +129,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             }
             catch (Exception exception)
             {
-                exception.ShowApplicationError();
+                ControlUtils.ShowApplicationError(exception);
             }
         }
 
@@ -372,7 +349,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             {
                 // Outside detail mode, users allowed to edit authorised invoices keep the item
                 // editor and the double-click, even when the form is locked.
-                if (!NotaFiscalPropriaBusiness.EditaNotaAutorizada(this.Page.GetUsuarioLogado()))
+                if (!NotaFiscalPropriaBusiness.EditaNotaAutorizada(this.Page.GetEmpresaLogada(), this.Page.GetUsuarioLogado()))
                 {
                     btnEditarProduto.Disabled = value;
                     gridProdutos.DirectEvents.CellDblClick.Event -= BtnEditarProduto_Click;

@@ -1,84 +1,24 @@
 using System;
-using PelnoDex.Business.Operacoes.NotaFiscal.Propria;
-using PelnoDex.Business.Operacoes.NotaFiscalEletronica;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Email;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Domain.Entities.Cadastro.Endereco;
-using PelnoDex.Domain.Entities.Cadastro.Papel;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico;
-using PelnoDex.Business.Operacoes.OrdemServico;
 using PelnoDex.Business;
-using Veltatec.ApplicationSettings;
-using PelnoDex.Domain.Entities.Cadastro.CalreLia.RegraTributaria;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Persistence.ProdutoMarketPlace;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using Veltatec.Domain.Contracts;
-using Veltatec.Util.Validation;
-using PelnoDex.Business.Persistence;
 using Veltatec.Data.Framework.Criteria;
-using PelnoDex.Business.Persistence.Produto;
-using PelnoDex.Business.Persistence.VW.Estoque;
-using PelnoDex.Business.Persistence.EntityFramework.Fiscal;
-using PelnoDex.Business.Persistence.EFD.RegraTributaria;
-using PelnoDex.Business.PDV;
-using PelnoDex.Business.Persistence.Pessoa;
-using PelnoDex.Business.Operacoes.NotaFiscalEletronica.ConsultaCpf;
-using PelnoDex.Business.VBS.Compra;
-using PelnoDex.Domain.Entities.Cadastro.Moeda;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Enum;
-using PelnoDex.Business.Operacoes.OrdemServico.Tecnico;
-using PelnoDex.Business.OPI;
 using Veltatec.Base.Utils;
-using Veltatec.Util.Base.Tuples;
-using PelnoDex.Domain.Entities.CtaPgtoRcb.Tabelas;
-using PelnoDex.Domain.Entities.CtaPgtoRcb;
-using PelnoDex.Domain.Entities.Cadastro.CtaCxaBco;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria.Parcela;
-using PelnoDex.Domain.Entities.CtaPgtoRcb.CtaRcb;
 using System.Web;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Business.Cadastros.Exportador;
-using PelnoDex.Domain.Enums.NotaFiscalEletronica.Importacao;
-using Veltatec.Api.Pix.Client.Pix.Model;
-using PelnoDex.Domain.Enums.Cadastros;
-using PelnoDex.Business.CalreLia;
-using Veltatec.CalreLia.Model.RegraTributariaModel;
-using PelnoDex.Domain.Entities.Cadastro.CalreLia;
 using PelnoDex.Business.Enums;
-using PelnoDex.Business.Cadastros.CNAE;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Devolucao;
-using PelnoDex.Business.Cadastros.Produto.Precificacao;
 using Veltatec.Data.Framework.Collections;
-using PelnoDex.Domain.Enums.Compra.Importacao;
-using PelnoDex.Domain.Entities.Compra.Importacao;
-using PelnoDex.Business.Persistence.VW.Produto;
-using PelnoDex.Business.AdmPIS;
-using PelnoDex.Domain.Entities.Cadastro.Packaging;
-using PelnoDex.Business.Api;
-using PelnoDex.Business.OPI.Boleto;
-using PelnoDex.Business.Operacoes.NotaFiscalEletronica.NFC;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.Produto.SPED;
-using PelnoDex.Business.Cadastros.Produto.EFD;
-using PelnoDex.Business.Operacoes.TRP;
-using PelnoDex.Business.Persistence.VW.Operacao.Terceiro;
-using Veltatec.Api.Boleto.Client.Boleto.Model;
-using PelnoDex.Domain.Entities.Cadastro.Comum;
-using PelnoDex.Business.Persistence.Cadastro.Comum;
-using PelnoDex.Business.Persistence.Movimento.Operacao.Saida.NotaFiscal.Propria.Consulta;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Business.Precificacao;
 using PelnoDex.Business.Cadastros.Pessoa;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Devolucao;
-using PelnoDex.Domain.Entities.Cadastro.Pessoa.Servicos;
-using PelnoDex.Business.Persistence.Produto.Ibpt.Estadual;
-using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Consulta;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.EFD;
 using PelnoDex.Web.UI.Validation;
@@ -104,7 +44,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                 LoadNotaFiscal();
                 var notaFinalidadeEnum = cmbFinalidadeNota.GetValue<FinalidadeNFeEnum>();
-                if (notaFinalidadeEnum != FinalidadeNFeEnum.RemessaReforma)
+                if (notaFinalidadeEnum != FinalidadeNFeEnum.Ajuste)
                 {
                     //Valida os campos de preco e quantidade do produto selecionado
                     if (txtProdutoQuantidade.GetDecimalValue() == decimal.Zero)
@@ -285,7 +225,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                         novoItem.DescontoValor = MathUtils.Round(txtProdutoDescontoValor.GetDecimalValue(), 2);
                         novoItem.ValorTotalLiquido = MathUtils.Round(txtProdutoPrecoTotalLiquido.GetDecimalValue(), 2);
                         novoItem.Peso = novoItem.Quantidade * produto.Peso * embalagemVO.QtdeEmbalagem;
-                        if (notaFinalidadeEnum != FinalidadeNFeEnum.RemessaReforma)
+                        if (notaFinalidadeEnum != FinalidadeNFeEnum.Ajuste)
                         {
                             novoItem.ValorTotalBruto = MathUtils.Round(novoItem.ValorUnitarioBruto * novoItem.Quantidade, 2);
                         }
@@ -378,13 +318,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                             di.NumeroDocumento = txtDiNumeroDocumento.Text;
                             di.DataRegistro = txtDiDataRegistro.GetDateTime() ?? DateTime.Now;
                             di.LocalDesembaraco = txtDiLocalDesembaraco.Text;
-                            di.UfDesembaraco = GetUfDesembaraco();
+                            di.UfDesembaraco = GetCmbDiUfDesembaraco();
                             di.DataDesembaraco = txtDiDataDesembaraco.GetDateTime() ?? DateTime.Now;
                             di.TipoViaTransporte = tipoViaTransporte;
                             di.ValorAfrmn = txtDiValorAfrmm.GetDecimalValue();
                             di.FormaImportacao = formaImportacao;
-                            di.CnpjAdquirente = this.GetCnpjAdquirente();
-                            di.UfAdquirente = GetUfAdquirente();
+                            di.CnpjAdquirente = this.GetTxtDiCnpjAdquirente();
+                            di.UfAdquirente = GetCmdDiUfAdquirente();
                             di.CodigoExportador = txtDiCodigoExportador.Text;
                             manager.Save(di);
 
@@ -396,7 +336,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                 adicao.NumeroSequencia = Convert.ToInt32(txtAdiSequenciaItem.Text);
                                 adicao.CodigoFabricante = txtAdiCodigoFabricante.Text;
                                 adicao.ValorDescontoAdicao = txtAdiDescontoItem.GetDecimalValue();
-                                adicao.NumeroDrawback = GetNumeroDrawback();
+                                adicao.NumeroDrawback = GetTxtAdiNumeroDrawback();
                                 manager.Save(adicao);
                             }
 

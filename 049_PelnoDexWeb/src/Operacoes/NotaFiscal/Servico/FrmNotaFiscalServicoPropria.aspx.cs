@@ -4,7 +4,6 @@ using Ext.Net;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Servico.Propria;
 using PelnoDex.Web.Gui.Master.Pages;
-using PelnoDex.Web.Gui.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
@@ -142,7 +141,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                if (nfs.Estado != NotaFiscalServicoPropriaEstado.GERADA)
+                if (nfs.Estado != NotaFiscalServicoPropriaEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Geradas podem ser faturadas!");
                 }
@@ -154,7 +153,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                                             QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                                             QueryString.New("Operacao", EncryptUtils.Encrypt(nfs.Operacao.PrimaryKey)),
                                             QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(nfs.TotalNotaValor))),
-                                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NOTA_FISCAL_SERVICO_PROPRIA.ToInteger()))),
+                                            QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(TipoOperacaoFinanceiraEnum.NFServico.ToInteger()))),
                                             QueryString.New("Pessoa", EncryptUtils.Encrypt(nfs.Pessoa.PrimaryKey)));
 
                 string link = queryString.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx", false);
@@ -200,7 +199,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
                 // An invoice that is already cancelled is not saved again. The user only gets a
                 // message.
-                if (nfs.Estado == NotaFiscalServicoPropriaEstado.CANCELADA)
+                if (nfs.Estado == NotaFiscalServicoPropriaEstado.Cancelada)
                 {
                     ControlUtils.ShowMessageBox("Nota de Serviço Própria já está cancelada.", null);
                     return;
@@ -208,7 +207,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 
                 // The state is changed on the loaded entity before it is saved, so the save writes
                 // the new state.
-                nfs.Estado = NotaFiscalServicoPropriaEstado.CANCELADA;
+                nfs.Estado = NotaFiscalServicoPropriaEstado.Cancelada;
 
                 EntityUtils.SaveSingleOperation(nfs);
 
@@ -352,7 +351,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
             // By default the issue date filter is today's date, taken from the server clock when
             // the filters are prepared. A first search therefore shows only invoices issued today.
-            consulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Equal, "Emissão", false, new object[] { DateTime.Now.Date }, row: "Emissao");
+            consulta.GridPanel.AddFilter(() => entityInstance.DataEmissao, OperatorEnum.Equal, "Emissão", false, new object[] { DateTime.Now.Date }, filterName: "Emissao");
 
             // Adiciona filtros padrões relacionados à empresa no container de filtros do grid!
             EmpresaUtils.ControleGridUsuarioPorEmpresa(consulta.GridPanel);

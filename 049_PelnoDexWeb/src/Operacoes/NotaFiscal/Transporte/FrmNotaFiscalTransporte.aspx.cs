@@ -11,15 +11,12 @@ using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.NotaFiscal;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Cadastro.Geral;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Entities.Sistema.Conexao;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Contents;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
@@ -80,7 +77,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
             // This menu item is created only when the logged-in user's preference allows undoing
             // cancellations, so its handler can only be reached for those users.
-            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetUsuarioLogado(Page)))
+            if (PreferenciaUsuarioNotaFiscalBusiness.DesfazerCancelamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
             {
                 var menuDesfazerCancelamento = new Ext.Net.MenuItem
                 {
@@ -160,10 +157,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                     throw new Exception("É necessário selecionar uma linha do grid!");
                 }
 
-                // Only invoices in the Autorizada state may be billed; any other state raises an
+                // Only invoices in the Gerada state may be billed; any other state raises an
                 // exception that the catch below turns into a message box, so no billing tab
                 // opens.
-                if(notaFiscal.Estado != NotaFiscalTransporteEstado.Autorizada)
+                if(notaFiscal.Estado != NotaFiscalTransporteEstado.Gerada)
                 {
                     throw new Exception("Apenas notas Autorizadas podem ser faturadas!");
                 }
@@ -176,7 +173,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                    QueryString.New("TabId", EncryptUtils.Encrypt(consulta.TabPanel.ClientID)),
                    QueryString.New("Operacao", EncryptUtils.Encrypt(notaFiscal.Operacao.PrimaryKey)),
                     QueryString.New("ValorTotal", EncryptUtils.Encrypt(FormaterUtils.FormatDecimal(notaFiscal.TotalNotaValor))),
-                   QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.FaturamentoPagar)))),
+                   QueryString.New("TipoOperacaoFinanceira", EncryptUtils.Encrypt(FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(PelnoDex.Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.NFTransporte)))),
                     QueryString.New("Pessoa", EncryptUtils.Encrypt(notaFiscal.Pessoa.PrimaryKey)));
                 var url = queyStings.Url("~/Operacoes/FaturamentoPagar/FrmOperacaoRealizarFaturamentoPagar.aspx");
 
@@ -210,11 +207,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
                 var entity = consulta.GetSelectedEntity<NotaFiscalTransporteVO>();
 
-                // Cancelling means moving the invoice to Canceladoerrogerado. An invoice already
+                // Cancelling means moving the invoice to Cancelada. An invoice already
                 // in that state is not saved again, so repeated clicks only show a message.
-                if (entity.Estado != NotaFiscalTransporteEstado.Canceladoerrogerado)
+                if (entity.Estado != NotaFiscalTransporteEstado.Cancelada)
                 {
-                    entity.Estado = NotaFiscalTransporteEstado.Canceladoerrogerado;
+                    entity.Estado = NotaFiscalTransporteEstado.Cancelada;
                     EntityUtils.SaveSingleOperation(entity);
                     ControlUtils.ShowMessageBox("Nota de Transporte cancelada com sucesso.");
                 }
@@ -250,10 +247,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
                 var entity = consulta.GetSelectedEntity<NotaFiscalTransporteVO>();
 
-                // Undoing a cancellation is only allowed from Canceladoerrogerado. The invoice
+                // Undoing a cancellation is only allowed from Cancelada. The invoice
                 // goes back to Incompleta, is saved, and is then reopened in the edit page so it
                 // can be completed again.
-                if (entity.Estado == NotaFiscalTransporteEstado.Canceladoerrogerado)
+                if (entity.Estado == NotaFiscalTransporteEstado.Cancelada)
                 {
                     entity.Estado = NotaFiscalTransporteEstado.Incompleta;
                     EntityUtils.SaveSingleOperation(entity);

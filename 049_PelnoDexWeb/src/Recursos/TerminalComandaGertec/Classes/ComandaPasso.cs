@@ -1,5 +1,5 @@
-using Veltatec.Base.Utils;
 using Veltatec.Terminal.Gertec.Classes.Contract;
+using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract;

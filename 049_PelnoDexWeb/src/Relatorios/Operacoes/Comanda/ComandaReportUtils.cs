@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Veltatec.Base.Connection;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Manager;
 using Ext.Net;
@@ -14,37 +13,20 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
-using PelnoDex.Domain.Extensions;
 using PelnoDex.Web.Util;
 using Veltatec.Data.Utils;
 
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Entity;
 using System.Net.Mail;
-using Veltatec.Base.Extensions;
 using Veltatec.Serialization;
 using System.Collections.Generic;
-using Veltatec.Serialization.AtualizacaoTabelas;
-using PelnoDex.Domain.Entities.Sistema.Serial;
 using PelnoDex.Business.Cadastros.Sistema;
-using PelnoDex.Domain.Entities.Sistema.Sincronizacao.Atualizacao;
 using System.Web.UI;
-using Veltatec.Api.Client.v2;
-using PelnoDex.Api.Client.Exceptions;
 using System.Web;
-using Veltatec.Web.Services.Lib.Exceptions;
-using PelnoDex.Business.Exceptions;
-using PelnoDex.Business.Cadastros.Integracao;
-using PelnoDex.Business.Cadastros.Seguranca;
-using PelnoDex.Business.Operacoes.Integracao;
 using PelnoDex.Core;
-using PelnoDex.Domain.Entities.Operacao.Integracao;
-using PelnoDex.Domain.Enums.Sistema.Sincronizacao.Atualizacao;
-using PelnoDex.WebUtils;
 using Veltatec.Api.Client;
 using Ext;
-using PelnoDex.Domain.Enums.Integracao;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 {
@@ -68,7 +50,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cAtendimento", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimento.Id) });
 			parameters.Add("cAtendimentoMesaPedido", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimentoMesaPedido.Id) });
 
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComanda], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.Comanda], parameters, false);
 		}
 
 		/// <summary>
@@ -82,7 +64,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cImpressaoPendenteComandaFicha", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(impressaoComandaPendenteFicha.Id) });
 
 			// carregar relatório
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaPendenteFicha], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaIndividual], parameters, false);
 		}
 
 		/// <summary>
@@ -100,7 +82,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cImpressaoPendenteComanda", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(impressoraPendenteComanda.Id) });
 
 			// carregar relatório
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaCancelada], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaCancelada], parameters, false);
 		}
 
 		/// <summary>
@@ -114,7 +96,7 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Comanda
 			parameters.Add("cEmpresa", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(empresa.Id) });
 			parameters.Add("cAtendimento", new ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(atendimento.Id) });
 
-			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ImpressoraComandaConferencia], parameters, false);
+			return ReportBusinessUtils.LoadReport(PelnoDex.Core.Repository.RelatoriosById[(double)PelnoDex.Domain.Enums.Atendimento.Comanda.ImpressaoComandaTipoEnum.ComandaConferencia], parameters, false);
 		}
 
 

@@ -1,13 +1,12 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.EntityManagerHelper;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
-using PelnoDex.Domain.Entities.Financeiro.ContasAReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.Domain.Relatorio.Entity.Planilha.Operacao.Financeiro.Registradora;
 using PelnoDex.Web.Controllers.Generic;
 using PelnoDex.Web.UI.Entity.Presentation.Generic;
 using PelnoDex.Web.ViewModels.Generic;
@@ -42,7 +41,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Financeiro.Registradora
                 var dc = query.Criteria;
                 // The same criteria from the grid query feed every total below, so the totals use
                 // its filters and are not limited to the returned page.
-                dc.SetPrintTableNameAsAlias();
+                DetachedCriteria.SetPrintTableNameAsAlias(dc);
 
                 responseViewModel.SaldoTipoDinheiro = RegistradoraBusiness.GetSaldoTipoDinheiro(em, dc);
                 responseViewModel.SaldoTipoDuplicata = RegistradoraBusiness.GetSaldoTipoDuplicata(em, dc);

@@ -13,11 +13,9 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto;
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao;
 	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata;
-	using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Titulo;
 	using PelnoDex.Business.Operacoes.Cliente;
 	using Veltatec.Base.Utils;
 	using PelnoDex.Domain.Entities.Cadastro.Cliente;
-	using PelnoDex.Web.Util.Financeiro;
 	using PelnoDex.Web.Models.ContasReceber;
 
 	/// <summary>
@@ -47,7 +45,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 
 			// Totals are filled only when the user's preference asks for them. Otherwise the grid
 			// data goes back with the totals left unset.
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -94,7 +92,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				// reported beside it but are not part of it.
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					// Each other-document total has its own empty catch. If one of them fails,
@@ -156,7 +154,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -191,7 +189,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				// The other-document totals run against this same criteria, now with table-name
 				// aliases turned on.
 				if (mostrarTotaisDeTodasContasRecebers)
@@ -248,7 +246,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -282,7 +280,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					try
@@ -338,7 +336,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 		{
 			var usuario = this.Usuario;
 
-			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+			if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(this.Empresa, usuario))
 			{
 				var criteria = query.Criteria;
 
@@ -373,7 +371,7 @@ namespace PelnoDex.Web.Controllers.Operacoes.Financeiro.ContasReceber
 				responseViewModel.TotalComJuros = (responseViewModel.TotalCapital + responseViewModel.Juros + responseViewModel.Multa).Round(2);
 				responseViewModel.EmAberto      = responseViewModel.TotalComJuros;
 
-				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario);
+				var mostrarTotaisDeTodasContasRecebers = PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(this.Empresa, usuario);
 				if (mostrarTotaisDeTodasContasRecebers)
 				{
 					// Unlike the card figures above, the other document types include their own

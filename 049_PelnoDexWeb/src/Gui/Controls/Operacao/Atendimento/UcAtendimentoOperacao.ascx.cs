@@ -9,22 +9,13 @@ using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities;
 using PelnoDex.Business;
-using PelnoDex.Business.Util;
 using PelnoDex.Web.UI.Entity;
-using PelnoDex.Web.UI.Entity.Controls.Builders;
-using PelnoDex.Business.Preferencias.Empresa.Operacao;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
-using PelnoDex.Business.Preferencias.Empresa.Estoque;
-using PelnoDex.Web.Gui.Master.Pages.Generic;
 
 using Veltatec.Base.Enums;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.Util.Booleans;
 using Veltatec.Data.Utils;
-using PelnoDex.Web.Util.Extensions; 
-using Veltatec.Database.Entity;
-using PelnoDex.Data.Util;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Ext.Net;
 using PelnoDex.Web.Gui.Master.Pages.Sistema;
@@ -35,40 +26,23 @@ using PelnoDex.Business;
 using PelnoDex.Domain.Enums;
 
 using PelnoDex.Domain.Enums.Atendimento;
-using PelnoDex.Domain.Enums.Cadastro.Conta;
 using PelnoDex.Domain.Enums.Estoque;
-using PelnoDex.Domain.Filtro.Relatorio;
-using PelnoDex.Domain.Components.NFM;
-using PelnoDex.Domain.Enums.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Enums.EFD;
 
 
-using PelnoDex.Business.Cadastros.Tabelas;
 
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.Lancamento;
-using PelnoDex.Domain.Entities.Cadastro.Cliente.Convenio;
-using PelnoDex.Domain.Components.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
-using PelnoDex.Domain.Enums.Operacao;
-using PelnoDex.Domain.Enums.Cadastro;
 using PelnoDex.Business.Cadastros.Cliente;
-using PelnoDex.Domain.Entities.Operacao.Estoque.Custo;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Operacao.Generic;
-using PelnoDex.Domain.Enums.Generic;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Data;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Cobranca;
-using PelnoDex.Data.Exception;
 using PelnoDex.Business.Arguments;
-using PelnoDex.Business.Entity.Controls.Builders;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Enums.Financeiro;
 using System.Security.Policy;
@@ -83,8 +57,6 @@ using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Web.Gui.Controls.Generic;
-using PelnoDex.Web.Util.NotaFiscal;
-using PelnoDex.Web.UI.Entity.Controls.SearchFilter;
 using PelnoDex.Business.Operacoes.Estoque;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Business.Preferencias.Empresa.Cadastro;
@@ -94,22 +66,17 @@ using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Atendimento.Entrega;
 using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
-using PelnoDex.Domain.Entities.Cadastro.Financeiro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
 using PelnoDex.Web.Util.Operacoes.Atendimento;
 using Veltatec.Data.Framework.Manager;
-using PelnoDex.Business.Cadastros.Bairro;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa.Views;
-using PelnoDex.Domain.Filtro.Cadastro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Business.Operacoes.RetirarItem;
-using PelnoDex.Relatorios.Eventos.DocumentoFiscal;
 using Veltatec.Base.Validators;
 using PelnoDex.Web.UI.Validation;
-using PelnoDex.WebUtils.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
@@ -2565,8 +2532,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                 UsuarioVO usuario = this.Page.GetUsuarioLogado();
 
-                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(usuario);
-                bool todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(usuario);
+                FinanceiroRegistradoraVO registradoraPadrao = PreferenciaUsuarioFinanceiroBusiness.GetRegistradoraPadrao(PageUtils.GetEmpresaLogada(Page), usuario);
+                bool todasRegistradoras = PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(PageUtils.GetEmpresaLogada(Page), usuario);
 
                 if (!todasRegistradoras && registradoraPadrao == null)
                 {

@@ -1,5 +1,4 @@
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Extensions;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
@@ -8,13 +7,11 @@ using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Empresa;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Searchs;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
@@ -62,8 +59,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Supervisao {
       }
       protected string LiberacaoKey {
          get {
-            if (!string.IsNullOrEmpty(HiddenLiberacaoKey.StatelessValue))
-               return EncryptUtils.Decrypt(HiddenLiberacaoKey.StatelessValue);
+            if (!string.IsNullOrEmpty(HiddenLiberacaoKey.StatelessValue.FormatString()))
+               return EncryptUtils.Decrypt(HiddenLiberacaoKey.StatelessValue.FormatString());
             else
                return null;
          }

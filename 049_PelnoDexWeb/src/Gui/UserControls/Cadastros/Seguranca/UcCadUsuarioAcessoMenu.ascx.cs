@@ -10,10 +10,8 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using Ext.Net;
 using Veltatec.Serialization.Serializable;
-using PelnoDex.Web.UI.Entity.Validation;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using Veltatec.Data.Framework.Criteria;
-using Ext.Net.Utilities;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Seguranca

@@ -3,10 +3,10 @@ using System.Web.UI;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Master.Pages;
-using PelnoDex.Web.UI.Entity.Security;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Ext.Net;
+using PelnoDex.Web.Gui.Master.Pages;
 
 namespace PelnoDex.Web.Mobile.Gui.Master.Pages
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Collections.Specialized;
-using Veltatec.Base.Exceptions;
 using PelnoDex.Domain.Entities.Operacao.Compra;
 using Veltatec.Base.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -12,7 +11,6 @@ using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Pessoas;
 using PelnoDex.Domain.Entities.Operacao.Faturamento;
 using PelnoDex.Web.UI.Rendering;
 using Veltatec.Domain.Contracts.Contracts;
@@ -20,7 +18,6 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Business.Operacoes.Financeiro;
 using Ext.Net;
-using PelnoDex.WebUtils;
 using PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages;
 using PelnoDex.Domain.Entities.Operacao.Financeiro;
 using Veltatec.Data.Framework.Manager;
@@ -109,7 +106,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 var parcelas = FinanceiroBusiness.GetParcelasGeneric(
                      formaPagamento: formaPagamento,
                      valor: 0,
-                     emissao: DateTime.Now,
+                     dataEmissao: DateTime.Now,
                      quantidadeParcelas: quantParcelas
                    );
 
@@ -300,7 +297,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 }
                 // Reselecting the edited row and moving to the next one lets the user edit
                 // installments one after another without clicking the grid.
-                ControlUtils.Call(GridParcelas.RowSelModel.SelectById(parcelasEditadas[selectedId].PrimaryKey));
+                ControlUtils.Call(ExtHelper.SelectById(GridParcelas.RowSelModel, parcelasEditadas[selectedId].PrimaryKey));
                 GridParcelas.RowSelModel.SelectNext();
             }
             catch (Exception ex)
@@ -444,7 +441,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                             DateTime? faturamento = DateTime.Now;
                             // The user's emission date is used only when the preference allows it
                             // and the field is filled; otherwise the current time is kept.
-                            if (PreferenciaUsuarioAtendimentoBusiness.IsDefinirDataEmissaoImportacaoFaturamento(PageUtils.GetUsuarioLogado(this.Page)))
+                            if (PreferenciaUsuarioAtendimentoBusiness.IsDefinirDataEmissaoImportacaoFaturamento(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(this.Page)))
                             {
                                 DateTime? emissao = this.txtDataEmissao.GetDateTime();
                                 faturamento = emissao.HasValue ? emissao : faturamento;
@@ -544,9 +541,9 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                 var parcelas = FinanceiroBusiness.GetParcelasGeneric(
                      formaPagamento: this.FormaPagamento,
                      valor: valor,
-                     emissao: DateTime.Now,
+                     dataEmissao: DateTime.Now,
                      quantidadeParcelas: quantParcelas,
-                     primeiroVencimento: vencimentoPrimeiraParcela
+                     dataPrimeiroVencimento: vencimentoPrimeiraParcela
                    );
                 foreach (var p in parcelas)
                 {

@@ -1,12 +1,11 @@
 using Veltatec.Base.Utils;
 using Veltatec.Business;
-using Veltatec.Business.Operacoes.Financeiro.ContasPagar;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Relatorio;
 using Ext.Net;
+using PelnoDex.Business.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Duplicata;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -14,16 +13,12 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Web.Gui.Web.Handler;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages;
 using PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasPagar;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Filters;
-using PelnoDex.Web.UI.Entity.Controls.Panels;
-using PelnoDex.Web.UI.Entity.Controls.Panels.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Rendering;
 using PelnoDex.Web.UI.Rendering;
@@ -359,7 +354,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
 
         private void PrepareGridFilters()
         {
-            DuplicataParcelaPagarVW contaPagarDocumentoParcela = Master.EntityInstance;
+            DuplicataParcelaPagarVW contaPagarDocumentoParcela = (DuplicataParcelaPagarVW)Master.EntityInstance;
             // The Empresa filter gets an explicit name "Empresa" and its trailing flag set to
             // true. It is the only filter here besides NumeroNF with an explicit name.
             Master.GridConsulta.GridPanel.AddFilter(
@@ -454,7 +449,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
 
         private void PrepareGrid(ConsultaEventArgs args)
         {
-            DuplicataParcelaPagarVW contaPagarDocumentoParcela = Master.EntityInstance;
+            DuplicataParcelaPagarVW contaPagarDocumentoParcela = (DuplicataParcelaPagarVW)Master.EntityInstance;
 
             args.GridPanel.SearchConfig.Title = "Contas à Pagar - Duplicatas";
 

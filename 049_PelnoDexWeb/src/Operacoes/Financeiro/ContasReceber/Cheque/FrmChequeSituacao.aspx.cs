@@ -2,7 +2,6 @@ using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Framework.Sorting;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
@@ -24,8 +23,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.UI.WebControls;
-using PelnoDex.Web.Gui.Web.UI.WebControls.UploadControl;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -33,10 +30,7 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Entity.Filters;
 using PelnoDex.Web.UI.Entity.Utils;
-using PelnoDex.Web.UI.Enums;
-using PelnoDex.Web.UI.Extensions;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using System;
@@ -63,7 +57,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 consulta.AddMenuItemAcoes(menu);
             }
 
-            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarExcluirDevolucoesCheque(this.GetUsuarioLogado()))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarExcluirDevolucoesCheque(PageUtils.GetEmpresaLogada(Page), this.GetUsuarioLogado()))
             {
                 var menuEditar = new PMenuItem() { ID = "menuEditar", Text = "Editar", IconCls = "css-class-btnEditar" };
                 menuEditar.DirectEvents.Click.Event += menuEditar_Click;
@@ -393,7 +387,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 PessoaVO PessoaVO = chequeParcelaReceberVO.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa;
 
                 DocumentoParcelaReceberVO parcela = chequeParcelaReceberVO.DocumentoParcelaReceber;
-                DocumentoSituacaoVO DocumentoSituacaoVO = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.ContaAberta);
+                DocumentoSituacaoVO DocumentoSituacaoVO = DocumentoSituacaoBusiness.GetDocumentoSituacao(DocumentoSituacaoEnum.Aberto);
 
                 parcela.DocumentoRecebimento = null;
                 parcela.DataRecebimento = null;
@@ -576,7 +570,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 Renderer = new ConditionalRenderer(
                     trueRenderer: new ImageRenderer() { ImageClass = "css-class-icon-Camera", Renderer = new EmptyRenderer() },
                     falseRenderer: new EmptyRenderer(),
-                    condition: x => x != null
+                    conditionDelegate: x => x != null
                 )
             });
 

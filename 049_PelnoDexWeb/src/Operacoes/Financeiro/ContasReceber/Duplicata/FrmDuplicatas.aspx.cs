@@ -21,13 +21,11 @@ using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Operacao.Comercial.Atendimentos;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cartao;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Cheque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
 using PelnoDex.Domain.Entities.Sistema;
-using PelnoDex.Fiscal.Model.Notas;
 using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -38,7 +36,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
-using PelnoDex.WebUtils;
 
 namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 {
@@ -100,7 +97,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
             {
                 var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-                if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(usuario))
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
                     menuRenegociar.Visible = false;
                     menuDetalheRenegociacao.Visible = false;
@@ -337,7 +334,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
         {
             var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-            if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+            if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 this.Master.TotalVencidas = ContaReceberDuplicataBusiness.GetTotalVencidas(criteria).RoundD(2);
                 this.Master.TotalVencer = ContaReceberDuplicataBusiness.GetTotalAVencer(criteria).RoundD(2);
@@ -440,7 +437,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
 
             // When the preference is on, at least one of Cliente or Convênio has to be filled in
             // before a search runs.
-            bool filtrarClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(usuario);
+            bool filtrarClienteObrigatorio = PreferenciaUsuarioFinanceiroBusiness.IsFiltroClienteObrigatorio(PageUtils.GetEmpresaLogada(Page), usuario);
             if (filtrarClienteObrigatorio)
             {
                 this.Master.GridConsulta.GridPanel.SearchConfig.AddFilterAtLeastOne(filterCliente.FilterKey, filterCliente);

@@ -1,10 +1,8 @@
-using PelnoDex.Domain.Entities.VeltatecMobile;
+using Veltatec.Terminal.Gertec.Classes;
+using Veltatec.Terminal.Gertec.Classes.Contract;
 using PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor;
 using System.Web;
-using Veltatec.Terminal.Gertec.Classes;
 using Veltatec.Base.Utils;
-using Veltatec.Base.Utils.Networking;
-using Veltatec.Terminal.Gertec.Classes.Contract;
 
 namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Contract
 {

@@ -1,3 +1,4 @@
+using Veltatec.Terminal.Gertec.Classes;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -7,7 +8,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Web;
 using System.Threading;
-using Veltatec.Terminal.Gertec.Classes;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Web.Recursos.Contracts;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Ext.Net.Utilities;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Core;
 using FastReport;
 using System.Web.UI;
-using PelnoDex.WebUtils;
 using PelnoDex.Domain.Entities.Operacao.CentralCredito;
 using Veltatec.Base.Utils;
-using PelnoDex.Domain.Entities.Cadastro.Comercial;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber
 {

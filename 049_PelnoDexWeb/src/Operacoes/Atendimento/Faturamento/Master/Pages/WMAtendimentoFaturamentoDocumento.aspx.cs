@@ -2,8 +2,8 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Base.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data;
-using Veltatec.Data.Extensions;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Ext.Net;
 using PelnoDex.Business.Arguments;
@@ -16,10 +16,8 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.OrdemServico;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
-using PelnoDex.Web.Gui.Dialogs;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.Gui.UserControls.Generic;
-using PelnoDex.Web.UI.Dialogs;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
@@ -417,7 +415,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages {
 					cont++;
 					if (FormaterUtils.FormatInteger(parcela.Parcela) == id) {
 						parcela.Valor = valor;
-						parcela.Vencimento = vencimento.Value.ConvertToDateTime();
+						parcela.Vencimento = vencimento.Value;
 
 						parcelaId = parcela.Parcela;
 
@@ -725,7 +723,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento.Master.Pages {
 									AtendimentoFaturamento = atendimentoFaturamento,
 									AtendimentoFaturamentoParcelaList = parcelaList
 								};
-								VendaBusiness.GerarPagamentoParcial(manager, PageUtils.GetUsuarioLogado(this.Page), atendimento, args, Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.RecebimentoAtendimento);
+								VendaBusiness.GerarPagamentoParcial(manager, PageUtils.GetUsuarioLogado(this.Page), atendimento, args, Domain.Enums.Financeiro.TipoOperacaoFinanceiraEnum.VendaParcial);
 							}
 							AtualizarAcrescimoAtendimento(atendimento);
 						}

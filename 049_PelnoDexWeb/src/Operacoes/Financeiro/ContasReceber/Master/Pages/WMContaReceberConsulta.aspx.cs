@@ -1,6 +1,4 @@
 using Veltatec.Api.Boleto.Client;
-using Veltatec.Api.Pix.Client.Models.PixCobrancas;
-using Veltatec.Base.CustomException;
 using Veltatec.Base.Utils;
 using Veltatec.Business;
 using Veltatec.Data;
@@ -8,36 +6,25 @@ using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
-using Veltatec.CalreLia.Model.Exceptions;
-using Veltatec.NFe.Client.Model;
-using Veltatec.NFe.Model.Requests;
 using Ext.Net;
-using PelnoDex.Business.Cadastros.Superintendente;
 using PelnoDex.Business.Cadastros.WhatsApp;
 using PelnoDex.Business.Enums;
 using PelnoDex.Business.Operacoes.Financeiro;
-using PelnoDex.Business.Operacoes.Financeiro.Boleto;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber;
 using PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento;
-using PelnoDex.Business.Operacoes.Financeiro.Pix;
-using PelnoDex.Business.Operacoes.ListaTarefas;
-using PelnoDex.Business.Operacoes.Venda.NotaFiscalEletronica;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
 using PelnoDex.Business.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Core;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Banco;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
-using PelnoDex.Domain.Entities.Cadastro.Preferencias.Usuario.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Contracts;
-using PelnoDex.Domain.Entities.Operacao.Financeiro.InfServico;
 using PelnoDex.Domain.Entities.Operacao.Servico.ContasReceber;
 using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Web.Enuns;
@@ -49,7 +36,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Search.Entity;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
@@ -344,33 +330,33 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 			/** Preferências do usuário **/
 			if (!IsPostBack)
 			{
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuIncluir.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					MenuEditar.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsIncluirSPC(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuIncluirSPC.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsDocumentoRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuRecebimento.Visible = false;
 					menuDetalhesRecebimento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelamento.Visible = false;
 				}
 
-				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(usuario))
+				if (!PreferenciaUsuarioFinanceiroBusiness.IsCancelarRecebimento(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					menuCancelarRecebimento.Visible = false;
 				}
@@ -1195,7 +1181,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
 				GridConsulta.GridPanel.HiddenPreFilters = this.HiddenPreFilters;
 
-				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+				if (PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 					GridConsulta.FillDataComplete += GridConsultaFillDataComplete;
 				}
@@ -1218,12 +1204,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				if (!IsPostBack)
 				{
 					/** Preferências **/
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelInformacoes.Visible = false; // Não mostra o painel de informações
 					}
 
-					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(usuario))
+					if (!PreferenciaUsuarioFinanceiroBusiness.IsMostrarTotaisDeTodasContasReceber(PageUtils.GetEmpresaLogada(Page), usuario))
 					{
 						panelOutrasContasReceber.Visible = false; // Não mostra o painel de informações
 					}
@@ -1259,7 +1245,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnRecebido_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.Recebidas);
+			this.ExecutarCustomSearch(CustomSearchEnum.Recebido);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1271,7 +1257,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
 		public void lbtnVencer_Click()
 		{
-			this.ExecutarCustomSearch(CustomSearchEnum.AVencer);
+			this.ExecutarCustomSearch(CustomSearchEnum.Vencer);
 		}
 
 		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages", ShowMask = true)]
@@ -1294,7 +1280,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue("");
 			}
 
-			if (customSearchEnum == CustomSearchEnum.Recebidas)
+			if (customSearchEnum == CustomSearchEnum.Recebido)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Liquidado);
 				situacaoField.SetTextValue(situacao);
@@ -1308,7 +1294,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				dataFimVencimentoField.SetTextValue(DateTime.Now);
 			}
 
-			if (customSearchEnum == CustomSearchEnum.AVencer)
+			if (customSearchEnum == CustomSearchEnum.Vencer)
 			{
 				situacao = EntityUtils.GetEntityByCriteria(situacao, () => situacao.Id == (double)DocumentoSituacaoEnum.Aberto);
 				situacaoField.SetTextValue(situacao);
@@ -1335,10 +1321,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 				DocumentoParcelaReceberImpl entityInstance = ((DocumentoParcelaReceberImpl)this.EntityInstance);
 
 				UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
 
-					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+					ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (rota == null)
 					{
@@ -1350,9 +1336,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 					GridConsulta.AddPreFilter(() => entityInstance.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Rota.Id, rota.Id);
 				}
 
-				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+				if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
 				{
-					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+					ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
 					if (regiao == null)
 					{

@@ -6,7 +6,6 @@ using PelnoDex.Business.Operacoes.Cliente;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Business.Operacoes.Supervisao;
 using PelnoDex.Business.Preferencias.Empresa.Financeiro;
-using PelnoDex.Business.Preferencias.Empresa.Tabelas;
 using PelnoDex.Business.Preferencias.Usuario.Cadastro.Cliente;
 using PelnoDex.Business.Utils;
 using PelnoDex.Domain;
@@ -20,18 +19,17 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Contracts;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.Supervisao;
-using PelnoDex.ORM;
 using PelnoDex.Web.Gui.Controls.Operacao.Supervisao;
 using PelnoDex.Web.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
+using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.UI.Entity.Utils;
 using PelnoDex.Web.UI.Utils;
 using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Strategy;
 using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -238,9 +236,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
                 // The route and region filters can both apply, limiting customer lookup to the
                 // logged user's route and region.
-                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(usuario))
+                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRota(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
-                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(usuario);
+                    ClienteRotaVO rota = PreferenciaUsuarioClienteBusiness.GetUsuarioRota(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     if (rota != null)
                     {
@@ -248,9 +246,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                     }
                 }
 
-                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(usuario))
+                if (PreferenciaUsuarioClienteBusiness.IsClienteApenasPorRegiao(PageUtils.GetEmpresaLogada(Page), usuario))
                 {
-                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(usuario);
+                    ClienteRegiaoVO regiao = PreferenciaUsuarioClienteBusiness.GetUsuarioRegiao(PageUtils.GetEmpresaLogada(Page), usuario);
 
                     if (regiao != null)
                     {
@@ -767,9 +765,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                     return;
                 }
 
-                // The maximum applies always, except in recebimento mode with a Troca payment
+                // The maximum applies always, except in recebimento mode with a Vale payment
                 // method.
-                if ((this.IsRecebimento && (formaPagamento.MeioPagamento.Id != ((int)MeioPagamentoEnum.Troca))) || !this.IsRecebimento)
+                if ((this.IsRecebimento && (formaPagamento.MeioPagamento.Id != ((int)MeioPagamentoEnum.Vale))) || !this.IsRecebimento)
                 {
                     if (ValorMaximo.HasValue && valor > ValorMaximo)
                     {
