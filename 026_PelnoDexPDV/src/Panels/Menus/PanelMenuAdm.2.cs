@@ -13,6 +13,7 @@ using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Extensions;
+using Veltatec.Win.UI.Extensions;
 using PelnoDex.PDV.Forms.Seguranca;
 using PelnoDex.PDV.Forms.TEF;
 using PelnoDex.PDV.Gui.Panels;
@@ -31,7 +32,6 @@ namespace PelnoDex.PDV.Panels.Menus
     {
         #region ENVIAR NFC-e / NF-e - SEFAZ
 
-#if false // Another version's EmitirNFe (picks sales from a grid through FrmMain.SelectedARow, which exists nowhere); PanelMenuAdm.5.cs's is built.
         /// <summary>
         /// Esse método recria as NFC-e / NF-e das Vendas que não contém NFC-e que foram finalizadas Vendidas
         /// </summary>
@@ -53,15 +53,10 @@ namespace PelnoDex.PDV.Panels.Menus
                 }
                 else
                 {
-                    // Selection mode reads the sale ids from the grid on the main form. If no row
-                    // is selected, or no ids come back, the method returns quietly without showing
-                    // a message.
-                    if (!FrmMain.SelectedARow(out int rowIndex))
-                    { 
-                        return; 
-                    }
-
-                    if (!FrmMain.MultiSelectARowGetIds(rowIndex, "Venda.Id", out IList<double> vendaIdList))
+                    // Selection mode takes the sales picked in the sales look-up for NF-e emission.
+                    // If none is picked, the method returns quietly without showing a message.
+                    IList<double> vendaIdList = null;
+                    if (!FrmMain.InvokeIfRequired(form => Forms.Consultas.Venda.FrmVenda.EfetuarConsultaParaEmissaoNFe(form, out vendaIdList)) || vendaIdList.Count == 0)
                     { 
                         return; 
                     }
@@ -172,7 +167,6 @@ namespace PelnoDex.PDV.Panels.Menus
                 SendData.PordeEnviar = true;
             }
         }
-#endif
 
         #endregion
 

@@ -380,7 +380,7 @@ namespace PelnoDex.PDV.Panels.Menus
             await emitir();
         }
 
-#if false // another version of EmitirNFe (same signature as PanelMenuAdm.2, built on ViewerPDVPanel/FrmAutorizar, which exist nowhere): the one in PanelMenuAdm.2 is built
+#if false // another version of EmitirNFe (same signature as PanelMenuAdm.2; built on FrmAutorizar, ViewerPDVPanel, SystemEpharmaBusiness, EpharmaApiClient and AppCache, which exist nowhere): the one in PanelMenuAdm.2, on NFeHelper.GerarAssinarValidarEnviarNFeList, is built
         /// <summary>
         /// Issues NF-e for the selected sales. The order is fixed: authenticate, load the sales,
         /// reject any future-dated authorized NF-e, confirm, authorize each sale with the e-Pharma

@@ -1,6 +1,9 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using Veltatec.Base.Utils;
+using Veltatec.Win.UI.Extensions;
+using PelnoDex.PDV.Extensions;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Win.UI.Gui.CustomMessageBox;
 using PelnoDex.PDV.BusinessArgs;
@@ -25,6 +28,19 @@ namespace PelnoDex.PDV.Panels.Menus
 
         private bool ConfirmMessageBoxYesNo(string text)
             => PMessageBox.Show(FrmMain, text, "Atenção", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes;
+
+        private DialogResult ConfirmMessageBoxYesNoCancel(string text)
+            => FrmMain.InvokeIfRequired(form => PMessageBox.Show(form, text, "Atenção", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question));
+
+        /// <summary>
+        /// Writes the error to the system log under the class and method it happened in; the
+        /// message is the one shown to the operator.
+        /// </summary>
+        private static void LogException(Type type, MethodBase method, Exception ex, out string message)
+        {
+            message = ExceptionUtils.GetMessages(ex);
+            ex.Log(type, method);
+        }
 
         /// <summary>
         /// The cheque paying a top-up; null when the operator cancels it.

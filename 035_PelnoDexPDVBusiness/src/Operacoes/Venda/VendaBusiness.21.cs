@@ -4,6 +4,8 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Domain.Entities.Operacao.Abastecimento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
+using PelnoDex.PDV.Domain.Enums;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -141,6 +143,32 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                 .Where(p => (p.FormaPagamento.MeioPagamento.Cartao || p.FormaPagamento.MeioPagamento.TEF)
                     && (credito ? p.FormaPagamento.IsCartaoCredito : p.FormaPagamento.IsCartaoDebito))
                 .ToList();
+        }
+
+        /// <summary>
+        /// The sales of the period that were finished (closed or concluded) and hold no valid
+        /// NF-e, oldest first.
+        /// </summary>
+        public static VendaListVO GetVendasConcluidasSemNFePorPeriodo(DateTime dataInicial, DateTime dataFinal)
+        {
+            var inicio = dataInicial.Date;
+            var fim = dataFinal.Date.AddDays(1);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity), null))
+            {
+                var venda = new VendaVO();
+                var estados = new Disjunction();
+                estados.Add(() => venda.Estado == VendaEstadoEnum.Fechada);
+                estados.Add(() => venda.Estado == VendaEstadoEnum.Concluida);
+                var vendas = em.GetAllArray<VendaVO>(venda, GetVendaDefaultExpressionsList(),
+                    DetachedCriteria.New(() => venda.DataHora >= inicio, () => venda.DataHora < fim).Add(estados));
+                return new VendaListVO(vendas.Where(v => !NfeBusiness.ContemNFeValida(em, v)).OrderBy(v => v.Id));
+            }
+        }
+
+        public static VendaListVO GetVendasPorIds(IList<double> vendaIds)
+        {
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity), null))
+                return new VendaListVO(vendaIds.Select(id => GetVendaPorId(em, id)).Where(v => v != null));
         }
 
         private static IList<VendaItemAbastecimentoVW> GetVendaItemAbastecimentos(IEntityManager em, IList<double> vendaIds)
