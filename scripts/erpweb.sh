@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # The ERP web site (049): starts MariaDB, builds build/PelnoDex.Web (its assemblies go to
-# 049_PelnoDexWeb/src/bin), creates the ERP schema in the database that 049_PelnoDexWeb/src/config.json
-# names, starts the vendor API stand-in (the release service among them) and serves 049_PelnoDexWeb/src
-# with nginx + fastcgi-mono-server4. Login page: http://127.0.0.1:PORT/Sistema/FrmLogin.aspx
+# 049_PelnoDexWeb/src/bin), creates or updates the ERP schema in the database that
+# 049_PelnoDexWeb/src/config.json names with the database updater (007), starts the vendor API stand-in
+# (the release service among them) and serves 049_PelnoDexWeb/src with nginx + fastcgi-mono-server4.
+# Login page: http://127.0.0.1:PORT/Sistema/FrmLogin.aspx
 #   bash scripts/erpweb.sh start [PORT]    (default 8990; the API stand-in listens on 8085)
 #   bash scripts/erpweb.sh stop [PORT]
 set -eu
@@ -16,13 +17,33 @@ if [ "$cmd" = stop ]; then
   exit 0
 fi
 mkdir -p $run
+site=049_PelnoDexWeb/src
 bash scripts/mariadb.sh
-db=$(sed -n 's/.*"DataBaseName": *"\([^"]*\)".*/\1/p' 049_PelnoDexWeb/src/config.json)
-mysql -uroot -e "CREATE DATABASE IF NOT EXISTS \`$db\`"
 dotnet build build/PelnoDex.Web/PelnoDex.Web.csproj -c Release -nologo -v q
+dotnet build build/PelnoDex.Update.Database/PelnoDex.Update.Database.csproj -c Release -nologo -v q
 dotnet build stubs/ApiServers/ApiServers.csproj -c Release -nologo -v q
-if ! curl -s -o /dev/null http://127.0.0.1:8085/api/status; then
+config() { sed -n "s/.*\"$1\": *\"\([^\"]*\)\".*/\1/p" $site/config.json; }
+db=$(config DataBaseName) server=$(config ServerName) user=$(config User) password=$(config Password)
+mysql -uroot -e "CREATE DATABASE IF NOT EXISTS \`$db\`"
+# The ERP schema as an installation gets it: the updater's DatabaseUpdater over the ERP entities.
+(cd build/PelnoDex.Update.Database/bin/Release/net48 && csharp -r:PelnoDex.Update.Database.exe -r:PelnoDex.Domain.dll \
+  -r:Veltatec.dll -r:MySql.Data.dll <<CS
+class Erros : Veltatec.Base.Logger.ILogWriter {
+  public void WriteLog(Veltatec.Base.Logger.ILogItem log) { }
+  public void WriteWarning(Veltatec.Base.Logger.ILogItem log) { }
+  public void WriteError(Veltatec.Base.Logger.ILogItem log) { System.Console.WriteLine(log.LogMessage + " " + log.Command); }
+  public void WriteError(string log) { System.Console.WriteLine(log); }
+  public void Clear() { }
+}
+var assembly = typeof(PelnoDex.Domain.Contracts.PelnoDexEntity).Assembly;
+var configuration = Veltatec.Data.EntityManagerHelper.AddConfiguration(assembly.GetName().Name, assembly, "$server", "$db",
+  Veltatec.Data.Framework.Enum.DatabaseTypeEnum.MySql, MySql.Data.MySqlClient.MySqlClientFactory.Instance, "$user", "$password");
+PelnoDex.Update.Database.Forms.Config.UpdaterConfig.Assembly = assembly;
+new PelnoDex.Update.Database.Updaters.DatabaseUpdater(new Erros()).Update().Wait();
+CS
+)
+if ! curl -s -o /dev/null http://127.0.0.1:8085/; then
   nohup mono stubs/ApiServers/bin/Release/net48/ApiServers.exe 8085 > $run/api.log 2>&1 &
   echo $! > $run/api.pid
 fi
-bash scripts/site.sh start 049_PelnoDexWeb/src "$port"
+bash scripts/site.sh start $site "$port"

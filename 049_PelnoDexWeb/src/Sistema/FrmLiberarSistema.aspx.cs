@@ -77,7 +77,7 @@ namespace PelnoDex.Web.Sistema
 
                 if (liberado.IsLiberado)
                 {
-                    var page = this.Request.ApplicationPath + string.Format("/Sistema/FrmPrincipal.aspx?{0}={1}&{2}={3}", "hb", Convert.ToString(empresa.Id).Encrypt(), QUERY_STRING_PAGE_ID, 0);
+                    var page = this.Request.ApplicationPath.TrimEnd('/') + string.Format("/Sistema/FrmPrincipal.aspx?{0}={1}&{2}={3}", "hb", Convert.ToString(empresa.Id).Encrypt(), QUERY_STRING_PAGE_ID, 0);
 
                     ControlUtils.Call(string.Format("window.open('{0}','_top');", page));
                 }
@@ -116,7 +116,7 @@ namespace PelnoDex.Web.Sistema
                     SisUtils.ClearCookies(this.Page);
 
                     ControlUtils.ShowMessageBox("O sistema ja está liberado.");
-                    ControlUtils.Call(string.Format("window.open('{0}/','_top')", this.Request.ApplicationPath + GlobalObjetos.Sistema.LoginUrl));
+                    ControlUtils.Call(string.Format("window.open('{0}/','_top')", this.Request.ApplicationPath.TrimEnd('/') + GlobalObjetos.Sistema.LoginUrl));
                 }
                 else
                 {

@@ -865,7 +865,7 @@ namespace PelnoDex.Web.Sistema
             Session.Abandon();
             SisUtils.ClearCookies(Page);
             //URL do login, manter em absoluto
-            var url = Page.Request.Url.Scheme + "://" + Page.Request.Url.Authority + Page.Request.ApplicationPath + Page.ResolveUrl(GlobalObjetos.Sistema.LoginUrl);
+            var url = Page.Request.Url.Scheme + "://" + Page.Request.Url.Authority + Page.Request.ApplicationPath.TrimEnd('/') + Page.ResolveUrl(GlobalObjetos.Sistema.LoginUrl);
             Response.Redirect(url);
         }
 
@@ -874,7 +874,7 @@ namespace PelnoDex.Web.Sistema
             Session.Abandon();
             SisUtils.ClearCookies(Page);
 
-            ControlUtils.Call($"window.open('{Request.ApplicationPath + GlobalObjetos.Sistema.LoginUrl}','_top');");
+            ControlUtils.Call($"window.open('{Request.ApplicationPath.TrimEnd('/') + GlobalObjetos.Sistema.LoginUrl}','_top');");
         }
 
         protected void BtnTrocar_Click(object sender, DirectEventArgs e)

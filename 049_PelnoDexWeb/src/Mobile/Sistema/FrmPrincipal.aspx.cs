@@ -109,7 +109,7 @@ namespace PelnoDex.Web.Mobile.Sistema
                         // login page in the top window, so the whole frame set is replaced rather
                         // than just this frame.
                         this.Page.Session.Abandon();
-                        string msgContent = string.Format("<script>window.open('{0}/','_top');</script>", this.Page.Request.ApplicationPath + GlobalObjetos.Sistema.LoginUrl);
+                        string msgContent = string.Format("<script>window.open('{0}/','_top');</script>", this.Page.Request.ApplicationPath.TrimEnd('/') + GlobalObjetos.Sistema.LoginUrl);
                         this.Page.Response.Write(msgContent);
                         // Returning here skips base.Page_Load and every control setup below, so
                         // the page renders without menus, widgets or handlers.
@@ -554,7 +554,7 @@ namespace PelnoDex.Web.Mobile.Sistema
             SisUtils.ClearCookies(this.Page);
             // An absolute URL is built from the request's scheme and host so the redirect leaves
             // any frame-relative path.
-            String loginUrl = this.Page.Request.Url.Scheme + "://" + this.Page.Request.Url.Authority + this.Page.Request.ApplicationPath + this.Page.ResolveUrl(GlobalObjetos.Sistema.LoginMobileUrl);
+            String loginUrl = this.Page.Request.Url.Scheme + "://" + this.Page.Request.Url.Authority + this.Page.Request.ApplicationPath.TrimEnd('/') + this.Page.ResolveUrl(GlobalObjetos.Sistema.LoginMobileUrl);
             Response.Redirect(loginUrl);
         }
 

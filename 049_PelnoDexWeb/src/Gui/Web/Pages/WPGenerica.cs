@@ -88,7 +88,7 @@ namespace PelnoDex.Web.Gui.Web.Pages
             UsuarioVO usuario = PageUtils.GetUsuarioLogado(Page);
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
 
-            var scriptLogin = string.Format("<script>window.open('{0}/','_top');</script>", Request.ApplicationPath + GlobalObjetos.Sistema.LoginUrl);
+            var scriptLogin = string.Format("<script>window.open('{0}/','_top');</script>", Request.ApplicationPath.TrimEnd('/') + GlobalObjetos.Sistema.LoginUrl);
 
             // A first request with no authentication and an empty session is sent to the login
             // page before any user lookup is trusted.

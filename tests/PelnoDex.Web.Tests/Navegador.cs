@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// A browser for the site's pages: keeps the cookies (session, version), follows no redirect and
+    /// posts a page's form back with its hidden fields, as a DirectEvent reaches its handler.
+    /// </summary>
+    public class Navegador
+    {
+        private readonly string url;
+        private readonly HttpClient cliente;
+
+        public Navegador(string url)
+        {
+            this.url = url;
+            cliente = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
+            {
+                Timeout = TimeSpan.FromMinutes(3)
+            };
+        }
+
+        public HttpStatusCode Status { get; private set; }
+
+        public string Location { get; private set; }
+
+        public string Html { get; private set; }
+
+        /// <summary>
+        /// Opens a page. The first visit of a login or main page sets the site's version cookie and
+        /// reloads: the page is opened again, as the browser does.
+        /// </summary>
+        public void Abrir(string pagina)
+        {
+            Enviar(new HttpRequestMessage(HttpMethod.Get, url + pagina));
+            if (Status == HttpStatusCode.OK && Html.Contains("location.reload"))
+                Enviar(new HttpRequestMessage(HttpMethod.Get, url + pagina));
+        }
+
+        /// <summary>
+        /// Posts the open page back: its hidden fields, the given fields and the event of a control.
+        /// </summary>
+        public void Clicar(string pagina, string controle, IDictionary<string, string> campos)
+        {
+            var formulario = new Dictionary<string, string>();
+            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
+            foreach (var campo in campos)
+                formulario[campo.Key] = campo.Value;
+            formulario["__EVENTTARGET"] = controle;
+            formulario["__EVENTARGUMENT"] = "Click";
+            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new FormUrlEncodedContent(formulario) });
+        }
+
+        /// <summary>
+        /// The scripts the page runs when it loads (messages, windows opened), their text unescaped.
+        /// </summary>
+        public string Scripts => string.Join("\n", Regex.Matches(Html ?? "", @"window\.(?:alert|open)\([^;]*\);").Cast<Match>().Select(x => Regex.Unescape(x.Value)));
+
+        private void Enviar(HttpRequestMessage mensagem)
+        {
+            using (var resposta = cliente.SendAsync(mensagem).Result)
+            {
+                Status = resposta.StatusCode;
+                Location = resposta.Headers.Location?.OriginalString;
+                Html = resposta.Content.ReadAsStringAsync().Result;
+            }
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using MySql.Data.MySqlClient;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.Update.Database.Forms.Config;
+using PelnoDex.Update.Database.Updaters;
+using Tests.Shared;
+using Veltatec.Base.Logger;
+using Veltatec.Base.Utils;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Enum;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// The ERP web site started as scripts/erpweb.sh starts it, on a test database: the schema by the
+    /// database updater, one company (no contract) with one user, and the site folder 049_PelnoDexWeb/src
+    /// served by scripts/site.sh from a folder of links to it with its own config.json.
+    /// </summary>
+    public sealed class SiteFixture : IDisposable
+    {
+        public const string DATABASE = "test_pelnodex_web";
+
+        public const int PORT = 8996;
+
+        public const string LOGIN = "operador";
+
+        public const string SENHA = "1234";
+
+        public const string EMPRESA = "Loja Exemplo";
+
+        public const string USUARIO = "Operador Teste";
+
+        private readonly string repositorio;
+
+        public SiteFixture()
+        {
+            repositorio = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repositorio, "PelnoDex.slnx")))
+                repositorio = Path.GetDirectoryName(repositorio.TrimEnd('/'));
+
+            MariaDb.Recreate(DATABASE);
+            var assembly = typeof(PelnoDexEntity).Assembly;
+            EntityManagerHelper.AddConfiguration(assembly.GetName().Name, assembly, MariaDb.Server, DATABASE,
+                DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            UpdaterConfig.Assembly = assembly;
+            new DatabaseUpdater(new SemLog()).Update().Wait();
+            Cadastrar();
+
+            string pasta = Path.Combine(Path.GetTempPath(), "pelnodex-web-tests");
+            if (Directory.Exists(pasta))
+                Directory.Delete(pasta, true);
+            Directory.CreateDirectory(pasta);
+            string site = Path.Combine(repositorio, "049_PelnoDexWeb", "src");
+            foreach (var item in Directory.GetFileSystemEntries(site))
+            {
+                string nome = Path.GetFileName(item);
+                if (nome != "config.json" && nome != "Logs")
+                    Executar("ln", $"-s \"{item}\" \"{Path.Combine(pasta, nome)}\"");
+            }
+            File.WriteAllText(Path.Combine(pasta, "config.json"),
+                $"{{\n  \"ServerName\": \"{MariaDb.Server}\",\n  \"DataBaseName\": \"{DATABASE}\",\n  \"User\": \"{MariaDb.User}\",\n" +
+                $"  \"Password\": \"{MariaDb.Password}\",\n  \"DataBaseDialectEnum\": \"MySql\"\n}}\n");
+
+            Executar("bash", $"scripts/site.sh start \"{pasta}\" {PORT}");
+        }
+
+        public string Url => $"http://127.0.0.1:{PORT}";
+
+        /// <summary>
+        /// The company (its contract empty: no release was ever given) and its user, whose password is
+        /// kept encrypted as the login compares it.
+        /// </summary>
+        private static void Cadastrar()
+        {
+            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={DATABASE};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            {
+                connection.Open();
+                string sql = @"
+                    INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, RgIe, TipoPessoa) VALUES (1, 'Comercio Exemplo Ltda', @empresa, '11222333000181', 'ISENTO', 'J');
+                    INSERT INTO TbCad_PessoaJuridica (cPessoa) VALUES (1);
+                    INSERT INTO TbCad_Empresa (cEmpresa, cPessoa, Contrato) VALUES (1, 1, '');
+                    INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, @usuario, @login, @senha, 1, 1);
+                    INSERT INTO TbCad_UsuarioAcessoEmpresa (cUsuario, cEmpresa, Permissao) VALUES (1, 1, 1);
+                    INSERT INTO TbCad_UsuarioAcessoMenu (cUsuario, cMenu, Permissao) SELECT 1, cMenu, 1 FROM TbSys_MenuPrincipal;";
+                using (var command = new MySqlCommand(sql, connection))
+                {
+                    command.Parameters.AddWithValue("@empresa", EMPRESA);
+                    command.Parameters.AddWithValue("@usuario", USUARIO);
+                    command.Parameters.AddWithValue("@login", LOGIN);
+                    command.Parameters.AddWithValue("@senha", EncryptUtils.Encrypt(SENHA));
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        private void Executar(string programa, string argumentos)
+        {
+            var info = new ProcessStartInfo(programa, argumentos) { WorkingDirectory = repositorio, UseShellExecute = false };
+            using (var processo = Process.Start(info))
+            {
+                processo.WaitForExit();
+                if (processo.ExitCode != 0)
+                    throw new InvalidOperationException($"{programa} {argumentos}: saída {processo.ExitCode}");
+            }
+        }
+
+        public void Dispose()
+        {
+            Executar("bash", $"scripts/site.sh stop {PORT}");
+        }
+
+        private class SemLog : ILogWriter
+        {
+            public void WriteLog(ILogItem log) { }
+            public void WriteWarning(ILogItem log) { }
+            public void WriteError(ILogItem log) { }
+            public void WriteError(string log) { }
+            public void Clear() { }
+        }
+    }
+}
