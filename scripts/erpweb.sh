@@ -6,6 +6,7 @@
 # Login page: http://127.0.0.1:PORT/Sistema/FrmLogin.aspx
 #   bash scripts/erpweb.sh start [PORT]    (default 8990; the API stand-in listens on 8085)
 #   bash scripts/erpweb.sh stop [PORT]
+#   bash scripts/erpweb.sh schema [DATABASE]    (only the schema, by default in config.json's database)
 set -eu
 cd "$(dirname "$0")/.."
 cmd=${1:-start}
@@ -16,18 +17,15 @@ if [ "$cmd" = stop ]; then
   [ -f $run/api.pid ] && kill "$(cat $run/api.pid)" 2>/dev/null || true
   exit 0
 fi
-mkdir -p $run
 site=049_PelnoDexWeb/src
-bash scripts/mariadb.sh
-dotnet build build/PelnoDex.Web/PelnoDex.Web.csproj -c Release -nologo -v q
-dotnet build build/PelnoDex.Update.Database/PelnoDex.Update.Database.csproj -c Release -nologo -v q
-dotnet build stubs/ApiServers/ApiServers.csproj -c Release -nologo -v q
 config() { sed -n "s/.*\"$1\": *\"\([^\"]*\)\".*/\1/p" $site/config.json; }
-db=$(config DataBaseName) server=$(config ServerName) user=$(config User) password=$(config Password)
-mysql -uroot -e "CREATE DATABASE IF NOT EXISTS \`$db\`"
-# The ERP schema as an installation gets it: the updater's DatabaseUpdater over the ERP entities.
-(cd build/PelnoDex.Update.Database/bin/Release/net48 && csharp -r:PelnoDex.Update.Database.exe -r:PelnoDex.Domain.dll \
-  -r:Veltatec.dll -r:MySql.Data.dll <<CS
+schema() {
+  local db=$1 server=$(config ServerName) user=$(config User) password=$(config Password)
+  dotnet build build/PelnoDex.Update.Database/PelnoDex.Update.Database.csproj -c Release -nologo -v q
+  mysql -uroot -e "CREATE DATABASE IF NOT EXISTS \`$db\`"
+  # The ERP schema as an installation gets it: the updater's DatabaseUpdater over the ERP entities.
+  (cd build/PelnoDex.Update.Database/bin/Release/net48 && csharp -r:PelnoDex.Update.Database.exe -r:PelnoDex.Domain.dll \
+    -r:Veltatec.dll -r:MySql.Data.dll <<CS
 class Erros : Veltatec.Base.Logger.ILogWriter {
   public void WriteLog(Veltatec.Base.Logger.ILogItem log) { }
   public void WriteWarning(Veltatec.Base.Logger.ILogItem log) { }
@@ -41,7 +39,17 @@ var configuration = Veltatec.Data.EntityManagerHelper.AddConfiguration(assembly.
 PelnoDex.Update.Database.Forms.Config.UpdaterConfig.Assembly = assembly;
 new PelnoDex.Update.Database.Updaters.DatabaseUpdater(new Erros()).Update().Wait();
 CS
-)
+  )
+}
+bash scripts/mariadb.sh
+if [ "$cmd" = schema ]; then
+  schema "${2:-$(config DataBaseName)}"
+  exit 0
+fi
+mkdir -p $run
+dotnet build build/PelnoDex.Web/PelnoDex.Web.csproj -c Release -nologo -v q
+dotnet build stubs/ApiServers/ApiServers.csproj -c Release -nologo -v q
+schema "$(config DataBaseName)"
 if ! curl -s -o /dev/null http://127.0.0.1:8085/; then
   nohup mono stubs/ApiServers/bin/Release/net48/ApiServers.exe 8085 > $run/api.log 2>&1 &
   echo $! > $run/api.pid

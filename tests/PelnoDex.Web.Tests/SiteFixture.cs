@@ -2,21 +2,16 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using MySql.Data.MySqlClient;
-using PelnoDex.Domain.Contracts;
-using PelnoDex.Update.Database.Forms.Config;
-using PelnoDex.Update.Database.Updaters;
 using Tests.Shared;
-using Veltatec.Base.Logger;
 using Veltatec.Base.Utils;
-using Veltatec.Data;
-using Veltatec.Data.Framework.Enum;
 
 namespace PelnoDex.Web.Tests
 {
     /// <summary>
     /// The ERP web site started as scripts/erpweb.sh starts it, on a test database: the schema by the
-    /// database updater, one company (no contract) with one user, and the site folder 049_PelnoDexWeb/src
-    /// served by scripts/site.sh from a folder of links to it with its own config.json.
+    /// database updater (scripts/erpweb.sh schema), one company (no contract) with one user, and the site
+    /// folder 049_PelnoDexWeb/src served by scripts/site.sh from a folder of links to it with its own
+    /// config.json.
     /// </summary>
     public sealed class SiteFixture : IDisposable
     {
@@ -40,12 +35,9 @@ namespace PelnoDex.Web.Tests
             while (!File.Exists(Path.Combine(repositorio, "PelnoDex.slnx")))
                 repositorio = Path.GetDirectoryName(repositorio.TrimEnd('/'));
 
+            // The schema by the README's script, in its own process: the updater's configuration is static.
             MariaDb.Recreate(DATABASE);
-            var assembly = typeof(PelnoDexEntity).Assembly;
-            EntityManagerHelper.AddConfiguration(assembly.GetName().Name, assembly, MariaDb.Server, DATABASE,
-                DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
-            UpdaterConfig.Assembly = assembly;
-            new DatabaseUpdater(new SemLog()).Update().Wait();
+            Executar("bash", $"scripts/erpweb.sh schema {DATABASE}");
             Cadastrar();
 
             string pasta = Path.Combine(Path.GetTempPath(), "pelnodex-web-tests");
@@ -109,15 +101,6 @@ namespace PelnoDex.Web.Tests
         public void Dispose()
         {
             Executar("bash", $"scripts/site.sh stop {PORT}");
-        }
-
-        private class SemLog : ILogWriter
-        {
-            public void WriteLog(ILogItem log) { }
-            public void WriteWarning(ILogItem log) { }
-            public void WriteError(ILogItem log) { }
-            public void WriteError(string log) { }
-            public void Clear() { }
         }
     }
 }

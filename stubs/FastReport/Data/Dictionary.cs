@@ -13,6 +13,8 @@ namespace FastReport.Data
 
         public string Description { get; set; }
 
+        public string FullName => Name;
+
         /// <summary>
         /// The parameter's own sub-parameters.
         /// </summary>
@@ -59,6 +61,14 @@ namespace FastReport.Data
     }
 
     public class XmlDataConnection : DataConnectionBase
+    {
+    }
+
+    public class MySqlDataConnection : DataConnectionBase
+    {
+    }
+
+    public class FirebirdDataConnection : DataConnectionBase
     {
     }
 

@@ -1,13 +1,13 @@
 using System;
+using PelnoDex.PDV.Model.Contracts;
 
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// The table/tab attendance an order is placed on, as the PDV sends it: the back-office
-    /// attendance when known, else the PDV sale that opened it (id, series, day); the tab, its
-    /// location, seller, operator and service point.
+    /// The attendance (table, tab or fast-food sale) an order is placed on, as the PDV sends it to
+    /// the back office.
     /// </summary>
-    public class AtendimentoMesa
+    public class AtendimentoMesa : Entity
     {
         public double? AtendimentoId { get; set; }
         public double? ComandaId { get; set; }

@@ -1,14 +1,14 @@
+using PelnoDex.PDV.Model.Contracts;
+
 namespace PelnoDex.PDV.Model.Models.Operacoes.Atendimento
 {
     /// <summary>
-    /// An add-on of an order item: the add-on category item and its base package, the modifier
-    /// that replaces it when one was chosen, the add-on type (0 extra, 1 removal, 2 modifier), the
-    /// quantity and the value per unit and in total (negative for a discount).
+    /// An add-on, remover or modifier of an ordered item (ProdutoAdicionalTipoId 0, 1 or 2).
     /// </summary>
-    public class AtendimentoMesaItemAdicional
+    public class AtendimentoMesaItemAdicional : Entity
     {
         public double ProdutoAdicionalCategoriaItemId { get; set; }
-        public double ProdutoAdicionalId { get; set; }
+        public double? ProdutoAdicionalId { get; set; }
         public string ProdutoAdicionalDescricao { get; set; }
         public double? ProdutoBaseId { get; set; }
         public decimal QtdeEmbalagem { get; set; }
