@@ -28,12 +28,12 @@ namespace Veltatec.Data.Utils
             return ManagedEntityUtils.InitializeEntity<T>();
         }
 
-        public static T InitializeEntity<T>(System.Type type)
+        public static T InitializeEntity<T>(this System.Type type)
         {
             return ManagedEntityUtils.InitializeEntity<T>(type);
         }
 
-        public static T InitializeEntity<T>(string entityFullName)
+        public static T InitializeEntity<T>(this string entityFullName)
         {
             return ManagedEntityUtils.InitializeEntity<T>(entityFullName);
         }
@@ -249,7 +249,7 @@ namespace Veltatec.Data.Utils
             return GetEntityByCriteria<T>(entity, criteria);
         }
 
-        public static T GetEntityByKeys<T>(T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
+        public static T GetEntityByKeys<T>(this T entity, string values, params System.Linq.Expressions.Expression<System.Func<bool>>[] expressions)
             where T : IManagedEntity
         {
             // A null or empty key string returns default without opening a connection.
@@ -618,6 +618,26 @@ namespace Veltatec.Data.Utils
             return SaveSingleOperation(entity, expressions);
         }
 
+        /// <summary>
+        /// Saves inside the caller's manager and transaction. With an exceptions handler a failure
+        /// goes to the handler instead of the caller, and 0 rows are reported.
+        /// </summary>
+        public static int Save(this IManagedEntity entity, IEntityManager em, Action<Exception> exceptions = null)
+        {
+            if (exceptions == null)
+                return em.Save(entity);
+
+            try
+            {
+                return em.Save(entity);
+            }
+            catch (Exception ex)
+            {
+                exceptions(ex);
+                return 0;
+            }
+        }
+
         public static int SaveSingleOperation(this IManagedEntity entity)
         {
             return SaveSingleOperation(entity, new Expression<Func<object>>[0]);
@@ -730,7 +750,7 @@ namespace Veltatec.Data.Utils
             return affectedRows;
         }
 
-        public static int DeleteSingleOperation(IManagedEntity entity)
+        public static int DeleteSingleOperation(this IManagedEntity entity)
         {
             int affectedRows;
             using (var em = EntityManagerHelper.CreateEntityManager(entity))
@@ -1278,6 +1298,16 @@ namespace Veltatec.Data.Utils
                 .Set(() => entity.Persisted);
 
             command.Execute();
+        }
+
+        /// <summary>
+        /// Sets the persisted flag in memory only (nothing is written) and returns the entity, so
+        /// it can close an object initializer.
+        /// </summary>
+        public static T SetPersisted<T>(this T entity, bool persisted) where T : IPersistable
+        {
+            entity.Persisted = persisted;
+            return entity;
         }
 
         private static string FormatMsgCampoNaoPodeSerNulo(string name, string entityName)

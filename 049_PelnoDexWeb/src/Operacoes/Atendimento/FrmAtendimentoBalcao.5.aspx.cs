@@ -40,7 +40,6 @@ using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.Web.Pages;
-using static PelnoDex.Business.Cadastros.OrdemServico.ServicoBusiness;
 
 namespace PelnoDex.Web.Operacoes.Atendimento
 {
@@ -69,7 +68,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 //defined event to liberacao
 
-                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_SERVICO_LIBERACAO)
+                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_SERVICO_LIBERACAO)
                 {
                     // Approval handlers are attached again on every request, because a postback
                     // does not keep event subscriptions; the hidden finalization type chooses
@@ -81,27 +80,27 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // nothing.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarServico;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONFIRMAR_PRODUTO_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONFIRMAR_PRODUTO_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.SupervisorPodeLiberar += this.SupervisorPodeLiberar_ConfirmarProduto;
 
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ConfirmarProduto;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CONDICIONAL_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CONDICIONAL_LIBERACAO)
                 {
                     // Conditional and pre-sale finalization only react to acceptance and attach no
                     // supervisor check of their own.
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarCondicional;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.PREVENDA_LIBERACAO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == PREVENDA_LIBERACAO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.FinalizarPreVenda;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.CALCULAR_PONTO_EQUILIBRIO)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == CALCULAR_PONTO_EQUILIBRIO)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.CalcularPontoEquilibrio;
                 }
-                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == this.EXIBIR_PONTO_EQUILIBRIO_ITEM)
+                else if (EncryptUtils.Decrypt(FormaterUtils.FormatString(this.hiddenTipoFinalizacao.StatelessValue)) == EXIBIR_PONTO_EQUILIBRIO_ITEM)
                 {
                     this.OperacaoLiberacaoControl.LiberacaoAceita += this.ExibirPontoEquilibrioItem;
                 }
@@ -391,13 +390,13 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     this.txtCliente.SetTextValue(Atendimento.Cliente);
 
                     // The finalization tab is hidden unless the sale is still in progress.
-                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.EmAndamento)
+                    if (this.Atendimento.Estado != AtendimentoEstadoEnum.Aberto)
                     {
                         this.tabAtendimento.HideTabStripItem(pnlFinalizacao);
                     }
 
-                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(usuarioLogado);
-                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(usuarioLogado);
+                    var isAbrirAtendimentoNaAbaItens = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaItens(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
+                    var isAbrirAtendimentoNaAbaInicio = PreferenciaUsuarioAtendimentoBusiness.IsAbrirAtendimentoNaAbaInicio(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     // View mode always opens on the items tab; otherwise the start-tab preference
                     // is checked first and takes priority over the items-tab preference.
@@ -457,7 +456,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     this.txtServicoValorBaseComissao.NextComponentFocus = this.btnConfirmarServico;
 
-                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(usuarioLogado);
+                    var isMostrarDescontoMaximoPermitidoProduto = PreferenciaUsuarioAtendimentoBusiness.IsMostrarDescontoMaximoPermitidoProduto(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
                     if (isMostrarDescontoMaximoPermitidoProduto)
                     {
@@ -466,7 +465,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // The services tab is hidden when the company lacks service-order permission
                     // for this sale type.
-                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (!OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         this.tabAtendimento.HideTabStripItem(this.pnlServicos);
                     }
@@ -492,7 +491,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 {
                     // On postback, a sale that is no longer in progress was finished by another
                     // screen, so editing stops and the window closes; view mode is exempt.
-                    if (atendimento.Estado != AtendimentoEstadoEnum.EmAndamento
+                    if (atendimento.Estado != AtendimentoEstadoEnum.Aberto
                         && OperacaoTipo != OperacaoTipoEnum.Detalhar)
                     {
                         ControlUtils.ShowMessageBox("O atendimento foi finalizado em outra tela.");
@@ -502,7 +501,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                     // Service-order buttons are refreshed on each postback, only when permission
                     // allows.
-                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.Servico))
+                    if (OrdemServicoBusiness.HasPermission(PageUtils.GetEmpresaLogada(Page), Atendimento.Tipo == AtendimentoTipoEnum.OrdemServico))
                     {
                         VerificarBotoesOrdemServico(atendimento);
                     }

@@ -119,7 +119,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 				EstoqueBusiness.ExecuteProcedureCalcularEstoque(atendimentoItem.Atendimento.Empresa,
 					atendimentoItem.Atendimento.Id,
 					new List<double?>() { atendimentoItem.ProdutoEmbalagem.Id },
-					new[] { TipoOperacaoEstoqueEnum.SaidaCondicional, TipoOperacaoEstoqueEnum.EntradaCondicional },
+					new[] { TipoOperacaoEstoqueEnum.CondicionalSaida, TipoOperacaoEstoqueEnum.CondicionalEntrada },
 					null,
 					atendimentoItem.DataInclusao,
 					null);
@@ -134,7 +134,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 			try {
 				CondicionalDevolucaoVO condicionalDevolucaoVO = new CondicionalDevolucaoVO();
 				int qtd = condicionalDevolucaoVO.Count<CondicionalDevolucaoVO>(
-					ExpressionList.New(() => condicionalDevolucaoVO.Id),
+					() => condicionalDevolucaoVO.Id,
 					DetachedCriteria.New(
 						() => condicionalDevolucaoVO.Condicional.Id == Condicional.Id,
 						() => condicionalDevolucaoVO.Condicional.Empresa.Id == Condicional.Empresa.Id));
@@ -186,7 +186,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 				EstoqueBusiness.ExecuteProcedureCalcularEstoque(CondicionalDevolucao.Condicional.Empresa,
 					CondicionalDevolucao.Id,
 					lstCondicionalItensVO.Select(x => x.AtendimentoItem.ProdutoEmbalagem.Id).Distinct().ToList(),
-					new[] { TipoOperacaoEstoqueEnum.EntradaCondicional, TipoOperacaoEstoqueEnum.SaidaCondicional },
+					new[] { TipoOperacaoEstoqueEnum.CondicionalEntrada, TipoOperacaoEstoqueEnum.CondicionalSaida },
 					null,
 					CondicionalDevolucao.DataCondicionalDevolucao,
 					null);
@@ -280,7 +280,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento {
 							() => condicionalItemControleVW.Condicional.Empresa.Id == CondicionalDevolucao.Condicional.Empresa.Id,
 							() => condicionalItemControleVW.CodProdutoEmbalagem == produtoEmbalagem.Id,
 							() => condicionalItemControleVW.QuantidadeRestante > 0),
-						SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
+						Veltatec.Data.Framework.SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
 
 				// Null means the packaging was never lent on this loan or every item for it has
 				// been fully settled.
