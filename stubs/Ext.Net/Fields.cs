@@ -237,13 +237,6 @@ namespace Ext.Net
             AddScript("{0}.selectByIndex({1});", ClientID, index);
         }
 
-        /// <summary>Selects the item of the value (an enum by its number, as enum items hold it) and fires its select in the browser.</summary>
-        public void SetValueAndFireSelect(object value)
-        {
-            Value = value is Enum ? Convert.ToInt64(value) : value;
-            AddScript("{0}.setValueAndFireSelect({1});", ClientID, JSON.Serialize(Text));
-        }
-
         public void AddItem(string text, object value)
         {
             Items.Add(new ListItem(text, Convert.ToString(value)));

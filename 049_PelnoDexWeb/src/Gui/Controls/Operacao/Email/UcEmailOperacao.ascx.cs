@@ -89,7 +89,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
                 txtTo.Text = emailAddress;
                 hiddenEmail.SetValueCall(emailAddress);
             }
-            if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetUsuarioLogado(this.Page)))
+            if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
                 CompositeFieldPessoa.Hide();
                 txtTo.Disabled = true;
@@ -402,7 +402,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
         {
             txtTo.Clear();
             emailOperacaoArgs = mailOperacaoArgs;
-            if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetUsuarioLogado(this.Page)))
+            if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
                 if (StringUtils.IsEmpty(Convert.ToString(hiddenEmail.StatelessValue)) && (emailOperacaoArgs.To == null || emailOperacaoArgs.To.Count == 0))
                 {
@@ -458,7 +458,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
         {
             try
             {
-                if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetUsuarioLogado(this.Page)))
+                if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
                 {
                     if(txtTo.Text != Convert.ToString(hiddenEmail.StatelessValue))
                     {
