@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -35,6 +37,22 @@ namespace PelnoDex.PDV.Web.Tests
         }
 
         [Fact]
+        public void Customer_SentWithTheErpPersonsNameAndDocument()
+        {
+            site.Execute("INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (5, 'Maria Souza', '12345678909', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (5, 5)");
+
+            var (status, body) = site.Send(HttpMethod.Get, "api/cliente/clientePorId/5");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var reply = JObject.Parse(body);
+            Assert.True((bool)reply["IsCompressed"]);
+            using (var gzip = new GZipStream(new MemoryStream(System.Convert.FromBase64String((string)reply["Data"])), CompressionMode.Decompress))
+            using (var reader = new StreamReader(gzip))
+                Assert.Contains("\r\n5;Maria Souza;;12345678909;", (string)JObject.Parse(reader.ReadToEnd())["Csv"]);
+        }
+
+        [Fact]
         public void Voucher_FoundByItsNumericControlId()
         {
             site.Execute("INSERT INTO TbOpr_FinanceiroValeCredito (cValeCredito, cEmpresa, Data, Hora, cPessoaOrigem, cPessoaDestino, ValorVale, IdControle) " +
@@ -44,6 +62,33 @@ namespace PelnoDex.PDV.Web.Tests
 
             Assert.Equal(HttpStatusCode.OK, status);
             Assert.Equal("0012", (string)JObject.Parse(data)["ControleId"]);
+        }
+
+        [Fact]
+        public void PaymentRegisters_SendThePaymentMeansAsCsv()
+        {
+            site.Execute("INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo, Cartao, Cheque, Vale) VALUES " +
+                "(1, 'Dinheiro', 1, 0, 0, 0, 0), (4, 'Cartão', 0, 0, 1, 0, 0)");
+
+            var (status, data, _) = site.Get("api/formaPagamento/meiosPagamentos");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var csv = (string)Csv(data)["Csv"];
+            Assert.Contains("\r\n1;Dinheiro;1;0;0;", csv);
+            Assert.Contains("\r\n4;Cartão;0;0;1;", csv);
+        }
+
+        [Fact]
+        public void People_SendTheCompanysSellers()
+        {
+            site.Execute($"INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, Senha) VALUES (2, {SiteFixture.EmpresaId}, 21, '1234'), (3, 2, 22, '9999')");
+
+            var (status, data, _) = site.Get("api/vendedor/vendedores");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            var csv = Csv(data);
+            Assert.Equal(1, (int)csv["Count"]);
+            Assert.Contains("\r\n2;;1234;", (string)csv["Csv"]);
         }
 
         [Fact]
