@@ -84,7 +84,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // are filled, so the totals shown afterwards no longer include the sale-level
                     // adjustments.
                     ZerarDescontoAcrescimoOutrasDespesasFinalEExcluirFaturamentosEAtualizarInterface(atendimento, true);
-                    ControlUtils.HabilitaTodosOsCamposNoContainer(this.windowServico);
+                    ControlUtils.HabilitaTodosOsCamposNoContainer(this.windowServico, true);
                 }
                 else
                 {

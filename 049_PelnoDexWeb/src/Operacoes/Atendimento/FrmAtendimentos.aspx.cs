@@ -1688,7 +1688,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             args.GridPanel.HasPagination = false;
             args.GridPanel.FooterToolBar.Visible = false;
             args.GridPanel.SearchConfig.UseClientSideRenderer = true;
-            args.GridPanel.SearchConfig.GetGridDataFn = args.GridPanel.GetGridDataSendSelectedId(GridConsulta.GridPanel);
+            args.GridPanel.SearchConfig.GetGridDataFn = ExtHelper.GetGridDataSendSelectedId(args.GridPanel, GridConsulta.GridPanel);
             args.GridPanel.SearchConfig.RestUrl = "/api/Atendimento/GetAtendimentoItensGridData";
 
             EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
@@ -1779,7 +1779,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             args.GridPanel.HasPagination = false;
             args.GridPanel.FooterToolBar.Visible = false;
             args.GridPanel.SearchConfig.UseClientSideRenderer = true;
-            args.GridPanel.SearchConfig.GetGridDataFn = args.GridPanel.GetGridDataSendSelectedId(GridConsulta.GridPanel);
+            args.GridPanel.SearchConfig.GetGridDataFn = ExtHelper.GetGridDataSendSelectedId(args.GridPanel, GridConsulta.GridPanel);
             args.GridPanel.SearchConfig.RestUrl = "/api/Atendimento/GetAtendimentoServicosGridData";
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => servicoItemVO.Servico.Id, new ColumnMetaData

@@ -111,7 +111,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             // as the "Value" parameter. The trigger is hidden, so the lookup is not shown as a
             // button.
             this.txtCep.Triggers.Add(new FieldTrigger { IconCls = "css-class-icon-web" });
-            this.txtCep.DirectEvents.TriggerClick.ExtraParams.Add(new Parameter("Value", string.Format("{0}.getValue()", this.txtCep.ClientID), Ext.Net.ParameterMode.Raw));
+            this.txtCep.DirectEvents.TriggerClick.ExtraParams.Add(new Ext.Net.Parameter("Value", string.Format("{0}.getValue()", this.txtCep.ClientID), Ext.Net.ParameterMode.Raw));
             this.txtCep.DirectEvents.TriggerClick.Event += BtnCep_Click;
             this.txtCep.HideTrigger = true;
 

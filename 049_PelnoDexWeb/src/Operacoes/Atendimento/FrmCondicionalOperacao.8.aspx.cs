@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Veltatec.Data.Utils;
-using CSJ = PelnoDex.Web.UI.Entity.Controls.Javascript.ClientScriptSnippets;
 using Veltatec.Base.Utils;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Operacao.Estoque;

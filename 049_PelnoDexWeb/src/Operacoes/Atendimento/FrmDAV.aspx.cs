@@ -1214,8 +1214,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             #region Icones
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.PrimeiroAnexo,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.PrimeiroAnexo,
                 columnMetaData: new ColumnMetaData
                 {
                     Sortable = false,
@@ -1236,8 +1236,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("Entrega"))
             {
                 ControlUtils.AddColumn(
-                    searchConfig: args.GridPanel.SearchConfig,
-                    entityExpression: () => dav.HasEntrega,
+                    configure: args.GridPanel.SearchConfig,
+                    expression: () => dav.HasEntrega,
                     columnMetaData: new ColumnMetaData
                     {
                         Sortable = true,
@@ -1255,8 +1255,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             }
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Atendimento.JustificativaCancelamento,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Atendimento.JustificativaCancelamento,
                 columnMetaData: new ColumnMetaData
                 {
                     Sortable = false,
@@ -1281,103 +1281,103 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             #region Colunas
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Empresa.Id, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Empresa.Id, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Header = "Empresa", Width = 100, Renderer = new IntegerRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Id, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Id, 
                 columnMetaData: new ColumnMetaData {Alignment = Alignment.Center, Header = "DAV", Width = 100, Renderer = new IntegerRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.Id, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.Id, 
                 columnMetaData: new ColumnMetaData {Alignment = Alignment.Center, Header = "Atendimento", Width = 100, Renderer = new IntegerRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Estado,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Estado,
                 columnMetaData: new ColumnMetaData { Header = "Estado", Width = 100, Renderer = new EnumRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Atendimento.Cliente.Id,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Atendimento.Cliente.Id,
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Width = 100, Header = "Cliente", Renderer = new IntegerRenderer() }
             );
 
             ControlUtils.AddColumnExtra(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Atendimento.Comprador,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Atendimento.Comprador,
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Left, Width = 200, Header = "Comprador", Renderer = new TextRenderer() }
             );
 
             if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 ControlUtils.AddColumnExtra(
-                    searchConfig: args.GridPanel.SearchConfig,
-                    entityExpression: () => dav.Atendimento.CanalVenda.Descricao,
+                    configure: args.GridPanel.SearchConfig,
+                    expression: () => dav.Atendimento.CanalVenda.Descricao,
                     columnMetaData: new ColumnMetaData { Width = 150, Header = "Canal Venda", Renderer = new TextRenderer() }
                 );
             }
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.Cliente.Pessoa.NomeRazao, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.Cliente.Pessoa.NomeRazao, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Left, Width = 300, Header = "Nome", Renderer = new TextRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.DataHora, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.DataHora, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Header = "Data", Width = 100, Renderer = new DateRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.Hora, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.Hora, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Header = "Hora", Width = 100, Renderer = new TimeRenderer() }
             );
 
             ControlUtils.AddColumn(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.ValorTotalLiquido, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.ValorTotalLiquido, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Header = "Valor", Width = 120, Renderer = new DoubleRenderer() }
             );
 
             ControlUtils.AddColumnExtra(
-                searchConfig: args.GridPanel.SearchConfig, 
-                entityExpression: () => dav.Atendimento.Tipo, 
+                configure: args.GridPanel.SearchConfig, 
+                expression: () => dav.Atendimento.Tipo, 
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Header = "Tipo", Width = 100, Renderer = new EnumRenderer() }
             );
 
             ControlUtils.AddColumnExtra(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Atendimento.Vendedor.Id,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Atendimento.Vendedor.Id,
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Center, Width = 100, Header = "Vendedor", Renderer = new IntegerRenderer() }
             );
 
             ControlUtils.AddColumnExtra(
-                searchConfig: args.GridPanel.SearchConfig,
-                entityExpression: () => dav.Atendimento.Vendedor.PessoaFisica.Pessoa.NomeRazao,
+                configure: args.GridPanel.SearchConfig,
+                expression: () => dav.Atendimento.Vendedor.PessoaFisica.Pessoa.NomeRazao,
                 columnMetaData: new ColumnMetaData { Alignment = Alignment.Left, Width = 300, Header = "Nome", Renderer = new TextRenderer() }
             );
 
             if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("CRM"))
             {
                 ControlUtils.AddColumnExtra(
-                    searchConfig: args.GridPanel.SearchConfig,
-                    entityExpression: () => dav.Atendimento.AtendimentoSituacaoLog.AtendimentoSituacao,
+                    configure: args.GridPanel.SearchConfig,
+                    expression: () => dav.Atendimento.AtendimentoSituacaoLog.AtendimentoSituacao,
                     columnMetaData: new ColumnMetaData { Header = "Situação", Width = 120, Renderer = new SituacaoRenderer() }
                 );
 
                 ControlUtils.AddColumnExtra(
-                    searchConfig: args.GridPanel.SearchConfig,
-                    entityExpression: () => dav.Atendimento.AtendimentoSituacaoLog.Observacao,
+                    configure: args.GridPanel.SearchConfig,
+                    expression: () => dav.Atendimento.AtendimentoSituacaoLog.Observacao,
                     columnMetaData: new ColumnMetaData { Header = "Observação", Width = 300, Renderer = new TextRenderer() }
                 );
             }
@@ -1497,8 +1497,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             if (Repository.ModulosPorEmpresa[empresa.PrimaryKey].Contains("Entrega"))
             {
                 ControlUtils.AddColumn(
-                    searchConfig: args.GridPanel.SearchConfig,
-                    entityExpression: () => entityInstance.IsEntrega,
+                    configure: args.GridPanel.SearchConfig,
+                    expression: () => entityInstance.IsEntrega,
                     columnMetaData: new ColumnMetaData
                     {
                         Sortable = false,

@@ -380,7 +380,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                     argImplantacao.Valor = valorImplantacao;
                     argImplantacao.Cedente = PreferenciaEmpresaCalsalioBusiness.GetCedenteContratoCalsalio(empresaLogada);
                     argImplantacao.PrimeiroVencimento = vencimentoImplantacao;
-                    argImplantacao.TipoOperacaoFinanceiraOrigem = TipoOperacaoFinanceiraEnum.ContratoImplantacao;
+                    argImplantacao.TipoOperacaoFinanceiraOrigem = TipoOperacaoFinanceiraEnum.ContratoCalsalio;
                     argImplantacao.Persisted = true;
                 }
 
@@ -406,7 +406,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                     argMensalidade.Valor = valorMensalidade * qtdParcelasMensalidade;
                     argMensalidade.Cedente = PreferenciaEmpresaCalsalioBusiness.GetCedenteContratoCalsalio(empresaLogada);
                     argMensalidade.PrimeiroVencimento = vencimentoMensalidade;
-                    argMensalidade.TipoOperacaoFinanceiraOrigem = TipoOperacaoFinanceiraEnum.ContratoImplantacao;
+                    argMensalidade.TipoOperacaoFinanceiraOrigem = TipoOperacaoFinanceiraEnum.ContratoCalsalio;
                     argMensalidade.Persisted = true;
 
                     // Without a configured assignor the monthly slips cannot be issued. The check

@@ -126,7 +126,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                 // times.
                 List<ContratoPeriodoCalsalio> periodos = ContratoCalsalioBusiness.GetPeriodos(contratoAditivo);
                 ContratoPeriodoCalsalio periodoSelecionado = periodos[ConvertibleUtils.ToInteger(cmbPeriodo.SelectedItem.Value)];
-                string msgLiberado = ContratoCalsalioBusiness.IsContratoLiberado(usuarioLogado, contratoAditivo);
+                string msgLiberado = ContratoCalsalioBusiness.IsContratoLiberado(PageUtils.GetEmpresaLogada(Page), usuarioLogado, contratoAditivo);
 
                 // A non-empty message is only shown to the user. The password is still generated
                 // afterwards.

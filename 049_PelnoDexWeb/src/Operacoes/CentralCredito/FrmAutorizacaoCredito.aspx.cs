@@ -252,7 +252,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
 
                 // The payment lookup only offers active store-credit forms flagged for the credit
                 // desk.
-                txtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.CreditoLoja);
+                txtFormaPagamento.AddPreFilter(() => formaPagamento.MeioPagamento.Id, MeioPagamentoEnum.Credito);
                 txtFormaPagamento.AddPreFilter(() => formaPagamento.IsCentralCredito, true);           
 
                 var cartaoFidelidadeVO = new CartaoFidelidadeVO();
@@ -490,7 +490,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                 var liberacoesItems = SupervisorOperacaoLiberacaoBusiness.GetOperacaoLiberacaoItems(operacaoLiberacao);
 
                 //Caso possua item de liberação por tolarância de Limite excedente
-                if (liberacoesItems.Any(x => x.SupervisorTipoLiberacaoItem.Id == SupervisorTipoOperacaoLiberacao.TOLERANCIA_LIMITE_CLIENTE.ToInteger()))
+                if (liberacoesItems.Any(x => x.SupervisorTipoLiberacaoItem.Id == SupervisorTipoOperacaoLiberacao.ClienteLimite.ToInteger()))
                 {
                     var cartaoFidelidade = new CartaoFidelidadeVO();
                     cartaoFidelidade = txtCartaoFidelidade.GetEntity<CartaoFidelidadeVO>(ExpressionList.New(() => cartaoFidelidade.Cliente.Id));
@@ -759,7 +759,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                         // saved above. The Save calls must come first so that the id exists.
                         autorizacao = autorizacaoCreditoVO.Operacao.Id;
 
-                        var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, duplicataParcelas.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal));
+                        var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(operacao, formaPagamento, duplicataParcelas.Select(x => x.DocumentoParcelaReceber).Sum(x => x.ValorCapitalTotal), TipoOperacaoFinanceiraEnum.AutorizacaoCredito, TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber);
 
                         if (formaPagamento.UsaMaxParcelas)
                         {
@@ -771,9 +771,9 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                         em.Save(operacaoRecebimento);
 
                         var documentoSituacao = new DocumentoSituacaoVO();
-                        // The contract document is saved with the BAIXA situation taken from the
+                        // The contract document is saved with the Liquidado (settled) situation taken from the
                         // database inside this same transaction.
-                        documentoSituacao = EntityUtils.GetEntityByCriteria(em, documentoSituacao, DetachedCriteria.New(() => documentoSituacao.Id == (double)DocumentoSituacaoEnum.BAIXA));
+                        documentoSituacao = EntityUtils.GetEntityByCriteria(em, documentoSituacao, DetachedCriteria.New(() => documentoSituacao.Id == (double)DocumentoSituacaoEnum.Liquidado));
 
                         var documentoContratoReceber = ContaReceberDocumentoParcelaBusiness.GerarDocumento(duplicataParcelas.Select(x => x.DocumentoParcelaReceber).ToList(), operacaoRecebimento, empresa, cartaoFidelidade.Cliente);
                         documentoContratoReceber.Referencia = "";
@@ -796,7 +796,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                         {
                             docParcela.DocumentoParcelaReceber.CentroCusto = centroCusto;
                             docParcela.DocumentoParcelaReceber.DocumentoContratoReceber = documentoContratoReceber;
-                            docParcela.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.FINANCEIRO_CONTA_RECEBER;
+                            docParcela.DocumentoParcelaReceber.Tipo = DocumentoTipoEnum.Duplicata;
                             docParcela.DocumentoParcelaReceber.PercentualJurosDiario = PreferenciaEmpresaFinanceiroBusiness.GetTaxaJurosDiaria(empresa);
                             docParcela.DocumentoParcelaReceber.Persisted = true;
                             docParcela.DocumentoParcelaReceber.NumeroDocumento = ContaReceberDocumentoParcelaBusiness.GerarNumeroDocumento(docParcela.DocumentoParcelaReceber);
@@ -816,7 +816,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
 
                         // Read through the open entity manager so the later refocus follows the
                         // same preference as the rest of this save.
-                        usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(usuario, em);
+                        usaQualquerCredenciado = PreferenciaUsuarioCentralCreditoBusiness.IsUsaQualquerCredenciado(empresa, usuario, em);
 
                         em.CommitTransaction();
                     }

@@ -134,7 +134,7 @@ namespace PelnoDex.Web.Operacoes.Cliente
         {
             this.btnConfirmar.Disabled = false;
 
-            this.panelForm.HabilitaTodosOsCamposNoContainer();
+            this.panelForm.HabilitaTodosOsCamposNoContainer(true);
 
             var selectedObject = this.consulta.GetSelectedEntity<ClienteJurosPersonalizadoVO>();
             this.PreencherCampos(selectedObject);

@@ -203,8 +203,8 @@ namespace PelnoDex.Web.Operacoes.Cliente
                 txtCliente.SetDataColumn(() => pessoaVw);
                 txtCliente.DefaultTextControl = txtClienteDescricao;
                 txtCliente.ConsultaUrl = "~/Cadastros/Cliente/Consultas/FrmCad_ClienteConsulta.aspx";
-                txtCliente.TriggerField.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
-                txtCliente.TriggerField.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+                txtCliente.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+                txtCliente.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
                 // Picking a customer through the search field refreshes the current total and
                 // monthly limit boxes.
                 txtCliente.SearchComplete += CarregarLimiteAtual;

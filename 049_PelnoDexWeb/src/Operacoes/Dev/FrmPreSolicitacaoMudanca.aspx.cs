@@ -567,8 +567,8 @@ namespace PelnoDex.Web.Operacoes.Dev
             // attachment and nothing when PrimeiroAnexo is null.
             ControlUtils.AddColumn(
                     args.GridPanel.SearchConfig,
-                    attribute: () => entityInstance.PrimeiroAnexo,
-                    metaData: new ColumnMetaData
+                    expression: () => entityInstance.PrimeiroAnexo,
+                    columnMetaData: new ColumnMetaData
                     {
                         Sortable = false,
                         Header = "",
@@ -585,8 +585,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Id,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Id,
+                columnMetaData: new ColumnMetaData
                 {
                     Sortable = true,
                     Header = "Código",
@@ -597,8 +597,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Projeto.Nome,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Projeto.Nome,
+                columnMetaData: new ColumnMetaData
                 {
                     Sortable = true,
                     Header = "Projeto",
@@ -609,8 +609,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Estado,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Estado,
+                columnMetaData: new ColumnMetaData
                 {
                     Sortable = true,
                     Header = "Estado",
@@ -621,8 +621,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Operacao.Usuario.Nome,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Operacao.Usuario.Nome,
+                columnMetaData: new ColumnMetaData
                 {
                     Sortable = true,
                     Header = "Solicitante",
@@ -632,8 +632,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Operacao.Data,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Operacao.Data,
+                columnMetaData: new ColumnMetaData
                 {
                     Width = 15,
                     Header = "D/H Solicitado",
@@ -643,8 +643,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.DataUltimaPrevisao,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.DataUltimaPrevisao,
+                columnMetaData: new ColumnMetaData
                 {
                     Width = 15,
                     Header = "D/H Previsão",
@@ -654,8 +654,8 @@ namespace PelnoDex.Web.Operacoes.Dev
 
             ControlUtils.AddColumn(
                 args.GridPanel.SearchConfig,
-                attribute: () => entityInstance.Observacao,
-                metaData: new ColumnMetaData
+                expression: () => entityInstance.Observacao,
+                columnMetaData: new ColumnMetaData
                 {
                     Width = 50,
                     Header = "Observação",

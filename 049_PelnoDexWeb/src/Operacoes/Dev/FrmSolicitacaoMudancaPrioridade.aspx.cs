@@ -108,8 +108,8 @@ namespace PelnoDex.Web.Operacoes.Dev
                 txtProjeto.DefaultTextControl = txtProjetoDescricao;
                 txtProjeto.ConsultaUrl = "~/Cadastros/Projeto/FrmCad_Projeto.aspx";
 
-                txtProjeto.TriggerField.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
-                txtProjeto.TriggerField.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+                txtProjeto.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+                txtProjeto.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
 
                 if (!IsPostBack)
                 {

@@ -26,20 +26,15 @@ namespace PelnoDex.Web.Operacoes.Email
         {
             base.OnInit(e);
 
-            this.GridConsultaAnexo.AddMenuItemAcoes(
-                new PMenuItem
-                {
-                    ID = "btnDownload",
-                    Text = "Download Anexo",
-                    IconCls = "css-class-btnDownload",
-                    DirectEvents =
-                            {
-                                Click = {
-                                    Event += menuDownload_DirectClick,
-                                    IsUpload=true
-                                }
-                            }
-                });
+            var menuBtnDownload = new PMenuItem
+            {
+                ID = "btnDownload",
+                Text = "Download Anexo",
+                IconCls = "css-class-btnDownload"
+            };
+            menuBtnDownload.DirectEvents.Click.Event += menuDownload_DirectClick;
+            menuBtnDownload.DirectEvents.Click.IsUpload = true;
+            this.GridConsultaAnexo.AddMenuItemAcoes(menuBtnDownload);
         }
 
         private void menuDownload_DirectClick(object sender, DirectEventArgs e)

@@ -26,47 +26,32 @@ namespace PelnoDex.Web.Operacoes.Email
             base.OnInit(e);
 
             //adiciona o menu de ações
-            this.GridConsultaEmail.AddMenuItemAcoes(
-                new PMenuItem
-                {
-                    ID = "btnAnexos",
-                    Text = "Visualizar Anexos",
-                    IconCls = "css-class-icon-Visualizar",
+            var menuBtnAnexos = new PMenuItem
+            {
+                ID = "btnAnexos",
+                Text = "Visualizar Anexos",
+                IconCls = "css-class-icon-Visualizar"
+            };
+            menuBtnAnexos.DirectEvents.Click.Event += menuAnexo_DirectClick;
+            this.GridConsultaEmail.AddMenuItemAcoes(menuBtnAnexos);
 
-                    DirectEvents = {
-                            Click = {
-                                Event += menuAnexo_DirectClick
-                            }
-                        }
-                });
+            var menuBtnReenvio = new PMenuItem
+            {
+                ID = "btnReenvio",
+                Text = "Reenvio",
+                IconCls = "css-class-btnDetalhar"
+            };
+            menuBtnReenvio.DirectEvents.Click.Event += menuReenvio_DirectClick;
+            this.GridConsultaEmail.AddMenuItemAcoes(menuBtnReenvio);
 
-            this.GridConsultaEmail.AddMenuItemAcoes(
-                new PMenuItem
-                {
-                    ID = "btnReenvio",
-                    Text = "Reenvio",
-                    IconCls = "css-class-btnDetalhar",
-
-                    DirectEvents = {
-                            Click = {
-                                Event += menuReenvio_DirectClick
-                            }
-                        }
-                });
-
-            this.GridConsultaEmail.AddMenuItemAcoes(
-                new PMenuItem
-                {
-                    ID = "menuConfiguracao",
-                    Text = "Configuração",
-                    IconCls = "css-class-Preferences",
-
-                    DirectEvents = {
-                            Click = {
-                                Event += menuConfiguracao_DirectClick
-                            }
-                        }
-                });
+            var menuMenuConfiguracao = new PMenuItem
+            {
+                ID = "menuConfiguracao",
+                Text = "Configuração",
+                IconCls = "css-class-Preferences"
+            };
+            menuMenuConfiguracao.DirectEvents.Click.Event += menuConfiguracao_DirectClick;
+            this.GridConsultaEmail.AddMenuItemAcoes(menuMenuConfiguracao);
         }
 
         private void menuConfiguracao_DirectClick(object sender, DirectEventArgs e)

@@ -285,6 +285,73 @@ namespace PelnoDex.Web.Operacoes.Evento
             windowImpressao.Show();
         }
 
+        /// <summary>
+        /// Answer of the print confirmation: the selected ticket (one, neither cancelled nor
+        /// printed before) is printed with report 200 on the chosen comanda printer, or shown as a
+        /// preview; a printed ticket is marked so, with the user and time, and is not printed
+        /// again.
+        /// </summary>
+        [Ext.Net.DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Evento", ShowMask = true)]
+        public void ImprimirIngresso(bool result)
+        {
+            try
+            {
+                if (!result)
+                    return;
+
+                Ext.Net.RowSelectionModel rowSelectionModel = this.gridIngressos.RowSelecionModel;
+                if (rowSelectionModel.SelectedRows.Count != 1)
+                {
+                    ControlUtils.ShowMessageBox("É necessário selecionar apenas uma linha do grid!");
+                    return;
+                }
+
+                EventoIngressoVO eventoIngresso = new EventoIngressoVO();
+                eventoIngresso = eventoIngresso.FillEntity(rowSelectionModel.SelectedRecordID, ExpressionList.New(() => eventoIngresso.Id, () => eventoIngresso.IsCancelado, () => eventoIngresso.IsImpresso));
+                if (eventoIngresso.IsCancelado)
+                    throw new Exception("Não é possível imprimir um ingresso cancelado.");
+                if (eventoIngresso.IsImpresso)
+                    throw new Exception("Este ingresso já foi impresso.");
+
+                var parameters = new Dictionary<string, PelnoDex.Business.Reports.ParameterItem>();
+                parameters.Add("cEmpresa", new PelnoDex.Business.Reports.ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(PageUtils.GetEmpresaLogada(this.Page).Id) });
+                parameters.Add("cEventoIngresso", new PelnoDex.Business.Reports.ParameterItem { Type = typeof(String).ToString(), Value = FormaterUtils.FormatInteger(eventoIngresso.Id) });
+                var relatorio = PelnoDex.Core.Repository.RelatoriosById[200];
+
+                if (chkPrevia.Checked)
+                {
+                    // A preview is not a print: the ticket stays printable.
+                    PelnoDex.Web.Util.ReportUtils.PrintReportTab(this.Page, null, "Ingresso " + FormaterUtils.FormatInteger(eventoIngresso.Id), relatorio, parameters);
+                    return;
+                }
+
+                PelnoDex.Domain.Entities.Cadastro.Atendimento.ImpressoraComandaVO impressora = new PelnoDex.Domain.Entities.Cadastro.Atendimento.ImpressoraComandaVO();
+                impressora = txtImpressora.GetEntity<PelnoDex.Domain.Entities.Cadastro.Atendimento.ImpressoraComandaVO>(ExpressionList.New(() => impressora.Id, () => impressora.Caminho));
+                if (impressora == null)
+                    throw new Exception("Informe a impressora.");
+
+                using (FastReport.Report report = PelnoDex.Business.Utils.ReportBusinessUtils.LoadReport(relatorio, parameters, false))
+                {
+                    report.PrintSettings.Printer = impressora.Caminho;
+                    report.PrintSettings.ShowDialog = false;
+                    report.Prepare();
+                    report.Print();
+                }
+
+                eventoIngresso.IsImpresso = true;
+                eventoIngresso.UsuarioImpressao = PageUtils.GetUsuarioLogado(this.Page);
+                eventoIngresso.DataHoraImpressao = DateTime.Now;
+                EntityUtils.SaveSingleOperation(eventoIngresso, () => eventoIngresso.IsImpresso, () => eventoIngresso.UsuarioImpressao, () => eventoIngresso.DataHoraImpressao);
+                gridIngressos.ReloadRowSync(eventoIngresso, () => eventoIngresso.IsImpresso);
+                windowImpressao.Hide();
+                ControlUtils.ShowMessageBox("Ingresso impresso.");
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowMessageBox(ex.Message);
+            }
+        }
+
         [Ext.Net.DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Evento", ShowMask = true)]
         public void CancelarIngresso(bool result)
         {
@@ -566,7 +633,7 @@ namespace PelnoDex.Web.Operacoes.Evento
                         eventoLote.Evento = evento;
                         PelnoDex.Domain.Entities.Cadastro.Evento.EventoIngressoTipoVO ingressoTipo = new PelnoDex.Domain.Entities.Cadastro.Evento.EventoIngressoTipoVO();                    
                         eventoLote.Descricao = txtLoteDescricao.Text;
-                        eventoLote.IngressoTipo = txtIngressoTipo.GetEntity<PelnoDex.Domain.Entities.Cadastro.Evento.EventoIngressoTipoVO>(manager, ExpressionList.New(() => ingressoTipo.Id));
+                        eventoLote.IngressoTipo = txtIngressoTipo.GetEntity<PelnoDex.Domain.Entities.Cadastro.Evento.EventoIngressoTipoVO>(manager, () => ingressoTipo.Id);
                         eventoLote.DataLimite = dataLimite;
                         eventoLote.QuantidadeMaxima = txtLoteQuantidade.GetIntegerValue();
                         eventoLote.Valor = txtLoteValor.GetDecimalValue();

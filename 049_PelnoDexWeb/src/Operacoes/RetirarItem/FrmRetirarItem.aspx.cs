@@ -244,7 +244,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
             // Icon-only status column: green check when IsConcluido is true, red circle otherwise;
             // the value is cast to bool, so it must never be null.
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.IsConcluido,
-                metaData: new ColumnMetaData
+                columnMetaData: new ColumnMetaData
                 {
                     Sortable = false,
                     Header = "",
@@ -254,7 +254,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 });
 
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Empresa.Id,
-                   metaData: new ColumnMetaData
+                   columnMetaData: new ColumnMetaData
                    {
                        Header = "Empresa",
                        Width = 100,
@@ -262,7 +262,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                        Alignment = Alignment.Center
                    });
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Pessoa.Id,
-                   metaData: new ColumnMetaData
+                   columnMetaData: new ColumnMetaData
                    {
                        Header = "Pessoa",
                        Width = 100,
@@ -271,12 +271,12 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                    });
 
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Pessoa.NomeRazao,
-                metaData: new ColumnMetaData { Header = "Nome", Width = 300, Renderer = new TextRenderer() });
+                columnMetaData: new ColumnMetaData { Header = "Nome", Width = 300, Renderer = new TextRenderer() });
 
             // DecimalFlexRenderer shows the quantity still waiting to be withdrawn for the company
             // and person.
             args.GridPanel.SearchConfig.AddColumn(() => entityInstance.Quantidade,
-                                                  metaData: new ColumnMetaData
+                                                  columnMetaData: new ColumnMetaData
                                                   {
                                                       Alignment = Alignment.Center,
                                                       Header = "Quantidade",

@@ -39,6 +39,8 @@ using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.Aniversario;
 using PelnoDex.Web.Recursos.Contracts;
 using PelnoDex.Web.Recursos.Backup;
+using PelnoDex.Web.Recursos.Comanda;
+using PelnoDex.Web.Recursos.ContasReceber;
 using PelnoDex.Web.Recursos.EnvioRalbeto;
 using PelnoDex.Web.Recursos.Promocao;
 using PelnoDex.Web.Recursos.TerminalComandaGertec;

@@ -13,5 +13,15 @@ namespace Veltatec.Business.Operacoes.Evento
 		{
 			return string.Format("{0:0000}{1:0000000000}{2:000}{3:0000}", pontoVendaId, vendaId, vendaItemId, numero);
 		}
+
+		/// <summary>
+		/// The barcode of a ticket issued at the back office (not sold at a point of sale): the
+		/// ticket's id, zero-padded, and its issue time to the second (22 digits, so it never
+		/// equals a point-of-sale code, which has 21).
+		/// </summary>
+		public static string GerarCodigoBarrasIngresso(double ingressoId, System.DateTime dataHora)
+		{
+			return string.Format("{0:0000000000}{1:yyMMddHHmmss}", ingressoId, dataHora);
+		}
 	}
 }

@@ -100,14 +100,14 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                 {
                     // Only the listed fields are loaded. Veiculo and Entregador are loaded through
                     // their Id, so a null reference here means none is linked.
-                    distribuicaoCarga = em.GetEntity(distribuicaoCarga, new ExpressionList() {
+                    distribuicaoCarga = em.GetEntity(distribuicaoCarga, ExpressionList.New(
                     () => distribuicaoCarga.Id,
                     () => distribuicaoCarga.Empresa.Id,
                     () => distribuicaoCarga.Data,
                     () => distribuicaoCarga.Veiculo.Id,
                     () => distribuicaoCarga.Entregador.Id,
                     () => distribuicaoCarga.Estado
-                }, DetachedCriteria.NewFromKeys(distribuicaoCarga, primaryKey));
+                ), DetachedCriteria.NewFromKeys(distribuicaoCarga, primaryKey));
 
                     // The checks run in this order, so the first failing rule is the one reported.
                     // A finalised record is rejected before vehicle, driver and sales are looked
@@ -189,11 +189,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                     throw new Exception("É necessário selecionar uma linha do grid!");
 
                 var Distribuidora = new DistribuicaoCargaVO();
-                Distribuidora = EntityUtils.GetEntityByCriteria(Distribuidora, new ExpressionList() {
+                Distribuidora = EntityUtils.GetEntityByCriteria(Distribuidora, ExpressionList.New(
                 () => Distribuidora.Id,
                 () => Distribuidora.Empresa.Id,
 				() => Distribuidora.Estado
-                }, DetachedCriteria.NewFromKeys(Distribuidora, sm.SelectedRecordID));
+                ), DetachedCriteria.NewFromKeys(Distribuidora, sm.SelectedRecordID));
 
                 // Every state other than Incompleto is refused, including finalised and cancelled
                 // ones.
@@ -256,11 +256,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                     throw new Exception("É necessário selecionar apenas uma linha do grid!");
 
                 var DistribuicaoCarga = new DistribuicaoCargaVO();
-                DistribuicaoCarga = this.GridConsulta.GetSelectedEntity(new ExpressionList() {
+                DistribuicaoCarga = this.GridConsulta.GetSelectedEntity<DistribuicaoCargaVO>(ExpressionList.New(
                     () => DistribuicaoCarga.Id,
                     () => DistribuicaoCarga.Empresa.Id
                     , () => DistribuicaoCarga.Estado
-                });
+                ));
                 // A selection that resolves to no entity is reported as the same missing-row
                 // message.
                 if (DistribuicaoCarga == null)
@@ -326,9 +326,9 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                     throw new Exception("Selecione apenas uma linha do grid.");
 
                 var DistribuicaoVO = new DistribuicaoCargaVO();
-                var DistribuicaoCarga = EntityUtils.GetEntityByCriteria(DistribuicaoVO, new ExpressionList() {
+                var DistribuicaoCarga = EntityUtils.GetEntityByCriteria(DistribuicaoVO, ExpressionList.New(
                     () => DistribuicaoVO.Operacao
-                }, DetachedCriteria.NewFromKeys(DistribuicaoVO, sm.SelectedRecordID));
+                ), DetachedCriteria.NewFromKeys(DistribuicaoVO, sm.SelectedRecordID));
 
                 return DistribuicaoCarga.Operacao;
             }

@@ -1094,20 +1094,21 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
 
                     ControlUtils.ShowMessageBox("Entrega confirmada com sucesso!");
 
-                    // If a printout key was passed, the sale state decides the target: a pending
-                    // quote opens the sale printouts, and either closed state opens the invoice
-                    // screen. Any other state opens nothing.
+                    // If a printout key was passed, the sale state decides the target: a
+                    // concluded sale opens the sale printouts, and a sale with its invoice
+                    // emitted (NF-e or NFC-e) opens the invoice screen. Any other state opens
+                    // nothing.
                     if (Request.QueryString["ImpressaoPrimaryKey"] != null)
                     {
                         switch (VendaEstado)
                         {
-                            case VendaEstadoEnum.OrcamentoPendente:
+                            case VendaEstadoEnum.Concluida:
                                 Imprimir(Request.QueryString["ImpressaoPrimaryKey"]);
                                 break;
-                            case VendaEstadoEnum.FechadoSemRomaneio:
+                            case VendaEstadoEnum.EmitidaNFe:
                                 this.NotaFiscal(Request.QueryString["ImpressaoPrimaryKey"]);
                                 break;
-                            case VendaEstadoEnum.Fechado:
+                            case VendaEstadoEnum.EmitidaNFCe:
                                 this.NotaFiscal(Request.QueryString["ImpressaoPrimaryKey"]);
                                 break;
                         }
@@ -1374,7 +1375,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                 // The filter is != 0 rather than > 0, so any nonzero remaining quantity still
                 // shows the row.
                 gridAtendimentoItens.AddPreFilter(() => entityInstance.QuantidadeRestante != 0);
-                gridAtendimentoItens.AddPreFilter(() => entityInstance.AtendimentoItem.Estado == AtendimentoEstadoEnum.Aberto);
+                gridAtendimentoItens.AddPreFilter(() => entityInstance.AtendimentoItem.Estado == AtendimentoItemEstadoEnum.Valido);
             }
         }
 

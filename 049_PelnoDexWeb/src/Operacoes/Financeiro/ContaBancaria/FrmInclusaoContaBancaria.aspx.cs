@@ -86,7 +86,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     // Convert.ToBoolean treats a missing key (null) as false, so the page defaults
                     // to credit mode. A value that is not a boolean throws and is caught below.
                     IsDebito = Convert.ToBoolean(coll["IsDebito"]);
-                    this.PageId = Convert.ToInt32(coll[WPGenericBase.QUERY_STRING_PAGE_ID]);
+                    this.PageId = Convert.ToInt32(coll[WPGenerica.QUERY_STRING_PAGE_ID]);
                     this.OperacaoPrimaryKey = EncryptUtils.Decrypt(coll["Operacao"]);
                     this.TabId = coll["TabId"];
                     if (coll["ValorMaximo"] != null)

@@ -1,6 +1,7 @@
 using Veltatec.Base.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts;
 using PelnoDex.Business.Operacoes.Financeiro.ContaBancaria;

@@ -166,7 +166,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                     // This runs only on the first request; the grid is filled once and is not
                     // rebuilt on postback.
-                    gridRetornoArquivo.AddRangeGrid(gridRetornoArquivoData);
+                    PelnoDex.Web.UI.Entity.Controls.Grids.UcGridPanel.AddRangeGrid(gridRetornoArquivo, gridRetornoArquivoData);
                 }
             }
             catch (Exception ex)

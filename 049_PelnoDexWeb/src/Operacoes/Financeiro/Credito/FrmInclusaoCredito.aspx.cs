@@ -231,7 +231,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Credito
                 // notes. The operation stays null when no key came in the query string. Only the
                 // returned movement's Empresa.Id is copied onto movimentacao, together with what
                 // the receipt needs.
-                movimentacao = EntityUtils.FillEntity(CreditoBusiness.InserirMovimentacao(this.empresa, this.usuario, operacao, pessoa, valor, centroCusto, txtObservacao.Text, txtNumeroDocumento.Text, true, txtData.GetDateTime()), movimentacao, ExpressionList.New(() => movimentacao.Empresa.Id));
+                CreditoMovimentacaoVO movimentacaoInserida = CreditoBusiness.InserirMovimentacao(this.empresa, this.usuario, operacao, pessoa, valor, centroCusto, txtObservacao.Text, txtNumeroDocumento.Text, true, txtData.GetDateTime());
+                movimentacao = EntityUtils.FillEntity(movimentacao, movimentacaoInserida.PrimaryKey, ExpressionList.New(() => movimentacao.Empresa.Id));
 
                 ControlUtils.ShowNotification("Inclusão realizada com sucesso.", Icon.Tick);
 

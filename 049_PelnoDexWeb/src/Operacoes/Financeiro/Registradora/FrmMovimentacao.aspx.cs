@@ -1350,7 +1350,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     Alignment = Ext.Net.Alignment.Right,
                     Header = "Débito",
                     Width = 100,
-                    Renderer = new StyledTextJavascriptRenderer(JavascriptRenderer.JavascriptRendererQualifier.rendererDouble,
+                    Renderer = new StyledTextJavascriptRenderer(PelnoDex.Web.UI.Rendering.Renderer.RENDERER_DOUBLE,
                         "color: #CC3333;")
                 });
 
@@ -1360,7 +1360,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     Alignment = Ext.Net.Alignment.Right,
                     Width = 100,
                     Header = "Crédito",
-                    Renderer = new StyledTextJavascriptRenderer(JavascriptRenderer.JavascriptRendererQualifier.rendererDouble,
+                    Renderer = new StyledTextJavascriptRenderer(PelnoDex.Web.UI.Rendering.Renderer.RENDERER_DOUBLE,
                         "color: #3366CC;")
                 });
 
@@ -1372,9 +1372,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     Width = 100,
                     Header = "Saldo",
                     Renderer = new ConditionalJavascriptRenderer(
-                        new StyledTextJavascriptRenderer(JavascriptRenderer.JavascriptRendererQualifier.rendererDouble,
+                        new StyledTextJavascriptRenderer(PelnoDex.Web.UI.Rendering.Renderer.RENDERER_DOUBLE,
                             "color: #CC3333;").ClientRendererFunction(),
-                        new StyledTextJavascriptRenderer(JavascriptRenderer.JavascriptRendererQualifier.rendererDouble,
+                        new StyledTextJavascriptRenderer(PelnoDex.Web.UI.Rendering.Renderer.RENDERER_DOUBLE,
                             "color: #3366CC;").ClientRendererFunction(),
                         "rendererNegativeCondition")
                 });

@@ -356,9 +356,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                 // the receipt page.
                 QueryStringArray param = QueryStringArray.New(
                     QueryString.New("TransferenciaPrimaryKey", registradoraMovimentacao.PrimaryKey.Encrypt()),
-                    QueryString.New("Origem", EnumUtils.GetValueAsString(TipoOperacaoFinanceiraEnum.TransacaoTransferenciaFinanceira).Encrypt()));
+                    QueryString.New("Origem", EnumUtils.GetValueAsString(TipoOperacaoFinanceiraEnum.RegistradoraEspecie).Encrypt()));
 
-                WMImpressoes.AbrirPaginaImpressoes(Page, "Impressões de Comprovante", null as WindowExtended, impressaoURL, param);
+                WMImpressoes.AbrirPaginaImpressoes(Page, "Impressões de Comprovante", (string)null, impressaoURL, param);
                 
             }
             catch (Exception e)

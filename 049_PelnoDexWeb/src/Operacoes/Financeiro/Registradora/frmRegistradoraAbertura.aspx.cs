@@ -227,9 +227,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("É possível apenas abrir registradoras que não estão vinculadas a PDVs.");
                 }
 
-                // Admin and master users pass this gate whatever password is typed. For anyone
-                // else the typed text is encrypted and compared with the stored register password.
-                if (registradora.Senha == EncryptUtils.Encrypt(txtSenha.Text) || usuario.IsAdmin == true || usuario.IsUsuarioMaster == true)
+                // The system administrator (login sysadmin) and master users pass this gate whatever
+                // password is typed. For anyone else the typed text is encrypted and compared with the stored register password.
+                if (registradora.Senha == EncryptUtils.Encrypt(txtSenha.Text) || usuario.Login == "sysadmin" || usuario.Master)
                 {
                     using (IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                     {
@@ -244,13 +244,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                         // The new instance serves only as the typed template for the query and its
                         // criteria lambdas. It is never saved.
-                        ExpressionList pr = ExpressionList.New(() => registradoraUltimaAbertura.Id);
+                        var pr = ExpressionList.New(() => registradoraUltimaAbertura.Id);
 
-                        DetachedCriteria dc = new DetachedCriteria();
                         // An opening counts as still open only if it belongs to this register, has
                         // no closing date and is not flagged as closed. Any match blocks a second
                         // opening.
-                        dc.Conjunction = Restrictions.Conjunction(() => registradoraUltimaAbertura.Registradora.Id == registradora.Id,
+                        DetachedCriteria dc = DetachedCriteria.New(() => registradoraUltimaAbertura.Registradora.Id == registradora.Id,
                             () => registradoraUltimaAbertura.DataEncerramento == null, () => registradoraUltimaAbertura.IsEncerrada == false);
 
                         // Only the Id column is fetched because the only question is whether any
@@ -295,8 +294,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                                 #region Tesouraria
 
                                 TesourariaMovimentacaoEspecieVO tesourariaMovimentacao = new TesourariaMovimentacaoEspecieVO();
-                                DetachedCriteria criteriaTes = new DetachedCriteria();
-                                criteriaTes.Conjunction = Restrictions.Conjunction(() => tesourariaMovimentacao.Tesouraria.Id == tesouraria.Id);                
+                                DetachedCriteria criteriaTes = DetachedCriteria.New(() => tesourariaMovimentacao.Tesouraria.Id == tesouraria.Id);                
                                 criteriaTes.SetEntityManager(manager);
                                 criteriaTes.SetPrintTableNameAsAlias(true);
                                 decimal saldo = TesourariaBusiness.GetSaldo(manager, criteriaTes, empresa);

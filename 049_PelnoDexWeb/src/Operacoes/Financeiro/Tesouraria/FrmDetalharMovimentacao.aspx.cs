@@ -174,7 +174,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                             UsuarioVO usuarioLogado = PelnoDex.Web.UI.Utils.PageUtils.GetUsuarioLogado(this.Page);
                             // Moving a movement to another treasury account depends on a per-user
                             // preference. The same check is made again when saving.
-                            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
+                            if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PelnoDex.Web.UI.Utils.PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                             {
                                 this.txtTesouraria.Disabled = false;
                             }
@@ -336,7 +336,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 
                 // The request is built from the stored record, so it describes the treasury
                 // account as it was before the edit.
-                SupervisorOperacaoLiberacaoVO liberacao = SupervisorOperacaoLiberacaoBusiness.ConfirmarEditarMovimentacaoTesouraria(movimentacao);
+                SupervisorOperacaoLiberacaoItemVO liberacao = SupervisorOperacaoLiberacaoBusiness.ConfirmarEditarMovimentacaoTesouraria(movimentacao);
                 this.OperacaoLiberacaoControl.AddLiberacao(liberacao);
             }
         }
@@ -420,7 +420,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                             movimentacao.Debito = this.txtDebito.GetDecimalValue();
                         }
 
-                        if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
+                        if (PreferenciaUsuarioFinanceiroBusiness.IsEditarTesourariaNaMovimentacao(PelnoDex.Web.UI.Utils.PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                         {
                             // Reference comparison: any tesouraria read from the search field is a
                             // new instance, so this branch runs on every save made by a user with

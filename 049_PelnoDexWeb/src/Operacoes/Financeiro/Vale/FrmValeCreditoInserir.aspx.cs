@@ -115,7 +115,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                     cmbOperacaoOrigem.FillFromEnum<TipoOperacaoFinanceiraEnum>();
                     // The origin combo starts on manual voucher receipt, which is the same
                     // operation type passed to the business calls on confirm.
-                    cmbOperacaoOrigem.SetValueAndFireSelect((int)TipoOperacaoFinanceiraEnum.LancamentoManualRecebimentoVale);
+                    cmbOperacaoOrigem.SetValueAndFireSelect((int)TipoOperacaoFinanceiraEnum.ValeManual);
 
                     btnCancelar.Listeners.Click.Handler += ControlUtils.GetDestroyParentControl();
 
@@ -250,7 +250,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                     //gera valeCredito
 
                     string controle = string.Format("{0}{1:00}{2:0000000000}",
-                            ((int)TipoValeOrigemEnum.Streaming).ToInteger(),
+                            ((int)TipoValeOrigemEnum.Manual).ToInteger(),
                             operacao.Empresa.Id,
                             operacao.Id);
 
@@ -262,7 +262,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                             cliente.Pessoa,
                             valorVale,
                             controle,
-                            TipoOperacaoFinanceiraEnum.LancamentoManualRecebimentoVale, valorOrigem, false, true, null, true);
+                            TipoOperacaoFinanceiraEnum.ValeManual, valorOrigem, false, true, null, true);
 
                     valeCredito.VendaGeradora = venda;
                     // This saves only the VendaGeradora association. When no sale was typed, venda
@@ -345,7 +345,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Vale
                 Value = FormaterUtils.FormatInteger(valeCredito.IdControle)
             });
 
-            CreditoBusiness.GravarValeLog(this.GetEmpresaLogada(), this.GetUsuarioLogado(), valeCredito, TipoOperacaoFinanceiraEnum.LancamentoManualRecebimentoVale);
+            CreditoBusiness.GravarValeLog(this.GetEmpresaLogada(), this.GetUsuarioLogado(), valeCredito, TipoOperacaoFinanceiraEnum.ValeManual);
 
             // With the second argument true, JavaScriptStringEncode adds the surrounding quotes,
             // so a tab id containing quotes still yields a valid parent["..."] expression.

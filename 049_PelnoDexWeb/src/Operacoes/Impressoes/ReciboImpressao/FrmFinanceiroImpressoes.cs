@@ -70,9 +70,10 @@ namespace PelnoDex.Web.Operacoes.Impressoes.ReciboImpressao
         #region Impressoes
         private Boolean Master_BeforeLoadImpressoes()
         {
-            // The receipt button is offered only for transfer operations. Other origins end up
-            // with no buttons from this page.
-            if (Origem == TipoOperacaoFinanceiraEnum.Transferencia)
+            // The receipt button is offered only for transfers of the register's cash (origin
+            // RegistradoraEspecie, as the register-to-treasury transfer sends it). Other origins
+            // end up with no buttons from this page.
+            if (Origem == TipoOperacaoFinanceiraEnum.RegistradoraEspecie)
             {
                 // carregar impressoes pro template de transferencia
 

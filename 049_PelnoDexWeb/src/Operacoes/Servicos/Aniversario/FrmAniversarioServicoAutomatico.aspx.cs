@@ -61,7 +61,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Aniversario
 				var aniversarioServicoAutomatico = new AniversarioServicoAutomaticoVO();
 				// Only the first row is read (limit 1). The page treats the birthday settings as a
 				// single record and loads the company name so the description box is filled.
-				aniversarioServicoAutomatico = EntityUtils.GetAll(aniversarioServicoAutomatico, new ExpressionList(() => aniversarioServicoAutomatico, () => aniversarioServicoAutomatico.Empresa.PessoaJuridica.Pessoa.NomeRazao), 1).FirstOrDefault();
+				aniversarioServicoAutomatico = EntityUtils.GetAll(aniversarioServicoAutomatico, ExpressionList.New(() => aniversarioServicoAutomatico, () => aniversarioServicoAutomatico.Empresa.PessoaJuridica.Pessoa.NomeRazao), 1).FirstOrDefault();
 
 				// When no record exists, every checkbox keeps its default unchecked state and the
 				// fields stay empty.
@@ -106,7 +106,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Aniversario
 
 				// The same single record is reloaded so the save updates it rather than adding a
 				// second row.
-				aniversarioServicoAutomaticoVO = EntityUtils.GetAll(aniversarioServicoAutomaticoVO, new ExpressionList(() => aniversarioServicoAutomaticoVO), 1).FirstOrDefault();
+				aniversarioServicoAutomaticoVO = EntityUtils.GetAll(aniversarioServicoAutomaticoVO, ExpressionList.New(() => aniversarioServicoAutomaticoVO), 1).FirstOrDefault();
 
 				// If no settings row exists yet, a new entity is created and the first save
 				// inserts it.

@@ -45,7 +45,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Comanda
 
 				// Only the listed columns are loaded. The company Id is included because
 				// SearchEntity needs it to fill the company field and its description.
-				impressaoComandaAutomatico = EntityUtils.GetAll(impressaoComandaAutomatico, new ExpressionList(() => impressaoComandaAutomatico.IsAtivo, () => impressaoComandaAutomatico.Empresa.Id,
+				impressaoComandaAutomatico = EntityUtils.GetAll(impressaoComandaAutomatico, ExpressionList.New(() => impressaoComandaAutomatico.IsAtivo, () => impressaoComandaAutomatico.Empresa.Id,
 					() => impressaoComandaAutomatico.Empresa.PessoaJuridica.Pessoa.NomeRazao, () => impressaoComandaAutomatico.NumeroTentativas, () => impressaoComandaAutomatico.Timeout), 1).FirstOrDefault();
 
 				// With no saved row, the checkbox stays unchecked and the attempts and timeout
@@ -85,7 +85,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Comanda
 
 				ImpressaoComandaAutomaticoVO impressaoComandaAutomaticoVO = new ImpressaoComandaAutomaticoVO();
 
-				impressaoComandaAutomaticoVO = EntityUtils.GetAll(impressaoComandaAutomaticoVO, new ExpressionList(() => impressaoComandaAutomaticoVO.IsAtivo, () => impressaoComandaAutomaticoVO.Empresa.PessoaJuridica.Pessoa.NomeRazao), 1).FirstOrDefault();
+				impressaoComandaAutomaticoVO = EntityUtils.GetAll(impressaoComandaAutomaticoVO, ExpressionList.New(() => impressaoComandaAutomaticoVO.IsAtivo, () => impressaoComandaAutomaticoVO.Empresa.PessoaJuridica.Pessoa.NomeRazao), 1).FirstOrDefault();
 
 				if (impressaoComandaAutomaticoVO == null)
 				{
@@ -96,7 +96,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Comanda
 				impressaoComandaAutomaticoVO.IsAtivo = chkImpressaoComandaAutomatico.Checked;
 				// Only the company Id is fetched, which is enough to link the company to the
 				// settings row.
-				impressaoComandaAutomaticoVO.Empresa = txtEmpresa.GetEntity<EmpresaVO>(new ExpressionList(() => empresaVO.Id));
+				impressaoComandaAutomaticoVO.Empresa = txtEmpresa.GetEntity<EmpresaVO>(ExpressionList.New(() => empresaVO.Id));
 				int numeroTentalivas = txtNumeroTentativas.GetIntegerValue();
 				int timeout = txtTimeout.GetIntegerValue();
 

@@ -9,6 +9,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Web.Recursos;
 using PelnoDex.Web.Recursos.Contracts;
+using PelnoDex.Web.Recursos.ContasReceber;
 using PelnoDex.Web.UI.Entity.Extensions;
 using Veltatec.Base.Utils;
 

@@ -4,7 +4,7 @@ namespace PelnoDex.Domain.Enums.Financeiro
 {
     /// <summary>
     /// Values are stored and compared as numbers, so never renumber them. Ranges group the kinds:
-    /// 0–15 sales and receivables, 101–107 means of payment, 150 returned cheque, 200–202 vouchers,
+    /// 0–15 sales and receivables, 101–107 means of payment, 150 returned cheque, 200–203 vouchers,
     /// 498–499 contracts and credit, 501 up purchases and payables.
     /// </summary>
     public enum TipoOperacaoFinanceiraEnum
@@ -59,6 +59,11 @@ namespace PelnoDex.Domain.Enums.Financeiro
         [Description("Vale Manual")]
         ValeManual = 201,
         PagamentoValeEmDinheiro = 202,
+        /// <summary>
+        /// A voucher printed again (the voucher page's reprint, logged in ValeCreditoLog).
+        /// </summary>
+        [Description("Reimpressão de Vale")]
+        ReimprimirVale = 203,
 
         /// <summary>
         /// Each 50x purchase value mirrors a 0x sale value: 501 Compra/1 Venda, 502–505

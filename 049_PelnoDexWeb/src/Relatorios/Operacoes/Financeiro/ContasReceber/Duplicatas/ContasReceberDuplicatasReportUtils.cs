@@ -18,6 +18,8 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber.Duplicata;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Duplicatas
 {
@@ -54,6 +56,30 @@ namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber.Duplicatas
                 ParameterList = parameterList,
                 Relatorio = Repository.RelatoriosById[149]
             };
+        }
+
+        /// <summary>
+        /// The duplicates of the selected installments (a duplicate's key is its installment's
+        /// key), with the state of the installment. An installment with no duplicate stops the
+        /// selection.
+        /// </summary>
+        private static IList<DuplicataParcelaReceberVW> GetDuplicatasSelecionados(List<String> primaryKeyList)
+        {
+            var duplicatas = new List<DuplicataParcelaReceberVW>();
+            foreach (var primaryKey in primaryKeyList)
+            {
+                var duplicata = new DuplicataParcelaReceberVW();
+                duplicata = EntityUtils.GetEntityByCriteria(duplicata,
+                    ExpressionList.New(() => duplicata.DocumentoParcelaReceber.Situacao.Id),
+                    DetachedCriteria.NewFromKeys(duplicata, primaryKey));
+
+                if (duplicata == null)
+                {
+                    throw new Exception("Todas as parcelas selecionadas devem ser duplicatas.");
+                }
+                duplicatas.Add(duplicata);
+            }
+            return duplicatas;
         }
     }
 }
