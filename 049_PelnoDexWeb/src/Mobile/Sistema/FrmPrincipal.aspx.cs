@@ -7,6 +7,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Serialization.Enums;
 using Veltatec.Serialization.Serializers;
 using Ext.Net;
+using PelnoDex.Common.Sistema;
 using PelnoDex.Core;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Supervisao;
@@ -15,6 +16,7 @@ using PelnoDex.Domain.Entities.Sistema;
 using PelnoDex.Domain.Entities.Sistema.Usuario;
 using PelnoDex.Domain.Entities.Sistema.Widget;
 using PelnoDex.Liberacao;
+using PelnoDex.Web.Gui.Web.Pages;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
@@ -109,7 +111,7 @@ namespace PelnoDex.Web.Mobile.Sistema
                         // login page in the top window, so the whole frame set is replaced rather
                         // than just this frame.
                         this.Page.Session.Abandon();
-                        string msgContent = string.Format("<script>window.open('{0}/','_top');</script>", this.Page.Request.ApplicationPath + GlobalObjetos.Sistema.LoginUrl);
+                        string msgContent = string.Format("<script>window.open('{0}/','_top');</script>", this.Page.Request.ApplicationPath.TrimEnd('/') + GlobalObjetos.Sistema.LoginUrl);
                         this.Page.Response.Write(msgContent);
                         // Returning here skips base.Page_Load and every control setup below, so
                         // the page renders without menus, widgets or handlers.
@@ -423,7 +425,7 @@ namespace PelnoDex.Web.Mobile.Sistema
 
                 portlet.Title = widgetVO.Descricao;
 
-                ISerializer serializer = SerializerFactory.CreateSerializer(SerializationType.BinaryObject);
+                ISerializer serializer = SerializerFactory.CreateSerializer(SerializationType.Json);
 
                 // The stored list of query names is decrypted and deserialized; a null result
                 // becomes an empty set so the loop below simply does nothing.
@@ -554,7 +556,7 @@ namespace PelnoDex.Web.Mobile.Sistema
             SisUtils.ClearCookies(this.Page);
             // An absolute URL is built from the request's scheme and host so the redirect leaves
             // any frame-relative path.
-            String loginUrl = this.Page.Request.Url.Scheme + "://" + this.Page.Request.Url.Authority + this.Page.Request.ApplicationPath + this.Page.ResolveUrl(GlobalObjetos.Sistema.LoginMobileUrl);
+            String loginUrl = this.Page.Request.Url.Scheme + "://" + this.Page.Request.Url.Authority + this.Page.Request.ApplicationPath.TrimEnd('/') + this.Page.ResolveUrl(GlobalObjetos.Sistema.LoginMobileUrl);
             Response.Redirect(loginUrl);
         }
 

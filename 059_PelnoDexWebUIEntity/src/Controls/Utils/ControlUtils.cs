@@ -2028,7 +2028,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return cId;
         }
 
-        public static ImageCommandColumn  AddImageCommandColumn(PGridPanel grid, string header, string name, int width, bool hidden, Alignment alignment)
+        public static ImageCommandColumn  AddImageCommandColumn(this PGridPanel grid, string header, string name, int width = 20, bool hidden = false, Alignment alignment = Alignment.Left)
         {
             var cId = new ImageCommandColumn();
             cId.Header = header;
@@ -2042,7 +2042,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             return cId;
         }
 
-        public static ImageCommandColumn AddImageCommand(ImageCommandColumn column, string iconCls, string name)
+        public static ImageCommandColumn AddImageCommand(this ImageCommandColumn column, string iconCls, string name)
         {
             var icon = new ImageCommand
                            {
