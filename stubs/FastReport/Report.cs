@@ -370,7 +370,7 @@ namespace FastReport
         }
 
         /// <summary>
-        /// Prints the pages the report has already prepared, as Print does.
+        /// Prints the pages already prepared, as Print does.
         /// </summary>
         public void PrintPrepared()
         {

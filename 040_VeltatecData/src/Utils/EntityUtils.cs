@@ -28,12 +28,12 @@ namespace Veltatec.Data.Utils
             return ManagedEntityUtils.InitializeEntity<T>();
         }
 
-        public static T InitializeEntity<T>(System.Type type)
+        public static T InitializeEntity<T>(this System.Type type)
         {
             return ManagedEntityUtils.InitializeEntity<T>(type);
         }
 
-        public static T InitializeEntity<T>(string entityFullName)
+        public static T InitializeEntity<T>(this string entityFullName)
         {
             return ManagedEntityUtils.InitializeEntity<T>(entityFullName);
         }
@@ -616,6 +616,26 @@ namespace Veltatec.Data.Utils
         public static int Save(this IManagedEntity entity, params System.Linq.Expressions.Expression<System.Func<object>>[] expressions)
         {
             return SaveSingleOperation(entity, expressions);
+        }
+
+        /// <summary>
+        /// Saves inside the caller's manager and transaction. With an exceptions handler a failure
+        /// goes to the handler instead of the caller, and 0 rows are reported.
+        /// </summary>
+        public static int Save(this IManagedEntity entity, IEntityManager em, Action<Exception> exceptions = null)
+        {
+            if (exceptions == null)
+                return em.Save(entity);
+
+            try
+            {
+                return em.Save(entity);
+            }
+            catch (Exception ex)
+            {
+                exceptions(ex);
+                return 0;
+            }
         }
 
         public static int SaveSingleOperation(this IManagedEntity entity)
