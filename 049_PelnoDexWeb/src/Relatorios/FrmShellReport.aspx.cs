@@ -21,7 +21,6 @@ using ReportArgs = PelnoDex.Web.Util.ReportArgs;
 using PelnoDex.Business.Preferencias.Usuario.Email;
 using PelnoDex.Web.UI.Utils;
 
-using _ENV = PelnoDex.Web.Util.Environment;
 
 namespace PelnoDex.Web.Relatorios
 {

@@ -214,10 +214,16 @@ namespace PelnoDex.Web.Cadastros.Produto
             var pedidoCompraItem = new PedidoCompraItemVO();
             var embalagemIds = em.GetAll(pedidoCompraItem, ExpressionList.New(() => pedidoCompraItem.ProdutoEmbalagem.Id),
                     DetachedCriteria.New(() => pedidoCompraItem.PedidoCompra.Fornecedor.Id == fornecedorId))
-                .Cast<PedidoCompraItemVO>().Select(x => x.ProdutoEmbalagem.Id).Distinct().ToArray();
+                .Cast<PedidoCompraItemVO>().Select(x => x.ProdutoEmbalagem.Id).Distinct().Cast<object>().ToArray();
 
+            // A supplier with no purchase orders keeps no packaging.
             var entityInstance = new ProdutoEstoqueVO();
-            criteria.Conjunction.Add(() => entityInstance.ProdutoEmbalagem.Id.In(embalagemIds));
+            if (embalagemIds.Length == 0)
+            {
+                criteria.Conjunction.Add(() => entityInstance.ProdutoEmbalagem.Id == -1);
+                return;
+            }
+            criteria.Conjunction.Add(() => RestrictionExtensions.In(entityInstance.ProdutoEmbalagem.Id, embalagemIds));
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace PelnoDex.Business.Cadastros.EFD
             var embalagens = em.GetAll(produtoEmbalagem, ExpressionList.New(() => produtoEmbalagem.Id, () => produtoEmbalagem.Produto.Id),
                 DetachedCriteria.New(() => produtoEmbalagem.RegraTributaria.Id == regraTributaria.Id));
 
-            var produtoIds = embalagens.Cast<ProdutoEmbalagemVO>().Select(x => x.Produto.Id).Distinct().ToArray();
+            object[] produtoIds = embalagens.Cast<ProdutoEmbalagemVO>().Select(x => x.Produto.Id).Distinct().Cast<object>().ToArray();
             if (produtoIds.Length == 0)
             {
                 return;
@@ -44,7 +44,7 @@ namespace PelnoDex.Business.Cadastros.EFD
             ProdutoVO produto = new ProdutoVO { DataAlteracao = DateTime.Now };
             UpdateCommand.Update(em, produto, true)
                 .Set(() => produto.DataAlteracao)
-                .Where(DetachedCriteria.New(() => produto.Id.In(produtoIds)))
+                .Where(DetachedCriteria.New(() => RestrictionExtensions.In(produto.Id, produtoIds)))
                 .Execute();
         }
 

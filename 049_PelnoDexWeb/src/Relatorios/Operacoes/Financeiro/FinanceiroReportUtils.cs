@@ -14,7 +14,6 @@ using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using FastReport.Data;
-using FastReport.Export.Email;
 using System.Net.Mail;
 using System.Net.Mime;
 using PelnoDex.Web.Recursos.Promocao;
