@@ -389,6 +389,12 @@ namespace Veltatec.Data.Framework.Attributes {
 				newCommandArgs.Command = commandArgs.Command;
 				newCommandArgs.Parent = commandArgs;
 
+				// Past the dialect's table limit the parent is not joined and holds only its key.
+				if (commandArgs.Command.JoinsLeft == 0) {
+					QueryAddKeyFields(commandArgs, newCommandArgs, Property.PropertyType, Name);
+					return true;
+				}
+
 				// Each access path is registered once; a second visit of the same path keeps the
 				// first arguments.
 				newCommandArgs.Command.QueryCommandArgsDictionary.AddUnique(newCommandArgs.AccessPath, newCommandArgs);
@@ -406,6 +412,7 @@ namespace Veltatec.Data.Framework.Attributes {
 					newCommandArgs.AttributesTree.TableAlias = tableAlias;
 				} else {
 					tableAlias = newCommandArgs.Command.TableAliases.Add(this, newCommandArgs);
+					commandArgs.Command.JoinsLeft--;
 				}				
 								
 				//Add to cache only primary keys (used to avoid a duplication with another columnAlias)
@@ -416,12 +423,42 @@ namespace Veltatec.Data.Framework.Attributes {
 				commandArgs.Command.AccessPathsEnvolved.AddUnique(columnKey.AccessPath, this);
 
 				// Recurses into the referenced type's columns with the new arguments, so the join
-				// tree grows one level per link.
-				commandArgs.Command.GetPropertiesForQueryInit(columns, newCommandArgs);
+				// tree grows one level per link; breadth-first they wait until this level is done.
+				if (commandArgs.Command.JoinsLeft != null)
+					commandArgs.Command.ParentsToExpand.Enqueue(() => commandArgs.Command.GetPropertiesForQueryInit(columns, newCommandArgs));
+				else
+					commandArgs.Command.GetPropertiesForQueryInit(columns, newCommandArgs);
 
 				return true;
 			} catch {
 				throw;
+			}
+		}
+
+		/// <summary>
+		/// Selects the key of a parent left unjoined from this table's foreign key columns: the
+		/// first key column from columnName, the others from columns of their own names, as the
+		/// join's ON clause pairs them.
+		/// </summary>
+		private void QueryAddKeyFields(Args.QueryCommandArgs commandArgs, Args.QueryCommandArgs keyCommandArgs, Type type, string columnName) {
+			var keyColumns = Cfg.Configuration.GetKeyColumns(type);
+
+			foreach (var keyColumn in keyColumns) {
+				var name = keyColumn == keyColumns[0] ? columnName : keyColumn.Name;
+				var columnKey = new ColumnKey() { Column = keyColumn, QueryCommandArgs = keyCommandArgs };
+
+				if (keyColumn is BelongsToAttribute) {
+					columnKey.AttributesTree = new AttributesTreeDictionary();
+					var innerCommandArgs = new Args.QueryCommandArgs() { AccessPath = columnKey.AccessPath, Command = commandArgs.Command, AttributesTree = columnKey.AttributesTree, Parent = keyCommandArgs };
+					QueryAddKeyFields(commandArgs, innerCommandArgs, keyColumn.Property.PropertyType, name);
+				} else {
+					var field = new Field() { TableAlias = commandArgs.AttributesTree.TableAlias, ColumnAttribute = this, Name = name };
+					columnKey.FullColumnAlias = field.GetKey();
+					field.AccessPath = columnKey.AccessPath;
+					commandArgs.Command.SelectFieldsCollection.AddUnique(field.GetKey(), field);
+				}
+
+				keyCommandArgs.AttributesTree.AddUnique(keyColumn.Name, columnKey);
 			}
 		}
 

@@ -219,6 +219,11 @@ namespace Veltatec.Data.Framework.Dialect
         public virtual bool IsInsertUsingScalar { get; }
 
         /// <summary>
+        /// Most tables one SELECT may join, the main table counted; null for no limit.
+        /// </summary>
+        public virtual int? MaxJoinTables { get; }
+
+        /// <summary>
         /// Gets the Table alias name already quoted for the Database engine.
         /// </summary>
         /// <param name="name">The Tablen name.</param>

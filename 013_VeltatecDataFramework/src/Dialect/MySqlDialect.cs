@@ -33,6 +33,14 @@ namespace Veltatec.Data.Framework.Dialect
             get { return true; }
         }
 
+        /// <summary>
+        /// MySQL and MariaDB refuse a join of more than 61 tables.
+        /// </summary>
+        public override int? MaxJoinTables
+        {
+            get { return 61; }
+        }
+
         public override bool HasOutputParameter
         {
             get { return false; }

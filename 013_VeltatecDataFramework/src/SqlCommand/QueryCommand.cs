@@ -36,6 +36,17 @@ namespace Veltatec.Data.Framework.SqlCommand
 		public bool IsNotPrintOrderBy { get; set; }
 		public bool IsNotPrintSelectKeys { get; set; }
 
+		/// <summary>
+		/// Set while InitFields builds a graph breadth-first: the joins left under the dialect's
+		/// table limit. A parent met when none is left holds only its key.
+		/// </summary>
+		public int? JoinsLeft { get; set; }
+
+		/// <summary>
+		/// The columns of parents joined breadth-first, waiting their turn.
+		/// </summary>
+		public Queue<Action> ParentsToExpand { get; } = new Queue<Action>();
+
 		private QueryCommand(IEntityManager entityManager, IManagedEntity entityInstance) : base(entityManager, entityInstance)
 		{
 			SelectClause = new List<string>();
@@ -120,6 +131,18 @@ namespace Veltatec.Data.Framework.SqlCommand
 			try
 			{
 				this.GetPropertiesForQueryInit(mapping.ColumnNameToColumn.Values.ToArray(), this.InitCommandAndArgs());
+
+				// A graph past the dialect's table limit is built again breadth-first: the nearest
+				// parents are joined while the limit allows, the farther ones hold only their keys.
+				int? maxJoinTables = mapping.Configuration.Dialect.MaxJoinTables;
+				if (maxJoinTables != null && this.TableAliases.Count >= maxJoinTables)
+				{
+					this.JoinsLeft = maxJoinTables - 1;
+					this.GetPropertiesForQueryInit(mapping.ColumnNameToColumn.Values.ToArray(), this.InitCommandAndArgs());
+					while (this.ParentsToExpand.Count > 0)
+						this.ParentsToExpand.Dequeue()();
+					this.JoinsLeft = null;
+				}
 			}
 			catch
 			{
