@@ -601,11 +601,16 @@ namespace PelnoDex.Update.Database.Updaters
         /// The plainest SELECT of a view: each of its mapped columns read from the table it names
         /// (the mapped class it derives from, else the table in its Description, else its own name
         /// with Tb for Vw), or from a table that table's [BelongsTo] joins; a column found in none
-        /// of them reads NULL.
+        /// of them reads NULL. A [BelongsTo] whose ForeignKey names no key of its entity gets no
+        /// column from GetColumns, yet queries join on its Name: that column reads the source's
+        /// column of the entity's first key.
         /// </summary>
         private string GetViewScript(IMapping view)
         {
-            var columns = Configuration.GetColumns(view.Type).Keys;
+            var columns = Configuration.GetColumns(view.Type).Keys.ToList();
+            var keyColumns = view.ForeignKeys.Values.Where(x => !x.IsAppComputed && !columns.Contains(x.Name))
+                .ToDictionary(x => x.Name, x => Configuration.GetKeyColumns(x.Property.PropertyType)[0].Name);
+            columns.AddRange(keyColumns.Keys);
             var source = GetViewSource(view);
             var select = new List<string>();
             var joins = new List<string>();
@@ -628,6 +633,12 @@ namespace PelnoDex.Update.Database.Updaters
                 if (sourceColumns.Contains(column))
                 {
                     select.Add("t0." + Quote(column) + " AS " + Quote(column));
+                    continue;
+                }
+
+                if (keyColumns.TryGetValue(column, out var key) && sourceColumns.Contains(key))
+                {
+                    select.Add("t0." + Quote(key) + " AS " + Quote(column));
                     continue;
                 }
 

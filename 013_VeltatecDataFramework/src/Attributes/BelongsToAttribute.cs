@@ -346,6 +346,11 @@ namespace Veltatec.Data.Framework.Attributes {
 
 		public override bool QueryAddField(Args.QueryCommandArgs commandArgs) {
 			try {
+				// Like an app-computed column, an app-computed link is filled by the application,
+				// not read.
+				if (IsAppComputed)
+					return false;
+
 				//Avoid a recursion where a belongsto add a collection that contains a belongsto of the first
 				if (commandArgs.AttributesTree.TableAlias.Type == Property.PropertyType) {
 					if (commandArgs.AttributesTree.Parent != null) {
