@@ -95,6 +95,16 @@ namespace Sefaz
             string resposta;
             try
             {
+                // A GET (the "?wsdl" the clients probe before calling) gets the service's description.
+                if (context.Request.HttpMethod == "GET")
+                {
+                    XNamespace wsdl = "http://schemas.xmlsoap.org/wsdl/";
+                    var servico = context.Request.Url.Segments.Last();
+                    Responder(context, 200, "text/xml; charset=utf-8", new XDocument(new XElement(wsdl + "definitions",
+                        new XAttribute("targetNamespace", "http://www.portalfiscal.inf.br/nfe/wsdl/" + servico),
+                        new XElement(wsdl + "service", new XAttribute("name", servico)))).ToString(SaveOptions.DisableFormatting));
+                    return;
+                }
                 var envelope = XDocument.Load(context.Request.InputStream);
                 var mensagem = envelope.Descendants().First(e => e.Name.Namespace == Nfe);
                 XElement retorno;
@@ -110,8 +120,14 @@ namespace Sefaz
                     new XElement(Soap + "Fault", new XElement(Soap + "Reason", ex.Message))))).ToString();
                 context.Response.StatusCode = 500;
             }
+            Responder(context, context.Response.StatusCode, "application/soap+xml; charset=utf-8", resposta);
+        }
+
+        private static void Responder(HttpListenerContext context, int status, string tipo, string resposta)
+        {
             var bytes = new UTF8Encoding(false).GetBytes(resposta);
-            context.Response.ContentType = "application/soap+xml; charset=utf-8";
+            context.Response.StatusCode = status;
+            context.Response.ContentType = tipo;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.OutputStream.Close();

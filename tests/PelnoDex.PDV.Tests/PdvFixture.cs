@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using MySql.Data.MySqlClient;
+using Sefaz;
 using Tests.Shared;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
@@ -16,14 +18,21 @@ namespace PelnoDex.PDV.Tests
     /// A terminal's local database on MariaDB, made by the MySQL scripts of 006 in the order the
     /// PDV runs them, with what the start needs: register 1 with one operator (password 1234) and
     /// its seller, the consumer customer, one product and the terminal settings, whose back office
-    /// is on a closed local port.
+    /// is on a closed local port; the company issues NFC-e in homologation with a certificate made
+    /// for the tests.
     /// </summary>
-    public class PdvFixture
+    public class PdvFixture : IDisposable
     {
         public const string Database = "test_pdv";
+        public const string Cnpj = Certificado.Cnpj;
+
+        public const int SefazPorta = 18551;
+
+        public SefazServer Sefaz { get; } = new SefazServer(SefazPorta);
 
         public PdvFixture()
         {
+            Environment.SetEnvironmentVariable("Veltatec.NFe.SefazUrl", $"http://127.0.0.1:{SefazPorta}/");
             MariaDb.Recreate(Database);
             if (!EntityManagerHelper.HasConfiguration())
             {
@@ -48,18 +57,31 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbCad_Vendedor (cVendedor, Descricao) VALUES (1, 'Vendedor Balcão')",
                 $"INSERT INTO TbCad_Operador (cOperador, Nome, Senha, cVendedor, cRegistradora, cTesouraria) VALUES (1, 'Operador 1', '{EncryptUtils.Encrypt("1234")}', 1, 1, 1)",
                 "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj) VALUES (1, 'CONSUMIDOR', NULL)",
+                "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro) VALUES (1, 'Dinheiro', 1)",
+                "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas) VALUES (1, 'Dinheiro', 1, 1)",
+                "INSERT INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao, IsCredito, IsDebito) VALUES (1, 'Venda Dinheiro', 1, 0), (13, 'Suprimento', 1, 0), (14, 'Sangria Dinheiro', 0, 1)",
                 "INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'Padrão')",
-                "INSERT INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, NCM) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.00, '10063021')",
+                "INSERT INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, NCM, Origem, Cfop, IcmsCst, PisCst, CofinsCst) " +
+                "VALUES (10, 'ARROZ 5KG', '7890000000017', 'UN', 25.00, '10063021', '0', '5102', '102', '07', '07')",
                 "INSERT INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 10, 25.00)",
-                "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao, VendaClienteConsumidor) VALUES (1, 1, 1)",
+                "INSERT INTO TbSys_EmpresaParametro (cEmpresa, cTabelaPrecoPadrao, VendaClienteConsumidor, Razao, Fantasia, Cnpj, IE, Endereco, Numero, Bairro, " +
+                "cMunicipio, MunicipioNome, UF, Cep, CRT, NfceAmbiente, NfcePacoteLiberacao, NfceToken, NfceCSC) VALUES (1, 1, 1, 'EMPRESA TESTE LTDA', 'EMPRESA TESTE', " +
+                $"'{Cnpj}', '9012345678', 'RUA XV DE NOVEMBRO', '100', 'CENTRO', 4106902, 'CURITIBA', 'PR', '80020310', 1, 'Homologacao', 'PL_009o', '000001', '0123456789ABCDEF')",
                 "INSERT INTO TbSys_SingleOperPreferences (EcfLinhasEntreCupons) VALUES (5)",
-                "INSERT INTO TbSys_GlobalOperPreferences (SistemaEmpresa, NfceSerie, NfceUltimoNumero, TefTipo, SistemaWebServiceUrl) " +
-                "VALUES (1, '1', '0', 'TEFNenhum', 'http://127.0.0.1:9/PDVWeb/Services/PDVService.asmx')");
+                "INSERT INTO TbSys_GlobalOperPreferences (SistemaEmpresa, NfceSerie, NfceUltimoNumero, TefTipo, SistemaWebServiceUrl, NfceCertificadoDigital, NfceCertificadoDigitalPin, NfceValidarXml) " +
+                $"VALUES (1, '1', '0', 'TEFNenhum', 'http://127.0.0.1:9/PDVWeb/Services/PDVService.asmx', '{Certificado.Arquivo}', '{Certificado.Senha}', 1)");
+        }
+
+        public static IEntityManager NewEm() => EntityManagerHelper.CreateEntityManager(typeof(PdvEntity));
+
+        public void Dispose()
+        {
+            Sefaz.Dispose();
         }
 
         public static void Run(params string[] statements)
         {
-            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
+            using (var em = NewEm())
             {
                 em.BeginTransaction();
                 foreach (var statement in statements)

@@ -48,7 +48,7 @@ namespace Veltatec.NFe.Wsdl
         /// </summary>
         protected abstract string WsdlNamespace { get; }
 
-        private static string GetUrl(string url)
+        internal static string GetUrl(string url)
         {
             var servidor = ConfigurationManager.AppSettings[SefazUrlSetting] ?? Environment.GetEnvironmentVariable(SefazUrlSetting);
             if (string.IsNullOrEmpty(servidor) || string.IsNullOrEmpty(url))

@@ -7,12 +7,16 @@ namespace PelnoDex.PDV.Panels.Menus
     public partial class PanelMenuPagamento : PelnoDex.PDV.Gui.Panels.PanelGenericoVenda
     {
         /// <summary>
-        /// A sale reaches payment only with at least one item sold.
+        /// A sale reaches payment only with at least one item sold; its subtotal (items, discount,
+        /// surcharge and freight) is then stored as the total the payments must cover.
         /// </summary>
         private bool ValidarVendaTask()
         {
             if (VendaBusiness.ContemItemVendido(this.Venda))
+            {
+                VendaBusiness.SubTotalizarVenda(this.Venda);
                 return true;
+            }
 
             this.ShowWarning(MethodBase.GetCurrentMethod(), "Venda não contém item(ns) vendido(s).");
             return false;

@@ -4,6 +4,7 @@ using Veltatec.NFe.Client.Servicos;
 using Veltatec.NFe.Model.Enums;
 using Veltatec.NFe.Model.Servicos.Status;
 using Veltatec.NFe.Url;
+using Veltatec.NFe.Wsdl;
 using System;
 using System.Net;
 using System.Net.Http;
@@ -68,7 +69,7 @@ namespace Veltatec.NFe.Client.Utils
 
                     try
                     {
-                        using (var request = new HttpRequestMessage(HttpMethod.Get, url))
+                        using (var request = new HttpRequestMessage(HttpMethod.Get, NFeServicoSoap12.GetUrl(url)))
                         using (var response = await client.SendAsync(request, cancellationToken))
                         {
                             // Any HTTP response counts as reached; the HTTP status code is

@@ -8,9 +8,11 @@ SELECT I.*,
        ROUND(I.PrecoTotal * I.DescontoMaximoPercentual / 100, 2) AS DescontoMaximoValor,
        I.DescontoValor + I.DescontoValorRateioVenda AS DescontoValorTotal,
        I.AcrescimoValor + I.AcrescimoValorRateioVenda AS AcrescimoValorTotal,
-       I.Preco AS ValorUnitarioComercialNF,
-       COALESCE(I.PrecoUnitarioTributavel, I.Preco) AS ValorUnitarioTributavelNF,
-       I.PrecoTotal AS ValorBrutoProdutoNF
+       CASE WHEN I.Quantidade = 0 THEN I.Preco
+            ELSE ROUND((I.PrecoTotal + I.AcrescimoValor + I.AcrescimoValorRateioVenda) / I.Quantidade, 10) END AS ValorUnitarioComercialNF,
+       CASE WHEN COALESCE(I.QuantidadeTributavel, 0) = 0 THEN COALESCE(I.PrecoUnitarioTributavel, I.Preco)
+            ELSE ROUND((I.PrecoTotal + I.AcrescimoValor + I.AcrescimoValorRateioVenda) / I.QuantidadeTributavel, 10) END AS ValorUnitarioTributavelNF,
+       I.PrecoTotal + I.AcrescimoValor + I.AcrescimoValorRateioVenda AS ValorBrutoProdutoNF
   FROM TbOpr_VendaItem I
  WHERE I.Cancelado = 0
 GO

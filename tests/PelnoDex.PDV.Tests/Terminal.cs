@@ -1,0 +1,68 @@
+using System.Linq;
+using PelnoDex.PDV.Business.BusinessArgs;
+using PelnoDex.PDV.Business.Cadastros.Pessoa;
+using PelnoDex.PDV.Business.Cadastros.Produto;
+using PelnoDex.PDV.Business.Operacoes.Financeiro;
+using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.BusinessArgs;
+using PelnoDex.PDV.Config;
+using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
+using PelnoDex.PDV.Helpers;
+
+namespace PelnoDex.PDV.Tests
+{
+    /// <summary>
+    /// The terminal as FrmLoadConfig leaves it once its checks have passed (the operator's
+    /// environment loaded), and the steps of the sale screen (PanelPdv) that the jobs' tests start
+    /// from.
+    /// </summary>
+    public static class Terminal
+    {
+        /// <summary>
+        /// The operator of password 1234 logged in, with the register's till open.
+        /// </summary>
+        public static void Entrar()
+        {
+            AcbrEcfHelper.VerificarNumeroSerieEComandoAbrirGaveta();
+            var operador = VendedorBusiness.GetOperadorAutenticado("1234");
+            AppConfig.Ambiente.CarregarAmbiente(operador, operador.Vendedor, false);
+            if (!FinanceiroRegistradoraMovimentoBusiness.ContemAbertura(AppConfig.Ambiente.Operador))
+                RegistradoraHelper.EfetuarAbertura(new EfetuaAberturaRegistradoraBusinessArgs { Operador = AppConfig.Ambiente.Operador }, null, out _);
+        }
+
+        /// <summary>
+        /// A sale begun as PanelPdv begins it in fiscal mode (NFC-e model and series).
+        /// </summary>
+        public static VendaVO IniciarVenda()
+        {
+            Entrar();
+            return VendaBusiness.IniciarVenda(new IniciarVendaBusinessArgs
+            {
+                Modelo = "65",
+                Serie = AppConfig.Nfce.Serie,
+                NumSerie = AppConfig.Ambiente.NumeroSerie,
+                DataMovimento = AppConfig.Ambiente.DataMovimento,
+                OperadorId = AppConfig.Ambiente.OperadorId,
+                PontoVendaId = AppConfig.Venda.PontoVendaPadraoId,
+                ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId
+            });
+        }
+
+        /// <summary>
+        /// An item typed at the sale screen: the code or barcode found as PanelPdv finds it, the
+        /// item filled with the product's defaults and added through VendaHelper.
+        /// </summary>
+        public static int Vender(VendaVO venda, string codigoOuEan, decimal quantidade)
+        {
+            var args = VendeItemArgs.NewInsercaoManual(codigoOuEan, quantidade);
+            args.Produto = ProdutoBusiness.GetProdutosByCodigoOrEanOrReferencia(codigoOuEan, AppConfig.Venda.TabelaPrecoPadraoId,
+                AppConfig.Venda.CampoPrioridadePesquisaProduto).Single();
+            args.Descricao = args.Produto.Descricao;
+            args.Unidade = args.Produto.Unidade;
+            args.Preco = args.Produto.PrecoVenda;
+            args.PrecoTotal = args.Preco * quantidade;
+            args.IsNfce = true;
+            return VendaHelper.IncluirVendaItem(venda, args);
+        }
+    }
+}
