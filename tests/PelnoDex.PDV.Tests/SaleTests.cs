@@ -1,15 +1,7 @@
-using System;
-using PelnoDex.PDV.Business.BusinessArgs;
-using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Operacoes.Venda;
-using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Config;
-using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
-using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Helpers;
-using PelnoDex.PDV.Utils;
-using Veltatec.NFe.Client.Helpers;
 using Xunit;
 
 namespace PelnoDex.PDV.Tests
@@ -21,27 +13,6 @@ namespace PelnoDex.PDV.Tests
     [Collection("pdv")]
     public class SaleTests
     {
-        internal static void PagarEmDinheiro(VendaVO venda, decimal valor)
-        {
-            using (var em = PdvFixture.NewEm())
-            {
-                em.BeginTransaction();
-                var dinheiro = FinanceiroFormaPagamentoBusiness.GetFormaPagamentoById(1);
-                VendaBusiness.IncluirVendaPagamento(new IncluiVendaPagamentoBusinessArgs
-                {
-                    EntityManager = em,
-                    Venda = venda,
-                    ValorDocumento = valor,
-                    ValorPagamento = valor,
-                    QuantidadeParcelas = 1,
-                    FormaPagamento = dinheiro,
-                    MeioPagamentoTroco = dinheiro.MeioPagamento,
-                    ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId
-                });
-                em.CommitTransaction();
-            }
-        }
-
         [Fact]
         public void ItemsByCodeAndBarcodeWithSurchargeAndCpfFinishAsAuthorisedNfce()
         {
@@ -58,15 +29,8 @@ namespace PelnoDex.PDV.Tests
             // The payment panel's validation stores the subtotal.
             VendaBusiness.SubTotalizarVenda(venda);
             Assert.Equal(80m, venda.ValorTotal);
-            PagarEmDinheiro(venda, 80m);
-            VendaBusiness.FinalizarVenda(venda, VendaEstadoEnum.Finalizada);
-
-            // The main screen's SEFAZ status check, then the conclusion's NFC-e.
-            var (online, cStatStatus, motivo) = WebServiceUtils.ChecarStatusServicoSefazAsync().Result;
-            AppConfig.Nfce.IsOnlineServicoSefaz = online;
-            Assert.True(107 == cStatStatus, motivo);
-            NFeHelper.GerarAssinarValidarEnviarNFe(venda, NFeHelper.GetCertificadoDigital(),
-                new GerarAssinarValidarEnviarNFeActtions { OnAntesImprimirNFe = _ => false }).Wait();
+            Terminal.Pagar(venda, 1, 80m);
+            Terminal.ConcluirNfce(venda);
 
             Assert.True(NFeHelper.ContemNFeValida(venda));
             var nfe = NfeBusiness.GetNFe(venda);

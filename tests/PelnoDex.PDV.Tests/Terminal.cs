@@ -1,4 +1,5 @@
 using System.Linq;
+using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Cadastros.Produto;
@@ -7,7 +8,10 @@ using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
+using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Helpers;
+using PelnoDex.PDV.Utils;
+using Xunit;
 
 namespace PelnoDex.PDV.Tests
 {
@@ -63,6 +67,61 @@ namespace PelnoDex.PDV.Tests
             args.PrecoTotal = args.Preco * quantidade;
             args.IsNfce = true;
             return VendaHelper.IncluirVendaItem(venda, args);
+        }
+
+        /// <summary>
+        /// A payment as the payment panel (PanelMenuPagamento.EfetuarPagamento) records it: the
+        /// amount handed over is kept, and the part beyond what is left to pay is change.
+        /// </summary>
+        public static VendaPagamentoVO Pagar(VendaVO venda, double formaPagamentoId, decimal valor, PagamentoCartaoBusinessArgs cartao = null)
+        {
+            using (var em = PdvFixture.NewEm())
+            {
+                em.BeginTransaction();
+                var forma = FinanceiroFormaPagamentoBusiness.GetFormaPagamentoById(em, formaPagamentoId);
+                var valorVenda = VendaBusiness.GetValorTotalVendaComDescontoAcrescimoFrete(em, venda, 0);
+                var valorDocumento = valor;
+                var valorTotalPago = VendaBusiness.GetValorTotalPago(em, venda) + valor;
+                if (valorTotalPago > valorVenda)
+                    valorDocumento -= valorTotalPago - valorVenda;
+
+                VendaPagamentoVO pagamento;
+                if (cartao != null)
+                {
+                    cartao.FormaPagamento = forma;
+                    pagamento = VendaBusiness.IncluirVendaPagamentoCartao(new IncluiVendaPagamentoCartaoBusinessArgs
+                    {
+                        EntityManager = em, Venda = venda, ValorDocumento = valorDocumento, ValorPagamento = valor,
+                        FormaPagamento = forma, PagamentoCartaoArgs = cartao, PodeIdentificarConsumidor = true
+                    });
+                }
+                else
+                {
+                    pagamento = VendaBusiness.IncluirVendaPagamento(new IncluiVendaPagamentoBusinessArgs
+                    {
+                        EntityManager = em, Venda = venda, ValorDocumento = valorDocumento, ValorPagamento = valor,
+                        QuantidadeParcelas = 1, FormaPagamento = forma, MeioPagamentoTroco = forma.MeioPagamento,
+                        ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId, PodeIdentificarConsumidor = true
+                    });
+                }
+                em.CommitTransaction();
+                return pagamento;
+            }
+        }
+
+        /// <summary>
+        /// The payment panel's conclusion of a sale paid in full, as NFC-e: the sale finished, the
+        /// main screen's SEFAZ status check, then the NFC-e generated, signed, sent and stored.
+        /// </summary>
+        public static void ConcluirNfce(VendaVO venda)
+        {
+            VendaBusiness.FinalizarVenda(venda, VendaEstadoEnum.Finalizada);
+
+            var (online, _, motivo) = WebServiceUtils.ChecarStatusServicoSefazAsync().Result;
+            Assert.True(online, motivo);
+            AppConfig.Nfce.IsOnlineServicoSefaz = online;
+            NFeHelper.GerarAssinarValidarEnviarNFe(venda, NFeHelper.GetCertificadoDigital(),
+                new GerarAssinarValidarEnviarNFeActtions { OnAntesImprimirNFe = _ => false }).Wait();
         }
     }
 }
