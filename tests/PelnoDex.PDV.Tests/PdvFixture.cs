@@ -17,7 +17,8 @@ namespace PelnoDex.PDV.Tests
     /// <summary>
     /// A terminal's local database on MariaDB, made by the MySQL scripts of 006 in the order the
     /// PDV runs them, with what the start needs: register 1 with one operator (password 1234) and
-    /// its seller, the consumer customer, one product, cash and credit card payment plans, one card network and the terminal settings, whose back office
+    /// its seller, a supervisor (password 4321), the consumer customer, one product, cash and
+    /// credit card payment plans, one card network and the terminal settings, whose back office
     /// is on a closed local port; the company issues NFC-e in homologation with a certificate made
     /// for the tests.
     /// </summary>
@@ -56,6 +57,7 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, Descricao) VALUES (1, 'Tesouraria')",
                 "INSERT INTO TbCad_Vendedor (cVendedor, Descricao) VALUES (1, 'Vendedor Balcão')",
                 $"INSERT INTO TbCad_Operador (cOperador, Nome, Senha, cVendedor, cRegistradora, cTesouraria) VALUES (1, 'Operador 1', '{EncryptUtils.Encrypt("1234")}', 1, 1, 1)",
+                $"INSERT INTO TbCad_Supervisor (cSupervisor, Descricao, Senha, LiberarAberturaRegistradora, LiberarFechamentoRegistradora, LiberarSangriaRegistradora, LiberarSuprimentoRegistradora) VALUES (1, 'Supervisor', '{EncryptUtils.Encrypt("4321")}', 1, 1, 1, 1)",
                 "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj) VALUES (1, 'CONSUMIDOR', NULL)",
                 "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Cartao) VALUES (1, 'Dinheiro', 1, 0), (2, 'Cartão', 0, 1)",
                 "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas, CartaoCredito) VALUES (1, 'Dinheiro', 1, 1, 0), (2, 'Cartão Crédito', 2, 3, 1)",

@@ -1,8 +1,5 @@
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
-using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Helpers;
-using Veltatec.Data;
-using PelnoDex.PDV.Domain.Contracts;
 using Xunit;
 
 namespace PelnoDex.PDV.Tests
@@ -45,14 +42,8 @@ namespace PelnoDex.PDV.Tests
         [Fact]
         public void AnOpeningNotSentIsDataToSend()
         {
-            Assert.False(DataSyncHelper.ContemDadosParaEnviar(out _));
-
-            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
-            {
-                em.BeginTransaction();
-                FinanceiroRegistradoraMovimentoBusiness.EfetuarAbertura(em, VendedorBusiness.GetOperadorById(1), 0, "127.0.0.1", "pdv");
-                em.CommitTransaction();
-            }
+            // The till is open (here or by an earlier test) and nothing has gone to the back office.
+            Terminal.Entrar();
 
             Assert.True(DataSyncHelper.ContemDadosParaEnviar(out var dataHora));
             Assert.NotNull(dataHora);
