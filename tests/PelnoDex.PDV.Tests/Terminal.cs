@@ -1,5 +1,6 @@
 using System.Linq;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
+using PelnoDex.PDV.Business.Operacoes.Atendimento;
 using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Cadastros.Produto;
@@ -37,7 +38,7 @@ namespace PelnoDex.PDV.Tests
         /// <summary>
         /// A sale begun as PanelPdv begins it in fiscal mode (NFC-e model and series).
         /// </summary>
-        public static VendaVO IniciarVenda()
+        public static VendaVO IniciarVenda(AtendimentoTempVW atendimentoOuPreVenda = null)
         {
             Entrar();
             return VendaBusiness.IniciarVenda(new IniciarVendaBusinessArgs
@@ -48,8 +49,41 @@ namespace PelnoDex.PDV.Tests
                 DataMovimento = AppConfig.Ambiente.DataMovimento,
                 OperadorId = AppConfig.Ambiente.OperadorId,
                 PontoVendaId = AppConfig.Venda.PontoVendaPadraoId,
-                ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId
+                ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId,
+                AtendimentoOuPreVenda = atendimentoOuPreVenda,
+                Vendedor = atendimentoOuPreVenda?.Vendedor
             });
+        }
+
+        /// <summary>
+        /// A pre-sale or service confirmed at the sale screen (PanelPdv's confirmation): a sale
+        /// begun from it, with its items added as they were ordered.
+        /// </summary>
+        public static VendaVO ImportarAtendimento(AtendimentoTempVW atendimento)
+        {
+            var venda = IniciarVenda(atendimento);
+            foreach (var item in AtendimentoBusiness.GetAtendimentoItens(atendimento))
+            {
+                VendaHelper.IncluirVendaItem(venda, new VendeItemArgs
+                {
+                    Produto = ProdutoBusiness.GetProdutoByCodigo(item.Produto.Id, AppConfig.Venda.TabelaPrecoPadraoId),
+                    CodigoOuEan = item.Ean,
+                    Descricao = item.Descricao,
+                    Unidade = item.Produto.Unidade,
+                    Preco = item.PrecoVenda,
+                    Quantidade = item.Quantidade,
+                    Desconto = item.DescontoValor,
+                    Acrescimo = item.AcrescimoValor,
+                    Frete = item.FreteValor,
+                    ItemIdOrigem = item.Item,
+                    AtendimentoIdOrigem = item.Atendimento.Id,
+                    DataHoraOrigem = item.DataHora,
+                    VendedorOrigem = item.Vendedor,
+                    PrecoTotal = item.PrecoVenda * item.Quantidade,
+                    IsNfce = true
+                });
+            }
+            return venda;
         }
 
         /// <summary>
