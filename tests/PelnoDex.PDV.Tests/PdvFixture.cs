@@ -17,10 +17,10 @@ namespace PelnoDex.PDV.Tests
     /// <summary>
     /// A terminal's local database on MariaDB, made by the MySQL scripts of 006 in the order the
     /// PDV runs them, with what the start needs: register 1 with one operator (password 1234) and
-    /// its seller, a supervisor (password 4321), the consumer customer and a customer with credit,
-    /// one product, cash and credit card payment plans, one card network and the terminal settings,
-    /// whose back office is on a closed local port; the company issues NFC-e in homologation with a
-    /// certificate made for the tests.
+    /// its seller, a supervisor (password 4321), the consumer customer, a customer with credit and
+    /// one with a bounced cheque, one product, cash, credit card and store credit payment plans,
+    /// one card network and the terminal settings, whose back office is on a closed local port; the
+    /// company issues NFC-e in homologation with a certificate made for the tests.
     /// </summary>
     public class PdvFixture : IDisposable
     {
@@ -58,8 +58,11 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbCad_Vendedor (cVendedor, Descricao) VALUES (1, 'Vendedor Balcão')",
                 $"INSERT INTO TbCad_Operador (cOperador, Nome, Senha, cVendedor, cRegistradora, cTesouraria) VALUES (1, 'Operador 1', '{EncryptUtils.Encrypt("1234")}', 1, 1, 1)",
                 $"INSERT INTO TbCad_Supervisor (cSupervisor, Descricao, Senha, LiberarAberturaRegistradora, LiberarFechamentoRegistradora, LiberarSangriaRegistradora, LiberarSuprimentoRegistradora) VALUES (1, 'Supervisor', '{EncryptUtils.Encrypt("4321")}', 1, 1, 1, 1)",
-                "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj, Limite, ValorTitulosEmAberto) VALUES (1, 'CONSUMIDOR', NULL, 0, 0), (2, 'JOSE DA SILVA', '15877516663', 500, 100)",
+                "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj, Limite, ValorTitulosEmAberto) VALUES (1, 'CONSUMIDOR', NULL, 0, 0), (2, 'JOSE DA SILVA', '15877516663', 500, 100), (3, 'MARIA SOUZA', '52998224725', 500, 0)",
+                "UPDATE TbCad_Cliente SET Estado = 5 WHERE cCliente = 3",
                 "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Cartao) VALUES (1, 'Dinheiro', 1, 0), (2, 'Cartão', 0, 1)",
+                "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Prazo) VALUES (3, 'Crediário', 1)",
+                "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas, DiasEntreParcelas) VALUES (3, 'Crediário 30/60', 3, 2, 30)",
                 "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas, CartaoCredito) VALUES (1, 'Dinheiro', 1, 1, 0), (2, 'Cartão Crédito', 2, 3, 1)",
                 "INSERT INTO TbCad_FinanceiroRedeCartao (cRedeCartao, Descricao, Rede, Cnpj) VALUES (1, 'Rede POS', 'REDE', '01425787000104')",
                 "INSERT INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao, IsCredito, IsDebito) VALUES (1, 'Venda Dinheiro', 1, 0), (8, 'Recebimento Dinheiro', 1, 0), (13, 'Suprimento', 1, 0), (14, 'Sangria Dinheiro', 0, 1)",

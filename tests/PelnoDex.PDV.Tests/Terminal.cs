@@ -8,6 +8,7 @@ using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Config;
+using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Helpers;
@@ -107,7 +108,8 @@ namespace PelnoDex.PDV.Tests
         /// A payment as the payment panel (PanelMenuPagamento.EfetuarPagamento) records it: the
         /// amount handed over is kept, and the part beyond what is left to pay is change.
         /// </summary>
-        public static VendaPagamentoVO Pagar(VendaVO venda, double formaPagamentoId, decimal valor, PagamentoCartaoBusinessArgs cartao = null)
+        public static VendaPagamentoVO Pagar(VendaVO venda, double formaPagamentoId, decimal valor, PagamentoCartaoBusinessArgs cartao = null,
+            ClienteVO cliente = null, int quantidadeParcelas = 1)
         {
             using (var em = PdvFixture.NewEm())
             {
@@ -134,7 +136,7 @@ namespace PelnoDex.PDV.Tests
                     pagamento = VendaBusiness.IncluirVendaPagamento(new IncluiVendaPagamentoBusinessArgs
                     {
                         EntityManager = em, Venda = venda, ValorDocumento = valorDocumento, ValorPagamento = valor,
-                        QuantidadeParcelas = 1, FormaPagamento = forma, MeioPagamentoTroco = forma.MeioPagamento,
+                        QuantidadeParcelas = quantidadeParcelas, FormaPagamento = forma, MeioPagamentoTroco = forma.MeioPagamento, Cliente = cliente,
                         ClienteConsumidorId = AppConfig.Ambiente.ClienteConsumidorId, PodeIdentificarConsumidor = true
                     });
                 }
