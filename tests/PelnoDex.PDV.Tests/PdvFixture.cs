@@ -18,7 +18,7 @@ namespace PelnoDex.PDV.Tests
     /// A terminal's local database on MariaDB, made by the MySQL scripts of 006 in the order the
     /// PDV runs them, with what the start needs: register 1 with one operator (password 1234) and
     /// its seller, a supervisor (password 4321), the consumer customer, a customer with credit and
-    /// one with a bounced cheque, one product, cash, credit card and store credit payment plans,
+    /// one with a bounced cheque, one product, cash, credit card, store credit and Pix payment plans,
     /// one card network and the terminal settings, whose back office is on a closed local port; the
     /// company issues NFC-e in homologation with a certificate made for the tests.
     /// </summary>
@@ -61,7 +61,8 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbCad_Cliente (cCliente, NomeRazao, CpfCnpj, Limite, ValorTitulosEmAberto) VALUES (1, 'CONSUMIDOR', NULL, 0, 0), (2, 'JOSE DA SILVA', '15877516663', 500, 100), (3, 'MARIA SOUZA', '52998224725', 500, 0)",
                 "UPDATE TbCad_Cliente SET Estado = 5 WHERE cCliente = 3",
                 "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Cartao) VALUES (1, 'Dinheiro', 1, 0), (2, 'Cartão', 0, 1)",
-                "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Prazo) VALUES (3, 'Crediário', 1)",
+                "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Prazo, Pix) VALUES (3, 'Crediário', 1, 0), (4, 'Pix', 0, 1)",
+                "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas) VALUES (4, 'Pix', 4, 1)",
                 "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas, DiasEntreParcelas) VALUES (3, 'Crediário 30/60', 3, 2, 30)",
                 "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, Descricao, cMeioPagamento, QtdeParcelas, CartaoCredito) VALUES (1, 'Dinheiro', 1, 1, 0), (2, 'Cartão Crédito', 2, 3, 1)",
                 "INSERT INTO TbCad_FinanceiroRedeCartao (cRedeCartao, Descricao, Rede, Cnpj) VALUES (1, 'Rede POS', 'REDE', '01425787000104')",
