@@ -16,6 +16,7 @@ using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PelnoDex.PDV.Web.Exporter
 {
@@ -123,19 +124,19 @@ namespace PelnoDex.PDV.Web.Exporter
                         // arrays; the serializer uses this same list, so the column order here is
                         // the order the terminal reads.
                         var columns = ExpressionList.New(
-                            () => atendimentoGourmetMapa.Id.To(typeof(object))
-                            , () => atendimentoGourmetMapa.Tipo.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ComandaId.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ComandaDescricao.To(typeof(object))
-                            , () => atendimentoGourmetMapa.LocalizacaoComandaId.To(typeof(object))
-                            , () => atendimentoGourmetMapa.LocalizacaoComandaDescricao.To(typeof(object))
-                            , () => atendimentoGourmetMapa.VendedorId.To(typeof(object))
-                            , () => atendimentoGourmetMapa.VendedorNome.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ClienteId.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ClienteNome.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ValorTotal.To(typeof(object))
-                            , () => atendimentoGourmetMapa.ValorTotalFaturamento.To(typeof(object))
-                            , () => atendimentoGourmetMapa.Comprador.To(typeof(object))
+                            () => atendimentoGourmetMapa.Id
+                            , () => atendimentoGourmetMapa.Tipo
+                            , () => atendimentoGourmetMapa.ComandaId
+                            , () => atendimentoGourmetMapa.ComandaDescricao
+                            , () => atendimentoGourmetMapa.LocalizacaoComandaId
+                            , () => atendimentoGourmetMapa.LocalizacaoComandaDescricao
+                            , () => atendimentoGourmetMapa.VendedorId
+                            , () => atendimentoGourmetMapa.VendedorNome
+                            , () => atendimentoGourmetMapa.ClienteId
+                            , () => atendimentoGourmetMapa.ClienteNome
+                            , () => atendimentoGourmetMapa.ValorTotal
+                            , () => atendimentoGourmetMapa.ValorTotalFaturamento
+                            , () => atendimentoGourmetMapa.Comprador
                         );
 
                         var items = em.GetAllArray(atendimentoGourmetMapa, columns, dc);
@@ -229,14 +230,14 @@ namespace PelnoDex.PDV.Web.Exporter
 
                         // Column order here is the order of values in each serialized row.
                         var columns = ExpressionList.New(
-                            () => atendimentoEntregaMapa.Id.To(typeof(object))
-                            , () => atendimentoEntregaMapa.Tipo.To(typeof(object))
-                            , () => atendimentoEntregaMapa.ComandaId.To(typeof(object))
-                            , () => atendimentoEntregaMapa.ComandaDescricao.To(typeof(object))
-                            , () => atendimentoEntregaMapa.ClienteId.To(typeof(object))
-                            , () => atendimentoEntregaMapa.ClienteNome.To(typeof(object))
-                            , () => atendimentoEntregaMapa.ValorTotal.To(typeof(object))
-                            , () => atendimentoEntregaMapa.EntregadorId.To(typeof(object))
+                            () => atendimentoEntregaMapa.Id
+                            , () => atendimentoEntregaMapa.Tipo
+                            , () => atendimentoEntregaMapa.ComandaId
+                            , () => atendimentoEntregaMapa.ComandaDescricao
+                            , () => atendimentoEntregaMapa.ClienteId
+                            , () => atendimentoEntregaMapa.ClienteNome
+                            , () => atendimentoEntregaMapa.ValorTotal
+                            , () => atendimentoEntregaMapa.EntregadorId
                         );
 
                         var items = em.GetAllArray(atendimentoEntregaMapa, columns, dc);
@@ -452,6 +453,26 @@ namespace PelnoDex.PDV.Web.Exporter
         #endregion
 
         #region local methods
+
+        /// <summary>
+        /// The company's ticket cards among the given ids, as one table named by the view's
+        /// description.
+        /// </summary>
+        private static IList<QueryCommand> GetComandaQueryList(IEntityManager em, int empresaId, double[] comandaIds)
+        {
+            var comanda = new ComandaPdvVW();
+            var ids = comandaIds.Cast<object>().ToArray();
+            var queryComanda = em.Query(comanda,
+                ExpressionList.New(
+                    () => comanda.Id, () => comanda.Descricao, () => comanda.Numero, () => comanda.IsBloqueada, () => comanda.IsEntrega
+                ),
+                DetachedCriteria.New(
+                    () => RestrictionExtensions.In(comanda.Id, ids)
+                    , () => comanda.EmpresaId == empresaId
+                ));
+
+            return new List<QueryCommand> { queryComanda };
+        }
 
         /// <summary>
         /// Builds one named query per result table for each ticket, keyed by the table's

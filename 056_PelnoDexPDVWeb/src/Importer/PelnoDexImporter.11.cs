@@ -44,6 +44,7 @@ using PelnoDex.PDV.Web.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OperacaoPagamentoVO = PelnoDex.PDV.Domain.Entities.Operacao.Pagamento.OperacaoPagamentoVO;
 namespace PelnoDex.PDV.Web.Importer
 {
     public partial class PelnoDexImporter : PelnoDex.PDV.Web.Importer.Importer
@@ -173,7 +174,7 @@ namespace PelnoDex.PDV.Web.Importer
                                     () => contasReceberParcelaElretecVO.DocumentoContratoReceber.Empresa.Id == empresaId,
                                     () => contasReceberParcelaElretecVO.DocumentoContratoReceber.Cliente.Id == clienteElretec.Id,
                                     () => contasReceberParcelaElretecVO.Id == contasReceberPdv.Id,
-                                    () => contasReceberParcelaElretecVO.Tipo == DocumentoTipoEnum.Credito
+                                    () => contasReceberParcelaElretecVO.Tipo == DocumentoTipoEnum.DevolucaoCredito
                                     )
                                 );
 
@@ -271,7 +272,7 @@ namespace PelnoDex.PDV.Web.Importer
                                     string numeroDocumento = contasReceberPajes.FirstOrDefault()?.NumeroDocumento ?? ".";
                                     string observacao = $"Pag. Doc. (PDV): {numeroDocumento} - {clienteElretec.Pessoa.DefaultText}";
 
-                                    OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(emElretec, recebimento.Operacao, pagamento.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.RecebimentoDinheiro);
+                                    OperacaoRecebimentoVO operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimentoAVista(emElretec, recebimento.Operacao, pagamento.Valor, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
                                     operacaoRecebimento.Persisted = true;
                                     emElretec.Save(operacaoRecebimento);
 
@@ -292,27 +293,27 @@ namespace PelnoDex.PDV.Web.Importer
                                     // Defaults to a plain title receipt. The type chosen here must
                                     // match the branch further down that writes the matching card,
                                     // cheque, Pix or credit records.
-                                    TipoOperacaoFinanceiraEnum tipoManutencao = TipoOperacaoFinanceiraEnum.RecebimentoTitulo;
-                                    FaturamentoTipoEnum faturamentoTipo = FaturamentoTipoEnum.Titulo;
+                                    TipoOperacaoFinanceiraEnum tipoManutencao = TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber;
+                                    FaturamentoTipoEnum faturamentoTipo = FaturamentoTipoEnum.Duplicata;
 
                                     if (meioPagamento.Cartao || meioPagamento.TEF)
                                     {
-                                        tipoManutencao = TipoOperacaoFinanceiraEnum.RecebimentoCartaoCredito;
+                                        tipoManutencao = TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber;
                                         faturamentoTipo = FaturamentoTipoEnum.Cartao;
                                     }
                                     else if (meioPagamento.Cheque)
                                     {
-                                        tipoManutencao = TipoOperacaoFinanceiraEnum.RecebimentoCheque;
+                                        tipoManutencao = TipoOperacaoFinanceiraEnum.InclusaoChequeReceber;
                                         faturamentoTipo = FaturamentoTipoEnum.Cheque;
                                     }
                                     else if (meioPagamento.Credito)
                                     {
-                                        tipoManutencao = TipoOperacaoFinanceiraEnum.RecebimentoCreditoCliente;
+                                        tipoManutencao = TipoOperacaoFinanceiraEnum.Credito;
                                         faturamentoTipo = FaturamentoTipoEnum.Credito;
                                     }
                                     else if (meioPagamento.Pix)
                                     {
-                                        tipoManutencao = TipoOperacaoFinanceiraEnum.RecebimentoPIX;
+                                        tipoManutencao = TipoOperacaoFinanceiraEnum.Pix;
                                         faturamentoTipo = FaturamentoTipoEnum.Pix;
                                     }
 
@@ -670,7 +671,7 @@ namespace PelnoDex.PDV.Web.Importer
                                 Usuario = usuarioElretec,
                                 Recebimento = recebimento,
                                 DataRecebimento = recebimento.DataRecebimento,
-                                DocTipo = DocumentoTipoEnum.Credito,
+                                DocTipo = DocumentoTipoEnum.DevolucaoCredito,
                                 ValorCapital = valorCapital,
                                 ValorTotal = valorTotal,
                                 ValorRestante = 0,

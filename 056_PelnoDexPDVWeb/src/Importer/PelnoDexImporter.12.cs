@@ -195,7 +195,7 @@ namespace PelnoDex.PDV.Web.Importer
                             // that already exists.
                             if (abastecimento.IsLancamentoManual || abastecimento.IsLancamentoLocal)
                             {
-                                int numCOO = GerarNumCoo(abastecimento.NumCOO);
+                                int numCOO = GerarNumCoo(abastecimento.NumCOO, 1);
                                 // Checking for an existing record first keeps a resent batch from
                                 // creating duplicate manual calibration records.
                                 bool jaExisteAfericaoManual = ChecarSeAbastecimentoManualExiste(entityManager, abastecimento, numCOO, empresaId);
@@ -220,7 +220,7 @@ namespace PelnoDex.PDV.Web.Importer
                                         VolumeTotal = abastecimento.VolumeTotal,
                                         Encerrante = abastecimento.Encerrante,
                                         DataHora = abastecimento.DataHora,
-                                        Estado = AbastecimentoEstadoEnum.EmAfericao,
+                                        Estado = AbastecimentoEstadoEnum.Afericao,
                                         IsLancamentoManual = abastecimento.IsLancamentoManual,
                                         IdentificacaoId = cartaoId,
                                         RegistradoraAbertura = registradoraAbertura,
@@ -236,7 +236,7 @@ namespace PelnoDex.PDV.Web.Importer
                             else
                             {
                                 AbastecimentoVO abastecimentoElretec = GetAbastecimento(entityManager, abastecimento);
-                                abastecimentoElretec.Estado = AbastecimentoEstadoEnum.EmAfericao;
+                                abastecimentoElretec.Estado = AbastecimentoEstadoEnum.Afericao;
                                 abastecimentoElretec.RegistradoraAbertura = registradoraAbertura;
                                 abastecimentoElretec.NumeroCOO = abastecimento.NumCOO;
 

@@ -19,6 +19,7 @@ namespace PelnoDex.PDV.Web.Importer {
     using System;
     using System.Collections.Generic;
     using System.Linq;
+using ProdutoAdicionalTipoEnum = PelnoDex.Domain.Enums.Produto.ProdutoAdicionalTipoEnum;
 
     public partial class PelnoDexImporter : Importer {
         /// <summary>
@@ -126,7 +127,7 @@ namespace PelnoDex.PDV.Web.Importer {
                     // Fetches or creates the order that groups this batch of items, passing the
                     // finished flag. This must run before the items are saved because each item
                     // links to it.
-                    AtendimentoMesaPedidoVO atendimentoMesaPedidoElretec = GourmetBusiness.GetAtendimentoMesaPedido(entityManager, atendimentoElretec.Empresa, usuarioElretec, vendedorElretec, atendimentoElretec, pontoVendaElretec, atendimentoItemInclusao.IsPedidoFinalizado, needSaveItems: true)!;
+                    AtendimentoMesaPedidoVO atendimentoMesaPedidoElretec = GourmetBusiness.GetAtendimentoMesaPedido(entityManager, atendimentoElretec.Empresa, usuarioElretec, vendedorElretec, atendimentoElretec, pontoVendaElretec, atendimentoItemInclusao.IsPedidoFinalizado, isGerarSeNaoExistir: true)!;
                     // Items are grouped by their main-product id. Items with no main product share
                     // key -1, so all stand-alone items form one group with no kit. Each group that
                     // has a main product gets its own kit row, to which its items are linked.
@@ -157,7 +158,7 @@ namespace PelnoDex.PDV.Web.Importer {
                             ProdutoEmbalagemVO? produtoEmbalagem = produtoConsultaElretec.ProdutoEmbalagem;
                             // Items from a finished order are recorded as delivered. All other
                             // items wait for preparation.
-                            AtendimentoItemEstadoEnum estado = atendimentoItemInclusao.IsPedidoFinalizado ? AtendimentoItemEstadoEnum.Entregue : AtendimentoItemEstadoEnum.AguardandoPreparo;
+                            AtendimentoItemEstadoEnum estado = atendimentoItemInclusao.IsPedidoFinalizado ? AtendimentoItemEstadoEnum.Valido : AtendimentoItemEstadoEnum.Valido;
                             string descricao = GetVendaItemDescricao(atendimentoMesaItem.ProdutoDescricao, produtoEmbalagem!.Descricao, produtoEmbalagem.Id!.Value);
                             AtendimentoItemVO atendimentoItemElretec = new AtendimentoItemVO();
                             atendimentoItemElretec.Atendimento = atendimentoElretec;

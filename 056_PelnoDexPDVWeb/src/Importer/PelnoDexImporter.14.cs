@@ -108,7 +108,7 @@ namespace PelnoDex.PDV.Web.Importer
 						// Only an atendimento in EmAtendimento may change its comanda; any other
 						// state, such as closed, is reported with its description and nothing is
 						// written.
-						if (atendimentoElretec.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoEstadoEnum.EmAtendimento) throw new InvalidOperationException(string.Format("O atendimento '{0}' encontra-se {1} no Sistema Gestor.{2}Não é possível alterar a comanda.", atendimentoId, atendimentoElretec.Estado.Description(), PelnoDexImporter.NewLine(1)));
+						if (atendimentoElretec.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberto) throw new InvalidOperationException(string.Format("O atendimento '{0}' encontra-se {1} no Sistema Gestor.{2}Não é possível alterar a comanda.", atendimentoId, atendimentoElretec.Estado.Description(), PelnoDexImporter.NewLine(1)));
 
 						atendimentoElretec.Comanda = comandaElretec;
 
@@ -163,7 +163,7 @@ namespace PelnoDex.PDV.Web.Importer
 							ExpressionList.New(() => atendimentoElretec.LocalizacaoComanda.Id, () => atendimentoElretec.Estado));
 
 						if (atendimentoElretec == null) throw new InvalidOperationException(string.Format("Atendimento '{0}' inválido no Sistema Gestor.", atendimentoId));
-						if (atendimentoElretec.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoEstadoEnum.EmAtendimento) throw new InvalidOperationException(string.Format("O atendimento '{0}' encontra-se {1} no Sistema Gestor.{2}Não é possível alterar a comanda.", atendimentoId, atendimentoElretec.Estado.Description(), PelnoDexImporter.NewLine(1)));
+						if (atendimentoElretec.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberto) throw new InvalidOperationException(string.Format("O atendimento '{0}' encontra-se {1} no Sistema Gestor.{2}Não é possível alterar a comanda.", atendimentoId, atendimentoElretec.Estado.Description(), PelnoDexImporter.NewLine(1)));
 
 						// The atendimento must be found and be EmAtendimento before the location
 						// is assigned; the same state rule as AlterarComanda applies.
@@ -361,7 +361,7 @@ namespace PelnoDex.PDV.Web.Importer
 						// passed to GetComanda as the comanda id.
 						double atendimentoId = atendimentoIdentificaConsumidor.ComandaId.Value;
 
-						ComandaVO comanda = PelnoDexImporter.GetComanda(
+						ComandaVO comanda = GetComanda(
 							manager,
 							empresaId,
 							atendimentoId,
@@ -421,7 +421,7 @@ namespace PelnoDex.PDV.Web.Importer
 						// GetComandaDelivery as is.
 						double? atendimentoId = atendimentoDeliveryIdentificaConsumidor.ComandaId;
 
-						ComandaVO comanda = PelnoDexImporter.GetComandaDelivery(
+						ComandaVO comanda = GetComandaDelivery(
 							manager,
 							empresaId,
 							atendimentoId,

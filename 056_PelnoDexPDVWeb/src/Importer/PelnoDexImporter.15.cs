@@ -299,7 +299,7 @@ namespace PelnoDex.PDV.Web.Importer
                             if (isCancelarPrimeiraVezItem && isImprimirCancelameno)
                             {
                                 var usuarioElretecCancelarEntregaItem = IntegratorBusiness.PelnoDexIntegratorBusiness.NewUsuarioLoaded(atendimentoMesaItemCancelado.OperadorId);
-                                GourmetBusiness.GravarImpressaoComanda(entityManager, usuarioElretecCancelarEntregaItem, atendimentoMesaPedidoElretec, atendimentoItemElretec, ImpressaoComandaTipoEnum.ImpressaoCancelamentoItem);
+                                GourmetBusiness.GravarImpressaoComanda(entityManager, usuarioElretecCancelarEntregaItem, atendimentoMesaPedidoElretec, atendimentoItemElretec, ImpressaoComandaTipoEnum.ComandaCancelada);
                             }
                         }
 

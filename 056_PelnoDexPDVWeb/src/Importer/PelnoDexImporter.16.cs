@@ -144,7 +144,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                  () => atendimento.Empresa.Id == empresaId,
                                                  () => atendimento.Cliente.Id == cliente.Id,
                                                  () => atendimento.Estado == AtendimentoEstadoEnum.Aberto), 0, 1
-                            ).ToArray().FirstOrDefault();
+                            ).ToArray<AtendimentoVO>().FirstOrDefault();
 
                         atendimentoMesaChecagemCpfCnpjResult.IsExiste = atendimento != null;
                         if (atendimentoMesaChecagemCpfCnpjResult.IsExiste)

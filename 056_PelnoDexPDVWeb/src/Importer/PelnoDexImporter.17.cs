@@ -184,7 +184,7 @@ namespace PelnoDex.PDV.Web.Importer
                                 var message = $"Faturamento {atendimentoFaturamentoElretec.Atendimento.Id}" +
                                     $"-{atendimentoFaturamentoElretec.Id} " +
                                     $"(Valor: {atendimentoFaturamentoElretec.ValorFatura.FormatCurrency()}) existente no Sistema Gestor";
-                                LoggerUtils.LogWarn(this.GetLogger(), message);
+                                LoggerUtils.LogWarn(GetLogger(), message);
                             }
                             else
                             {
@@ -242,7 +242,7 @@ namespace PelnoDex.PDV.Web.Importer
                                 var meioPagamento = formaPagamentoElretec.MeioPagamento;
                                 if (meioPagamento.Dinheiro)
                                 {
-                                    atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.EmEspecie;
+                                    atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Dinheiro;
 
                                     var atendimentoFaturamentoParcelaElretec = new AtendimentoFaturamentoParcelaVO();
                                     // Cash always produces exactly one parcel for the full amount,
@@ -267,8 +267,8 @@ namespace PelnoDex.PDV.Web.Importer
                                             atendimentoElretec.Operacao,
                                             formaPagamento,
                                             valor,
-                                            TipoOperacaoFinanceiraEnum.RecebimentoEspeciePDV,
-                                            TipoOperacaoFinanceiraEnum.RecebimentoEspecie);
+                                            TipoOperacaoFinanceiraEnum.VendaPDV,
+                                            TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
                                         operacaoRecebimento.Persisted = true;
                                         entityManager.Save(operacaoRecebimento);
                                         //Gera Movimentação de Caixa
@@ -304,10 +304,10 @@ namespace PelnoDex.PDV.Web.Importer
                                     // Card and TEF share the card receipt type and the card branch
                                     // below. A payment method matching none of these flags is
                                     // rejected.
-                                    if (meioPagamento.Cartao || meioPagamento.TEF) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.RecebimentoCartaoAVista;
-                                    else if (meioPagamento.Cheque) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.RecebimentoCheque;
-                                    else if (meioPagamento.Prazo) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.RecebimentoPrazo;
-                                    else if (meioPagamento.Pix) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.RecebimentoPix;
+                                    if (meioPagamento.Cartao || meioPagamento.TEF) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber;
+                                    else if (meioPagamento.Cheque) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoChequeReceber;
+                                    else if (meioPagamento.Prazo) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber;
+                                    else if (meioPagamento.Pix) tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.Pix;
                                     else throw new InvalidOperationException($"Meio de pagamento '{meioPagamento.DefaultText}' não permitido para essa operação.");
 
                                     var quantidadeParcelas = operacaoPagamentoParcelas.Count;
@@ -381,7 +381,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                 atendimentoFaturamentoElretec.Atendimento.Operacao,
                                                 formaPagamento,
                                                 valor,
-                                                TipoOperacaoFinanceiraEnum.RecebimentoEspeciePDV,
+                                                TipoOperacaoFinanceiraEnum.VendaPDV,
                                                 tipoOperacaoFinanceiraEnum,
                                                 quantidadeParcelas,
                                                 diasEntreParcelas);
@@ -560,7 +560,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                 atendimentoFaturamentoElretec.Atendimento.Operacao,
                                                 formaPagamento,
                                                 valor,
-                                                TipoOperacaoFinanceiraEnum.RecebimentoEspeciePDV,
+                                                TipoOperacaoFinanceiraEnum.VendaPDV,
                                                 tipoOperacaoFinanceiraEnum,
                                                 quantidadeParcelas,
                                                 diasEntreParcelas);
@@ -699,7 +699,7 @@ namespace PelnoDex.PDV.Web.Importer
                                         // Boleto, grouped under a duplicata contract.
                                         var prazosPdv = operacaoPagamentoParcelas.Cast<OperacaoPagamentoPrazoVO>().ToArray();
 
-                                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Prazo;
+                                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Duplicata;
                                         foreach (var prazoPdvParcela in prazosPdv)
                                         {
                                             var atendimentoFaturamentoParcelaElretec = new AtendimentoFaturamentoParcelaVO();
@@ -722,7 +722,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                 atendimentoFaturamentoElretec.Atendimento.Operacao,
                                                 formaPagamento,
                                                 valor,
-                                                TipoOperacaoFinanceiraEnum.RecebimentoEspeciePDV,
+                                                TipoOperacaoFinanceiraEnum.VendaPDV,
                                                 tipoOperacaoFinanceiraEnum,
                                                 quantidadeParcelas,
                                                 diasEntreParcelas);
@@ -888,7 +888,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                 atendimentoFaturamentoElretec.Atendimento.Operacao,
                                                 formaPagamento,
                                                 valor,
-                                                TipoOperacaoFinanceiraEnum.RecebimentoEspeciePDV,
+                                                TipoOperacaoFinanceiraEnum.VendaPDV,
                                                 tipoOperacaoFinanceiraEnum,
                                                 quantidadeParcelas,
                                                 diasEntreParcelas);

@@ -166,7 +166,7 @@ namespace PelnoDex.PDV.Web.Importer
                 {
                     observacoes = string.Format("{0} ({1:0} - {2}) Vista {3}", tipoVenda, vendaElretec.Id, FormaterUtils.FormatCurrency(atendimentoElretec.ValorTotalLiquido, 2), FormaterUtils.FormatCurrency(valorFatura, 2));
 
-                    var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(vendaElretec.Operacao, formaPagamentoElretec, valorFatura, TipoOperacaoFinanceiraEnum.RegistradoraMovimentacaoDocumento, TipoOperacaoFinanceiraEnum.RegistradoraMovimentacaoEspecie);
+                    var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(vendaElretec.Operacao, formaPagamentoElretec, valorFatura, TipoOperacaoFinanceiraEnum.VendaPDV, TipoOperacaoFinanceiraEnum.RegistradoraEspecie);
 
                     operacaoRecebimento.Persisted = true;
 
@@ -248,36 +248,36 @@ namespace PelnoDex.PDV.Web.Importer
                     // so a means with several flags set takes the first match. A TEF means with no
                     // Cartao flag keeps the installment-note type here, even though it is billed
                     // through the card branch below.
-                    var faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaReceberDuplicataInclusao;
+                    var faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoDuplicataReceber;
 
                     if (meioPagamentoPdv.Cartao)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaReceberCartaoInclusao;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoCartaoReceber;
                     }
                     else if (meioPagamentoPdv.Cheque)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaReceberChequeInclusao;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoChequeReceber;
                     }
                     else if (meioPagamentoPdv.Boleto)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaReceberBoletoInclusao;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoBoletoReceber;
                     }
                     else if (meioPagamentoPdv.Credito)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.CreditoDebito;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.Credito;
                     }
                     else if (meioPagamentoPdv.Vale)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ValeCreditoDebito;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.Vale;
                     }
                     else if (meioPagamentoPdv.Pix)
                     {
-                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaBancariaMovimentacaoEspecie;
+                        faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.ContaBancariaEspecie;
                     }
 
                     // The receipt operation carries the detail type chosen above and the
                     // installment count and interval.
-                    var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(vendaElretec.Operacao, formaPagamentoElretec, valorFatura, TipoOperacaoFinanceiraEnum.RegistradoraMovimentacaoDocumento, faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum, faturamentoQtdParcelas, faturamentoDiasParcelas);
+                    var operacaoRecebimento = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(vendaElretec.Operacao, formaPagamentoElretec, valorFatura, TipoOperacaoFinanceiraEnum.VendaPDV, faturamentoRegistradoraMovimentacaoDocumentoDetalheTipoOperacaoFinanceiraEnum, faturamentoQtdParcelas, faturamentoDiasParcelas);
 
                     operacaoRecebimento.Persisted = true;
 
@@ -295,10 +295,10 @@ namespace PelnoDex.PDV.Web.Importer
                         Cliente = clienteElretecLocal
                     };
 
-                    // The register document is always created with the Prazo type. Each branch
+                    // The register document is always created with the Duplicata type. Each branch
                     // overwrites Tipo and Observacao before the partial save at the end of this
                     // block.
-                    var registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(faturamentoArgs, valorFatura, decimal.Zero, vendaIds, "", FaturamentoTipoEnum.Prazo);
+                    var registradoraMovimentacaoDocumento = RegistradoraBusiness.GerarRegistradoraMovimentacaoDocumento(faturamentoArgs, valorFatura, decimal.Zero, vendaIds, "", FaturamentoTipoEnum.Duplicata);
 
                     registradoraMovimentacaoDocumento.DataHora = vendaPdv.DataHora;
                     registradoraMovimentacaoDocumento.Data = vendaPdv.DataHora.Date;
@@ -314,7 +314,7 @@ namespace PelnoDex.PDV.Web.Importer
                     // PDV installment.
                     if (meioPagamentoPdv.Prazo)
                     {
-                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Prazo;
+                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Duplicata;
 
                         observacoes = string.Format("{0} ({1:0} - {2}) Prazo {3} - {4}X", tipoVenda, vendaElretec.Id, FormaterUtils.FormatCurrency(atendimentoElretec.ValorTotalLiquido, 2), FormaterUtils.FormatCurrency(valorFatura, 2), registradoraMovimentacaoDocumento.QtdParcelas);
 
@@ -402,7 +402,7 @@ namespace PelnoDex.PDV.Web.Importer
                             // remaining value equal to the installment value.
                             documentoParcelaReceber.Situacao = documentoSituacao;
                             documentoParcelaReceber.DataEmissao = vendaPagamentoParcelaPdv.Emissao.Date;
-                            documentoParcelaReceber.HoraEmissao = vendaPagamentoParcelaPdv.GetEmissaoHora();
+                            documentoParcelaReceber.HoraEmissao = GetHoraEmissao(vendaPagamentoParcelaPdv);
                             documentoParcelaReceber.DataVencimento = vendaPagamentoParcelaPdv.Vencimento.Date;
                             documentoParcelaReceber.HoraVencimento = vendaPagamentoParcelaPdv.Vencimento.TimeOfDay;
                             documentoParcelaReceber.Parcela = vendaPagamentoParcelaPdv.Parcela;
@@ -572,7 +572,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             documentoParcelaReceber.Situacao = documentoSituacao;
                             documentoParcelaReceber.DataEmissao = vendaPagamentoParcelaPdv.Emissao.Date;
-                            documentoParcelaReceber.HoraEmissao = vendaPagamentoParcelaPdv.GetEmissaoHora();
+                            documentoParcelaReceber.HoraEmissao = GetHoraEmissao(vendaPagamentoParcelaPdv);
                             documentoParcelaReceber.DataVencimento = vendaPagamentoParcelaPdv.Vencimento.Date;
                             documentoParcelaReceber.HoraVencimento = vendaPagamentoParcelaPdv.Vencimento.TimeOfDay;
                             documentoParcelaReceber.Parcela = vendaPagamentoParcelaPdv.Parcela;
@@ -697,7 +697,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             documentoParcelaReceber.Situacao = documentoSituacao;
                             documentoParcelaReceber.DataEmissao = vendaPagamentoParcelaPdv.Emissao.Date;
-                            documentoParcelaReceber.HoraEmissao = vendaPagamentoParcelaPdv.GetEmissaoHora();
+                            documentoParcelaReceber.HoraEmissao = GetHoraEmissao(vendaPagamentoParcelaPdv);
                             documentoParcelaReceber.DataVencimento = vendaPagamentoParcelaPdv.Vencimento.Date;
                             documentoParcelaReceber.HoraVencimento = vendaPagamentoParcelaPdv.Vencimento.TimeOfDay;
                             documentoParcelaReceber.Parcela = vendaPagamentoParcelaPdv.Parcela;
@@ -849,7 +849,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             documentoParcelaReceber.Situacao = documentoSituacao;
                             documentoParcelaReceber.DataEmissao = vendaPagamentoParcelaPdv.Emissao.Date;
-                            documentoParcelaReceber.HoraEmissao = vendaPagamentoParcelaPdv.GetEmissaoHora();
+                            documentoParcelaReceber.HoraEmissao = GetHoraEmissao(vendaPagamentoParcelaPdv);
                             documentoParcelaReceber.DataVencimento = vendaPagamentoParcelaPdv.Vencimento.Date;
                             documentoParcelaReceber.HoraVencimento = vendaPagamentoParcelaPdv.Vencimento.TimeOfDay;
                             documentoParcelaReceber.Parcela = vendaPagamentoParcelaPdv.Parcela;
@@ -963,7 +963,7 @@ namespace PelnoDex.PDV.Web.Importer
                             throw new InvalidOperationException(string.Format("Cliente '{0}' ({1}) com crédito ({2}) insuficiente.", clienteElretecLocal.Id, clienteElretecLocal.DefaultText, valorSaldo));
                         }
 
-                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.CreditoDebito;
+                        atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Credito;
 
                         var faturamentoParcela = new AtendimentoFaturamentoParcelaVO();
 
@@ -1203,7 +1203,7 @@ namespace PelnoDex.PDV.Web.Importer
                             atendimentoFaturamentoTroco.FormaPagamento = formaPagamentoTroco;
                         }
 
-                        atendimentoFaturamentoTroco.Tipo = FaturamentoTipoEnum.CreditoDebito;
+                        atendimentoFaturamentoTroco.Tipo = FaturamentoTipoEnum.Credito;
                     }
                     else if (meioPagamentoTroco.Vale)
                     {
@@ -1252,7 +1252,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                                     // The voucher value is the change, while Valor of the payment
                                     // is passed as the separate sale value.
-                                    valeCreditoElretec = CreditoBusiness.GerarValeCredito(em, empresa, usuarioVendedor, vendaElretec.Operacao, clientePrincipalElretec, clienteConsumidorPadraoElretec, trocoValor, id, TipoOperacaoFinanceiraEnum.RegistradoraMovimentacaoDocumento, valeValor, true, true, null);
+                                    valeCreditoElretec = CreditoBusiness.GerarValeCredito(em, empresa, usuarioVendedor, vendaElretec.Operacao, clientePrincipalElretec, clienteConsumidorPadraoElretec, trocoValor, id, TipoOperacaoFinanceiraEnum.VendaPDV, valeValor, true, true, null);
                                     valeCreditoElretec.VendaGeradora = vendaElretec;
 
                                     em.Save(valeCreditoElretec, () => valeCreditoElretec.VendaGeradora);

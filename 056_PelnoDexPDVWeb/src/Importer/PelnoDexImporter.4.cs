@@ -62,7 +62,7 @@ namespace PelnoDex.PDV.Web.Importer
         /// </summary>
         private void ChecharSeVendaEstaImportadaNoSistemaGestor(VendaVO vendaPdv)
         {
-            if (vendaPdv.Estado == VendaEstadoEnum.Concluida && vendaPdv.EstadoCancelamento.GetValueOrDefault(-1) == (int)VendaEstadoCancelamentoEnum.NaoCancelada)
+            if (vendaPdv.Estado == PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.Concluida && vendaPdv.EstadoCancelamento.GetValueOrDefault(-1) == (int)VendaEstadoCancelamentoEnum.NaoCancelada)
             {
                 String vendaTipo = GetVendaTipo(vendaPdv);
                 String msgErroVendaImportada = String.Format("{0} '{1}' já importada no Sistema Gestor.", vendaTipo, vendaPdv.Id);
@@ -104,7 +104,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                     // Cancelling is blocked while the atendimento waits for its invoice to be
                     // printed.
-                    if (estadoAtendimentoElretec == AtendimentoEstadoEnum.AguardandoImpressaoNotaFiscal)
+                    if (estadoAtendimentoElretec == AtendimentoEstadoEnum.DadosFinanceiroFinalizado)
                     {
                         throw new InvalidOperationException(string.Format("Atendimento '{0}' encontra-se no estado '{1}' no Sistema Gestor.",
                             atendimentoElretec.Id, estadoAtendimentoElretec.Description()));
@@ -265,10 +265,10 @@ namespace PelnoDex.PDV.Web.Importer
                             // The voucher is generated before InserirCredito because the credit
                             // entry is linked to it through valeCredito.
                             valeCreditoReferente = CreditoBusiness.GerarValeCredito(em, empresa, usuario, operacao, cliente, consumidor, valorVale
-                                , IdControle: controleId, tipoOperacaoEnum: TipoOperacaoFinanceiraEnum.InclusaoSaldoInicialVale
-                                , valorTitulo: valorOrigem, isSaldoInicial: true, isSaldoAtivo: true);
+                                , controleId, operacaoOrigemTipo: TipoOperacaoFinanceiraEnum.ValeManual
+                                , valorOrigem: valorOrigem, isPdv: true);
 
-                            CreditoBusiness.InserirCredito(em, empresa, usuario, operacao, consumidor, valorVale, centroCustoValeManual, detalhamento: detalhamento, notasFiscaisReferenciadas: notasFiscaisReferenciadas, forcarDataAbertura: true, valeCredito: valeCreditoReferente);
+                            CreditoBusiness.InserirCredito(em, empresa, usuario, operacao, consumidor, valorVale, centroCustoValeManual, observacao: detalhamento, numeroDocumento: notasFiscaisReferenciadas, vale: valeCreditoReferente);
 
                             // A new voucher starts with the full requested value, so the balance
                             // is not read back from the database.
@@ -484,7 +484,7 @@ namespace PelnoDex.PDV.Web.Importer
                         {
                             UsuarioVO usuarioCancelamentoElretec = PelnoDexIntegratorBusiness.NewUsuarioLoaded(operadorId);
 
-                            preVendaElretec.Estado = PreVendaEstadoEnum.Cancelada;
+                            preVendaElretec.Estado = PreVendaEstadoEnum.Cancelado;
                             preVendaElretec.Atendimento.Estado = AtendimentoEstadoEnum.Cancelado;
                             preVendaElretec.Atendimento.Observacoes = motivo;
                             preVendaElretec.Atendimento.IsPdv = true;

@@ -9,6 +9,7 @@ using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
+using PelnoDex.Domain.Enums.Atendimento;
 using PelnoDex.PDV.Web.Results;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 

@@ -121,7 +121,7 @@ namespace PelnoDex.PDV.Web.Importer
                         atendimentoElretec.FretePercentual = venda.FretePercentual;
                         atendimentoElretec.FreteProdutoValor = 0;
                         atendimentoElretec.FreteProdutoPercentual = 0;
-                        atendimentoElretec.Estado = AtendimentoEstadoEnum.Aprovado;
+                        atendimentoElretec.Estado = AtendimentoEstadoEnum.EncerradoVenda;
                         atendimentoElretec.IsPdv = true;
                         atendimentoElretec.IdVendaOrigemPdv = venda.Id;
                         atendimentoElretec.Comprador = venda.Comprador;
@@ -136,7 +136,7 @@ namespace PelnoDex.PDV.Web.Importer
                         preVendaElretec.Atendimento = atendimentoElretec;
                         preVendaElretec.Empresa = atendimentoElretec.Empresa;
                         preVendaElretec.Operacao = atendimentoElretec.Operacao;
-                        preVendaElretec.Estado = PreVendaEstadoEnum.Servida;
+                        preVendaElretec.Estado = PreVendaEstadoEnum.ConcluidoVenda;
                         preVendaElretec.Data = venda.DataHora.Date;
                         preVendaElretec.Hora = venda.DataHora.TimeOfDay;
                         preVendaElretec.DataHora = venda.DataHora;
@@ -204,7 +204,7 @@ namespace PelnoDex.PDV.Web.Importer
                             atendimentoItemElretec.FretePercentual = item.FretePercentual;
                             atendimentoItemElretec.FreteProdutoValor = 0;
                             atendimentoItemElretec.FreteProdutoPercentual = 0;
-                            atendimentoItemElretec.Estado = AtendimentoItemEstadoEnum.Atendido;
+                            atendimentoItemElretec.Estado = AtendimentoItemEstadoEnum.Valido;
                             atendimentoItemElretec.DataInclusao = venda.DataHora;
                             atendimentoItemElretec.Vendedor = PelnoDexIntegratorBusiness.NewVendedorLoaded(vendedorItemId);
                             entityManager.Save(atendimentoItemElretec, () => atendimentoItemElretec.Atendimento, () => atendimentoItemElretec.ProdutoEmbalagem, () => atendimentoItemElretec.Ean, () => atendimentoItemElretec.Descricao, () => atendimentoItemElretec.Quantidade, () => atendimentoItemElretec.PrecoCompra, () => atendimentoItemElretec.PrecoCusto, () => atendimentoItemElretec.PrecoVenda, () => atendimentoItemElretec.PrecoAtacado, () => atendimentoItemElretec.QtdeMinimaPrecoAtacado, () => atendimentoItemElretec.TipoPreco, () => atendimentoItemElretec.IdTabelaPreco, () => atendimentoItemElretec.ValorUnitarioLiquido, () => atendimentoItemElretec.ValorUnitarioBruto, () => atendimentoItemElretec.ValorTotalLiquido, () => atendimentoItemElretec.ValorTotalBruto, () => atendimentoItemElretec.DescontoValor, () => atendimentoItemElretec.DescontoPercentual, () => atendimentoItemElretec.DescontoProdutoValor, () => atendimentoItemElretec.DescontoProdutoPercentual, () => atendimentoItemElretec.AcrescimoValor, () => atendimentoItemElretec.AcrescimoPercentual, () => atendimentoItemElretec.AcrescimoProdutoValor, () => atendimentoItemElretec.AcrescimoProdutoPercentual, () => atendimentoItemElretec.FreteValor, () => atendimentoItemElretec.FretePercentual, () => atendimentoItemElretec.FreteProdutoValor, () => atendimentoItemElretec.FreteProdutoPercentual, () => atendimentoItemElretec.Estado, () => atendimentoItemElretec.DataInclusao, () => atendimentoItemElretec.Vendedor);
@@ -275,7 +275,7 @@ namespace PelnoDex.PDV.Web.Importer
                             }
                             else if (pdvMeioPagamento.Prazo)
                             {
-                                atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Prazo;
+                                atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Duplicata;
 
                                 foreach (var vendaPagamentoParcela in vendaPagamentoParcelaCollectionAux)
                                 {
@@ -342,7 +342,7 @@ namespace PelnoDex.PDV.Web.Importer
                             }
                             else if (pdvMeioPagamento.Credito)
                             {
-                                atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Conta;
+                                atendimentoFaturamentoElretec.Tipo = FaturamentoTipoEnum.Credito;
 
                                 var parcela = new AtendimentoFaturamentoParcelaVO();
                                 parcela.Valor = atendimentoFaturamentoElretec.ValorFatura;

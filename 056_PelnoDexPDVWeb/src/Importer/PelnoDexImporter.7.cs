@@ -113,18 +113,18 @@ namespace PelnoDex.PDV.Web.Importer
                         throw new InvalidOperationException(
                             $"Pré-venda '{preVendaId}' inválida no Sistema Gestor.");
 
-                    // The pre-sale becomes Finalizado unless the sale model is "55" (NFeEmitida)
-                    // or "65" (NFCe). Any other model, empty included, keeps Finalizado.
-                    PreVendaEstadoEnum preVendaEstado = PreVendaEstadoEnum.Finalizado;
+                    // The pre-sale becomes ConcluidoVenda unless the sale model is "55" (ConcluidoVendaNFe)
+                    // or "65" (ConcluidoVendaNFCe). Any other model, empty included, keeps ConcluidoVenda.
+                    PreVendaEstadoEnum preVendaEstado = PreVendaEstadoEnum.ConcluidoVenda;
                     string modeloVenda = venda.Modelo.FormatString();
 
                     if (modeloVenda == "55")
                     {
-                        preVendaEstado = PreVendaEstadoEnum.NFeEmitida;
+                        preVendaEstado = PreVendaEstadoEnum.ConcluidoVendaNFe;
                     }
                     else if (modeloVenda == "65")
                     {
-                        preVendaEstado = PreVendaEstadoEnum.NFCe;
+                        preVendaEstado = PreVendaEstadoEnum.ConcluidoVendaNFCe;
                     }
 
                     preVendaElretec.Estado = preVendaEstado;
@@ -143,7 +143,7 @@ namespace PelnoDex.PDV.Web.Importer
                             $"Pré-venda '{preVendaId}' com atendimento '{atendimentoId}' inválido no Sistema Gestor.");
 
                     bool vendaCancelamento = venda.Estado.In(PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.Cancelado,
-                        PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.CanceladoTecnico);
+                        PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.Cancelada);
 
                     ClienteVW clienteElretec =
                         PelnoDexIntegratorBusiness.GetClienteIdentificacao(em, atendimentoElretec, identificaConsumidor);
@@ -209,7 +209,7 @@ namespace PelnoDex.PDV.Web.Importer
                     vendaElretec.Empresa = atendimentoElretec.Empresa;
                     vendaElretec.Operacao = atendimentoElretec.Operacao;
                     vendaElretec.Atendimento = atendimentoElretec;
-                    vendaElretec.Estado = PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Novo;
+                    vendaElretec.Estado = PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Concluida;
                     vendaElretec.DataHora = venda.DataHora;
                     vendaElretec.Data = venda.DataHora.Date;
                     vendaElretec.Hora = venda.DataHora.TimeOfDay;
@@ -221,7 +221,7 @@ namespace PelnoDex.PDV.Web.Importer
                         // so both records carry the same values.
                         vendaElretec.UsuarioCancelamento = atendimentoElretec.UsuarioCancelamento;
                         vendaElretec.DataHoraCancelamento = atendimentoElretec.DataHoraCancelamento;
-                        vendaElretec.Estado = PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelado;
+                        vendaElretec.Estado = PelnoDex.Domain.Enums.Atendimento.VendaEstadoEnum.Cancelada;
                     }
 
                     em.Save(vendaElretec, () => vendaElretec.Empresa, () => vendaElretec.Operacao, () => vendaElretec.Atendimento,
@@ -284,7 +284,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                 // Stock is recalculated only for a finalized sale. Cancelled sales leave stock as
                 // it is.
-                if (venda.Estado == PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.Finalizado)
+                if (venda.Estado == PelnoDex.PDV.Domain.Enums.VendaEstadoEnum.Finalizada)
                 {
                     PelnoDexIntegratorBusiness.ExecuteProcedureCalcularEstoque(vendaElretec, notaFiscalPropria);
                 }

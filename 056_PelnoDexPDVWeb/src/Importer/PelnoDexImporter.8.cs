@@ -12,6 +12,7 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Registradora;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.Tesouraria;
+using PelnoDex.Domain.Enums.Financeiro;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
@@ -25,6 +26,8 @@ using System.Linq;
 using System.Security.Permissions;
 using PelnoDexPdvSistemaDomain = PelnoDex.PDV.Domain.Contracts.PdvEntity;
 using PelnoDexSistemaDomain = PelnoDex.Domain.Contracts.PelnoDexEntity;
+using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
+using VendaItemVW = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaItemVW;
 
 namespace PelnoDex.PDV.Web.Importer
 {
@@ -322,7 +325,7 @@ namespace PelnoDex.PDV.Web.Importer
                                                                                                                                 observacaoGerencial,
                                                                                                                                 registradoraMovimentacaoDocumento.NumeroDocumento,
                                                                                                                                 true,
-                                                                                                                                dataHora: entity.DataHora);
+                                                                                                                                dataParam: entity.DataHora);
 
                   tesourariaMovimentacaoEspecie.RegistradoraAbertura = registradoraAbertura;
 
@@ -331,25 +334,25 @@ namespace PelnoDex.PDV.Web.Importer
                 case TipoLancamentoEnum.SANGRIA_DUPLICATA:
                   observacaoGerencial = $"Sangria {encerramento}Duplicata Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.DUPLICATA;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Duplicata;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito - (registradoraEncerramentoElretec?.ValorConferenciaDuplicata ?? 0m);
                   break;
                 case TipoLancamentoEnum.SANGRIA_CARTAO:
                   observacaoGerencial = $"Sangria {encerramento}Cartão Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.CARTAO;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Cartao;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito - (registradoraEncerramentoElretec?.ValorConferenciaCartao ?? 0m);
                   break;
                 case TipoLancamentoEnum.SANGRIA_CHEQUE:
                   observacaoGerencial = $"Sangria {encerramento}Cheque Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.CHEQUE;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Cheque;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito - (registradoraEncerramentoElretec?.ValorConferenciaCheque ?? 0m);
                   break;
                 case TipoLancamentoEnum.SANGRIA_VALE:
                   observacaoGerencial = $"Sangria {encerramento}Vale Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.VALE;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Vale;
                   // Vale adds the counted closing value where cartão, cheque, duplicata and boleto
                   // subtract it. Crédito and Pix also add, so changing the sign changes the debit
                   // stored for these three types.
@@ -358,19 +361,19 @@ namespace PelnoDex.PDV.Web.Importer
                 case TipoLancamentoEnum.SANGRIA_BOLETO:
                   observacaoGerencial = $"Sangria {encerramento}Boleto Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.BOLETO;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Boleto;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito - (registradoraEncerramentoElretec?.ValorConferenciaBoleto ?? 0m);
                   break;
                 case TipoLancamentoEnum.SANGRIA_CREDITO:
                   observacaoGerencial = $"Sangria {encerramento}Crédito Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.CREDITO;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Credito;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito + (registradoraEncerramentoElretec?.ValorConferenciaCredito ?? 0m);                    
                   break;
                 case TipoLancamentoEnum.SANGRIA_PIX:
                   observacaoGerencial = $"Sangria {encerramento}Pix Registradora ({registradoraElretec.Id:0}) - {FormaterUtils.FormatCurrency(valorSangria)} - {observacao}";
 
-                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.PIX;
+                  registradoraMovimentacaoDocumento.Tipo = FaturamentoTipoEnum.Pix;
                   registradoraMovimentacaoDocumento.Debito = registradoraMovimentacaoDocumento.Debito + (registradoraEncerramentoElretec?.ValorConferenciaPix ?? 0m);
                   break;
                 // Any launch type that is not a withdrawal fails the whole batch.

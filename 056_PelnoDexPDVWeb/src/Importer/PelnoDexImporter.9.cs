@@ -490,7 +490,7 @@ namespace PelnoDex.PDV.Web.Importer
                 }
                 catch (Exception ex)
                 {
-                    LoggerUtils.LogError(this.GetLogger(), string.Format("Falha ao enviar RALBETO de encerramento da registradora '{0}'.", registradoraAberturaElretec.Id), ex);
+                    LoggerUtils.LogError(GetLogger(), string.Format("Falha ao enviar RALBETO de encerramento da registradora '{0}'.", registradoraAberturaElretec.Id), ex);
                 }
 
                 // The terminal's own opening id is returned here, not the back-office id.
