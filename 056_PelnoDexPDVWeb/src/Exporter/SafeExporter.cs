@@ -15,6 +15,7 @@ using Safe.Domain.Entities.Operacao.Atendimento;
 using Safe.Domain.Entities.Operacao.Venda;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Veltatec.Base.Utils;
 
 namespace PelnoDex.PDV.Web.Exporter
@@ -32,7 +33,7 @@ namespace PelnoDex.PDV.Web.Exporter
 
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     // The license check for the "Restaurante" module runs before any query. When
                     // it marks the result as blocked, the method returns the configured result
@@ -134,7 +135,7 @@ namespace PelnoDex.PDV.Web.Exporter
 
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     wsResult = ChecarLiberacaoSafe(em, "Restaurante").ConfigureWsResult(wsResult);
 
@@ -206,13 +207,13 @@ namespace PelnoDex.PDV.Web.Exporter
         {
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     var atendimentoMesa = new PdvAtendimentoMesaVW();
 
-                    var atendimentos = em.GetAtendimentosMesaVW(
-                        criteria: null,
-                        expressionList: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
+                    var atendimentos = SafeIntegratorBusiness.GetAtendimentosMesaVW(em,
+                        comandaIds: null,
+                        expressions: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
 
                     var querys = GetAtendimentoGourmetQueryDict(em, atendimentos, true);
 
@@ -229,13 +230,13 @@ namespace PelnoDex.PDV.Web.Exporter
         {
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     var atendimentoMesa = new PdvAtendimentoMesaVW();
 
-                    var atendimentoVW = em.GetAtendimentoMesaVW(
-                        atendimentoId: atendimentoId,
-                        expressionList: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
+                    var atendimentoVW = SafeIntegratorBusiness.GetAtendimentoMesaVW(em,
+                        id: atendimentoId,
+                        expressions: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
 
                     // A missing atendimento is raised as an exception so that it goes through the
                     // common error result.
@@ -259,13 +260,13 @@ namespace PelnoDex.PDV.Web.Exporter
         {
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     var atendimentoMesa = new PdvAtendimentoMesaVW();
 
-                    var atendimentos = em.GetAtendimentosMesaVW(
+                    var atendimentos = SafeIntegratorBusiness.GetAtendimentosMesaVW(em,
                         comandaIds: comandaIds,
-                        expressionList: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
+                        expressions: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId));
 
                     // When no atendimento is open for the requested comandas, the comanda data
                     // itself is returned instead of an empty set.
@@ -289,15 +290,15 @@ namespace PelnoDex.PDV.Web.Exporter
 
             try
             {
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     var atendimentoMesa = new PdvAtendimentoMesaVW();
                     // The lookup result replaces the instance used to build the expressions. The
                     // lambdas have already been turned into the expression list, so the
                     // reassignment does not affect it. A null result is checked next.
-                    atendimentoMesa = em.GetAtendimentoMesaVW(
-                        atendimentoId: atendimentoId,
-                        expressionList: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId, () => atendimentoMesa.Observacoes));
+                    atendimentoMesa = SafeIntegratorBusiness.GetAtendimentoMesaVW(em,
+                        id: atendimentoId,
+                        expressions: ExpressionList.New(() => atendimentoMesa.Id, () => atendimentoMesa.ComandaId, () => atendimentoMesa.ClienteId, () => atendimentoMesa.Observacoes));
 
                     if (atendimentoMesa == null)
                     {
@@ -354,6 +355,18 @@ namespace PelnoDex.PDV.Web.Exporter
         /// Dictionary.Add throws on a duplicate key, so the same atendimento must not appear twice
         /// in the input. An empty input gives an empty dictionary.
         /// </summary>
+        /// <summary>
+        /// The ticket cards among the given ids, as one table named by the view's description.
+        /// </summary>
+        private static IList<QueryCommand> GetComandaQueryList(IEntityManager em, double[] comandaIds)
+        {
+            var comanda = new PdvMesaVW();
+            var ids = comandaIds.Cast<object>().ToArray();
+            var queryComanda = em.Query(comanda, ExpressionList.New(() => comanda.Id, () => comanda.Descricao, () => comanda.Numero, () => comanda.IsBloqueada, () => comanda.IsEntrega), DetachedCriteria.New(() => RestrictionExtensions.In(comanda.Id, ids)));
+
+            return new List<QueryCommand> { queryComanda };
+        }
+
         private IDictionary<string, QueryCommand> GetAtendimentoGourmetQueryDict(IEntityManager em, IEnumerable<PdvAtendimentoMesaVW> atendimentos, bool isApenasCabecalho = false)
         {
             var querys = new Dictionary<string, QueryCommand>();

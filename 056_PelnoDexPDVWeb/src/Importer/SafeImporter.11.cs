@@ -171,7 +171,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                 #region Exportar contas à receber...
 
-                using (var em = args.empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(args.empresaId))
                 {
                     try
                     {
@@ -221,7 +221,7 @@ namespace PelnoDex.PDV.Web.Importer
                 // This second transaction is separate from the header save. If it rolls back, the
                 // header stays saved with Concluido false, and the next attempt finds it by origin
                 // id and updates it instead of creating another.
-                using (var em = empresaId.CreateEntityManager())
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     try
                     {

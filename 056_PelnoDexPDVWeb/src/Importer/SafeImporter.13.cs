@@ -369,21 +369,21 @@ namespace PelnoDex.PDV.Web.Importer
                         }
 
                         MesaVW comandaVW = new MesaVW();
-                        comandaVW = GetComandaVW(entityManager, atendimentoPdv.ComandaId.Value, ExpressionList.New(() => comandaVW.Id, () => comandaVW.Descricao, () => comandaVW.AtendimentoMesa.Id, () => comandaVW.AtendimentoMesa.Data, () => comandaVW.AtendimentoMesa.HoraIni, () => comandaVW.Venda.Id, () => comandaVW.Venda.Data, () => comandaVW.Venda.Hora, () => comandaVW.Venda.ValorTotal));
+                        comandaVW = GetComandaVW(entityManager, atendimentoPdv.ComandaId.Value, ExpressionList.New(() => comandaVW.Id, () => comandaVW.Descricao, () => comandaVW.AtendimentoMesa.Id, () => comandaVW.AtendimentoMesa.Data, () => comandaVW.AtendimentoMesa.HoraIni, () => comandaVW.AtendimentoMesa.Venda.Id, () => comandaVW.AtendimentoMesa.Venda.Data, () => comandaVW.AtendimentoMesa.Venda.Hora, () => comandaVW.AtendimentoMesa.Venda.ValorTotal));
 
                         // The table reference is built from the view's Id and description. The
                         // sale and session come from whatever the view has attached, and either
                         // may be null.
                         mesaSafe = SafeIntegratorBusiness.NewComandaLoaded(comandaVW.Id, comandaVW.Descricao);
-                        vendaSafe = comandaVW.Venda;
+                        vendaSafe = comandaVW.AtendimentoMesa.Venda;
                         atendimentoMesaSafe = comandaVW.AtendimentoMesa;
                     }
 
-                    PdvOperadorVW operador = GetOperador(entityManager, atendimentoPdv.OperadorId);
+                    PdvOperadorVW operador = GetOperador(entityManager, atendimentoPdv.OperadorId.Value);
 
                     string operadorDefaultText = operador.DefaultText;
 
-                    double vendedorId = atendimentoPdv.VendedorId;
+                    double vendedorId = atendimentoPdv.VendedorId.Value;
 
                     // No sale is attached, so a new one is opened for the default consumer
                     // customer.

@@ -84,13 +84,13 @@ namespace PelnoDex.PDV.Web.Importer
                         // Only Id, Descricao and Venda.Id are loaded. The check below needs Venda,
                         // and the new tab is built from Id and Descricao alone.
                         comandaVW = GetComandaVW(em, comandaId, ExpressionList.New(() => comandaVW.Id, () => comandaVW.Descricao, 
-                                                                                  () => comandaVW.Venda.Id));
+                                                                                  () => comandaVW.AtendimentoMesa.Venda.Id));
 
                         // A tab already bound to another sale is refused. Otherwise one tab would
                         // point at two open services.
-                        if (comandaVW.Venda != null)
+                        if (comandaVW.AtendimentoMesa.Venda != null)
                         {
-                            throw new InvalidOperationException(string.Format("Comanda '{0}' ({1}) está vinculada ao atendimento '{2}' no Sistema Gestor.", comandaVW.Id, comandaVW.DefaultText, comandaVW.Venda.Id));
+                            throw new InvalidOperationException(string.Format("Comanda '{0}' ({1}) está vinculada ao atendimento '{2}' no Sistema Gestor.", comandaVW.Id, comandaVW.DefaultText, comandaVW.AtendimentoMesa.Venda.Id));
                         }
 
                         AtendimentoMesaVO atendimentoMesaSafe = new AtendimentoMesaVO();
@@ -627,7 +627,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                         if (!hasMultiplosValidos)
                         {
-                            SafeIntegratorBusiness.CancelarAtendimentoGourmetPedido(em, vendaSafe, atendimentoMesaPedidoSafe);
+                            SafeIntegratorBusiness.CancelarAtendimentoGourmetPedido(em, vendaSafe, atendimentoMesaPedidoSafe, false);
                         }
                         else
                         {
@@ -642,9 +642,9 @@ namespace PelnoDex.PDV.Web.Importer
                             // All three totals are summed from valid items only, e.g. removing a
                             // 10.00 line from a 35.00 sale leaves ValorTotal at 25.00 when the
                             // rest are valid.
-                            vendaSafe.ValorTotal = SafeIntegratorBusiness.GetVendaItemValorTotalLiquido(em, vendaSafe, apenasItensValidos: true);
-                            vendaSafe.DescontoValor = SafeIntegratorBusiness.GetVendaItemValorTotalDescontoGeral(em, vendaSafe, apenasItensValidos: true);
-                            vendaSafe.AcrescimoValor = SafeIntegratorBusiness.GetVendaItemValorTotalJurosGeral(em, vendaSafe, apenasItensValidos: true);
+                            vendaSafe.ValorTotal = SafeIntegratorBusiness.GetVendaItemValorTotalLiquido(em, vendaSafe, isAtendimentoMesa: true);
+                            vendaSafe.DescontoValor = SafeIntegratorBusiness.GetVendaItemValorTotalDescontoGeral(em, vendaSafe, isAtendimentoMesa: true);
+                            vendaSafe.AcrescimoValor = SafeIntegratorBusiness.GetVendaItemValorTotalJurosGeral(em, vendaSafe, isAtendimentoMesa: true);
 
                             em.Save(vendaSafe, () => vendaSafe.ValorTotal, () => vendaSafe.DescontoValor, () => vendaSafe.AcrescimoValor);
                         }

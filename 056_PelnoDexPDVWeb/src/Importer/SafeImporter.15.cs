@@ -132,7 +132,7 @@ namespace PelnoDex.PDV.Web.Importer
                             var atendimentoMesa = new AtendimentoMesaVO();
                             var atendimentoMesaArray = entityManager.Query(atendimentoMesa,
                                     ExpressionList.New(() => atendimentoMesa.Mesa.Id, () => atendimentoMesa.Mesa.Descricao),
-                                    DetachedCriteria.New(() => atendimentoMesa.Fechada == false, () => atendimentoMesa.Venda.Fechada == false, () => atendimentoMesa.Venda.Cliente == cliente.Id), 0, 1).ToArray();
+                                    DetachedCriteria.New(() => atendimentoMesa.Fechada == false, () => atendimentoMesa.Venda.Fechada == false, () => atendimentoMesa.Venda.Cliente == cliente.Id), 0, 1).ToArray<AtendimentoMesaVO>();
 
                             if (atendimentoMesaArray.Length > 0)
                             {

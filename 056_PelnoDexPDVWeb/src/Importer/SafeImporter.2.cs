@@ -216,7 +216,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                     NFeEstado? estado = GetEstadoNFe(notaFiscalPropriaSafe.Estado);
                     //CANCELA PARA VENDAS COM NF AINDA NÃO AUTORIZDA
-                    if (estado.In(NFeEstado.Aguardando, NFeEstado.ConfirmarEnvio, NFeEstado.Digitada, NFeEstado.ErroAutorizacao, NFeEstado.Transmitida))
+                    if (estado.In(NFeEstado.NaoEmitida, NFeEstado.Enviada, NFeEstado.Gerado, NFeEstado.ErroAutorizacao, NFeEstado.Enviada))
                     {
                         notaFiscalPropriaSafe.Estado = 1;
                         notaFiscalPropriaSafe.NFeInutilizada = true;

@@ -120,7 +120,7 @@ namespace PelnoDex.PDV.Web.Importer
                     var estado = GetEstadoNFe(notaFiscalPropriaSafe.Estado);
                     // These states get voided. Denegada is listed here, so the later IsNotIn check
                     // never sees it.
-                    if (estado.In(NFeEstado.Rascunho, NFeEstado.ValidadaNSJ, NFeEstado.AguardandoTransmissao, NFeEstado.TransmitidaSemProtocolo, NFeEstado.Denegada))
+                    if (estado.In(NFeEstado.NaoEmitida, NFeEstado.Gerado, NFeEstado.Gerado, NFeEstado.Enviada, NFeEstado.Denegada))
                     {
                         notaFiscalPropriaSafe.Estado = (int)NFeEstado.Inutilizada;
                         notaFiscalPropriaSafe.NFeInutilizada = true;
@@ -200,7 +200,7 @@ namespace PelnoDex.PDV.Web.Importer
                     var estado = GetEstadoNFe(notaFiscalPropriaSafe.Estado);
                     // Invoices already in one of these states are skipped, so their items and rows
                     // are kept.
-                    if (estado != null && estado.In(NFeEstado.Inutilizada, NFeEstado.Cancelada, NFeEstado.Denegada, NFeEstado.Enviada, NFeEstado.Gerando))
+                    if (estado != null && estado.In(NFeEstado.Inutilizada, NFeEstado.Cancelada, NFeEstado.Denegada, NFeEstado.Enviada, NFeEstado.Gerado))
                     {
                         continue;
                     }
@@ -294,10 +294,10 @@ namespace PelnoDex.PDV.Web.Importer
             }
 
             // Delete mesa
-            if (!isAtendimentoGourmet && vendaPdv.MesaId.HasValue)
+            if (!isAtendimentoGourmet && vendaPdv.ComandaId.HasValue)
             {
                 var mesaSafeVO = new MesaVO();
-                em.Delete(mesaSafeVO, DetachedCriteria.New(() => mesaSafeVO.Id == vendaPdv.MesaId));
+                em.Delete(mesaSafeVO, DetachedCriteria.New(() => mesaSafeVO.Id == vendaPdv.ComandaId));
             }
 
             // Delete comanda

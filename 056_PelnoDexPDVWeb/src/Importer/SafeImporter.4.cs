@@ -82,7 +82,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             // A cancelled or rejected invoice leaves the sale free to be resent;
                             // any other state goes through the checks below.
-                            if (TipoUtils.IsNotIn(estadoNfe, NFeEstado.NFeCanceladaComSucesso, NFeEstado.NFeRejeitada))
+                            if (TipoUtils.IsNotIn(estadoNfe, NFeEstado.Cancelada, NFeEstado.ErroAutorizacao))
                             {
                                 // Runs the first check on the invoice; the duplicate check follows
                                 // only when this one returns without throwing.
@@ -271,7 +271,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             string observacoes = $"Saldo Inicial Vale Manual - Venda PDV No.: {vendaPdv.Id} - COO: {vendaPdv.NumCOO}";
 
-                            SafeIntegratorBusiness.IncluirValorCrCredito(em, (double) empresaId, vendaPdv, clienteConsumidorId, null, valorVale, observacoes, ConvertibleUtils.ToDouble(controleId), valorOrigem, true);
+                            SafeIntegratorBusiness.IncluirValorCrCredito(em, (double) empresaId, vendaPdv, clienteConsumidorId, (PdvVendaVO)null, valorVale, observacoes, ConvertibleUtils.ToDouble(controleId), valorOrigem, true);
 
                             response.Saldo = valorVale;
                         }

@@ -79,7 +79,7 @@ namespace PelnoDex.PDV.Web.Importer
                         }
 
                         double? aberturaId = GetRegistradoraAberturaId(venda);
-                        bool vendaCancelada = venda.Estado.In(VendaEstadoEnum.Cancelada, VendaEstadoEnum.CanceladaAcumulada);
+                        bool vendaCancelada = venda.Estado.In(VendaEstadoEnum.Cancelada, VendaEstadoEnum.Cancelada);
                         string usuarioConfirmacao = venda.GetOperadorNome();
 
                         // Rows left by an earlier import of the same order are removed first, so

@@ -22,6 +22,7 @@ namespace PelnoDex.PDV.Web.Importer
     using System;
     using System.Collections.Generic;
     using System.Linq.Expressions;
+    using VendaVO = PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaVO;
     public partial class SafeImporter : Importer
     {
         /// <summary>
@@ -165,7 +166,7 @@ namespace PelnoDex.PDV.Web.Importer
                             var estado = Importer.GetEstadoNFe(notaFiscalProprSafe.Estado);
                             // An invoice that was never issued or was rejected does not block a
                             // resend. Every other state goes through the invoice resend check.
-                            if (estado.IsNotIn(NFeEstado.NaoEmitida, NFeEstado.Rejeitada))
+                            if (estado.IsNotIn(NFeEstado.NaoEmitida, NFeEstado.ErroAutorizacao))
                                 this.ChecarSePodeReenviarNotaFiscalPropria(notaFiscalProprSafe);
                         }
                     }
@@ -333,7 +334,7 @@ namespace PelnoDex.PDV.Web.Importer
                             var nfeEstado = Importer.GetEstadoNFe(notaFiscaPropriaSafe.Estado);
                             // States that were never authorised are marked as voided, and the
                             // number is no longer tied to the sale.
-                            if (nfeEstado.In(NFeEstado.Inutilizada, NFeEstado.NaoEmitida, NFeEstado.Rejeitada, NFeEstado.EmDigitacao))
+                            if (nfeEstado.In(NFeEstado.Inutilizada, NFeEstado.NaoEmitida, NFeEstado.ErroAutorizacao, NFeEstado.Gerado))
                             {
                                 notaFiscaPropriaSafe.Estado = (int)NFeEstado.Inutilizada;
                                 notaFiscaPropriaSafe.NFeInutilizada = true;

@@ -63,7 +63,6 @@ namespace PelnoDex.PDV.Web.Importer {
                                         continue;
                                     break;
                                 case Domain.Enums.TipoLancamentoEnum.Prazo:
-                                case Domain.Enums.TipoLancamentoEnum.APrazo:
                                     if (!SafeIntegratorBusiness.IsLancarPrazoCaixa(em))
                                         continue;
                                     break;

@@ -202,6 +202,28 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
         }
         #endregion
 
+        /// <summary>
+        /// The pre-sales (SAFE sales) among the given ids.
+        /// </summary>
+        public static IList<PdvVendaVO> GetVendaCollectionByPreVendaIds(IEntityManager em, double[] preVendaIds)
+        {
+            var venda = new PdvVendaVO();
+            var ids = preVendaIds.Cast<object>().ToArray();
+            return em.GetAllList(venda, ExpressionList.New(() => venda), DetachedCriteria.New(() => RestrictionExtensions.In(venda.Id, ids)));
+        }
+
+        /// <summary>
+        /// The items not cancelled of the pre-sales (SAFE sales) among the given ids.
+        /// </summary>
+        public static IList<PdvVendaItemVO> GetVendaItemCollection(IEntityManager em, double[] preVendaIds)
+        {
+            var vendaItem = new PdvVendaItemVO();
+            var ids = preVendaIds.Cast<object>().ToArray();
+            return em.GetAllList(vendaItem, ExpressionList.New(() => vendaItem), DetachedCriteria.New(
+                () => RestrictionExtensions.In(vendaItem.Venda, ids),
+                () => vendaItem.Cancelada == false));
+        }
+
         #region Atendimento Mesa
 
         public static PdvAtendimentoMesaVW GetAtendimentoMesaVW(IEntityManager em, double id, IEnumerable<System.Linq.Expressions.Expression<Func<object>>> expressions = null)
@@ -209,6 +231,21 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             var atendimentoMesa = new PdvAtendimentoMesaVW();
             expressions = expressions ?? ExpressionList.New(() => atendimentoMesa.Id);
             return em.GetEntityByCriteria<PdvAtendimentoMesaVW>(atendimentoMesa, expressions, DetachedCriteria.New(() => atendimentoMesa.Id == id));
+        }
+
+        /// <summary>
+        /// The open table tickets, on the given tabs only when some are given.
+        /// </summary>
+        public static IList<PdvAtendimentoMesaVW> GetAtendimentosMesaVW(IEntityManager em, double[] comandaIds, IEnumerable<System.Linq.Expressions.Expression<Func<object>>> expressions)
+        {
+            var atendimentoMesa = new PdvAtendimentoMesaVW();
+            var criteria = DetachedCriteria.New();
+            if (comandaIds != null)
+            {
+                var ids = comandaIds.Cast<object>().ToArray();
+                criteria.Add(() => RestrictionExtensions.In(atendimentoMesa.ComandaId, ids));
+            }
+            return em.GetAllList(atendimentoMesa, expressions, criteria);
         }
 
         public static AtendimentoMesaVO GetAtendimentoMesa(IEntityManager em, double id, IEnumerable<System.Linq.Expressions.Expression<Func<object>>> expressions = null)

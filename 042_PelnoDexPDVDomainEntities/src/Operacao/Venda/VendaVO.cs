@@ -167,6 +167,12 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         [Column(Name = "cComanda", Header = "Comanda", IsNullable = true)]
         public double? ComandaId { get; set; }
 
+        /// <summary>
+        /// The back-office bill (SAFE Conta) the sale closes; the PDV keeps no column for it, so
+        /// it is set only by the caller that knows it.
+        /// </summary>
+        public double? ContaId { get; set; }
+
         [Column(Name = "cLocalizacaoComanda", Header = "Localização de Comanda", IsNullable = true)]
         public double? LocalizacaoComandaId { get; set; }
 
