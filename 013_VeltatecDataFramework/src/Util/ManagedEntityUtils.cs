@@ -563,6 +563,12 @@ namespace Veltatec.Data.Framework.Util {
                 case DataType.PlacaVeiculo:
                     value = StringUtils.OnlyAlphaNumericChars(value.FormatString());
                     break;
+                // The entity serializer's own data types (Veltatec.Serialization DataTypeUtils)
+                // carry the value already typed: it is converted as it is.
+                case DataType.FLOAT:
+                case DataType.INTEGER:
+                case DataType.BOOLEAN:
+                case DataType.DATETIME:
                 case DataType.Integer:
                 case DataType.NegativeInteger:
                 case DataType.ValorNegativo:

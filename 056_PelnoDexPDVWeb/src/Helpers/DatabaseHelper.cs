@@ -1,6 +1,7 @@
 using System;
 using MySql.Data.MySqlClient;
 using PelnoDex.Domain.Contracts;
+using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Web.Config;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using Safe.Data.Utils;
@@ -45,6 +46,10 @@ namespace PelnoDex.PDV.Web.Helpers
 
             EntityManagerHelper.AddConfiguration(applicationType.ToString(), entityType.Assembly, Preferences.ServerName, Preferences.DatabaseName,
                 DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, Preferences.Username, Preferences.Password);
+
+            // The PDV's entities arrive serialized in the points of sale's uploads: their mapping
+            // is needed to read them, with no database of their own here.
+            EntityManagerHelper.AddConfiguration("PDV", typeof(PdvEntity).Assembly, DatabaseTypeEnum.MySql);
 
             // The Safe companies may each have their own server and database (DbContext reads them).
             if (applicationType == ApplicationType.Safe)

@@ -178,10 +178,11 @@ namespace Veltatec.Base.Utils
         /// </summary>
         public static string StrMax(this string value, int maxLength)
         {
-            if (value == null || value.Length <= maxLength)
+            // A length of 0 or less is no limit: a column declared without a Length keeps its value.
+            if (value == null || maxLength <= 0 || value.Length <= maxLength)
                 return value;
 
-            return maxLength <= 0 ? string.Empty : value.Substring(0, maxLength);
+            return value.Substring(0, maxLength);
         }
 
         /// <summary>
