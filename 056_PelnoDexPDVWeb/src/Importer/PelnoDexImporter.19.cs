@@ -93,6 +93,7 @@ namespace PelnoDex.PDV.Web.Importer
                             , () => vendaElretec.Operacao.Id
                             , () => vendaElretec.Operacao.Empresa.Id
                             , () => vendaElretec.Estado
+                            , () => vendaElretec.Data
                             , () => vendaElretec.NotaFiscalPropria.Empresa.Id
                             , () => vendaElretec.NotaFiscalPropria.Modelo.Id
                             , () => vendaElretec.NotaFiscalPropria.Serie
