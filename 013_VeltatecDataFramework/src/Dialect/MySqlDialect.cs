@@ -196,16 +196,16 @@ namespace Veltatec.Data.Framework.Dialect
         /// </summary>
         public override string QueryStructure(QueryCommand queryCommand)
         {
-            // With SkipRows 0, both the inner select and the outer query get the same LIMIT, which
-            // is harmless. MariaDB drops the ORDER BY of a derived table, so a skipped page limits
-            // the ordered select itself.
+            // MariaDB drops the ORDER BY of a derived table and lets no subquery inside one see the
+            // outer query's aliases (the correlated column subqueries), so the select itself takes
+            // the LIMIT (and OFFSET for a skipped page) rather than a wrapping query.
             if (queryCommand.SkipRows > 0)
             {
                 return string.Format("{0} LIMIT {1} OFFSET {2}", SelectStructure(queryCommand),
                     queryCommand.MaxRows > 0 ? queryCommand.MaxRows.ToString() : "18446744073709551615", queryCommand.SkipRows);
             }
 
-            var sql = PagingQueryStructure(queryCommand, SelectStructure(queryCommand, queryCommand.MaxRows));
+            var sql = SelectStructure(queryCommand, queryCommand.MaxRows);
 
             return sql;
         }
