@@ -1,53 +1,19 @@
 using Veltatec.Base.Utils;
-using Veltatec.Data.EntityBuilder;
-using Veltatec.Data.EntityBuilder.Persister;
-using Veltatec.Data.EntityBuilder.Restrictions;
-using PelnoDex.Business.Cadastros.Empresa;
-using PelnoDex.Business.Operacoes.Compra.NotaFiscalFornecedor;
 using PelnoDex.Business.Preferencias.Empresa.EFD;
-using PelnoDex.Business.Cadastros.TipoIncentivoFiscal;
-using PelnoDex.Business.Cadastros.Endereco;
-using PelnoDex.Business.Cadastros.Organizacao;
 using PelnoDex.Business.Cadastros.Produto;
-using PelnoDex.Business.Cadastros.Produto.Embalagem.Utils;
-using PelnoDex.Business.Cosmeticos.CosmeticoUtils;
-using PelnoDex.Business.Financeiro;
-using PelnoDex.Business.Fiscal;
 using PelnoDex.Core;
 using PelnoDex.Domain;
-using PelnoDex.Domain.Cadastros;
-using PelnoDex.Domain.Data.Cadastros;
-using PelnoDex.Domain.Data.Expressions;
-using PelnoDex.Domain.Operacoes;
-using PelnoDex.Web.Extensions;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Model;
-using PelnoDex.Web.Paginas;
 using PelnoDex.Web.UI.Entity;
-using PelnoDex.Web.UI.Entity.Models;
-using PelnoDex.Web.UI.Entity.Paginas;
-using PelnoDex.Web.UI.Paginas;
 using PelnoDex.Web.UI.Utils;
-using PelnoDex.Web.Utils;
-using DbModel;
 using System;
 using System.Data.SqlClient;
 using Ext.Net;
-using PelnoDex.Web.UI.Entity.Components;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Controls;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
-    [Obsolete("PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor.FrmNotaFiscalFornecedorFormacaoPreco is deprecated, please use PelnoDex.Web.Operacoes.FormacaoPreco.FrmNotaFiscalFornecedorFormacaoPreco instead.", true)]
     public partial class FrmNotaFiscalFornecedorFormacaoPreco : WPGenerica {
-        protected TributacaoArgs TributacaoArgs { get; set; }
-
-        /// <summary>
-        /// Every blur listener shares this single call, so leaving any one field recomputes the
-        /// whole form, not just the fields that depend on it. The name must match the function
-        /// defined in the startup script registered at the end of ConfigureBlurListenersPadrao.
-        /// </summary>
-        private const string BlurGenericListenerPadrao = @"calcularFormacaoPrecoPadrao();";
 
         /// <summary>
         /// Wires the full pricing form so that all computation runs in the browser. Every listed

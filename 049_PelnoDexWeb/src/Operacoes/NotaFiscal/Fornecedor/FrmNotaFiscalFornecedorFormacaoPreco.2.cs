@@ -166,7 +166,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 () => notaFiscalFornecedorItemSemFormacaoPreco.NotaFiscalFornecedor.Serie == NotaFiscalFornecedor.Serie,
                 () => notaFiscalFornecedorItemSemFormacaoPreco.NotaFiscalFornecedor.Numero == NotaFiscalFornecedor.Numero 
             ),
-                OrderBy.NewArray<object>(
+                OrderBy.NewArray(
                 () => notaFiscalFornecedorItemSemFormacaoPreco.Id
             ), 1).FirstOrDefault();
 
@@ -174,7 +174,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
           {
             var tipo = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresaVW);
 
-            if (tipo == FormacaoPrecoTipoEnum.Simplificada || tipo == FormacaoPrecoTipoEnum.Simples)
+            if (tipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois || tipo == FormacaoPrecoTipoEnum.Simples)
               ShowWindowFormacaoPrecoSimplesSimplificadaTabelaDois(GetFormacaoPrecoBase(notaFiscalFornecedorItemSemFormacaoPreco), notaFiscalFornecedorItemSemFormacaoPreco.PrimaryKey);
             else
               ShowWindowFormacaoPrecoCompleta(GetFormacaoPrecoBase(notaFiscalFornecedorItemSemFormacaoPreco), notaFiscalFornecedorItemSemFormacaoPreco.PrimaryKey);

@@ -34,7 +34,6 @@ using PelnoDex.Business.Cadastros.Produto;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
-    [Obsolete("PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor.FrmNotaFiscalFornecedorFormacaoPreco is deprecated, please use PelnoDex.Web.Operacoes.FormacaoPreco.FrmNotaFiscalFornecedorFormacaoPreco instead.", true)]
     public partial class FrmNotaFiscalFornecedorFormacaoPreco : WPGenerica
     {
         /*

@@ -65,11 +65,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 EmpresaVW empresa = PageUtils.GetEmpresaVWLogada(this.Page);
                 FormacaoPrecoTipoEnum formacaoPrecoTipo = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
-                // Companies set to Tabela_2 or Tabela_3 get the simplified window. Every other
+                // Companies set to SimplificadaTabelaDois or Simples get the simplified window. Every other
                 // pricing type, including any added to the enum later, falls through to the full
                 // window.
-                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Tabela_2
-                    || formacaoPrecoTipo == FormacaoPrecoTipoEnum.Tabela_3)
+                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois
+                    || formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simples)
                 {
                     // Both branches pass the same base from GetFormacaoPrecoBase, but the editing
                     // path passes the stored pricing item itself, so that object has to serve as
@@ -157,8 +157,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 // The choice of window follows the same company preference rule as in
                 // ShowFormarPreco, so editing opens the same kind of window that was used to
                 // create the pricing.
-                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.Tabela_2
-                    || formacaoPrecoTipo == FormacaoPrecoTipoEnum.Tabela_3)
+                if (formacaoPrecoTipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois
+                    || formacaoPrecoTipo == FormacaoPrecoTipoEnum.Simples)
                 {
                     // The item key passed on is the key of the invoice item the pricing belongs
                     // to, not the key of the pricing row selected in the grid.

@@ -1,11 +1,7 @@
-using DevExpress.XtraPivotGrid;
 using Veltatec.Api.Boleto.Client;
 using PelnoDex.Business;
 using PelnoDex.Domain;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Security.Enums;
-using PelnoDex.Domain.Security.Util;
-using PelnoDex.Util;
 using PelnoDex.Web.Gui.Web.Pages;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor

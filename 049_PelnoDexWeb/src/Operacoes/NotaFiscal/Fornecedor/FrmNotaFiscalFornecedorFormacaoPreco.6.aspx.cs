@@ -56,7 +56,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 cmbEmbalagens.RemoveAll();
                 // Clearing the selection before refilling keeps a stale index from the previous
                 // product from surviving when the current packaging is not found.
-                cmbEmbalagens.SelectByIndex(-1).Call();
+                ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagens, -1));
 
                 foreach (ProdutoEmbalagemVO p in embalagens)
                 {
@@ -71,9 +71,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                         embalagemSelecionada = p.PrimaryKey;
                         // The index i counts items in the order they were added, so it matches the
                         // combo position only while every row is added without skipping.
-                        cmbEmbalagens.SelectByIndex(i).Call();
+                        ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagens, i));
 
-                        txtPrecoCustoSimplificadaNovo.SetFocusSelect().Call();
+                        ControlUtils.Call(txtPrecoCustoSimplificadaNovo.SetFocusSelect());
                     }
 
                     i++;
@@ -83,7 +83,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 var PreferenciaUsuarioEstoqueBusiness =
                     PelnoDex.Business.Preferencias.Usuario.Cadastro.PreferenciaUsuarioEstoqueBusiness.
-                        IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(usuarioLogado);
+                        IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(this.Page), usuarioLogado);
 
                 if (PreferenciaUsuarioEstoqueBusiness)
                 {
@@ -150,7 +150,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 int i = 0;
 
                 cmbEmbalagensFormacaoSimplificada.RemoveAll();
-                cmbEmbalagensFormacaoSimplificada.SelectByIndex(-1).Call();
+                ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagensFormacaoSimplificada, -1));
 
                 foreach (ProdutoEmbalagemVO p in embalagens)
                 {
@@ -161,7 +161,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     if (p.PrimaryKey == formacaoPrecoBase.ProdutoEmbalagem.PrimaryKey)
                     {
                         embalagemSelecionada = p.PrimaryKey;
-                        cmbEmbalagensFormacaoSimplificada.SelectByIndex(i).Call();
+                        ControlUtils.Call(ExtHelper.SelectByIndex(cmbEmbalagensFormacaoSimplificada, i));
                     }
 
                     i++;
@@ -171,7 +171,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                 // The delayed focus gives the window time to render before the cost field is
                 // selected.
-                txtPrecoCustoSimplificadaNovo.SetFocusSelect(300).Call();
+                ControlUtils.Call(txtPrecoCustoSimplificadaNovo.SetFocusSelect(300));
             }
             catch (Exception ex)
             {
@@ -191,7 +191,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             // from a preset key.
             ProcessarCarregamentoPrecoCompletoFormacaoSimplificada(null);
 
-            txtPrecoCustoSimplificadaNovo.SetFocusSelect().Call();
+            ControlUtils.Call(txtPrecoCustoSimplificadaNovo.SetFocusSelect());
         }
 
         #endregion

@@ -199,11 +199,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 				var empresa = PageUtils.GetEmpresaLogada(this.Page);
 				var tipo = PreferenciaEmpresaEstoqueBusiness.GetFormacaoPrecoTipo(empresa);
 
-				// With pricing disabled for the company, the bulk pricing button is hidden; the
-				// "Novo" mode hides the second price table fields of the simplified pricing.
-				if (tipo == FormacaoPrecoTipoEnum.Desabilitado)
+				// With simplified pricing the bulk pricing button is hidden; the standard
+				// pricing hides the second price table fields of the simplified pricing.
+				if (tipo == FormacaoPrecoTipoEnum.SimplificadaTabelaDois)
 					btnFaturarTodos.Visible = false;
-				else if (tipo == FormacaoPrecoTipoEnum.Novo)
+				else if (tipo == FormacaoPrecoTipoEnum.Padrao)
 				{
 					cmpPrecoVendaTabelaDoisSimplificadaAnterior.Hidden = true;
 					cmpPrecoVendaTabelaDoisSimplificadaNovo.Hidden = true;
@@ -222,7 +222,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 	            ConfigureBlurListenersPadrao();
 
 	            var usuario = PageUtils.GetUsuarioLogado(Page);
-	            var faturarTodos = PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(usuario);
+	            var faturarTodos = PreferenciaUsuarioEstoqueBusiness.IsFaturarTodosPrecosCompraNotaFiscalFornecedor(empresa, usuario);
 
 	            // Updating purchase prices is offered only to users whose preference allows
 	            // pricing every item of the invoice.

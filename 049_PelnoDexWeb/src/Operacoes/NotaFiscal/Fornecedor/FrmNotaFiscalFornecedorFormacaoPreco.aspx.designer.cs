@@ -94,15 +94,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
         protected global::PelnoDex.Web.UI.Entity.Controls.PEntitySearchField txtProdutoEmbalagem;
         
         /// <summary>
-        /// hiddenIsValoresCalculadosNovo control.
-        /// </summary>
-        /// <remarks>
-        /// Auto-generated field.
-        /// To modify move field declaration from designer file to code-behind file.
-        /// </remarks>
-        protected global::PelnoDex.Web.UI.Entity.Controls.PHidden hiddenIsValoresCalculadosNovo;
-        
-        /// <summary>
         /// txtPrecoCompraNovo control.
         /// </summary>
         /// <remarks>
@@ -686,15 +677,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor {
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
         protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtLucroAtacadoValorNovo;
-        
-        /// <summary>
-        /// txtPrecoVendaSugeridoNovo control.
-        /// </summary>
-        /// <remarks>
-        /// Auto-generated field.
-        /// To modify move field declaration from designer file to code-behind file.
-        /// </remarks>
-        protected global::PelnoDex.Web.UI.Entity.Controls.PTextBox txtPrecoVendaSugeridoNovo;
         
         /// <summary>
         /// txtPrecoVendaNovo control.

@@ -1,22 +1,7 @@
-using DevExpress.Web;
-using Veltatec.Base.Constants;
-using Veltatec.Base.Entities;
-using Veltatec.Base.Extensions;
 using Veltatec.Base.Utils;
-using PelnoDex.Business.Cadastro;
-using PelnoDex.Business.NotaFiscal;
-using PelnoDex.Business.NotaFiscalFornecedor;
 using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Core.Exceptions;
-using PelnoDex.Core.HelperClasses;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Produto.Enum;
-using PelnoDex.Domain.Entities.NotaFiscal;
-using PelnoDex.Domain.Entities.NotaFiscal.Enum;
-using PelnoDex.Domain.Entities.NotaFiscalFornecedor;
-using PelnoDex.Domain.Entities.NotaFiscalFornecedor.Enum;
 using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.Gui.Web.WebControls.WPPU;
 
 namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 {
