@@ -1,4 +1,5 @@
 using System;
+using PelnoDex.Business.Exceptions;
 using PelnoDex.Business.Operacoes.NotaFiscal;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
@@ -10,6 +11,7 @@ using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
+using Veltatec.NFe.Client.Results;
 using Xunit;
 
 namespace PelnoDex.Web.Tests
@@ -91,6 +93,63 @@ namespace PelnoDex.Web.Tests
             // The same supplier's invoice of the same model, series and number is refused
             var erro = Assert.Throws<Exception>(() => NotaFiscalFornecedorBusiness.IniciarNotaFornecedor(Inicio()));
             Assert.Equal("Já existe uma Nota Fiscal de Fornecedor com o mesmo Emitente, Modelo, Série e Número.", erro.Message);
+        }
+
+        /// <summary>
+        /// Supplier 2's NF-e 4321 to the company as the import page reads it from the uploaded XML:
+        /// one item of 10 units at 7.50 whose code the company doesn't know, ICMS 18% on 75.00.
+        /// </summary>
+        private static string NfeProc(string destinatario) =>
+            "<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"4.00\"><NFe><infNFe Id=\"NFe41261111222333000181550010000043211000043215\" versao=\"4.00\">" +
+            "<ide><cUF>41</cUF><cNF>00004321</cNF><natOp>VENDA</natOp><mod>55</mod><serie>1</serie><nNF>4321</nNF><dhEmi>2026-11-05T10:00:00-03:00</dhEmi>" +
+            "<dhSaiEnt>2026-11-05T11:00:00-03:00</dhSaiEnt><tpNF>1</tpNF><idDest>1</idDest><cMunFG>4106902</cMunFG><tpImp>1</tpImp><tpEmis>1</tpEmis><cDV>5</cDV>" +
+            "<tpAmb>2</tpAmb><finNFe>1</finNFe><indFinal>0</indFinal><indPres>9</indPres><procEmi>0</procEmi><verProc>1.0</verProc></ide>" +
+            "<emit><CNPJ>11222333000181</CNPJ><xNome>DISTRIBUIDORA SUL LTDA</xNome><enderEmit><xLgr>RUA DAS FLORES</xLgr><nro>200</nro><xBairro>CENTRO</xBairro>" +
+            "<cMun>4106902</cMun><xMun>CURITIBA</xMun><UF>PR</UF><CEP>80010000</CEP><fone>4132221100</fone></enderEmit><IE>1234567890</IE><CRT>3</CRT></emit>" +
+            "<dest><CNPJ>" + destinatario + "</CNPJ><xNome>EMPRESA TESTE LTDA</xNome><indIEDest>1</indIEDest><IE>9012345678</IE></dest>" +
+            "<det nItem=\"1\"><prod><cProd>A-77</cProd><cEAN>SEM GTIN</cEAN><xProd>AGUA MINERAL 500ML</xProd><NCM>22021000</NCM><CFOP>5102</CFOP><uCom>UN</uCom><qCom>10.0000</qCom>" +
+            "<vUnCom>7.50</vUnCom><vProd>75.00</vProd><cEANTrib>SEM GTIN</cEANTrib><uTrib>UN</uTrib><qTrib>10.0000</qTrib><vUnTrib>7.50</vUnTrib><indTot>1</indTot></prod>" +
+            "<imposto><ICMS><ICMS00><orig>0</orig><CST>00</CST><modBC>3</modBC><vBC>75.00</vBC><pICMS>18.00</pICMS><vICMS>13.50</vICMS></ICMS00></ICMS>" +
+            "<PIS><PISNT><CST>07</CST></PISNT></PIS><COFINS><COFINSNT><CST>07</CST></COFINSNT></COFINS></imposto></det>" +
+            "<total><ICMSTot><vBC>75.00</vBC><vICMS>13.50</vICMS><vProd>75.00</vProd><vNF>75.00</vNF></ICMSTot></total><transp><modFrete>9</modFrete></transp>" +
+            "<pag><detPag><tPag>90</tPag><vPag>0.00</vPag></detPag></pag>" +
+            "</infNFe></NFe><protNFe versao=\"4.00\"><infProt><chNFe>41261111222333000181550010000043211000043215</chNFe><nProt>141260000004321</nProt><cStat>100</cStat></infProt></protNFe></nfeProc>";
+
+        [Fact]
+        public void SupplierXmlImportedLeavesTheInvoiceWithItsUnknownItemPending()
+        {
+            var empresa = Entidade<EmpresaVO>(1d);
+            empresa.PessoaJuridica = new PessoaJuridicaVO { Pessoa = Entidade<PessoaVO>(1d) };
+            empresa.PessoaJuridica.Pessoa.CpfCnpj = "00000000000191";
+            var usuario = Entidade<UsuarioVO>(1d);
+            // The phone types (the supplier's phone in the XML is kept as its default one) and the
+            // XML's tax codes: ICMS with the goods' origin, PIS/COFINS not taxed, IPI by default
+            fixture.Executar("INSERT IGNORE INTO TbCad_PessoaFoneTipo (cFoneTipo, Descricao) VALUES (1, 'RESIDENCIAL'), (2, 'COMERCIAL')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('000', '2026-01-01', 0)",
+                "INSERT IGNORE INTO TbCad_EFD_CST_PIS (cCstPis, Data) VALUES ('07', '2026-01-01')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_COFINS (cCstCofins, Data) VALUES ('07', '2026-01-01')",
+                "INSERT IGNORE INTO TbCad_EFD_CST_IPI (cCstIpi, Data) VALUES ('03', '2026-01-01')");
+
+            // As the import page does it: the invoice, then its mirror
+            var xml = new NFeDistDFeDownloadResult(NfeProc("00000000000191"));
+            NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario, xml, fixture.Pasta, new NotaFiscalFornecedorImportarArgs(), false, false);
+            NotaFiscalFornecedorBusiness.ImportarNotaFiscalEspelho(empresa, usuario, xml);
+
+            // The invoice waits being entered with its XML; its item, unknown to the company, waits
+            // among the pending products with the XML's values (the totals count registered items only)
+            Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedor WHERE Numero = 4321 AND Estado = 0 AND IsXmlImportado = 1 " +
+                "AND Chave = '41261111222333000181550010000043211000043215' AND XmlProcesso LIKE '%141260000004321%' AND TotalNotaValor = 0")));
+            Assert.Equal(13.50m, Convert.ToDecimal(fixture.Valor("SELECT IcmsValor FROM TbOpr_NotaFiscalFornecedorItemNaoCadastrado WHERE Numero = 4321 " +
+                "AND CodigoProduto = 'A-77' AND Quantidade = 10 AND ValorTotalLiquido = 75 AND cCstIcms = '000'")));
+            Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorEspelho WHERE Numero = 4321")));
+
+            // The same invoice again is refused as already imported; one addressed to another company too
+            Assert.Throws<NotaFiscalFornecedorJaImportadaException>(() => NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario, xml, fixture.Pasta,
+                new NotaFiscalFornecedorImportarArgs(), false, false));
+            fixture.Executar("UPDATE TbOpr_NotaFiscalFornecedor SET Estado = 5 WHERE Numero = 4321");
+            var erro = Assert.Throws<Exception>(() => NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario,
+                new NFeDistDFeDownloadResult(NfeProc("99888777000166")), fixture.Pasta, new NotaFiscalFornecedorImportarArgs(), false, false));
+            Assert.Equal("O CNPJ do destinatário da nota fiscal é diferente do CNPJ da empresa.", erro.Message);
         }
     }
 }
