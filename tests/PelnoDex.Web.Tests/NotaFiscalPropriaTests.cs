@@ -81,5 +81,34 @@ namespace PelnoDex.Web.Tests
             var erro = Assert.Throws<Exception>(() => NotaFiscalPropriaBusiness.GerarAssinarEnviarEnviarEmail(usuario, fixture.Pasta, Nota(502)));
             Assert.Equal("Nota Fiscal incompleta.", erro.Message);
         }
+
+        [Fact]
+        public void InvoiceNumberNeverAuthorisedIsVoidedAtSefaz()
+        {
+            InserirNota(503, NotaFiscalPropriaEstado.Gerada);
+            var usuario = new UsuarioVO();
+            usuario.SetEntityId(1d);
+
+            // As the list's "Inutilizar NFe" does it, in its transaction
+            void Inutilizar()
+            {
+                var nota = Nota(503);
+                using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                {
+                    em.BeginTransaction();
+                    NotaFiscalPropriaBusiness.InutilizarNota(em, nota, usuario, fixture.Pasta);
+                    em.CommitTransaction();
+                }
+            }
+            Inutilizar();
+
+            var inutilizada = Nota(503);
+            Assert.Equal(NotaFiscalPropriaEstado.Inutilizada, inutilizada.Estado);
+            Assert.False(string.IsNullOrEmpty(inutilizada.NumeroProtocoloInutilizacao));
+
+            // A voided number is not voided again
+            var erro = Assert.Throws<Exception>(Inutilizar);
+            Assert.Equal("Não é possível inutilizar uma nota fiscal inutilizada.", erro.Message);
+        }
     }
 }
