@@ -9,6 +9,7 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.NotaFiscal;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.NFe.Client.Results;
@@ -116,7 +117,7 @@ namespace PelnoDex.Web.Tests
             "</infNFe></NFe><protNFe versao=\"4.00\"><infProt><chNFe>41261111222333000181550010000043211000043215</chNFe><nProt>141260000004321</nProt><cStat>100</cStat></infProt></protNFe></nfeProc>";
 
         [Fact]
-        public void SupplierXmlImportedLeavesTheInvoiceWithItsUnknownItemPending()
+        public void SupplierXmlImportedLeavesTheInvoiceWithItsUnknownItemPendingAndImportsAgainOnceCancelled()
         {
             var empresa = Entidade<EmpresaVO>(1d);
             empresa.PessoaJuridica = new PessoaJuridicaVO { Pessoa = Entidade<PessoaVO>(1d) };
@@ -143,13 +144,26 @@ namespace PelnoDex.Web.Tests
                 "AND CodigoProduto = 'A-77' AND Quantidade = 10 AND ValorTotalLiquido = 75 AND cCstIcms = '000'")));
             Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorEspelho WHERE Numero = 4321")));
 
-            // The same invoice again is refused as already imported; one addressed to another company too
+            // The same invoice again is refused as already imported
             Assert.Throws<NotaFiscalFornecedorJaImportadaException>(() => NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario, xml, fixture.Pasta,
                 new NotaFiscalFornecedorImportarArgs(), false, false));
-            fixture.Executar("UPDATE TbOpr_NotaFiscalFornecedor SET Estado = 5 WHERE Numero = 4321");
+
+            // The list's "Cancelar" cancels it and drops its items; then one addressed to another
+            // company is refused, and the same XML imports again into the cancelled invoice
+            var nota = new NotaFiscalFornecedorVO();
+            nota = EntityUtils.GetEntityByCriteria(nota, ExpressionList.New(() => nota.Numero, () => nota.Operacao.Id, () => nota.Operacao.Empresa.Id,
+                () => nota.DataLancamento), DetachedCriteria.New(() => nota.Numero == 4321d));
+            NotaFiscalFornecedorBusiness.CancelarNotaFiscal(nota);
+            Assert.Equal(0L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorItemNaoCadastrado WHERE Numero = 4321")));
+            Assert.Equal(5, Convert.ToInt32(fixture.Valor("SELECT Estado FROM TbOpr_NotaFiscalFornecedor WHERE Numero = 4321")));
+
             var erro = Assert.Throws<Exception>(() => NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario,
                 new NFeDistDFeDownloadResult(NfeProc("99888777000166")), fixture.Pasta, new NotaFiscalFornecedorImportarArgs(), false, false));
             Assert.Equal("O CNPJ do destinatário da nota fiscal é diferente do CNPJ da empresa.", erro.Message);
+
+            NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario, xml, fixture.Pasta, new NotaFiscalFornecedorImportarArgs(), false, false);
+            Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorItemNaoCadastrado i JOIN TbOpr_NotaFiscalFornecedor n " +
+                "ON n.Numero = i.Numero AND n.cPessoa = i.cPessoa AND n.Serie = i.Serie WHERE n.Numero = 4321 AND n.Estado = 0")));
         }
     }
 }

@@ -311,7 +311,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                         // Only the state and the stock confirmation flag are saved, so the other
                         // columns of the invoice keep what is already stored.
-                        notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Incompleta;
+                        notaFiscalFornecedor.Estado = NotaFiscalFornecedorEstado.Cancelada;
                         notaFiscalFornecedor.IsEstoqueConfirmado = false;
                         em.Save(notaFiscalFornecedor, () => notaFiscalFornecedor.Estado, () => notaFiscalFornecedor.IsEstoqueConfirmado);
 
