@@ -432,7 +432,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
             }
         }
 
-        private static bool IsEstadoPermitido(UsuarioVO usuario, SolicitacaoMudancaEstadoEnum estado) {
+        private bool IsEstadoPermitido(UsuarioVO usuario, SolicitacaoMudancaEstadoEnum estado) {
 
             switch (estado) {
                 case SolicitacaoMudancaEstadoEnum.Autorizada:

@@ -33,6 +33,7 @@ using PelnoDex.Web.Util.Operacoes.Atendimento.Mesa;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using Contracts = PelnoDex.Domain.Contracts;
 
 namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
 {

@@ -296,7 +296,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                                 TesourariaMovimentacaoEspecieVO tesourariaMovimentacao = new TesourariaMovimentacaoEspecieVO();
                                 DetachedCriteria criteriaTes = DetachedCriteria.New(() => tesourariaMovimentacao.Tesouraria.Id == tesouraria.Id);                
                                 criteriaTes.SetEntityManager(manager);
-                                criteriaTes.SetPrintTableNameAsAlias(true);
+                                DetachedCriteria.SetPrintTableNameAsAlias(criteriaTes, true);
                                 decimal saldo = TesourariaBusiness.GetSaldo(manager, criteriaTes, empresa);
 
                                 // This check runs inside the transaction after the opening has
