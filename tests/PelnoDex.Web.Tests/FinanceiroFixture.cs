@@ -64,7 +64,10 @@ namespace PelnoDex.Web.Tests
                 "SELECT cRegistradoraMovimentacaoEspecie AS cRegistradoraMovimentacao, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, 1 AS Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
                 "FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie UNION ALL " +
                 "SELECT cRegistradoraMovimentacaoDocumento, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
-                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoDocumento");
+                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoDocumento",
+                // An event's batch with the count of its tickets not cancelled (the view's SQL is not in the tree)
+                "CREATE OR REPLACE VIEW VwOpr_EventoLote AS SELECT L.*, (SELECT COUNT(*) FROM TbOpr_EventoIngresso I " +
+                "WHERE I.cEventoLote = L.cEventoLote AND I.IsCancelado = 0) AS QuantidadeLancada FROM TbOpr_EventoLote L");
 
             // The company's financial preferences name the cost centres of its transfers and settlements
             Preferencias(new Dictionary<string, string>
