@@ -1056,6 +1056,12 @@ namespace Veltatec.Data.Framework.Criteria
                     {
                         result = ConfigurationEnvironment.UniversalDialect.InternalAliasSeparator + memberExpression.Member.Name + result;
                     }
+                    // A path read off the entity itself (this.Operacao.Id in a subquery of the
+                    // entity's own) starts at a constant: the entity is its root.
+                    if (memberExpression.Expression is ConstantExpression root)
+                    {
+                        return root.Value.GetType().Name + result;
+                    }
                     memberExpression = (MemberExpression)memberExpression.Expression;
                 }
 

@@ -205,6 +205,13 @@ namespace Veltatec.Data.Framework.Dialect
                     queryCommand.MaxRows > 0 ? queryCommand.MaxRows.ToString() : "18446744073709551615", queryCommand.SkipRows);
             }
 
+            // A subquery column (QueryCommand.OfSub) refers to its outer query's tables, which
+            // MariaDB does not see from inside a derived table: its select, with its own LIMIT, stands alone.
+            if (queryCommand.AliasPrefix == "_SUB")
+            {
+                return SelectStructure(queryCommand, queryCommand.MaxRows);
+            }
+
             var sql = PagingQueryStructure(queryCommand, SelectStructure(queryCommand, queryCommand.MaxRows));
 
             return sql;
