@@ -1236,7 +1236,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                                                                                                               () => produtoConsulta.Produto.IsKit,
                                                                                                               () => produtoConsulta.Produto.Id,
                                                                                                               () => produtoConsulta.PrecoCusto,
-                                                                                                              () => produtoConsulta.QtdeMinimaPrecoAtacado),
+                                                                                                              () => produtoConsulta.QtdeMinimaPrecoAtacado,
+                                                                                                              () => produtoConsulta.EstoqueAtual),
                                                                                                DetachedCriteria.New(() => produtoConsulta.Empresa.Id == empresa.Id,
                                                                                                                     () => produtoConsulta.ProdutoEmbalagem.Id == produtoEmbalagemId,
                                                                                                                     () => produtoConsulta.TabelaPreco.Id == tabelaPrecoPadrao.Id));   
