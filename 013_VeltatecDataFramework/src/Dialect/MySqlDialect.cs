@@ -33,6 +33,14 @@ namespace Veltatec.Data.Framework.Dialect
             get { return true; }
         }
 
+        /// <summary>
+        /// MySQL and MariaDB refuse a join of more than 61 tables.
+        /// </summary>
+        public override int? MaxJoinTables
+        {
+            get { return 61; }
+        }
+
         public override bool HasOutputParameter
         {
             get { return false; }
@@ -196,23 +204,16 @@ namespace Veltatec.Data.Framework.Dialect
         /// </summary>
         public override string QueryStructure(QueryCommand queryCommand)
         {
-            // With SkipRows 0, both the inner select and the outer query get the same LIMIT, which
-            // is harmless. MariaDB drops the ORDER BY of a derived table, so a skipped page limits
-            // the ordered select itself.
+            // MariaDB drops the ORDER BY of a derived table and lets no subquery inside one see the
+            // outer query's aliases (the correlated column subqueries), so the select itself takes
+            // the LIMIT (and OFFSET for a skipped page) rather than a wrapping query.
             if (queryCommand.SkipRows > 0)
             {
                 return string.Format("{0} LIMIT {1} OFFSET {2}", SelectStructure(queryCommand),
                     queryCommand.MaxRows > 0 ? queryCommand.MaxRows.ToString() : "18446744073709551615", queryCommand.SkipRows);
             }
 
-            // A subquery column (QueryCommand.OfSub) refers to its outer query's tables, which
-            // MariaDB does not see from inside a derived table: its select, with its own LIMIT, stands alone.
-            if (queryCommand.AliasPrefix == "_SUB")
-            {
-                return SelectStructure(queryCommand, queryCommand.MaxRows);
-            }
-
-            var sql = PagingQueryStructure(queryCommand, SelectStructure(queryCommand, queryCommand.MaxRows));
+            var sql = SelectStructure(queryCommand, queryCommand.MaxRows);
 
             return sql;
         }

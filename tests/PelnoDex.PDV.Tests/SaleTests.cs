@@ -1,0 +1,43 @@
+using PelnoDex.PDV.Business.Cadastros.Pessoa;
+using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Config;
+using PelnoDex.PDV.Helpers;
+using Xunit;
+
+namespace PelnoDex.PDV.Tests
+{
+    /// <summary>
+    /// A sale at the sale screen, finished as NFC-e by the payment panel's conclusion, authorised
+    /// by the local SEFAZ stand-in.
+    /// </summary>
+    [Collection("pdv")]
+    public class SaleTests
+    {
+        [Fact]
+        public void ItemsByCodeAndBarcodeWithSurchargeAndCpfFinishAsAuthorisedNfce()
+        {
+            var venda = Terminal.IniciarVenda();
+            Terminal.Vender(venda, "10", 2);
+            Terminal.Vender(venda, "7890000000017", 1);
+
+            // Surcharge at the subtotal, and the CPF typed for the receipt.
+            VendaBusiness.AtribuirDescontoOuAcrescimoVenda(venda, 0m, 5m);
+            var cliente = ClienteBusiness.NewClienteVOLoaded(AppConfig.Ambiente.ClienteConsumidorId);
+            cliente.CpfCnpj = "15877516663";
+            VendaHelper.IdentificarConsumidorVenda(venda, cliente);
+
+            // The payment panel's validation stores the subtotal.
+            VendaBusiness.SubTotalizarVenda(venda);
+            Assert.Equal(80m, venda.ValorTotal);
+            Terminal.Pagar(venda, 1, 80m);
+            Terminal.ConcluirNfce(venda);
+
+            Assert.True(NFeHelper.ContemNFeValida(venda));
+            var nfe = NfeBusiness.GetNFe(venda);
+            Assert.Equal(100, nfe.Status);
+            Assert.Contains("<cStat>100</cStat>", nfe.XmlProcessoNFe);
+            Assert.Contains("<CPF>15877516663</CPF>", nfe.XmlProcessoNFe);
+            Assert.Contains("<vNF>80.00</vNF>", nfe.XmlProcessoNFe);
+        }
+    }
+}
