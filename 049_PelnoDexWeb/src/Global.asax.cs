@@ -9,6 +9,7 @@ using PelnoDex.Business.Preferencias;
 using PelnoDex.Core;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Web.Logger;
+using PelnoDex.Web.Recursos;
 using PelnoDex.Web.UI.Utils;
 using PelnoDex.Web.Util;
 using PelnoDex.Web.Util.Services.Pessoa;
@@ -73,6 +74,8 @@ namespace PelnoDex.Web
             RouteTable.Routes.MapMvcAttributeRoutes();
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
                 new { controller = "Home", action = "Index", id = UrlParameter.Optional });
+
+            VeltatecServiceManager.InitServices();
         }
     }
 }

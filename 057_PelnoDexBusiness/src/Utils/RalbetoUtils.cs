@@ -1,4 +1,13 @@
+using System;
 using System.IO.Ports;
+using System.Linq;
+using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Utils;
+using PelnoDex.Business.Operacoes.Ralbeto;
+using PelnoDex.Business.Preferencias.Sistema.Servico;
+using PelnoDex.Domain.Entities.Operacao.Ralbeto;
+using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 
 namespace PelnoDex.Business.Utils
 {
@@ -24,6 +33,41 @@ namespace PelnoDex.Business.Utils
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The automatic service's round: sends the oldest queued automatic RALBETO (one per call) to
+        /// each of its phones through the company's modem port, and marks it sent or failed. False
+        /// means the queue is empty or the message failed.
+        /// </summary>
+        public static bool SendBySevicoAutomatico()
+        {
+            var ralbetoVO = new RalbetoVO();
+            var ralbeto = EntityUtils.GetAll<RalbetoVO>(ralbetoVO,
+                ExpressionList.New(() => ralbetoVO.Id, () => ralbetoVO.Empresa.Id, () => ralbetoVO.RalbetoTo, () => ralbetoVO.Mensagem),
+                DetachedCriteria.New(() => ralbetoVO.IsAutomatico == true && ralbetoVO.IsEnviado == false && ralbetoVO.IsErroEnvio == false),
+                SqlCommand.OrderBy.New(() => ralbetoVO.Id),
+                1).FirstOrDefault();
+            if (ralbeto == null)
+                return false;
+
+            try
+            {
+                string porta = PreferenciaEmpresaServicoBusiness.GetPortaCOMSMS(ralbeto.Empresa);
+                if (StringUtils.IsEmpty(porta))
+                    throw new Exception("Porta COM de RALBETO não configurada.");
+
+                foreach (string telefone in ralbeto.RalbetoTo.Split(';').Where(x => !StringUtils.IsEmpty(x)))
+                    EnviarMenssagem(StringUtils.OnlyNumericChars(telefone), porta, ralbeto.Mensagem);
+
+                RalbetoBusiness.SalvarRalbetoSuccessful(ralbeto);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                RalbetoBusiness.SalvarRalbetoErro(ralbeto, ex.Message);
+                return false;
+            }
         }
 
         private static SerialPort ConfigureSerialPort(string portCom)

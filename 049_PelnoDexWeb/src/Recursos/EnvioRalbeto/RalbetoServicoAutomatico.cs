@@ -6,6 +6,7 @@ using Veltatec.Data.Utils;
 using Veltatec.Web.Services;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Operacoes.Servicos;
+using PelnoDex.Business.Utils;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
