@@ -34,6 +34,9 @@ namespace Ext.Net
             }
         }
 
+        /// <summary>Adds the items of another collection (a control's content given as a collection).</summary>
+        public void Add(ItemsCollection<T> items) => AddRange(items);
+
         public new void Insert(int index, T item)
         {
             base.Insert(index, item);

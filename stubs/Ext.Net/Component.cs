@@ -2,6 +2,7 @@
 // its id, class, style and visibility; the client-side calls (Show, Hide, ...) are queued as script.
 using System;
 using System.Collections.Generic;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -20,6 +21,14 @@ namespace Ext.Net
         public virtual void Render(Control container)
         {
             container.Controls.Add(this);
+        }
+
+        /// <summary>
+        /// Renders a component made during a direct event into the form of the page being run.
+        /// </summary>
+        public void Render()
+        {
+            Render(((Page)HttpContext.Current.Handler).Form);
         }
 
         public virtual bool Hidden

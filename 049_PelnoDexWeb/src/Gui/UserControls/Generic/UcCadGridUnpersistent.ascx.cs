@@ -14,6 +14,7 @@ using System;
 using System.ComponentModel;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Parameter = Ext.Net.Parameter;
 using Veltatec.Base.Utils;
 using Veltatec.Serialization;
 using Veltatec.Serialization.Serializable;

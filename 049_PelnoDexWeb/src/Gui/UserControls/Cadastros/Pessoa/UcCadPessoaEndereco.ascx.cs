@@ -8,6 +8,8 @@ using Veltatec.Domain.Contracts.Contracts;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
+using PelnoDex.WebUtils.Result;
+using PelnoDex.WebUtils.Utils;
 
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Rendering;

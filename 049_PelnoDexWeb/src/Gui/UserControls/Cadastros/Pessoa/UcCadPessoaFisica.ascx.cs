@@ -21,6 +21,7 @@ using PelnoDex.Web.Util.Services.Pessoa;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
+using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Web.UI.Entity.Controls;
@@ -376,7 +377,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                                                                                                             () => operacaoCadastro.TipoOperacao == OperacaoTipoEnum.Editar.ToInteger(),
                                                                                                             () => operacaoCadastro.IdCadastro == FatherEntityId,
                                                                                                             () => operacaoCadastro.Funcao == this.Master.FatherMenuId),
-                                                                                                        SqlCommand.OrderByDesc.NewArray(() => operacaoCadastro.Data, () => operacaoCadastro.Hora)).FirstOrDefault();
+                                                                                                        SqlCommand.OrderByDesc.NewArray(() => operacaoCadastro.Data, () => operacaoCadastro.Hora), 1).FirstOrDefault();
 
                 if (operacaoCadastroInclusao is not null)
                 {
