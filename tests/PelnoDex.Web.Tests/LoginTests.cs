@@ -66,6 +66,18 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ContadoresDasNotificacoesDoUsuario()
+        {
+            // The main page's bubbles ask the notification handler for the user's unread counters:
+            // notifications, chat messages, supervisor requests.
+            var navegador = new Navegador(site.Url);
+            navegador.Abrir("/Util/Notificacao/NotificacaoHandler.ashx?lib=not-msg-sup&us=1");
+
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal("3,0,0", navegador.Html);
+        }
+
+        [Fact]
         public void SenhaErradaERecusada()
         {
             var navegador = Entrar("senha errada");
