@@ -256,7 +256,7 @@ namespace PelnoDex.Web.Util
         }
 
         public static Report GetReportPreparedFromWebApi(HttpServerUtility httpServerUtility, EmpresaVO empresa, UsuarioVO usuario,
-            RelatorioVO reltorio, IDictionary<string, ParameterItem> parameterDictionary, string orderByString, bool prepareReport)
+            RelatorioVO reltorio, IDictionary<string, ParameterItem> parameterDictionary, string orderByString = null, bool prepareReport = false)
         {
             var reportId = reltorio.Id.ToInteger();
             var queryString = PrepareQueryString(reportId, null, parameterDictionary, orderByString);
@@ -969,7 +969,7 @@ namespace PelnoDex.Web.Util
         /// <param name="relatorio">Relatorio a ser impresso pelos relatórios.</param>
         /// <param name="parameterList">Parametros do relatórios.</param>
         /// <param name="orderByString">orderByString a ser usado no relatoriontorio</param>
-        public static void CallJSShowImpressoras(RelatorioVO relatorio, IDictionary<string, ParameterItem> parameterList, string orderByString)
+        public static void CallJSShowImpressoras(RelatorioVO relatorio, IDictionary<string, ParameterItem> parameterList, string orderByString = null)
         {
             var parameters = SerializeRelatorioParemeterList(parameterList);
             // The JSON is placed inline as a JavaScript literal. The orderByString goes between

@@ -536,7 +536,7 @@ namespace PelnoDex.Web.Gui.Master.Pages.Sistema
             {
                 ReportUtils.PrintReportTab(Page, "parent." + TabId.Replace("parent.", ""),
                                     titulo ?? "",
-                                    relatorio, parameterList, autoHeader: autoHeader, emailSender: emailReceptor);
+                                    relatorio, parameterList, autoHeader: autoHeader, email: emailReceptor);
             }
         }
 
@@ -578,7 +578,7 @@ namespace PelnoDex.Web.Gui.Master.Pages.Sistema
 
                 // The window id includes tabId, so each tab gets its own print window.
                 ControlUtils.ShowWindow(page, "window_impressao_" + tabId, titulo, queryStringArray2.Url(url, false), 735, 530, 
-                    resumo: false, hideMaximize: false, renderTo: renderTo, isParent: isParent);
+                    tabId: renderTo, isParent: isParent);
             }
             catch (Exception ex)
             {
@@ -600,7 +600,7 @@ namespace PelnoDex.Web.Gui.Master.Pages.Sistema
                 var usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
                 // Validar permissão do usuário logado
-                if (!EmailUtils.HasEmailFindPermisson(usuarioLogado))
+                if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), usuarioLogado))
                 {
                     ControlUtils.ShowNotification($"Usuário [{usuarioLogado.Id}] não tem permissão para enviar e-mail.", 
                         Icon.Information, 3500);
