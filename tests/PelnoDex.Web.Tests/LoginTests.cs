@@ -78,6 +78,19 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void FuncaoAchaORelatorioDoUsuarioPeloTitulo()
+        {
+            // The main page's "funcao" box asks the handler for the user's menus and reports whose
+            // code or title has the text typed; a report is found by R and its id.
+            var navegador = new Navegador(site.Url);
+            navegador.Abrir("/Util/Sistema/FuncaoHandler.ashx?empresaId=1&usuarioId=1&tbId=tabPanelPrincipal&menuFuncao=menuFuncao&value=Bairro");
+
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Contains("text: 'R1 - Bairro'", navegador.Html);
+            Assert.Contains("menuFuncao.addAndDoLayout(", navegador.Html);
+        }
+
+        [Fact]
         public void SenhaErradaERecusada()
         {
             var navegador = Entrar("senha errada");

@@ -9,7 +9,7 @@ namespace PelnoDex.Web.Tests
 {
     /// <summary>
     /// The ERP web site started as scripts/erpweb.sh starts it, on a test database: the schema by the
-    /// database updater (scripts/erpweb.sh schema), one company (no contract) with one user and three unread notifications, and the site
+    /// database updater (scripts/erpweb.sh schema), one company (no contract) with one user (every menu and report granted, three unread notifications), and the site
     /// folder 049_PelnoDexWeb/src served by scripts/site.sh from a folder of links to it with its own
     /// config.json.
     /// </summary>
@@ -76,6 +76,7 @@ namespace PelnoDex.Web.Tests
                     INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, @usuario, @login, @senha, 1, 1);
                     INSERT INTO TbCad_UsuarioAcessoEmpresa (cUsuario, cEmpresa, Permissao) VALUES (1, 1, 1);
                     INSERT INTO TbCad_UsuarioAcessoMenu (cUsuario, cMenu, Permissao) SELECT 1, cMenu, 1 FROM TbSys_MenuPrincipal;
+                    INSERT INTO TbCad_UsuarioAcessoRelatorio (cUsuario, cRelatorio, Permissao) SELECT 1, cRelatorio, 1 FROM TbSys_Relatorio;
                     INSERT INTO TbOpr_NotificacaoUsuario (cUsuario, Contador) VALUES (1, 3);";
                 using (var command = new MySqlCommand(sql, connection))
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Veltatec.Base.Logger;
@@ -598,13 +599,23 @@ namespace PelnoDex.Update.Database.Updaters
         }
 
         /// <summary>
-        /// The plainest SELECT of a view: each of its mapped columns read from the table it names
+        /// The view's own script when its assembly carries one (its Table's Resource); else the
+        /// plainest SELECT of a view: each of its mapped columns read from the table it names
         /// (the mapped class it derives from, else the table in its Description, else its own name
         /// with Tb for Vw), or from a table that table's [BelongsTo] joins; a column found in none
         /// of them reads NULL.
         /// </summary>
         private string GetViewScript(IMapping view)
         {
+            // A view whose script its assembly carries (the Table's Resource) is made by that script.
+            string resource = view.Table.Resource == null ? null
+                : view.Type.Assembly.GetManifestResourceNames().FirstOrDefault(x => x.EndsWith("." + view.Table.Resource));
+            if (resource != null)
+            {
+                using (var reader = new StreamReader(view.Type.Assembly.GetManifestResourceStream(resource)))
+                    return reader.ReadToEnd();
+            }
+
             var columns = Configuration.GetColumns(view.Type).Keys;
             var source = GetViewSource(view);
             var select = new List<string>();
