@@ -167,7 +167,7 @@ namespace PelnoDex.Web.Sistema
                 }
                 else
                 {
-                    if (filter.Value.Config == FilterConfigEnum.Default)
+                    if (filter.Value.Config == FilterConfigEnum.Show)
                         chbIsVisible.Checked = true;
                 }
 
@@ -365,14 +365,14 @@ namespace PelnoDex.Web.Sistema
                 if (gridConfigUsuarioJsonCollection.Count > 0)
                 {
                     if (gridConfigUsuarioJsonCollection.ContainsKey(kvp.Key) && 
-                        gridConfigUsuarioJsonCollection[kvp.Key].ConfigVisible == GridConfigVisibleEnum.Default)
+                        gridConfigUsuarioJsonCollection[kvp.Key].ConfigVisible == GridConfigVisibleEnum.Show)
                     {
                         chbIsVisible.Checked = true;
                     }
                 }
                 else
                 {
-                    if (kvp.Value.ConfigVisible == GridConfigVisibleEnum.Default)
+                    if (kvp.Value.ConfigVisible == GridConfigVisibleEnum.Show)
                         chbIsVisible.Checked = true;
                 }
 
@@ -387,14 +387,14 @@ namespace PelnoDex.Web.Sistema
                 if (gridConfigUsuarioJsonCollection.Count > 0)
                 {
                     if (gridConfigUsuarioJsonCollection.ContainsKey(kvp.Key) &&
-                        gridConfigUsuarioJsonCollection[kvp.Key].ConfigVisibleConsulta == GridConfigVisibleEnum.Default)
+                        gridConfigUsuarioJsonCollection[kvp.Key].ConfigVisibleConsulta == GridConfigVisibleEnum.Show)
                     {
                         chbIsVisibleConsulta.Checked = true;
                     }
                 }
                 else
                 {
-                    if (kvp.Value.ConfigVisible == GridConfigVisibleEnum.Default)
+                    if (kvp.Value.ConfigVisible == GridConfigVisibleEnum.Show)
                         chbIsVisibleConsulta.Checked = true;
                 }
 
@@ -540,14 +540,14 @@ namespace PelnoDex.Web.Sistema
                         if (gridConfigUsuarioJsonCollection.ContainsKey(component.ID.Substring(SUFIX_GRID.Length)))
                         {
                             gridConfigUsuarioJsonCollection[component.ID.Substring(SUFIX_GRID.Length)].ConfigVisible =
-                                component.Checked ? GridConfigVisibleEnum.Default : GridConfigVisibleEnum.No;
+                                component.Checked ? GridConfigVisibleEnum.Show : GridConfigVisibleEnum.Hidden;
                         }
                         // Cria novo
                         else
                         {
                             gridConfigUsuarioJsonCollection.Add(
                                 component.ID.Substring(SUFIX_GRID.Length),
-                                new GridConfigUsuario(component.Checked ? GridConfigVisibleEnum.Default : GridConfigVisibleEnum.No, false));
+                                new GridConfigUsuario(component.Checked ? GridConfigVisibleEnum.Show : GridConfigVisibleEnum.Hidden, false));
                         }
                     }
 
@@ -560,7 +560,7 @@ namespace PelnoDex.Web.Sistema
                         if (gridConfigUsuarioJsonCollection.ContainsKey(columnKey))
                         {
                             gridConfigUsuarioJsonCollection[columnKey].ConfigVisibleConsulta =
-                                component.Checked ? GridConfigVisibleEnum.Default : GridConfigVisibleEnum.No;
+                                component.Checked ? GridConfigVisibleEnum.Show : GridConfigVisibleEnum.Hidden;
                         }
                         // Cria novo
                         else
@@ -568,7 +568,7 @@ namespace PelnoDex.Web.Sistema
                             gridConfigUsuarioJsonCollection.Add(
                                 columnKey,
                                 new GridConfigUsuario(
-                                    component.Checked ? GridConfigVisibleEnum.Default : GridConfigVisibleEnum.No, true));
+                                    component.Checked ? GridConfigVisibleEnum.Show : GridConfigVisibleEnum.Hidden, true));
                         }
                     }
 

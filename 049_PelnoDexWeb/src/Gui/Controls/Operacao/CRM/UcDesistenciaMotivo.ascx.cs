@@ -35,8 +35,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
         {
             get
             {
-                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.Atendimento ||
-                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.AtendimentoCancelado;
+                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento ||
+                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento;
             }
         }
 
@@ -44,9 +44,9 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
         {
             get
             {
-                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItem ||
-                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCancelado ||
-                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCondicional;
+                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItem ||
+                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimentoItem ||
+                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItemCondicional;
             }
         }
 
@@ -54,8 +54,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
         {
             get
             {
-                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.ServicoItem ||
-                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.ServicoItemCancelado;
+                return TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.CancelamentoServicoItem ||
+                        TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem;
             }
         }
 
@@ -424,8 +424,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
             if (primaryAuxiliar != null)
                 HiddenPrimaryKeysAuxiliar.StatelessValue = primaryAuxiliar;
 
-            if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.Atendimento ||
-                tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.AtendimentoCancelado)
+            if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento ||
+                tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento)
             {
                 LoadAtendimento();
                 // If the hidden key was empty, Atendimento is not loaded here, and this access
@@ -435,8 +435,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
                     LoadForm(Atendimento.JustificativaCancelamento, Atendimento.Empresa);
                 }
             }
-            else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItem
-            || tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCancelado)
+            else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItem
+            || tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimentoItem)
             { 
                 LoadAtendimentoItem();
                 if (AtendimentoItem.JustificativaCancelamento != null)
@@ -444,15 +444,15 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
                     LoadForm(AtendimentoItem.JustificativaCancelamento, AtendimentoItem.Atendimento.Empresa);
                 }
             }
-            else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.ServicoItem ||
-                tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.ServicoItemCancelado)
+            else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.CancelamentoServicoItem ||
+                tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem)
             {
                 LoadServicoItem();
                 if (ServicoItem.JustificativaCancelamento != null)
                 {
                     LoadForm(ServicoItem.JustificativaCancelamento, ServicoItem.Atendimento.Empresa);
                 }
-            }else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCondicional)
+            }else if (tipoOperacaoDesistenciaMotivoEnum == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItemCondicional)
             {
                 LoadAtendimentoItem();
             }
@@ -515,18 +515,18 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
                 // operation needs must be attached, or an exception is shown and nothing is saved.
                 switch (TipoOperacao)
                 {
-                    case TipoOperacaoDesistenciaMotivoEnum.Atendimento:
-                    case TipoOperacaoDesistenciaMotivoEnum.AtendimentoItem:
-                    case TipoOperacaoDesistenciaMotivoEnum.ServicoItem:
-                    case TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCondicional:
+                    case TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimento:
+                    case TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItem:
+                    case TipoOperacaoDesistenciaMotivoEnum.CancelamentoServicoItem:
+                    case TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItemCondicional:
                         if (FinalizarCancelamentoAtendimento != null)
                             FinalizarCancelamentoAtendimento(TipoOperacao);
                         else
                             throw new Exception("Método de Finalizar Cancelamento Atendimento não definido.");
                         break;
-                    case TipoOperacaoDesistenciaMotivoEnum.AtendimentoCancelado:
-                    case TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCancelado:
-                    case TipoOperacaoDesistenciaMotivoEnum.ServicoItemCancelado:
+                    case TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimento:
+                    case TipoOperacaoDesistenciaMotivoEnum.JustificarAtendimentoItem:
+                    case TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem:
                         if (FinalizarJustificarAtendimentoCancelado != null)
                             FinalizarJustificarAtendimentoCancelado(TipoOperacao);
                         else
@@ -660,7 +660,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.CRM
             else if (IsOperacaoAtendimentoItem)
             {
                 LoadAtendimentoItem();
-                if (TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.AtendimentoItemCondicional)
+                if (TipoOperacao == TipoOperacaoDesistenciaMotivoEnum.CancelamentoAtendimentoItemCondicional)
                 {
                     // A conditional item needs the auxiliary key to identify the conditional.
                     // Without it the check stops with an error instead of asking for approval on
