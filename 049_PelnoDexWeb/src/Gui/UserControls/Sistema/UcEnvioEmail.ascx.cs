@@ -21,6 +21,7 @@ using System.Linq;
 using System.Net.Mail;
 using System.Web;
 using System.Web.UI;
+using static PelnoDex.Web.Util.RepositoryUtils;
 
 namespace PelnoDex.Web.Gui.UserControls.Sistema
 {
