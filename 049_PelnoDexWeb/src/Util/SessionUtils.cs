@@ -23,9 +23,9 @@ namespace PelnoDex.Web.Util
         public static SessionLogVO GerarSessionLog(HttpSessionState session)
         {
             //Precisa passar os dados do usuário na trava para não perder a informação no logout.
-            double usuarioId = session[SessionNameEnum.UsuarioId.ToString()].ToDouble();
+            double usuarioId = session[SessionNameEnum.UsuarioCodigo.ToString()].ToDouble();
             string usuarioLogin = session[SessionNameEnum.UsuarioLogin.ToString()].FormatString();
-            double empresaId = session[SessionNameEnum.EmpresaId.ToString()].ToDouble();
+            double empresaId = session[SessionNameEnum.EmpresaCodigo.ToString()].ToDouble();
             string empresaNome = session[SessionNameEnum.EmpresaNome.ToString()].FormatString();
 
             SessionLogVO sessionLog = new SessionLogVO()
