@@ -11,6 +11,13 @@ namespace Ext.Net
     /// <summary>A column's client-side renderer function.</summary>
     public class ColumnRenderer
     {
+        public ColumnRenderer() { }
+
+        public ColumnRenderer(string handler)
+        {
+            Handler = handler;
+        }
+
         public string Fn { get; set; }
         public string Handler { get; set; }
     }

@@ -30,6 +30,11 @@ public static class ExpressionList
 		return expressions;
 	}
 
+	public static List<Expression<Func<object>>> NewList<T>(params Expression<Func<object>>[] expressions)
+	{
+		return NewList(expressions);
+	}
+
 	public static List<Expression<Func<object>>> NewList(params Expression<Func<object>>[] expressions)
 	{
 		return expressions.ToList();

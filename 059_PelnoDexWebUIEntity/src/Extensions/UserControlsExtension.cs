@@ -32,6 +32,16 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             ControlUtils.Call(string.Format("{0}.searched = {1};", clientId, value.FormatBoolean()));
         }
 
+        public static void TriggerFieldConsultaClick(this PEntitySearchField triggerField)
+        {
+            triggerField.DirectEvents.TriggerClick.Event += TriggerFieldConsultaClick_Event;
+        }
+
+        public static void TriggerFieldConsultaSpecialKey(this PEntitySearchField triggerField)
+        {
+            triggerField.DirectEvents.SpecialKey.Event += TriggerFieldConsultaSpecialKey_Event;
+        }
+
         public static void TriggerFieldConsultaSpecialKey_Event(object sender, DirectEventArgs e)
         {
             var triggerField = sender as PEntitySearchField;

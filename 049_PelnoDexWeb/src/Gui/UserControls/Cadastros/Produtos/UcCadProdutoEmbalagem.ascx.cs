@@ -273,7 +273,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                     criteria.Add(() => produtoEmbalagemEanExistente.Id != produtoEmbalagem.Id);
                 }
 
-                int count = produtoEmbalagemEanExistente.Count(ExpressionList.New(() => produtoEmbalagemEanExistente.Id), criteria);
+                int count = EntityUtils.Count(produtoEmbalagemEanExistente, ExpressionList.New(() => produtoEmbalagemEanExistente.Id), criteria);
 
                 if (count > 0)
                 {
@@ -613,7 +613,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             UsuarioVO usuarioLogado = this.Page.GetUsuarioLogado();
 
             // Users without price-formation permission cannot edit the purchase price.
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(this.Page.GetEmpresaLogada(), usuarioLogado))
             {
                 txtPrecoCompra.Disabled = true;
             }

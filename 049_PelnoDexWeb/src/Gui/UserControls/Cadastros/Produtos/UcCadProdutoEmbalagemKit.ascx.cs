@@ -10,6 +10,7 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Arguments;
+using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -101,7 +102,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
         void EntityDependenciesGrid_AfterItemToolbarClick(CadGridUnpersistentButtonEventArgs args)
         {
-            if (args.OperacaoTipoEnum != Veltatec.BaseWebControls.Enums.OperationMode.New)
+            if (args.OperacaoTipoEnum != OperacaoTipoEnum.Incluir)
             {
                 var productKit = (ProdutoEmbalagemKitVO)args.EntityInstance;
 
@@ -188,7 +189,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
 
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuario))
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 txtPrecoVendaUnitario.Disabled = true;
             }
@@ -214,7 +215,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                 throw new Exception("A quantidade não pode ser 0.");
             }
 
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuario)
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuario)
                 && txtPrecoVendaUnitario.GetDecimalValue() == 0)
             {
                 throw new Exception("Este usuário não tem permissão para lançar uma embalagem no kit com valor zerado.");
