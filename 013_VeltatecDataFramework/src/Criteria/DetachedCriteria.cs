@@ -361,6 +361,14 @@ public class DetachedCriteria
 		return criteria;
 	}
 
+	/// <summary>
+	/// An empty AND group, to be filled with Add.
+	/// </summary>
+	public static DetachedCriteria And()
+	{
+		return NewAnd();
+	}
+
 	public static DetachedCriteria NewFromKeys<T>(T entityInstance, string keyValuesSerialized) where T : IManagedEntity
 	{
 		return ManagedEntityUtils.GetEntityKeysCriteria(entityInstance, keyValuesSerialized);

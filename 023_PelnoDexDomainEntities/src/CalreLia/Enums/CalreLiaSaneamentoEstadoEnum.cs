@@ -29,6 +29,9 @@ namespace PelnoDex.Domain.Entities.CalreLia.Enums {
         /// <summary> Estado saneado do item de saneamento </summary>
         [Description("SANEADO")]
         Saneado = 3,
+        /// <summary> Estado do item com regra retornada pelo serviço, ainda não ligada à embalagem </summary>
+        [Description("CONSULTADO")]
+        Consultado = 4,
     }
 
     /// <summary>

@@ -1172,6 +1172,19 @@ namespace PelnoDex.Business.Integracoes.CalreLia
             }
         }
 
+        /// <summary>
+        /// Packages whose EAN can be sent: active packages of active products, barcodes not starting with 999 or 888.
+        /// </summary>
+        public void GetProdutoEmbalagemComEanValidoBuildDetachedCriteria(IEntityManager em, CalreLiaSaneamentoFiscalVO calreliaSaneamentoFiscal, DetachedCriteria produtoEmbalagemCriteria)
+        {
+            ProdutoEmbalagemVO produtoEmbalagem = new ProdutoEmbalagemVO();
+            produtoEmbalagemCriteria.Add(() => produtoEmbalagem.IsInativo == false,
+                                         () => produtoEmbalagem.Produto.Ativo == true,
+                                         () => produtoEmbalagem.Ean != null,
+                                         () => produtoEmbalagem.Ean.IsNotLike(EAN_INVALID_PREFIX_999),
+                                         () => produtoEmbalagem.Ean.IsNotLike(EAN_INVALID_PREFIX_888));
+        }
+
         IEnumerable<ProdutoEmbalagemVO> GetAllProdutoEmbalagemList(IEntityManager em, CalreLiaSaneamentoFiscalVO calreliaSaneamentoFiscal)
         {
             //Passar null como parametros indicará que todas as embalagens serão retornadas.
@@ -1886,7 +1899,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
             // All stored description-search results are deleted before the new ones are saved.
             // Only the latest search remains. The delete happens only when the reply has a product
             // list.
-            new CalreLiaConsultaProdutoPorDescricaoVO().DeleteAllSingleOperation();
+            EntityUtils.DeleteAllSingleOperation(new CalreLiaConsultaProdutoPorDescricaoVO());
 
             foreach (Veltatec.CalreLia.Model.Models.Produto produto in descricaoProdutosRetorno.produto)
             {
@@ -1977,7 +1990,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
         RegraTributariaVO GetRegraTributariaForCalreLiaIfExists(CalreLiaRegraTributariaVO calreliaRegraTributaria)
         {
             var regraTributaria = new RegraTributariaVO();
-            regraTributaria = regraTributaria.GetFirst<RegraTributariaVO>(ExpressionList.New(() => regraTributaria.Id),
+            regraTributaria = EntityUtils.GetFirst<RegraTributariaVO>(regraTributaria, ExpressionList.New(() => regraTributaria.Id),
                                                                           DetachedCriteria.New(() => regraTributaria.CalreLiaRegraTributaria.Id == calreliaRegraTributaria.Id),
                                                                           OrderBy.NewArray(() => regraTributaria.Id));
             return regraTributaria;
@@ -2037,8 +2050,8 @@ namespace PelnoDex.Business.Integracoes.CalreLia
                     .Set(() => produtoEmbalagem.RegraTributariaModuloCalreLia,
                          () => produtoEmbalagem.CalreLiaProdutoId)
                     .Where(DetachedCriteria.And()
-                           .Add(() => produtoEmbalagem.Id.In(produtoEmbalagemPrimaryKeyArray))
-                           .Add(DetachedCriteria.And()
+                           .Add(() => RestrictionExtensions.In(produtoEmbalagem.Id, produtoEmbalagemPrimaryKeyArray))
+                           .Concat(DetachedCriteria.And()
                                 .Add(() => produtoEmbalagem.IsInativo == false)
                                 .Add(() => produtoEmbalagem.Produto.Ativo == true)
                                 .Add(() => produtoEmbalagem.Ean.IsNotLike(EAN_INVALID_PREFIX_999))

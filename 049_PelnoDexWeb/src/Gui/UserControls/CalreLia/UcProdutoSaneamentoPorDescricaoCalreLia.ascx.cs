@@ -28,6 +28,11 @@ using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates;
 using Veltatec.CalreLia.Model.Models;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.SqlCommand;
+using Veltatec.Data.Utils;
+using Parameter = Ext.Net.Parameter;
 
 namespace PelnoDex.Web.Gui.UserControls.CalreLia
 {
@@ -134,6 +139,22 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
             ucConsultaProdutos.ReloadGrid();
         }
 
+        /// <summary>
+        /// The selected packages whose EAN can be sent to the service, with their EAN and description.
+        /// </summary>
+        private List<ProdutoEmbalagemVO> GetProdutoEmbalagemListSelecionados()
+        {
+            var produtoEmbalagemPrimaryKeyArray = ucConsultaProdutos.GridPanel.RowSelecionModel.SelectedRows.Select(x => (object)x.RecordID.OnlyNumericChars().ToDouble()).ToArray();
+            var produtoEmbalagem = new ProdutoEmbalagemVO();
+            var criteria = DetachedCriteria.New(() => RestrictionExtensions.In(produtoEmbalagem.Id, produtoEmbalagemPrimaryKeyArray));
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                new CalreLiaSaneamentoBusiness(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)).GetProdutoEmbalagemComEanValidoBuildDetachedCriteria(em, null, criteria);
+                return em.GetAllList(produtoEmbalagem, ExpressionList.New(() => produtoEmbalagem.Id, () => produtoEmbalagem.Ean, () => produtoEmbalagem.Descricao), criteria).ToList();
+            }
+        }
+
         #endregion
 
         #region Events
@@ -224,7 +245,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
 
                 EntityManagerExtensions.DoTransaction(typeof(PelnoDexEntity), entityManager =>
                 {
-                    entityManager.Update(produtoEmbalagem, StringUtils.GetColumnNames<ProdutoEmbalagemVO>(x => x.RegraTributariaModuloCalreLia), w => w.In(x => x.Id, produtoEmbalagemPrimaryKeyList).IsNotDeleted());
+                    UpdateCommand.Update(entityManager, produtoEmbalagem).Set(() => produtoEmbalagem.RegraTributariaModuloCalreLia).Where(() => RestrictionExtensions.In(produtoEmbalagem.Id, produtoEmbalagemPrimaryKeyList.ToArray())).Execute();
                 });
 
                 ucConsultaProdutos.ReloadGrid();
@@ -262,7 +283,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
                 // The remote rule is fetched again from the external service by the selected row's
                 // key rather than rebuilt from the grid data.
                 var saneamentoRet = calreLiaSaneamentoBusiness.GetSaneamentoRetornoPorCodigoCalreLia(calreLiaSaneamentoConsultaProdutoPorDescricaoVOPrimaryKey);
-                var calreLiaSaneamentoResult = calreLiaSaneamentoBusiness.GetSaneamentoResultFromResponse(saneamentoRet);
+                var calreLiaSaneamentoResult = calreLiaSaneamentoBusiness.GetSaneamentoResultFromResponse(saneamentoRet, null);
                 // Only the first rule in the dictionary is used; if it is empty this passes null
                 // on to the insert.
                 var calreLiaRegraTributariaVO = calreLiaSaneamentoResult.CalreLiaRegraTributariaDictionary.Values.FirstOrDefault();
