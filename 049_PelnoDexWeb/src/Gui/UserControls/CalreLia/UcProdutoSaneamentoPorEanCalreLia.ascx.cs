@@ -28,13 +28,14 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Domain.Entities.CalreLia.Enums;
 using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Util;
 using PelnoDex.Business.Sistema;
 
 namespace PelnoDex.Web.Gui.UserControls.CalreLia
 {
     public partial class UcProdutoSaneamentoPorEanCalreLia : System.Web.UI.UserControl
     {
-        public CalreLiaTipoOperacaoSaneamentoEnum TipoOperacao { get; set; } = CalreLiaTipoOperacaoSaneamentoEnum.Manual;
+        public CalreLiaTipoOperacaoSaneamentoEnum TipoOperacao { get; set; } = CalreLiaTipoOperacaoSaneamentoEnum.Completo;
 
         public const string CALRELIA_SANEAMENTO_FISCAL_PARAMETER_KEY = "CalreLiaSaneamentoFiscalPrimaryKey";
 
@@ -100,7 +101,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
 
                 if (!IsPostBack)
                 {
-                    if(this.TipoOperacao == CalreLiaTipoOperacaoSaneamentoEnum.PorNotaFiscal)
+                    if(this.TipoOperacao == CalreLiaTipoOperacaoSaneamentoEnum.NotaFiscalFornecedor)
                     {
                         this.btnFechar.Visible = true;
                         // In invoice mode the control sits two containers deep inside a window, so
@@ -400,7 +401,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
 
             // Fetching, sorting and memory state are turned off during filter setup; data is
             // loaded only later, through the REST url set in PrepareGrid.
-            this.ucConsultaProdutos.GridPanel.InitFilters(entityInstance, isFetchData: false, doSorting: false, doMemoryState: false);
+            this.ucConsultaProdutos.GridPanel.InitFilters(entityInstance);
 
             this.ucConsultaProdutos.GridPanel.AddFilter(() => entityInstance.Produto, "Produto");
             this.ucConsultaProdutos.GridPanel.AddFilter(() => entityInstance.Id, Veltatec.Data.Framework.Enum.OperatorEnum.Igual, "Embalagem");
@@ -519,7 +520,7 @@ namespace PelnoDex.Web.Gui.UserControls.CalreLia
 
             CalreLiaSaneamentoFiscalItemVO entityInstance = new CalreLiaSaneamentoFiscalItemVO();
 
-            this.ucConsultaSaneamentoItems.GridPanel.InitFilters(entityInstance, isFetchData: false, doSorting: false, doMemoryState: false);
+            this.ucConsultaSaneamentoItems.GridPanel.InitFilters(entityInstance);
             // Pre-filters on company and batch id limit the items grid to the current batch of the
             // logged company, whatever filters the user adds.
             this.ucConsultaSaneamentoItems.AddPreFilter(() => entityInstance.CalreLiaSaneamentoFiscal.Empresa.Id, calreliaSaneamentoFiscal.Empresa.Id);
