@@ -34,6 +34,11 @@ namespace Ext.Net
             }
         }
 
+        /// <summary>
+        /// Adds the items of another collection, in their order.
+        /// </summary>
+        public void Add(IEnumerable<T> items) => AddRange(items);
+
         public new void Insert(int index, T item)
         {
             base.Insert(index, item);

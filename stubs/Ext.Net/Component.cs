@@ -22,6 +22,16 @@ namespace Ext.Net
             container.Controls.Add(this);
         }
 
+        /// <summary>
+        /// Renders the component into the form of the page being served (a component made during a
+        /// direct event, such as a window, that no container holds).
+        /// </summary>
+        public virtual void Render()
+        {
+            var page = (Page)System.Web.HttpContext.Current.Handler;
+            Render(page.Form ?? (Control)page);
+        }
+
         public virtual bool Hidden
         {
             get => (bool?)ViewState["Hidden"] ?? false;

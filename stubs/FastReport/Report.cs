@@ -51,10 +51,32 @@ namespace FastReport
 
         internal List<PreparedPage> PreparedPages { get; private set; }
 
+        /// <summary>
+        /// The template file last loaded.
+        /// </summary>
+        public string FileName { get; private set; }
+
+        private XDocument modelo;
+
         public void Load(string fileName)
         {
             using (var stream = File.OpenRead(fileName))
                 Load(stream);
+            FileName = fileName;
+        }
+
+        /// <summary>
+        /// Writes the template back with the parameters' descriptions as they stand now.
+        /// </summary>
+        public void Save(string fileName)
+        {
+            foreach (var elemento in modelo.Root.Elements("Dictionary").Elements("Parameter"))
+            {
+                var parametro = Parameters.FindByName((string)elemento.Attribute("Name"));
+                if (parametro?.Description != null)
+                    elemento.SetAttributeValue("Description", parametro.Description);
+            }
+            modelo.Save(fileName);
         }
 
         /// <summary>
@@ -67,7 +89,9 @@ namespace FastReport
             Pages.Clear();
             PreparedPages = null;
 
-            var raiz = XDocument.Load(stream).Root;
+            modelo = XDocument.Load(stream);
+            FileName = null;
+            var raiz = modelo.Root;
             Parameters.Clear();
             Dictionary.Connections.Clear();
 
@@ -75,7 +99,7 @@ namespace FastReport
             {
                 if (elemento.Name.LocalName == "Parameter")
                 {
-                    Parameters.Add(new Data.Parameter { Report = this, Name = (string)elemento.Attribute("Name"), Expression = (string)elemento.Attribute("Expression"), Description = (string)elemento.Attribute("Description") });
+                    Parameters.Add(new Data.Parameter { Report = this, Name = (string)elemento.Attribute("Name"), Expression = (string)elemento.Attribute("Expression"), Description = (string)elemento.Attribute("Description"), DataType = Type.GetType((string)elemento.Attribute("DataType") ?? "System.String") });
                 }
                 else if (elemento.Name.LocalName.EndsWith("DataConnection"))
                 {

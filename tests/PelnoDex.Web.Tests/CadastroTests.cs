@@ -1,4 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using PelnoDex.Business.Reports;
+using PelnoDex.Business.Utils;
+using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
+using PelnoDex.Domain.Entities.Sistema.Relatorio;
+using Veltatec.Base.Validators;
 using PelnoDex.Business.Cadastros.EFD;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Domain.Contracts;
@@ -8,7 +18,11 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Business.Utils;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.Data.Framework.Util;
+using Veltatec.Domain.Contracts.Contracts;
+using PelnoDex.Web.UI.Entity.Controls;
 using Veltatec.Data.Utils;
 using Veltatec.Mobile.Gourmet.Web.Importer;
 using Veltatec.Mobile.Web.Generic;
@@ -72,6 +86,74 @@ namespace PelnoDex.Web.Tests
 
             Assert.IsType<DateTime>(fixture.Valor("SELECT DataAlteracao FROM TbCad_Produto WHERE cProduto = 10"));
             Assert.IsType<DBNull>(fixture.Valor("SELECT DataAlteracao FROM TbCad_Produto WHERE cProduto = 11"));
+        }
+
+        [Fact]
+        public void EntitySearchFieldFindsTheProductsWhoseTextHoldsTheTypedValue()
+        {
+            var produto = new ProdutoVO();
+            var caminhos = produto.DefaultTextExpressions.GetFullQualifiedAccessPaths();
+
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(produto))
+            {
+                // The field's own operator and match mode (Contains, EXACT).
+                var criteria = PEntitySearchField.GetDetachedCriteriaGenericStatic(em, produto, "CERV", null, null, null, OperatorEnum.Contains, MatchModeEnum.EXACT, null);
+                var encontrados = em.Query(produto, caminhos, criteria, 0, 10).ToList<IEntity>();
+
+                Assert.Equal(new double?[] { 10 }, encontrados.Select(x => ((ProdutoVO)x).Id));
+            }
+        }
+
+        [Fact]
+        public void CustomerRegisterSavesThePersonAndFindsItByCpf()
+        {
+            // As the customer page saves: the person, its individual's row, then the customer.
+            var pessoa = new PessoaVO { TipoPessoa = "F", NomeRazao = "JOAO DA SILVA", ApelidoFantasia = "JOAO", CpfCnpj = "52998224725", RgIe = "1234567", DataInclusao = DateTime.Now };
+            var cliente = new ClientePessoaFisicaVO { PessoaFisica = new PessoaFisicaVO { Pessoa = pessoa } };
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                em.Save(pessoa);
+                em.Save(cliente.PessoaFisica);
+                em.Save(cliente);
+                em.CommitTransaction();
+            }
+
+            var consulta = new ClientePessoaFisicaVO();
+            var clientes = consulta.GetAll(ExpressionList.New(() => consulta.Id, () => consulta.PessoaFisica.Pessoa.NomeRazao),
+                                           DetachedCriteria.New(() => consulta.PessoaFisica.Pessoa.CpfCnpj == "52998224725"));
+            Assert.Equal(cliente.Id, Assert.Single(clientes).Id);
+            Assert.Equal("JOAO DA SILVA", clientes[0].PessoaFisica.Pessoa.NomeRazao);
+        }
+
+        [Fact]
+        public void PersonRegisterRefusesAWrongCpf()
+        {
+            Assert.True("52998224725".ValidarCpf());
+            Assert.False("52998224724".ValidarCpf());
+        }
+
+        [Fact]
+        public void AReportIsPrintedToPdfWithItsParameters()
+        {
+            string pasta = Path.Combine(Path.GetTempPath(), "pelnodex-web-rpt");
+            Directory.CreateDirectory(pasta);
+            File.WriteAllText(Path.Combine(pasta, "Produtos.frx"),
+                "<Report><Dictionary><Parameter Name=\"ReportDescription\" DataType=\"System.String\"/><Parameter Name=\"Filtro\" DataType=\"System.String\"/></Dictionary>" +
+                "<ReportPage Name=\"Page1\"><ReportTitleBand Name=\"Titulo\" Height=\"20\"><TextObject Name=\"Texto\" Text=\"[ReportDescription]: [Filtro]\"/></ReportTitleBand></ReportPage></Report>");
+            var relatorio = new RelatorioVO { Descricao = "PRODUTOS CADASTRADOS", Path = "Produtos.frx" };
+
+            using (var report = ReportBusinessUtils.LoadReport(pasta, relatorio, new Dictionary<string, ParameterItem> { ["Filtro"] = new ParameterItem { Value = "BEBIDAS" } }))
+            using (var pdf = ReportBusinessUtils.ReportToPDFStream(report))
+            {
+                string texto = Encoding.GetEncoding("iso-8859-1").GetString(pdf.ToArray());
+                Assert.StartsWith("%PDF", texto);
+                Assert.Contains("PRODUTOS CADASTRADOS: BEBIDAS", texto);
+            }
+
+            // A parameter that the template does not declare is refused.
+            var erro = Assert.Throws<Exception>(() => ReportBusinessUtils.LoadReport(pasta, relatorio, new Dictionary<string, ParameterItem> { ["cCliente"] = new ParameterItem { Value = "1" } }));
+            Assert.StartsWith("O parametro [cCliente] não está presente no relatório", erro.Message);
         }
 
         [Fact]

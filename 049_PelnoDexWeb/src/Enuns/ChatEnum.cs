@@ -9,6 +9,8 @@ namespace PelnoDex.Web.Enuns
         Usuario,
         Grupo,     
         Top,
-        Bottom
+        Bottom,
+        /// <summary>The "seen" tooltip of a message (id 1, as the desktop chat names it).</summary>
+        MessageVisualized = 1
     }
 }

@@ -65,7 +65,7 @@ namespace PelnoDex.Web.Relatorios
                             args.EmpresaLogadaId = currentParameters["cEmpresa"].Value;
                         }
 
-                        var rep = ReportUtils.GetReportPrepared(queryStringParameters, args);
+                        var rep = ReportUtils.GetReportPrepared(queryStringParameters, args, true);
                         if (rep == null)
                         {
                             throw new Exception("O arquivo do relatório " + args.ReportId + " inexistente.");
@@ -116,7 +116,7 @@ namespace PelnoDex.Web.Relatorios
 
                         if (relatorioEntity != null)
                         {
-                            ReportLogUtils.InsertReportLog(ConvertibleUtils.ToDouble(empLogada.Id), ConvertibleUtils.ToDouble(usuarioLogado.Id), reportId, guid, relatorioEntity.Path, isMatricial, reportUID);
+                            ReportLogUtils.InsertReportLog(ConvertibleUtils.ToDouble(empLogada.Id), ConvertibleUtils.ToDouble(usuarioLogado.Id), reportId, guid, relatorioEntity.Path, isMatricial, reportUID, null);
                         }
 
                         if (isMatricial)
@@ -138,7 +138,7 @@ namespace PelnoDex.Web.Relatorios
 
         string PrintPdf(List<FastReport.Report> reportList, String guid)
         {
-            return ReportUtils.ExportPdf(this.reportViewer, reportList, System.Web.HttpContext.Current, isPrint: true, preview: false, uid: guid);
+            return ReportUtils.ExportPdf(this.reportViewer, reportList, System.Web.HttpContext.Current, true, false, guid);
         }
 
         #endregion

@@ -20,6 +20,7 @@ using PelnoDex.Web.Util;
 using ReportArgs = PelnoDex.Web.Util.ReportArgs;
 using PelnoDex.Business.Preferencias.Usuario.Email;
 using PelnoDex.Web.UI.Utils;
+using Parameter = Ext.Net.Parameter;
 
 
 namespace PelnoDex.Web.Relatorios
@@ -71,7 +72,7 @@ namespace PelnoDex.Web.Relatorios
 
                 var usuarioLogado = PageUtils.GetUsuarioLogado(Page);
 
-                if (PreferenciaUsuarioEmailBusiness.IsAbrirTelaImpressaoBrowserAutomaticamente(usuarioLogado))
+                if (PreferenciaUsuarioEmailBusiness.IsAbrirTelaImpressaoBrowserAutomaticamente(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
                 {
                     this.btnImprimir.FireEvent("click");
                 }
@@ -83,7 +84,7 @@ namespace PelnoDex.Web.Relatorios
             try
             {
                 string relatorioId = this.Request.QueryString["ReportId"];
-                if (!EmailUtils.HasEmailPermisson(relatorioId, PageUtils.GetUsuarioLogado(Page)))
+                if (!EmailUtils.HasEmailPermisson(relatorioId, PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
                 {
                     this.btnEnviarEmail.Hidden = true;
                 }
@@ -147,7 +148,7 @@ namespace PelnoDex.Web.Relatorios
                     args.UsuarioLogadoId = usuarioLogadoId;
                     args.EmpresaLogadaId = empresaLogadaId;
 
-                    var rep = ReportUtils.GetReportPrepared(this.Request.QueryString, args, hasIdCheck: false);
+                    var rep = ReportUtils.GetReportPrepared(this.Request.QueryString, args, false);
 
                     EmailUtils.AddAttachment(mailMessage, ReportUtils.ReportTitle(this.ReportId), ReportBusinessUtils.ReportToPDFStream(rep), "application/pdf");
                 }

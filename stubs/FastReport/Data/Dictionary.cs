@@ -13,6 +13,11 @@ namespace FastReport.Data
 
         public string Description { get; set; }
 
+        /// <summary>
+        /// The .NET type the template declares for the parameter.
+        /// </summary>
+        public System.Type DataType { get; set; }
+
         public string FullName => Name;
 
         /// <summary>

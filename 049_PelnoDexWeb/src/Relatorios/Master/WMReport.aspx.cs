@@ -521,7 +521,7 @@ namespace PelnoDex.Web.Relatorios.Master
                                         }
                                         if (fromEnum == null)
                                         {
-                                            assem = Assembly.GetAssembly(typeof(Business.Main));
+                                            assem = Assembly.GetAssembly(typeof(PelnoDex.Resources.Main));
                                             fromEnum = assem.GetType(controlEnum);
                                         }
                                         if (fromEnum == null)
@@ -650,7 +650,7 @@ namespace PelnoDex.Web.Relatorios.Master
                     miImprimirServidor.DirectEvents.Click.Event += menuImprimirServidor_DirectClick;
                     btnExportar.Menu.Primary.Add(miImprimirServidor);
                 }
-                if (Business.Utils.EmailUtils.HasEmailPermisson(reportId, UsuarioLogado))
+                if (Business.Utils.EmailUtils.HasEmailPermisson(reportId, PageUtils.GetEmpresaLogada(Page), UsuarioLogado))
                 {        
                     PButton btnEnviarEmail = new PButton();
                     btnEnviarEmail.Text = "Enviar E-Mail";

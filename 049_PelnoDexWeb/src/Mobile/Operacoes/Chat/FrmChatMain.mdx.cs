@@ -14,6 +14,7 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
 using Veltatec.Base.Utils;
 using ExtNet=Ext.Net;
 
@@ -35,8 +36,8 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
         #endregion
 
-        List<UsuarioVO> usuarios = new List<UsuarioVO>();
-        List<ChatGrupoUsuarioVO> grupoUsuarios = new List<ChatGrupoUsuarioVO>();
+        IList<UsuarioVO> usuarios = new List<UsuarioVO>();
+        IList<ChatGrupoUsuarioVO> grupoUsuarios = new List<ChatGrupoUsuarioVO>();
 
         ExtNet.TreeNode nodeUsuarios;
         ExtNet.TreeNode nodeGrupos;
@@ -104,7 +105,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
                     node.Text = item.Nome;
                     node.Cls = "css-class-mobile-chat-treenode";
                     node.IconCls = "css-class-mobile-chat-treenode-icon";
-                    node.NodeID = ((int)ChatEnum.NodeUsuarios).ToString() + "@" + item.Id.ToString();
+                    node.NodeID = ((int)ChatEnum.Usuario).ToString() + "@" + item.Id.ToString();
 
                     nodeUsuarios.Nodes.Add(node);
                 }
@@ -127,7 +128,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
                 node.Text = grupoVO.Descricao;
                 node.Cls = "css-class-mobile-chat-treenode-group";
-                node.NodeID = ((int)ChatEnum.NodeGrupos).ToString() + "@" + grupoVO.Id.ToString();
+                node.NodeID = ((int)ChatEnum.Grupo).ToString() + "@" + grupoVO.Id.ToString();
 
                 nodeGrupos.Nodes.Add(node);
             }

@@ -25,6 +25,8 @@ using PelnoDex.Business.Services.Pessoa.Results;
 using PelnoDex.Web.UI.Entity.Controls.Delegates.Args;
 using PelnoDex.Web.UI.Entity.Controls.Delegates;
 using PelnoDex.Web.Gui.UserControls.Generic;
+using PelnoDex.WebUtils.Utils;
+using PelnoDex.WebUtils.Result;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 {

@@ -28,6 +28,7 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Validation;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Web.UI.Entity.Controls.Delegates;
+using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 {
@@ -376,7 +377,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                                                                                                             () => operacaoCadastro.TipoOperacao == OperacaoTipoEnum.Editar.ToInteger(),
                                                                                                             () => operacaoCadastro.IdCadastro == FatherEntityId,
                                                                                                             () => operacaoCadastro.Funcao == this.Master.FatherMenuId),
-                                                                                                        SqlCommand.OrderByDesc.NewArray(() => operacaoCadastro.Data, () => operacaoCadastro.Hora)).FirstOrDefault();
+                                                                                                        SqlCommand.OrderByDesc.NewArray(() => operacaoCadastro.Data, () => operacaoCadastro.Hora), 1).FirstOrDefault();
 
                 if (operacaoCadastroInclusao is not null)
                 {

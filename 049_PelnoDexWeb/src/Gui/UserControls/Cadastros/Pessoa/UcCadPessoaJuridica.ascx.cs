@@ -207,7 +207,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                     this.txtSituacaoReceita.SetTextValue(result.PessoaJuridica.SituacaoReceita, false); ;
                     // Every company returned by the lookup is marked as an ICMS taxpayer, whatever
                     // the service says.
-                    this.cmbIndicadorIE.SetTextValue(PessoaIndicadorIeEnum.ContribuinteIcms);
+                    this.cmbIndicadorIE.SetTextValue(PessoaIndicadorIeEnum.ICMSPagamentoAVista);
 
                     #region Preenche Pessoa Endereco, Telefone e Email
 

@@ -14,6 +14,7 @@ using System.Web.UI;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using FastReport.Data;
+using Parameter = FastReport.Data.Parameter;
 
 
 namespace PelnoDex.Web.Relatorios.Operacoes.Financeiro.ContasReceber

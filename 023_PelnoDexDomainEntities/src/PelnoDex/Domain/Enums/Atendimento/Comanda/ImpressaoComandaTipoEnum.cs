@@ -20,6 +20,12 @@ namespace PelnoDex.Domain.Enums.Atendimento.Comanda
         ComandaCancelada = 242,
 
         /// <summary>Comanda apenas do que não foi impresso e confirmado(249)</summary>
-        ComandaConferencia = 249
+        ComandaConferencia = 249,
+
+        /// <summary>Pedido para retirada, impresso ao ser enviado (sem relatório próprio: sai na impressão da comanda)</summary>
+        PedidoRetirada,
+
+        /// <summary>Pedido para entrega, impresso ao ser enviado (sem relatório próprio: sai na impressão da comanda)</summary>
+        PedidoDelivery
     }
 }
