@@ -11,6 +11,7 @@ using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using Veltatec.Base.Validators;
 using PelnoDex.Business.Cadastros.EFD;
 using PelnoDex.Business.Sistema;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -154,6 +155,26 @@ namespace PelnoDex.Web.Tests
             // A parameter that the template does not declare is refused.
             var erro = Assert.Throws<Exception>(() => ReportBusinessUtils.LoadReport(pasta, relatorio, new Dictionary<string, ParameterItem> { ["cCliente"] = new ParameterItem { Value = "1" } }));
             Assert.StartsWith("O parametro [cCliente] não está presente no relatório", erro.Message);
+        }
+
+        [Fact]
+        public void HomeWidgetsAreTheUsersShownOnesInItsPositionsOrTheWidgetsOwn()
+        {
+            // A page of its own (the updater loads the system's pages and widgets).
+            fixture.Executar("INSERT INTO TbCad_Usuario (cUsuario, Nome, Login) VALUES (9001, 'OPERADOR', 'operador')",
+                             "INSERT INTO TbSys_Page (cPage, Descricao) VALUES (9005, 'HOME TESTE')",
+                             "INSERT INTO TbSys_Widget (cWidget, Descricao, Coluna, Position, cPage, Componente) VALUES " +
+                             "(9001, 'RESUMO DE COMANDAS', 2, 3, 9005, 'widget-resumo-comanda'), (9002, 'CONTAS A RECEBER', 1, 1, 9005, 'widget-contas-receber'), (9003, 'AGENDA', 1, 2, 9005, 'widget-agenda')",
+                             "INSERT INTO TbCad_UsuarioAcessoWidget (cUsuarioAcessoWidget, cUsuario, cWidget, Permissao) VALUES (9021, 9001, 9001, 1), (9022, 9001, 9002, 1), (9023, 9001, 9003, 1)",
+                             "INSERT INTO TbSys_UsuarioWidgetConfig (cUsuarioAcessoWidget, cUsuario, cWidget, Exibir, ColumnIndex, Position) VALUES " +
+                             "(9021, 9001, 9001, 1, NULL, NULL), (9022, 9001, 9002, 1, 0, 5), (9023, 9001, 9003, 0, 0, 0)");
+
+            var widgets = WidgetBusiness.GetWidgetModelList(WidgetBusiness.GetWidgetConfig(EntityUtils.NewLoaded<UsuarioVO>(9001d), 9005));
+
+            object Valor(object widget, string nome) => widget.GetType().GetProperty(nome).GetValue(widget);
+            Assert.Equal(new object[] { "RESUMO DE COMANDAS", "CONTAS A RECEBER" }, widgets.Select(x => Valor(x, "title")));
+            Assert.Equal(new object[] { 2, 0 }, widgets.Select(x => Valor(x, "col")));
+            Assert.Equal(new object[] { 3, 5 }, widgets.Select(x => Valor(x, "rol")));
         }
 
         [Fact]
