@@ -14,6 +14,7 @@ using PelnoDex.Business.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD;
+using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using Veltatec.Business.Utils;
@@ -59,6 +60,30 @@ namespace PelnoDex.Web.Tests
 
             grupos[0].DeleteSingleOperation();
             Assert.Equal(0L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbCad_ProdutoGrupo WHERE Descricao = 'BEBIDAS'")));
+        }
+
+        [Fact]
+        public void ProductRegisterSavesTheProductWithItsPackagingFoundByEan()
+        {
+            fixture.Executar("INSERT INTO TbCad_EFD_NCM (cNCM, Descricao) VALUES ('22021000', 'AGUAS MINERAIS')",
+                             "INSERT INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (9001, 'UNIDADE', 'UN')");
+
+            // As the product page saves: the product, then its packagings in the same transaction.
+            var produto = new ProdutoVO { Descricao = "AGUA MINERAL 500ML", DescricaoVenda = "AGUA 500ML", NCM = EntityUtils.NewLoaded<EfdNcmVO>("22021000") };
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                em.Save(produto);
+                em.Save(new ProdutoEmbalagemVO { Produto = produto, Descricao = "AGUA MINERAL 500ML", Ean = "7890000000209", QtdeEmbalagem = 1, ProdutoUnidade = EntityUtils.NewLoaded<ProdutoUnidadeVO>(9001d) });
+                em.CommitTransaction();
+            }
+
+            var consulta = new ProdutoEmbalagemVO();
+            var embalagens = consulta.GetAll(ExpressionList.New(() => consulta.Produto.Id, () => consulta.Produto.Descricao, () => consulta.Produto.NCM.Id),
+                                             DetachedCriteria.New(() => consulta.Ean == "7890000000209"));
+            Assert.Equal(produto.Id, Assert.Single(embalagens).Produto.Id);
+            Assert.Equal("AGUA MINERAL 500ML", embalagens[0].Produto.Descricao);
+            Assert.Equal("22021000", embalagens[0].Produto.NCM.Id);
         }
 
         [Fact]
