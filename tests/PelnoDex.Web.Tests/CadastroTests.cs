@@ -26,6 +26,7 @@ using Veltatec.Data.Framework.Util;
 using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Web.UI.Entity.Controls;
 using Veltatec.Data.Utils;
+using Veltatec.Mobile.Gourmet.Web.Exporter;
 using Veltatec.Mobile.Gourmet.Web.Importer;
 using Veltatec.Mobile.Web.Generic;
 using Veltatec.Mobile.Web.Protocols;
@@ -209,6 +210,15 @@ namespace PelnoDex.Web.Tests
 
             Assert.Equal(string.Empty, result.Erro);
             Assert.Equal(1, Convert.ToInt32(fixture.Valor("SELECT IsBloqueado FROM TbCad_Comanda WHERE cComanda = 7")));
+        }
+
+        [Fact]
+        public void WaitersComandasAreRefusedToASellerLinkedToNoUser()
+        {
+            var result = new PelnoDexExporter().GetAllComandas(1, 3, "");
+
+            Assert.Contains("O vendedor '3' não está vinculado a nenuhm usuário nas preferências de atendimento.", result.Erro);
+            Assert.Equal(0, result.Count);
         }
 
         [Fact]
