@@ -10,6 +10,7 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using Veltatec.Base.Validators;
 using PelnoDex.Business.Cadastros.EFD;
+using PelnoDex.Business.Cadastros.Produto;
 using PelnoDex.Business.Sistema;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Contracts;
@@ -64,18 +65,23 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void ProductRegisterSavesTheProductWithItsPackagingFoundByEan()
+        public void ProductRegisterSavesTheProductWithItsPackagingAndTaxableUnit()
         {
             fixture.Executar("INSERT INTO TbCad_EFD_NCM (cNCM, Descricao) VALUES ('22021000', 'AGUAS MINERAIS')",
                              "INSERT INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (9001, 'UNIDADE', 'UN')");
 
-            // As the product page saves: the product, then its packagings in the same transaction.
+            // As the product page saves: the product, its packagings and its taxable packaging in one
+            // transaction, then the taxable unit.
             var produto = new ProdutoVO { Descricao = "AGUA MINERAL 500ML", DescricaoVenda = "AGUA 500ML", NCM = EntityUtils.NewLoaded<EfdNcmVO>("22021000") };
             using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
             {
                 em.BeginTransaction();
                 em.Save(produto);
-                em.Save(new ProdutoEmbalagemVO { Produto = produto, Descricao = "AGUA MINERAL 500ML", Ean = "7890000000209", QtdeEmbalagem = 1, ProdutoUnidade = EntityUtils.NewLoaded<ProdutoUnidadeVO>(9001d) });
+                var embalagem = new ProdutoEmbalagemVO { Produto = produto, Descricao = "AGUA MINERAL 500ML", Ean = "7890000000209", QtdeEmbalagem = 1, PrecoCompra = 1.25m, ProdutoUnidade = EntityUtils.NewLoaded<ProdutoUnidadeVO>(9001d) };
+                em.Save(embalagem);
+                produto.ProdutoEmbalagemTributavel = embalagem;
+                em.Save(produto, () => produto.ProdutoEmbalagemTributavel);
+                ProdutoBusiness.AtualizarUnidadeTributavelProdutos(em);
                 em.CommitTransaction();
             }
 
@@ -85,6 +91,9 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(produto.Id, Assert.Single(embalagens).Produto.Id);
             Assert.Equal("AGUA MINERAL 500ML", embalagens[0].Produto.Descricao);
             Assert.Equal("22021000", embalagens[0].Produto.NCM.Id);
+            // The product's taxable unit is its taxable packaging's.
+            Assert.Equal("7890000000209", fixture.Valor($"SELECT EANUnidadeTributavel FROM TbCad_Produto WHERE cProduto = {produto.Id}"));
+            Assert.Equal(1.25m, Convert.ToDecimal(fixture.Valor($"SELECT PrecoCompraUnidadeTributavel FROM TbCad_Produto WHERE cProduto = {produto.Id}")));
         }
 
         [Fact]
