@@ -1242,7 +1242,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Mesa
                                                                                                                     () => produtoConsulta.TabelaPreco.Id == tabelaPrecoPadrao.Id));   
         }
 
-        public static (IncluirItemResult, string, Exception) IncluirAtedimentoItem(IEntityManager em, EmpresaVO empresa, double vendedorId, double comandaId, double produtoEmbalagemId, decimal quantidade, bool isFinalizarPedido, ClienteVO cliente = null, string observacao = null, PontoVendaVO pontoVenda = null, LocalizacaoComandaVO localizacaoComanda = null, IList<AtendimentoItemAdicionalVO> atendimentoItemAdicionalList = null, AtendimentoMesaPedidoVO atendimentoMesaPedido = null)
+        public static (IncluirItemResult, string, Exception Exception) IncluirAtedimentoItem(IEntityManager em, EmpresaVO empresa, double vendedorId, double comandaId, double produtoEmbalagemId, decimal quantidade, bool isFinalizarPedido, ClienteVO cliente = null, string observacao = null, PontoVendaVO pontoVenda = null, LocalizacaoComandaVO localizacaoComanda = null, IList<AtendimentoItemAdicionalVO> atendimentoItemAdicionalList = null, AtendimentoMesaPedidoVO atendimentoMesaPedido = null)
         {
             var vendedor = GetVendedor(em, empresa, vendedorId);
 
