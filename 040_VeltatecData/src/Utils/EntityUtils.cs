@@ -1257,7 +1257,7 @@ namespace Veltatec.Data.Utils
             }
         }
 
-        public static int Count<T>(T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
+        public static int Count<T>(this T entity, IEnumerable<Expression<Func<object>>> expressionList, DetachedCriteria criteria)
             where T : IManagedEntity
         {
             int count;

@@ -32,6 +32,22 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             ControlUtils.Call(string.Format("{0}.searched = {1};", clientId, value.FormatBoolean()));
         }
 
+        /// <summary>
+        /// The field opens its look-up page when its trigger is clicked.
+        /// </summary>
+        public static void TriggerFieldConsultaClick(this PEntitySearchField field)
+        {
+            field.DirectEvents.TriggerClick.Event += TriggerFieldConsultaClick_Event;
+        }
+
+        /// <summary>
+        /// The field opens its look-up page on its special key.
+        /// </summary>
+        public static void TriggerFieldConsultaSpecialKey(this PEntitySearchField field)
+        {
+            field.DirectEvents.SpecialKey.Event += TriggerFieldConsultaSpecialKey_Event;
+        }
+
         public static void TriggerFieldConsultaSpecialKey_Event(object sender, DirectEventArgs e)
         {
             var triggerField = sender as PEntitySearchField;

@@ -613,7 +613,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             UsuarioVO usuarioLogado = this.Page.GetUsuarioLogado();
 
             // Users without price-formation permission cannot edit the purchase price.
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuarioLogado))
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(this.Page.GetEmpresaLogada(), usuarioLogado))
             {
                 txtPrecoCompra.Disabled = true;
             }

@@ -101,7 +101,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
         void EntityDependenciesGrid_AfterItemToolbarClick(CadGridUnpersistentButtonEventArgs args)
         {
-            if (args.OperacaoTipoEnum != Veltatec.BaseWebControls.Enums.OperationMode.New)
+            if (args.OperacaoTipoEnum != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
             {
                 var productKit = (ProdutoEmbalagemKitVO)args.EntityInstance;
 
@@ -156,7 +156,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             txtProdutoEmbalagem.SetDataColumn(() => produtoConsulta, null);
 
             //Filtro que será passado para a grid a ser aberta na consulta
-            txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList<object>(new Expression<Func<object>>[]
+            txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList(new Expression<Func<object>>[]
                                                                                               {
                                                                                                   () => produtoConsulta.ProdutoEmbalagem.Id,
                                                                                                   () => produtoConsulta.ProdutoEmbalagem.Ean,
@@ -188,7 +188,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
             var usuario = PageUtils.GetUsuarioLogado(Page);
 
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuario))
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuario))
             {
                 txtPrecoVendaUnitario.Disabled = true;
             }
@@ -214,7 +214,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                 throw new Exception("A quantidade não pode ser 0.");
             }
 
-            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(usuario)
+            if (!PreferenciaUsuarioEstoqueBusiness.IsFormarPreco(PageUtils.GetEmpresaLogada(Page), usuario)
                 && txtPrecoVendaUnitario.GetDecimalValue() == 0)
             {
                 throw new Exception("Este usuário não tem permissão para lançar uma embalagem no kit com valor zerado.");

@@ -87,7 +87,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                 Renderer = (PelnoDex.Web.UI.Rendering.Renderer)new PelnoDex.Web.UI.Rendering.BooleanRendererPtBr()
             }, (IEntityControl)this.chkPadrao);
             this.txtPessoa.SetDataColumn(() => entity.Pessoa, (Type)null);
-            this.txtPessoa.DefaultTextControl = (IEntityControl)this.txtPessoaDescricao;
+            this.txtPessoa.DefaultTextControl = this.txtPessoaDescricao;
             this.txtPessoa.ConsultaUrl = "~/Cadastros/Pessoa/FrmCad_Pessoa.aspx";
             this.txtPessoa.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
             this.txtPessoa.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
@@ -95,7 +95,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             produtoEmbalagem.Produto = new ProdutoVO();
             Veltatec.Data.Framework.Util.ManagedEntityUtils.SetPrimaryKey<ProdutoVO>(produtoEmbalagem.Produto, this.EntityGridUnpersistent.FatherEntityKeyValuesSerialized);
             this.txtProdutoEmbalagem.SetDataColumn(() => entity.ProdutoEmbalagem, (Type)null);
-            this.txtProdutoEmbalagem.DefaultTextControl = (IEntityControl)this.txtProdutoEmbalagemDescricao;
+            this.txtProdutoEmbalagem.DefaultTextControl = this.txtProdutoEmbalagemDescricao;
             this.txtProdutoEmbalagem.ConsultaUrl = "~/Cadastros/Produto/Consultas/FrmConsulta_ProdutoEmbalagem.aspx";
             this.txtProdutoEmbalagem.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
             this.txtProdutoEmbalagem.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
