@@ -42,7 +42,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             this.entityDependenciesGrid.WinCadastro.Width = Unit.Pixel(520);
             this.entityDependenciesGrid.WinCadastro.Height = Unit.Pixel(150);
             this.txtEmpresa.SetDataColumn(() => entity.Empresa, null);
-            this.txtEmpresa.DefaultTextControl = (IEntityControl)this.txtEmpresaDescricao;
+            this.txtEmpresa.DefaultTextControl = this.txtEmpresaDescricao;
             this.txtEmpresa.ConsultaUrl = "~/Cadastros/Empresa/FrmCad_Empresa.aspx";
             this.txtEmpresa.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
             this.txtEmpresa.DirectEvents.SpecialKey.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaSpecialKey_Event);
@@ -61,7 +61,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                 if (empresaId == id.GetValueOrDefault() && id.HasValue)
                 {
                     args.IsCanceled = true;
-                    ControlUtils.ShowNotificationError((PelnoDex.Web.UI.Validation.IValidationNotification)new ValidationNotification()
+                    ControlUtils.ShowNotificationError(new ValidationNotification()
                     {
                         Message = "Empresa já selecionada."
                     });

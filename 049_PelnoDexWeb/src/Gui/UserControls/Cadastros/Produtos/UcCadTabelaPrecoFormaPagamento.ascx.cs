@@ -18,6 +18,7 @@ using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos {
     public partial class UcCadTabelaPrecoFormaPagamento : UcTabelaPrecoGridUnpersistentBaseControl {

@@ -17,6 +17,7 @@ using Veltatec.Domain.Contracts.Contracts;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
+using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos {
     public partial class UcCadTabelaPrecoRegiao : UcTabelaPrecoGridUnpersistentBaseControl {
