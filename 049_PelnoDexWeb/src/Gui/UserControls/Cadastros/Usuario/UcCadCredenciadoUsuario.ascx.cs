@@ -9,6 +9,7 @@ using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
 using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Domain.Entities.Cadastro.CentralCredito;
+using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Usuario
 {
