@@ -137,6 +137,9 @@ namespace FastReport.Web
             context.Response.ContentType = tipo;
             context.Response.AddHeader("Content-Disposition", (displayInline ? "inline" : "attachment") + "; filename=" + GetExportFileName(formato));
             context.Response.BinaryWrite(arquivo);
+            // The file is the whole answer: what the page renders after it is not sent.
+            context.Response.Flush();
+            context.Response.SuppressContent = true;
             if (terminateRequest)
                 context.Response.End();
         }
