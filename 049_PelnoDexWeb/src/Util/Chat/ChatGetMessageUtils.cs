@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Chat;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
@@ -44,7 +45,7 @@ namespace PelnoDex.Web.Util.Chat
                         //Listando mensagens em ordem de envio do servidor, com paginação
                         QueryCommand command = QueryCommand.Of(dataSess, chatMensagemVO)
                             .Where(dCriteria).Skip(skip).Max(max).OrderBy(new OrderByDesc(() => chatMensagemVO.Id));
-                        messages = command.ToList<ChatMensagemVO>();
+                        messages = command.ToList<ChatMensagemVO>().ToList();
                         dataSess.CloseConnection();
                     }
                     return messages; 
@@ -77,7 +78,7 @@ namespace PelnoDex.Web.Util.Chat
                     //Listando mensagens em ordem de envio do servidor, com paginação
                     QueryCommand command = QueryCommand.Of(dataSess, chatMensagemVO)
                         .Where(dCriteria).Skip(skip).Max(max).OrderBy(new OrderByDesc(() => chatMensagemVO.Id));
-                    messages = command.ToList<ChatMensagemVO>();
+                    messages = command.ToList<ChatMensagemVO>().ToList();
                     dataSess.CloseConnection();
                     dataSess.CloseConnection();
                 }
