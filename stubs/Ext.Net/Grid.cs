@@ -11,6 +11,14 @@ namespace Ext.Net
     /// <summary>A column's client-side renderer function.</summary>
     public class ColumnRenderer
     {
+        public ColumnRenderer() { }
+
+        /// <summary>A renderer whose function body is the given script.</summary>
+        public ColumnRenderer(string handler)
+        {
+            Handler = handler;
+        }
+
         public string Fn { get; set; }
         public string Handler { get; set; }
     }

@@ -15,6 +15,8 @@ using System.Dynamic;
 using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using JsonReader = Ext.Net.JsonReader;
+using Renderer = Ext.Net.ColumnRenderer;
 
 namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
 {
