@@ -30,7 +30,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Utils;
 using static PelnoDex.Web.Gui.UserControls.Generic.UcCadGridUnpersistent;
 using Component = Ext.Net.Component;
-using Parameter = Ext.Net.Parameter;
 using Veltatec.Data.Utils;
 
 namespace PelnoDex.Web.Gui.UserControls.Generic

@@ -29,7 +29,6 @@ using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Validation;
 using Veltatec.Data.Framework.Manager;
 using PelnoDex.Web.UI.Entity.Controls.Delegates;
-using SqlCommand = Veltatec.Data.Framework.SqlCommand;
 
 namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 {
