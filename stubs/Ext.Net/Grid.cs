@@ -13,6 +13,7 @@ namespace Ext.Net
     {
         public ColumnRenderer() { }
 
+        /// <summary>A renderer whose function body is the given script.</summary>
         public ColumnRenderer(string handler)
         {
             Handler = handler;

@@ -32,14 +32,20 @@ namespace PelnoDex.Web.UI.Entity.Extensions
             ControlUtils.Call(string.Format("{0}.searched = {1};", clientId, value.FormatBoolean()));
         }
 
-        public static void TriggerFieldConsultaClick(this PEntitySearchField triggerField)
+        /// <summary>
+        /// The field opens its look-up page when its trigger is clicked.
+        /// </summary>
+        public static void TriggerFieldConsultaClick(this PEntitySearchField field)
         {
-            triggerField.DirectEvents.TriggerClick.Event += TriggerFieldConsultaClick_Event;
+            field.DirectEvents.TriggerClick.Event += TriggerFieldConsultaClick_Event;
         }
 
-        public static void TriggerFieldConsultaSpecialKey(this PEntitySearchField triggerField)
+        /// <summary>
+        /// The field opens its look-up page on its special key.
+        /// </summary>
+        public static void TriggerFieldConsultaSpecialKey(this PEntitySearchField field)
         {
-            triggerField.DirectEvents.SpecialKey.Event += TriggerFieldConsultaSpecialKey_Event;
+            field.DirectEvents.SpecialKey.Event += TriggerFieldConsultaSpecialKey_Event;
         }
 
         public static void TriggerFieldConsultaSpecialKey_Event(object sender, DirectEventArgs e)

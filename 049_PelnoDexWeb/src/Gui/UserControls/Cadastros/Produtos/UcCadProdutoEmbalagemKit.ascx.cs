@@ -10,7 +10,6 @@ using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Web.Arguments;
-using PelnoDex.Web.Gui.Enumeradores;
 using PelnoDex.Web.Gui.UserControls.Generic;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -102,7 +101,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
         void EntityDependenciesGrid_AfterItemToolbarClick(CadGridUnpersistentButtonEventArgs args)
         {
-            if (args.OperacaoTipoEnum != OperacaoTipoEnum.Incluir)
+            if (args.OperacaoTipoEnum != PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Incluir)
             {
                 var productKit = (ProdutoEmbalagemKitVO)args.EntityInstance;
 
@@ -157,7 +156,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             txtProdutoEmbalagem.SetDataColumn(() => produtoConsulta, null);
 
             //Filtro que será passado para a grid a ser aberta na consulta
-            txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList<object>(new Expression<Func<object>>[]
+            txtProdutoEmbalagem.UniqueKeyExpressionList = ExpressionList.NewList(new Expression<Func<object>>[]
                                                                                               {
                                                                                                   () => produtoConsulta.ProdutoEmbalagem.Id,
                                                                                                   () => produtoConsulta.ProdutoEmbalagem.Ean,
