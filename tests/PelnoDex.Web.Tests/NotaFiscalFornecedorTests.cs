@@ -96,6 +96,50 @@ namespace PelnoDex.Web.Tests
             Assert.Equal("Já existe uma Nota Fiscal de Fornecedor com o mesmo Emitente, Modelo, Série e Número.", erro.Message);
         }
 
+        [Fact]
+        public void SupplierInvoicePageConcludesOnlyWithItemsAndTotalsThem()
+        {
+            var inicio = Inicio();
+            inicio.Numero = 1240;
+            var nota = NotaFiscalFornecedorBusiness.IniciarNotaFornecedor(inicio);
+
+            // The page's "Concluir" refuses an invoice with no items
+            Assert.Equal(0, NotaFiscalFornecedorBusiness.GetProdutosCount(nota));
+
+            // Two items as the page's item window saves them, with their freight, discount and IPI
+            foreach (var (quantidade, frete, desconto, ipi) in new[] { (5m, 10m, 5m, 15m), (2m, 4m, 0m, 6m) })
+                EntityUtils.SaveSingleOperation(new NotaFiscalFornecedorItemVO
+                {
+                    NotaFiscalFornecedor = nota,
+                    ProdutoEmbalagem = Entidade<ProdutoEmbalagemVO>(50d),
+                    Cfop = Entidade<EfdCfopVO>(1102d),
+                    CstIcms = Entidade<EfdCstIcmsVO>("00"),
+                    CstIpi = Entidade<EfdCstIpiVO>("50"),
+                    CstPis = Entidade<EfdCstPisVO>("50"),
+                    CstCofins = Entidade<EfdCstCofinsVO>("50"),
+                    CodigoProduto = "50",
+                    Descricao = "CAIXA 12",
+                    Ean = "7891000100103",
+                    Unidade = "CX",
+                    Ncm = "22021000",
+                    Quantidade = quantidade,
+                    ValorUnitarioBruto = 60,
+                    ValorTotalBruto = quantidade * 60,
+                    ValorTotalLiquido = quantidade * 60 - desconto,
+                    FreteValor = frete,
+                    DescontoValor = desconto,
+                    IpiValor = ipi,
+                    Persisted = true
+                });
+
+            // The totals the page recalculates before it concludes, summed over this invoice's items only
+            Assert.Equal(2, NotaFiscalFornecedorBusiness.GetProdutosCount(nota));
+            Assert.Equal(420m, NotaFiscalFornecedorBusiness.GetTotalProdutos(nota));
+            Assert.Equal(14m, NotaFiscalFornecedorBusiness.GetTotalFrete(nota));
+            Assert.Equal(5m, NotaFiscalFornecedorBusiness.GetTotalDesconto(nota));
+            Assert.Equal(21m, NotaFiscalFornecedorBusiness.GetTotalIpi(nota));
+        }
+
         /// <summary>
         /// Supplier 2's NF-e 4321 to the company as the import page reads it from the uploaded XML:
         /// one item of 10 units at 7.50 whose code the company doesn't know, ICMS 18% on 75.00.
