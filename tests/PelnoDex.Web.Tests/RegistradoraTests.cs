@@ -52,7 +52,7 @@ namespace PelnoDex.Web.Tests
             fixture.Executar("UPDATE TbOpr_FinanceiroRegistradoraAbertura SET IsEncerrada = 1, DataEncerramento = CURDATE() WHERE cRegistradoraAbertura = 1");
             var erro = Assert.Throws<Exception>(() => Incluir(30m, "Depois do encerramento"));
             Assert.Equal("Esta registradora não está aberta.", erro.Message);
-            Assert.Equal(new[] { "2" }, fixture.Consultar("SELECT COUNT(*) FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie"));
+            Assert.Equal(new[] { "2" }, fixture.Consultar("SELECT COUNT(*) FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie WHERE cRegistradoraAbertura = 1"));
         }
 
         [Fact]
