@@ -60,8 +60,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // zero remaining the scan is refused below.
                     CondicionalItemControleVW condicionalItemControle =
                         condicionalItemControleVW.GetAll(
-                            () => condicionalItemControleVW.CodAtendimentoItem,
-                            () => condicionalItemControleVW.QuantidadeDevolvida,
+                            ExpressionList.New(() => condicionalItemControleVW.CodAtendimentoItem,
+                            () => condicionalItemControleVW.QuantidadeDevolvida),
                             DetachedCriteria.New<CondicionalItemControleVW>(
                                 o =>
                                     o.Condicional.Id == this.CondicionalDevolucao.Condicional.Id &&
@@ -76,7 +76,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         this.txtProdutoEmbalagemUnitario.Clear();
                         // The short delay sets focus after the notification, so the operator can
                         // scan again without clicking.
-                        ControlUtils.Call(this.txtProdutoEmbalagemUnitario.SetFocus().SetTimeout(200));
+                        ControlUtils.Call(ExtHelper.SetTimeout(this.txtProdutoEmbalagemUnitario.SetFocus(), 200));
                         return;
                     }
 
@@ -87,11 +87,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // sale item is expected.
                     AtendimentoItemVO atendimentoItem =
                         EntityUtils.GetEntityByCriteria<AtendimentoItemVO>(atendimentoItemVO,
-                          atendimentoItemVO.Id,
-                          atendimentoItemVO.ValorUnitarioLiquido,
-                          atendimentoItemVO.Quantidade,
-                          atendimentoItemVO.Atendimento.Empresa.Id,
-                          atendimentoItemVO.Atendimento.Id,
+                          ExpressionList.New(() => atendimentoItemVO.Id,
+                          () => atendimentoItemVO.ValorUnitarioLiquido,
+                          () => atendimentoItemVO.Quantidade,
+                          () => atendimentoItemVO.Atendimento.Empresa.Id,
+                          () => atendimentoItemVO.Atendimento.Id),
                         
                           DetachedCriteria.New<AtendimentoItemVO>(
                               o => o.Id == condicionalItemControle.CodAtendimentoItem)
@@ -102,13 +102,13 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     // return. If one exists, the scan adds to it instead of creating a second row.
                     CondicionalItemVO condicionalItem =
                         EntityUtils.GetEntityByCriteria<CondicionalItemVO>(condicionalItemVO,
-                                condicionalItemVO.AtendimentoItem.Id,
-                                condicionalItemVO.CondicionalDevolucao.Id,
-                                condicionalItemVO.CondicionalDevolucao.Condicional.Id,
-                                condicionalItemVO.QuantidadeConfirmada,
-                                condicionalItemVO.QuantidadeDevolvida,
-                                condicionalItemVO.DataHora,
-                                condicionalItemVO.IsConfirmado,
+                                ExpressionList.New(() => condicionalItemVO.AtendimentoItem.Id,
+                                () => condicionalItemVO.CondicionalDevolucao.Id,
+                                () => condicionalItemVO.CondicionalDevolucao.Condicional.Id,
+                                () => condicionalItemVO.QuantidadeConfirmada,
+                                () => condicionalItemVO.QuantidadeDevolvida,
+                                () => condicionalItemVO.DataHora,
+                                () => condicionalItemVO.IsConfirmado),
                                 DetachedCriteria.New<CondicionalItemVO>(
                                 o => o.AtendimentoItem.Id == atendimentoItem.Id &&
                                      o.CondicionalDevolucao.Id == this.CondicionalDevolucao.Id &&
@@ -146,7 +146,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     ControlUtils.ShowNotification("Produto Confirmado!", Icon.Accept, 3500);
                     CalcularTotais();
                     this.txtProdutoEmbalagemUnitario.Clear();
-                    ControlUtils.Call(this.txtProdutoEmbalagemUnitario.SetFocus().SetTimeout(200));
+                    ControlUtils.Call(ExtHelper.SetTimeout(this.txtProdutoEmbalagemUnitario.SetFocus(), 200));
                 }
                 catch (Exception exception)
                 {
@@ -253,26 +253,26 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 // The company Id is fetched both through Atendimento and through Operacao, because
                 // the queries in the event handlers filter by company.
                 this.Condicional = EntityUtils.FillEntity(condicionalVO, primaryKey,
-                    condicionalVO.Atendimento.Empresa.Id,
-                    condicionalVO.Atendimento.Cliente.Id,
-                    condicionalVO.Atendimento.Cliente.Pessoa.NomeRazao,
-                    condicionalVO.Atendimento.Vendedor.Id,
-                    condicionalVO.Atendimento.Vendedor.PessoaFisica.Pessoa.ApelidoFantasia,
-                    condicionalVO.Atendimento.Vendedor.PessoaFisica.Pessoa.NomeRazao,
-                    condicionalVO.Atendimento.Id,
-                    condicionalVO.Atendimento.Operacao.Id,
-                    condicionalVO.Atendimento.Operacao.Empresa.Id,
-                    condicionalVO.Estado,
-                    condicionalVO.DataCondicional,
-                    condicionalVO.RetornoCondicional,
+                    ExpressionList.New(() => condicionalVO.Atendimento.Empresa.Id,
+                    () => condicionalVO.Atendimento.Cliente.Id,
+                    () => condicionalVO.Atendimento.Cliente.Pessoa.NomeRazao,
+                    () => condicionalVO.Atendimento.Vendedor.Id,
+                    () => condicionalVO.Atendimento.Vendedor.PessoaFisica.Pessoa.ApelidoFantasia,
+                    () => condicionalVO.Atendimento.Vendedor.PessoaFisica.Pessoa.NomeRazao,
+                    () => condicionalVO.Atendimento.Id,
+                    () => condicionalVO.Atendimento.Operacao.Id,
+                    () => condicionalVO.Atendimento.Operacao.Empresa.Id,
+                    () => condicionalVO.Estado,
+                    () => condicionalVO.DataCondicional,
+                    () => condicionalVO.RetornoCondicional,
 
-                    condicionalVO.Cep,
-                    condicionalVO.Endereco,
-                    condicionalVO.Numero,
-                    condicionalVO.Complemento,
-                    condicionalVO.Bairro,
-                    condicionalVO.Municipio,
-                    condicionalVO.Fone
+                    () => condicionalVO.Cep,
+                    () => condicionalVO.Endereco,
+                    () => condicionalVO.Numero,
+                    () => condicionalVO.Complemento,
+                    () => condicionalVO.Bairro,
+                    () => condicionalVO.Municipio,
+                    () => condicionalVO.Fone)
                     );
                 this.txtCliente.SetTextValue(this.Condicional.Atendimento.Cliente);
                 this.txtVendedor.SetTextValue(this.Condicional.Atendimento.Vendedor);
