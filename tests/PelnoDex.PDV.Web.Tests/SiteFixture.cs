@@ -75,7 +75,13 @@ namespace PelnoDex.PDV.Web.Tests
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, RgIe, TipoPessoa, DataInclusao) VALUES " +
                 "(1, 'Mercado Exemplo Ltda', '11222333000181', '901234567', 'J', '2026-01-01')",
                 "INSERT INTO TbCad_PessoaJuridica (cPessoa) VALUES (1)",
-                $"INSERT INTO TbCad_Empresa (cEmpresa, cPessoa) VALUES ({EmpresaId}, 1)");
+                $"INSERT INTO TbCad_Empresa (cEmpresa, cPessoa) VALUES ({EmpresaId}, 1)",
+                // Its consumer client, a company parameter the site caches at its start
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (60, 'CONSUMIDOR', '', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (60)",
+                "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (60, 60)",
+                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, " + EmpresaId + ", '60' " +
+                "FROM TbSys_EmpresaParametro WHERE `Key` = 'ClienteConsumidorGeral'");
 
             Authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("veltatec:" + EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword())));
 
@@ -103,6 +109,17 @@ namespace PelnoDex.PDV.Web.Tests
                 foreach (var statement in new[] { "SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0" }.Concat(statements))
                     using (var command = new MySqlCommand(statement, connection))
                         command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>The first column of the first row a query returns in the test database.</summary>
+        public object Value(string sql)
+        {
+            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            using (var command = new MySqlCommand(sql, connection))
+            {
+                connection.Open();
+                return command.ExecuteScalar();
             }
         }
 

@@ -1,9 +1,12 @@
 using System;
+using System.Reflection;
 using MySql.Data.MySqlClient;
+using PelnoDex.Business.Preferencias;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.PDV.Domain.Contracts;
 using PelnoDex.PDV.Web.Config;
 using PelnoDex.PDV.Web.IntegratorBusiness;
+using PelnoDex.PDV.Web.Utils;
 using Safe.Data.Utils;
 using Safe.Domain.Contracts;
 using Veltatec.Data;
@@ -50,6 +53,20 @@ namespace PelnoDex.PDV.Web.Helpers
             // The PDV's entities arrive serialized in the points of sale's uploads: their mapping
             // is needed to read them, with no database of their own here.
             EntityManagerHelper.AddConfiguration("PDV", typeof(PdvEntity).Assembly, DatabaseTypeEnum.MySql);
+
+            // The company and user parameters the business reads, cached as the ERP web loads them at
+            // its start; a failure is logged and the site still starts.
+            if (applicationType == ApplicationType.PelnoDex)
+            {
+                try
+                {
+                    PreferenciaBusiness.InitParametros();
+                }
+                catch (Exception ex)
+                {
+                    LoggerUtils.LogError(LoggerUtils.GetLogger(MethodBase.GetCurrentMethod()), "Metodo: InitParametros", ex);
+                }
+            }
 
             // The Safe companies may each have their own server and database (DbContext reads them).
             if (applicationType == ApplicationType.Safe)
