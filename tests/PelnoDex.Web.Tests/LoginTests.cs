@@ -66,6 +66,31 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ContadoresDasNotificacoesDoUsuario()
+        {
+            // The main page's bubbles ask the notification handler for the user's unread counters:
+            // notifications, chat messages, supervisor requests.
+            var navegador = new Navegador(site.Url);
+            navegador.Abrir("/Util/Notificacao/NotificacaoHandler.ashx?lib=not-msg-sup&us=1");
+
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal("3,0,0", navegador.Html);
+        }
+
+        [Fact]
+        public void FuncaoAchaORelatorioDoUsuarioPeloTitulo()
+        {
+            // The main page's "funcao" box asks the handler for the user's menus and reports whose
+            // code or title has the text typed; a report is found by R and its id.
+            var navegador = new Navegador(site.Url);
+            navegador.Abrir("/Util/Sistema/FuncaoHandler.ashx?empresaId=1&usuarioId=1&tbId=tabPanelPrincipal&menuFuncao=menuFuncao&value=Bairro");
+
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Contains("text: 'R1 - Bairro'", navegador.Html);
+            Assert.Contains("menuFuncao.addAndDoLayout(", navegador.Html);
+        }
+
+        [Fact]
         public void SenhaErradaERecusada()
         {
             var navegador = Entrar("senha errada");
