@@ -7,7 +7,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// Read-only view of the items within an add-on category. The flags mark a row as an add-on, a
     /// remover or a modifier, and each kind has its own price or discount column.
     /// </summary>
-    [Table(Name = "VwCad_ProdutoAdicionalCategoriaItemPDV", IsView = true)]
+    [Table(Name = "VwCad_ProdutoAdicionalCategoriaItemPDV", IsView = true, Resource = "View.VwCad_ProdutoAdicionalCategoriaItemPDV.sql")]
     public class ProdutoAdicionalCategoriaItemPdvVW : PelnoDexEntity
     {
         /// <summary>
