@@ -15,7 +15,7 @@ namespace PelnoDex.PDV.Web.Tests
 {
     /// <summary>
     /// The route and web-method groups not run elsewhere: add-on items, receivables, operator
-    /// loads, the pre-sales behind the licence, the till parameters, gourmet attendances and the
+    /// loads, the pre-sales behind the licence, fuel, the till parameters, gourmet attendances and the
     /// pre-sale cancellation, through the started site.
     /// </summary>
     [Collection("Site")]
@@ -147,6 +147,24 @@ namespace PelnoDex.PDV.Web.Tests
                 Assert.Equal("Arroz 5kg", item.Descricao);
                 Assert.Equal(2m, item.Quantidade);
             }
+        }
+
+        [Fact]
+        public void Fuel_APendingDispenseIsAnOpenOneOfTheCompany()
+        {
+            // The dispense lists refuse without the fuel module (RouteTests); the pending check
+            // the licence leaves open reads the same ERP view.
+            site.Execute("INSERT INTO TbOpr_Abastecimento (cAbastecimento, cEmpresa, cPostoBombaBico, DataHora, PrecoTotal, VolumeTotal, Encerrante, PrecoUnitario, Estado, IsLancamentoManual) VALUES " +
+                $"(90, {SiteFixture.EmpresaId}, 1, '2026-12-01 08:00', 60, 10, 1000, 6, 2, 0), (91, 2, 1, '2026-12-01 08:05', 30, 5, 1010, 6, 1, 0)");
+
+            var semPendente = site.Get("api/abastecimento/checarSeContemAbastecimentoPendente");
+            site.Execute("INSERT INTO TbOpr_Abastecimento (cAbastecimento, cEmpresa, cPostoBombaBico, DataHora, PrecoTotal, VolumeTotal, Encerrante, PrecoUnitario, Estado, IsLancamentoManual) VALUES " +
+                $"(92, {SiteFixture.EmpresaId}, 1, '2026-12-01 08:10', 12, 2, 1012, 6, 1, 0)");
+            var comPendente = site.Get("api/abastecimento/checarSeContemAbastecimentoPendente");
+
+            Assert.Equal(HttpStatusCode.OK, semPendente.Status);
+            Assert.Equal("false", semPendente.Data.ToLower());
+            Assert.Equal("true", comPendente.Data.ToLower());
         }
 
         [Fact]
