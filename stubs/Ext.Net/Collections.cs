@@ -34,8 +34,10 @@ namespace Ext.Net
             }
         }
 
-        /// <summary>Adds the items of another collection (a control's content given as a collection).</summary>
-        public void Add(ItemsCollection<T> items) => AddRange(items);
+        /// <summary>
+        /// Adds the items of another collection, in their order.
+        /// </summary>
+        public void Add(IEnumerable<T> items) => AddRange(items);
 
         public new void Insert(int index, T item)
         {
