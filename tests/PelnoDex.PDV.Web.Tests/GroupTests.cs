@@ -33,16 +33,6 @@ namespace PelnoDex.PDV.Web.Tests
         private static MySqlConnection Connection() =>
             new MySqlConnection($"Server={MariaDb.Server};Database={SiteFixture.Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None");
 
-        private static object Scalar(string sql)
-        {
-            using (var connection = Connection())
-            using (var command = new MySqlCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
-
         /// <summary>Calls a web method of the ASMX PDVService with the PDV's credential: its WsResult.</summary>
         private XElement Call(string method, params (string Name, string Value)[] parameters)
         {
@@ -123,7 +113,7 @@ namespace PelnoDex.PDV.Web.Tests
             Assert.True((bool)carga["IsReceberProdutos"]);
             Assert.False((bool)carga["IsReceberClientes"]);
             Assert.Equal(HttpStatusCode.OK, confirmada.Status);
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TbOpr_OperadorCargaPDV WHERE cUsuario = 5")));
+            Assert.Equal(0L, Convert.ToInt64(site.Value("SELECT COUNT(*) FROM TbOpr_OperadorCargaPDV WHERE cUsuario = 5")));
         }
 
         [Fact]
@@ -132,17 +122,17 @@ namespace PelnoDex.PDV.Web.Tests
             // The route refuses without a contract (RouteTests); its business after the check is
             // the pre-sale repository's items of the pre-sales found.
             site.Execute("INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
-                $"VALUES (60, {SiteFixture.EmpresaId}, 1, 1, 1, '2026-12-01 09:00', 0, 0, 0), (61, 2, 1, 1, 1, '2026-12-01 09:00', 0, 0, 0)",
-                $"INSERT INTO TbOpr_PreVenda (cPreVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (60, {SiteFixture.EmpresaId}, 1, 60, 0), (61, 2, 1, 61, 0)",
+                $"VALUES (160, {SiteFixture.EmpresaId}, 1, 1, 1, '2026-12-01 09:00', 0, 0, 0), (161, 2, 1, 1, 1, '2026-12-01 09:00', 0, 0, 0)",
+                $"INSERT INTO TbOpr_PreVenda (cPreVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (160, {SiteFixture.EmpresaId}, 1, 160, 0), (161, 2, 1, 161, 0)",
                 "INSERT INTO TbOpr_AtendimentoItem (cAtendimentoItem, cAtendimento, cEmpresa, cProdutoEmbalagem, Descricao, Quantidade, PrecoVenda) VALUES " +
-                $"(1, 60, {SiteFixture.EmpresaId}, 7, 'Arroz 5kg', 2, 25), (2, 61, 2, 8, 'Feijão', 1, 9)");
+                $"(901, 160, {SiteFixture.EmpresaId}, 7, 'Arroz 5kg', 2, 25), (902, 161, 2, 8, 'Feijão', 1, 9)");
 
             using (var connection = Connection())
             using (var repository = new Repositories.PelnoDex.PreVendaPelnoDexRepository())
             {
                 repository.Configure(connection, SiteFixture.EmpresaId);
 
-                var item = Assert.Single(repository.PreVendasItensDto(new[] { 60d, 61d }));
+                var item = Assert.Single(repository.PreVendasItensDto(new[] { 160d, 161d }));
 
                 Assert.Equal("Arroz 5kg", item.Descricao);
                 Assert.Equal(2m, item.Quantidade);
@@ -176,38 +166,38 @@ namespace PelnoDex.PDV.Web.Tests
             var segundo = Call("ImportarPdvParametros", ("descricao", "Caixa 2"), ("ip", "10.0.0.6"), ("zippedParametrosJson", parametros));
 
             Assert.True(string.IsNullOrEmpty(Field(primeiro, "Erro")), Field(primeiro, "Erro"));
-            Assert.Equal("10.0.0.5", Scalar($"SELECT Ip FROM TbPdv_PDV WHERE cPdv = {Field(primeiro, "Result")}"));
+            Assert.Equal("10.0.0.5", site.Value($"SELECT Ip FROM TbPdv_PDV WHERE cPdv = {Field(primeiro, "Result")}"));
             Assert.Contains($"Configuração '{Field(primeiro, "Result")}' (Caixa 1) está usando a Série '3' da NFC-e", Field(segundo, "Erro"));
         }
 
         [Fact]
         public void Gourmet_TheObservationIsSavedOnTheAttendance()
         {
-            site.Execute("INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (71, 1)",
+            site.Execute("INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (171, 1)",
                 $"INSERT INTO TbCad_Comanda (cComanda, cEmpresa, Descricao) VALUES (3, {SiteFixture.EmpresaId}, 'Mesa 3')",
                 "INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, cComanda, DataHora, Estado, OrdemServicoEstado, Tipo) " +
-                $"VALUES (70, {SiteFixture.EmpresaId}, 1, 1, 71, 3, '2026-12-01 12:00', 0, 0, 0)");
+                $"VALUES (170, {SiteFixture.EmpresaId}, 1, 1, 171, 3, '2026-12-01 12:00', 0, 0, 0)");
 
-            var result = Call("InformarObservacaoAtendimentoGourmet", ("atendimentoId", "70"), ("observacao", "Sem cebola"));
+            var result = Call("InformarObservacaoAtendimentoGourmet", ("atendimentoId", "170"), ("observacao", "Sem cebola"));
 
             Assert.True(string.IsNullOrEmpty(Field(result, "Erro")), Field(result, "Erro"));
-            Assert.Equal("Sem cebola", Scalar("SELECT Observacoes FROM TbOpr_Atendimento WHERE cAtendimento = 70"));
+            Assert.Equal("Sem cebola", site.Value("SELECT Observacoes FROM TbOpr_Atendimento WHERE cAtendimento = 170"));
         }
 
         [Fact]
         public void PreSaleCancellation_CancelsThePreSaleAndItsAttendance()
         {
             site.Execute("INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
-                $"VALUES (80, {SiteFixture.EmpresaId}, 1, 1, 1, '2026-12-01 12:00', 0, 0, 0)",
-                $"INSERT INTO TbOpr_PreVenda (cPreVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (80, {SiteFixture.EmpresaId}, 1, 80, 0)",
+                $"VALUES (180, {SiteFixture.EmpresaId}, 1, 1, 1, '2026-12-01 12:00', 0, 0, 0)",
+                $"INSERT INTO TbOpr_PreVenda (cPreVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (180, {SiteFixture.EmpresaId}, 1, 180, 0)",
                 "INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha) VALUES (6, 'Caixa 6', 'caixa6', '')");
 
-            var result = Call("CancelarPreVenda", ("preVendaId", "80"), ("operadorId", "6"), ("motivo", "Desistência"));
+            var result = Call("CancelarPreVenda", ("preVendaId", "180"), ("operadorId", "6"), ("motivo", "Desistência"));
 
             Assert.True(string.IsNullOrEmpty(Field(result, "Erro")), Field(result, "Erro"));
-            Assert.Equal((int)PelnoDex.Domain.Enums.Atendimento.PreVendaEstadoEnum.Cancelado, Convert.ToInt32(Scalar("SELECT Estado FROM TbOpr_PreVenda WHERE cPreVenda = 80")));
-            Assert.Equal("Desistência", Scalar("SELECT Observacoes FROM TbOpr_Atendimento WHERE cAtendimento = 80"));
-            Assert.Equal(6m, Scalar("SELECT cUsuarioCancelamento FROM TbOpr_Atendimento WHERE cAtendimento = 80"));
+            Assert.Equal((int)PelnoDex.Domain.Enums.Atendimento.PreVendaEstadoEnum.Cancelado, Convert.ToInt32(site.Value("SELECT Estado FROM TbOpr_PreVenda WHERE cPreVenda = 180")));
+            Assert.Equal("Desistência", site.Value("SELECT Observacoes FROM TbOpr_Atendimento WHERE cAtendimento = 180"));
+            Assert.Equal(6m, site.Value("SELECT cUsuarioCancelamento FROM TbOpr_Atendimento WHERE cAtendimento = 180"));
         }
     }
 }

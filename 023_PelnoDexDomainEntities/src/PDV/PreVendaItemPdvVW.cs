@@ -7,7 +7,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// Maps a database view rather than a table. Description names the table the view is drawn
     /// from. The type only reads rows and defines no writes.
     /// </summary>
-    [Table(Name = "VwOpr_PreVendaItemPDV", Description = "TbOpr_AtendimentoItemTemp", IsView = true, Resource = "View.VwOpr_PreVendaItemPDV.sql")]
+    [Table(Name = "VwOpr_PreVendaItemPDV", Description = "TbOpr_AtendimentoItem", IsView = true, Resource = "View.VwOpr_PreVendaItemPDV.sql")]
     public class PreVendaItemPdvVW : PelnoDexEntity
     {
         /// <summary>
