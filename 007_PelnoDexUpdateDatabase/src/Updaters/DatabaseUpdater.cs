@@ -135,6 +135,7 @@ namespace PelnoDex.Update.Database.Updaters
                     if (isStopped)
                         return;
 
+                    CreateFunctions();
                     CreateViews();
                     ExecutePaginasMenus();
                     ExecuteRelatorios();
@@ -773,8 +774,16 @@ namespace PelnoDex.Update.Database.Updaters
         {
         }
 
+        /// <summary>
+        /// The functions the ERP calls as dbo.F(...) (interest and fine), from the updater's script
+        /// Functions.sql: on MariaDB they are functions of the database dbo, which it makes.
+        /// </summary>
         public void CreateFunctions()
         {
+            using (var reader = new StreamReader(typeof(DatabaseUpdater).Assembly.GetManifestResourceStream("PelnoDex.Update.Database.Updaters.Functions.Functions.sql")))
+            {
+                ExecuteLogged(reader.ReadToEnd());
+            }
         }
 
         public void CreateProcedures()
