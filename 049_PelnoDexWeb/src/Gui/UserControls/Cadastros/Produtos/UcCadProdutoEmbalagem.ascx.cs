@@ -273,7 +273,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                     criteria.Add(() => produtoEmbalagemEanExistente.Id != produtoEmbalagem.Id);
                 }
 
-                int count = produtoEmbalagemEanExistente.Count(ExpressionList.New(() => produtoEmbalagemEanExistente.Id), criteria);
+                int count = EntityUtils.Count(produtoEmbalagemEanExistente, ExpressionList.New(() => produtoEmbalagemEanExistente.Id), criteria);
 
                 if (count > 0)
                 {
