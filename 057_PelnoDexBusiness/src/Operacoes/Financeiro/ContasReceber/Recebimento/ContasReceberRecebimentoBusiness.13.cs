@@ -196,7 +196,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
         {
             var result = EntityManagerExtensions.DoTransaction(typeof(PelnoDexEntity), em =>
             {
-                return CalcularJurosSqlFunction(valorCapital, porcentagemJuros, dataVencimento, dataCalculoJuros, diasCarencia, calcularComoJurosComposto);
+                return CalcularJurosSqlFunction(em.Transaction, valorCapital, porcentagemJuros, dataVencimento, dataCalculoJuros, diasCarencia, calcularComoJurosComposto);
             });
             return result;
         }
@@ -237,7 +237,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
         {
             var result = EntityManagerExtensions.DoTransaction(typeof(PelnoDexEntity), em =>
             {
-                return CalcularMultaSqlFunction(valorCapital, porcentagemMulta, dataVencimento, dataCalculoMulta, diasCarencia);
+                return CalcularMultaSqlFunction(em.Transaction, valorCapital, porcentagemMulta, dataVencimento, dataCalculoMulta, diasCarencia);
             });
             return result;
         }
