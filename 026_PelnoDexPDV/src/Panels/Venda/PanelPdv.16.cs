@@ -1,3 +1,4 @@
+using Veltatec.Base.Utils;
 using PelnoDex.PDV.BusinessArgs;
 using Veltatec.Win.UI.Extensions;
 using PelnoDex.PDV.Gui.Panels;
@@ -45,6 +46,9 @@ namespace PelnoDex.PDV.Panels.Venda
 
 		private void AjustarAbastecimentoParaItem(ref VendeItemArgs vendeItemArgs)
 		{
+			// A pump delivery comes with its price and volume; its line total is worked out as a typed item's.
+			if (vendeItemArgs.Abastecimento != null)
+				vendeItemArgs.PrecoTotal = MathUtils.Round(vendeItemArgs.Preco * vendeItemArgs.Quantidade, 2);
 		}
 
 		private void AjustarReimpressaoVendaParaItem(ref VendeItemArgs vendeItemArgs)

@@ -62,7 +62,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                     }
 
                     em.CommitTransaction();
-                    return abastecimentos;
+                    // Read back with their nozzle (and its product) and salesperson, as the back office's are.
+                    return GetAbastecimentoTempCollection(abastecimentoIds);
                 }
                 catch
                 {
