@@ -44,7 +44,7 @@ namespace PelnoDex.Web.Util.Chat
                         //Listando mensagens em ordem de envio do servidor, com paginação
                         QueryCommand command = QueryCommand.Of(dataSess, chatMensagemVO)
                             .Where(dCriteria).Skip(skip).Max(max).OrderBy(new OrderByDesc(() => chatMensagemVO.Id));
-                        messages = command.ToList<ChatMensagemVO>();
+                        messages = new List<ChatMensagemVO>(command.ToList<ChatMensagemVO>());
                         dataSess.CloseConnection();
                     }
                     return messages; 
@@ -77,7 +77,7 @@ namespace PelnoDex.Web.Util.Chat
                     //Listando mensagens em ordem de envio do servidor, com paginação
                     QueryCommand command = QueryCommand.Of(dataSess, chatMensagemVO)
                         .Where(dCriteria).Skip(skip).Max(max).OrderBy(new OrderByDesc(() => chatMensagemVO.Id));
-                    messages = command.ToList<ChatMensagemVO>();
+                    messages = new List<ChatMensagemVO>(command.ToList<ChatMensagemVO>());
                     dataSess.CloseConnection();
                     dataSess.CloseConnection();
                 }

@@ -63,7 +63,7 @@ namespace PelnoDex.Web.Util.Chat
 
                 var command = QueryCommand.Of(dataSess, new ChatMensagemLogVO())
                     .Where(criterioBusca);
-                List<ChatMensagemLogVO> registrosChatMensageLog = command.ToList<ChatMensagemLogVO>();
+                List<ChatMensagemLogVO> registrosChatMensageLog = command.ToList<ChatMensagemLogVO>().ToList();
 
                 // When nothing is left unread, no transaction is opened.
                 if (registrosChatMensageLog.Any())

@@ -32,9 +32,9 @@ namespace PelnoDex.Web.Util.UploadService
                 upload.Backup = backup;
                 upload.DataHora = DateTime.Now;
                 upload.Usuario = usuario;
-                // Every new record starts in the INICIADO state, with the backup's file name and
+                // Every new record starts in the Iniciando state, with the backup's file name and
                 // the current time.
-                upload.Estado = UploadEstadoEnum.INICIADO;
+                upload.Estado = UploadEstadoEnum.Iniciando;
                 upload.NomeDoArquivo = backup.NomeDoArquivo;
                 upload.Destino = destino;
 
