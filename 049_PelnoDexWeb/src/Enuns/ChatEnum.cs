@@ -9,6 +9,7 @@ namespace PelnoDex.Web.Enuns
         Usuario,
         Grupo,     
         Top,
-        Bottom
+        Bottom,
+        MessageVisualized
     }
 }

@@ -673,7 +673,7 @@ lblPorcentagemAtual.ClientID));
                                                                         {Sortable = false,
                                                                         Header = "Miniatura", 
                                                                         Width = 60, 
-                                                                        Renderer = new FileMiniatureRenderer(100, 70)});
+                                                                        Renderer = new PictureRenderer(100, 70)});
 
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Arquivo.NomeArquivo, 
                                                                     new ColumnMetaData(){

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
 using Veltatec.Base.Utils;
 using ExtNet=Ext.Net;
 
@@ -90,10 +91,10 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             //grupos
             ChatGrupoVO grupoVO = new ChatGrupoVO();
             
-            usuarios = EntityUtils.GetAllSorted<UsuarioVO>(usuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => usuarioVO.Nome));
+            usuarios = EntityUtils.GetAllSorted<UsuarioVO>(usuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => usuarioVO.Nome)).ToList();
 
             grupoUsuarios = EntityUtils.GetAllSorted<ChatGrupoUsuarioVO>(grupoUsuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => grupoUsuarioVO.ChatGrupo.Descricao), 
-                                                                   () => grupoUsuarioVO.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id);  
+                                                                   () => grupoUsuarioVO.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id).ToList();  
 
             foreach (UsuarioVO item in usuarios)
             {
@@ -104,7 +105,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
                     node.Text = item.Nome;
                     node.Cls = "css-class-mobile-chat-treenode";
                     node.IconCls = "css-class-mobile-chat-treenode-icon";
-                    node.NodeID = ((int)ChatEnum.NodeUsuarios).ToString() + "@" + item.Id.ToString();
+                    node.NodeID = ((int)ChatEnum.Usuario).ToString() + "@" + item.Id.ToString();
 
                     nodeUsuarios.Nodes.Add(node);
                 }
@@ -127,7 +128,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
                 node.Text = grupoVO.Descricao;
                 node.Cls = "css-class-mobile-chat-treenode-group";
-                node.NodeID = ((int)ChatEnum.NodeGrupos).ToString() + "@" + grupoVO.Id.ToString();
+                node.NodeID = ((int)ChatEnum.Grupo).ToString() + "@" + grupoVO.Id.ToString();
 
                 nodeGrupos.Nodes.Add(node);
             }

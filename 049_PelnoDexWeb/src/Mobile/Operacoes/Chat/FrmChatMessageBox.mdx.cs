@@ -22,6 +22,7 @@ using System.Web;
 using ExtNet=Ext.Net;
 using System.Text.RegularExpressions;
 using PelnoDex.Web.Mobile.Gui.Master.Pages;
+using PelnoDex.Web.Gui.Web.Pages;
 
 namespace PelnoDex.Web.Mobile.Operacoes.Chat
 {
@@ -65,11 +66,11 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             Double destinoId = ConvertibleUtils.ToDouble(stringSplit[1]);
             //instancia os usuários (remetente e destinatário)
 
-            if (nodeParent == ((int)ChatEnum.NodeUsuarios).ToString())
+            if (nodeParent == ((int)ChatEnum.Usuario).ToString())
             {
                 destinatario = EntityUtils.GetEntityByCriteria(destinatario, () => destinatario.Id == destinoId);
             }
-            if (nodeParent == ((int)ChatEnum.NodeGrupos).ToString())
+            if (nodeParent == ((int)ChatEnum.Grupo).ToString())
             {
                 grupo = EntityUtils.GetEntityByCriteria<ChatGrupoVO>(grupo, () => grupo.Id == destinoId);
             }
@@ -179,11 +180,11 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
                 List<ChatMensagemVO> messages = new List<ChatMensagemVO>();
 
                 //mensagens enviadas pelo remetente
-                if (nodeParent == ((int)ChatEnum.NodeUsuarios).ToString())
+                if (nodeParent == ((int)ChatEnum.Usuario).ToString())
                 {
                     messages = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10,0);
                 }
-                if (nodeParent == ((int)ChatEnum.NodeGrupos).ToString())
+                if (nodeParent == ((int)ChatEnum.Grupo).ToString())
                 {
                     messages = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, 0);
                 }
@@ -289,11 +290,11 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             List<ChatMensagemVO> olds = new List<ChatMensagemVO>();
 
             //mensagens enviadas pelo remetente
-            if (nodeParent == ((int)ChatEnum.NodeUsuarios).ToString())
+            if (nodeParent == ((int)ChatEnum.Usuario).ToString())
             {
                 olds = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10, hiddenSkip.StatelessValue.ToInteger());
             }
-            if (nodeParent == ((int)ChatEnum.NodeGrupos).ToString())
+            if (nodeParent == ((int)ChatEnum.Grupo).ToString())
             {
                 olds = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, hiddenSkip.StatelessValue.ToInteger());
             }
@@ -330,7 +331,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
                 String nameMembersGroup = "";
 
-                if (nodeParent == ((int)ChatEnum.NodeGrupos).ToString())
+                if (nodeParent == ((int)ChatEnum.Grupo).ToString())
                 {
                     nameMembersGroup = HttpUtility.HtmlEncode(item.UsuarioRemetente.Nome);
                 }
@@ -373,7 +374,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
         {
             if (hiddenLastUser.StatelessValue.ToString() == remetente.Id.ToString())
             {
-                if (nodeParent == ((int)ChatEnum.NodeUsuarios).ToString())
+                if (nodeParent == ((int)ChatEnum.Usuario).ToString())
                 {
                     String visualized = ChatUpdateMessageUtils.MessageAlreadyRead(hiddenLastId.StatelessValue.ToString());
 
@@ -382,7 +383,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
                     lblVisualizado.ToolTips[0].Html = visualized;
                 }
 
-                if (nodeParent == ((int)ChatEnum.NodeGrupos).ToString())
+                if (nodeParent == ((int)ChatEnum.Grupo).ToString())
                 {
                     String membersVisualized = ChatUpdateMessageUtils.MessageAlreadyRead(hiddenLastId.StatelessValue.ToString());
                     if (membersVisualized != "")
