@@ -178,7 +178,7 @@ namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
             if (firstRecord == null) return;
 
             var i = 0;
-            var jsonReader = new JsonReader();
+            var jsonReader = new Ext.Net.JsonReader();
             foreach (var key in firstRecord.Keys)
             {
                 ColumnBase column = new Column
@@ -221,7 +221,7 @@ namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
                         border-right: 1px solid #ccc;
                         background-color: #e2e2e2;
                     ";
-                    column.Renderer = new Renderer("return '<div style=\"font-weight: bold;\">' + value + '</div>';");
+                    column.Renderer.Handler = "return '<div style=\"font-weight: bold;\">' + value + '</div>';";
                     jsonReader.IDProperty = column.DataIndex;
                 }
                 else
