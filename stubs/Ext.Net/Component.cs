@@ -2,7 +2,6 @@
 // its id, class, style and visibility; the client-side calls (Show, Hide, ...) are queued as script.
 using System;
 using System.Collections.Generic;
-using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -24,11 +23,13 @@ namespace Ext.Net
         }
 
         /// <summary>
-        /// Renders a component made during a direct event into the form of the page being run.
+        /// Renders the component into the form of the page being served (a component made during a
+        /// direct event, such as a window, that no container holds).
         /// </summary>
-        public void Render()
+        public virtual void Render()
         {
-            Render(((Page)HttpContext.Current.Handler).Form);
+            var page = (Page)System.Web.HttpContext.Current.Handler;
+            Render(page.Form ?? (Control)page);
         }
 
         public virtual bool Hidden

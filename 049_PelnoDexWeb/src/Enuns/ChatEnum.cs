@@ -10,6 +10,7 @@ namespace PelnoDex.Web.Enuns
         Grupo,     
         Top,
         Bottom,
-        MessageVisualized
+        /// <summary>The "seen" tooltip of a message (id 1, as the desktop chat names it).</summary>
+        MessageVisualized = 1
     }
 }

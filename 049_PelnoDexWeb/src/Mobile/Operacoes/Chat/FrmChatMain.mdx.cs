@@ -36,8 +36,8 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
         #endregion
 
-        List<UsuarioVO> usuarios = new List<UsuarioVO>();
-        List<ChatGrupoUsuarioVO> grupoUsuarios = new List<ChatGrupoUsuarioVO>();
+        IList<UsuarioVO> usuarios = new List<UsuarioVO>();
+        IList<ChatGrupoUsuarioVO> grupoUsuarios = new List<ChatGrupoUsuarioVO>();
 
         ExtNet.TreeNode nodeUsuarios;
         ExtNet.TreeNode nodeGrupos;
@@ -91,10 +91,10 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             //grupos
             ChatGrupoVO grupoVO = new ChatGrupoVO();
             
-            usuarios = EntityUtils.GetAllSorted<UsuarioVO>(usuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => usuarioVO.Nome)).ToList();
+            usuarios = EntityUtils.GetAllSorted<UsuarioVO>(usuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => usuarioVO.Nome));
 
             grupoUsuarios = EntityUtils.GetAllSorted<ChatGrupoUsuarioVO>(grupoUsuarioVO, new Veltatec.Data.Framework.SqlCommand.OrderBy(() => grupoUsuarioVO.ChatGrupo.Descricao), 
-                                                                   () => grupoUsuarioVO.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id).ToList();  
+                                                                   () => grupoUsuarioVO.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id);  
 
             foreach (UsuarioVO item in usuarios)
             {

@@ -15,6 +15,8 @@ using System.Dynamic;
 using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using JsonReader = Ext.Net.JsonReader;
+using Renderer = Ext.Net.ColumnRenderer;
 
 namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
 {
@@ -178,7 +180,7 @@ namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
             if (firstRecord == null) return;
 
             var i = 0;
-            var jsonReader = new Ext.Net.JsonReader();
+            var jsonReader = new JsonReader();
             foreach (var key in firstRecord.Keys)
             {
                 ColumnBase column = new Column
@@ -221,7 +223,7 @@ namespace PelnoDex.Web.Gui.Controls.Cadastro.Grade
                         border-right: 1px solid #ccc;
                         background-color: #e2e2e2;
                     ";
-                    column.Renderer.Handler = "return '<div style=\"font-weight: bold;\">' + value + '</div>';";
+                    column.Renderer = new Renderer("return '<div style=\"font-weight: bold;\">' + value + '</div>';");
                     jsonReader.IDProperty = column.DataIndex;
                 }
                 else
