@@ -32,6 +32,29 @@ namespace Ext.Net
             Render(page.Form ?? (Control)page);
         }
 
+        /// <summary>
+        /// Renders the component into the page's container of the given client id (the form when
+        /// none has it).
+        /// </summary>
+        public virtual void Render(string containerClientID)
+        {
+            var page = (Page)System.Web.HttpContext.Current.Handler;
+            Render(FindByClientID(page, containerClientID) ?? page.Form ?? (Control)page);
+        }
+
+        private static Control FindByClientID(Control parent, string clientID)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child.ClientID == clientID)
+                    return child;
+                var found = FindByClientID(child, clientID);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
         public virtual bool Hidden
         {
             get => (bool?)ViewState["Hidden"] ?? false;

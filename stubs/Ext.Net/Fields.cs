@@ -453,6 +453,8 @@ namespace Ext.Net
     {
         protected override string HtmlInputType => "file";
 
+        public string ButtonText { get; set; }
+
         public HttpPostedFile PostedFile => Context?.Request.Files[UniqueID];
 
         public bool HasFile => PostedFile != null && PostedFile.ContentLength > 0;

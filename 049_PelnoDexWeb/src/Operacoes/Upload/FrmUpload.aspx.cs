@@ -20,6 +20,8 @@ using PelnoDex.Web.Util;
 using PelnoDex.Web.Util.Upload;
 using Ext.Net;
 using PelnoDex.Web.UI.Entity.Extensions;
+using eDocumentManagement.Web.Tesseract;
+using Image = System.Drawing.Image;
 
 namespace PelnoDex.Web.Operacoes.Upload
 {
