@@ -119,6 +119,7 @@ namespace PelnoDex.PDV.Panels.Venda
                         Unidade = produto.Unidade,
                         Preco = item.Preco,
                         Quantidade = item.Quantidade,
+                        PrecoTotal = item.PrecoTotal,
                         Desconto = item.DescontoValor,
                         Frete = item.FreteValor,
                         OutrasDespesas = item.TaxaValor,
