@@ -31,6 +31,8 @@ namespace PelnoDex.Core
                 string titulo = Path.GetFileNameWithoutExtension(url);
                 Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
             }
+
+            IndexarConsultas();
         }
 
         /// <summary>

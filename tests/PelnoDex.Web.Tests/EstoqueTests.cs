@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
 using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Business.Operacoes.Generic;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Domain.Entities.Cadastro.Seguranca;
-using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
-using PelnoDex.Domain.Enums.Estoque;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
@@ -16,9 +12,9 @@ using Xunit;
 namespace PelnoDex.Web.Tests
 {
     /// <summary>
-    /// The stock adjustment page (FrmAjustarEstoqueOperacao): the stock row of the packaging in
-    /// the logged company is read, and the difference to the correct stock typed is recorded as a
-    /// stock entry or exit, the stock being recalculated in the same transaction.
+    /// The stock pages' reads: the stock row of the packaging in the logged company
+    /// (FrmAjustarEstoqueOperacao; the adjustment itself through the page: EstoquePaginasTests) and
+    /// the stock count on a date (FrmEstoqueBalancoItem).
     /// </summary>
     [Collection("NotaFiscal")]
     public class EstoqueTests
@@ -36,12 +32,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (90, 1, 10, 10)");
         }
 
-        private static T ComId<T>(T entity, double id) where T : PelnoDexEntity
-        {
-            entity.SetEntityId(id);
-            return entity;
-        }
-
         /// <summary>
         /// As the page's GetProdutoEstoque: the stock view row of the packaging in the company.
         /// </summary>
@@ -53,42 +43,6 @@ namespace PelnoDex.Web.Tests
                     () => produtoEstoque.ProdutoEmbalagem.ProdutoUnidade.Sigla, () => produtoEstoque.EstoqueAtual,
                     () => produtoEstoque.ProdutoEmbalagem.IsEstoqueFracionado),
                 DetachedCriteria.New(() => produtoEstoque.ProdutoEmbalagem.Id == embalagem, () => produtoEstoque.Empresa.Id == empresa));
-        }
-
-        [Fact]
-        public void CorrectStockAboveTheCurrentOneIsEnteredAsTheDifference()
-        {
-            var empresa = ComId(new EmpresaVO(), 1);
-            var usuario = ComId(new UsuarioVO(), 1);
-            var estoqueProduto = GetProdutoEstoque(90, 1);
-            decimal estoqueNovo = 14;
-
-            // As btnConfirmar_Click: the operation, the entry of the difference, the recalculation
-            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
-            {
-                em.BeginTransaction();
-                var entrada = new EntradaEstoqueVO
-                {
-                    Empresa = empresa,
-                    Operacao = OperacaoBusiness.GerarOperacao(empresa, usuario, true),
-                    Quantidade = estoqueNovo - estoqueProduto.EstoqueAtual,
-                    ProdutoEmbalagem = estoqueProduto.ProdutoEmbalagem,
-                    DataHora = DateTime.Now
-                };
-                entrada.Operacao.Descricao = "Entrada de Estoque Produto[90 - ARROZ TIPO 1] Quantidade: 4";
-                entrada.Observacao = entrada.Operacao.Descricao;
-                em.Save(entrada.Operacao);
-                em.Save(entrada);
-                EstoqueBusiness.ExecuteProcedureCalcularEstoque(em, entrada.Empresa, entrada.Id, new[] { entrada.ProdutoEmbalagem.Id },
-                    new[] { TipoOperacaoEstoqueEnum.EntradaEstoque }, null, entrada.DataHora);
-                em.CommitTransaction();
-            }
-
-            Assert.Equal("ARROZ TIPO 1", estoqueProduto.ProdutoEmbalagem.Produto.Descricao);
-            Assert.False(estoqueProduto.ProdutoEmbalagem.IsEstoqueFracionado);
-            Assert.Equal(14m, GetProdutoEstoque(90, 1).EstoqueAtual);
-            var entradas = new EntradaEstoqueVO();
-            Assert.Equal(4m, entradas.GetAll(ExpressionList.New(() => entradas.Quantidade), DetachedCriteria.New(() => entradas.ProdutoEmbalagem.Id == 90d)).Single().Quantidade);
         }
 
         [Fact]

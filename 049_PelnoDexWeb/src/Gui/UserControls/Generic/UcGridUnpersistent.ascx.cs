@@ -283,6 +283,7 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
             GridView.MarkDirty = false;
             GridView.EnableRowBody = true;
             gridPanel.View.Add(GridView);
+            gridPanel.Store.Add(Store);
 
             base.OnInit(e);
         }

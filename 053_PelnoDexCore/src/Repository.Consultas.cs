@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Veltatec.Base.Utils;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
+using PelnoDex.Domain.Entities.Sistema;
+
+namespace PelnoDex.Core
+{
+    public static partial class Repository
+    {
+        /// <summary>
+        /// Search pages that the search fields open besides the pages the modules grant; they are
+        /// numbered after them.
+        /// </summary>
+        private static readonly string[] PAGINAS_CONSULTA =
+        {
+            "~/Cadastros/Atendimento/FrmCad_Vendedor.aspx",
+            "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroCentroCusto.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx",
+            "~/Consultas/Dev/FrmConsulta_PreSolicitacaoMudanca.aspx",
+            "~/Consultas/Financeiro/Registradora/FrmConsulta_FinanceiroRegistradoraAbertura.aspx",
+        };
+
+        /// <summary>
+        /// Search pages whose name is not their entity's.
+        /// </summary>
+        private static readonly Dictionary<string, Type> ENTIDADES_CONSULTA = new Dictionary<string, Type>
+        {
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx", typeof(EfdCfopVO) },
+        };
+
+        /// <summary>
+        /// A search field for an entity opens the entity's search page, found by the MD5 of the
+        /// entity's full name: the register or search page named after it (FrmCad_ or FrmConsulta_
+        /// and the entity's name without VO/VW, with or without the Financeiro area before it, a
+        /// client or supplier search page with Consulta after it). The first page in path order
+        /// keeps the entity.
+        /// </summary>
+        private static void IndexarConsultas()
+        {
+            double id = PaginasById.Keys.Max() + 1;
+            foreach (string url in PAGINAS_CONSULTA.Where(x => !Paginas.ContainsKey(x)))
+            {
+                string titulo = Path.GetFileNameWithoutExtension(url);
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
+            }
+
+            var entidades = typeof(PelnoDexEntity).Assembly.GetTypes()
+                .Where(x => x.IsClass && (x.Name.EndsWith("VO") || x.Name.EndsWith("VW")))
+                .ToLookup(x => x.Name.Substring(0, x.Name.Length - 2));
+
+            foreach (PageVO pagina in Paginas.Values.OrderBy(x => x.Url))
+            {
+                string nome = Path.GetFileNameWithoutExtension(pagina.Url);
+                if (nome.StartsWith("FrmCad_"))
+                    nome = nome.Substring("FrmCad_".Length);
+                else if (nome.StartsWith("FrmConsulta_"))
+                    nome = nome.Substring("FrmConsulta_".Length);
+                else
+                    continue;
+                if (nome.StartsWith("Frm"))
+                    nome = nome.Substring("Frm".Length);
+                if (nome.EndsWith("Consulta"))
+                    nome = nome.Substring(0, nome.Length - "Consulta".Length);
+
+                var tipos = entidades[nome].Concat(nome.StartsWith("Financeiro") ? entidades[nome.Substring("Financeiro".Length)] : Enumerable.Empty<Type>());
+                if (ENTIDADES_CONSULTA.ContainsKey(pagina.Url))
+                    tipos = tipos.Append(ENTIDADES_CONSULTA[pagina.Url]);
+                foreach (Type tipo in tipos)
+                {
+                    string md5 = EncryptUtils.EncryptMd5(tipo.FullName);
+                    if (!PaginasByEntityMd5.ContainsKey(md5))
+                        PaginasByEntityMd5.Add(md5, pagina);
+                }
+            }
+        }
+    }
+}
