@@ -1,12 +1,13 @@
 #!/usr/bin/env bash
 # Serves an ASP.NET site folder (Global.asax, web.config, markup, bin/) under Mono:
 # fastcgi-mono-server4 behind nginx, both on localhost.
-#   bash scripts/site.sh start SITE_DIR HTTP_PORT     (the FastCGI port is HTTP_PORT + 1000)
+#   bash scripts/site.sh start SITE_DIR HTTP_PORT [VDIR]  (the FastCGI port is HTTP_PORT + 1000;
+#     VDIR serves the site under /VDIR/, as an IIS application, instead of /)
 #   bash scripts/site.sh stop HTTP_PORT
 set -eu
 cmd=$1
 if [ "$cmd" = start ]; then
-  site=$(cd "$2" && pwd); port=$3
+  site=$(cd "$2" && pwd); port=$3; vdir=${4:+/$4}
 else
   port=$2
 fi
@@ -44,12 +45,12 @@ http {
 }
 CONF
 export MONO_IOMAP=all
-nohup fastcgi-mono-server4 /applications=/:$site /socket=tcp:127.0.0.1:$fcgi > $run/fcgi.log 2>&1 &
+nohup fastcgi-mono-server4 /applications=$vdir/:$site /socket=tcp:127.0.0.1:$fcgi > $run/fcgi.log 2>&1 &
 echo $! > $run/fcgi.pid
 nginx -c $run/nginx.conf
 for i in $(seq 1 60); do
-  code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$port/ || true)
+  code=$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$port$vdir/ || true)
   [ "$code" != 000 ] && [ "$code" != 502 ] && break
   sleep 1
 done
-echo "site $site on http://127.0.0.1:$port/ (logs in $run)"
+echo "site $site on http://127.0.0.1:$port$vdir/ (logs in $run)"

@@ -45,6 +45,9 @@ namespace PelnoDex.PDV.Web.Tests
 
         public int Port { get; }
 
+        /// <summary>The IIS application the site is served under (none: at the root).</summary>
+        protected virtual string DiretorioVirtual => null;
+
         /// <summary>The PDV's Basic credential: user veltatec, the support password encrypted.</summary>
         public string Authorization { get; }
 
@@ -97,7 +100,7 @@ namespace PelnoDex.PDV.Web.Tests
             File.WriteAllText(configJson, config.ToString());
 
             Port = FreePort();
-            Site("start", siteDir, Port.ToString());
+            Site("start", siteDir, Port.ToString(), DiretorioVirtual ?? "");
         }
 
         /// <summary>Runs statements in the test database, with no checks of the rows' parents.</summary>

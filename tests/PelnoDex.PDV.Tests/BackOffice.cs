@@ -1,0 +1,17 @@
+using PelnoDex.PDV.Web.Tests;
+
+namespace PelnoDex.PDV.Tests
+{
+    /// <summary>
+    /// The back office the terminal syncs with: the PDV web server (056) as the web tests start it
+    /// (an ERP database made by the updater, one company), served as the IIS application PDVWeb,
+    /// the virtual directory the PDV's web-service URL names.
+    /// </summary>
+    public class BackOffice : SiteFixture
+    {
+        protected override string DiretorioVirtual => "PDVWeb";
+
+        /// <summary>The web-service URL the terminal's global settings keep.</summary>
+        public string WebServiceUrl => $"http://127.0.0.1:{Port}/PDVWeb/Services/PDVService.asmx";
+    }
+}
