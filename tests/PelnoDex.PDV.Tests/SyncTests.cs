@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MySql.Data.MySqlClient;
 using PelnoDex.PDV.Data.Sync;
+using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Helpers;
 using Tests.Shared;
 using Xunit;
@@ -40,31 +41,60 @@ namespace PelnoDex.PDV.Tests
             PreferencesHelper.AtualizarEmpresaPreferences();
         }
 
+        private static MySqlConnection Conexao()
+        {
+            var connection = new MySqlConnection($"Server={MariaDb.Server};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None");
+            connection.Open();
+            return connection;
+        }
+
+        /// <summary>The tables of a database whose names match the pattern.</summary>
+        private static List<string> Tabelas(MySqlConnection connection, string database, string padrao = "%")
+        {
+            var tabelas = new List<string>();
+            using (var command = new MySqlCommand("SELECT table_name FROM information_schema.tables WHERE table_schema = @db AND table_type = 'BASE TABLE' AND table_name LIKE @padrao", connection))
+            {
+                command.Parameters.AddWithValue("@db", database);
+                command.Parameters.AddWithValue("@padrao", padrao);
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                        tabelas.Add(reader.GetString(0));
+            }
+            return tabelas;
+        }
+
+        private static void Executar(MySqlConnection connection, List<string> sql)
+        {
+            sql.Insert(0, "SET SESSION foreign_key_checks = 0");
+            using (var command = new MySqlCommand(string.Join(";\n", sql), connection))
+                command.ExecuteNonQuery();
+        }
+
         /// <summary>Copies every table of one database into another (made anew when asked).</summary>
         private static void Copiar(string de, string para, bool criar)
         {
-            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            using (var connection = Conexao())
             {
-                connection.Open();
-                var tabelas = new List<string>();
-                using (var command = new MySqlCommand("SELECT table_name FROM information_schema.tables WHERE table_schema = @db AND table_type = 'BASE TABLE'", connection))
-                {
-                    command.Parameters.AddWithValue("@db", de);
-                    using (var reader = command.ExecuteReader())
-                        while (reader.Read())
-                            tabelas.Add(reader.GetString(0));
-                }
-                var sql = new List<string> { "SET SESSION foreign_key_checks = 0" };
+                var sql = new List<string>();
                 if (criar)
                     sql.Add($"DROP DATABASE IF EXISTS `{para}`; CREATE DATABASE `{para}`");
-                foreach (var tabela in tabelas)
+                foreach (var tabela in Tabelas(connection, de))
                 {
                     sql.Add(criar ? $"CREATE TABLE `{para}`.`{tabela}` LIKE `{de}`.`{tabela}`" : $"DELETE FROM `{para}`.`{tabela}`");
                     sql.Add($"INSERT INTO `{para}`.`{tabela}` SELECT * FROM `{de}`.`{tabela}`");
                 }
-                using (var command = new MySqlCommand(string.Join(";\n", sql), connection))
-                    command.ExecuteNonQuery();
+                Executar(connection, sql);
             }
+        }
+
+        /// <summary>
+        /// The terminal as the fixture made it, with no operations yet (other tests' tills and
+        /// sales are not this back office's).
+        /// </summary>
+        private static void LimparOperacoes()
+        {
+            using (var connection = Conexao())
+                Executar(connection, Tabelas(connection, PdvFixture.Database, "TbOpr\\_%").ConvertAll(t => $"DELETE FROM `{PdvFixture.Database}`.`{t}`"));
         }
 
         /// <summary>The first column of the first row a query returns in the terminal's database.</summary>
@@ -97,6 +127,55 @@ namespace PelnoDex.PDV.Tests
 
             Assert.Equal("5 Maria Souza 12345678909, 60 CONSUMIDOR",
                 Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cCliente, NomeRazao, CpfCnpj) ORDER BY cCliente SEPARATOR ', ') FROM TbCad_Cliente"));
+        }
+
+        [Fact]
+        public void Send_AFinishedSaleIsWrittenIntoTheErp()
+        {
+            LimparOperacoes();
+            var venda = Terminal.IniciarVenda();
+            Terminal.Vender(venda, "10", 2);
+            VendaBusiness.SubTotalizarVenda(venda);
+            Terminal.Pagar(venda, 1, 50m);
+            Terminal.ConcluirNfce(venda);
+
+            // The ERP attendance the sale belongs to (by its origin on the terminal), with its
+            // operation, user, the company's consumer and open sale; the register, CFOP, tax
+            // situations and the packaging sold.
+            var origem = $"{venda.NumeroSerie}|{venda.DataMovimento:ddMMyyyyHHmm}|{venda.Id}";
+            backOffice.Execute(
+                "INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
+                "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (70, 1, 1, 'ATENDIMENTO', '2026-12-01', '10:00')",
+                $"INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cCliente, DataHora, Estado, IsPdv, IdOrigemPdv) VALUES (70, 1, 70, 60, '2026-12-01 10:00', 1, 1, '{origem}')",
+                "INSERT INTO TbOpr_Venda (cVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (70, 1, 70, 70, 0)",
+                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV) VALUES (1, 1, 'Caixa 1', 1)",
+                // The company's default address and phone, which its view joins (the view's SQL is not in the tree)
+                "INSERT INTO TbCad_UF (cUF, Nome, UF, Sistema) VALUES (41, 'PARANA', 'PR', 1)",
+                "INSERT INTO TbCad_Municipio (cMunicipio, Nome, UF, cUF, Sistema) VALUES (4106902, 'CURITIBA', 'PR', 41, 1)",
+                "INSERT INTO TbCad_Bairro (cBairro, Nome) VALUES (1, 'CENTRO')",
+                "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES (1, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1, 1)",
+                "INSERT INTO TbCad_PessoaFone (cFone, cPessoa, Fone, Padrao) VALUES (1, 1, '4133334444', 1)",
+                "CREATE OR REPLACE VIEW VwCad_Empresa AS SELECT e.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en WHERE en.cPessoa = e.cPessoa AND en.Padrao = 1) AS cEndereco, " +
+                "(SELECT MIN(f.cFone) FROM TbCad_PessoaFone f WHERE f.cPessoa = e.cPessoa) AS cFone FROM TbCad_Empresa e",
+                "INSERT INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5102, 'VENDA DE MERCADORIA', 0)",
+                "INSERT INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('65', 'NFC-E')",
+                "INSERT INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('102', '2026-01-01', 1)",
+                "INSERT INTO TbCad_EFD_CST_IPI (cCstIpi, Data) VALUES ('99', '2026-01-01')",
+                "INSERT INTO TbCad_EFD_CST_PIS (cCstPis, Data) VALUES ('07', '2026-01-01')",
+                "INSERT INTO TbCad_EFD_CST_COFINS (cCstCofins, Data) VALUES ('07', '2026-01-01')",
+                "INSERT INTO TbCad_EFD_NCM (cNCM, Descricao) VALUES ('10063021', 'ARROZ')",
+                "INSERT INTO TbCad_RegraTributaria (cRegraTributaria, Descricao, cEmpresa) VALUES (70, 'TRIBUTADO', 1)",
+                "INSERT INTO TbCad_Produto (cProduto, Descricao, cNCM) VALUES (10, 'ARROZ 5KG', '10063021')",
+                "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cRegraTributaria) VALUES (10, 10, 1, 100, '7890000000017', 70)");
+
+            // The main screen's sync loop sends what is pending (DataSyncHelper.EnviarDados).
+            DataSyncHelper.EnviarDados();
+
+            // The till's opening went first, then the sale, its NFC-e and the attendance's close.
+            Assert.Equal("1 1", Convert.ToString(backOffice.Value("SELECT CONCAT(cRegistradora, ' ', IsPdv) FROM TbOpr_FinanceiroRegistradoraAbertura")));
+            Assert.Equal(13, Convert.ToInt32(backOffice.Value("SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = 70")));
+            Assert.Equal("2 " + NfeBusiness.GetNFe(venda).NumeroNf, Convert.ToString(backOffice.Value("SELECT CONCAT(Estado, ' ', NumeroNF) FROM TbOpr_Venda WHERE cVenda = 70")));
+            Assert.Equal(50m, Convert.ToDecimal(backOffice.Value("SELECT TotalNotaValor FROM TbOpr_NotaFiscalPropria WHERE cNotaFiscalModelo = '65'")));
         }
 
         [Fact]

@@ -48,6 +48,9 @@ namespace PelnoDex.PDV.Web.Tests
         /// <summary>The IIS application the site is served under (none: at the root).</summary>
         protected virtual string DiretorioVirtual => null;
 
+        /// <summary>What the ERP must hold before the site starts (it caches the company parameters).</summary>
+        protected virtual void Preparar() { }
+
         /// <summary>The PDV's Basic credential: user veltatec, the support password encrypted.</summary>
         public string Authorization { get; }
 
@@ -99,6 +102,7 @@ namespace PelnoDex.PDV.Web.Tests
             config["Password"] = MariaDb.Password;
             File.WriteAllText(configJson, config.ToString());
 
+            Preparar();
             Port = FreePort();
             Site("start", siteDir, Port.ToString(), DiretorioVirtual ?? "");
         }
