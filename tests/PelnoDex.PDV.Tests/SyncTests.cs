@@ -4,6 +4,7 @@ using MySql.Data.MySqlClient;
 using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Helpers;
+using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using Tests.Shared;
 using Xunit;
 
@@ -116,17 +117,28 @@ namespace PelnoDex.PDV.Tests
         }
 
         [Fact]
-        public void Receive_TheBackOfficesCustomersReplaceTheTerminals()
+        public void Receive_ACustomerLoadScheduledByTheMonitorReplacesTheTerminalsCustomers()
         {
             backOffice.Execute(
+                "INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (5, 'Maria Souza', '12345678909', 'F', '2026-01-01')",
                 "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (5, 5)");
 
-            // The customers step of the full receive (FrmDataSync's ReceberTudo).
-            Sync(new ReceiveData()).ReceberClientes(false);
+            // The monitor (-m) schedules a customer load for operator 1 (its Enviar button).
+            Sync(new SendData()).GerarCargaOperadorAsync(new[] { new OperadorCarga { OperadorId = 1, IsReceberClientes = true } }).Wait();
+
+            // The operator's terminal finds it in its sync loop and receives it as FrmDataSync does.
+            Terminal.Entrar();
+            var (contem, carga) = DataSyncHelper.ChecarSeContemCargaOperador();
+            Assert.True(contem);
+            Assert.False(carga.IsReceberProdutos);
+            var receber = Sync(new ReceiveData());
+            receber.ReceberClientes(carga.IsRecebimentoParcial);
+            receber.ConfirmarRecebimentoCargaOperador();
 
             Assert.Equal("5 Maria Souza 12345678909, 60 CONSUMIDOR",
                 Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cCliente, NomeRazao, CpfCnpj) ORDER BY cCliente SEPARATOR ', ') FROM TbCad_Cliente"));
+            Assert.False(DataSyncHelper.ChecarSeContemCargaOperador().contemOperadorCarga);
         }
 
         [Fact]
@@ -144,7 +156,7 @@ namespace PelnoDex.PDV.Tests
             // situations and the packaging sold.
             var origem = $"{venda.NumeroSerie}|{venda.DataMovimento:ddMMyyyyHHmm}|{venda.Id}";
             backOffice.Execute(
-                "INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
+                "INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
                 "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (70, 1, 1, 'ATENDIMENTO', '2026-12-01', '10:00')",
                 $"INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cCliente, DataHora, Estado, IsPdv, IdOrigemPdv) VALUES (70, 1, 70, 60, '2026-12-01 10:00', 1, 1, '{origem}')",
                 "INSERT INTO TbOpr_Venda (cVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (70, 1, 70, 70, 0)",
