@@ -2,7 +2,8 @@
 # The PDV web server (056): starts the local MariaDB, builds build/PelnoDex.PDV.Web (which assembles the
 # site folder with bin/), creates or updates the ERP schema in the database the site's config.json names
 # with the database updater (007), and serves the site with nginx + fastcgi-mono-server4 on localhost.
-#   bash scripts/pdvweb.sh start [PORT]    (default 8989)
+#   bash scripts/pdvweb.sh start [PORT] [VDIR]    (default 8989; VDIR, e.g. PDVWeb, serves it under /VDIR/,
+#     the IIS application the PDV's web-service URL names: http://localhost:8989/PDVWeb/Services/PDVService.asmx)
 #   bash scripts/pdvweb.sh stop [PORT]
 set -eu
 cd "$(dirname "$0")/.."
@@ -36,4 +37,4 @@ PelnoDex.Update.Database.Forms.Config.UpdaterConfig.Assembly = assembly;
 new PelnoDex.Update.Database.Updaters.DatabaseUpdater(new Erros()).Update().Wait();
 CS
 )
-bash scripts/site.sh start $site "$port"
+bash scripts/site.sh start $site "$port" "${3:-}"

@@ -13,7 +13,7 @@ namespace PelnoDex.PDV.Tests
     /// <summary>
     /// Sync with the back office (the PDV web server on an ERP database): the terminal's
     /// web-service URL set to it, as its settings screens save it; the terminal's database is put
-    /// back after each test, as a receive replaces its registers.
+    /// back after each test, as a receive replaces its registers and a send marks what it sent.
     /// </summary>
     [Collection("pdv")]
     public class SyncTests : IClassFixture<BackOffice>, IDisposable
@@ -39,7 +39,8 @@ namespace PelnoDex.PDV.Tests
             preferencias.SistemaWebServiceUrl = urlAnterior;
             preferencias.SavePreferences();
             Copiar(Copia, PdvFixture.Database, false);
-            PreferencesHelper.AtualizarEmpresaPreferences();
+            using (var connection = Conexao())
+                Executar(connection, new List<string> { $"DROP DATABASE `{Copia}`" });
         }
 
         private static MySqlConnection Conexao()
