@@ -102,7 +102,8 @@ namespace FastReport
                 }
                 else if (elemento.Name.LocalName.EndsWith("DataConnection"))
                 {
-                    var conexao = elemento.Name.LocalName == "XmlDataConnection" ? new Data.XmlDataConnection() : new Data.DataConnectionBase();
+                    var conexao = elemento.Name.LocalName == "XmlDataConnection" ? new Data.XmlDataConnection()
+                        : elemento.Name.LocalName == "MySqlDataConnection" ? new Data.MySqlDataConnection() : new Data.DataConnectionBase();
                     conexao.Report = this;
                     conexao.Name = (string)elemento.Attribute("Name");
                     conexao.ConnectionString = (string)elemento.Attribute("ConnectionString");
@@ -111,7 +112,7 @@ namespace FastReport
                     {
                         var tabela = new Data.TableDataSource { Report = this, Name = (string)elementoTabela.Attribute("Name"), SelectCommand = (string)elementoTabela.Attribute("SelectCommand") };
                         foreach (var elementoParametro in elementoTabela.Elements("CommandParameter"))
-                            tabela.Parameters.Add(new Data.CommandParameter { Report = this, Name = (string)elementoParametro.Attribute("Name"), DefaultValue = (string)elementoParametro.Attribute("DefaultValue") });
+                            tabela.Parameters.Add(new Data.CommandParameter { Report = this, Name = (string)elementoParametro.Attribute("Name"), Expression = (string)elementoParametro.Attribute("Expression"), DefaultValue = (string)elementoParametro.Attribute("DefaultValue") });
                         conexao.Tables.Add(tabela);
                     }
                     Dictionary.Connections.Add(conexao);
@@ -200,6 +201,9 @@ namespace FastReport
         public bool Prepare()
         {
             PreparedPages = new List<PreparedPage>();
+
+            foreach (var conexao in Dictionary.Connections)
+                conexao.FillTables();
 
             foreach (var pagina in Pages)
             {
@@ -331,6 +335,12 @@ namespace FastReport
                 default: return valores.Sum();
             }
         }
+
+        /// <summary>
+        /// The value of an expression outside a band, as a command parameter takes it.
+        /// </summary>
+        internal object Valor(string expressao)
+            => Valor(expressao.Trim('[', ']'), null, null);
 
         private object Valor(string expressao, string fonteBanda, DataRow linhaBanda)
         {

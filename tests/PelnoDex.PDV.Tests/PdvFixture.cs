@@ -31,9 +31,16 @@ namespace PelnoDex.PDV.Tests
 
         public SefazServer Sefaz { get; } = new SefazServer(SefazPorta);
 
+        /// <summary>
+        /// The port of the print server (Cups stand-in) the printing tests start; libcups asks it
+        /// for the printers (CUPS_SERVER), so with it stopped no printer is installed.
+        /// </summary>
+        public const int ImpressoraPorta = 18631;
+
         public PdvFixture()
         {
             Environment.SetEnvironmentVariable("Veltatec.NFe.SefazUrl", $"http://127.0.0.1:{SefazPorta}/");
+            Environment.SetEnvironmentVariable("CUPS_SERVER", $"127.0.0.1:{ImpressoraPorta}");
             MariaDb.Recreate(Database);
             if (!EntityManagerHelper.HasConfiguration())
             {

@@ -44,6 +44,13 @@ namespace FastReport.Data
     public class CommandParameter : Base
     {
         public string DefaultValue { get; set; }
+
+        /// <summary>
+        /// The value given to the command: [name] takes the report parameter's value.
+        /// </summary>
+        public string Expression { get; set; }
+
+        internal object Value => string.IsNullOrEmpty(Expression) ? DefaultValue : Report.Valor(Expression) ?? DefaultValue;
     }
 
     /// <summary>
@@ -63,14 +70,62 @@ namespace FastReport.Data
         public int CommandTimeout { get; set; } = 30;
 
         public List<TableDataSource> Tables { get; } = new List<TableDataSource>();
+
+        /// <summary>
+        /// The database connection the tables are read through; none for a plain connection.
+        /// </summary>
+        protected virtual System.Data.Common.DbConnection CreateConnection() => null;
+
+        /// <summary>
+        /// Each table with a command is read from the database, its parameters given their
+        /// values, and registered in the report under its name.
+        /// </summary>
+        internal void FillTables()
+        {
+            var tabelas = Tables.Where(t => !string.IsNullOrEmpty(t.SelectCommand)).ToList();
+            if (tabelas.Count == 0)
+                return;
+
+            using (var conexao = CreateConnection())
+            {
+                if (conexao == null)
+                    return;
+                conexao.ConnectionString = ConnectionString;
+                conexao.Open();
+                foreach (var tabela in tabelas)
+                {
+                    using (var comando = conexao.CreateCommand())
+                    {
+                        comando.CommandText = tabela.SelectCommand;
+                        comando.CommandTimeout = CommandTimeout;
+                        foreach (var parametro in tabela.Parameters)
+                        {
+                            var parametroComando = comando.CreateParameter();
+                            parametroComando.ParameterName = parametro.Name;
+                            parametroComando.Value = parametro.Value ?? System.DBNull.Value;
+                            comando.Parameters.Add(parametroComando);
+                        }
+                        var dados = new System.Data.DataTable(tabela.Name);
+                        using (var leitor = comando.ExecuteReader())
+                            dados.Load(leitor);
+                        Report.RegisterData(dados, tabela.Name);
+                    }
+                }
+            }
+        }
     }
 
     public class XmlDataConnection : DataConnectionBase
     {
     }
 
+    /// <summary>
+    /// A MySQL connection, through the MySql.Data provider the program carries.
+    /// </summary>
     public class MySqlDataConnection : DataConnectionBase
     {
+        protected override System.Data.Common.DbConnection CreateConnection()
+            => (System.Data.Common.DbConnection)System.Activator.CreateInstance(System.Type.GetType("MySql.Data.MySqlClient.MySqlConnection, MySql.Data", true));
     }
 
     public class FirebirdDataConnection : DataConnectionBase
