@@ -74,6 +74,9 @@ namespace Cups
         {
             using (var resposta = contexto.Response)
             {
+                // Each request on a connection of its own, so no client keeps one to a server
+                // that has stopped.
+                resposta.KeepAlive = false;
                 byte[] corpo;
                 if (contexto.Request.HttpMethod == "GET" && contexto.Request.Url.AbsolutePath == $"/printers/{Impressora}.ppd")
                 {

@@ -484,11 +484,16 @@ namespace PelnoDex.PDV.Helpers
                 var streamBuffer = new byte[stream.Length];
                 stream.Read(streamBuffer, 0, (int)stream.Length);
 
+                // Both were read to their end for the comparison: the one returned is rewound.
                 if (!streamLocalBuffer.SequenceEqual(streamBuffer))
+                {
+                    stream.Position = 0;
                     return stream;
+                }
 
                 File.Delete(reportFullName);
 
+                streamLocal.Position = 0;
                 return streamLocal;
             }
 
