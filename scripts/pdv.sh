@@ -8,6 +8,8 @@
 # localhost (VeltatecApiHost, Veltatec.NFe.SefazUrl). After 20 s a screenshot of the display is
 # taken (default /tmp/pdv-run/pdv.png); the program then keeps running until it is closed, or is
 # stopped right away when PDV_STOP is set. The MariaDB of the PDV stays up for the next run.
+# The print server stand-in (stubs/Cups) runs on localhost too, the program's printer (CUPS_SERVER);
+# what it printed is kept in /tmp/pdv-run/impressora (the documents, and their text).
 set -eu
 cd "$(dirname "$0")/.."
 repo=$(pwd)
@@ -20,6 +22,7 @@ mkdir -p "$run"
 dotnet build build/PelnoDex.PDV/PelnoDex.PDV.csproj -c Release -nologo -v q
 dotnet build stubs/ApiServers/ApiServers.csproj -c Release -nologo -v q
 dotnet build stubs/Sefaz/Sefaz.csproj -c Release -nologo -v q
+dotnet build stubs/Cups/Cups.csproj -c Release -nologo -v q
 bin=$repo/build/PelnoDex.PDV/bin/Release/net48
 
 # The PDV's own MariaDB.
@@ -54,11 +57,14 @@ api=$!
 rm -f "$run/sefaz.in" && mkfifo "$run/sefaz.in" && exec 3<>"$run/sefaz.in"
 (cd stubs/Sefaz/bin/Release/net48 && exec mono Sefaz.exe 18543 <"$run/sefaz.in" >"$run/sefaz.log" 2>&1) &
 sefaz=$!
-trap 'kill $api $sefaz 2>/dev/null' EXIT
+(cd stubs/Cups/bin/Release/net48 && exec mono Cups.exe 6310 "$run/impressora" >"$run/cups.log" 2>&1) &
+cups=$!
+trap 'kill $api $sefaz $cups 2>/dev/null' EXIT
 
 cd "$bin"
 export MONO_IOMAP=all
 env VeltatecApiHost=http://127.0.0.1:8085 "Veltatec.NFe.SefazUrl=http://127.0.0.1:18543" \
+  CUPS_SERVER=127.0.0.1:6310 "FastReport.TextFolder=$run/impressora" \
   xvfb-run -a -s "-screen 0 1280x1024x24" bash -c '
     mono PelnoDex.PDV.exe "$@" >"'"$run"'/pdv.log" 2>&1 &
     pid=$!

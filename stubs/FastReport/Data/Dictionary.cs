@@ -1,5 +1,5 @@
 // Stand-in for FastReport's data dictionary: the template's parameters and its data connections
-// with their tables and command parameters.
+// with their tables and command parameters (a MySQL connection's tables read from its database).
 using System.Collections.Generic;
 using System.Linq;
 
