@@ -15,7 +15,6 @@ using PelnoDex.PDV.BusinessArgs;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
-using PelnoDex.PDV.Enums;
 using PelnoDex.PDV.Forms.Venda;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Panels.Menus;
