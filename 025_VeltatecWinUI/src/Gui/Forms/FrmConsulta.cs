@@ -36,7 +36,8 @@ namespace Veltatec.Win.UI.Gui.Forms
         private readonly List<Expression<Func<object>>> filtros = new List<Expression<Func<object>>>();
         private readonly List<string> cabecalhosFiltro = new List<string>();
         private readonly Dictionary<string, PreFiltro> preFiltros = new Dictionary<string, PreFiltro>();
-        private OrderBy ordem;
+        // A new OrderBy for each search: the query writes its resolved field into the one it gets.
+        private Func<OrderBy> ordem;
         private IWin32Window owner;
 
         /// <summary>
@@ -149,7 +150,7 @@ namespace Veltatec.Win.UI.Gui.Forms
 
                     var query = ordem == null
                         ? em.Query(Entity, campos, criteria, skip, DataGridPagination.PageWidth)
-                        : em.Query(Entity, campos, criteria, ordem, skip, DataGridPagination.PageWidth);
+                        : em.Query(Entity, campos, criteria, ordem(), skip, DataGridPagination.PageWidth);
 
                     // The count covers every page of the query.
                     if (skip == 0)
@@ -345,7 +346,7 @@ namespace Veltatec.Win.UI.Gui.Forms
         }
 
         protected void SetOrder<TProperty>(Expression<Func<TProperty>> expression, OrderByEnum order = OrderByEnum.ASC)
-            => ordem = new OrderBy(ComoObjeto(expression)) { Order = order };
+            => ordem = () => new OrderBy(ComoObjeto(expression)) { Order = order };
 
         protected void HabilitarDesabilitarColuna<TProperty>(Expression<Func<TProperty>> expression, bool visible)
             => DataGrid.Columns[DataGrid.GetColumnName(ComoObjeto(expression))].Visible = visible;
