@@ -33,7 +33,7 @@ namespace PelnoDex.PDV.Tests
         }
 
         [Fact]
-        public void TheProductLookupFindsTheProductByDescriptionWithItsPrice()
+        public void TheProductLookupFindsTheProductByDescriptionAndByBarcodeWithItsPrice()
         {
             ConsultaF9(true);
             ProdutoVW produto = null;
@@ -43,6 +43,9 @@ namespace PelnoDex.PDV.Tests
             {
                 var consulta = (FrmProduto)form;
                 consulta.TxtPesquisa.Text = "arroz";
+                consulta.TxtPesquisa.PerformTrigger();
+                Assert.Equal(1, consulta.DataGrid.Rows.Count);
+                consulta.TxtPesquisa.Text = "7890000000017";
                 consulta.TxtPesquisa.PerformTrigger();
                 Assert.Equal(1, consulta.DataGrid.Rows.Count);
                 consulta.BtnConfirmar.PerformClick();

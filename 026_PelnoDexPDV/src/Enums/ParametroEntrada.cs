@@ -6,7 +6,8 @@ namespace PelnoDex.PDV.Enums
     public enum ParametroEntrada
     {
         Padrao,
-        Fiscal,
+        // The fiscal start is the default one: FrmLoadConfig runs fiscal only for Padrao.
+        Fiscal = Padrao,
         NaoFiscal,
         Vendedor,
         GourmetPedido,
