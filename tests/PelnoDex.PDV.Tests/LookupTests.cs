@@ -130,5 +130,26 @@ namespace PelnoDex.PDV.Tests
             Assert.Contains($"Falha ao atualizar produto.{Environment.NewLine}Favor receber dados.", mensagens);
             Assert.Equal(new[] { "Código ou GTIN/EAN (7890000000024) não localizado", FormaterUtils.FormatDecimal(0m), FormaterUtils.FormatDecimal(0m) }, desconhecido);
         }
+
+        [Fact]
+        public void ABarcodeOfTwoProductsIsRefusedAtThePriceCheck()
+        {
+            Terminal.Entrar();
+            PdvFixture.Run("INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, Ean, Unidade, PrecoVenda, NCM, Origem, Cfop, IcmsCst, PisCst, CofinsCst) " +
+                "VALUES (12, 'LEITE INTEGRAL', '7891000100110', 'UN', 5.00, '04012010', '0', '5102', '102', '07', '07'), " +
+                "(13, 'LEITE DESNATADO', '7891000100110', 'UN', 5.50, '04012010', '0', '5102', '102', '07', '07')",
+                "INSERT IGNORE INTO TbCad_ProdutoTabelaPreco (cTabelaPreco, cProduto, PrecoVenda) VALUES (1, 12, 5.00), (1, 13, 5.50)");
+            string[] tela = null;
+
+            var mensagens = Dialogo.Operar(() => FrmConsultaPreco.ConsultarPreco(true), form =>
+            {
+                tela = Escanear(form, "7891000100110");
+                form.Close();
+            });
+
+            Assert.Contains("Produto '12' com duplicidade.\nVerifique o cadastro no Sistema Gestor.", mensagens);
+            // Neither product is shown.
+            Assert.Equal(string.Empty, tela[0]);
+        }
     }
 }
