@@ -12,11 +12,12 @@ namespace PelnoDex.Core
     public static partial class Repository
     {
         /// <summary>
-        /// Search pages that the search fields open besides the pages the modules grant; they are
-        /// numbered after them.
+        /// Pages that search fields and list pages open besides the pages the modules grant; they
+        /// are numbered after them.
         /// </summary>
         private static readonly string[] PAGINAS_CONSULTA =
         {
+            "~/Operacoes/Financeiro/Tesouraria/FrmInclusaoTesouraria.aspx",
             "~/Cadastros/Atendimento/FrmCad_Vendedor.aspx",
             "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx",
             "~/Cadastros/Financeiro/FrmCad_FinanceiroCentroCusto.aspx",

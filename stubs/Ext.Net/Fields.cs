@@ -229,7 +229,8 @@ namespace Ext.Net
             set => Text = value >= 0 && value < Items.Count ? Items[value].Value : null;
         }
 
-        public ListItem SelectedItem => SelectedIndex >= 0 ? Items[SelectedIndex] : new ListItem();
+        /// <summary>The selected item; a value posted back for items the page did not fill again stands alone.</summary>
+        public ListItem SelectedItem => SelectedIndex >= 0 ? Items[SelectedIndex] : new ListItem(null, Text);
 
         public void SelectByIndex(int index)
         {

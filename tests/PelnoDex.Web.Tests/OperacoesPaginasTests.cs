@@ -49,15 +49,11 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorConferenciaCegaSupervisao.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/Upload/FrmUploadRetorno.aspx"] = "opened from a row (cOperacao)",
             // Faults left open.
-            ["~/Operacoes/Atendimento/FrmVenda.aspx"] = "open: e-mail control's pre-filter Email != null fails in the expression processor",
-            ["~/Operacoes/Financeiro/ContasReceber/Boleto/FrmBoletos.aspx"] = "open: e-mail control's pre-filter Email != null fails in the expression processor",
-            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropria.aspx"] = "open: e-mail control's pre-filter Email != null fails in the expression processor",
-            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaDownloadXml.aspx"] = "open: e-mail control's pre-filter Email != null fails in the expression processor",
-            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "open: e-mail control's pre-filter Email != null fails in the expression processor",
-            ["~/Operacoes/Email/FrmEmail.aspx"] = "open: grid without entity type on its first load (ApplyFilters)",
-            ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "open: grid without entity type on its first load (ApplyFilters)",
-            ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "open: grid without entity type on its first load (ApplyFilters)",
-            ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: grid without entity type on its first load (ApplyFilters)",
+            ["~/Operacoes/Email/FrmEmail.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
+            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
+            ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
+            ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
+            ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/Estoque/FrmSaidaDiversaEstoque.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Supervisao/FrmSupervisaoLiberacao.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
@@ -104,14 +100,18 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
-        /// Posts the open page back with the given fields (by id) and the click of a control (by id).
+        /// Posts the open page back as the browser does: its lists with their selected options, the
+        /// given fields (by id) and the click of a control (by id, or its name when it has no id).
         /// </summary>
         public static void Clicar(Navegador navegador, string pagina, string controle, IDictionary<string, string> campos)
         {
             var nomes = new Dictionary<string, string>();
+            foreach (System.Text.RegularExpressions.Match lista in System.Text.RegularExpressions.Regex.Matches(navegador.Html,
+                "<select name=\"([^\"]+)\"[^>]*>(?:(?!</select>).)*?<option value=\"([^\"]*)\" selected", System.Text.RegularExpressions.RegexOptions.Singleline))
+                nomes[lista.Groups[1].Value] = WebUtility.HtmlDecode(lista.Groups[2].Value);
             foreach (var campo in campos)
                 nomes[Nome(navegador, campo.Key)] = campo.Value;
-            navegador.Clicar(pagina, Nome(navegador, controle), nomes);
+            navegador.Clicar(pagina, controle.Contains("$") ? controle : Nome(navegador, controle), nomes);
         }
 
         private static MySqlConnection Conectar()

@@ -27,6 +27,12 @@ public class NotExpression : AbstractExpression
 		set { Expression.TableName = value; }
 	}
 
+	public override string TypeAlias
+	{
+		get { return Expression.TypeAlias; }
+		set { Expression.TypeAlias = value; }
+	}
+
 	public override string ToSqlString()
 	{
 		return CriteriaOperation.NOT.Description() + "(" + Expression.ToSqlString() + ")";
