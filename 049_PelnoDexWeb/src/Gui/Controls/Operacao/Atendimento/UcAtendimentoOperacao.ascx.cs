@@ -90,6 +90,7 @@ using PelnoDex.Domain.Entities.Sistema.Relatorio;
 using PelnoDex.Business.Reports;
 using PelnoDex.Business.Cadastros.Pessoa;
 using PelnoDex.Web.Util;
+using PelnoDex.WebUtils.Utils;
 
 namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 {
@@ -183,12 +184,12 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
         {
             get
             {
-                if (string.IsNullOrEmpty(HiddenTipoFinalizacao.StatelessValue))
+                if (string.IsNullOrEmpty((string)HiddenTipoFinalizacao.StatelessValue))
                 {
                     return null;
                 }
 
-                return EncryptUtils.Decrypt(HiddenTipoFinalizacao.StatelessValue);
+                return EncryptUtils.Decrypt((string)HiddenTipoFinalizacao.StatelessValue);
             }
             set
             {
@@ -200,12 +201,12 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
         {
             get
             {
-                if (string.IsNullOrEmpty(HiddenTipoOperacao.StatelessValue))
+                if (string.IsNullOrEmpty((string)HiddenTipoOperacao.StatelessValue))
                 {
                     return null;
                 }
 
-                return EncryptUtils.Decrypt(HiddenTipoOperacao.StatelessValue);
+                return EncryptUtils.Decrypt((string)HiddenTipoOperacao.StatelessValue);
             }
             set
             {
@@ -351,11 +352,11 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     cliente = ClienteBusiness.GetClienteVW(
                         em,
                         venda.Atendimento.Cliente,
-                        () => cliente.Id,
+                        ExpressionList.New(() => cliente.Id,
                         () => cliente.Pessoa.NomeRazao,
                         () => cliente.Fone.Fone,
                         () => cliente.Email.Email,
-                        () => cliente.IsEnvioAutomaticoEmail
+                        () => cliente.IsEnvioAutomaticoEmail)
                     );
 
                     VendaBusiness.SendMensagemPedidoVenda(em, empresaVW, cliente, venda);
@@ -371,8 +372,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 					
 					if (Atendimento.IsRetirarItem)
 					{
-						var retirada = RetirarItemBusiness.GerarRetirada(em, venda, usuario);
-						tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.RetiradaFutura);
+						RetirarItemBusiness.GerarRetirada(em, venda, usuario);
+						tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.EntregaFuturaRetirada);
 					}
 
 					if (cliente.IsEnvioAutomaticoEmail)
@@ -434,8 +435,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 							var atendimentoItemVOList = EntityUtils.GetAll(
 								atendimentoItemVO,
 
-								() => atendimentoItemVO.ProdutoEmbalagem.Id,
-								() => atendimentoItemVO.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id,
+								ExpressionList.New(() => atendimentoItemVO.ProdutoEmbalagem.Id,
+								() => atendimentoItemVO.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id),
 
 
 								DetachedCriteria.New(
@@ -449,7 +450,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 							// Every sale recalculates stock as Venda; withdrawal (added above) and
 							// production-sheet types are appended to the same list so one
 							// procedure call covers them all.
-							tipoOperacaoEstoqueEnumList.AddRange(new[] { TipoOperacaoEstoqueEnum.Venda });
+							tipoOperacaoEstoqueEnumList.AddRange(new[] { TipoOperacaoEstoqueEnum.Vendas });
 
 							// Items tied to a production sheet move stock twice, as an outflow of
 							// inputs and an inflow of the produced item, so both operation types
@@ -457,8 +458,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 							// list.
 							if (atendimentoItemVOList.Any(x => x.FichaTecnicaProducaoOperacao != null))
 							{
-								tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.BaixaFichaProducao);
-								tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.EntradaFichaProducao);
+								tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.FichaTecnicaSaida);
+								tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.FichaTecnicaEntrada);
 
 								produtoEmbalagemVOList.AddRange(FichaTecnicaProducaoBusiness.GetFichaProducaoOperacaoItemList(venda.Empresa, atendimentoItemVOList.Where(x => x.FichaTecnicaProducaoOperacao != null).Select(x => x.FichaTecnicaProducaoOperacao)));
 							}
@@ -519,6 +520,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             // entry below is attached to that opening.
             FinanceiroRegistradoraVO financeiroRegistradora = RegistradoraBusiness.GetRegistradoraPadrao(
                 em,
+                atendimento.Empresa,
                 usuario
             );
 
@@ -542,7 +544,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             // entries receive it.
             FinanceiroRegistradoraVO financeiroRegistradoraTroco = new FinanceiroRegistradoraVO();
 
-            financeiroRegistradoraTroco = TxtRegistradoraTroco.GetEntity(
+            financeiroRegistradoraTroco = TxtRegistradoraTroco.GetEntity<FinanceiroRegistradoraVO>(
                     () => financeiroRegistradoraTroco.Id,
                     () => financeiroRegistradoraTroco.Empresa.Id
                 );
@@ -648,7 +650,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             VendaVO venda = GerarVenda(em, usuario, atendimento, PreVenda, registradoraAbertura);
 
-			if(atendimento.Tipo.Equals(AtendimentoTipoEnum.Servico))
+			if(atendimento.Tipo.Equals(AtendimentoTipoEnum.OrdemServico))
 			{
 				ordemServico = GerarOrdemServico(em, usuario, atendimento, PreVenda, registradoraAbertura);
 			}
@@ -672,7 +674,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             IList<AtendimentoFaturamentoVO> atendimentoFaturamentoList = em.GetAllList(
                 atendimentoFaturamentoVO,
 
-                () => atendimentoFaturamentoVO.Id,
+                ExpressionList.New(() => atendimentoFaturamentoVO.Id,
                 () => atendimentoFaturamentoVO.Atendimento.Id,
                 () => atendimentoFaturamentoVO.Atendimento.Empresa.Id,
                 () => atendimentoFaturamentoVO.Atendimento.Operacao.Id,
@@ -709,7 +711,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 () => atendimentoFaturamentoVO.ValeControle,
                 () => atendimentoFaturamentoVO.IsTroco,
                 () => atendimentoFaturamentoVO.Cedente.Id,
-                () => atendimentoFaturamentoVO.ContaBancaria.Id,
+                () => atendimentoFaturamentoVO.ContaBancaria.Id),
 
                 DetachedCriteria.New(
                     () => atendimentoFaturamentoVO.Atendimento.Id == atendimento.Id,
@@ -724,7 +726,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 				em,
 				cliente,
 
-				() => cliente.Id,
+				ExpressionList.New(() => cliente.Id,
 				() => cliente.Conceito.Id,
 				() => cliente.Conceito.Descricao,
 				() => cliente.DiaVencimento,
@@ -753,7 +755,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 				() => cliente.Segmento.Descricao,
 
 				() => cliente.Tipo.Id,
-				() => cliente.Tipo.Descricao,
+				() => cliente.Tipo.Descricao),
 
 				DetachedCriteria.New(
 					() => cliente.Id == venda.Atendimento.Cliente.Id
@@ -763,13 +765,13 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 			empresa = EntityUtils.GetEntityByCriteria(
 				em,
 				empresa,
-				() =>empresa.Id,
+				ExpressionList.New(() =>empresa.Id,
                 () => empresa.PessoaJuridica.Pessoa.NomeRazao,
                 () => empresa.PessoaJuridica.Pessoa.ApelidoFantasia,
                 () => empresa.PessoaJuridica.Pessoa.RgIe,
                 () => empresa.PessoaJuridica.Pessoa.CpfCnpj,
                 () => empresa.PessoaJuridica.Pessoa.IndicadorIe,
-                () => empresa.PessoaJuridica.Pessoa.TipoPessoa,
+                () => empresa.PessoaJuridica.Pessoa.TipoPessoa),
 
                 DetachedCriteria.New(
                     () => empresa.Id == venda.Atendimento.Empresa.Id
@@ -808,7 +810,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     args.CentroCusto = centroCusto;
                     args.RegistradoraAbertura = registradoraAbertura;
                     args.RegistradoraAberturaTroco = registradoraAberturaTroco;
-                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                     args.Venda = venda;
                     args.Operacao = venda.Operacao;
 
@@ -830,7 +832,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     args.CentroCusto = centroCusto;
                     args.RegistradoraAbertura = registradoraAbertura;
                     args.RegistradoraAberturaTroco = registradoraAberturaTroco;
-                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                     args.Venda = venda;
                     args.Operacao = venda.Operacao;
                     args.Cliente = cliente;
@@ -853,7 +855,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     args.CentroCusto = centroCusto;
                     args.RegistradoraAbertura = registradoraAbertura;
                     args.RegistradoraAberturaTroco = registradoraAberturaTroco;
-                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                    args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                     args.Venda = venda;
                     args.Operacao = venda.Operacao;
                     args.Cliente = cliente;
@@ -903,7 +905,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         args.AtendimentoFaturamento = atendimentoFaturamento;
                         args.CentroCusto = centroCusto;
                         args.RegistradoraAbertura = registradoraAbertura;
-                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                         args.Venda = venda;
                         args.Operacao = venda.Operacao;
                         args.Cliente = cliente;
@@ -926,7 +928,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         args.AtendimentoFaturamento = atendimentoFaturamento;
                         args.CentroCusto = centroCusto;
                         args.RegistradoraAbertura = registradoraAbertura;
-                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                         args.Venda = venda;
                         args.Operacao = venda.Operacao;
                         args.Cliente = cliente;
@@ -951,7 +953,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         args.AtendimentoFaturamento = atendimentoFaturamento;
                         args.CentroCusto = centroCusto;
                         args.RegistradoraAbertura = registradoraAbertura;
-                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                         args.Venda = venda;
                         args.Operacao = venda.Operacao;
                         args.Cliente = cliente;
@@ -978,7 +980,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         args.AtendimentoFaturamento = atendimentoFaturamento;
                         args.CentroCusto = centroCusto;
                         args.RegistradoraAbertura = registradoraAbertura;
-                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                         args.Venda = venda;
                         args.Operacao = venda.Operacao;
                         args.Cliente = cliente;
@@ -1006,7 +1008,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         args.AtendimentoFaturamento = atendimentoFaturamento;
                         args.CentroCusto = centroCusto;
                         args.RegistradoraAbertura = registradoraAbertura;
-                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.AntecipacaoDeVenda;
+                        args.TipoOrigem = TipoOperacaoFinanceiraEnum.Venda;
                         args.Venda = venda;
                         args.Operacao = venda.Operacao;
                         args.Cliente = cliente;
@@ -1052,8 +1054,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 throw new Exception("A Pré-Venda não está pendente.");
             }
 
-            if (atendimento.Estado != AtendimentoEstadoEnum.Pendente &&
-                atendimento.Estado != AtendimentoEstadoEnum.PedidoVenda)
+            if (atendimento.Estado != AtendimentoEstadoEnum.Aberto &&
+                atendimento.Estado != AtendimentoEstadoEnum.DadosFinanceiroFinalizado)
             {
                 throw new Exception(
                     "Atendimento não pode ser finalizado devido seu estado. Estado atual: " +
@@ -1074,7 +1076,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 em,
                 venda,
 
-                () => venda.Id,
+                ExpressionList.New(() => venda.Id,
                 () => venda.Empresa.Id,
 
                 () => venda.Operacao.Id,
@@ -1082,7 +1084,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                 () => venda.Atendimento.Id,
                 () => venda.Atendimento.Empresa.Id,
-                () => venda.Atendimento.Cliente.Id,
+                () => venda.Atendimento.Cliente.Id),
 
                 DetachedCriteria.New(
                     () => venda.Atendimento.Id == atendimento.Id,
@@ -1120,11 +1122,11 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             {
                 // The consumed pre-sale is marked Cancelada, which also stops it from passing the
                 // pending check of a later call.
-                preVenda.Estado = PreVendaEstadoEnum.Cancelada;
+                preVenda.Estado = PreVendaEstadoEnum.Cancelado;
                 em.Save(preVenda, () => preVenda.Estado);
             }
 
-            venda.Atendimento.Estado = AtendimentoEstadoEnum.Finalizado;
+            venda.Atendimento.Estado = AtendimentoEstadoEnum.EncerradoVenda;
             em.Save(venda.Atendimento, () => venda.Atendimento.Estado);
 
 			// Expenses, profit and taxes are calculated last, after the order state is saved as
@@ -1383,7 +1385,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         }
 
                         if (Venda.Estado != VendaEstadoEnum.Concluida &&
-                            Venda.Estado != VendaEstadoEnum.EmitidoCupomFiscal)
+                            Venda.Estado != VendaEstadoEnum.EmitidaECF)
                         {
                             throw new Exception("É possível apenas gerar Nota Fiscal de vendas com estado Concluída ou Cupom Fiscal Emitido.");
                         }
@@ -1393,7 +1395,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                             isPedidoVenda = true;
                         }
 
-                        if (Venda.Estado == VendaEstadoEnum.EmitidoCupomFiscal)
+                        if (Venda.Estado == VendaEstadoEnum.EmitidaECF)
                         {
                             isCupomFiscal = true;
                         }
@@ -1410,7 +1412,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                         ClienteVW cliente = new ClienteVW();
 
-                        cliente = TxtCliente.GetEntity(
+                        cliente = TxtCliente.GetEntity<ClienteVW>(
 
                                 () => cliente.Id,
                                 () => cliente.Pessoa.Id,
@@ -1443,7 +1445,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                             cliente = EntityUtils.GetEntityByCriteria(
                                 cliente,
 
-                                () => cliente.Id,
+                                ExpressionList.New(() => cliente.Id,
                                 () => cliente.Pessoa.Id,
                                 () => cliente.Pessoa.CpfCnpj,
                                 () => cliente.Pessoa.ApelidoFantasia,
@@ -1460,7 +1462,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                                 () => cliente.Endereco.Municipio.Nome,
                                 () => cliente.Endereco.Municipio.Sigla,
                                 () => cliente.Fone.Fone,
-                                () => cliente.Email.Email,
+                                () => cliente.Email.Email),
                                 DetachedCriteria.New(
                                     () => cliente.Pessoa.CpfCnpj == cpfCnpj
                                 )
@@ -1531,7 +1533,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                                     em,
                                     cliente,
 
-                                    () => cliente.Id,
+                                    ExpressionList.New(() => cliente.Id,
                                     () => cliente.Pessoa.Id,
                                     () => cliente.Pessoa.CpfCnpj,
                                     () => cliente.Pessoa.ApelidoFantasia,
@@ -1548,7 +1550,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                                     () => cliente.Endereco.Municipio.Nome,
                                     () => cliente.Endereco.Municipio.Sigla,
                                     () => cliente.Fone.Fone,
-                                    () => cliente.Email.Email,
+                                    () => cliente.Email.Email),
                                     DetachedCriteria.New(
                                         () => cliente.Id == clienteNovo.Id
                                     )
@@ -1573,7 +1575,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                         // A sale whose receipt was already printed on a fiscal printer can only be
                         // followed by a model 55 document.
-                        if (Venda.Estado == VendaEstadoEnum.EmitidoCupomFiscal &&
+                        if (Venda.Estado == VendaEstadoEnum.EmitidaECF &&
                             notaFiscalModelo.Id != "55")
                         {
                             throw new Exception("Não é possível gerar um documento fiscal com modelo diferente de 55 a partir de uma venda ECF.");
@@ -1584,8 +1586,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                         ClienteVW clienteEmpresa = PreferenciaEmpresaClienteBusiness.GetClienteConsumidorGeral(
                             em,
                             empresa,
-                            () => clienteVW.Pessoa.Id,
-                            () => clienteVW.Pessoa.NomeRazao
+                            ExpressionList.New(() => clienteVW.Pessoa.Id,
+                            () => clienteVW.Pessoa.NomeRazao)
                         );
 
                         #endregion VENDA
@@ -1728,7 +1730,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 								empresa = EntityUtils.GetEntityByCriteria(
 									em,
 									empresa,
-									() => empresa.PessoaJuridica.Pessoa,
+									ExpressionList.New(() => empresa.PessoaJuridica.Pessoa),
 									DetachedCriteria.New(
 										() => empresa.Id == empresa.Id
 									)
@@ -1776,7 +1778,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
 								RetirarItemBusiness.AdaptarNotaFiscalFaturamento(em, notafiscalConsumidor);
 								
-								var retirada = RetirarItemBusiness.GerarRetirada(em, Venda, usuario);
+								RetirarItemBusiness.GerarRetirada(em, Venda, usuario);
 							}
 						
                             // For non-65 documents sending happens here only when the company
@@ -2416,7 +2418,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                     FinanceiroRegistradoraVO registradora = new FinanceiroRegistradoraVO();
 
-                    registradora = TxtRegistradoraTroco.GetEntity(
+                    registradora = TxtRegistradoraTroco.GetEntity<FinanceiroRegistradoraVO>(
                         () => registradora.Id,
                         () => registradora.Empresa.Id,
                         () => registradora.Descricao
@@ -2572,7 +2574,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             this.Atendimento = EntityUtils.GetEntityByCriteria(
                 atendimentoVO,
 
-                () => atendimentoVO.Id,
+                ExpressionList.New(() => atendimentoVO.Id,
                 () => atendimentoVO.Empresa.Id,
                 () => atendimentoVO.Estado,
                 () => atendimentoVO.Observacoes,
@@ -2583,7 +2585,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 () => atendimentoVO.ValorTotalBruto,
                 () => atendimentoVO.ValorTotalLiquido,
                 () => atendimentoVO.IsRetirarItem,
-                () => atendimentoVO.CpfCnpjIdentificacao,
+                () => atendimentoVO.CpfCnpjIdentificacao),
 
                 DetachedCriteria.NewFromKeys(atendimentoVO, Atendimento.PrimaryKey)
             );
@@ -2673,7 +2675,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     true
                 );
             ordemServico.Operacao.Descricao = "Ordem de Serviço";
-            ordemServico.Estado = OrdemServicoEstadoEnum.EmPreenchimento;
+            ordemServico.Estado = OrdemServicoEstadoEnum.Aberto;
             ordemServico.DataHora = DateTime.Now;
             ordemServico.Data = DateTime.Now.Date;
             ordemServico.Hora = DateTime.Now.TimeOfDay;
@@ -2732,7 +2734,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             clienteVW = ClienteBusiness.GetClienteVW(
                 Atendimento.Cliente,
 
-                () => clienteVW.Id,
+                ExpressionList.New(() => clienteVW.Id,
                 () => clienteVW.Pessoa.NomeRazao,
                 () => clienteVW.Pessoa.CpfCnpj,
                 () => clienteVW.Endereco.Cep,
@@ -2743,7 +2745,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 () => clienteVW.Endereco.Bairro.Nome,
                 () => clienteVW.Endereco.Municipio.Id,
                 () => clienteVW.Endereco.Municipio.Nome,
-                () => clienteVW.Endereco.Municipio.Sigla
+                () => clienteVW.Endereco.Municipio.Sigla)
             );
 
             FillCliente(clienteVW);
@@ -2761,10 +2763,10 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             RegraTributariaVO regraTributariaPadrao = PreferenciaEmpresaEFDBusiness.GetRegraTributariaPadrao(
                 empresa,
-                () => regraTributariaVO.CfopSaida.Id,
+                ExpressionList.New(() => regraTributariaVO.CfopSaida.Id,
                 () => regraTributariaVO.CfopSaida.Descricao,
                 () => regraTributariaVO.CfopSaidaFora.Id,
-                () => regraTributariaVO.CfopSaidaFora.Descricao
+                () => regraTributariaVO.CfopSaidaFora.Descricao)
             );
 
             // With no known customer municipality, the in-state CFOP of the default rule is used.
@@ -2872,8 +2874,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 NotaFiscalModeloVO notaFiscalModelo = EntityUtils.GetEntityByCriteria(
                     notaFiscalModeloVO,
 
-                    () => notaFiscalModeloVO.Id,
-                    () => notaFiscalModeloVO.Descricao,
+                    ExpressionList.New(() => notaFiscalModeloVO.Id,
+                    () => notaFiscalModeloVO.Descricao),
 
                     DetachedCriteria.New(
                         () => notaFiscalModeloVO.Id == modeloId
@@ -2884,6 +2886,20 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             }
 
             TxtObservacao.SetTextValue(Atendimento.Observacoes);
+        }
+
+        /// <summary>
+        /// Opens the sale's own invoice in the own-invoice operation page, where an invoice not
+        /// yet authorised is edited and sent again.
+        /// </summary>
+        public void AbrirNotaFiscal(VendaVO venda)
+        {
+            VendaVO vendaVO = new VendaVO();
+            vendaVO = EntityUtils.GetEntityByCriteria(vendaVO, ExpressionList.New(() => vendaVO.NotaFiscalPropria.Numero, () => vendaVO.NotaFiscalPropria.Empresa.Id, () => vendaVO.NotaFiscalPropria.Modelo.Id, () => vendaVO.NotaFiscalPropria.Serie), DetachedCriteria.NewFromKeys(vendaVO, venda.PrimaryKey));
+
+            PelnoDex.Domain.Entities.Sistema.PageVO pageVO = Repository.Paginas["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"];
+            string parentTabId = TabId.StartsWith("parent.") ? TabId : "parent." + TabId;
+            ControlUtils.ShowTabCadOperacao(parentTabId, null, "Nota Fiscal Própria", this.Page, $"{pageVO.Url}?PrimaryKey={EncryptUtils.Encrypt(vendaVO.NotaFiscalPropria.PrimaryKey)}&OperacaoTipo={EncryptUtils.Encrypt(EnumUtils.GetValueAsString(OperacaoTipoEnum.Editar))}&TabId={TabId}&MenuId={MenuId}");
         }
 
         private void AbrirTelaImpressao(VendaVO venda)
@@ -3073,19 +3089,19 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                 var result = CepUtils.ConsultarCep(cep);
 
-                var logradouroStr = result.Logradouro.RemoveSpecials().Trim();
-                var municipioStr = result.Localidade.RemoveSpecials();
-                var bairroStr = result.Bairro.RemoveSpecials();
+                var logradouroStr = StringUtils.RemoveSpecials(result.Logradouro).Trim();
+                var municipioStr = StringUtils.RemoveSpecials(result.Localidade);
+                var bairroStr = StringUtils.RemoveSpecials(result.Bairro);
                 var ufStr = result.Uf;
 
                 var municipio = new MunicipioVO();
-                municipio = EntityUtils.GetEntityByCriteria(municipio, () => municipio.Nome == municipioStr.RemoveSpecials(), () => municipio.Sigla == ufStr);
+                municipio = EntityUtils.GetEntityByCriteria(municipio, () => municipio.Nome == StringUtils.RemoveSpecials(municipioStr), () => municipio.Sigla == ufStr);
 
                 BairroVO bairro = new BairroVO();
 
                 // A neighbourhood from the postal code lookup that does not exist yet is created;
                 // a blank name leaves the field untouched.
-                var bairroListResults = EntityUtils.GetAll(bairro, () => bairro.Nome == bairroStr.RemoveSpecials()).ToList();
+                var bairroListResults = EntityUtils.GetAll(bairro, () => bairro.Nome == StringUtils.RemoveSpecials(bairroStr)).ToList();
 
                 if (bairroListResults.Count == 0)
                 {
@@ -3146,11 +3162,11 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                     cliente = EntityUtils.GetEntityByCriteria(
                         cliente,
 
-                        () => cliente,
+                        ExpressionList.New(() => cliente,
                         () => cliente.Pessoa,
                         () => cliente.Endereco,
                         () => cliente.Endereco.Bairro,
-                        () => cliente.Endereco.Municipio,
+                        () => cliente.Endereco.Municipio),
 
                         DetachedCriteria.New(
                             () => cliente.Pessoa.CpfCnpj == cpfCnpj
@@ -3222,7 +3238,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             {
                 ClienteVW clienteVW = new ClienteVW();
 
-                ClienteVW cliente = TxtCliente.GetEntity(
+                ClienteVW cliente = TxtCliente.GetEntity<ClienteVW>(
 
                         () => clienteVW.Pessoa.NomeRazao,
                         () => clienteVW.Pessoa.CpfCnpj,
@@ -3272,7 +3288,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             EfdCfopVO cfopVO = new EfdCfopVO();
 
-            EfdCfopVO efdCfop = TxtCfop.GetEntity(
+            EfdCfopVO efdCfop = TxtCfop.GetEntity<EfdCfopVO>(
                 () => cfopVO.Id,
                 () => cfopVO.IsForaUF
             );
@@ -3295,10 +3311,10 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             RegraTributariaVO regraTributaria = PreferenciaEmpresaEFDBusiness.GetRegraTributariaPadrao(
                 empresaVW,
 
-                () => regraTributariaVO.CfopSaida.Id,
+                ExpressionList.New(() => regraTributariaVO.CfopSaida.Id,
                 () => regraTributariaVO.CfopSaida.Descricao,
                 () => regraTributariaVO.CfopSaidaFora.Id,
-                () => regraTributariaVO.CfopSaidaFora.Descricao
+                () => regraTributariaVO.CfopSaidaFora.Descricao)
             );
 
             if (regraTributaria == null)
@@ -3313,7 +3329,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             TxtCfop.SearchEntityWithoutSearch(isCfopSaidaFora ? regraTributaria.CfopSaidaFora : regraTributaria.CfopSaida);
 
-            ControlUtils.ShowNotification(string.Format("CFOP alterado de acordo com a Regra Tributária Padrão para Saída {0}.", isCfopSaidaFora ? "Fora do Estado" : "Dentro do Estado"), ConfigIcon.Accept);
+            ControlUtils.ShowNotification(string.Format("CFOP alterado de acordo com a Regra Tributária Padrão para Saída {0}.", isCfopSaidaFora ? "Fora do Estado" : "Dentro do Estado"), Icon.Accept);
         }
 
         private void btnChanceMunicipio_Click(object sender, DirectEventArgs e)
@@ -3322,7 +3338,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             {
                 MunicipioVO municipioVO = new MunicipioVO();
 
-                MunicipioVO municipio = TxtMunicipio.GetEntity(
+                MunicipioVO municipio = TxtMunicipio.GetEntity<MunicipioVO>(
                     () => municipioVO.Sigla
                 );
 
