@@ -100,6 +100,20 @@ namespace PelnoDex.Web.Tests
             }
         }
 
+        /// <summary>
+        /// Starts the site again, as a new application: what it reads on start (the company's and the
+        /// users' preferences) is read again from the database.
+        /// </summary>
+        public void Reiniciar()
+        {
+            string pid = File.ReadAllText($"/tmp/pelnodex-site-{PORT}/fcgi.pid").Trim();
+            Executar("bash", $"scripts/site.sh stop {PORT}");
+            // The old server lets its port go when it has ended.
+            while (Directory.Exists("/proc/" + pid))
+                System.Threading.Thread.Sleep(200);
+            Executar("bash", $"scripts/site.sh start \"{Path.Combine(Path.GetTempPath(), "pelnodex-web-tests")}\" {PORT}");
+        }
+
         public void Dispose()
         {
             Executar("bash", $"scripts/site.sh stop {PORT}");

@@ -80,12 +80,12 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         }
 
         /// <summary>
-        /// Adds one button for every print layout registered for page 412 to the finalization
+        /// Adds one button for every print layout registered for this page to the finalization
         /// panel. If no layouts are registered, no buttons are added.
         /// </summary>
         public void AdicionarBotoesImpressaoExtra()
         {
-            var page = PelnoDex.Core.Repository.PaginasById[412];
+            var page = PelnoDex.Core.Repository.Paginas["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"];
 
             ImpressaoVO impressaoVO = new ImpressaoVO();
             IList<ImpressaoVO> impressaoSource = impressaoVO.GetAll(ExpressionList.New(() => impressaoVO.Relatorio.Id,

@@ -8,5 +8,5 @@
     <uc1:PTextBox ID="txtVendedorNome" runat="server" />
     <uc1:PTextBox ID="txtSenha" runat="server" />
     <ext:Toolbar ID="Toolbar1" runat="server" />
-    <uc1:PButton ID="btnConfirmarAcesso" runat="server" />
+    <uc1:PButton ID="btnConfirmarAcesso" runat="server" OnDirectClick="btnConfirmarAcesso_Click" />
 </asp:Content>

@@ -2,9 +2,12 @@
 
 <ext:BorderLayout ID="layoutPrincipal" runat="server" />
 <uc1:PPanel ID="pnlPrincipal" runat="server" />
-<uc1:PGridPanel ID="gridPanel" runat="server" />
+<uc1:PGridPanel ID="gridPanel" runat="server">
+    <Store>
+        <ext:Store ID="Store" runat="server" />
+    </Store>
+</uc1:PGridPanel>
 <ext:Toolbar ID="ToolBar" runat="server" />
-<ext:Store ID="Store" runat="server" />
 <ext:RowSelectionModel ID="rowSelModel" runat="server" />
 <ext:Toolbar ID="footerToolBar" runat="server" />
 <ext:ToolbarFill ID="footerToolbarFill" runat="server" />

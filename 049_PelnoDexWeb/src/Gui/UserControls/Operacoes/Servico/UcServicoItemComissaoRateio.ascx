@@ -17,7 +17,7 @@
 <uc1:PPanel ID="PPanel2" runat="server" />
 <uc1:PButton ID="btnAdicionar" runat="server" />
 <uc1:PPanel ID="PnlRateios" runat="server" />
-<uc:UcGridUnpersistent ID="GridRateio" runat="server" />
+<uc:UcGridUnpersistent ID="GridRateio" runat="server" OnOnLoadGrid="LoadGrid" />
 <uc1:PPanel ID="PPanel7" runat="server" />
 <ext:ColumnLayout ID="ColumnLayout4" runat="server" />
 <uc1:PPanel ID="PPanel8" runat="server" />
