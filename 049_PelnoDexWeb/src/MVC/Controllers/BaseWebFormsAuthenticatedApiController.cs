@@ -9,7 +9,7 @@ using System.Web.SessionState;
 namespace PelnoDex.Web.MVC.Controllers
 {
     [AuthenticationApiFilter]
-    public abstract class BaseWebFormsAuthenticatedApiController : BaseWebFormsApiController
+    public abstract class BaseWebFormsAuthenticatedApiController : BaseApiController
     {
         protected HttpSessionState SessionState;
         protected Domain.Entities.Cadastro.Tabelas.EmpresaVO Empresa { get; set; }
