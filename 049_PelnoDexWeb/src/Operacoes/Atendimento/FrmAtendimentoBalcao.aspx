@@ -1,7 +1,7 @@
 <%@ Page Language="C#" CodeBehind="FrmAtendimentoBalcao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.FrmAtendimentoBalcao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 <%@ Register TagPrefix="pw1" Namespace="PelnoDex.Web.Gui.Controls.Cadastro.Grade" Assembly="PelnoDex.Web" %>
 <%@ Register Src="~/Gui/UserControls/Operacoes/Servico/UcServicoItemComissaoRateio.ascx" TagPrefix="uc" TagName="UcServicoItemComissaoRateio" %>
-<%@ Register TagPrefix="pw2" Namespace="PelnoDex.Web.Operacoes.Atendimento.Faturamento" Assembly="PelnoDex.Web" %>
+<%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoDescontoAcrescimoOutrasDespesas.ascx" TagPrefix="uc" TagName="UcAtendimentoDescontoAcrescimoOutrasDespesas" %>
 <%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoFaturamento.ascx" TagPrefix="uc" TagName="UcAtendimentoFaturamento" %>
 <%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoInformacoesFooter.ascx" TagPrefix="uc" TagName="UcAtendimentoInformacoesFooter" %>
 
@@ -184,7 +184,7 @@
     <uc1:PHidden ID="gridServicoItensHiddenPreFilters" runat="server" />
     <uc2:UcConsulta ID="gridServicoItens" runat="server" />
     <uc1:PPanel ID="panelDesconto" runat="server" />
-    <pw2:UcAtendimentoDescontoAcrescimoOutrasDespesas ID="ucAtendimentoDescontoAcrescimoOutrasDespesas" runat="server" />
+    <uc:UcAtendimentoDescontoAcrescimoOutrasDespesas ID="ucAtendimentoDescontoAcrescimoOutrasDespesas" runat="server" />
     <uc1:PPanel ID="pnlFaturamento" runat="server" />
     <uc:UcAtendimentoFaturamento ID="ucAtendimentoFaturamento" runat="server" />
     <uc1:PUserControlContainer ID="panelUcAtendimentoInformacoesFooter" runat="server" />
