@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using ApiServers;
 using PelnoDex.PDV.Business.Operacoes.Delivery;
 using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Delivery.Services;
 using PelnoDex.PDV.Sistema;
 using Veltatec.Api.Shared.Utils;
@@ -57,14 +58,18 @@ namespace PelnoDex.PDV.Tests
                     var confirmado = (await service.RecuperarPedido(pedido, erros.Add)).Pedidos.Single();
                     await Assert.ThrowsAnyAsync<Exception>(() => service.AceitarPedido(confirmado, null, null, null, null));
 
-                    // VenderPedido: the accepted order is rung up on the sale tab, by the sale
-                    // screen's task (GerarVendaDeliveryTask) run on the form's thread.
+                    // VenderPedido: the accepted order is rung up on the sale tab
+                    // (FrmMain.GerarVendaDelivery), the sale screen's worker adding its items.
                     var pedidoAceito = DeliveryBusiness.GetPedidoByIdePedido(pedido.IdePedido);
                     Terminal.Entrar();
-                    Tela.ConfirmarAvisos();
+                    var avisos = Tela.ConfirmarAvisos();
                     Global.Venda = null;
                     Global.EstadoVenda = OpenAC.Net.TEF.EstadoVenda.Livre;
-                    Tela.NaPanelPdv("GerarVendaDeliveryTask", pedidoAceito);
+                    Tela.NaTela(() => typeof(FrmMain).GetMethod("GerarVendaDelivery", Tela.Privado).Invoke(Global.FrmMain, new object[] { pedidoAceito }));
+                    for (var i = 0; i < 300 && (Global.Venda?.DeliveryPedidoId != pedidoAceito.PedidoId || !ReceiveData.PodeReceber); i++)
+                        await Task.Delay(100);
+                    // The operator only answers the CPF question (none given): no error is shown.
+                    Assert.Equal(new[] { "CPF na Nota" }, avisos);
                     var venda = Global.Venda;
                     Assert.Equal(pedidoAceito.PedidoId, venda.DeliveryPedidoId);
                     VendaBusiness.SubTotalizarVenda(venda);

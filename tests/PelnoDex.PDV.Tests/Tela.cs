@@ -27,6 +27,9 @@ namespace PelnoDex.PDV.Tests
             var pronto = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
+                // The login screen (FrmLoadConfig) opens the main form from its own message loop,
+                // whose synchronization context the main form keeps for its workers.
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 typeof(Global).GetMethod("IniciarFrmMain", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { false });
                 var handle = Global.FrmMain.Handle;
                 var pdvHandle = ((Control)typeof(FrmMain).GetProperty("PanelPdv", Privado).GetValue(Global.FrmMain)).Handle;
