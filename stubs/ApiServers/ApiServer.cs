@@ -33,6 +33,7 @@ namespace ApiServers
         public HubDevApi HubDev { get; }
         public BoletoApi Boleto { get; } = new BoletoApi();
         public LiberacaoApi Liberacao { get; } = new LiberacaoApi();
+        public EpharmaApi Epharma { get; } = new EpharmaApi();
 
         public ApiServer(int port, string dataFile = null)
         {
@@ -46,6 +47,7 @@ namespace ApiServers
             HubDev.Register(_routes);
             Boleto.Register(_routes);
             Liberacao.Register(_routes);
+            Epharma.Register(_routes);
         }
 
         public void Start()
