@@ -1,10 +1,18 @@
-// Stand-in for OpenAC.Net.TEF (the TEF managers: CliSiTef, TEF Dial and others). No TEF manager or
-// pin pad runs here: a sale (CRT) is answered by this process itself, approved for the amount asked
-// with a sequential NSU, and kept as a pending answer until it is confirmed or cancelled; an
-// administrative operation (ADM) is answered as not approved.
+// Stand-in for OpenAC.Net.TEF (the TEF managers: CliSiTef, TEF Dial and others). The TEF Dial kind
+// (TEF Dial, GetNet) talks to the standard manager (GP) by files, as that protocol does: a request
+// "IntPos.001" is written to REQ, the manager acknowledges it with "IntPos.Sts" in RESP and answers
+// a sale (CRT) with "IntPos.001" in RESP, whose "NNN-MMM = value" fields are read; an approved sale
+// stays pending until it is confirmed (CNF, once its receipts are printed) or cancelled (NCN). The
+// exchange folder is the setting "OpenAC.Net.TEF.Diretorio" (default C:\TEF_DIAL). No pin pad runs
+// here: the other managers are not available, and an administrative operation (ADM) is answered
+// as not approved.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using OpenAC.Net.TEF.Events;
 
 namespace OpenAC.Net.TEF
@@ -99,6 +107,33 @@ namespace OpenAC.Net.TEF
 
         internal void Informar(int campo, string valor) => informacoes[campo] = valor;
 
+        /// <summary>
+        /// A manager's answer file: field 009 "0" approves, 012 is the NSU, 003 the amount in
+        /// cents, the 029 lines the receipt.
+        /// </summary>
+        internal static RetornoTEF Ler(IEnumerable<string> linhas, string arqBackup)
+        {
+            var retorno = new RetornoTEF { ArqBackup = arqBackup };
+            var comprovante = new List<string>();
+            foreach (var linha in linhas)
+            {
+                var igual = linha.IndexOf(" = ", StringComparison.Ordinal);
+                if (igual != 7)
+                    continue;
+                var campo = int.Parse(linha.Substring(0, 3));
+                var valor = linha.Substring(10);
+                if (campo == 29)
+                    comprovante.Add(valor.Trim('"'));
+                else if (linha.Substring(4, 3) == "000")
+                    retorno.Informar(campo, valor);
+            }
+            retorno.TransacaoAprovada = retorno.LeInformacaoAsString(9) == "0";
+            retorno.NSU = retorno.LeInformacaoAsString(12);
+            retorno.ValorTotal = retorno.LeInformacaoAsDecimal(3) / 100;
+            retorno.ImagemComprovante = string.Join("\n", comprovante);
+            return retorno;
+        }
+
         public string LeInformacaoAsString(int campo) => informacoes.TryGetValue(campo, out var valor) ? valor : string.Empty;
 
         public int LeInformacaoAsInt(int campo) => int.TryParse(LeInformacaoAsString(campo), out var valor) ? valor : 0;
@@ -146,7 +181,7 @@ namespace OpenAC.Net.TEF
 
     public class OpenTEF
     {
-        private int ultimoNsu;
+        private static int ultimaRequisicao = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 1000000);
 
         public TEFTipo GpAtual { get; set; }
         public bool MultiplosCartoes { get; set; }
@@ -177,24 +212,106 @@ namespace OpenAC.Net.TEF
         public event EventHandler<InfoVendaEventArgs> OnInfoVenda;
         public event EventHandler<ExibeQRCodeEventArgs> OnExibeQRCode;
 
-        public void Inicializar(TEFTipo tipo) => GpAtual = tipo;
+        private bool IsTefDial => GpAtual == TEFTipo.TEFDial || GpAtual == TEFTipo.TEFGetNet;
+
+        private static string Diretorio => Environment.GetEnvironmentVariable("OpenAC.Net.TEF.Diretorio") ?? @"C:\TEF_DIAL";
 
         /// <summary>
-        /// A card sale for the amount: approved here and left pending until confirmed or cancelled.
+        /// The manager of the TEF Dial kind must answer an activity check (ATV).
+        /// </summary>
+        public void Inicializar(TEFTipo tipo)
+        {
+            GpAtual = tipo;
+            if (IsTefDial)
+                Requisitar("ATV");
+        }
+
+        /// <summary>
+        /// A card sale for the amount, answered by the manager; an approved one stays pending.
         /// </summary>
         public bool CRT(decimal valor, string indiceFpg, string documentoVinculado, int moeda)
         {
-            Resposta = new RetornoTEF { TransacaoAprovada = true, ValorTotal = valor, NSU = (++ultimoNsu).ToString("D6") };
-            RespostasPendentes.Add(Resposta);
+            if (!IsTefDial)
+                throw new InvalidOperationException($"TEF '{GpAtual}': gerenciador não disponível.");
+
+            Resposta = Requisitar("CRT", $"002-000 = {documentoVinculado}", $"003-000 = {Math.Round(valor * 100):0}", $"004-000 = {moeda}");
+            if (Resposta.TransacaoAprovada)
+                RespostasPendentes.Add(Resposta);
+            var mensagem = Resposta.LeInformacaoAsString(30);
+            if (mensagem.Length > 0)
+                OnExibeMensagem?.Invoke(this, new ExibeMensagemEventArgs { Operacao = OperacaoMensagem.MostraOperador, Mensagem = mensagem });
             return true;
         }
 
         public void ADM(TEFTipo tipo) => Resposta = new RetornoTEF { TransacaoAprovada = false };
 
-        public void CancelarTransacoesPendentes() => RespostasPendentes.Clear();
+        public void CancelarTransacoesPendentes() => Finalizar("NCN");
 
+        /// <summary>
+        /// Each pending sale's receipt is handed over for each copy, then the sale is confirmed.
+        /// </summary>
         public void ImprimirTransacoesPendentes()
         {
+            foreach (var resposta in RespostasPendentes)
+                for (var via = 1; via <= Math.Max(NumVias, 1); via++)
+                    OnComandaVendaImprimeVia?.Invoke(this, new ComandaVendaImprimeViaEventArgs { Via = via, ImagemComprovante = resposta.ImagemComprovante });
+            Finalizar("CNF");
+        }
+
+        private void Finalizar(string header)
+        {
+            if (IsTefDial)
+                foreach (var resposta in RespostasPendentes)
+                    Requisitar(header, $"010-000 = {resposta.LeInformacaoAsString(10)}", $"012-000 = {resposta.NSU}", $"027-000 = {resposta.LeInformacaoAsString(27)}");
+            RespostasPendentes.Clear();
+        }
+
+        /// <summary>
+        /// Writes the request, waits for the manager's acknowledgement and, for a sale, for its
+        /// answer, which is kept as a backup file.
+        /// </summary>
+        private RetornoTEF Requisitar(string header, params string[] campos)
+        {
+            var id = Interlocked.Increment(ref ultimaRequisicao);
+            var req = Path.Combine(Diretorio, "REQ");
+            var resp = Path.Combine(Diretorio, "RESP");
+            Directory.CreateDirectory(req);
+            Directory.CreateDirectory(resp);
+            var linhas = new[] { $"000-000 = {header}", $"001-000 = {id}" }.Concat(campos).Concat(new[] { "999-999 = 0" });
+            File.WriteAllLines(Path.Combine(req, "IntPos.tmp"), linhas);
+            File.Move(Path.Combine(req, "IntPos.tmp"), Path.Combine(req, "IntPos.001"));
+
+            if (Aguardar(Path.Combine(resp, "IntPos.Sts"), id, 7) == null)
+            {
+                File.Delete(Path.Combine(req, "IntPos.001"));
+                throw new InvalidOperationException("Gerenciador Padrão não está ativo.");
+            }
+            if (header != "CRT")
+                return null;
+
+            var resposta = Aguardar(Path.Combine(resp, "IntPos.001"), id, 120)
+                ?? throw new InvalidOperationException("Gerenciador Padrão não respondeu.");
+            var backup = Path.Combine(Diretorio, $"IntPos.{id}.bak");
+            File.WriteAllLines(backup, resposta);
+            return RetornoTEF.Ler(resposta, backup);
+        }
+
+        /// <summary>
+        /// The lines of the manager's file for this request, read and removed once it is there.
+        /// </summary>
+        private static string[] Aguardar(string arquivo, int id, int segundos)
+        {
+            for (var fim = DateTime.Now.AddSeconds(segundos); DateTime.Now < fim; Thread.Sleep(100))
+            {
+                if (!File.Exists(arquivo))
+                    continue;
+                var linhas = File.ReadAllLines(arquivo);
+                if (!linhas.Contains($"001-000 = {id}") || !linhas.Any(l => l.StartsWith("999-999")))
+                    continue;
+                File.Delete(arquivo);
+                return linhas;
+            }
+            return null;
         }
     }
 }

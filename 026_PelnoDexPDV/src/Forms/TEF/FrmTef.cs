@@ -699,8 +699,9 @@ namespace PelnoDex.PDV.Forms.TEF
 
         private void Close(DialogResult dialogResult)
         {
-            DialogResult = dialogResult;
+            // Allowed first: setting DialogResult closes a modal form at once under Mono.
             podeFechar = true;
+            DialogResult = dialogResult;
             Close();
         }
 

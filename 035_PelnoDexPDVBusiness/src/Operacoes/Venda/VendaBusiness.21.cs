@@ -101,7 +101,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// Looks for the card row of the given payments; the first one found gives the
+        /// Looks for the card row of the given payments (of one sale); the first one found gives the
         /// authorization number, the network's CNPJ and whether it came through TEF.
         /// </summary>
         public static bool ContemVendaPagamentoCartao(IEntityManager em, IEnumerable<VendaPagamentoVO> pagamentos, out string nrAutorizacao, out string cnpj, out bool isTef)
@@ -113,6 +113,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             var pagamentoIds = pagamentos.Where(p => p.Id.HasValue).Select(p => p.Id.Value).ToList();
             if (pagamentoIds.Count == 0)
                 return false;
+            // A payment's code counts within its sale (the sale is part of its key).
+            var vendaId = pagamentos.First(p => p.Id.HasValue).Venda.Id;
 
             var cartao = new VendaPagamentoCartaoVO();
             var ids = new Disjunction();
@@ -124,7 +126,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
 
             var row = em.GetAllArray<VendaPagamentoCartaoVO>(cartao,
                 ExpressionList.New<object>(() => cartao.VendaPagamento.Id, () => cartao.NrAutorizacao, () => cartao.IsTef, () => cartao.RedeCartao.Cnpj),
-                DetachedCriteria.New().Add(ids)).FirstOrDefault();
+                DetachedCriteria.New(() => cartao.VendaPagamento.Venda.Id == vendaId).Add(ids)).FirstOrDefault();
             if (row == null)
                 return false;
 

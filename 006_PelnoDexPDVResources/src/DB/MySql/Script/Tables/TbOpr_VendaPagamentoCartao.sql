@@ -11,9 +11,9 @@ CREATE TABLE IF NOT EXISTS TbOpr_VendaPagamentoCartao (
   Rede VARCHAR(60) NULL,
   Administradora VARCHAR(60) NULL,
   Fone VARCHAR(15) NULL,
-  ImagemArquivo VARCHAR(255) NULL,
-  ImagemComprovante1 VARCHAR(255) NULL,
-  ImagemComprovante2 VARCHAR(255) NULL,
+  ImagemArquivo TEXT NULL,
+  ImagemComprovante1 TEXT NULL,
+  ImagemComprovante2 TEXT NULL,
   IsTef TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (cVenda, cFormaPagamento, cVendaPagamento)
 )
