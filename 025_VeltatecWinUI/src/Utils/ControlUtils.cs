@@ -285,6 +285,9 @@ namespace Veltatec.Win.UI.Utils
         /// </summary>
         public static Bitmap ApplyColorSubstitution(this Image image, Color color)
         {
+            // An image absent from the resources stays absent.
+            if (image == null)
+                return null;
             var bitmap = new Bitmap(image);
 
             for (var x = 0; x < bitmap.Width; x++)
