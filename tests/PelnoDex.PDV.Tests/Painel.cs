@@ -38,17 +38,25 @@ namespace PelnoDex.PDV.Tests
                     foreach (Form form in Application.OpenForms)
                         if (form.Modal && form != frmMain)
                             aberto = form;
-                    if (aberto == null || preenchidos.Contains(aberto))
+                    if (aberto == null)
                         return;
-                    if (preencher(aberto))
+                    // A form filled and confirmed that is still open was not accepted: given up.
+                    if (!preenchidos.Add(aberto))
                     {
-                        preenchidos.Add(aberto);
-                        ((Control)aberto.GetType().GetProperty("BtnConfirmar").GetValue(aberto)).Select();
-                        ((Button)aberto.GetType().GetProperty("BtnConfirmar").GetValue(aberto)).PerformClick();
+                        aberto.Close();
                         return;
                     }
-                    avisos.Add(aberto.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(aberto) as string ?? aberto.Text);
-                    aberto.Close();
+                    // Done after the tick, so that the forms this one opens are seen by the next ticks.
+                    aberto.BeginInvoke((Action)(() =>
+                    {
+                        if (preencher(aberto))
+                        {
+                            ((Button)aberto.GetType().GetProperty("BtnConfirmar").GetValue(aberto)).PerformClick();
+                            return;
+                        }
+                        avisos.Add(aberto.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(aberto) as string ?? aberto.Text);
+                        aberto.Close();
+                    }));
                 };
                 operador.Start();
                 try

@@ -434,8 +434,9 @@ namespace Veltatec.Util.Lib.Windows.Controls
                     break;
                 default:
                     // Other types go through the Text setter, so FormatText still applies, such as
-                    // stripping non-digits from a tax ID.
-                    Text = Convert.ToString(value);
+                    // stripping non-digits from a tax ID. Written in the control's culture, which
+                    // reads it back (a currency amount).
+                    Text = Convert.ToString(value, culture);
                     break;
             }
         }
