@@ -45,6 +45,12 @@ namespace PelnoDex.PDV.Web.Tests
 
         public int Port { get; }
 
+        /// <summary>The IIS application the site is served under (none: at the root).</summary>
+        protected virtual string DiretorioVirtual => null;
+
+        /// <summary>What the ERP must hold before the site starts (it caches the company parameters).</summary>
+        protected virtual void Preparar() { }
+
         /// <summary>The PDV's Basic credential: user veltatec, the support password encrypted.</summary>
         public string Authorization { get; }
 
@@ -96,8 +102,9 @@ namespace PelnoDex.PDV.Web.Tests
             config["Password"] = MariaDb.Password;
             File.WriteAllText(configJson, config.ToString());
 
+            Preparar();
             Port = FreePort();
-            Site("start", siteDir, Port.ToString());
+            Site("start", siteDir, Port.ToString(), DiretorioVirtual ?? "");
         }
 
         /// <summary>Runs statements in the test database, with no checks of the rows' parents.</summary>
