@@ -13,6 +13,53 @@ namespace PelnoDex.Core
         private static readonly double[] MENUS_RELATORIOS_WIDGETS = { 3, 192, 193, 207, 208, 218, 220, 225, 276, 314, 356, 359, 378, 409 };
 
         /// <summary>
+        /// Register pages that build their search grid in code (entity, columns and order set by the
+        /// page itself) instead of by a search configuration: the catalogue marks them specific.
+        /// </summary>
+        private static readonly HashSet<string> PAGINAS_ESPECIFICAS = new HashSet<string>
+        {
+            "~/Cadastros/PostoCombustivel/FrmCad_PostoCombustivelBombaBico.aspx",
+            "~/Cadastros/PostoCombustivel/FrmCad_PostoCombustivelBomba.aspx",
+            "~/Cadastros/Release/FrmCad_Release.aspx",
+            "~/Cadastros/Fornecedor/FrmCad_FornecedorPessoaJuridica.aspx",
+            "~/Cadastros/Fornecedor/FrmCad_FornecedorPessoaFisica.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroTesouraria.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroChequeTipoSituacao.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroBandeiraCartao.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroRegistradora.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroFormaPagamento.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroContaBancaria.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroTaxaCartao.aspx",
+            "~/Cadastros/Financeiro/FrmCad_FinanceiroCentroCustoPrevisao.aspx",
+            "~/Cadastros/Sistema/Relatorio/FrmCad_Relatorio.aspx",
+            "~/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx",
+            "~/Cadastros/Pessoa/FrmCad_Pessoa.aspx",
+            "~/Cadastros/Pessoa/FrmCad_AgendaContato.aspx",
+            "~/Cadastros/Produto/FrmCad_FormacaoPrecoHistorico.aspx",
+            "~/Cadastros/Produto/Consultas/FrmConsulta_ProdutoEmbalagem.aspx",
+            "~/Cadastros/Produto/FrmCad_ProdutoEmbalagemEquivalencia.aspx",
+            "~/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx",
+            "~/Cadastros/Produto/FrmCad_ProdutoEmbalagemTabelaDois.aspx",
+            "~/Cadastros/Produto/FrmCad_FormacaoPreco.aspx",
+            "~/Cadastros/Produto/FrmCad_Promocao.aspx",
+            "~/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx",
+            "~/Cadastros/CRM/FrmCad_CanalVenda.aspx",
+            "~/Cadastros/CRM/FrmCad_AtendimentoSituacao.aspx",
+            "~/Cadastros/CRM/Desistencia/FrmCad_AtendimentoDesistenciaMotivo.aspx",
+            "~/Cadastros/Empresa/FrmCad_Empresa.aspx",
+            "~/Cadastros/OrdemServico/FrmCad_ServicoGrupo.aspx",
+            "~/Cadastros/OrdemServico/FrmCad_Servico.aspx",
+            "~/Cadastros/OrdemServico/FrmCad_OrdemServicoCampo.aspx",
+            "~/Cadastros/Seguranca/FrmCad_Usuario.aspx",
+            "~/Cadastros/Cliente/Consultas/FrmCad_ClienteConsulta.aspx",
+            "~/Cadastros/EFD/FrmCad_RegraTributaria.aspx",
+            "~/Cadastros/EFD/FrmCorrecaoNCM.aspx",
+            "~/Cadastros/Estoque/FrmCad_TipoEntradaDiversaEstoque.aspx",
+            "~/Cadastros/Estoque/FrmEtiqueta.aspx",
+        };
+
+        /// <summary>
         /// The pages are the ones the modules grant (see InitPaginasPorModulo), each once, numbered
         /// in the order of their paths; the page's file name is its title. Columns the rows must fill
         /// (the search config and entity hash, the menu's query string) are empty.
@@ -29,7 +76,7 @@ namespace PelnoDex.Core
             foreach (string url in PaginasPorModulo.Values.SelectMany(x => x).Distinct().OrderBy(x => x))
             {
                 string titulo = Path.GetFileNameWithoutExtension(url);
-                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "", IsSpecific = PAGINAS_ESPECIFICAS.Contains(url) });
             }
         }
 

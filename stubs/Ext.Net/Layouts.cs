@@ -38,7 +38,8 @@ namespace Ext.Net
         public BorderLayoutRegion Center { get; }
     }
 
-    /// <summary>An item of a layout (a column, a cell).</summary>
+    /// <summary>An item of a layout (a column, a cell); the components written inside it in markup are its items.</summary>
+    [ParseChildren(true, "Items")]
     public class LayoutItem : ContainerBase { }
 
     public class LayoutColumn : LayoutItem { }

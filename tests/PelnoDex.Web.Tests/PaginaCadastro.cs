@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using MySql.Data.MySqlClient;
+using Tests.Shared;
+using Xunit;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// The started site (SiteFixture) whose user may also include, edit and delete registers: the
+    /// user's preferences "Incluir/Editar/Excluir Cadastros" stored as the preferences page stores
+    /// them, the site started again so that it loads them as it does at its start.
+    /// </summary>
+    public sealed class CadastroSiteFixture : IDisposable
+    {
+        private readonly SiteFixture site = new SiteFixture();
+
+        public CadastroSiteFixture()
+        {
+            PaginaCadastro.Executar("INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) VALUES (41, 1, 1, 'true'), (7, 1, 1, 'true'), (8, 1, 1, 'true')");
+            string pasta = Path.Combine(Path.GetTempPath(), "pelnodex-web-tests");
+            Site("stop " + SiteFixture.PORT);
+            for (int i = 0; i < 50 && Disponivel(); i++)
+                System.Threading.Thread.Sleep(200);
+            Site($"start \"{pasta}\" {SiteFixture.PORT}");
+        }
+
+        public string Url => site.Url;
+
+        private static bool Disponivel()
+        {
+            try
+            {
+                using (var cliente = new System.Net.Sockets.TcpClient("127.0.0.1", SiteFixture.PORT))
+                    return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
+            }
+        }
+
+        private static void Site(string argumentos)
+        {
+            string repositorio = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repositorio, "PelnoDex.slnx")))
+                repositorio = Path.GetDirectoryName(repositorio.TrimEnd('/'));
+            var info = new ProcessStartInfo("bash", "scripts/site.sh " + argumentos) { WorkingDirectory = repositorio, UseShellExecute = false };
+            using (var processo = Process.Start(info))
+                processo.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            site.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The register pages as the site serves them, behind the login: the pages of the catalogue,
+    /// opened as the main page opens them (by their URL and page id), and what a page shows.
+    /// </summary>
+    public static class PaginaCadastro
+    {
+        private static string Conexao => $"Server={MariaDb.Server};Database={SiteFixture.DATABASE};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None";
+
+        /// <summary>
+        /// Logs in (the session then holds the company and the user); the main page, where the
+        /// contract check runs, is not opened.
+        /// </summary>
+        public static Navegador Entrar(string url)
+        {
+            var navegador = new Navegador(url);
+            navegador.Abrir("/Sistema/FrmLogin.aspx");
+            navegador.Clicar("/Sistema/FrmLogin.aspx", "btnEntrar", new Dictionary<string, string> { ["txtLogin"] = SiteFixture.LOGIN, ["txtSenha"] = SiteFixture.SENHA });
+            Assert.Equal(HttpStatusCode.Found, navegador.Status);
+            return navegador;
+        }
+
+        public static void Executar(string sql)
+        {
+            using (var connection = new MySqlConnection(Conexao))
+            {
+                connection.Open();
+                using (var command = new MySqlCommand(sql, connection))
+                    command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// The catalogue's pages under the given folder: their id and their site path.
+        /// </summary>
+        public static List<KeyValuePair<int, string>> Paginas(string pasta)
+        {
+            var paginas = new List<KeyValuePair<int, string>>();
+            using (var connection = new MySqlConnection(Conexao))
+            {
+                connection.Open();
+                using (var command = new MySqlCommand("SELECT cPage, Url FROM TbSys_Page WHERE Url LIKE @pasta ORDER BY Url", connection))
+                {
+                    command.Parameters.AddWithValue("@pasta", "~" + pasta + "%");
+                    using (var reader = command.ExecuteReader())
+                        while (reader.Read())
+                            paginas.Add(new KeyValuePair<int, string>(reader.GetInt32(0), reader.GetString(1).Substring(1)));
+                }
+            }
+            return paginas;
+        }
+
+        /// <summary>
+        /// What is wrong with the page just opened: a status other than 200 or a message of an
+        /// error it shows; null when it opened.
+        /// </summary>
+        public static string Falha(Navegador navegador)
+        {
+            if (navegador.Status != HttpStatusCode.OK)
+            {
+                var erro = Regex.Match(navegador.Html ?? "", @"<h1>(.*?)</h1>\s*<h2[^>]*>(.*?)</h2>", RegexOptions.Singleline);
+                return $"{(int)navegador.Status} {erro.Groups[1].Value}: {WebUtility.HtmlDecode(erro.Groups[2].Value)}";
+            }
+            if (navegador.Scripts.Contains("alert("))
+                return navegador.Scripts;
+            return null;
+        }
+
+        /// <summary>
+        /// The post-back name of the page's control whose id ends with the given one.
+        /// </summary>
+        public static string Controle(Navegador navegador, string id)
+        {
+            var nome = Regex.Match(navegador.Html, @"(?:name=""|__doPostBack\(&#39;)([^""&]*\$" + Regex.Escape(id) + @")(?:""|&#39;)");
+            Assert.True(nome.Success, "the page has a control " + id);
+            return nome.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The fields of the open page (inputs and selects) as a browser posts them back.
+        /// </summary>
+        public static Dictionary<string, string> Campos(Navegador navegador)
+        {
+            var campos = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(navegador.Html, @"<input\b[^>]*>"))
+            {
+                var nome = Regex.Match(input.Value, @"\bname=""([^""]*)""");
+                var valor = Regex.Match(input.Value, @"\bvalue=""([^""]*)""");
+                if (nome.Success && !input.Value.Contains("type=\"checkbox\""))
+                    campos[nome.Groups[1].Value] = WebUtility.HtmlDecode(valor.Groups[1].Value);
+            }
+            return campos;
+        }
+    }
+}
