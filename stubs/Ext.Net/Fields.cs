@@ -80,6 +80,16 @@ namespace Ext.Net
             base.RenderBeginTag(writer);
         }
 
+        /// <summary>A posted value is the field's value from its Init on, as the fields' callers read it there.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            if (Page != null && Page.IsPostBack && Page.Request.Form[UniqueID] != null)
+            {
+                LoadPostData(UniqueID, Page.Request.Form);
+            }
+        }
+
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);

@@ -153,5 +153,25 @@ namespace PelnoDex.Web.Tests
             }
             return campos;
         }
+
+        /// <summary>
+        /// Includes a record as the user does: on the list page the "Incluir" action opens the edit
+        /// form (the tab's URL the page answers with), whose fields (by control id) are posted with
+        /// a click of its "Confirmar" button; the navigator holds the form's answer.
+        /// </summary>
+        public static void Incluir(Navegador navegador, string lista, IDictionary<string, string> valores)
+        {
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, Controle(navegador, "btnIncluir"), Campos(navegador));
+            var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
+            Assert.True(aba.Success, "the list page opens the edit form");
+            string formulario = aba.Groups[1].Value;
+            navegador.Abrir(formulario);
+            Assert.Null(Falha(navegador));
+            var campos = Campos(navegador);
+            foreach (var valor in valores)
+                campos[Controle(navegador, valor.Key)] = valor.Value;
+            navegador.Clicar(formulario, Controle(navegador, "btnConfirmar"), campos);
+        }
     }
 }
