@@ -104,10 +104,11 @@ namespace Ext.Net
             X.AddScript(ClientID + ".removeAll();");
         }
 
-        /// <summary>Raises RefreshData for the page and sort asked for (what a paging toolbar's post back does).</summary>
+        /// <summary>Raises RefreshData for the page and sort asked for (what a paging toolbar's post back does); a
+        /// base parameter the browser evaluates (Raw) arrives posted under its name, as a DirectEvent's does.</summary>
         public int Refresh(int start, int limit, string sort, SortDirection dir)
         {
-            StoreRefreshDataEventArgs e = new StoreRefreshDataEventArgs(start, limit, sort, dir) { Parameters = BaseParams };
+            StoreRefreshDataEventArgs e = new StoreRefreshDataEventArgs(start, limit, sort, dir) { Parameters = new DirectEventArgs(BaseParams).ExtraParams };
             RefreshData?.Invoke(this, e);
             return e.Total;
         }

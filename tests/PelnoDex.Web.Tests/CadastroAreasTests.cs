@@ -5,30 +5,61 @@ namespace PelnoDex.Web.Tests
 {
     /// <summary>
     /// The registers of each area through their pages as the site serves them, behind the login:
-    /// a record included through the edit form that the list page opens, then shown by the list.
+    /// a record included through the edit form that the list page opens, then shown by the list and
+    /// found by its search; a required field left empty refused as the page says.
     /// </summary>
     public class CadastroAreasTests : IClassFixture<CadastroSiteFixture>
     {
-        private readonly CadastroSiteFixture site;
+        private readonly Navegador navegador;
 
         public CadastroAreasTests(CadastroSiteFixture site)
         {
-            this.site = site;
+            navegador = PaginaCadastro.Entrar(site.Url);
         }
 
         [Fact]
-        public void ProdutoGrupoIncluidoPeloFormularioApareceNaLista()
+        public void ProdutoGrupoIncluidoApareceNaListaESuaPesquisa()
         {
-            var navegador = PaginaCadastro.Entrar(site.Url);
-            string lista = "/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx?PageId=127";
+            const string lista = "/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx";
+            PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS QUENTES", ["txtDataAlteracao"] = "2026-12-13" });
+            string linhas = PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS FRIAS", ["txtDataAlteracao"] = "2026-12-13" });
+            Assert.Contains("1:'BEBIDAS QUENTES'", linhas);
+            Assert.Contains("1:'BEBIDAS FRIAS'", linhas);
 
-            PaginaCadastro.Incluir(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS QUENTES", ["txtDataAlteracao"] = "2026-12-13" });
+            // The search box keeps the groups whose description begins with the text.
+            linhas = PaginaCadastro.Pesquisar(navegador, PaginaCadastro.Lista(lista), "ProdutoGrupoVO", "BEBIDAS Q");
+            Assert.Contains("<td>BEBIDAS QUENTES</td>", linhas);
+            Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
+        }
 
-            // Saved, the form closes its tab; the list loads the new group.
-            Assert.Null(PaginaCadastro.Falha(navegador));
-            Assert.Contains("destroy();", navegador.Html);
-            navegador.Abrir(lista);
-            Assert.Matches(@"addBulkGrid\('[^']*', \[.*\{0:'\d+',1:'BEBIDAS QUENTES',", navegador.Html);
+        [Fact]
+        public void FinanceiroPortadorIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx", new Dictionary<string, string> { ["txtDescricao"] = "CARTEIRA PROPRIA" });
+            Assert.Contains("'CARTEIRA PROPRIA'", linhas);
+        }
+
+        [Fact]
+        public void CanalVendaIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/CRM/FrmCad_CanalVenda.aspx", new Dictionary<string, string> { ["txtDescricao"] = "LOJA VIRTUAL" });
+            Assert.Contains("'LOJA VIRTUAL'", linhas);
+        }
+
+        [Fact]
+        public void ServicoGrupoIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/OrdemServico/FrmCad_ServicoGrupo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "MANUTENCAO" });
+            Assert.Contains("'MANUTENCAO'", linhas);
+        }
+
+        [Fact]
+        public void ComissaoDeVendedorSemEmpresaERecusada()
+        {
+            // The commission is launched with its description and no company.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx"), new Dictionary<string, string> { ["txtDescricao"] = "COMISSAO BALCAO" }, "menuIncluir", "btnLancarComissao");
+
+            Assert.Contains("window.alert('Selecione uma empresa para a Comissão.');", navegador.Scripts);
         }
     }
 }

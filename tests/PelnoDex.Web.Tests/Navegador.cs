@@ -58,6 +58,22 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
+        /// Posts the open page back with the given event argument for a control (a store's
+        /// "Refresh:start:limit").
+        /// </summary>
+        public void Postar(string pagina, string controle, string argumento, IDictionary<string, string> campos)
+        {
+            var formulario = new Dictionary<string, string>();
+            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
+            foreach (var campo in campos)
+                formulario[campo.Key] = campo.Value;
+            formulario["__EVENTTARGET"] = controle;
+            formulario["__EVENTARGUMENT"] = argumento;
+            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new FormUrlEncodedContent(formulario) });
+        }
+
+        /// <summary>
         /// The scripts the page runs when it loads (messages, windows opened), their text unescaped.
         /// </summary>
         public string Scripts => string.Join("\n", Regex.Matches(Html ?? "", @"window\.(?:alert|open)\([^;]*\);").Cast<Match>().Select(x => Regex.Unescape(x.Value)));

@@ -157,12 +157,12 @@ namespace PelnoDex.Web.Tests
         /// <summary>
         /// Includes a record as the user does: on the list page the "Incluir" action opens the edit
         /// form (the tab's URL the page answers with), whose fields (by control id) are posted with
-        /// a click of its "Confirmar" button; the navigator holds the form's answer.
+        /// a click of its "Confirmar" button (or the one given); the navigator holds the form's answer.
         /// </summary>
-        public static void Incluir(Navegador navegador, string lista, IDictionary<string, string> valores)
+        public static void Incluir(Navegador navegador, string lista, IDictionary<string, string> valores, string acao = "btnIncluir", string confirmar = "btnConfirmar")
         {
             navegador.Abrir(lista);
-            navegador.Clicar(lista, Controle(navegador, "btnIncluir"), Campos(navegador));
+            navegador.Clicar(lista, Controle(navegador, acao), Campos(navegador));
             var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
             Assert.True(aba.Success, "the list page opens the edit form");
             string formulario = aba.Groups[1].Value;
@@ -171,7 +171,45 @@ namespace PelnoDex.Web.Tests
             var campos = Campos(navegador);
             foreach (var valor in valores)
                 campos[Controle(navegador, valor.Key)] = valor.Value;
-            navegador.Clicar(formulario, Controle(navegador, "btnConfirmar"), campos);
+            navegador.Clicar(formulario, Controle(navegador, confirmar), campos);
+        }
+
+        /// <summary>
+        /// Searches the open list page as its "search all" box does (the text posted with a refresh of
+        /// the grid's store) and gives the grid's rows.
+        /// </summary>
+        public static string Pesquisar(Navegador navegador, string lista, string entidade, string texto)
+        {
+            var campos = Campos(navegador);
+            campos[Veltatec.Data.Framework.Util.FilterUtils.GetFilterAccessPathAll(entidade)] = texto;
+            campos[Controle(navegador, entidade)] = texto;
+            string store = Controle(navegador, "rowSelectionModelGridPanel_gridPanelConsultaControl").Replace("rowSelectionModelGridPanel", "storeGridPanel");
+            navegador.Postar(lista, store, "Refresh:0:100", campos);
+            Assert.Null(Falha(navegador));
+            return Regex.Match(navegador.Html, @"<table>.*?</table>", RegexOptions.Singleline).Value;
+        }
+
+        /// <summary>
+        /// The list page as the menu opens it: its path with its id in the catalogue.
+        /// </summary>
+        public static string Lista(string pagina)
+        {
+            return pagina + "?PageId=" + Paginas(pagina).Single(x => x.Value == pagina).Key;
+        }
+
+        /// <summary>
+        /// Includes a record through the list page's edit form (saved: the form closes its tab) and
+        /// opens the list again: its first load (the rows as the browser gets them).
+        /// </summary>
+        public static string IncluirEListar(Navegador navegador, string pagina, IDictionary<string, string> valores)
+        {
+            string lista = Lista(pagina);
+            Incluir(navegador, lista, valores);
+            Assert.Null(Falha(navegador));
+            Assert.Contains("destroy();", navegador.Html);
+            navegador.Abrir(lista);
+            Assert.Null(Falha(navegador));
+            return Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
         }
     }
 }

@@ -24,7 +24,7 @@
     <uc1:PEntitySearchField ID="txtVendedor" runat="server" />
     <uc1:PTextBox ID="txtListaVendedorDescricao" runat="server" />
     <uc1:PPanel ID="pnlVendedorComissao" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:ColumnLayout ID="ColumnLayout2" runat="server" />
