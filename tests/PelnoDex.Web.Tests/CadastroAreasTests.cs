@@ -61,5 +61,14 @@ namespace PelnoDex.Web.Tests
 
             Assert.Contains("window.alert('Selecione uma empresa para a Comissão.');", navegador.Scripts);
         }
+
+        [Fact]
+        public void RelatorioSemArquivoERecusado()
+        {
+            // A report is included with its title and no report file.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Sistema/Relatorio/FrmCad_Relatorio.aspx"), new Dictionary<string, string> { ["txtTitulo"] = "VENDAS DO DIA", ["txtDescricao"] = "VENDAS POR HORA" });
+
+            Assert.Contains("window.alert('É necessário selecionar um relatório.');", navegador.Scripts);
+        }
     }
 }
