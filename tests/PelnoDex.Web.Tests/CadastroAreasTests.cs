@@ -26,7 +26,7 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("1:'BEBIDAS QUENTES'", linhas);
             Assert.Contains("1:'BEBIDAS FRIAS'", linhas);
 
-            // The search box keeps the groups whose description begins with the text.
+            // The search box keeps the groups its text finds.
             linhas = PaginaCadastro.Pesquisar(navegador, PaginaCadastro.Lista(lista), "ProdutoGrupoVO", "BEBIDAS Q");
             Assert.Contains("<td>BEBIDAS QUENTES</td>", linhas);
             Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
@@ -69,6 +69,18 @@ namespace PelnoDex.Web.Tests
             PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Sistema/Relatorio/FrmCad_Relatorio.aspx"), new Dictionary<string, string> { ["txtTitulo"] = "VENDAS DO DIA", ["txtDescricao"] = "VENDAS POR HORA" });
 
             Assert.Contains("window.alert('É necessário selecionar um relatório.');", navegador.Scripts);
+        }
+
+        [Fact]
+        public void ComissaoDeVendedorLancadaApareceNaLista()
+        {
+            // Launching the commission (company and description) stores it; the list loads it.
+            const string lista = "/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx";
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista(lista), new Dictionary<string, string> { ["txtEmpresa"] = "1", ["txtDescricao"] = "COMISSAO BALCAO" }, "menuIncluir", "btnLancarComissao");
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            navegador.Abrir(PaginaCadastro.Lista(lista));
+            Assert.Matches(@"addBulkGrid\('[^']*', \[.*'COMISSAO BALCAO'", navegador.Html);
         }
     }
 }
