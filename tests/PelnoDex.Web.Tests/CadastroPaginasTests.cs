@@ -42,21 +42,9 @@ namespace PelnoDex.Web.Tests
             // BorderLayout given as a panel's LayoutConfig).
             ["/Cadastros/Estoque/FrmEtiqueta.aspx"] = "Cannot add a Ext.Net.BorderLayout to Ext.Net.LayoutConfig",
             // A filter of the page searches an entity through its look-up page, found by the entity's
-            // hash: the catalogue holds no entity hash (TbSys_Page.EntityMd5, the maker's data).
+            // hash: the catalogue has no look-up page for that entity.
             ["/Cadastros/EFD/FrmCad_RegraTributaria.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/EFD/FrmCorrecaoNCM.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Estoque/FrmCad_TipoEntradaDiversaEstoque.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Financeiro/FrmCad_FinanceiroCentroCustoPrevisao.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Financeiro/FrmCad_FinanceiroFormaPagamento.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Financeiro/FrmCad_FinanceiroTaxaCartao.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Pessoa/FrmCad_AgendaContato.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/PostoCombustivel/FrmCad_PostoCombustivelBombaBico.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/Consultas/FrmConsulta_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/FrmCad_FormacaoPreco.aspx"] = "was not present in the dictionary",
             ["/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/FrmCad_ProdutoEmbalagemEquivalencia.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/FrmCad_ProdutoEmbalagemTabelaDois.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/FrmCad_Promocao.aspx"] = "was not present in the dictionary",
         };
 
         private readonly SiteFixture site;
