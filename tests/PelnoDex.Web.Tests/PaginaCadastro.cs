@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -23,37 +21,10 @@ namespace PelnoDex.Web.Tests
         public CadastroSiteFixture()
         {
             PaginaCadastro.Executar("INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) VALUES (41, 1, 1, 'true'), (7, 1, 1, 'true'), (8, 1, 1, 'true')");
-            string pasta = Path.Combine(Path.GetTempPath(), "pelnodex-web-tests");
-            Site("stop " + SiteFixture.PORT);
-            for (int i = 0; i < 50 && Disponivel(); i++)
-                System.Threading.Thread.Sleep(200);
-            Site($"start \"{pasta}\" {SiteFixture.PORT}");
+            site.Reiniciar();
         }
 
         public string Url => site.Url;
-
-        private static bool Disponivel()
-        {
-            try
-            {
-                using (var cliente = new System.Net.Sockets.TcpClient("127.0.0.1", SiteFixture.PORT))
-                    return true;
-            }
-            catch (System.Net.Sockets.SocketException)
-            {
-                return false;
-            }
-        }
-
-        private static void Site(string argumentos)
-        {
-            string repositorio = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repositorio, "PelnoDex.slnx")))
-                repositorio = Path.GetDirectoryName(repositorio.TrimEnd('/'));
-            var info = new ProcessStartInfo("bash", "scripts/site.sh " + argumentos) { WorkingDirectory = repositorio, UseShellExecute = false };
-            using (var processo = Process.Start(info))
-                processo.WaitForExit();
-        }
 
         public void Dispose()
         {
