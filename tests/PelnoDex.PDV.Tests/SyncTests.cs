@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MySql.Data.MySqlClient;
 using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using Tests.Shared;
@@ -41,6 +42,9 @@ namespace PelnoDex.PDV.Tests
             Copiar(Copia, PdvFixture.Database, false);
             using (var connection = Conexao())
                 Executar(connection, new List<string> { $"DROP DATABASE `{Copia}`" });
+            // A receive also reloads the company's settings and default price table the program keeps.
+            AppConfig.Ambiente.AtualizarEmpresaPreferences();
+            AppConfig.Ambiente.AtualizarTabelaPrecoPadrao();
         }
 
         private static MySqlConnection Conexao()
@@ -143,6 +147,40 @@ namespace PelnoDex.PDV.Tests
         }
 
         [Fact]
+        public void Receive_TheFullReceiveLoadsTheErpsProductsOperatorsAndPaymentForms()
+        {
+            backOffice.Execute(
+                "INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
+                // The company's address and default price table (its consumer customer is the back office's)
+                "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, Padrao) VALUES (2, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1)",
+                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '1' FROM TbSys_EmpresaParametro WHERE `Key` = 'TabelaPrecoPadrao'",
+                // The user 1 is salesperson 1, the default salesperson of PDV register 1; a treasury and a supervisor
+                "INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario) VALUES (1, 1, 1, 1)",
+                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, cVendedorPadrao, IsPDV) VALUES (1, 1, 'Caixa 1', 1, 1) ON DUPLICATE KEY UPDATE cVendedorPadrao = 1",
+                "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, cEmpresa, Descricao) VALUES (1, 1, 'TESOURARIA')",
+                "INSERT INTO TbCad_SupervisorOperacional (cUsuario, Senha, IsCancelamentoVenda) VALUES (1, 'x', 1)",
+                "INSERT INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro) VALUES (1, 'DINHEIRO', 1)",
+                "INSERT INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, Venda) VALUES (7, 1, 'A VISTA', 1, 1), (8, 1, 'COMPRA', 1, 0)",
+                // A packaging priced in the company's price table, with its unit and tax rule
+                "INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
+                "INSERT INTO TbCad_TabelaPrecoEmpresa (cTabelaPreco, cEmpresa) VALUES (1, 1)",
+                "INSERT INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (1, 'UNIDADE', 'UN')",
+                "INSERT INTO TbCad_RegraTributaria (cRegraTributaria, Descricao, cEmpresa, cCfopSaida, cCstIcmsSaida, cCstPisSaida, cCstCofinsSaida) VALUES (80, 'VENDA', 1, 5102, '102', '07', '07')",
+                "INSERT INTO TbCad_Produto (cProduto, Descricao, cNCM, Origem) VALUES (20, 'FEIJAO 1KG', '07133319', '0')",
+                "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cProdutoUnidade, cRegraTributaria) VALUES (21, 20, 1, 100, '7890000000024', 1, 80)",
+                "INSERT INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 21, 9.90)");
+
+            // The data-sync screen's receive (FrmDataSync: ReceberDados, a full receive).
+            Terminal.Entrar();
+            Sync(new ReceiveData()).ReceberTudo(false);
+
+            Assert.Equal("21 FEIJAO 1KG 7890000000024 UN 9.9000 5102 102",
+                Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cProduto, Descricao, Ean, Unidade, PrecoVenda, Cfop, IcmsCst)) FROM TbCad_Produto"));
+            Assert.Equal("1 OPERADOR 1 1 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cOperador, Nome, cVendedor, cRegistradora, cTesouraria)) FROM TbCad_Operador"));
+            Assert.Equal("7 A VISTA 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cFormaPagamento, Descricao, cMeioPagamento)) FROM TbCad_FinanceiroFormaPagamento"));
+        }
+
+        [Fact]
         public void Send_AFinishedSaleIsWrittenIntoTheErp()
         {
             LimparOperacoes();
@@ -161,7 +199,7 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (70, 1, 1, 'ATENDIMENTO', '2026-12-01', '10:00')",
                 $"INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cCliente, DataHora, Estado, IsPdv, IdOrigemPdv) VALUES (70, 1, 70, 60, '2026-12-01 10:00', 1, 1, '{origem}')",
                 "INSERT INTO TbOpr_Venda (cVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (70, 1, 70, 70, 0)",
-                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV) VALUES (1, 1, 'Caixa 1', 1)",
+                "INSERT IGNORE INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV) VALUES (1, 1, 'Caixa 1', 1)",
                 // The company's default address and phone, which its view joins (the view's SQL is not in the tree)
                 "INSERT INTO TbCad_UF (cUF, Nome, UF, Sistema) VALUES (41, 'PARANA', 'PR', 1)",
                 "INSERT INTO TbCad_Municipio (cMunicipio, Nome, UF, cUF, Sistema) VALUES (4106902, 'CURITIBA', 'PR', 41, 1)",

@@ -564,13 +564,21 @@ namespace PelnoDex.Update.Database.Updaters
         }
 
         /// <summary>
-        /// Creates every mapped view from its SELECT (GetViewScript). A view that reads another one
+        /// Creates every mapped view from its SELECT (GetViewScript), then the view scripts the
+        /// assembly carries (View.*.sql) that no mapping names. A view that reads another one
         /// waits for it: the ones that fail are tried again while the others succeed.
         /// </summary>
         public void CreateViews()
         {
             UpdateLogger.Log("CRIANDO VIEWS");
             var pending = Views.Select(x => new SqlSimpleScript { Script = GetViewScript(x), Message = x.Table.Name }).ToList();
+            var assembly = UpdaterConfig.Assembly;
+            var named = Views.Where(x => x.Table.Resource != null).Select(x => "." + x.Table.Resource).ToList();
+            foreach (var resource in assembly.GetManifestResourceNames().Where(x => x.StartsWith(assembly.GetName().Name + ".View.") && !named.Any(x.EndsWith)))
+            {
+                using (var reader = new StreamReader(assembly.GetManifestResourceStream(resource)))
+                    pending.Add(new SqlSimpleScript { Script = reader.ReadToEnd(), Message = resource });
+            }
             while (pending.Count > 0)
             {
                 var errors = new List<KeyValuePair<SqlSimpleScript, Exception>>();

@@ -6,7 +6,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// <summary>
     /// Users that operate points of sale, one row per user.
     /// </summary>
-    [Table(Name = "VwCad_OperadorPDV", Description = "Cadastro de Operadores de PDV", IsView = true)]
+    [Table(Name = "VwCad_OperadorPDV", Description = "Cadastro de Operadores de PDV", IsView = true, Resource = "View.VwCad_OperadorPDV.sql")]
     public class OperadorPdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]

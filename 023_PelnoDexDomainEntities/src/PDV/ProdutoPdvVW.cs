@@ -8,7 +8,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// Product snapshot for the point of sale. It holds prices, tax data (NCM, CEST, CFOP, ICMS,
     /// PIS and COFINS) and stock, read from a view.
     /// </summary>
-    [Table(Name = "VwCad_ProdutoPDV", Description = "TbCad_Produto", IsView = true)]
+    [Table(Name = "VwCad_ProdutoPDV", Description = "TbCad_Produto", IsView = true, Resource = "View.VwCad_ProdutoPDV.sql")]
     public class ProdutoPdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]

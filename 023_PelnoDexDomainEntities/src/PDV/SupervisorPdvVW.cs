@@ -7,7 +7,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// Supervisors per company. The key is the pair of company and supervisor, so the same
     /// supervisor may appear under several companies.
     /// </summary>
-    [Table(Name = "VwCad_SupervisorPDV", Description = "Cadastro de Supervisores de PDV", IsView = true)]
+    [Table(Name = "VwCad_SupervisorPDV", Description = "Cadastro de Supervisores de PDV", IsView = true, Resource = "View.VwCad_SupervisorPDV.sql")]
     public class SupervisorPdvVW : PelnoDexEntity
     {
         /// <summary>
