@@ -168,16 +168,33 @@ namespace PelnoDex.PDV.Tests
                 "INSERT INTO TbCad_RegraTributaria (cRegraTributaria, Descricao, cEmpresa, cCfopSaida, cCstIcmsSaida, cCstPisSaida, cCstCofinsSaida) VALUES (80, 'VENDA', 1, 5102, '102', '07', '07')",
                 "INSERT INTO TbCad_Produto (cProduto, Descricao, cNCM, Origem) VALUES (20, 'FEIJAO 1KG', '07133319', '0')",
                 "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cProdutoUnidade, cRegraTributaria) VALUES (21, 20, 1, 100, '7890000000024', 1, 80)",
-                "INSERT INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 21, 9.90)");
+                "INSERT INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 21, 9.90)",
+                // A tab and a nozzle, which a terminal with the restaurant and the fuel station enabled receives
+                "INSERT INTO TbCad_Comanda (cComanda, cEmpresa, Descricao, Numero, IsBloqueado, IsEntrega) VALUES (5, 1, 'MESA 5', 5, 1, 0)",
+                "INSERT INTO TbCad_PostoCombustivelTanque (cPostoTanque, cEmpresa, Descricao, cProduto) VALUES (1, 1, 'TANQUE 1', 20)",
+                "INSERT INTO TbCad_PostoCombustivelBombaBico (cPostoBombaBico, cPostoTanque, cPostoBomba, Descricao, Bico) VALUES (3, 1, 1, 'BICO 3', '03')");
 
-            // The data-sync screen's receive (FrmDataSync: ReceberDados, a full receive).
+            // The data-sync screen's receive (FrmDataSync: ReceberDados, a full receive) on a
+            // restaurant's and fuel station's terminal.
             Terminal.Entrar();
-            Sync(new ReceiveData()).ReceberTudo(false);
+            var preferencias = PreferencesHelper.GetGlobalPreferences();
+            var (restaurante, abastecimento) = (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita);
+            preferencias.RestauranteHabilita = preferencias.AbastecimentoHabilita = true;
+            try
+            {
+                Sync(new ReceiveData()).ReceberTudo(false);
+            }
+            finally
+            {
+                (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita) = (restaurante, abastecimento);
+            }
 
             Assert.Equal("21 FEIJAO 1KG 7890000000024 UN 9.9000 5102 102",
                 Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cProduto, Descricao, Ean, Unidade, PrecoVenda, Cfop, IcmsCst)) FROM TbCad_Produto"));
             Assert.Equal("1 OPERADOR 1 1 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cOperador, Nome, cVendedor, cRegistradora, cTesouraria)) FROM TbCad_Operador"));
             Assert.Equal("7 A VISTA 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cFormaPagamento, Descricao, cMeioPagamento)) FROM TbCad_FinanceiroFormaPagamento"));
+            Assert.Equal("5 MESA 5 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cComanda, Descricao, IsBloqueada)) FROM TbCad_Comanda"));
+            Assert.Equal("3 BICO 3 03 20", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cAbastecimentoBico, Descricao, Bico, cProduto)) FROM TbCad_AbastecimentoBico"));
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// <summary>
     /// The tabs of the company as the PDV keeps them (its TbCad_Comanda).
     /// </summary>
-    [Table(Name = "VwCad_ComandaPDV", Description = "TbCad_Comanda", IsView = true)]
+    [Table(Name = "VwCad_ComandaPDV", Description = "TbCad_Comanda", IsView = true, Resource = "View.VwCad_ComandaPDV.sql")]
     public class ComandaPdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]
