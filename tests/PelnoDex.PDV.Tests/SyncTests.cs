@@ -154,8 +154,9 @@ namespace PelnoDex.PDV.Tests
                 // The company's address and default price table (its consumer customer is the back office's)
                 "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, Padrao) VALUES (2, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1)",
                 "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '1' FROM TbSys_EmpresaParametro WHERE `Key` = 'TabelaPrecoPadrao'",
-                // The user 1 is salesperson 1, the default salesperson of PDV register 1; a treasury and a supervisor
-                "INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario) VALUES (1, 1, 1, 1)",
+                // The user 1 is salesperson 1 (a person), the default salesperson of PDV register 1; a treasury and a supervisor
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (7, 'JOAO VENDEDOR', '', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario) VALUES (1, 1, 7, 1)",
                 "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, cVendedorPadrao, IsPDV) VALUES (1, 1, 'Caixa 1', 1, 1) ON DUPLICATE KEY UPDATE cVendedorPadrao = 1",
                 "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, cEmpresa, Descricao) VALUES (1, 1, 'TESOURARIA')",
                 "INSERT INTO TbCad_SupervisorOperacional (cUsuario, Senha, IsCancelamentoVenda) VALUES (1, 'x', 1)",
@@ -192,6 +193,7 @@ namespace PelnoDex.PDV.Tests
             Assert.Equal("21 FEIJAO 1KG 7890000000024 UN 9.9000 5102 102",
                 Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cProduto, Descricao, Ean, Unidade, PrecoVenda, Cfop, IcmsCst)) FROM TbCad_Produto"));
             Assert.Equal("1 OPERADOR 1 1 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cOperador, Nome, cVendedor, cRegistradora, cTesouraria)) FROM TbCad_Operador"));
+            Assert.Equal("1 JOAO VENDEDOR", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cVendedor, Descricao)) FROM TbCad_Vendedor"));
             Assert.Equal("7 A VISTA 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cFormaPagamento, Descricao, cMeioPagamento)) FROM TbCad_FinanceiroFormaPagamento"));
             Assert.Equal("5 MESA 5 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cComanda, Descricao, IsBloqueada)) FROM TbCad_Comanda"));
             Assert.Equal("3 BICO 3 03 20", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cAbastecimentoBico, Descricao, Bico, cProduto)) FROM TbCad_AbastecimentoBico"));

@@ -6,7 +6,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// <summary>
     /// The company's sellers the PDV receives, with their password and card.
     /// </summary>
-    [Table(Name = "VwCad_VendedorPDV", Description = "TbCad_Vendedor", IsView = true)]
+    [Table(Name = "VwCad_VendedorPDV", Description = "TbCad_Vendedor", IsView = true, Resource = "View.VwCad_VendedorPDV.sql")]
     public class VendedorPdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]
