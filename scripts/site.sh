@@ -14,8 +14,13 @@ fi
 fcgi=$((port + 1000))
 run=/tmp/pelnodex-site-$port
 if [ "$cmd" = stop ]; then
-  [ -f $run/nginx.pid ] && kill "$(cat $run/nginx.pid)" 2>/dev/null || true
-  [ -f $run/fcgi.pid ] && kill "$(cat $run/fcgi.pid)" 2>/dev/null || true
+  # Waits for both servers to end, so that a site started next finds the ports free.
+  for f in nginx fcgi; do
+    [ -f $run/$f.pid ] || continue
+    pid=$(cat $run/$f.pid)
+    kill "$pid" 2>/dev/null || true
+    for i in $(seq 1 100); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
+  done
   exit 0
 fi
 mkdir -p $run/tmp
