@@ -2,8 +2,10 @@ using System;
 using System.Data.Common;
 using System.Web;
 using System.Web.Http;
+using System.Web.Http.WebHost;
 using System.Web.Mvc;
 using System.Web.Routing;
+using System.Web.SessionState;
 using MySql.Data.MySqlClient;
 using PelnoDex.Business.Preferencias;
 using PelnoDex.Core;
@@ -70,12 +72,32 @@ namespace PelnoDex.Web
                 config.MapHttpAttributeRoutes();
                 config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
             });
+            // The api/ controllers read the logged user and company from the session.
+            ((Route)RouteTable.Routes["DefaultApi"]).RouteHandler = new SessaoRouteHandler();
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
             RouteTable.Routes.MapMvcAttributeRoutes();
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
                 new { controller = "Home", action = "Index", id = UrlParameter.Optional });
 
             VeltatecServiceManager.InitServices();
+        }
+    }
+
+    /// <summary>
+    /// The Web API route's handler, asking ASP.NET for the session.
+    /// </summary>
+    public class SessaoRouteHandler : IRouteHandler
+    {
+        public IHttpHandler GetHttpHandler(RequestContext requestContext)
+        {
+            return new SessaoControllerHandler(requestContext.RouteData);
+        }
+
+        private class SessaoControllerHandler : HttpControllerHandler, IRequiresSessionState
+        {
+            public SessaoControllerHandler(RouteData routeData) : base(routeData)
+            {
+            }
         }
     }
 }

@@ -15,7 +15,8 @@ namespace PelnoDex.Core
         /// <summary>
         /// The pages are the ones the modules grant (see InitPaginasPorModulo), each once, numbered
         /// in the order of their paths; the page's file name is its title. Columns the rows must fill
-        /// (the search config and entity hash, the menu's query string) are empty.
+        /// (the search config and entity hash, the menu's query string) are empty: no page has a
+        /// stored search config, so each is specific (its grid is configured by its own code).
         /// </summary>
         static partial void InitPaginas()
         {
@@ -29,7 +30,7 @@ namespace PelnoDex.Core
             foreach (string url in PaginasPorModulo.Values.SelectMany(x => x).Distinct().OrderBy(x => x))
             {
                 string titulo = Path.GetFileNameWithoutExtension(url);
-                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "", IsSpecific = true });
             }
         }
 

@@ -34,7 +34,7 @@ namespace PelnoDex.Web.MVC.Binders
             catch { value = controlHolder.GetDefault(); }
 
             //Configura o valor no modelo
-            controlHolder.Value = value;
+            controlHolder.Value = (dynamic)value;
 
             return controlHolder;
             

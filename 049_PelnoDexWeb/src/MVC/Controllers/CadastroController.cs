@@ -57,7 +57,7 @@ namespace PelnoDex.Web.MVC.Controllers
                 {
                     var textPaths = expressions.Where(x => ExpressionProcessor.GetPropertyInfo(x).PropertyType == typeof(string))
                                                .Select(x => x.GetFullQualifiedAccessPath());
-                    criteria = PEntitySearchField.GetDetachedCriteriaGenericStatic(em, entity, filterText, null, textPaths, null, OperatorEnum.LIKE, MatchModeEnum.ANY, null);
+                    criteria = PEntitySearchField.GetDetachedCriteriaGenericStatic(em, entity, filterText, null, textPaths, null, OperatorEnum.LIKE_ANY, MatchModeEnum.ANY, null);
                 }
 
                 int skip = request.PageSize > 0 ? (request.Page - 1) * request.PageSize : 0;

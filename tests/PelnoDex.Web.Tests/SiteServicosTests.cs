@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using MySql.Data.MySqlClient;
+using PelnoDex.Domain.Contracts;
+using Tests.Shared;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Enum;
+using Veltatec.Data.Utils;
+using Xunit;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// The started site behind the contract check (logged in, the pages opened directly): the
+    /// look-ups, the mobile services over SOAP as the apps call them, the Web API and MVC
+    /// controllers and the session kept by the configured session store.
+    /// </summary>
+    public class SiteServicosTests : IClassFixture<SiteFixture>
+    {
+        private const string GOURMET = "http://www.mobile-service.example/";
+
+        private readonly SiteFixture site;
+
+        private static SiteFixture semeado;
+
+        public SiteServicosTests(SiteFixture site)
+        {
+            this.site = site;
+            if (semeado == site)
+                return;
+            Executar(
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa) VALUES (20, 'MARIA GARCOM', 'MARIA', '52998224725', 'F')",
+                "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (20)",
+                "INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, Senha) VALUES (3, 1, 20, '')",
+                // The seller is the logged user's in the service preferences (the view the updater does not create).
+                "CREATE OR REPLACE VIEW VwSys_UsuarioParametro AS SELECT C.cUsuario, C.cEmpresa, " +
+                "MAX(CASE WHEN P.`Key` = 'AtendimentoVendedor' THEN C.Value END) AS AtendimentoVendedor, MAX(CASE WHEN P.`Key` = 'RegistradoraPadrao' THEN C.Value END) AS RegistradoraPadrao " +
+                "FROM TbCad_UsuarioParametroConfig C INNER JOIN TbSys_UsuarioParametro P ON P.cUsuarioParametro = C.cUsuarioParametro GROUP BY C.cUsuario, C.cEmpresa",
+                "INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) SELECT cUsuarioParametro, 1, 1, '3' FROM TbSys_UsuarioParametro WHERE `Key` = 'AtendimentoVendedor'",
+                "INSERT INTO TbCad_Comanda (cComanda, cEmpresa, Descricao, Numero, IsBloqueado) VALUES (7, 1, 'COMANDA 7', '7', 0)",
+                "INSERT INTO TbCad_ProdutoGrupo (cProdutoGrupo, Descricao) VALUES (5, 'BEBIDAS')",
+                "INSERT INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (9001, 'UNIDADE', 'UN')",
+                "INSERT INTO TbCad_Produto (cProduto, Descricao, cProdutoGrupo) VALUES (10, 'CERVEJA', 5), (11, 'REFRIGERANTE', 5)",
+                "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, cProdutoUnidade, Descricao, Ean, QtdeEmbalagem, Fator) VALUES " +
+                "(100, 10, 9001, 'CERVEJA LATA', '7890000000100', 1, 100), (110, 11, 9001, 'REFRIGERANTE LATA', '7890000000110', 1, 100)",
+                "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueAtual) VALUES (100, 1, 10)",
+                "INSERT INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 100, 7.5), (1, 110, 5)",
+                // The price check's view (not created by the updater): each packaging with its price.
+                "CREATE OR REPLACE VIEW VwCad_ProdutoConsultaBuscaPreco AS SELECT PE.cProdutoEmbalagem, PE.Descricao, PE.cProduto, PE.Ean, F.PrecoVenda " +
+                "FROM TbCad_ProdutoEmbalagem PE LEFT JOIN TbCad_FormacaoPreco F ON F.cProdutoEmbalagem = PE.cProdutoEmbalagem",
+                // The waiter app's products (the same): each packaging in each company, with its group and unit.
+                "CREATE OR REPLACE VIEW VwCad_ProdutoConsultaGourmet AS SELECT PE.cProdutoEmbalagem, E.cEmpresa, PE.cProduto, 0 AS cProdutoAdicionalCategoria, PE.Descricao, " +
+                "F.PrecoVenda, 0 AS EstoqueAtual, U.Sigla AS Unidade, NULL AS cArquivo, 0 AS PermiteQtdFracionadaNaVenda, P.cProdutoGrupo FROM TbCad_ProdutoEmbalagem PE " +
+                "INNER JOIN TbCad_Produto P ON P.cProduto = PE.cProduto CROSS JOIN TbCad_Empresa E LEFT JOIN TbCad_FormacaoPreco F ON F.cProdutoEmbalagem = PE.cProdutoEmbalagem " +
+                "LEFT JOIN TbCad_ProdutoUnidade U ON U.cProdutoUnidade = PE.cProdutoUnidade",
+                // A packaging's price in each company with its stock (as FinanceiroFixture has it).
+                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT F.*, E.cEmpresa, PE.cProduto, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual " +
+                "FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem CROSS JOIN TbCad_Empresa E " +
+                "LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa");
+            semeado = site;
+        }
+
+        private static MySqlConnection Conectar()
+        {
+            var connection = new MySqlConnection($"Server={MariaDb.Server};Database={SiteFixture.DATABASE};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None");
+            connection.Open();
+            return connection;
+        }
+
+        private static void Executar(params string[] comandos)
+        {
+            using (var connection = Conectar())
+                foreach (var sql in new[] { "SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0" }.Concat(comandos))
+                    using (var command = new MySqlCommand(sql, connection))
+                        command.ExecuteNonQuery();
+        }
+
+        private static object Valor(string sql)
+        {
+            using (var connection = Conectar())
+            using (var command = new MySqlCommand(sql, connection))
+                return command.ExecuteScalar();
+        }
+
+        /// <summary>
+        /// The installation's service password, which the mobile apps are given (derived from the
+        /// site's database configuration, as the services derive it).
+        /// </summary>
+        private static string SenhaDoServico()
+        {
+            var assembly = typeof(PelnoDexEntity).Assembly;
+            EntityManagerHelper.ClearAllConfigurations();
+            EntityManagerHelper.AddConfiguration(assembly.GetName().Name, assembly, MariaDb.Server, SiteFixture.DATABASE, DatabaseTypeEnum.MySql,
+                MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
+            try
+            {
+                return SenhaSuporteUtils.GetVeltatecPassword();
+            }
+            finally
+            {
+                // The other fixtures of this assembly register the same entities on their own database.
+                EntityManagerHelper.ClearAllConfigurations();
+            }
+        }
+
+        /// <summary>
+        /// Calls a web method over SOAP 1.1 with the apps' credentials header; gives its result element.
+        /// </summary>
+        private string Soap(string servico, string ns, string metodo, string parametros, string senha)
+        {
+            string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Header>" +
+                $"<UserCredentials xmlns=\"{ns}\"><Empresa>1</Empresa><Usuario>veltatec</Usuario><Senha>{senha}</Senha><Vendedor>3</Vendedor></UserCredentials>" +
+                $"</soap:Header><soap:Body><{metodo} xmlns=\"{ns}\">{parametros}</{metodo}></soap:Body></soap:Envelope>";
+            var sitio = new Sitio(site.Url);
+            sitio.Post("/Services/" + servico, "text/xml", envelope, $"\"{ns}{metodo}\"");
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            return Regex.Match(sitio.Texto, $"<{metodo}Result>(.*)</{metodo}Result>", RegexOptions.Singleline).Groups[1].Value;
+        }
+
+        private static string Erro(string resultado) => WebUtility.HtmlDecode(Regex.Match(resultado, "<Erro>(.*?)</Erro>", RegexOptions.Singleline).Groups[1].Value);
+
+        private static int Count(string resultado) => int.Parse(Regex.Match(resultado, "<Count>(\\d+)</Count>").Groups[1].Value);
+
+        /// <summary>
+        /// The result the services compress (gzip of its serialized text), as the apps read it.
+        /// </summary>
+        private static string Descompactar(string resultado)
+        {
+            var bytes = Convert.FromBase64String(Regex.Match(resultado, "<Result[^>]*>([^<]*)</Result>").Groups[1].Value);
+            using (var gzip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
+            using (var leitor = new StreamReader(gzip, Encoding.UTF8))
+                return leitor.ReadToEnd();
+        }
+
+        [Fact]
+        public void ConsultasDoCatalogoAbremEAchamSeusRegistros()
+        {
+            // The look-up pages of the page catalogue that configure their own grid; the grid's
+            // rows are sent with the page.
+            var sitio = new Sitio(site.Url).Entrar();
+            var consultas = new Dictionary<string, string>
+            {
+                ["/Consultas/Pessoa/FrmConsulta_PessoaEmail.aspx"] = "MARIA GARCOM",
+            };
+            foreach (var consulta in consultas)
+            {
+                string html = sitio.Get(consulta.Key);
+                Assert.Equal(HttpStatusCode.OK, sitio.Status);
+                var linhas = Regex.Match(html, @"addBulkGrid\('[^']*', \[(.*?)\]", RegexOptions.Singleline);
+                Assert.True(linhas.Success, consulta.Key + " sends no rows");
+                Assert.Contains(consulta.Value, linhas.Groups[1].Value);
+            }
+        }
+
+        [Fact]
+        public void GarcomEntraVeComandasEProdutosEnviaPedidoEBloqueiaComanda()
+        {
+            string senha = SenhaDoServico();
+
+            // The seller's login: the seller of the company, linked to a user.
+            var vendedor = Soap("MobileGourmetService.asmx", GOURMET, "GetVendedor", "<vendedorId>3</vendedorId>", senha);
+            Assert.Equal("", Erro(vendedor));
+            Assert.Contains("MARIA GARCOM", Descompactar(vendedor));
+
+            var comandas = Soap("MobileGourmetService.asmx", GOURMET, "GetAllComandas", "<searchValue></searchValue>", senha);
+            Assert.Equal(1, Count(comandas));
+            Assert.Contains("COMANDA 7", Descompactar(comandas));
+
+            var produtos = Soap("MobileGourmetService.asmx", GOURMET, "GetAllProdutos", "<grupoId>5</grupoId><searchValue>CERV</searchValue>", senha);
+            Assert.Contains("CERVEJA", Descompactar(produtos));
+
+            // The order: two of the packaging on comanda 7, sent (with no additions).
+            var pedido = Soap("MobileGourmetService.asmx", GOURMET, "GravarAtendimentoItem",
+                "<comandaId>7</comandaId><produtoEmbalagemId>100</produtoEmbalagemId><quantidade>2</quantidade><isFinalizarPedido>true</isFinalizarPedido>" +
+                "<atendimentoAdicionalListZipped>H4sIAAAAAAAAA4uOBQApu0wNAgAAAA==</atendimentoAdicionalListZipped>", senha);
+            Assert.Equal("", Erro(pedido));
+            Assert.Equal(2m, Convert.ToDecimal(Valor("SELECT SUM(Quantidade) FROM TbOpr_AtendimentoItem WHERE cProdutoEmbalagem = 100")));
+
+            var bloqueio = Soap("MobileGourmetService.asmx", GOURMET, "BloquearComanda", "<comandaId>7</comandaId>", senha);
+            Assert.Equal("", Erro(bloqueio));
+            Assert.Equal(1, Convert.ToInt32(Valor("SELECT IsBloqueado FROM TbCad_Comanda WHERE cComanda = 7")));
+        }
+
+        [Fact]
+        public void ServicoDoGarcomRecusaSenhaErrada()
+        {
+            var vendedor = Soap("MobileGourmetService.asmx", GOURMET, "GetVendedor", "<vendedorId>3</vendedorId>", "senha-errada");
+
+            Assert.Equal("Houve falha na autenticação do uso do serviço web", Erro(vendedor));
+        }
+
+        [Fact]
+        public void BuscaPrecoAchaAEmbalagemPeloEan()
+        {
+            var preco = Soap("MobileBuscaPrecoService.asmx", "http://www.buscapreco.example/", "GetProdutoEmbalagemPorEAN", "<ean>7890000000100</ean>", SenhaDoServico());
+
+            Assert.Equal("", Erro(preco));
+            string produto = Descompactar(preco);
+            Assert.Contains("CERVEJA LATA", produto);
+            Assert.Contains("7.5", produto);
+        }
+
+        [Fact]
+        public void ContagemDoColetorERecusadaSemOModuloDeBalanco()
+        {
+            // The company's contract grants no module: the collector's count is refused.
+            var contagem = Soap("MobileColetorService.asmx", "http://coletor.example/", "GravarDadosBalanco", "<listaItensBalancoZip></listaItensBalancoZip>", SenhaDoServico());
+
+            Assert.Equal("O módulo de balanço não está ativo.", Erro(contagem));
+        }
+
+        [Fact]
+        public void RotasDeGridDaApiDevolvemSuasLinhas()
+        {
+            var sitio = new Sitio(site.Url).Entrar();
+
+            string linhas = sitio.Post("/api/ProdutoEmbalagem/GetGridData", "application/json",
+                "{\"EntityTypeName\":\"PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoEmbalagemVO\",\"AccessPaths\":[\"ProdutoEmbalagemVO__Ean\",\"ProdutoEmbalagemVO__Descricao\"]," +
+                "\"HasPagination\":true,\"Filters\":{},\"OrderBy\":[],\"ColumnMetaDataInfo\":{},\"ExtraParams\":{\"start\":\"0\",\"limit\":\"50\"}}");
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Contains("CERVEJA LATA", linhas);
+            Assert.Contains("REFRIGERANTE LATA", linhas);
+        }
+
+        [Fact]
+        public void WidgetDaAgendaMostraOsProximosCompromissosDoUsuario()
+        {
+            // Tomorrow's appointment of the user; one past, one cancelled and another user's are left out.
+            Executar("INSERT INTO TbCad_Usuario (cUsuario, Nome, Login) VALUES (2, 'OUTRO', 'outro')",
+                "INSERT INTO TbOpr_AgendaCompromisso (cAgendaCompromisso, cEmpresa, cUsuario, Titulo, DataInicio, DataFinal, IsInativo) VALUES " +
+                "(9101, 1, 1, 'VISITA FORNECEDOR', DATE_ADD(CURDATE(), INTERVAL 1 DAY), DATE_ADD(CURDATE(), INTERVAL 1 DAY), 0), " +
+                "(9102, 1, 1, 'REUNIAO PASSADA', DATE_SUB(CURDATE(), INTERVAL 1 DAY), DATE_SUB(CURDATE(), INTERVAL 1 DAY), 0), " +
+                "(9103, 1, 1, 'VISITA CANCELADA', DATE_ADD(CURDATE(), INTERVAL 1 DAY), DATE_ADD(CURDATE(), INTERVAL 1 DAY), 1), " +
+                "(9104, 1, 2, 'AGENDA DE OUTRO', DATE_ADD(CURDATE(), INTERVAL 1 DAY), DATE_ADD(CURDATE(), INTERVAL 1 DAY), 0)");
+            var sitio = new Sitio(site.Url).Entrar();
+
+            string compromissos = sitio.Post("/api/WidgetHome/GetListaAgendaCompromisso", "application/json", "{\"Page\":1,\"PageSize\":10}");
+
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Contains("VISITA FORNECEDOR", compromissos);
+            Assert.DoesNotContain("REUNIAO PASSADA", compromissos);
+            Assert.DoesNotContain("VISITA CANCELADA", compromissos);
+            Assert.DoesNotContain("AGENDA DE OUTRO", compromissos);
+        }
+
+        [Fact]
+        public void CadastroMvcDeGrupoDeProdutoIncluiEListaOGrupo()
+        {
+            var sitio = new Sitio(site.Url).Entrar();
+
+            sitio.PostForm("/Cadastros/Produto/ProdutoGrupoOperacao/Create", new Dictionary<string, string> { ["TxtDescricao"] = "LATICINIOS" });
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            object id = Valor("SELECT cProdutoGrupo FROM TbCad_ProdutoGrupo WHERE Descricao = 'LATICINIOS'");
+            Assert.NotNull(id);
+
+            string grid = sitio.Get("/Cadastros/Produto/ProdutoGrupo/Read_GridCadastro?filterText=LATIC");
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Contains("LATICINIOS", grid);
+            Assert.DoesNotContain("BEBIDAS", grid);
+        }
+
+        [Fact]
+        public void SessaoDoLoginFicaNoBancoPeloProvedorDoWebConfig()
+        {
+            // web.config names CustomSessionStoreProvider: the logged session is a row of TbSys_Session.
+            new Sitio(site.Url).Entrar();
+
+            Assert.True(Convert.ToInt64(Valor("SELECT COUNT(*) FROM TbSys_Session WHERE SESSIONITEMS IS NOT NULL AND SESSIONITEMS <> ''")) > 0);
+        }
+    }
+}
