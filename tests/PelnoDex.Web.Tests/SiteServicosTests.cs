@@ -142,11 +142,17 @@ namespace PelnoDex.Web.Tests
         public void ConsultasDoCatalogoAbremEAchamSeusRegistros()
         {
             // The look-up pages of the page catalogue that configure their own grid; the grid's
-            // rows are sent with the page.
+            // rows are sent with the page. The catalogue's others need what it does not carry: a
+            // stored search config (SPED tables, operations, invoice models, contracts) or the
+            // look-up page of a filter's entity (suppliers, products).
+            Executar("INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
+                "INSERT INTO TbOpr_NotaFiscalFornecedor (cEmpresa, cPessoa, cNotaFiscalModelo, Serie, Numero, Chave, TotalNotaValor) VALUES " +
+                "(1, 20, '55', 1, 1234, '35261211222333000181550010000012341000012345', 150)");
             var sitio = new Sitio(site.Url).Entrar();
             var consultas = new Dictionary<string, string>
             {
                 ["/Consultas/Pessoa/FrmConsulta_PessoaEmail.aspx"] = "MARIA GARCOM",
+                ["/Consultas/NotaFiscal/FrmConsulta_FrmNotaFiscalFornecedor.aspx"] = "35261211222333000181550010000012341000012345",
             };
             foreach (var consulta in consultas)
             {
@@ -218,14 +224,34 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void RotasDeGridDaApiDevolvemSuasLinhas()
         {
+            // As the grids post them: the entity, its columns' access paths, the page and no filter.
             var sitio = new Sitio(site.Url).Entrar();
+            const string embalagens = "{\"EntityTypeName\":\"PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoEmbalagemVO\"," +
+                "\"AccessPaths\":[\"ProdutoEmbalagemVO__Ean\",\"ProdutoEmbalagemVO__Descricao\"],\"HasPagination\":true,\"Filters\":{},\"OrderBy\":[]," +
+                "\"ColumnMetaDataInfo\":{},\"ExtraParams\":{\"start\":\"0\",\"limit\":\"50\"}}";
 
-            string linhas = sitio.Post("/api/ProdutoEmbalagem/GetGridData", "application/json",
-                "{\"EntityTypeName\":\"PelnoDex.Domain.Entities.Cadastro.Produto.ProdutoEmbalagemVO\",\"AccessPaths\":[\"ProdutoEmbalagemVO__Ean\",\"ProdutoEmbalagemVO__Descricao\"]," +
-                "\"HasPagination\":true,\"Filters\":{},\"OrderBy\":[],\"ColumnMetaDataInfo\":{},\"ExtraParams\":{\"start\":\"0\",\"limit\":\"50\"}}");
-            Assert.Equal(HttpStatusCode.OK, sitio.Status);
-            Assert.Contains("CERVEJA LATA", linhas);
-            Assert.Contains("REFRIGERANTE LATA", linhas);
+            var rotas = new Dictionary<string, string>
+            {
+                ["/api/ProdutoEmbalagem/GetGridData"] = embalagens,
+                // The tax rule centre's grid has its filter of packagings with or without a rule (none chosen); a
+                // [Serializable] filter is read by its fields.
+                ["/api/CentralRegraTributaria/GetProdutoGridData"] = embalagens.Replace("\"Filters\":{}", "\"Filters\":{\"regra\":{\"<CustomName>k__BackingField\":\"HasRegraTributariaAppComputed\"}}"),
+                // Any grid controller's generic route.
+                ["/api/Registradora/GetGridData"] = embalagens,
+            };
+            foreach (var rota in rotas)
+            {
+                string linhas = sitio.Post(rota.Key, "application/json", rota.Value);
+                Assert.True(sitio.Status == HttpStatusCode.OK, rota.Key + ": " + linhas);
+                Assert.Contains("CERVEJA LATA", linhas);
+                Assert.Contains("REFRIGERANTE LATA", linhas);
+            }
+
+            // The register's movements are refused without a period or an opening.
+            string movimentos = sitio.Post("/api/Registradora/GetRegistradoraData", "application/json", embalagens
+                .Replace("Cadastro.Produto.ProdutoEmbalagemVO", "Operacao.Financeiro.Registradora.RegistradoraMovimentacaoVW")
+                .Replace("\"Filters\":{}", "\"Filters\":{\"abertura\":{\"<CustomName>k__BackingField\":\"RegistradoraAbertura\"},\"data\":{\"<CustomName>k__BackingField\":\"Data\"}}"));
+            Assert.Contains("É necessário definir um intervalo de datas de até no máximo três dias.", movimentos);
         }
 
         [Fact]
