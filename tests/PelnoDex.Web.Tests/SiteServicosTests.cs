@@ -213,6 +213,26 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void AdicionaisDoItemVemComoTabelaDoPedido()
+        {
+            // Two of an item with bacon added and onion removed, as the order grid's tooltip asks for them (JSON); each
+            // add-on's total is the item's quantity times its own.
+            Executar("INSERT INTO TbCad_ProdutoAdicional (cProdutoAdicional, Descricao) VALUES (9001, 'BACON'), (9002, 'CEBOLA')",
+                "INSERT INTO TbCad_ProdutoAdicionalCategoriaItem (cProdutoAdicionalCategoriaItem, cProdutoAdicional) VALUES (9001, 9001), (9002, 9002)",
+                "INSERT INTO TbOpr_AtendimentoItem (cAtendimentoItem, cProdutoEmbalagem, Quantidade) VALUES (9001, 110, 2)",
+                "INSERT INTO TbOpr_AtendimentoItemAdicional (cAtendimentoItemAdicional, cAtendimentoItem, cProdutoAdicionalCategoriaItem, ProdutoAdicionalTipo, Quantidade, Valor, ValorTotal) VALUES " +
+                "(1, 9001, 9001, 0, 1, 3, 3), (2, 9001, 9002, 1, 1, 0, 0)");
+            var sitio = new Sitio(site.Url);
+
+            // The template, serialized to JSON, in the service's JSON answer.
+            string tabela = Regex.Unescape(Regex.Unescape(sitio.Post("/Services/AdicionaisItemService.asmx/GetAtendimentoItemAdicional", "application/json", "{\"data\":{\"atendimentoItemId\":9001}}")));
+
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Matches(@"Adicionado</td>\s*<td class='template-embalagem'>BACON</td>\s*<td class='template-quantidade'>[^<]* X 3,00 = </td>\s*<td class='template-valor-total'>6,00</td>", tabela);
+            Assert.Matches(@"Removido</td>\s*<td class='template-embalagem'>CEBOLA</td>", tabela);
+        }
+
+        [Fact]
         public void ContagemDoColetorERecusadaSemOModuloDeBalanco()
         {
             // The company's contract grants no module: the collector's count is refused.
