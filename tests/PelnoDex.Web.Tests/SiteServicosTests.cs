@@ -143,16 +143,19 @@ namespace PelnoDex.Web.Tests
         {
             // The look-up pages of the page catalogue that configure their own grid; the grid's
             // rows are sent with the page. The catalogue's others need what it does not carry: a
-            // stored search config (SPED tables, operations, invoice models, contracts) or the
-            // look-up page of a filter's entity (suppliers, products).
+            // stored search config (SPED tables, operations, invoice models, contracts).
             Executar("INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
                 "INSERT INTO TbOpr_NotaFiscalFornecedor (cEmpresa, cPessoa, cNotaFiscalModelo, Serie, Numero, Chave, TotalNotaValor) VALUES " +
-                "(1, 20, '55', 1, 1234, '35261211222333000181550010000012341000012345', 150)");
+                "(1, 20, '55', 1, 1234, '35261211222333000181550010000012341000012345', 150)",
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa) VALUES (30, 'FORNECEDOR EXEMPLO LTDA', 'FORNECEDOR EXEMPLO', '11444777000161', 'J')",
+                "INSERT INTO TbCad_PessoaJuridica (cPessoa) VALUES (30)",
+                "INSERT INTO TbCad_Fornecedor (cFornecedor, cPessoa) VALUES (30, 30)");
             var sitio = new Sitio(site.Url).Entrar();
             var consultas = new Dictionary<string, string>
             {
                 ["/Consultas/Pessoa/FrmConsulta_PessoaEmail.aspx"] = "MARIA GARCOM",
                 ["/Consultas/NotaFiscal/FrmConsulta_FrmNotaFiscalFornecedor.aspx"] = "35261211222333000181550010000012341000012345",
+                ["/Consultas/Fornecedor/FrmCad_FornecedorConsulta.aspx"] = "FORNECEDOR EXEMPLO",
             };
             foreach (var consulta in consultas)
             {
