@@ -77,10 +77,7 @@ namespace PelnoDex.Web.Tests
                     INSERT INTO TbCad_UsuarioAcessoEmpresa (cUsuario, cEmpresa, Permissao) VALUES (1, 1, 1);
                     INSERT INTO TbCad_UsuarioAcessoMenu (cUsuario, cMenu, Permissao) SELECT 1, cMenu, 1 FROM TbSys_MenuPrincipal;
                     INSERT INTO TbCad_UsuarioAcessoRelatorio (cUsuario, cRelatorio, Permissao) SELECT 1, cRelatorio, 1 FROM TbSys_Relatorio;
-                    INSERT INTO TbOpr_NotificacaoUsuario (cUsuario, Contador) VALUES (1, 3);
-                    INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (1, 1);
-                    INSERT INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO');
-                    INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '1' FROM TbSys_EmpresaParametro WHERE `Key` IN ('ClienteConsumidorGeral', 'TabelaPrecoPadrao');";
+                    INSERT INTO TbOpr_NotificacaoUsuario (cUsuario, Contador) VALUES (1, 3);";
                 using (var command = new MySqlCommand(sql, connection))
                 {
                     command.Parameters.AddWithValue("@empresa", EMPRESA);

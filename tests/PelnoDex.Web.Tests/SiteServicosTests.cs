@@ -62,7 +62,15 @@ namespace PelnoDex.Web.Tests
                 // A packaging's price in each company with its stock (as FinanceiroFixture has it).
                 "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT F.*, E.cEmpresa, PE.cProduto, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual " +
                 "FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem CROSS JOIN TbCad_Empresa E " +
-                "LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa");
+                "LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
+                // The company's general consumer and price table, which the site reads when it starts.
+                "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (1, 1)",
+                "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
+                "DELETE C FROM TbCad_EmpresaParametroConfig C INNER JOIN TbSys_EmpresaParametro P ON P.cEmpresaParametro = C.cEmpresaParametro " +
+                "WHERE C.cEmpresa = 1 AND P.`Key` IN ('ClienteConsumidorGeral', 'TabelaPrecoPadrao')",
+                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '1' FROM TbSys_EmpresaParametro " +
+                "WHERE `Key` IN ('ClienteConsumidorGeral', 'TabelaPrecoPadrao')");
+            site.Reiniciar();
             semeado = site;
         }
 
