@@ -57,6 +57,9 @@ namespace PelnoDex.Core
             "~/Cadastros/EFD/FrmCorrecaoNCM.aspx",
             "~/Cadastros/Estoque/FrmCad_TipoEntradaDiversaEstoque.aspx",
             "~/Cadastros/Estoque/FrmEtiqueta.aspx",
+            "~/Consultas/Pessoa/FrmConsulta_PessoaEmail.aspx",
+            "~/Consultas/NotaFiscal/FrmConsulta_FrmNotaFiscalFornecedor.aspx",
+            "~/Consultas/Fornecedor/FrmCad_FornecedorConsulta.aspx",
         };
 
         /// <summary>
