@@ -35,11 +35,16 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (2, 2)",
                 "INSERT IGNORE INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario, Senha) VALUES (6, 1, 6, 1, '" + Veltatec.Base.Utils.EncryptUtils.Encrypt("4321") + "')",
                 "INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao) VALUES (11, 'RECEBIMENTOS')",
-                "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao) VALUES (20, 'CAFE 500G')",
+                "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, Ativo) VALUES (20, 'CAFE 500G', 1)",
                 "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, Descricao, Ean, QtdeEmbalagem, Fator) VALUES (200, 20, 'CAFE 500G', '7890000000200', 1, 100)",
                 "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (200, 1, 10, 10)",
                 "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
                 "INSERT IGNORE INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 200, 12.50)",
+                // the product search view per company, with its stock (the views' SQL is not in the tree)
+                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT E.cEmpresa, PE.cProduto, NULL AS cProdutoReferencia, NULL AS EntradasNFe, NULL AS SaidasNFe, NULL AS SaidasECF, " +
+                "NULL AS EntregaFutura, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual, NULL AS ValorReal, NULL AS DiasSemMovimentacao, NULL AS DataHoraUltimaMovimentacao, NULL AS cOperacaoImagem, " +
+                "0 AS IsPromocaoAtiva, F.*, F.cProdutoEmbalagem AS cProdutoEmbalagemPreferencia FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem " +
+                "CROSS JOIN TbCad_Empresa E LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
                 "INSERT IGNORE INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo) VALUES (1, 'DINHEIRO', 1, 0)",
                 "INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, UsaMaxParcelas, Compra) VALUES (1, 1, 'A VISTA', 1, 0, 0, 1)",
                 "INSERT IGNORE INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (3, 1, 'CAIXA BALCAO', 0, 1)",
@@ -81,6 +86,14 @@ namespace PelnoDex.Web.Tests
             return linhas.ToArray();
         }
 
+        /// <summary>The text fields of the page as it shows them (what the browser posts back with them).</summary>
+        private static Dictionary<string, string> Campos(string html)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(html, "<input id=\"[^\"]*\" type=\"text\" name=\"([^\"]+)\" value=\"([^\"]*)\"")
+                .Cast<System.Text.RegularExpressions.Match>().GroupBy(m => m.Groups[1].Value)
+                .ToDictionary(g => g.Key, g => WebUtility.HtmlDecode(g.First().Groups[2].Value));
+        }
+
         /// <summary>
         /// Logs in (the session then holds the company and the user) and opens the new counter sale
         /// page, behind the main page's contract check; the seller chosen and the password typed in its
@@ -109,6 +122,27 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { "1", "1", "0", "6", "2" }, campos.Skip(1));
             Assert.Contains($"addTab(parent.tabPanelPrincipal, 'Atendimento{campos[0]}', 'Atendimento - {campos[0]}', " +
                 $"'{site.Url}/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx?AtendimentoKeys={campos[0]}|1|&TabId=parent.tabPanelPrincipal&MenuId=', true)", navegador.Html);
+
+            string balcao = $"/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx?AtendimentoKeys={campos[0]}|1|&TabId=parent.tabPanelPrincipal&MenuId=";
+            navegador.Abrir(balcao);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+
+            const string PAGINA = "ctl00$ctl00$contentGenerico$contentGenerico$";
+            var linha = Campos(navegador.Html);
+            linha[PAGINA + "gridProdutos$rowSelectionModelGridPanel_gridPanelConsultaControl"] = "1|1|200";
+            navegador.Disparar(balcao, PAGINA + "gridProdutos$gridPanelConsultaControl", "RowDblClick", linha);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+
+            // the item window shows the product; its search fills the prices (CarregarPreco), then it is confirmed
+            var item = Campos(navegador.Html);
+            Assert.Equal("200", item[PAGINA + "txtProdutoConsulta"]);
+            item[PAGINA + "txtProdutoPrecoTabela"] = item[PAGINA + "txtProdutoPreco"] = "12,50";
+            item[PAGINA + "txtProdutoQuantidade"] = "2";
+            item[PAGINA + "txtProdutoPrecoLiquido"] = "25,00";
+            navegador.Disparar(balcao, PAGINA + "btnConfirmarProduto", "Click", item);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal(new[] { "200|2.0000|12.5000|25.00|6" },
+                Consultar($"SELECT cProdutoEmbalagem, Quantidade, PrecoVenda, ValorTotalLiquido, cVendedor FROM TbOpr_AtendimentoItem WHERE cAtendimento = {campos[0]}"));
         }
 
         [Fact]

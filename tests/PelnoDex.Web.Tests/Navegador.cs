@@ -74,6 +74,24 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
+        /// Posts the open page back raising the named direct event of a control (a grid's row
+        /// double click...): its hidden fields, the given fields and the event.
+        /// </summary>
+        public void Disparar(string pagina, string controle, string evento, IDictionary<string, string> campos)
+        {
+            var formulario = new Dictionary<string, string>();
+            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
+            foreach (var campo in campos)
+                formulario[campo.Key] = campo.Value;
+            formulario["__EVENTTARGET"] = controle;
+            formulario["__EVENTARGUMENT"] = evento;
+            // Encoded here: FormUrlEncodedContent refuses a field as long as a large page's view state.
+            string corpo = string.Join("&", formulario.Select(c => WebUtility.UrlEncode(c.Key) + "=" + WebUtility.UrlEncode(c.Value)));
+            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new StringContent(corpo, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded") });
+        }
+
+        /// <summary>
         /// The scripts the page runs when it loads (messages, windows opened), their text unescaped.
         /// </summary>
         public string Scripts => string.Join("\n", Regex.Matches(Html ?? "", @"window\.(?:alert|open)\([^;]*\);").Cast<Match>().Select(x => Regex.Unescape(x.Value)));
