@@ -11,7 +11,8 @@ namespace PelnoDex.Web.Tests
     /// <summary>
     /// The counter sale through the started site: the seller's password opens a service for the seller
     /// with the company's general consumer as customer, and its tab on the counter sale page
-    /// (FrmAtendimentoBalcao); a wrong password is refused.
+    /// (FrmAtendimentoBalcao), where an item is added, paid in cash and the sale finished; a wrong
+    /// password is refused.
     /// </summary>
     public class AtendimentoBalcaoPaginaTests : IClassFixture<SiteFixture>
     {
@@ -113,7 +114,7 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void SenhaDoVendedorAbreOAtendimentoNoBalcao()
+        public void VendaNoBalcaoDoItemAoPagamentoEmDinheiro()
         {
             var navegador = NovoAtendimento(site.Url, "4321");
 
@@ -143,6 +144,31 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(HttpStatusCode.OK, navegador.Status);
             Assert.Equal(new[] { "200|2.0000|12.5000|25.00|6" },
                 Consultar($"SELECT cProdutoEmbalagem, Quantidade, PrecoVenda, ValorTotalLiquido, cVendedor FROM TbOpr_AtendimentoItem WHERE cAtendimento = {campos[0]}"));
+
+            // paid in cash: the payment's button loads the cash page into the payment panel, where the amount is confirmed
+            navegador.Disparar(balcao, PAGINA + "ucAtendimentoFaturamento$btnDinheiro", "Click", Campos(navegador.Html));
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            string dinheiro = System.Text.RegularExpressions.Regex.Match(navegador.Html, "\\.load\\(\\{\"url\":\"[^\"]*?(/Operacoes/Atendimento/Faturamento/FrmAtendimentoFaturamentoDinheiro\\.aspx[^\"]*)\"").Groups[1].Value;
+            navegador.Abrir(dinheiro);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            var valor = Campos(navegador.Html);
+            valor[PAGINA + "txtValor"] = "25,00";
+            navegador.Disparar(dinheiro, PAGINA + "btnConfirmar", "Click", valor);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal(new[] { "1|25.00|25.00" }, Consultar($"SELECT Tipo, ValorPago, ValorFatura FROM TbOpr_AtendimentoFaturamento WHERE cAtendimento = {campos[0]}"));
+
+            // finished as a sales order: its button's confirmation calls the finishing control's direct method
+            navegador.Abrir(balcao);
+            var fim = Campos(navegador.Html);
+            fim["value"] = "true";
+            navegador.Disparar(balcao, "ctl00$ctl00$contentResourceManager$resourceManagerGenericoBase", "DirectMethod:FinalizarPedidoVenda", fim);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            // the sale (concluded, on the open register), the service closed as a sale, the cash in the register, the stock sold
+            Assert.Single(Consultar($"SELECT cVenda FROM TbOpr_Venda WHERE cAtendimento = {campos[0]} AND Estado = 0 AND cRegistradoraAbertura = 30"));
+            Assert.Equal(new[] { "15" }, Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {campos[0]}"));
+            Assert.Equal(new[] { "25.00" }, Consultar($"SELECT Credito FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie WHERE cRegistradoraAbertura = 30"));
+            Assert.Equal(new[] { "2.0000|8.0000" }, Consultar("SELECT Vendas, EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cProdutoEmbalagem = 200 AND cEmpresa = 1"));
+            Assert.Contains("/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx?", navegador.Html);
         }
 
         [Fact]
