@@ -18,13 +18,13 @@ namespace PelnoDex.Core
         private static readonly string[] PAGINAS_CONSULTA =
         {
             "~/Operacoes/Financeiro/Tesouraria/FrmInclusaoTesouraria.aspx",
-            "~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx",
             "~/Cadastros/Atendimento/FrmCad_Vendedor.aspx",
             "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx",
             "~/Cadastros/Financeiro/FrmCad_FinanceiroCentroCusto.aspx",
             "~/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx",
             "~/Consultas/Dev/FrmConsulta_PreSolicitacaoMudanca.aspx",
             "~/Consultas/Financeiro/Registradora/FrmConsulta_FinanceiroRegistradoraAbertura.aspx",
+            "~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx",
         };
 
         /// <summary>

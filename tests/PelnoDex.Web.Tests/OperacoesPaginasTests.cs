@@ -48,6 +48,7 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/NotaFiscal/Fornecedor/FrmExportarEtiqueta.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorConferenciaCegaSupervisao.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/Upload/FrmUploadRetorno.aspx"] = "opened from a row (cOperacao)",
+            ["~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx"] = "opened from a sale (VendaPrimaryKey)",
             // Faults left open.
             ["~/Operacoes/Email/FrmEmail.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
