@@ -24,6 +24,7 @@ namespace PelnoDex.Core
             "~/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx",
             "~/Consultas/Dev/FrmConsulta_PreSolicitacaoMudanca.aspx",
             "~/Consultas/Financeiro/Registradora/FrmConsulta_FinanceiroRegistradoraAbertura.aspx",
+            "~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx",
         };
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace PelnoDex.Web.Tests
     /// <summary>
     /// The counter sale through the started site: the seller's password opens a service for the seller
     /// with the company's general consumer as customer, and its tab on the counter sale page
-    /// (FrmAtendimentoBalcao); a wrong password is refused.
+    /// (FrmAtendimentoBalcao), where an item is added, paid in cash and the sale finished; a wrong
+    /// password is refused.
     /// </summary>
     public class AtendimentoBalcaoPaginaTests : IClassFixture<SiteFixture>
     {
@@ -35,11 +36,16 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (2, 2)",
                 "INSERT IGNORE INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario, Senha) VALUES (6, 1, 6, 1, '" + Veltatec.Base.Utils.EncryptUtils.Encrypt("4321") + "')",
                 "INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao) VALUES (11, 'RECEBIMENTOS')",
-                "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao) VALUES (20, 'CAFE 500G')",
+                "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, Ativo) VALUES (20, 'CAFE 500G', 1)",
                 "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, Descricao, Ean, QtdeEmbalagem, Fator) VALUES (200, 20, 'CAFE 500G', '7890000000200', 1, 100)",
                 "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (200, 1, 10, 10)",
                 "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
                 "INSERT IGNORE INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 200, 12.50)",
+                // the product search view per company, with its stock (the views' SQL is not in the tree)
+                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT E.cEmpresa, PE.cProduto, NULL AS cProdutoReferencia, NULL AS EntradasNFe, NULL AS SaidasNFe, NULL AS SaidasECF, " +
+                "NULL AS EntregaFutura, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual, NULL AS ValorReal, NULL AS DiasSemMovimentacao, NULL AS DataHoraUltimaMovimentacao, NULL AS cOperacaoImagem, " +
+                "0 AS IsPromocaoAtiva, F.*, F.cProdutoEmbalagem AS cProdutoEmbalagemPreferencia FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem " +
+                "CROSS JOIN TbCad_Empresa E LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
                 "INSERT IGNORE INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo) VALUES (1, 'DINHEIRO', 1, 0)",
                 "INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, UsaMaxParcelas, Compra) VALUES (1, 1, 'A VISTA', 1, 0, 0, 1)",
                 "INSERT IGNORE INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (3, 1, 'CAIXA BALCAO', 0, 1)",
@@ -81,6 +87,14 @@ namespace PelnoDex.Web.Tests
             return linhas.ToArray();
         }
 
+        /// <summary>The text fields of the page as it shows them (what the browser posts back with them).</summary>
+        private static Dictionary<string, string> Campos(string html)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(html, "<input id=\"[^\"]*\" type=\"text\" name=\"([^\"]+)\" value=\"([^\"]*)\"")
+                .Cast<System.Text.RegularExpressions.Match>().GroupBy(m => m.Groups[1].Value)
+                .ToDictionary(g => g.Key, g => WebUtility.HtmlDecode(g.First().Groups[2].Value));
+        }
+
         /// <summary>
         /// Logs in (the session then holds the company and the user) and opens the new counter sale
         /// page, behind the main page's contract check; the seller chosen and the password typed in its
@@ -100,7 +114,7 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void SenhaDoVendedorAbreOAtendimentoNoBalcao()
+        public void VendaNoBalcaoDoItemAoPagamentoEmDinheiro()
         {
             var navegador = NovoAtendimento(site.Url, "4321");
 
@@ -109,6 +123,52 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { "1", "1", "0", "6", "2" }, campos.Skip(1));
             Assert.Contains($"addTab(parent.tabPanelPrincipal, 'Atendimento{campos[0]}', 'Atendimento - {campos[0]}', " +
                 $"'{site.Url}/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx?AtendimentoKeys={campos[0]}|1|&TabId=parent.tabPanelPrincipal&MenuId=', true)", navegador.Html);
+
+            string balcao = $"/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx?AtendimentoKeys={campos[0]}|1|&TabId=parent.tabPanelPrincipal&MenuId=";
+            navegador.Abrir(balcao);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+
+            const string PAGINA = "ctl00$ctl00$contentGenerico$contentGenerico$";
+            var linha = Campos(navegador.Html);
+            linha[PAGINA + "gridProdutos$rowSelectionModelGridPanel_gridPanelConsultaControl"] = "1|1|200";
+            navegador.Disparar(balcao, PAGINA + "gridProdutos$gridPanelConsultaControl", "RowDblClick", linha);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+
+            // the item window shows the product; its search fills the prices (CarregarPreco), then it is confirmed
+            var item = Campos(navegador.Html);
+            Assert.Equal("200", item[PAGINA + "txtProdutoConsulta"]);
+            item[PAGINA + "txtProdutoPrecoTabela"] = item[PAGINA + "txtProdutoPreco"] = "12,50";
+            item[PAGINA + "txtProdutoQuantidade"] = "2";
+            item[PAGINA + "txtProdutoPrecoLiquido"] = "25,00";
+            navegador.Disparar(balcao, PAGINA + "btnConfirmarProduto", "Click", item);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal(new[] { "200|2.0000|12.5000|25.00|6" },
+                Consultar($"SELECT cProdutoEmbalagem, Quantidade, PrecoVenda, ValorTotalLiquido, cVendedor FROM TbOpr_AtendimentoItem WHERE cAtendimento = {campos[0]}"));
+
+            // paid in cash: the payment's button loads the cash page into the payment panel, where the amount is confirmed
+            navegador.Disparar(balcao, PAGINA + "ucAtendimentoFaturamento$btnDinheiro", "Click", Campos(navegador.Html));
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            string dinheiro = System.Text.RegularExpressions.Regex.Match(navegador.Html, "\\.load\\(\\{\"url\":\"[^\"]*?(/Operacoes/Atendimento/Faturamento/FrmAtendimentoFaturamentoDinheiro\\.aspx[^\"]*)\"").Groups[1].Value;
+            navegador.Abrir(dinheiro);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            var valor = Campos(navegador.Html);
+            valor[PAGINA + "txtValor"] = "25,00";
+            navegador.Disparar(dinheiro, PAGINA + "btnConfirmar", "Click", valor);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Equal(new[] { "1|25.00|25.00" }, Consultar($"SELECT Tipo, ValorPago, ValorFatura FROM TbOpr_AtendimentoFaturamento WHERE cAtendimento = {campos[0]}"));
+
+            // finished as a sales order: its button's confirmation calls the finishing control's direct method
+            navegador.Abrir(balcao);
+            var fim = Campos(navegador.Html);
+            fim["value"] = "true";
+            navegador.Disparar(balcao, "ctl00$ctl00$contentResourceManager$resourceManagerGenericoBase", "DirectMethod:FinalizarPedidoVenda", fim);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            // the sale (concluded, on the open register), the service closed as a sale, the cash in the register, the stock sold
+            Assert.Single(Consultar($"SELECT cVenda FROM TbOpr_Venda WHERE cAtendimento = {campos[0]} AND Estado = 0 AND cRegistradoraAbertura = 30"));
+            Assert.Equal(new[] { "15" }, Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {campos[0]}"));
+            Assert.Equal(new[] { "25.00" }, Consultar($"SELECT Credito FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie WHERE cRegistradoraAbertura = 30"));
+            Assert.Equal(new[] { "2.0000|8.0000" }, Consultar("SELECT Vendas, EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cProdutoEmbalagem = 200 AND cEmpresa = 1"));
+            Assert.Contains("/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx?", navegador.Html);
         }
 
         [Fact]
