@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Sistema;
@@ -71,6 +73,8 @@ namespace PelnoDex.Core
                 var tipos = entidades[nome].Concat(nome.StartsWith("Financeiro") ? entidades[nome.Substring("Financeiro".Length)] : Enumerable.Empty<Type>());
                 if (ENTIDADES_CONSULTA.ContainsKey(pagina.Url))
                     tipos = tipos.Append(ENTIDADES_CONSULTA[pagina.Url]);
+                if (nome == Path.GetFileNameWithoutExtension(pagina.Url).Substring("FrmCad_".Length) && !pagina.IsSpecific && tipos.Any())
+                    pagina.SearchConfig = ConfiguracaoConsulta(pagina, tipos.OrderBy(x => x.Name.EndsWith("VW") ? 0 : 1).First());
                 foreach (Type tipo in tipos)
                 {
                     string md5 = EncryptUtils.EncryptMd5(tipo.FullName);
@@ -78,6 +82,27 @@ namespace PelnoDex.Core
                         PaginasByEntityMd5.Add(md5, pagina);
                 }
             }
+        }
+
+        /// <summary>
+        /// The search configuration of a register page named after its entity (its view, when it has
+        /// one), encrypted as the grid reads it: the entity, the page's title, its edit form (FrmCad_XOperacao beside it, when the
+        /// site has it) and the entity's key and description as columns, ordered by the key.
+        /// </summary>
+        private static string ConfiguracaoConsulta(PageVO pagina, Type tipo)
+        {
+            string operacao = pagina.Url.Substring(0, pagina.Url.Length - ".aspx".Length) + "Operacao.aspx";
+            var colunas = tipo.GetProperties()
+                .Where(x => x.IsDefined(typeof(IncrementalKeyAttribute), true) || x.IsDefined(typeof(CompositeKeyPartAttribute), true) || x.Name == "Descricao" && x.IsDefined(typeof(ColumnAttribute), true))
+                .Select(x => tipo.Name + "__" + x.Name).ToList();
+            var xml = new XElement("SearchConfig",
+                new XElement("EntityFullName", tipo.FullName),
+                new XElement("Title", pagina.TituloPage),
+                File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, operacao.Substring(2))) ? new XElement("OperationUrl", operacao) : null,
+                new XElement("AutoExpandColumnAccessPath", colunas.LastOrDefault()),
+                new XElement("OrderConfig", new XElement("DefaultOrder", colunas.FirstOrDefault())),
+                new XElement("FieldConfig", new XElement("Fields", colunas.Select(x => new XElement("Field", new XElement("AccessPath", x), new XElement("Width", 100))))));
+            return xml.ToString().Encrypt();
         }
     }
 }

@@ -54,6 +54,21 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void PessoaFoneTipoIncluidoApareceNaLista()
+        {
+            // A page whose grid the catalogue configures by its entity.
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "RECADO" });
+            Assert.Contains("'RECADO'", linhas);
+        }
+
+        [Fact]
+        public void ClienteSegmentoIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Cliente/Tabelas/FrmCad_ClienteSegmento.aspx", new Dictionary<string, string> { ["txtDescricao"] = "VAREJO" });
+            Assert.Contains("'VAREJO'", linhas);
+        }
+
+        [Fact]
         public void ComissaoDeVendedorSemEmpresaERecusada()
         {
             // The commission is launched with its description and no company.

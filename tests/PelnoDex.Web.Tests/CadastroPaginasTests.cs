@@ -10,8 +10,8 @@ namespace PelnoDex.Web.Tests
     public class CadastroPaginasTests : IClassFixture<SiteFixture>
     {
         /// <summary>
-        /// The refusal of a list page whose grid the catalogue would configure: the catalogue holds no
-        /// search configuration (TbSys_Page.SearchConfig is the maker's data, not in the repository).
+        /// The refusal of a list page whose grid the catalogue configures only for the pages named after
+        /// an entity (TbSys_Page.SearchConfig is the maker's data, not in the repository).
         /// </summary>
         private const string SEM_CONFIGURACAO = "Esta página não possui um XML de configuração e não está marcada como Específica.";
 
@@ -45,6 +45,23 @@ namespace PelnoDex.Web.Tests
             // hash: the catalogue has no look-up page for that entity.
             ["/Cadastros/EFD/FrmCad_RegraTributaria.aspx"] = "was not present in the dictionary",
             ["/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
+            // Named after no entity: the catalogue gives them no search configuration.
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_COFINS.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ICMS.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ISSQN.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_PIS.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_MensagemNFe.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Agua/Tabelas/FrmCad_AguaCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaGrupoTensao.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaTipoLigacao.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Gas/Tabelas/FrmCad_GasCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Telecomunicacao/Tabelas/FrmCad_TelecomunicacaoTipoAssinante.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoCte.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoFrete.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoRedespacho.aspx"] = SEM_CONFIGURACAO,
+            ["/Cadastros/Produto/FrmCad_FormacaoPrecoSimples.aspx"] = SEM_CONFIGURACAO,
         };
 
         private readonly SiteFixture site;
@@ -68,7 +85,7 @@ namespace PelnoDex.Web.Tests
                 string falha = PaginaCadastro.Falha(navegador);
                 if (falha == null)
                     abertas.Add(pagina.Value);
-                else if (!falha.Contains(SEM_CONFIGURACAO) && !(RECUSADAS.TryGetValue(pagina.Value, out string motivo) && falha.Contains(motivo)))
+                else if (!(RECUSADAS.TryGetValue(pagina.Value, out string motivo) && falha.Contains(motivo)))
                     falhas.Add(pagina.Value + ": " + falha);
             }
 
@@ -77,7 +94,8 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx", abertas);
             Assert.Contains("/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx", abertas);
             Assert.Contains("/Cadastros/Pessoa/FrmCad_Pessoa.aspx", abertas);
-            
+            // A page the catalogue configures by its entity opens.
+            Assert.Contains("/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", abertas);
         }
     }
 }
