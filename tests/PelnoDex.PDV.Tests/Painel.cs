@@ -40,6 +40,9 @@ namespace PelnoDex.PDV.Tests
                             aberto = form;
                     if (aberto == null)
                         return;
+                    // The mask a form shows while its task runs (RunTask) closes itself when the task ends.
+                    if (aberto.GetType().Name == "MaskedDialog")
+                        return;
                     // A form filled and confirmed that is still open was not accepted: given up.
                     if (!preenchidos.Add(aberto))
                     {
