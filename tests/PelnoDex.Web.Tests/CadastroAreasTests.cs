@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace PelnoDex.Web.Tests
+{
+    /// <summary>
+    /// The registers of each area through their pages as the site serves them, behind the login:
+    /// a record included through the edit form that the list page opens, then shown by the list and
+    /// found by its search; a required field left empty refused as the page says.
+    /// </summary>
+    public class CadastroAreasTests : IClassFixture<CadastroSiteFixture>
+    {
+        private readonly Navegador navegador;
+
+        public CadastroAreasTests(CadastroSiteFixture site)
+        {
+            navegador = PaginaCadastro.Entrar(site.Url);
+        }
+
+        [Fact]
+        public void ProdutoGrupoIncluidoApareceNaListaESuaPesquisa()
+        {
+            const string lista = "/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx";
+            PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS QUENTES", ["txtDataAlteracao"] = "2026-12-13" });
+            string linhas = PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS FRIAS", ["txtDataAlteracao"] = "2026-12-13" });
+            Assert.Contains("1:'BEBIDAS QUENTES'", linhas);
+            Assert.Contains("1:'BEBIDAS FRIAS'", linhas);
+
+            // The search box keeps the groups its text finds.
+            linhas = PaginaCadastro.Pesquisar(navegador, PaginaCadastro.Lista(lista), "ProdutoGrupoVO", "BEBIDAS Q");
+            Assert.Contains("<td>BEBIDAS QUENTES</td>", linhas);
+            Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
+        }
+
+        [Fact]
+        public void FinanceiroPortadorIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx", new Dictionary<string, string> { ["txtDescricao"] = "CARTEIRA PROPRIA" });
+            Assert.Contains("'CARTEIRA PROPRIA'", linhas);
+        }
+
+        [Fact]
+        public void CanalVendaIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/CRM/FrmCad_CanalVenda.aspx", new Dictionary<string, string> { ["txtDescricao"] = "LOJA VIRTUAL" });
+            Assert.Contains("'LOJA VIRTUAL'", linhas);
+        }
+
+        [Fact]
+        public void ServicoGrupoIncluidoApareceNaLista()
+        {
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/OrdemServico/FrmCad_ServicoGrupo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "MANUTENCAO" });
+            Assert.Contains("'MANUTENCAO'", linhas);
+        }
+
+        [Fact]
+        public void ComissaoDeVendedorSemEmpresaERecusada()
+        {
+            // The commission is launched with its description and no company.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx"), new Dictionary<string, string> { ["txtDescricao"] = "COMISSAO BALCAO" }, "menuIncluir", "btnLancarComissao");
+
+            Assert.Contains("window.alert('Selecione uma empresa para a Comissão.');", navegador.Scripts);
+        }
+
+        [Fact]
+        public void RelatorioSemArquivoERecusado()
+        {
+            // A report is included with its title and no report file.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Sistema/Relatorio/FrmCad_Relatorio.aspx"), new Dictionary<string, string> { ["txtTitulo"] = "VENDAS DO DIA", ["txtDescricao"] = "VENDAS POR HORA" });
+
+            Assert.Contains("window.alert('É necessário selecionar um relatório.');", navegador.Scripts);
+        }
+
+        [Fact]
+        public void ComissaoDeVendedorLancadaApareceNaLista()
+        {
+            // Launching the commission (company and description) stores it; the list loads it.
+            const string lista = "/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx";
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista(lista), new Dictionary<string, string> { ["txtEmpresa"] = "1", ["txtDescricao"] = "COMISSAO BALCAO" }, "menuIncluir", "btnLancarComissao");
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            navegador.Abrir(PaginaCadastro.Lista(lista));
+            Assert.Matches(@"addBulkGrid\('[^']*', \[.*'COMISSAO BALCAO'", navegador.Html);
+        }
+    }
+}
