@@ -51,14 +51,7 @@ namespace PelnoDex.Web.Tests
         /// </summary>
         public void Clicar(string pagina, string controle, IDictionary<string, string> campos)
         {
-            var formulario = new Dictionary<string, string>();
-            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
-            foreach (var campo in campos)
-                formulario[campo.Key] = campo.Value;
-            formulario["__EVENTTARGET"] = controle;
-            formulario["__EVENTARGUMENT"] = "Click";
-            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new FormUrlEncodedContent(formulario) });
+            Disparar(pagina, controle, "Click", campos);
         }
 
         /// <summary>
@@ -67,14 +60,7 @@ namespace PelnoDex.Web.Tests
         /// </summary>
         public void Postar(string pagina, string controle, string argumento, IDictionary<string, string> campos)
         {
-            var formulario = new Dictionary<string, string>();
-            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
-            foreach (var campo in campos)
-                formulario[campo.Key] = campo.Value;
-            formulario["__EVENTTARGET"] = controle;
-            formulario["__EVENTARGUMENT"] = argumento;
-            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new FormUrlEncodedContent(formulario) });
+            Disparar(pagina, controle, argumento, campos);
         }
 
         /// <summary>
@@ -83,14 +69,7 @@ namespace PelnoDex.Web.Tests
         /// </summary>
         public void Chamar(string pagina, string gerenciador, string metodo, IDictionary<string, string> campos)
         {
-            var formulario = new Dictionary<string, string>();
-            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
-            foreach (var campo in campos)
-                formulario[campo.Key] = campo.Value;
-            formulario["__EVENTTARGET"] = gerenciador;
-            formulario["__EVENTARGUMENT"] = "DirectMethod:" + metodo;
-            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new FormUrlEncodedContent(formulario) });
+            Disparar(pagina, gerenciador, "DirectMethod:" + metodo, campos);
         }
 
         /// <summary>
