@@ -64,7 +64,9 @@ namespace PelnoDex.Web.Tests
                 "(SELECT MIN(f.cFone) FROM TbCad_PessoaFone f WHERE f.cPessoa = e.cPessoa) AS cFone FROM TbCad_Empresa e",
                 // The model, the sale CFOP and the item's tax codes; a product with its NCM in a box of 12
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
-                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5102, 'VENDA DE MERCADORIA', 0)",
+                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5102, 'VENDA DE MERCADORIA', 0), (1102, 'COMPRA PARA COMERCIALIZACAO', 1)",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, RgIe, TipoPessoa) VALUES (20, 'DISTRIBUIDORA SUL LTDA', '11222333000181', '1234567890', 'J')",
+                "INSERT IGNORE INTO TbCad_PessoaJuridica (cPessoa) VALUES (20)",
                 "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('102', '2026-01-01', 1)",
                 "INSERT IGNORE INTO TbCad_EFD_CST_IPI (cCstIpi, Data) VALUES ('50', '2026-01-01')",
                 "INSERT IGNORE INTO TbCad_EFD_CST_PIS (cCstPis, Data) VALUES ('50', '2026-01-01')",
@@ -171,6 +173,59 @@ namespace PelnoDex.Web.Tests
 
             Assert.Contains("Não é possível cancelar uma nota fiscal não protocolada.", navegador.Scripts);
             Assert.Equal(7, Convert.ToInt32(Nota(602)[0]));
+        }
+
+        private const string FORNECEDOR = "/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedor.aspx?Q=1&TabId=tabPanelPrincipal";
+
+        /// <summary>
+        /// Supplier 20's invoice 'numero' as the operation page leaves it concluded (Gerada): its
+        /// operation and one item of 5 boxes of 12 at 60.00.
+        /// </summary>
+        private static void InserirNotaFornecedor(int numero)
+        {
+            Executar(
+                "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (" + numero + ", 1, 1, 'NOTA FISCAL FORNECEDOR', NOW(), CURTIME())",
+                "INSERT INTO TbOpr_NotaFiscalFornecedor (Numero, cPessoa, cNotaFiscalModelo, Serie, cEmpresa, cOperacao, cCfop, DataEmissao, DataLancamento, DataSaida, Estado, " +
+                "TotalProdutosValor, TotalNotaValor) VALUES (" + numero + ", 20, '55', '1', 1, " + numero + ", 1102, NOW(), NOW(), NOW(), 1, 300.00, 300.00)",
+                "INSERT INTO TbOpr_NotaFiscalFornecedorItem (Numero, cPessoa, cNotaFiscalModelo, Serie, cEmpresa, cProdutoEmbalagem, cCfop, cCstIcms, cCstIpi, cCstPis, cCstCofins, " +
+                "CodigoProduto, Descricao, Ean, Unidade, Ncm, Quantidade, ValorUnitarioBruto, ValorTotalBruto, ValorTotalLiquido) VALUES (" + numero +
+                ", 20, '55', '1', 1, 50, 1102, '102', '50', '50', '50', '50', 'CAIXA 12', '7891000100103', 'CX', '22021000', 5, 60.00, 300.00, 300.00)");
+        }
+
+        /// <summary>
+        /// Logs in, opens the supplier invoices' list, selects the invoice's row and clicks "Confirmar
+        /// Estoque", its confirmation answered yes.
+        /// </summary>
+        private Navegador ConfirmarEstoque(int numero)
+        {
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            navegador.Abrir(FORNECEDOR);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "consulta$rowSelectionModelGridPanel_gridPanelConsultaControl")] = numero + "|20|55|1|1|";
+            campos["Confirmacao"] = "true";
+            navegador.Clicar(FORNECEDOR, PaginaCadastro.Controle(navegador, "menuConfirmarEstoque"), campos);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            return navegador;
+        }
+
+        [Fact]
+        public void NotaDeFornecedorComSeuEstoqueConfirmado()
+        {
+            InserirNotaFornecedor(1234);
+
+            var navegador = ConfirmarEstoque(1234);
+
+            Assert.Contains("Estoque confirmado com sucesso.", navegador.Scripts);
+            Assert.Equal(new object[] { 1, "Operador Teste" }, OperacoesPaginasTests.Consultar("SELECT N.IsEstoqueConfirmado, U.Nome FROM TbOpr_NotaFiscalFornecedor N " +
+                "INNER JOIN TbCad_Usuario U ON U.cUsuario = N.cUsuarioEstoqueConfirmado WHERE N.Numero = 1234").Single().Select(x => x is string ? x : (object)Convert.ToInt32(x)));
+            // 5 boxes of 12 came in
+            Assert.Equal(new object[] { 60m, 60m }, OperacoesPaginasTests.Consultar("SELECT EntradasNFe, EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50").Single());
+
+            // Its stock is not confirmed twice
+            navegador = ConfirmarEstoque(1234);
+            Assert.Contains("O estoque desta nota ja foi confirmado por [Operador Teste]", navegador.Scripts);
+            Assert.Equal(60m, OperacoesPaginasTests.Consultar("SELECT EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50").Single()[0]);
         }
     }
 }
