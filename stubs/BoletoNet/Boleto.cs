@@ -250,7 +250,8 @@ namespace BoletoNet
             linhas.Add((codigoBanco + "00000" + new string(' ', 9) + inscricao + Calculos.Texto(numeroConvenio, 20) + conta + Calculos.Texto(cedente.Nome, 30)
                 + Calculos.Texto(banco.Nome, 30) + new string(' ', 10) + "1" + Data(DateTime.Now, "ddMMyyyyHHmmss") + Calculos.Numero(numeroArquivoRemessa.ToString(), 6)
                 + Calculos.Numero(cedente.VersaoRemessa, 3) + "00000").PadRight(240));
-            linhas.Add((codigoBanco + "00011R01  " + Calculos.Numero(cedente.VersaoLoteRemessa, 3) + " " + inscricao + Calculos.Texto(numeroConvenio, 20) + conta
+            // The batch header gives the CNPJ in 15 digits, the file header in 14.
+            linhas.Add((codigoBanco + "00011R01  " + Calculos.Numero(cedente.VersaoLoteRemessa, 3) + " " + inscricao.Substring(0, 1) + Calculos.Numero(cedente.CPFCNPJ, 15) + Calculos.Texto(numeroConvenio, 20) + conta
                 + Calculos.Texto(cedente.Nome, 30)).PadRight(183) + Calculos.Numero(numeroArquivoRemessa.ToString(), 8) + Data(DateTime.Now, "ddMMyyyy").PadRight(49));
 
             int registro = 0;
@@ -268,7 +269,8 @@ namespace BoletoNet
             }
 
             linhas.Add((codigoBanco + "00015" + new string(' ', 9) + Calculos.Numero((registro + 2).ToString(), 6)).PadRight(240));
-            linhas.Add((codigoBanco + "99999" + new string(' ', 9) + "000001" + Calculos.Numero(linhas.Count.ToString(), 6)).PadRight(240));
+            // The file's record count includes this trailer.
+            linhas.Add((codigoBanco + "99999" + new string(' ', 9) + "000001" + Calculos.Numero((linhas.Count + 1).ToString(), 6)).PadRight(240));
             return linhas;
         }
     }
