@@ -18,9 +18,9 @@ namespace PelnoDex.Web.Util
         /// </summary>
         /// <param name="imageStream">Stream da imagem.</param>
         /// <param name="resizeHeight">Nova altura da imagem.</param>
-        public static Image ResizeImage(Stream imageStream, Int32 resizeHeight)
+        public static System.Drawing.Image ResizeImage(Stream imageStream, Int32 resizeHeight)
         {
-            using (Image imagem = Image.FromStream(imageStream))
+            using (System.Drawing.Image imagem = System.Drawing.Image.FromStream(imageStream))
             {
                 #region Variaveis
 

@@ -577,7 +577,7 @@ namespace PelnoDex.Web.Operacoes.Dev
             var solicitacaoTipo = cmbTipo.GetValue<SolicitacaoMudancaTipoEnum>();
 
             var solicitacaoMudancaPrioridadeVO = new SolicitacaoMudancaPrioridadeVO();
-            var dtSolicitacaoMudancaPrioridade = EntityUtils.GetAll(solicitacaoMudancaPrioridadeVO, OrderByList.NewArray<SolicitacaoMudancaPrioridadeVO>(() => solicitacaoMudancaPrioridadeVO.PrioridadeOrdemNova, () => solicitacaoMudancaPrioridadeVO.Solicitacao.Id), ExpressionList.New<SolicitacaoMudancaPrioridadeVO>(
+            var dtSolicitacaoMudancaPrioridade = EntityUtils.GetAll(solicitacaoMudancaPrioridadeVO, OrderByList.NewArray(() => solicitacaoMudancaPrioridadeVO.PrioridadeOrdemNova, () => solicitacaoMudancaPrioridadeVO.Solicitacao.Id), ExpressionList.New<SolicitacaoMudancaPrioridadeVO>(
                 () => solicitacaoMudancaPrioridadeVO.Solicitacao.Id,
                 () => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado,
                 () => solicitacaoMudancaPrioridadeVO.Solicitacao.Prioridade,
@@ -590,7 +590,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 .Or(() => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == solicitacaoEstado, () => solicitacaoMudancaPrioridadeVO.Solicitacao.Estado == SolicitacaoMudancaEstadoEnum.EmAnalise)).ToDictionary(x => x.Solicitacao.PrimaryKey);
 
             var solicitacaoMudancaVO = new SolicitacaoMudancaVO();
-            var dt = EntityUtils.GetAll(solicitacaoMudancaVO, OrderByDescList.NewArray<SolicitacaoMudancaVO>(() => solicitacaoMudancaVO.Id), ExpressionList.New<SolicitacaoMudancaVO>(
+            var dt = EntityUtils.GetAll(solicitacaoMudancaVO, OrderByDescList.NewArray(() => solicitacaoMudancaVO.Id), ExpressionList.New<SolicitacaoMudancaVO>(
                 () => solicitacaoMudancaVO.Id,
                 () => solicitacaoMudancaVO.Estado,
                 () => solicitacaoMudancaVO.Prioridade,

@@ -225,7 +225,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 , tarefaAtividade.Tarefa.Id
                 , usuario.Nome
                 , DateTime.Now),
-                    TipoNotificacaoLogEnum.AtividadeTarefa);
+                    (int)TipoNotificacaoLogEnum.AtividadeTarefa);
 
             // The delegating user gets a second notification only when the editor is someone else.
             // This avoids notifying the same user twice.
@@ -235,7 +235,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                   , tarefaAtividade.Tarefa.Id
                   , usuario.Nome
                   , DateTime.Now),
-                      TipoNotificacaoLogEnum.AtividadeTarefa);
+                      (int)TipoNotificacaoLogEnum.AtividadeTarefa);
 
             trans.CommitTransaction();
           }
@@ -565,13 +565,13 @@ namespace PelnoDex.Web.Operacoes.Dev
               NotificacaoUsuarioLogBusiness.InserirNotificacaoUsuarioLog(trans, usuario,
              desenvolvedor.Usuario,
              mensagem,
-             TipoNotificacaoLogEnum.AtividadeTarefa);
+             (int)TipoNotificacaoLogEnum.AtividadeTarefa);
 
             if (desenvolvedorTeste != null)
               NotificacaoUsuarioLogBusiness.InserirNotificacaoUsuarioLog(trans, usuario,
              desenvolvedorTeste.Usuario,
              mensagem,
-             TipoNotificacaoLogEnum.AtividadeTarefa);
+             (int)TipoNotificacaoLogEnum.AtividadeTarefa);
 
             trans.CommitTransaction();
 

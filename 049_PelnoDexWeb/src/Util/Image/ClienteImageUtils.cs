@@ -11,6 +11,7 @@ using PelnoDex.Domain.Entities.Operacao;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Upload;
 using PelnoDex.Domain.Enums;
+using PelnoDex.Domain.Enums.Operacao;
 
 namespace PelnoDex.Web.Util.Image
 {
@@ -20,8 +21,8 @@ namespace PelnoDex.Web.Util.Image
     /// </summary>
     public static class ClienteImageUtils
     {
-        private static int[] Funcao = new int[] { (int)FuncaoCadastro.Cliente, (int)FuncaoCadastro.Empresa };
-        private static int TipoOperacao = (int)PelnoDex.Domain.Enums.TipoOperacao.Imagem;
+        private static int[] Funcao = new int[] { (int)FuncaoMenuEnum.ClienteOperacoesCliente, (int)FuncaoMenuEnum.ClienteOperacoesEmpresa };
+        private static int TipoOperacao = TipoOperacaoEnum.Alteracao;
         /// <summary>
         /// Thumbnails are written to this folder under the application root.
         /// </summary>

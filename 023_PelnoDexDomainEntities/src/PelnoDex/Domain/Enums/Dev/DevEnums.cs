@@ -144,4 +144,30 @@ namespace PelnoDex.Domain.Enums.Dev
         /// <summary> Estado cancelada da tarefa </summary>
         [Description("Cancelada")] Cancelada = 100,
     }
+
+    /// <summary>
+    /// Origem (menu) das notificações de solicitação de mudança: o valor é o cMenu de
+    /// TbSys_MenuPrincipal que a notificação abre, o mesmo que as outras páginas de solicitação
+    /// passam (357).
+    /// </summary>
+    public enum EmailTarefaEnum {
+        /// <summary> Notificação imediata de uma solicitação de mudança </summary>
+        ImediatoSolicitacaoMudanca = 357
+    }
+
+    /// <summary>
+    /// Origem (menu) das notificações de tarefa: o cMenu das tarefas (358), como em FrmTarefa.
+    /// </summary>
+    public enum OcorrenciaTarefaEnum {
+        /// <summary> Tarefa incluída </summary>
+        IncluirTarefa = 358
+    }
+
+    /// <summary>
+    /// Origem (menu) das notificações de atividade de tarefa: o cMenu das tarefas (358), como em FrmTarefa.
+    /// </summary>
+    public enum TipoNotificacaoLogEnum {
+        /// <summary> Atividade de uma tarefa alterada </summary>
+        AtividadeTarefa = 358
+    }
 }

@@ -8,6 +8,12 @@ namespace PelnoDex.Domain.Enums.Operacao
     {
         ClienteOperacoesCliente = 18,
 
+        /// <summary>
+        /// The other function customers' images are kept under (the PDV web server stores the
+        /// images of the customers it registers with 19); the customer thumbnails look in both.
+        /// </summary>
+        ClienteOperacoesEmpresa = 19,
+
         ProdutoOperacoesProduto = 111
     }
 }
