@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <ext:Viewport ID="Viewport1" runat="server" />
     <uc1:PPanel ID="PPanel2" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PWindow ID="windowAlterarAtividade" runat="server" />
     <ext:Toolbar ID="windowToolbar" runat="server" />
