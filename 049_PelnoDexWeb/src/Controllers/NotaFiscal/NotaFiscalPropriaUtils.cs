@@ -18,7 +18,14 @@ namespace PelnoDex.Web.Controllers.NotaFiscal
             foreach (string primaryKey in request.PrimaryKeys)
             {
                 var nota = new NotaFiscalPropriaVO();
-                nota = EntityUtils.GetEntityByCriteria(nota, DetachedCriteria.NewFromKeys(nota, primaryKey));
+                nota = EntityUtils.GetEntityByCriteria(nota, ExpressionList.New(
+                    () => nota.Empresa.Id, () => nota.Modelo.Id, () => nota.Serie, () => nota.Numero,
+                    () => nota.BaseCalculoIcmsValor, () => nota.IcmsValor, () => nota.BaseCalculoIcmsStValor, () => nota.IcmsStValor,
+                    () => nota.BaseCalculoIpiValor, () => nota.IpiValor, () => nota.BaseCalculoPisValor, () => nota.PisValor,
+                    () => nota.BaseCalculoCofinsValor, () => nota.CofinsValor, () => nota.FreteValor, () => nota.SeguroValor,
+                    () => nota.OutrasDespesasValor, () => nota.DescontoValor, () => nota.TotalProdutosValor, () => nota.TotalNotaValor,
+                    () => nota.FcpValor, () => nota.FcpStValor),
+                    DetachedCriteria.NewFromKeys(nota, primaryKey));
 
                 response.BaseIcms += nota.BaseCalculoIcmsValor;
                 response.ValorIcms += nota.IcmsValor;
