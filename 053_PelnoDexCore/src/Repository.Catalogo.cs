@@ -63,6 +63,63 @@ namespace PelnoDex.Core
         };
 
         /// <summary>
+        /// Operation and detail pages that the site's pages open by their path and no module's list
+        /// holds: catalogued after the others, so the ids above stay as they are.
+        /// </summary>
+        private static readonly string[] PAGINAS_ABERTAS_POR_CAMINHO =
+        {
+            "~/Cadastros/Cliente/Consultas/FrmCad_ClienteConsultaVO.aspx",
+            "~/Cadastros/EFD/FrmCad_ReclassificacaoFiscalOperacao.aspx",
+            "~/Cadastros/Grade/FrmCad_GradeOperacao.aspx",
+            "~/Cadastros/Grade/FrmCad_GradeProdutoOperacao.aspx",
+            "~/Cadastros/Pessoa/FrmCad_PessoaFisicaOperacao.aspx",
+            "~/Cadastros/Pessoa/FrmCad_PessoaJuridicaOperacao.aspx",
+            "~/Operacoes/Atendimento/FrmDetalharDependecia.aspx",
+            "~/Operacoes/Calsalio/FrmContratoCalsalioOperacao.aspx",
+            "~/Operacoes/Compra/FrmCompraNaoFiscalExportarEtiqueta.aspx",
+            "~/Operacoes/Compra/FrmCompraNaoFiscalOperacao.aspx",
+            "~/Operacoes/Dev/FrmBuildOperacao.aspx",
+            "~/Operacoes/Dev/FrmPreSolicitacaoMudancaOperacao.aspx",
+            "~/Operacoes/Dev/FrmSolicitacaoMudancaOperacao.aspx",
+            "~/Operacoes/Dev/FrmSolicitacaoMudancaPrioridade.aspx",
+            "~/Operacoes/Dev/FrmTarefaIncluir.aspx",
+            "~/Operacoes/Dev/FrmTarefaOperacao.aspx",
+            "~/Operacoes/Estoque/FrmAjustarEstoqueOperacao.aspx",
+            "~/Operacoes/Estoque/FrmEstoqueInventarioItem.aspx",
+            "~/Operacoes/Estoque/FrmEtiquetaInstantanea.aspx",
+            "~/Operacoes/Estorno/FrmVendaEstornoDetalharDependecia.aspx",
+            "~/Operacoes/Evento/FrmEventoOperacao.aspx",
+            "~/Operacoes/Financeiro/ContaBancaria/FrmConciliacaoViaOfx.aspx",
+            "~/Operacoes/Financeiro/ContaBancaria/FrmInclusaoContaBancaria.aspx",
+            "~/Operacoes/Financeiro/ContaBancaria/FrmTransferenciaContaBancariaParaContaBancaria.aspx",
+            "~/Operacoes/Financeiro/ContaBancaria/FrmTransferenciaContaBancariaParaTesouraria.aspx",
+            "~/Operacoes/Financeiro/ContasPagar/FrmPagamentoCredito.aspx",
+            "~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoCredito.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoParaCartao.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoPix.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoVale.aspx",
+            "~/Operacoes/Financeiro/Registradora/FrmTransferenciaRegistradoraParaTesouraria.aspx",
+            "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaContaBancaria.aspx",
+            "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaRegistradora.aspx",
+            "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaTesouraria.aspx",
+            "~/Operacoes/NotaFiscal/Agua/FrmNotaFiscalAguaOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Energia/FrmNotaFiscalEnergiaOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorConferenciaPedido.aspx",
+            "~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorImportarSefaz.aspx",
+            "~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Gas/FrmNotaFiscalGasOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalDetalharDependecia.aspx",
+            "~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaCartaCorrecao.aspx",
+            "~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaCartaCorrecaoOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Servico/FrmNotaFiscalServicoFornecedorOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Servico/FrmNotaFiscalServicoPropriaOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Telecomunicacao/FrmNotaFiscalTelecomunicacaoOperacao.aspx",
+            "~/Operacoes/NotaFiscal/Transporte/FrmNotaFiscalTransporteOperacao.aspx",
+        };
+
+        /// <summary>
         /// The pages are the ones the modules grant (see InitPaginasPorModulo), each once, numbered
         /// in the order of their paths; the page's file name is its title. Columns the rows must fill
         /// (the search config and entity hash, the menu's query string) are empty.
@@ -83,6 +140,13 @@ namespace PelnoDex.Core
             }
 
             IndexarConsultas();
+
+            id = PaginasById.Keys.Max() + 1;
+            foreach (string url in PAGINAS_ABERTAS_POR_CAMINHO.Where(x => !Paginas.ContainsKey(x)))
+            {
+                string titulo = Path.GetFileNameWithoutExtension(url);
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
+            }
         }
 
         /// <summary>

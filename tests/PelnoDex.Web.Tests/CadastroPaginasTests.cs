@@ -46,6 +46,7 @@ namespace PelnoDex.Web.Tests
             ["/Cadastros/EFD/FrmCad_RegraTributaria.aspx"] = "was not present in the dictionary",
             ["/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
             // Named after no entity: the catalogue gives them no search configuration.
+            ["/Cadastros/Cliente/Consultas/FrmCad_ClienteConsultaVO.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_COFINS.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ICMS.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx"] = SEM_CONFIGURACAO,

@@ -3,6 +3,7 @@
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PButton ID="btnConfirmar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
+    <uc1:PPanel ID="pnlPrincipal" runat="server" />
     <uc1:PPanel ID="formPanel" runat="server" />
     <uc1:PHidden ID="hiddenLiberacaoPreFilters" runat="server" />
     <uc1:PHidden ID="hiddenLiberacaoKeys" runat="server" />
