@@ -27,6 +27,9 @@ namespace PelnoDex.Core
             "~/Consultas/Dev/FrmConsulta_PreSolicitacaoMudanca.aspx",
             "~/Consultas/Financeiro/Registradora/FrmConsulta_FinanceiroRegistradoraAbertura.aspx",
             "~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx",
+            "~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx",
+            "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx",
+            "~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx",
         };
 
         /// <summary>

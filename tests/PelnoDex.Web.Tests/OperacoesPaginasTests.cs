@@ -49,6 +49,9 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorConferenciaCegaSupervisao.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/Upload/FrmUploadRetorno.aspx"] = "opened from a row (cOperacao)",
             ["~/Operacoes/Impressoes/Atendimento/FrmVendaImpressoes.aspx"] = "opened from a sale (VendaPrimaryKey)",
+            ["~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx"] = "opened from a payment (Operacao)",
+            ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
+            ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
             // Faults left open.
             ["~/Operacoes/Email/FrmEmail.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",

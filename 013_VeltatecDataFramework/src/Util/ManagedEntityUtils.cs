@@ -569,6 +569,7 @@ namespace Veltatec.Data.Framework.Util {
                 case DataType.INTEGER:
                 case DataType.BOOLEAN:
                 case DataType.DATETIME:
+                case DataType.TIME:
                 case DataType.Integer:
                 case DataType.NegativeInteger:
                 case DataType.ValorNegativo:

@@ -23,7 +23,8 @@ namespace Veltatec.Serialization.Serializable
         {
             get 
             { 
-                if(this.dataType != DataType.Null)
+                // After a round trip the field holds the enum's first member (Default), not Null.
+                if(this.dataType != DataType.Null && this.dataType != DataType.Default)
                     return this.dataType;
 
                 if (this.Value != null)

@@ -6,9 +6,11 @@
     <Store>
         <ext:Store ID="Store" runat="server" />
     </Store>
+    <SelectionModel>
+        <ext:RowSelectionModel ID="rowSelModel" runat="server" />
+    </SelectionModel>
 </uc1:PGridPanel>
 <ext:Toolbar ID="ToolBar" runat="server" />
-<ext:RowSelectionModel ID="rowSelModel" runat="server" />
 <ext:Toolbar ID="footerToolBar" runat="server" />
 <ext:ToolbarFill ID="footerToolbarFill" runat="server" />
 <ext:PagingToolbar ID="footerPagingToolBar" runat="server" />

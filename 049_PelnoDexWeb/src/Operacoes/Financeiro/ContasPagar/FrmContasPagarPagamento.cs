@@ -282,6 +282,86 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
 
         #region Page Events
 
+        /// <summary>
+        /// The list's selected instalments (PrimaryKeys) start the payment on the first load; its key
+        /// is kept in HiddenOperacaoPagamento and the payment read again on each post back.
+        /// </summary>
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            base.Page_Load(sender, e);
+
+            try
+            {
+                var query = this.Request.QueryString;
+                this.TabId = query["TabId"];
+                this.GridId = query["GridId"];
+                this.DocTipo = (DocumentoTipoEnum)ConvertibleUtils.ToInteger(query["DocTipo"]);
+                this.IsRenegociacao = ConvertibleUtils.ToBoolean(query["IsRenegociacao"]);
+                this.IsRenegociada = ConvertibleUtils.ToBoolean(query["IsRenegociada"]);
+
+                this.GridConsulta.PrepareGrid += this.GridConsultaFrmLoad;
+                this.GridConsulta.PrepareGridFilters += this.GridConsultaPrepareGridFilters;
+                this.GridConsulta.HiddenPreFilters = this.HiddenPreFilters;
+
+                this.btnConfirmarJurosParcela.DirectClick += this.btnConfirmarJurosParcela_Click;
+                this.btnConfirmarValores.DirectClick += this.btnConfirmarValores_Click;
+                this.btnConfirmar.DirectClick += this.btnConfirmar_Click;
+                this.btnCancelar.DirectClick += this.btnCancelar_Click;
+                this.btnUpdate.DirectClick += this.btnUpdate_Click;
+                this.btnVoltar.DirectClick += this.btnVoltar_Click;
+                this.btnDinheiro.DirectClick += this.btnDinheiro_Click;
+                this.btnCredito.DirectClick += this.btnCredito_Click;
+                this.btnCartao.DirectClick += this.btnCartao_Click;
+                this.btnCheque.DirectClick += this.btnCheque_Click;
+                this.btnDuplicata.DirectClick += this.btnDuplicata_Click;
+                this.btnBoleto.DirectClick += this.btnBoleto_Click;
+                this.txtValorDescontoCapital.DirectEvents.Blur.Event += this.txtValorDescontoCapital_Blur;
+                this.txtPercentualDescontoCapital.DirectEvents.Blur.Event += this.txtPercentualDescontoCapital_Blur;
+                this.txtValorJurosMulta.DirectEvents.Blur.Event += this.txtValorJurosMulta_Blur;
+                this.txtPercentualJurosMulta.DirectEvents.Blur.Event += this.txtPercentualJurosMulta_Blur;
+
+                if (!this.IsPostBack)
+                {
+                    this.primaryKeyList = EncryptUtils.Decrypt(query["PrimaryKeys"]).Split(';').Select(ConvertibleUtils.ToDouble).ToArray();
+                    List<DocumentoParcelaPagarVO> parcelas = new List<DocumentoParcelaPagarVO>();
+                    foreach (double id in this.primaryKeyList)
+                    {
+                        DocumentoParcelaPagarVO parcela = new DocumentoParcelaPagarVO();
+                        parcelas.Add(EntityUtils.GetEntityByCriteria(parcela, ExpressionList.New(() => parcela.Id, () => parcela.ValorCapitalTotal, () => parcela.DataVencimento,
+                            () => parcela.PercentualJurosDiario, () => parcela.Situacao.Id, () => parcela.DocumentoContratoPagar.Id, () => parcela.DocumentoContratoPagar.Pessoa.Id),
+                            DetachedCriteria.New(() => parcela.Id == id)));
+                    }
+
+                    this.Pagamento = ContasPagarPagamentoBusiness.IniciarPagamento(parcelas, PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page), this.IsRenegociada);
+                    this.HiddenOperacaoPagamento.Text = EncryptUtils.Encrypt(this.Pagamento.PrimaryKey);
+
+                    this.ValorCapital = ContasPagarPagamentoBusiness.GetTotalCapital(parcelas);
+                    this.ValorJurosMaximo = this.ValorJurosMulta = ContasPagarPagamentoBusiness.GetJurosMulta(parcelas);
+                    this.ValorTotal = this.ValorCapital + this.ValorJurosMulta;
+                    this.CalcularPercentualJurosMulta();
+                    this.txtDataPagamento.SetTextValue(DateTime.Now);
+                    this.IsValoresDefinidos = false;
+                }
+                else
+                {
+                    this.Pagamento = EntityUtils.GetEntityByKeys(new DocumentoPagamentoVO(), EncryptUtils.Decrypt(this.HiddenOperacaoPagamento.Text));
+                }
+
+                this.ValorRestante = this.ValorTotal - ContasPagarPagamentoBusiness.GetTotalLancado(this.Pagamento);
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowMessageBox(ex.Message);
+            }
+        }
+
+        private void GridConsultaPrepareGridFilters()
+        {
+            DocumentoPagamentoParcelaVO parcela = new DocumentoPagamentoParcelaVO();
+            this.GridConsulta.AddPreFilter(() => parcela.DocumentoPagamento.Operacao.Id, this.Pagamento.Operacao.Id, true);
+            this.GridConsulta.AddPreFilter(() => parcela.DocumentoPagamento.Operacao.Empresa.Id, this.Pagamento.Operacao.Empresa.Id, true);
+        }
+
         private void menuAlterarJuros_DirectClick(object sender, DirectEventArgs e)
         {
             try

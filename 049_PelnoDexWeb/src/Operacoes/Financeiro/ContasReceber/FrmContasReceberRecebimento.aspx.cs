@@ -452,6 +452,96 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
             panelBody.Controls.Add(OperacaoLiberacaoControl);
         }
 
+        /// <summary>
+        /// The list's selected instalments (PrimaryKeys) start the receipt on the first load; its key
+        /// is kept in HiddenOperacaoRecebimento and the receipt read again on each post back.
+        /// </summary>
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            base.Page_Load(sender, e);
+
+            try
+            {
+                var query = Request.QueryString;
+                TabId = query["TabId"];
+                GridId = query["GridId"];
+                DocTipo = (DocumentoTipoEnum)ConvertibleUtils.ToInteger(query["DocTipo"]);
+                IsRenegociacao = ConvertibleUtils.ToBoolean(query["IsRenegociacao"]);
+                IsRenegociada = ConvertibleUtils.ToBoolean(query["IsRenegociada"]);
+
+                OperacaoLiberacaoControl.HiddenLiberacaoKey = HiddenLiberacaoKey;
+                OperacaoLiberacaoControl.GridPanel.HiddenPreFilters = HiddenLiberacaoPreFilters;
+                GridConsulta.PrepareGrid += GridConsultaFrmLoad;
+                GridConsulta.PrepareGridFilters += GridConsultaPrepareGridFilters;
+                GridConsulta.HiddenPreFilters = HiddenPreFilters;
+
+                btnConfirmarTroco.DirectClick += btnConfirmarTroco_Click;
+                btnConfirmarValores.DirectClick += btnConfirmarValores_Click;
+                btnConfirmar.DirectClick += btnConfirmar_Click;
+                btnCancelar.DirectClick += btnCancelar_Click;
+                btnUpdate.DirectClick += btnUpdate_Click;
+                btnVoltar.DirectClick += btnVoltar_Click;
+                btnDuplicata.DirectClick += BtnDuplicata_Click;
+                btnDinheiro.DirectClick += BtnDinheiro_Click;
+                btnContaBancaria.DirectClick += BtnContaBancaria_Click;
+                btnCartao.DirectClick += BtnCartao_Click;
+                btnCheque.DirectClick += BtnCheque_Click;
+                btnBoleto.DirectClick += BtnBoleto_Click;
+                btnCredito.DirectClick += BtnCredito_Click;
+                btnVale.DirectClick += BtnVale_Click;
+                btnPix.DirectClick += BtnPix_DirectClick;
+                txtValorDescontoCapital.DirectEvents.Blur.Event += txtValorDescontoCapital_Blur;
+                txtPercentualDescontoCapital.DirectEvents.Blur.Event += txtPercentualDescontoCapital_Blur;
+                txtValorJuros.DirectEvents.Blur.Event += txtValorJuros_Blur;
+                txtPercentualJuros.DirectEvents.Blur.Event += txtPercentualJuros_Blur;
+                txtValorMulta.DirectEvents.Blur.Event += txtValorMulta_Blur;
+                txtPercentualMulta.DirectEvents.Blur.Event += txtPercentualMulta_Blur;
+
+                if (!IsPostBack)
+                {
+                    List<DocumentoParcelaReceberVO> parcelas = new List<DocumentoParcelaReceberVO>();
+                    foreach (double id in EncryptUtils.Decrypt(query["PrimaryKeys"]).Split(';').Select(ConvertibleUtils.ToDouble))
+                    {
+                        DocumentoParcelaReceberVO parcela = new DocumentoParcelaReceberVO();
+                        parcelas.Add(EntityUtils.GetEntityByCriteria(parcela, ExpressionList.New<Expression<Func<Object>>>(() => parcela.Id, () => parcela.ValorCapitalTotal, () => parcela.DataVencimento,
+                            () => parcela.Tipo, () => parcela.Situacao.Id, () => parcela.DocumentoContratoReceber.Id, () => parcela.DocumentoContratoReceber.Empresa.Id,
+                            () => parcela.DocumentoContratoReceber.Cliente.Id), DetachedCriteria.New(() => parcela.Id == id)));
+                    }
+
+                    EmpresaVO empresa = PageUtils.GetEmpresaLogada(Page);
+                    IsBaixaPessoasDiferentes = PreferenciaEmpresaFinanceiroBusiness.IsBaixaPessoasDiferentes(empresa);
+                    Recebimento = ContasReceberRecebimentoBusiness.IniciarRecebimento(parcelas, empresa, PageUtils.GetUsuarioLogado(Page), IsBaixaPessoasDiferentes, IsRenegociada);
+                    HiddenOperacaoRecebimento.Text = Veltatec.Base.Utils.EncryptUtils.Encrypt(Recebimento.PrimaryKey);
+
+                    ValorCapital = ContasReceberRecebimentoBusiness.GetTotalCapital(parcelas);
+                    ValorJurosMaximo = ValorJuros = ContasReceberRecebimentoBusiness.GetJuros(parcelas);
+                    ValorMultaMaximo = ValorMulta = ContasReceberRecebimentoBusiness.GetMulta(parcelas);
+                    ValorTotal = ValorCapital + ValorJuros + ValorMulta;
+                    CalcularPercentualJuros();
+                    CalcularPercentualMulta();
+                    txtDataRecebimento.SetTextValue(DateTime.Now);
+                    IsValoresDefinidos = false;
+                }
+                else
+                {
+                    Recebimento = EntityUtils.GetEntityByKeys(new DocumentoRecebimentoVO(), Veltatec.Base.Utils.EncryptUtils.Decrypt(HiddenOperacaoRecebimento.Text));
+                }
+
+                ValorRestante = ValorTotal - ContasReceberRecebimentoBusiness.GetTotalLancado(Recebimento);
+            }
+            catch (Exception ex)
+            {
+                ControlUtils.ShowMessageBox(ex.Message);
+            }
+        }
+
+        private void GridConsultaPrepareGridFilters()
+        {
+            DocumentoRecebimentoParcelaVO parcela = new DocumentoRecebimentoParcelaVO();
+            GridConsulta.AddPreFilter(() => parcela.DocumentoRecebimento.Operacao.Id, Recebimento.Operacao.Id, true);
+            GridConsulta.AddPreFilter(() => parcela.DocumentoRecebimento.Operacao.Empresa.Id, Recebimento.Operacao.Empresa.Id, true);
+        }
+
         private void PreencherDadosLiberacao(SupervisorOperacaoLiberacaoVO operacaoLiberacao)
         {
             operacaoLiberacao.Observacao = "Recebimento de Parcelas";

@@ -1,11 +1,11 @@
 <%@ Page Language="C#" CodeBehind="FrmInserirDuplicatas.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata.FrmInserirDuplicatas" MasterPageFile="~/Operacoes/Financeiro/ContasReceber/Master/Pages/WMContaReceberInserir.Master" %>
-<%@ Register TagPrefix="pw1" Namespace="PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro" Assembly="PelnoDex.Web" %>
+<%@ Register Src="~/Gui/UserControls/Operacoes/Financeiro/UcDuplicataParcelaReceber.ascx" TagPrefix="uc" TagName="UcDuplicataParcelaReceber" %>
 
 <asp:Content ContentPlaceHolderID="contentInsertCamposAdicionais" runat="server">
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:BorderLayout ID="BorderLayout1" runat="server" />
     <uc1:PPanel ID="Panel3" runat="server" />
-    <pw1:UcDuplicataParcelaReceber ID="GridDuplicataParcelasReceber" runat="server" />
+    <uc:UcDuplicataParcelaReceber ID="GridDuplicataParcelasReceber" runat="server" />
     <ext:Panel ID="pnlDuplicata" runat="server" />
     <uc1:PPanel ID="pnlLeft" runat="server" />
     <uc1:PDateBox ID="txtDataVencimento" runat="server" />
