@@ -57,6 +57,26 @@ namespace PelnoDex.PDV.Tests
         }
 
         [Fact]
+        public void ASubtotalisedSaleCancelledPrintsItsCancellationSlip()
+        {
+            var venda = Terminal.IniciarVenda();
+            Terminal.Vender(venda, "10", 1);
+            VendaBusiness.SubTotalizarVenda(venda);
+            Global.Venda = venda;
+
+            using (var impressora = new Impressora())
+            {
+                Tela.ConfirmarAvisos();
+                Assert.True(Cancelar(venda, true).Wait(60000));
+
+                Assert.Equal(VendaEstadoEnum.Cancelada, VendaBusiness.GetVendaPorId(venda.Id.Value).Estado);
+                Assert.Single(impressora.Servidor.Trabalhos);
+                Assert.Contains($"CANCELAMENTO DA VENDA {venda.Id}", impressora.Impresso);
+                Assert.Contains("VALOR CANCELADO R$ 25", impressora.Impresso);
+            }
+        }
+
+        [Fact]
         public void AFinishedSaleIsNotCancelledWithoutTheBackOfficesConsent()
         {
             var venda = Terminal.IniciarVenda();

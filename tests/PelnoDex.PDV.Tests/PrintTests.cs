@@ -121,6 +121,28 @@ namespace PelnoDex.PDV.Tests
         }
 
         [Fact]
+        public void ReceiptOfAReceivedTitleHoldsItsPaymentAndTotal()
+        {
+            Terminal.Entrar();
+            PagamentoNaoFiscalBusinessArgs pagamento;
+            using (var em = PdvFixture.NewEm())
+                pagamento = new PagamentoNaoFiscalBusinessArgs(FinanceiroFormaPagamentoBusiness.GetFormaPagamentoDinheiroPadrao(em).MeioPagamento, FinanceiroCentroCustoBusiness.GetCentroCustoRecebimentoDinheiro(), 103m, true);
+
+            using (var impressora = new Impressora())
+            {
+                // The receivables tab's print once the non-fiscal payment has received the title.
+                PrintEngineHelper.ImprimirCupomRecebimentoTitulo(AppConfig.Ambiente.Operador, new List<PagamentoNaoFiscalBusinessArgs> { pagamento });
+
+                Assert.Single(impressora.Servidor.Trabalhos);
+                var texto = Texto(impressora);
+                Assert.Contains("COMPROVANTE DE RECEBIMENTO", texto);
+                Assert.Contains("Registradora: 1 - Caixa 1", texto);
+                Assert.Contains($"{pagamento.MeioPagamento.Descricao}: 103", texto);
+                Assert.Contains("TOTAL RECEBIDO R$ 103", texto);
+            }
+        }
+
+        [Fact]
         public void TillClosingPrintsTheTillReportWithItsTotals()
         {
             Terminal.Entrar();
