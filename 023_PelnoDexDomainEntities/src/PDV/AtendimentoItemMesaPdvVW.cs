@@ -8,7 +8,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// Read-only view of ordered items. An item is identified by AtendimentoId, Tipo and Item
     /// together.
     /// </summary>
-    [Table(Name = "VwOpr_AtendimentoItemMesaPDV", Description = "TbOpr_AtendimentoItemTemp", IsView = true)]
+    [Table(Name = "VwOpr_AtendimentoItemMesaPDV", Description = "TbOpr_AtendimentoItemTemp", IsView = true, Resource = "View.VwOpr_AtendimentoItemMesaPDV.sql")]
     public class AtendimentoItemMesaPdvVW : PelnoDexEntity
     {
         [Column(Name = "cAtendimento")]

@@ -7,7 +7,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// <summary>
     /// The header of a table or delivery ticket as the PDV keeps it (its TbOpr_AtendimentoTemp).
     /// </summary>
-    [Table(Name = "VwOpr_AtendimentoMesaPDV", Description = "TbOpr_AtendimentoTemp", IsView = true)]
+    [Table(Name = "VwOpr_AtendimentoMesaPDV", Description = "TbOpr_AtendimentoTemp", IsView = true, Resource = "View.VwOpr_AtendimentoMesaPDV.sql")]
     public class AtendimentoMesaPdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]

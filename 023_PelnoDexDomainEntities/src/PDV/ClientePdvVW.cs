@@ -8,7 +8,7 @@ namespace PelnoDex.Domain.Entities.PDV
     /// The customers as the PDV keeps them (its TbCad_Cliente): person, main address, credit and
     /// invoice rules.
     /// </summary>
-    [Table(Name = "VwCad_ClientePDV", Description = "TbCad_Cliente", IsView = true)]
+    [Table(Name = "VwCad_ClientePDV", Description = "TbCad_Cliente", IsView = true, Resource = "View.VwCad_ClientePDV.sql")]
     public class ClientePdvVW : PelnoDexEntity
     {
         [CompositeKeyPart]

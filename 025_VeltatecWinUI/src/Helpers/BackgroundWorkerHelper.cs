@@ -580,9 +580,9 @@ namespace Veltatec.Win.UI.Helpers
 
         internal static Form GetOwner(IWin32Window owner)
         {
-            // When the owner is not a Form, falls back to the first open form. This throws if no
-            // form is open.
-            return owner is Form form ? form : Application.OpenForms[0];
+            // A control's owner is its form; otherwise falls back to the first open form. This
+            // throws if no form is open.
+            return owner is Form form ? form : (owner as Control)?.FindForm() ?? Application.OpenForms[0];
         }
 
         internal FrmLoader GetFrmLoader()

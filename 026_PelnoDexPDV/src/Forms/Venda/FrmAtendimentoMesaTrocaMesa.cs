@@ -75,9 +75,9 @@ namespace PelnoDex.PDV.Forms.Venda
 			txtComanda.EntityType = comanda.GetType();
 			txtComanda.FormSearchType = typeof(FrmMesa);
 			txtComanda.DefaultTextControl = txtComandaDescricao;
-			// The search lists only unblocked tabs that are open.
+			// The search lists only unblocked tabs that are free.
 			txtComanda.AddPreFilter(() => comanda.IsBloqueada, false);
-			txtComanda.AddPreFilter(() => comanda.Estado, ComandaEstado.Aberta);
+			txtComanda.AddPreFilter(() => comanda.Estado, ComandaEstado.Livre);
 			txtComanda.FillEntity += TxtComanda_FillEntity;
 
 			BtnConfirmar.Click += BtnConfirmar_Click;
