@@ -29,6 +29,9 @@ namespace PelnoDex.PDV.Tests
         /// </summary>
         public static void Entrar()
         {
+            // FrmLoadConfig's load begins by clearing the inoperative state a previous run left.
+            AppConfig.Ambiente.IsModoInoperante = false;
+            AppConfig.Ambiente.ModoInoperanteMotivo = string.Empty;
             AcbrEcfHelper.VerificarNumeroSerieEComandoAbrirGaveta();
             var operador = VendedorBusiness.GetOperadorAutenticado("1234");
             AppConfig.Ambiente.CarregarAmbiente(operador, operador.Vendedor, false);
