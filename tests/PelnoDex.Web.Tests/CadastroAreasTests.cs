@@ -30,6 +30,11 @@ namespace PelnoDex.Web.Tests
             linhas = PaginaCadastro.Pesquisar(navegador, PaginaCadastro.Lista(lista), "ProdutoGrupoVO", "BEBIDAS Q");
             Assert.Contains("<td>BEBIDAS QUENTES</td>", linhas);
             Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
+
+            // The group deleted from the list leaves it; the other stays.
+            linhas = PaginaCadastro.ExcluirEListar(navegador, lista, "BEBIDAS FRIAS");
+            Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
+            Assert.Contains("1:'BEBIDAS QUENTES'", linhas);
         }
 
         [Fact]

@@ -182,5 +182,35 @@ namespace PelnoDex.Web.Tests
             Assert.Null(Falha(navegador));
             return Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
         }
+
+        /// <summary>
+        /// The open list's row that shows the given text, selected as a click on it posts it back:
+        /// the page's fields with the row's key in the grid's selection.
+        /// </summary>
+        public static Dictionary<string, string> Selecionar(Navegador navegador, string texto)
+        {
+            var linha = Regex.Match(navegador.Html, @"\{[^{}]*'" + Regex.Escape(texto) + @"'[^{}]*primaryKey:'([^']*)'\}");
+            Assert.True(linha.Success, "the list shows " + texto);
+            var campos = Campos(navegador);
+            campos[Controle(navegador, "rowSelectionModelGridPanel_gridPanelConsultaControl")] = linha.Groups[1].Value;
+            return campos;
+        }
+
+        /// <summary>
+        /// Deletes the list's row that shows the given text as the user does (the row selected, the
+        /// "Excluir" action confirmed) and opens the list again: its first load.
+        /// </summary>
+        public static string ExcluirEListar(Navegador navegador, string pagina, string texto)
+        {
+            string lista = Lista(pagina);
+            navegador.Abrir(lista);
+            var campos = Selecionar(navegador, texto);
+            campos["confirmaExclusao"] = "true";
+            navegador.Clicar(lista, Controle(navegador, "btnExcluir"), campos);
+            Assert.Null(Falha(navegador));
+            navegador.Abrir(lista);
+            Assert.Null(Falha(navegador));
+            return Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
+        }
     }
 }

@@ -294,9 +294,10 @@ namespace PelnoDex.Web.Gui.Controls
             MenuDetalhar.DirectEvents.Click.Event += ItemToolbar_DirectClick;
 
             MenuExcluir = new PMenuItem { ID = "btnExcluir", Text = "Excluir", IconCls = "css-class-btnExcluir" };
-            // The delete item gets no server click handler here. It only carries a client
-            // expression, confirmaExclusao, that is evaluated before sending the request.
+            // The delete item carries a client expression, confirmaExclusao, that is evaluated
+            // before sending the request; its handler deletes only when it is true.
             MenuExcluir.DirectEvents.Click.ExtraParams.Add(new Parameter("confirmaExclusao", string.Format("confirmaExclusao('{0}')", GridPanel.ClientID), ParameterMode.Raw));
+            MenuExcluir.DirectEvents.Click.Event += ItemToolbar_DirectClick;
 
             AddMenuItemAcoes(MenuIncluir);
             AddMenuItemAcoes(MenuEditar);
@@ -381,7 +382,7 @@ namespace PelnoDex.Web.Gui.Controls
                 // through the configured primary-key path.
                 string selectedId = GetSelectedId;
 
-                if (operacaoEnum.Equals(OperacaoTipoEnum.Editar) || operacaoEnum.Equals(OperacaoTipoEnum.Detalhar))
+                if (operacaoEnum.Equals(OperacaoTipoEnum.Editar) || operacaoEnum.Equals(OperacaoTipoEnum.Detalhar) || operacaoEnum.Equals(OperacaoTipoEnum.Excluir))
                 {
                     if (GetSelectedId == null)
                     {
@@ -396,6 +397,18 @@ namespace PelnoDex.Web.Gui.Controls
                     else if (GridPanel.SearchConfig?.PrimaryKeyExpression != null)
                     {
                         GetSearchConfigPrimaryKeyAccessPath(GridPanel.SearchConfig.PrimaryKeyExpression, ref entityInstance, ref selectedId);
+                    }
+
+                    // Excluir deletes the selected record, the one the form would open, once the
+                    // user has confirmed, and reloads the grid.
+                    if (operacaoEnum.Equals(OperacaoTipoEnum.Excluir))
+                    {
+                        if (Convert.ToBoolean(e.ExtraParams["confirmaExclusao"]))
+                        {
+                            EntityUtils.InitializeEntity<PelnoDexEntity>(entityFullName).SetPrimaryKey(selectedId).DeleteSingleOperation();
+                            ReloadGrid();
+                        }
+                        return;
                     }
 
                     // The entity name and the key are encrypted before they go into the URL.
@@ -485,11 +498,10 @@ namespace PelnoDex.Web.Gui.Controls
         /// </summary>
         public void ClearMenuEvents()
         {
-            // Excluir is not detached, because SetButtonsDefault never attaches this handler to
-            // it.
             MenuIncluir.DirectEvents.Click.Event -= new ComponentDirectEvent.DirectEventHandler(ItemToolbar_DirectClick);
             MenuEditar.DirectEvents.Click.Event -= new ComponentDirectEvent.DirectEventHandler(ItemToolbar_DirectClick);
             MenuDetalhar.DirectEvents.Click.Event -= new ComponentDirectEvent.DirectEventHandler(ItemToolbar_DirectClick);
+            MenuExcluir.DirectEvents.Click.Event -= new ComponentDirectEvent.DirectEventHandler(ItemToolbar_DirectClick);
         }
     }
 }
