@@ -18,7 +18,7 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void ProdutoGrupoIncluidoApareceNaListaESuaPesquisa()
+        public void ProdutoGrupoIncluidoApareceNaListaESuaPesquisaAlteradoEExcluido()
         {
             const string lista = "/Cadastros/Produto/Tabelas/FrmCad_ProdutoGrupo.aspx";
             PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "BEBIDAS QUENTES", ["txtDataAlteracao"] = "2026-12-13" });
@@ -31,46 +31,66 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("<td>BEBIDAS QUENTES</td>", linhas);
             Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
 
+            // The group changed through its edit form shows its new description.
+            PaginaCadastro.Editar(navegador, lista, "BEBIDAS QUENTES", new Dictionary<string, string> { ["txtDescricao"] = "CAFES E CHAS", ["txtDataAlteracao"] = "2026-12-14" });
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
             // The group deleted from the list leaves it; the other stays.
             linhas = PaginaCadastro.ExcluirEListar(navegador, lista, "BEBIDAS FRIAS");
             Assert.DoesNotContain("BEBIDAS FRIAS", linhas);
-            Assert.Contains("1:'BEBIDAS QUENTES'", linhas);
+            Assert.Contains("1:'CAFES E CHAS'", linhas);
+            Assert.DoesNotContain("BEBIDAS QUENTES", linhas);
         }
 
         [Fact]
-        public void FinanceiroPortadorIncluidoApareceNaLista()
+        public void FinanceiroPortadorIncluidoApareceNaListaEExcluidoSai()
         {
             string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx", new Dictionary<string, string> { ["txtDescricao"] = "CARTEIRA PROPRIA" });
             Assert.Contains("'CARTEIRA PROPRIA'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/Financeiro/FrmCad_FinanceiroPortador.aspx", "CARTEIRA PROPRIA");
+            Assert.DoesNotContain("'CARTEIRA PROPRIA'", linhas);
         }
 
         [Fact]
-        public void CanalVendaIncluidoApareceNaLista()
+        public void CanalVendaIncluidoApareceNaListaEExcluidoSai()
         {
             string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/CRM/FrmCad_CanalVenda.aspx", new Dictionary<string, string> { ["txtDescricao"] = "LOJA VIRTUAL" });
             Assert.Contains("'LOJA VIRTUAL'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/CRM/FrmCad_CanalVenda.aspx", "LOJA VIRTUAL");
+            Assert.DoesNotContain("'LOJA VIRTUAL'", linhas);
         }
 
         [Fact]
-        public void ServicoGrupoIncluidoApareceNaLista()
+        public void ServicoGrupoIncluidoApareceNaListaEExcluidoSai()
         {
             string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/OrdemServico/FrmCad_ServicoGrupo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "MANUTENCAO" });
             Assert.Contains("'MANUTENCAO'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/OrdemServico/FrmCad_ServicoGrupo.aspx", "MANUTENCAO");
+            Assert.DoesNotContain("'MANUTENCAO'", linhas);
         }
 
         [Fact]
-        public void PessoaFoneTipoIncluidoApareceNaLista()
+        public void PessoaFoneTipoIncluidoApareceNaListaEExcluidoSai()
         {
             // A page whose grid the catalogue configures by its entity.
             string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "RECADO" });
             Assert.Contains("'RECADO'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", "RECADO");
+            Assert.DoesNotContain("'RECADO'", linhas);
         }
 
         [Fact]
-        public void ClienteSegmentoIncluidoApareceNaLista()
+        public void ClienteSegmentoIncluidoApareceNaListaEExcluidoSai()
         {
             string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Cliente/Tabelas/FrmCad_ClienteSegmento.aspx", new Dictionary<string, string> { ["txtDescricao"] = "VAREJO" });
             Assert.Contains("'VAREJO'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/Cliente/Tabelas/FrmCad_ClienteSegmento.aspx", "VAREJO");
+            Assert.DoesNotContain("'VAREJO'", linhas);
         }
 
         [Fact]

@@ -197,6 +197,27 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
+        /// Changes the list's row that shows the given text as the user does: its "Editar" action
+        /// opens the edit form filled with the record, whose fields (by control id) are posted with
+        /// a click of its "Confirmar" button; the navigator holds the form's answer.
+        /// </summary>
+        public static void Editar(Navegador navegador, string pagina, string texto, IDictionary<string, string> valores)
+        {
+            string lista = Lista(pagina);
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, Controle(navegador, "btnEditar"), Selecionar(navegador, texto));
+            var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
+            Assert.True(aba.Success, "the list page opens the edit form");
+            string formulario = WebUtility.HtmlDecode(aba.Groups[1].Value);
+            navegador.Abrir(formulario);
+            Assert.Null(Falha(navegador));
+            var campos = Campos(navegador);
+            foreach (var valor in valores)
+                campos[Controle(navegador, valor.Key)] = valor.Value;
+            navegador.Clicar(formulario, Controle(navegador, "btnConfirmar"), campos);
+        }
+
+        /// <summary>
         /// Deletes the list's row that shows the given text as the user does (the row selected, the
         /// "Excluir" action confirmed) and opens the list again: its first load.
         /// </summary>
