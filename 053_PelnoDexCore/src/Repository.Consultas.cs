@@ -7,6 +7,11 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Framework.Attributes;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Agua;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Energia;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Gas;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Telecomunicacao;
+using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Transporte;
 using PelnoDex.Domain.Entities.Sistema;
 
 namespace PelnoDex.Core
@@ -35,6 +40,21 @@ namespace PelnoDex.Core
         private static readonly Dictionary<string, Type> ENTIDADES_CONSULTA = new Dictionary<string, Type>
         {
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx", typeof(EfdCfopVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_COFINS.aspx", typeof(EfdCstCofinsVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ICMS.aspx", typeof(EfdCstIcmsVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx", typeof(EfdCstIpiVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ISSQN.aspx", typeof(EfdCstIssqnVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_PIS.aspx", typeof(EfdCstPisVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_MensagemNFe.aspx", typeof(PelnoDex.Domain.Entities.Cadastro.EFD.MensagemNFeVO) },
+            { "~/Cadastros/NotaFiscal/Agua/Tabelas/FrmCad_AguaCodigoConsumo.aspx", typeof(CodigoConsumoAguaVO) },
+            { "~/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaCodigoConsumo.aspx", typeof(CodigoConsumoEnergiaVO) },
+            { "~/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaGrupoTensao.aspx", typeof(GrupoTensaoEnergiaVO) },
+            { "~/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaTipoLigacao.aspx", typeof(TipoLigacaoEnergiaVO) },
+            { "~/Cadastros/NotaFiscal/Gas/Tabelas/FrmCad_GasCodigoConsumo.aspx", typeof(CodigoConsumoGasVO) },
+            { "~/Cadastros/NotaFiscal/Telecomunicacao/Tabelas/FrmCad_TelecomunicacaoTipoAssinante.aspx", typeof(TipoAssinanteTelecomunicacaoVO) },
+            { "~/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoCte.aspx", typeof(TipoCteTransporteVO) },
+            { "~/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoFrete.aspx", typeof(TipoFreteTransporteVO) },
+            { "~/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoRedespacho.aspx", typeof(TipoRedespachoTransporteVO) },
         };
 
         /// <summary>

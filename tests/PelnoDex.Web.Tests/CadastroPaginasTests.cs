@@ -46,21 +46,6 @@ namespace PelnoDex.Web.Tests
             ["/Cadastros/EFD/FrmCad_RegraTributaria.aspx"] = "was not present in the dictionary",
             ["/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
             // Named after no entity: the catalogue gives them no search configuration.
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_COFINS.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ICMS.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ISSQN.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_PIS.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_MensagemNFe.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Agua/Tabelas/FrmCad_AguaCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaGrupoTensao.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaTipoLigacao.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Gas/Tabelas/FrmCad_GasCodigoConsumo.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Telecomunicacao/Tabelas/FrmCad_TelecomunicacaoTipoAssinante.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoCte.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoFrete.aspx"] = SEM_CONFIGURACAO,
-            ["/Cadastros/NotaFiscal/Transporte/Tabelas/FrmCad_TransporteTipoRedespacho.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/Produto/FrmCad_FormacaoPrecoSimples.aspx"] = SEM_CONFIGURACAO,
         };
 
