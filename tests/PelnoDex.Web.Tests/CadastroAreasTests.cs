@@ -122,5 +122,14 @@ namespace PelnoDex.Web.Tests
             navegador.Abrir(PaginaCadastro.Lista(lista));
             Assert.Matches(@"addBulkGrid\('[^']*', \[.*'COMISSAO BALCAO'", navegador.Html);
         }
+
+        [Fact]
+        public void MotivoDeDesistenciaSemDescricaoERecusado()
+        {
+            // The reason is confirmed with its description left empty.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/CRM/Desistencia/FrmCad_AtendimentoDesistenciaMotivo.aspx"), new Dictionary<string, string> { ["txtDescricao"] = "" }, "menuIncluir");
+
+            Assert.Contains("window.alert('Campo Descrição Vazio.');", navegador.Scripts);
+        }
     }
 }

@@ -2,7 +2,7 @@
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PPanel ID="pnlPrincipal" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PHidden ID="hiddenMotivoPrimaryKey" runat="server" />
