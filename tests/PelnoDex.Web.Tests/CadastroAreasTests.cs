@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PelnoDex.Web.Tests
@@ -112,7 +113,7 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void ComissaoDeVendedorLancadaApareceNaLista()
+        public void ComissaoDeVendedorLancadaApareceNaListaEExcluidaSai()
         {
             // Launching the commission (company and description) stores it; the list loads it.
             const string lista = "/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx";
@@ -121,6 +122,14 @@ namespace PelnoDex.Web.Tests
 
             navegador.Abrir(PaginaCadastro.Lista(lista));
             Assert.Matches(@"addBulkGrid\('[^']*', \[.*'COMISSAO BALCAO'", navegador.Html);
+
+            // Its deletion, confirmed in the page's message box, removes it from the list.
+            var campos = PaginaCadastro.Selecionar(navegador, "COMISSAO BALCAO");
+            campos["result"] = "true";
+            navegador.Chamar(PaginaCadastro.Lista(lista), Regex.Match(navegador.Html, @"ctl00[\w$]*\$contentResourceManager\$").Value + "resourceManagerGenericoBase", "btnConfirmarExcluir_Click", campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            navegador.Abrir(PaginaCadastro.Lista(lista));
+            Assert.DoesNotContain("'COMISSAO BALCAO'", navegador.Html);
         }
 
         [Fact]
