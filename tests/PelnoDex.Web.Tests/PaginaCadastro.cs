@@ -182,5 +182,56 @@ namespace PelnoDex.Web.Tests
             Assert.Null(Falha(navegador));
             return Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
         }
+
+        /// <summary>
+        /// The open list's row that shows the given text, selected as a click on it posts it back:
+        /// the page's fields with the row's key in the grid's selection.
+        /// </summary>
+        public static Dictionary<string, string> Selecionar(Navegador navegador, string texto)
+        {
+            var linha = Regex.Match(navegador.Html, @"\{[^{}]*'" + Regex.Escape(texto) + @"'[^{}]*primaryKey:'([^']*)'\}");
+            Assert.True(linha.Success, "the list shows " + texto);
+            var campos = Campos(navegador);
+            campos[Controle(navegador, "rowSelectionModelGridPanel_gridPanelConsultaControl")] = linha.Groups[1].Value;
+            return campos;
+        }
+
+        /// <summary>
+        /// Changes the list's row that shows the given text as the user does: its "Editar" action
+        /// opens the edit form filled with the record, whose fields (by control id) are posted with
+        /// a click of its "Confirmar" button; the navigator holds the form's answer.
+        /// </summary>
+        public static void Editar(Navegador navegador, string pagina, string texto, IDictionary<string, string> valores)
+        {
+            string lista = Lista(pagina);
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, Controle(navegador, "btnEditar"), Selecionar(navegador, texto));
+            var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
+            Assert.True(aba.Success, "the list page opens the edit form");
+            string formulario = WebUtility.HtmlDecode(aba.Groups[1].Value);
+            navegador.Abrir(formulario);
+            Assert.Null(Falha(navegador));
+            var campos = Campos(navegador);
+            foreach (var valor in valores)
+                campos[Controle(navegador, valor.Key)] = valor.Value;
+            navegador.Clicar(formulario, Controle(navegador, "btnConfirmar"), campos);
+        }
+
+        /// <summary>
+        /// Deletes the list's row that shows the given text as the user does (the row selected, the
+        /// "Excluir" action confirmed) and opens the list again: its first load.
+        /// </summary>
+        public static string ExcluirEListar(Navegador navegador, string pagina, string texto)
+        {
+            string lista = Lista(pagina);
+            navegador.Abrir(lista);
+            var campos = Selecionar(navegador, texto);
+            campos["confirmaExclusao"] = "true";
+            navegador.Clicar(lista, Controle(navegador, "btnExcluir"), campos);
+            Assert.Null(Falha(navegador));
+            navegador.Abrir(lista);
+            Assert.Null(Falha(navegador));
+            return Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
+        }
     }
 }
