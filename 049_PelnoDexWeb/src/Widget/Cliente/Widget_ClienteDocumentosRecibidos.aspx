@@ -1,2 +1,6 @@
 <%@ Page Language="C#" CodeBehind="Widget_ClienteDocumentosRecebidos.aspx.cs" Inherits="PelnoDex.Web.Widget.Cliente.Widget_ClienteDocumentosRecibidos" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <div class="css-widget-total"><%= TotalGeral %></div>
+    <script type="text/javascript">var dataPoints = [<%= ScriptJson %>];</script>
+</asp:Content>

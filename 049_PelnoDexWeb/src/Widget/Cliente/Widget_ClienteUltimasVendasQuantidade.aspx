@@ -1,2 +1,6 @@
 <%@ Page Language="C#" CodeBehind="Widget_ClienteUltimasVendasQuantidade.aspx.cs" Inherits="PelnoDex.Web.Widget.Cliente.Widget_ClienteUltimasVendasQuantidade" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
+<asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
+    <div class="css-widget-total"><%= QuantidadeTotal %></div>
+    <script type="text/javascript">var dataPoints = [<%= ScriptJson %>];</script>
+</asp:Content>
