@@ -26,7 +26,7 @@ namespace PelnoDex.Web.Tests
                 return;
             // Two sales of this month to customer 9001 (3 x 10,00 and 2 x 8,00 of packaging 9001, one item cancelled) and a
             // cancelled sale; receivable installments: a duplicata overdue, one due today and one later, one paid, one cancelled,
-            // and a boleto due later.
+            // and a boleto due later; the overdue duplicata is the customer's.
             OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0",
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa) VALUES (9001, 'CLIENTE WIDGET', 'CLIENTE WIDGET', '39053344705', 'F')",
                 "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (9001, 9001)",
@@ -36,9 +36,13 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbOpr_AtendimentoItem (cAtendimentoItem, cAtendimento, cEmpresa, cProdutoEmbalagem, Quantidade, ValorTotalLiquido, Estado) VALUES " +
                 "(9001, 9001, 1, 9001, 3, 30, 0), (9002, 9001, 1, 9001, 7, 70, 1), (9003, 9002, 1, 9001, 4, 40, 0), (9004, 9003, 1, 9001, 2, 16, 0)",
                 "INSERT INTO TbOpr_Venda (cVenda, cEmpresa, cAtendimento, Data, Estado) VALUES (9001, 1, 9001, CURDATE(), 0), (9002, 1, 9002, CURDATE(), 10), (9003, 1, 9003, CURDATE(), 0)",
-                "INSERT INTO TbFin_DocumentoParcelaReceber (cDocumentoParcelaReceber, cEmpresa, Tipo, cDocumentoSituacao, ValorRestante, DataVencimento) VALUES " +
-                "(9001, 1, 1, 1, 100, DATE_SUB(CURDATE(), INTERVAL 5 DAY)), (9002, 1, 1, 6, 50, CURDATE()), (9003, 1, 1, 1, 25, DATE_ADD(CURDATE(), INTERVAL 5 DAY)), " +
-                "(9004, 1, 1, 2, 0, CURDATE()), (9005, 1, 1, 7, 80, CURDATE()), (9006, 1, 2, 1, 40, DATE_ADD(CURDATE(), INTERVAL 9 DAY))");
+                "INSERT IGNORE INTO TbCad_FinanceiroDocumentoSituacao (cDocumentoSituacao, Descricao) VALUES (1, 'ABERTO')",
+                "INSERT INTO TbFin_DocumentoContratoReceber (cDocumentoContratoReceber, cEmpresa, cCliente) VALUES (9001, 1, 9001)",
+                "INSERT INTO TbFin_DuplicataParcelaReceber (cDocumentoParcelaReceber, cDocumentoContratoReceber, cEmpresa) VALUES (9001, 9001, 1)",
+                "INSERT INTO TbFin_DocumentoParcelaReceber (cDocumentoParcelaReceber, cEmpresa, Tipo, cDocumentoSituacao, ValorRestante, DataVencimento, cDocumentoContratoReceber, ValorCapitalTotal, Persisted) VALUES " +
+                "(9001, 1, 1, 1, 100, DATE_SUB(CURDATE(), INTERVAL 5 DAY), 9001, 100, 1), (9002, 1, 1, 6, 50, CURDATE(), NULL, 50, 1), " +
+                "(9003, 1, 1, 1, 25, DATE_ADD(CURDATE(), INTERVAL 5 DAY), NULL, 25, 1), (9004, 1, 1, 2, 0, CURDATE(), NULL, 70, 1), (9005, 1, 1, 7, 80, CURDATE(), NULL, 80, 1), " +
+                "(9006, 1, 2, 1, 40, DATE_ADD(CURDATE(), INTERVAL 9 DAY), NULL, 40, 1)");
             semeado = site;
         }
 
@@ -74,6 +78,19 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ContasAReceberDoClienteMostraSuaDuplicataVencida()
+        {
+            var sitio = new Sitio(site.Url).Entrar();
+
+            // Its totals by type filter the installments by the contract's customer (a table the query reaches through the contract).
+            string html = sitio.Get("/Widget/Cliente/Widget_ClienteContasReceber.aspx?PrimaryKey=" + Chave("9001"));
+
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            string linhas = Regex.Replace(Regex.Match(html, @"addBulkGrid\('[^']*', \[(.*?)\]", RegexOptions.Singleline).Groups[1].Value, @"<span[^>]*>|<\\?/span>", "");
+            Assert.Matches(@"\{0:'Duplicata',1:'100.00',", linhas);
+        }
+
+        [Fact]
         public void HistoricoMensalDeVendasDaEmbalagem()
         {
             var sitio = new Sitio(site.Url).Entrar();
@@ -82,9 +99,8 @@ namespace PelnoDex.Web.Tests
 
             Assert.Equal(HttpStatusCode.OK, sitio.Status);
             string linhas = Regex.Match(html, @"addBulkGrid\('[^']*', \[(.*?)\]", RegexOptions.Singleline).Groups[1].Value;
-            Assert.Contains(DateTime.Today.Year.ToString(), linhas);
-            Assert.Contains("46", linhas);
-            Assert.Contains("9.2", linhas);
+            // This month: year, month, average unit value, quantity and net total of the valid items of the sales not cancelled.
+            Assert.Contains($"{{0:'{DateTime.Today.Year}',1:'{DateTime.Today.Month}',2:'9.20',3:'5',4:'46.00'", linhas);
         }
     }
 }
