@@ -24,11 +24,11 @@ namespace PelnoDex.Web.Tests
             this.site = site;
             if (semeado == site)
                 return;
-            // Two sales of this month to customer 9001 (3 x 10,00 and 2 x 8,00 of packaging 9001, one item cancelled) and a
+            // Customer 9001 registered today, two sales of this month to it (3 x 10,00 and 2 x 8,00 of packaging 9001, one item cancelled) and a
             // cancelled sale; receivable installments: a duplicata overdue, one due today and one later, one paid, one cancelled,
             // and a boleto due later; the overdue duplicata is the customer's.
             OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0",
-                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa) VALUES (9001, 'CLIENTE WIDGET', 'CLIENTE WIDGET', '39053344705', 'F')",
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa, DataInclusao) VALUES (9001, 'CLIENTE WIDGET', 'CLIENTE WIDGET', '39053344705', 'F', CURDATE())",
                 "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (9001, 9001)",
                 "INSERT INTO TbCad_Produto (cProduto, Descricao) VALUES (9001, 'SUCO')",
                 "INSERT INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, Descricao, QtdeEmbalagem, Fator) VALUES (9001, 9001, 'SUCO LATA', 1, 100)",
@@ -60,6 +60,17 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new object[] { 100m, 50m, 25m, 175m }, Linha("Duplicata"));
             Assert.Equal(new object[] { 0m, 0m, 40m, 40m }, Linha("Boleto"));
             Assert.Equal(new object[] { 100m, 50m, 65m, 215m }, Linha("Total"));
+        }
+
+        [Fact]
+        public void ResumoDiarioContaOsClientesCadastradosHoje()
+        {
+            var sitio = new Sitio(site.Url).Entrar();
+
+            var linhas = JArray.Parse(sitio.Post("/api/WidgetHome/GetClienteResumoDiario", "application/json", "{\"Page\":1,\"PageSize\":10}"));
+
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Equal("1", (string)linhas.Single()["Cliente"]);
         }
 
         [Fact]

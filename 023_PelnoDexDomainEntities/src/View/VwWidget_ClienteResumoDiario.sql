@@ -1,5 +1,4 @@
--- Today's customers: how many were registered today (Clientes) and how many were changed today (Quantidade). Named without the
--- leading space of its mapping's name: the queries write that name unquoted.
+-- Today's customers: how many were registered today (Clientes) and how many were changed today (Quantidade).
 CREATE OR REPLACE VIEW `VwWidget_ClienteResumoDiario` AS
 SELECT CAST(COUNT(CASE WHEN p.`DataInclusao` = CURDATE() THEN 1 END) AS CHAR) AS `Clientes`,
     COUNT(CASE WHEN p.`DataAlteracao` = CURDATE() THEN 1 END) AS `Quantidade`

@@ -4,10 +4,9 @@ using PelnoDex.Domain.Contracts;
 namespace PelnoDex.Domain.Entities.Widget.View
 {
     /// <summary>
-    /// The table name starts with a space, unlike the other views, and is passed on as written.
     /// Clientes maps to a string property while Quantidade is an int count.
     /// </summary>
-    [Table(Name = " VwWidget_ClienteResumoDiario",
+    [Table(Name = "VwWidget_ClienteResumoDiario",
     Description = @"View de Widget Clientes Resumo Diario",
     IsView = true,
     Resource = "View.VwWidget_ClienteResumoDiario.sql")]
