@@ -111,7 +111,7 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(HttpStatusCode.OK, sitio.Status);
             string linhas = Regex.Match(html, @"addBulkGrid\('[^']*', \[(.*?)\]", RegexOptions.Singleline).Groups[1].Value;
             // This month: year, month, average unit value, quantity and net total of the valid items of the sales not cancelled.
-            Assert.Contains($"{{0:'{DateTime.Today.Year}',1:'{DateTime.Today.Month}',2:'9.20',3:'5',4:'46.00'", linhas);
+            Assert.Contains($"{{0:'{DateTime.Today.Year}',1:'{DateTime.Today.Month}',2:'9,20',3:'5',4:'46,00'", linhas);
         }
     }
 }
