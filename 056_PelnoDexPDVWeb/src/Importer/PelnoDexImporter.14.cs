@@ -3,6 +3,7 @@ using Veltatec.Data;
 using Veltatec.Data.Framework;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
+using PelnoDex.Business.Operacoes.Atendimento;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -131,6 +132,151 @@ namespace PelnoDex.PDV.Web.Importer
 			catch (Exception ex)
 			{
 				return ResultComErro("AlterarComanda", ex);
+			}
+
+			return result;
+		}
+
+		/// <summary>
+		/// Moves the given items of an open atendimento to the one open on the destination comanda,
+		/// opening one there when the comanda is free. An item moved in part is split: the rest
+		/// stays on the source. Both atendimentos' totals are recalculated and the result is the
+		/// destination comanda's id, which the PDV refreshes.
+		/// </summary>
+		public override WsResult EfetuarTransferenciaAtendimentoGourmet(int empresaId, byte[] zippedAtendimentoTransferencia)
+		{
+			WsResult result = base.EfetuarTransferenciaAtendimentoGourmet(empresaId, zippedAtendimentoTransferencia);
+
+			try
+			{
+				if (!String.IsNullOrEmpty(result.Erro)) throw new InvalidOperationException(result.Erro);
+
+				AtendimentoMesaTransferencia transferencia = result.Result as AtendimentoMesaTransferencia;
+				if (transferencia?.AtendimentoMesa?.AtendimentoId == null || !transferencia.ComandaDestinoId.HasValue || transferencia.AtendimentoMesaItens == null) throw new InvalidOperationException(INFORMACAO_INVALIDA_EXPORTACAO);
+
+				double atendimentoId = transferencia.AtendimentoMesa.AtendimentoId.Value;
+				double comandaId = transferencia.ComandaDestinoId.Value;
+
+				using (var manager = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+				{
+					try
+					{
+						manager.BeginTransaction();
+
+						AtendimentoVO atendimentoElretec = new AtendimentoVO();
+						atendimentoElretec = GetAtendimento(manager,
+							empresaId,
+							atendimentoId,
+							ExpressionList.New(() => atendimentoElretec.Id, () => atendimentoElretec.Empresa.Id, () => atendimentoElretec.Comanda.Id, () => atendimentoElretec.Estado));
+
+						if (atendimentoElretec == null) throw new InvalidOperationException(string.Format("Atendimento '{0}' inválido no Sistema Gestor.", atendimentoId));
+						if (atendimentoElretec.Estado != PelnoDex.Domain.Enums.Atendimento.AtendimentoEstadoEnum.Aberto) throw new InvalidOperationException(string.Format("O atendimento '{0}' encontra-se {1} no Sistema Gestor.{2}Não é possível transferir itens.", atendimentoId, atendimentoElretec.Estado.Description(), PelnoDexImporter.NewLine(1)));
+
+						ComandaVW comandaElretec = new ComandaVW();
+						comandaElretec = GetComandaVW(manager,
+							empresaId,
+							comandaId,
+							ExpressionList.New(
+								() => comandaElretec.Id,
+								() => comandaElretec.Descricao,
+								() => comandaElretec.Empresa.Id,
+								() => comandaElretec.Atendimento.Id, () => comandaElretec.Atendimento.Empresa.Id));
+
+						// The open atendimento of the destination comanda receives the items; a free
+						// comanda gets a new one for the consumer customer, as an order would.
+						AtendimentoVO atendimentoDestinoElretec = comandaElretec.Atendimento;
+						if (atendimentoDestinoElretec?.Id == atendimentoElretec.Id) throw new InvalidOperationException(string.Format("Comanda '{0}' ({1}) é a comanda do atendimento '{2}' no Sistema Gestor.", comandaElretec.Id, comandaElretec.DefaultText, atendimentoId));
+						if (atendimentoDestinoElretec == null)
+						{
+							var empresaElretec = comandaElretec.Empresa;
+							var vendedorElretec = PelnoDexIntegratorBusiness.NewVendedorLoaded(transferencia.AtendimentoMesa.VendedorId);
+							var usuarioElretec = PelnoDexIntegratorBusiness.NewUsuarioLoaded(transferencia.AtendimentoMesa.OperadorId);
+							atendimentoDestinoElretec = GravarNovoAtendimento(manager, empresaElretec, usuarioElretec, GetClienteConsumidor(manager, empresaElretec), vendedorElretec);
+							atendimentoDestinoElretec.Comanda = PelnoDexIntegratorBusiness.NewComandaLoaded(comandaElretec.Id, comandaElretec.Descricao, empresaElretec);
+							atendimentoDestinoElretec.IsPdv = true;
+							manager.Save(atendimentoDestinoElretec, () => atendimentoDestinoElretec.Comanda, () => atendimentoDestinoElretec.IsPdv);
+						}
+
+						foreach (AtendimentoMesaItem atendimentoMesaItem in transferencia.AtendimentoMesaItens)
+						{
+							AtendimentoItemVO itemElretec = new AtendimentoItemVO();
+							itemElretec = PelnoDexIntegratorBusiness.GetAtendimentoItem(manager, atendimentoElretec, atendimentoMesaItem.ItemId,
+								ExpressionList.New(() => itemElretec.Id, () => itemElretec.ProdutoEmbalagem.Id, () => itemElretec.Ean, () => itemElretec.Descricao, () => itemElretec.DataInclusao, () => itemElretec.Quantidade, () => itemElretec.PrecoCompra, () => itemElretec.PrecoCusto, () => itemElretec.PrecoAtacado, () => itemElretec.QtdeMinimaPrecoAtacado, () => itemElretec.IdTabelaPreco, () => itemElretec.PrecoVenda, () => itemElretec.ValorUnitarioBruto, () => itemElretec.ValorUnitarioLiquido, () => itemElretec.ValorTotalBruto, () => itemElretec.ValorTotalLiquido, () => itemElretec.Vendedor.Id, () => itemElretec.PontoVenda.Id, () => itemElretec.AtendimentoMesaPedido.Id, () => itemElretec.AtendimentoKit.Id, () => itemElretec.Estado, () => itemElretec.Observacao, () => itemElretec.AcrescimoAdicionalValor, () => itemElretec.DescontoAdicionalValor, () => itemElretec.HasAdicional));
+
+							if (itemElretec == null) throw new InvalidOperationException(string.Format("Item '{0}' (Atendimento: {1}) inválido no Sistema Gestor.", atendimentoMesaItem.ItemId, atendimentoId));
+							if (atendimentoMesaItem.Quantidade <= 0 || atendimentoMesaItem.Quantidade > itemElretec.Quantidade) throw new InvalidOperationException(string.Format("Quantidade {0} do item '{1}' inválida para transferência (Quantidade no Sistema Gestor: {2}).", atendimentoMesaItem.Quantidade, atendimentoMesaItem.ItemId, itemElretec.Quantidade));
+
+							if (atendimentoMesaItem.Quantidade == itemElretec.Quantidade)
+							{
+								itemElretec.Atendimento = atendimentoDestinoElretec;
+								manager.Save(itemElretec, () => itemElretec.Atendimento);
+								continue;
+							}
+
+							// Part of the quantity: a copy of the item takes that share of the totals to
+							// the destination, and the item on the source keeps the rest.
+							decimal fracao = atendimentoMesaItem.Quantidade / itemElretec.Quantidade;
+							AtendimentoItemVO itemTransferidoElretec = new AtendimentoItemVO
+							{
+								Atendimento = atendimentoDestinoElretec,
+								ProdutoEmbalagem = itemElretec.ProdutoEmbalagem,
+								Ean = itemElretec.Ean,
+								Descricao = itemElretec.Descricao,
+								DataInclusao = itemElretec.DataInclusao,
+								Quantidade = atendimentoMesaItem.Quantidade,
+								PrecoCompra = itemElretec.PrecoCompra,
+								PrecoCusto = itemElretec.PrecoCusto,
+								PrecoAtacado = itemElretec.PrecoAtacado,
+								QtdeMinimaPrecoAtacado = itemElretec.QtdeMinimaPrecoAtacado,
+								IdTabelaPreco = itemElretec.IdTabelaPreco,
+								PrecoVenda = itemElretec.PrecoVenda,
+								ValorUnitarioBruto = itemElretec.ValorUnitarioBruto,
+								ValorUnitarioLiquido = itemElretec.ValorUnitarioLiquido,
+								ValorTotalBruto = itemElretec.ValorTotalBruto * fracao,
+								ValorTotalLiquido = itemElretec.ValorTotalLiquido * fracao,
+								Vendedor = itemElretec.Vendedor,
+								PontoVenda = itemElretec.PontoVenda,
+								AtendimentoMesaPedido = itemElretec.AtendimentoMesaPedido,
+								AtendimentoKit = itemElretec.AtendimentoKit,
+								Estado = itemElretec.Estado,
+								Observacao = itemElretec.Observacao,
+								AcrescimoAdicionalValor = itemElretec.AcrescimoAdicionalValor * fracao,
+								DescontoAdicionalValor = itemElretec.DescontoAdicionalValor * fracao,
+								HasAdicional = itemElretec.HasAdicional
+							};
+							manager.Save(itemTransferidoElretec, ExpressionList.New(() => itemTransferidoElretec.Atendimento, () => itemTransferidoElretec.ProdutoEmbalagem, () => itemTransferidoElretec.Ean, () => itemTransferidoElretec.Descricao, () => itemTransferidoElretec.DataInclusao, () => itemTransferidoElretec.Quantidade, () => itemTransferidoElretec.PrecoCompra, () => itemTransferidoElretec.PrecoCusto, () => itemTransferidoElretec.PrecoAtacado, () => itemTransferidoElretec.QtdeMinimaPrecoAtacado, () => itemTransferidoElretec.IdTabelaPreco, () => itemTransferidoElretec.PrecoVenda, () => itemTransferidoElretec.ValorUnitarioBruto, () => itemTransferidoElretec.ValorUnitarioLiquido, () => itemTransferidoElretec.ValorTotalBruto, () => itemTransferidoElretec.ValorTotalLiquido, () => itemTransferidoElretec.Vendedor, () => itemTransferidoElretec.PontoVenda, () => itemTransferidoElretec.AtendimentoMesaPedido, () => itemTransferidoElretec.AtendimentoKit, () => itemTransferidoElretec.Estado, () => itemTransferidoElretec.Observacao, () => itemTransferidoElretec.AcrescimoAdicionalValor, () => itemTransferidoElretec.DescontoAdicionalValor, () => itemTransferidoElretec.HasAdicional));
+
+							itemElretec.Quantidade -= itemTransferidoElretec.Quantidade;
+							itemElretec.ValorTotalBruto -= itemTransferidoElretec.ValorTotalBruto;
+							itemElretec.ValorTotalLiquido -= itemTransferidoElretec.ValorTotalLiquido;
+							itemElretec.AcrescimoAdicionalValor -= itemTransferidoElretec.AcrescimoAdicionalValor;
+							itemElretec.DescontoAdicionalValor -= itemTransferidoElretec.DescontoAdicionalValor;
+							manager.Save(itemElretec, () => itemElretec.Quantidade, () => itemElretec.ValorTotalBruto, () => itemElretec.ValorTotalLiquido, () => itemElretec.AcrescimoAdicionalValor, () => itemElretec.DescontoAdicionalValor);
+						}
+
+						// The totals of both atendimentos are recalculated from their stored items.
+						foreach (AtendimentoVO atendimento in new[] { atendimentoElretec, atendimentoDestinoElretec })
+						{
+							atendimento.ValorTotalBruto = AtendimentoBusiness.GetValorTotalBruto(manager, atendimento);
+							atendimento.ValorTotalLiquido = AtendimentoBusiness.GetValorTotalLiquido(manager, atendimento);
+							manager.Save(atendimento, () => atendimento.ValorTotalBruto, () => atendimento.ValorTotalLiquido);
+						}
+
+						result.Result = comandaId;
+						result.Count = 1;
+
+						manager.CommitTransaction();
+					}
+					catch
+					{
+						manager.RollbackTransaction();
+						throw;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				return ResultComErro("EfetuarTransferenciaAtendimentoGourmet", ex);
 			}
 
 			return result;
