@@ -168,5 +168,47 @@ namespace PelnoDex.PDV.Tests
             Assert.Contains(mensagens, m => m.Contains("Comanda deve ser diferente de"));
             Assert.Equal(80, Convert.ToInt32(backOffice.Value("SELECT cAtendimento FROM TbOpr_AtendimentoItem WHERE cAtendimentoItem = 1")));
         }
+
+        [Fact]
+        public void Transfer_OneOfTheItemsUnitsGoesToTheFreeTablesNewAttendance()
+        {
+            var painel = Abrir(22);
+            AtendimentoMesaHelper.ReceiveAndGetComanda(23);
+
+            // The supervisor's dialog of the transfer is owned by the program's first open form (the
+            // shown main window, which the tests keep hidden): a plain window stands there.
+            var janela = new Form();
+            Tela.NaTela(() => janela.Show());
+            var mensagens = Executar(painel, "EfetuarTransferencia", form =>
+            {
+                if (form is FrmAtendimentoMesaEfetuaTransferencia)
+                {
+                    Digitar(form, "txtComandaDestino", "23");
+                    // Enter on the item asks its quantity (a modal of its own, answered below) and
+                    // the selection is confirmed, after this answer returns.
+                    var itens = Dialogo.Campo<DataGridView>(form, "dataGrid");
+                    var passos = new System.Windows.Forms.Timer { Interval = 300 };
+                    passos.Tick += (s, e) =>
+                    {
+                        passos.Dispose();
+                        itens.CurrentCell = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<DataGridViewCell>(itens.Rows[0].Cells), c => c.Visible);
+                        Dialogo.Chamar(form, "DataGrid_KeyDown", itens, new KeyEventArgs(Keys.Return));
+                        ((FrmAtendimentoMesaEfetuaTransferencia)form).BtnConfirmar.PerformClick();
+                    };
+                    passos.Start();
+                }
+                else if (form is FrmAtendimentoMesaEfetuaTransferenciaInformaQtde)
+                {
+                    Dialogo.Campo<TextBox>(form, "txtQuantidade").Text = "1";
+                    ((FrmAtendimentoMesaEfetuaTransferenciaInformaQtde)form).BtnConfirmar.PerformClick();
+                }
+            });
+            Tela.NaTela(() => janela.Close());
+
+            Assert.Empty(mensagens);
+            Assert.Equal(23, Convert.ToInt32(backOffice.Value("SELECT a.cComanda FROM TbOpr_AtendimentoItem i JOIN TbOpr_Atendimento a ON a.cAtendimento = i.cAtendimento WHERE i.cAtendimentoItem <> 1 AND i.Quantidade = 1")));
+            Assert.Equal(1m, Convert.ToDecimal(backOffice.Value("SELECT Quantidade FROM TbOpr_AtendimentoItem WHERE cAtendimentoItem = 1 AND cAtendimento = 80")));
+            Assert.Equal(25m, Convert.ToDecimal(backOffice.Value("SELECT ValorTotalLiquido FROM TbOpr_Atendimento WHERE cAtendimento = 80")));
+        }
     }
 }
