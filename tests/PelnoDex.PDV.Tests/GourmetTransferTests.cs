@@ -172,6 +172,9 @@ namespace PelnoDex.PDV.Tests
         [Fact]
         public void Transfer_OneOfTheItemsUnitsGoesToTheFreeTablesNewAttendance()
         {
+            // The item has an add-on (3.00 a unit).
+            backOffice.Execute("DELETE FROM TbOpr_AtendimentoItemAdicional", "INSERT IGNORE INTO TbCad_ProdutoAdicionalCategoriaItem (cProdutoAdicionalCategoriaItem) VALUES (5)",
+                "INSERT INTO TbOpr_AtendimentoItemAdicional (cAtendimentoItemAdicional, cAtendimentoItem, cProdutoAdicionalCategoriaItem, ProdutoAdicionalTipo, Quantidade, Valor, ValorTotal) VALUES (1, 1, 5, 0, 1, 3, 3)");
             var painel = Abrir(22);
             AtendimentoMesaHelper.ReceiveAndGetComanda(23);
 
@@ -209,6 +212,8 @@ namespace PelnoDex.PDV.Tests
             Assert.Equal(23, Convert.ToInt32(backOffice.Value("SELECT a.cComanda FROM TbOpr_AtendimentoItem i JOIN TbOpr_Atendimento a ON a.cAtendimento = i.cAtendimento WHERE i.cAtendimentoItem <> 1 AND i.Quantidade = 1")));
             Assert.Equal(1m, Convert.ToDecimal(backOffice.Value("SELECT Quantidade FROM TbOpr_AtendimentoItem WHERE cAtendimentoItem = 1 AND cAtendimento = 80")));
             Assert.Equal(25m, Convert.ToDecimal(backOffice.Value("SELECT ValorTotalLiquido FROM TbOpr_Atendimento WHERE cAtendimento = 80")));
+            // The unit moved carries the item's add-on.
+            Assert.Equal(3m, Convert.ToDecimal(backOffice.Value("SELECT d.ValorTotal FROM TbOpr_AtendimentoItemAdicional d JOIN TbOpr_AtendimentoItem i ON i.cAtendimentoItem = d.cAtendimentoItem WHERE i.cAtendimento <> 80 AND d.cProdutoAdicionalCategoriaItem = 5")));
         }
     }
 }

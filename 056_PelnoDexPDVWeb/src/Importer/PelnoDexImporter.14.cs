@@ -245,6 +245,13 @@ namespace PelnoDex.PDV.Web.Importer
 								HasAdicional = itemElretec.HasAdicional
 							};
 							manager.Save(itemTransferidoElretec, ExpressionList.New(() => itemTransferidoElretec.Atendimento, () => itemTransferidoElretec.ProdutoEmbalagem, () => itemTransferidoElretec.Ean, () => itemTransferidoElretec.Descricao, () => itemTransferidoElretec.DataInclusao, () => itemTransferidoElretec.Quantidade, () => itemTransferidoElretec.PrecoCompra, () => itemTransferidoElretec.PrecoCusto, () => itemTransferidoElretec.PrecoAtacado, () => itemTransferidoElretec.QtdeMinimaPrecoAtacado, () => itemTransferidoElretec.IdTabelaPreco, () => itemTransferidoElretec.PrecoVenda, () => itemTransferidoElretec.ValorUnitarioBruto, () => itemTransferidoElretec.ValorUnitarioLiquido, () => itemTransferidoElretec.ValorTotalBruto, () => itemTransferidoElretec.ValorTotalLiquido, () => itemTransferidoElretec.Vendedor, () => itemTransferidoElretec.PontoVenda, () => itemTransferidoElretec.AtendimentoMesaPedido, () => itemTransferidoElretec.AtendimentoKit, () => itemTransferidoElretec.Estado, () => itemTransferidoElretec.Observacao, () => itemTransferidoElretec.AcrescimoAdicionalValor, () => itemTransferidoElretec.DescontoAdicionalValor, () => itemTransferidoElretec.HasAdicional));
+							// The copy's unit price includes the item's add-ons (per unit): it carries their rows too.
+							foreach (AtendimentoItemAdicionalVO adicional in PelnoDexIntegratorBusiness.GetAtendimentoItemAdicionalCollection(manager, empresaId, atendimentoId, itemElretec.Id.Value))
+							{
+								manager.Save(new AtendimentoItemAdicionalVO { AtendimentoItem = itemTransferidoElretec, ProdutoAdicionalCategoriaItem = adicional.ProdutoAdicionalCategoriaItem, ProdutoEmbalagemBase = adicional.ProdutoEmbalagemBase, QtdeEmbalagem = adicional.QtdeEmbalagem,
+									ProdutoAdicionalCategoriaItemModificador = adicional.ProdutoAdicionalCategoriaItemModificador, ProdutoEmbalagemModificador = adicional.ProdutoEmbalagemModificador, QtdeEmbalagemModificador = adicional.QtdeEmbalagemModificador,
+									ProdutoAdicionalTipo = adicional.ProdutoAdicionalTipo, Quantidade = adicional.Quantidade, Valor = adicional.Valor, ValorTotal = adicional.ValorTotal });
+							}
 
 							itemElretec.Quantidade -= itemTransferidoElretec.Quantidade;
 							itemElretec.ValorTotalBruto -= itemTransferidoElretec.ValorTotalBruto;
