@@ -48,6 +48,7 @@ namespace PelnoDex.Core
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx", typeof(EfdCstIpiVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ISSQN.aspx", typeof(EfdCstIssqnVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_PIS.aspx", typeof(EfdCstPisVO) },
+            { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_NCM.aspx", typeof(EfdNcmVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_MensagemNFe.aspx", typeof(PelnoDex.Domain.Entities.Cadastro.EFD.MensagemNFeVO) },
             { "~/Cadastros/NotaFiscal/Agua/Tabelas/FrmCad_AguaCodigoConsumo.aspx", typeof(CodigoConsumoAguaVO) },
             { "~/Cadastros/NotaFiscal/Energia/Tabelas/FrmCad_EnergiaCodigoConsumo.aspx", typeof(CodigoConsumoEnergiaVO) },

@@ -56,7 +56,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalDetalharDependecia.aspx"] = "opened from a row (NotaPropria)",
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaCartaCorrecao.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaCartaCorrecaoOperacao.aspx"] = "opened from a row (PrimaryKey)",
-            ["~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorOperacao.aspx"] = "open: answers 500 on its first load (not yet looked into)",
             ["~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx"] = "opened from a payment (Operacao)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
             ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
@@ -69,7 +68,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Estoque/FrmSaidaDiversaEstoque.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Supervisao/FrmSupervisaoLiberacao.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
-            ["~/Operacoes/Compra/FrmPedidoCompraOperacao.aspx"] = "open: search button set on a grid with no toolbar items",
             ["~/Operacoes/Estoque/FrmEstoqueBalanco.aspx"] = "open: menu items added to a search panel not yet built (OnInit)",
             ["~/Operacoes/Estorno/FrmVendaEstorno.aspx"] = "open: company filter missing for the user's company grid control",
         };

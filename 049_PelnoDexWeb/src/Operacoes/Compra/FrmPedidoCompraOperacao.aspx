@@ -59,7 +59,7 @@
     <uc1:PTextBox ID="txtProdutoBonificadoPrecoLiquido" runat="server" />
     <uc1:PPanel ID="PPanel2" runat="server" />
     <ext:Toolbar ID="Toolbar1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
     <uc1:PPanel ID="PPanel3" runat="server" />
@@ -113,8 +113,11 @@
     <uc1:PPanel ID="pnlProdutosFornecedor" runat="server" />
     <ext:BorderLayout ID="BorderLayout3" runat="server" />
     <uc1:PPanel ID="PPanel15" runat="server" />
-    <ext:Toolbar ID="toolBarProdutosFornecedor" runat="server" />
-    <uc1:PButton ID="btnAcoesProdutosFornecedor" runat="server" />
+    <ext:Toolbar ID="toolBarProdutosFornecedor" runat="server">
+        <Items>
+            <uc1:PButton ID="btnAcoesProdutosFornecedor" runat="server" />
+        </Items>
+    </ext:Toolbar>
     <ext:Menu ID="menu2" runat="server" />
     <uc1:PMenuItem ID="menuIncluirProdutoFornecedor" runat="server" />
     <uc2:UcGridPanel ID="gridProdutosFornecedor" runat="server" />
