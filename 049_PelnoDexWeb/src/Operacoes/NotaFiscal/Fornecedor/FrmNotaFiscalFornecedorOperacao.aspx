@@ -47,7 +47,7 @@
     <uc1:PTextBox ID="txtQuantidadeDividirProdutoNaoCadastrado" runat="server" />
     <uc1:PPanel ID="PPanel19" runat="server" />
     <ext:Toolbar ID="Toolbar3" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:TabPanel ID="tabPanel" runat="server" />
@@ -263,7 +263,7 @@
     <uc1:PDateBox ID="txtProdutoDataVencimento" runat="server" />
     <ext:DisplayField ID="displayFieldProdutoDataVencimento" runat="server" />
     <ext:DisplayField ID="DisplayField2" runat="server" />
-    <uc1:PTriggerField ID="txtProdutoQuantidade" runat="server" />
+    <uc1:PTriggerField ID="txtProdutoQuantidade" runat="server" TipoDeDado="NumericReal" />
     <uc1:PTextBox ID="txtProdutoPrecoUnitarioBruto" runat="server" />
     <uc1:PTextBox ID="txtProdutoDescontoPercentual" runat="server" />
     <uc1:PPanel ID="PPanel14" runat="server" />
