@@ -35,6 +35,11 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("INTRANET DE VENDAS", lista);
             Assert.DoesNotContain("INTRANET DE COMPRAS", lista);
             Assert.Contains("\\\"Total\\\":1", lista);
+
+            // Without a login the route refuses the call
+            var anonimo = new Sitio(site.Url);
+            Buscar(anonimo, "VENDAS");
+            Assert.Equal(HttpStatusCode.Unauthorized, anonimo.Status);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" CodeBehind="FrmPrintReport.aspx.cs" Inherits="PelnoDex.Web.Relatorios.FrmPrintReport" %>
+<%@ Register Assembly="FastReport" Namespace="FastReport.Web" TagPrefix="cc1" %>
 
 <!DOCTYPE html>
 <html>
@@ -8,6 +9,7 @@
 <body>
     <form id="form1" runat="server">
         <ext:ResourceManager ID="resourceManagerGenerico" runat="server" />
+        <cc1:WebReport ID="reportViewer" runat="server" />
     </form>
 </body>
 </html>

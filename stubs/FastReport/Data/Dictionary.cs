@@ -26,11 +26,10 @@ namespace FastReport.Data
         public ParameterCollection Parameters { get; } = new ParameterCollection();
 
         /// <summary>
-        /// Forgets the value and the expression.
+        /// Forgets the expression; the value stays (the site sets it before Clear as well as after).
         /// </summary>
         public void Clear()
         {
-            Value = null;
             Expression = null;
         }
     }

@@ -20,7 +20,8 @@ namespace PelnoDex.Web.MVC.Filters
                 // A missing session also throws, and the catch below turns that into 401 as well.
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(HttpContext.Current.Session);
 
-                if (usuario == null)
+                // With no user in the session the lookup gives a bare user of id 0 (see PageUtils.TryGetUsuarioLogadoId).
+                if ((usuario?.Id ?? 0) == 0)
                 {
                     actionContext.Response = new HttpResponseMessage(HttpStatusCode.Unauthorized);
                 }
