@@ -70,9 +70,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_Bairro (cBairro, Nome) VALUES (1, 'CENTRO')",
                 "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES " +
                 "(1, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1, 1), (2, 2, '80010000', 'RUA DAS FLORES', '200', 4106902, 1, 1)",
-                // A person's view joins its default address (the view's SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_Pessoa AS SELECT p.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en " +
-                "WHERE en.cPessoa = p.cPessoa AND en.Padrao = 1) AS cEndereco, NULL AS cFone, NULL AS cEmail FROM TbCad_Pessoa p",
                 // The models and the purchase CFOP, and a box of 12 units of a product
                 "INSERT INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA'), ('01', 'NOTA FISCAL')",
                 "INSERT INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (1102, 'COMPRA PARA COMERCIALIZACAO', 1)",
@@ -92,9 +89,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (3), (4)",
                 "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES (3, 3, '80030000', 'RUA DO CLIENTE', '300', 4106902, 1, 1)",
                 "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (9, 4)",
-                // The company's view joins its default address and phone (the view's SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_Empresa AS SELECT e.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en WHERE en.cPessoa = e.cPessoa AND en.Padrao = 1) AS cEndereco, " +
-                "(SELECT MIN(f.cFone) FROM TbCad_PessoaFone f WHERE f.cPessoa = e.cPessoa) AS cFone FROM TbCad_Empresa e",
                 // The sale CFOP, the Simples Nacional regime, and a product with its NCM in the box of 12
                 "INSERT INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5102, 'VENDA DE MERCADORIA', 0)",
                 "INSERT IGNORE INTO TbCad_EFD_RegimeFiscal (cRegimeFiscal, Descricao) VALUES (1, 'SIMPLES NACIONAL')",

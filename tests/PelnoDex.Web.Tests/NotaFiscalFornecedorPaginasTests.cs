@@ -33,9 +33,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_Municipio (cMunicipio, Nome, UF, cUF, cPais, Sistema) VALUES (4106902, 'CURITIBA', 'PR', 41, 1058, 1)",
                 "INSERT IGNORE INTO TbCad_Bairro (cBairro, Nome) VALUES (1, 'CENTRO')",
                 "INSERT IGNORE INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES (20, 20, '80010000', 'RUA DAS FLORES', '200', 4106902, 1, 1)",
-                // the people's view joins their default address (its SQL is not in the tree), as NotaFiscalPaginasTests has it
-                "CREATE OR REPLACE VIEW VwCad_Pessoa AS SELECT p.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en " +
-                "WHERE en.cPessoa = p.cPessoa AND en.Padrao = 1) AS cEndereco, NULL AS cFone, NULL AS cEmail FROM TbCad_Pessoa p",
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('01', 'NOTA FISCAL')",
                 "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (1102, 'COMPRA PARA COMERCIALIZACAO', 1)",
                 "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('102', '2026-01-01', 1)",

@@ -57,11 +57,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (3, 'MARIA CLIENTE', '15877516663', 'F'), (4, 'CONSUMIDOR', '', 'F')",
                 "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (3), (4)",
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (9, 4)",
-                // The views of the people and companies join their default address and phone (their SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_Pessoa AS SELECT p.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en " +
-                "WHERE en.cPessoa = p.cPessoa AND en.Padrao = 1) AS cEndereco, NULL AS cFone, NULL AS cEmail FROM TbCad_Pessoa p",
-                "CREATE OR REPLACE VIEW VwCad_Empresa AS SELECT e.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en WHERE en.cPessoa = e.cPessoa AND en.Padrao = 1) AS cEndereco, " +
-                "(SELECT MIN(f.cFone) FROM TbCad_PessoaFone f WHERE f.cPessoa = e.cPessoa) AS cFone FROM TbCad_Empresa e",
                 // The model, the sale CFOP and the item's tax codes; a product with its NCM in a box of 12
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
                 "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5102, 'VENDA DE MERCADORIA', 0), (1102, 'COMPRA PARA COMERCIALIZACAO', 1)",

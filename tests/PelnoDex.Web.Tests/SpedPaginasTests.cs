@@ -27,12 +27,7 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_Municipio (cMunicipio, Nome, UF, cUF, cPais, Sistema) VALUES (4106902, 'CURITIBA', 'PR', 41, 1058, 1)",
                 "INSERT IGNORE INTO TbCad_Bairro (cBairro, Nome) VALUES (1, 'CENTRO')",
                 "INSERT IGNORE INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES (1, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1, 1)",
-                "INSERT IGNORE INTO TbCad_PessoaFone (cFone, cPessoa, Fone, Padrao) VALUES (1, 1, '4133334444', 1)",
-                // The views of the people and companies join their default address and phone (their SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_Pessoa AS SELECT p.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en " +
-                "WHERE en.cPessoa = p.cPessoa AND en.Padrao = 1) AS cEndereco, NULL AS cFone, NULL AS cEmail FROM TbCad_Pessoa p",
-                "CREATE OR REPLACE VIEW VwCad_Empresa AS SELECT e.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en WHERE en.cPessoa = e.cPessoa AND en.Padrao = 1) AS cEndereco, " +
-                "(SELECT MIN(f.cFone) FROM TbCad_PessoaFone f WHERE f.cPessoa = e.cPessoa) AS cFone FROM TbCad_Empresa e");
+                "INSERT IGNORE INTO TbCad_PessoaFone (cFone, cPessoa, Fone, Padrao) VALUES (1, 1, '4133334444', 1)");
         }
 
         private string Botao(Navegador navegador, string texto)
