@@ -41,11 +41,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueInicial, EstoqueAtual) VALUES (200, 1, 10, 10)",
                 "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
                 "INSERT IGNORE INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 200, 12.50)",
-                // the product search view per company, with its stock (the views' SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT E.cEmpresa, PE.cProduto, NULL AS cProdutoReferencia, NULL AS EntradasNFe, NULL AS SaidasNFe, NULL AS SaidasECF, " +
-                "NULL AS EntregaFutura, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual, NULL AS ValorReal, NULL AS DiasSemMovimentacao, NULL AS DataHoraUltimaMovimentacao, NULL AS cOperacaoImagem, " +
-                "0 AS IsPromocaoAtiva, F.*, F.cProdutoEmbalagem AS cProdutoEmbalagemPreferencia FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem " +
-                "CROSS JOIN TbCad_Empresa E LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
                 "INSERT IGNORE INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo) VALUES (1, 'DINHEIRO', 1, 0)",
                 "INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, UsaMaxParcelas, Compra) VALUES (1, 1, 'A VISTA', 1, 0, 0, 1)",
                 "INSERT IGNORE INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (3, 1, 'CAIXA BALCAO', 0, 1)",

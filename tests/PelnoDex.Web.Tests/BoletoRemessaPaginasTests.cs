@@ -26,7 +26,7 @@ namespace PelnoDex.Web.Tests
         {
             this.site = site;
             Executar(
-                // The company's address; the payer, a customer with his address in Curitiba (the customers' view joins it: its SQL is not in the tree)
+                // The company's address; the payer, a customer with his address in Curitiba
                 "INSERT IGNORE INTO TbCad_UF (cUF, Nome, UF, Sistema) VALUES (41, 'PARANA', 'PR', 1)",
                 "INSERT IGNORE INTO TbCad_Municipio (cMunicipio, Nome, UF, cUF, Sistema) VALUES (4106902, 'CURITIBA', 'PR', 41, 1)",
                 "INSERT IGNORE INTO TbCad_Bairro (cBairro, Nome) VALUES (1, 'CENTRO')",
@@ -35,8 +35,6 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES " +
                 "(30, 30, '80040000', 'RUA DO PAGADOR', '40', 4106902, 1, 1), (1, 1, '80020310', 'RUA XV DE NOVEMBRO', '100', 4106902, 1, 1)",
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (30, 30)",
-                "CREATE OR REPLACE VIEW VwCad_Cliente AS SELECT c.*, (SELECT MIN(en.cEndereco) FROM TbCad_PessoaEndereco en WHERE en.cPessoa = c.cPessoa AND en.Padrao = 1) AS cEndereco, " +
-                "NULL AS cFone, NULL AS cEmail, NULL AS cReferencia, NULL AS cPessoaHistorico, 0 AS Bloqueado, 0 AS ValorLimite FROM TbCad_Cliente c",
                 // The company's Banco do Brasil account and its slip agreement (wallet 17, CNAB 240, its movement codes);
                 // a second agreement on it without them
                 "INSERT IGNORE INTO TbCad_FinanceiroBanco (cBanco, Descricao) VALUES (1, 'BANCO DO BRASIL')",

@@ -58,26 +58,7 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_FinanceiroContaBancaria (cContaBancaria, Descricao, Agencia, NumeroConta, cEmpresa, Ativo) VALUES " +
                 "(1, 'BANCO A', '0001', '1000-1', 1, 1), (2, 'BANCO B', '0002', '2000-2', 1, 1)",
                 "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, cEmpresa, Descricao, Ativo) VALUES (1, 1, 'COFRE', 1)",
-                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (1, 1, 'CAIXA 1', 0, 1), (2, 1, 'CAIXA 2', 0, 1)",
-                // A register's movements: its cash and its documents (the view's SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwOpr_FinanceiroRegistradoraMovimentacao AS " +
-                "SELECT cRegistradoraMovimentacaoEspecie AS cRegistradoraMovimentacao, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, 1 AS Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
-                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie UNION ALL " +
-                "SELECT cRegistradoraMovimentacaoDocumento, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
-                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoDocumento",
-                // An event's batch with the count of its tickets not cancelled (the view's SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwOpr_EventoLote AS SELECT L.*, (SELECT COUNT(*) FROM TbOpr_EventoIngresso I " +
-                "WHERE I.cEventoLote = L.cEventoLote AND I.IsCancelado = 0) AS QuantidadeLancada FROM TbOpr_EventoLote L",
-                // A table (comanda) with its open service; a packaging's price in each company with its stock;
-                // the users' preferences as columns (the views' SQL is not in the tree)
-                "CREATE OR REPLACE VIEW VwCad_Comanda AS SELECT C.*, A.cAtendimento IS NOT NULL AS IsAberta, A.cAtendimento, A.cCliente " +
-                "FROM TbCad_Comanda C LEFT JOIN TbOpr_Atendimento A ON A.cComanda = C.cComanda AND A.Estado = 1",
-                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT F.*, E.cEmpresa, PE.cProduto, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual " +
-                "FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem CROSS JOIN TbCad_Empresa E " +
-                "LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
-                "CREATE OR REPLACE VIEW VwSys_UsuarioParametro AS SELECT C.cUsuario, C.cEmpresa, " +
-                "MAX(CASE WHEN P.`Key` = 'AtendimentoVendedor' THEN C.Value END) AS AtendimentoVendedor, MAX(CASE WHEN P.`Key` = 'RegistradoraPadrao' THEN C.Value END) AS RegistradoraPadrao " +
-                "FROM TbCad_UsuarioParametroConfig C INNER JOIN TbSys_UsuarioParametro P ON P.cUsuarioParametro = C.cUsuarioParametro GROUP BY C.cUsuario, C.cEmpresa");
+                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (1, 1, 'CAIXA 1', 0, 1), (2, 1, 'CAIXA 2', 0, 1)");
 
             // The company's financial preferences name the cost centres of its transfers and settlements
             Preferencias(new Dictionary<string, string>

@@ -38,10 +38,7 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, ApelidoFantasia, CpfCnpj, TipoPessoa) VALUES (20, 'MARIA GARCOM', 'MARIA', '52998224725', 'F')",
                 "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (20)",
                 "INSERT INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, Senha) VALUES (3, 1, 20, '')",
-                // The seller is the logged user's in the service preferences (the view the updater does not create).
-                "CREATE OR REPLACE VIEW VwSys_UsuarioParametro AS SELECT C.cUsuario, C.cEmpresa, " +
-                "MAX(CASE WHEN P.`Key` = 'AtendimentoVendedor' THEN C.Value END) AS AtendimentoVendedor, MAX(CASE WHEN P.`Key` = 'RegistradoraPadrao' THEN C.Value END) AS RegistradoraPadrao " +
-                "FROM TbCad_UsuarioParametroConfig C INNER JOIN TbSys_UsuarioParametro P ON P.cUsuarioParametro = C.cUsuarioParametro GROUP BY C.cUsuario, C.cEmpresa",
+                // The seller is the logged user's in the service preferences.
                 "INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) SELECT cUsuarioParametro, 1, 1, '3' FROM TbSys_UsuarioParametro WHERE `Key` = 'AtendimentoVendedor'",
                 "INSERT INTO TbCad_Comanda (cComanda, cEmpresa, Descricao, Numero, IsBloqueado) VALUES (7, 1, 'COMANDA 7', '7', 0)",
                 "INSERT INTO TbCad_ProdutoGrupo (cProdutoGrupo, Descricao) VALUES (5, 'BEBIDAS')",
@@ -51,18 +48,6 @@ namespace PelnoDex.Web.Tests
                 "(100, 10, 9001, 'CERVEJA LATA', '7890000000100', 1, 100), (110, 11, 9001, 'REFRIGERANTE LATA', '7890000000110', 1, 100)",
                 "INSERT INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EstoqueAtual) VALUES (100, 1, 10)",
                 "INSERT INTO TbCad_FormacaoPreco (cTabelaPreco, cProdutoEmbalagem, PrecoVenda) VALUES (1, 100, 7.5), (1, 110, 5)",
-                // The price check's view (not created by the updater): each packaging with its price.
-                "CREATE OR REPLACE VIEW VwCad_ProdutoConsultaBuscaPreco AS SELECT PE.cProdutoEmbalagem, PE.Descricao, PE.cProduto, PE.Ean, F.PrecoVenda " +
-                "FROM TbCad_ProdutoEmbalagem PE LEFT JOIN TbCad_FormacaoPreco F ON F.cProdutoEmbalagem = PE.cProdutoEmbalagem",
-                // The waiter app's products (the same): each packaging in each company, with its group and unit.
-                "CREATE OR REPLACE VIEW VwCad_ProdutoConsultaGourmet AS SELECT PE.cProdutoEmbalagem, E.cEmpresa, PE.cProduto, 0 AS cProdutoAdicionalCategoria, PE.Descricao, " +
-                "F.PrecoVenda, 0 AS EstoqueAtual, U.Sigla AS Unidade, NULL AS cArquivo, 0 AS PermiteQtdFracionadaNaVenda, P.cProdutoGrupo FROM TbCad_ProdutoEmbalagem PE " +
-                "INNER JOIN TbCad_Produto P ON P.cProduto = PE.cProduto CROSS JOIN TbCad_Empresa E LEFT JOIN TbCad_FormacaoPreco F ON F.cProdutoEmbalagem = PE.cProdutoEmbalagem " +
-                "LEFT JOIN TbCad_ProdutoUnidade U ON U.cProdutoUnidade = PE.cProdutoUnidade",
-                // A packaging's price in each company with its stock (as FinanceiroFixture has it).
-                "CREATE OR REPLACE VIEW VwCad_ProdutoConsulta AS SELECT F.*, E.cEmpresa, PE.cProduto, COALESCE(S.EstoqueAtual, 0) AS EstoqueAtual " +
-                "FROM TbCad_FormacaoPreco F INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = F.cProdutoEmbalagem CROSS JOIN TbCad_Empresa E " +
-                "LEFT JOIN TbCad_ProdutoEstoque S ON S.cProdutoEmbalagem = F.cProdutoEmbalagem AND S.cEmpresa = E.cEmpresa",
                 // The company's general consumer and price table, which the site reads when it starts.
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (1, 1)",
                 "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
