@@ -58,7 +58,13 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbCad_FinanceiroContaBancaria (cContaBancaria, Descricao, Agencia, NumeroConta, cEmpresa, Ativo) VALUES " +
                 "(1, 'BANCO A', '0001', '1000-1', 1, 1), (2, 'BANCO B', '0002', '2000-2', 1, 1)",
                 "INSERT INTO TbCad_FinanceiroTesouraria (cTesouraria, cEmpresa, Descricao, Ativo) VALUES (1, 1, 'COFRE', 1)",
-                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (1, 1, 'CAIXA 1', 0, 1), (2, 1, 'CAIXA 2', 0, 1)");
+                "INSERT INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, IsPDV, Ativo) VALUES (1, 1, 'CAIXA 1', 0, 1), (2, 1, 'CAIXA 2', 0, 1)",
+                // A register's movements: its cash and its documents (the view's SQL is not in the tree)
+                "CREATE OR REPLACE VIEW VwOpr_FinanceiroRegistradoraMovimentacao AS " +
+                "SELECT cRegistradoraMovimentacaoEspecie AS cRegistradoraMovimentacao, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, 1 AS Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
+                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie UNION ALL " +
+                "SELECT cRegistradoraMovimentacaoDocumento, cEmpresa, cOperacao, Data, Hora, Credito, Debito, Saldo, Tipo, cRegistradoraAbertura, cCentroCusto, cPessoa " +
+                "FROM TbOpr_FinanceiroRegistradoraMovimentacaoDocumento");
 
             // The company's financial preferences name the cost centres of its transfers and settlements
             Preferencias(new Dictionary<string, string>
