@@ -61,6 +61,15 @@ namespace PelnoDex.Core
         };
 
         /// <summary>
+        /// Register pages that add their own filter on the description (after the configuration's).
+        /// </summary>
+        private static readonly string[] PAGINAS_FILTRO_PROPRIO =
+        {
+            "~/Cadastros/Estoque/FrmCad_TipoSaidaDiversaEstoque.aspx",
+            "~/Cadastros/Pessoa/FrmCad_PessoaEndereco.aspx",
+        };
+
+        /// <summary>
         /// A search field for an entity opens the entity's search page, found by the MD5 of the
         /// entity's full name: the register or search page named after it (FrmCad_ or FrmConsulta_
         /// and the entity's name without VO/VW, with or without the Financeiro area before it, a
@@ -111,7 +120,8 @@ namespace PelnoDex.Core
         /// <summary>
         /// The search configuration of a register page named after its entity (its view, when it has
         /// one), encrypted as the grid reads it: the entity, the page's title, its edit form (FrmCad_XOperacao beside it, when the
-        /// site has it) and the entity's key and description as columns, ordered by the key.
+        /// site has it) and the entity's key and description as columns, ordered by the key; the
+        /// description is its filter (unless the page adds its own), which the "search all" box also fills.
         /// </summary>
         private static string ConfiguracaoConsulta(PageVO pagina, Type tipo)
         {
@@ -119,13 +129,15 @@ namespace PelnoDex.Core
             var colunas = tipo.GetProperties()
                 .Where(x => x.IsDefined(typeof(IncrementalKeyAttribute), true) || x.IsDefined(typeof(CompositeKeyPartAttribute), true) || x.Name == "Descricao" && x.IsDefined(typeof(ColumnAttribute), true))
                 .Select(x => tipo.Name + "__" + x.Name).ToList();
+            var filtros = new XElement("Filters", colunas.Where(x => x.EndsWith("__Descricao") && !PAGINAS_FILTRO_PROPRIO.Contains(pagina.Url)).Select(x => new XElement("Filter", new XElement("AccessPath", x), new XElement("Operation", "Like"))));
             var xml = new XElement("SearchConfig",
                 new XElement("EntityFullName", tipo.FullName),
                 new XElement("Title", pagina.TituloPage),
                 File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, operacao.Substring(2))) ? new XElement("OperationUrl", operacao) : null,
                 new XElement("AutoExpandColumnAccessPath", colunas.LastOrDefault()),
                 new XElement("OrderConfig", new XElement("DefaultOrder", colunas.FirstOrDefault())),
-                new XElement("FieldConfig", new XElement("Fields", colunas.Select(x => new XElement("Field", new XElement("AccessPath", x), new XElement("Width", 100))))));
+                new XElement("FieldConfig", new XElement("Fields", colunas.Select(x => new XElement("Field", new XElement("AccessPath", x), new XElement("Width", 100))))),
+                new XElement("FilterConfig", new XElement("FilterSetCollection", new XElement("FilterSet", filtros)), new XElement("FilterSetAll", filtros)));
             return xml.ToString().Encrypt();
         }
     }

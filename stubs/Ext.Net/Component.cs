@@ -137,6 +137,15 @@ namespace Ext.Net
             AddScript("{0}.disable();", ClientID);
         }
 
+        /// <summary>
+        /// Focuses the component in the browser (a queued script, so it may be called before the
+        /// page's form exists, as a required field does at its start).
+        /// </summary>
+        public new virtual void Focus()
+        {
+            AddScript("{0}.focus();", ClientID);
+        }
+
         public void AddClass(string cls)
         {
             Cls = string.IsNullOrEmpty(Cls) ? cls : Cls + " " + cls;

@@ -74,14 +74,29 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
-        public void PessoaFoneTipoIncluidoApareceNaListaEExcluidoSai()
+        public void PessoaFoneTipoIncluidoApareceNaListaESuaPesquisaEExcluidoSai()
         {
-            // A page whose grid the catalogue configures by its entity.
-            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", new Dictionary<string, string> { ["txtDescricao"] = "RECADO" });
+            // A page whose grid the catalogue configures by its entity; its search box keeps the types its text finds.
+            const string lista = "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx";
+            PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "COMERCIAL" });
+            string linhas = PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtDescricao"] = "RECADO" });
             Assert.Contains("'RECADO'", linhas);
+            linhas = PaginaCadastro.Pesquisar(navegador, PaginaCadastro.Lista(lista), "PessoaFoneTipoVO", "REC");
+            Assert.Contains("<td>RECADO</td>", linhas);
+            Assert.DoesNotContain("COMERCIAL", linhas);
 
-            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx", "RECADO");
+            linhas = PaginaCadastro.ExcluirEListar(navegador, lista, "RECADO");
             Assert.DoesNotContain("'RECADO'", linhas);
+        }
+
+        [Fact]
+        public void TipoDeTelefoneSemDescricaoERecusadoPelaVerificacaoDosCamposObrigatorios()
+        {
+            // The type is confirmed with its description, marked required in the form, left empty.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Tabelas/FrmCad_PessoaFoneTipo.aspx"), new Dictionary<string, string> { ["txtDescricao"] = "" });
+
+            Assert.Contains("O campo Descrição requer o preenchimento.", navegador.Html);
+            Assert.DoesNotContain("destroy();", navegador.Html);
         }
 
         [Fact]

@@ -3,5 +3,5 @@
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <uc1:PPanel ID="pnlPrincipal" runat="server" />
     <uc1:PTextBox ID="txtCodigo" runat="server" />
-    <uc1:PTextBox ID="txtDescricao" runat="server" />
+    <uc1:PTextBox ID="txtDescricao" runat="server" ControleDeDado="Obrigatorio" />
 </asp:Content>
