@@ -85,6 +85,7 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("<td>RECADO</td>", linhas);
             Assert.DoesNotContain("COMERCIAL", linhas);
 
+            PaginaCadastro.ExcluirEListar(navegador, lista, "COMERCIAL");
             linhas = PaginaCadastro.ExcluirEListar(navegador, lista, "RECADO");
             Assert.DoesNotContain("'RECADO'", linhas);
         }
