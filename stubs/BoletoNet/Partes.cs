@@ -1,6 +1,7 @@
 // Stand-in for Boleto.Net's parties and codes: bank, beneficiary (cedente), payer (sacado),
 // instructions and document kinds, as the ERP builds them.
 using System;
+using System.Collections.Generic;
 
 namespace BoletoNet
 {
@@ -26,6 +27,26 @@ namespace BoletoNet
         public string Digito => Calculos.Modulo11(Codigo.ToString("000"), 9).ToString();
 
         public string Nome => "Banco " + Codigo.ToString("000");
+
+        /// <summary>
+        /// The motives of a return movement: the 2-digit codes (up to five, FEBRABAN positions
+        /// 214-223 of segment T), "00" and blanks skipped, described for rejections (03, 26, 30)
+        /// and settlements (06, 17).
+        /// </summary>
+        public List<MotivoOcorrenciaArgs> GetMotivosOcorrencia(string codigoOcorrencia, string codigosMotivo)
+        {
+            int ocorrencia = int.TryParse(codigoOcorrencia, out int o) ? o : 0;
+            var tabela = ocorrencia == 6 || ocorrencia == 17 ? Retorno.MotivosLiquidacao : ocorrencia == 3 || ocorrencia == 26 || ocorrencia == 30 ? Retorno.MotivosRejeicao : null;
+            var motivos = new List<MotivoOcorrenciaArgs>();
+            for (int i = 0; i + 2 <= (codigosMotivo ?? string.Empty).Length; i += 2)
+            {
+                string codigo = codigosMotivo.Substring(i, 2);
+                if (codigo.Trim().Length > 0 && codigo != "00")
+                    motivos.Add(new MotivoOcorrenciaArgs { Codigo = codigo, Descricao = tabela != null && tabela.TryGetValue(codigo, out string d) ? d : "Motivo " + codigo });
+            }
+
+            return motivos;
+        }
     }
 
     public class ContaBancaria

@@ -94,6 +94,32 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
+        /// Posts the open page back as a form with a file (multipart), raising a control's click: its
+        /// hidden fields, the given fields and the file in the named file field.
+        /// </summary>
+        public void Anexar(string pagina, string controle, IDictionary<string, string> campos, string campoArquivo, string nomeArquivo, byte[] arquivo)
+        {
+            var formulario = new Dictionary<string, string>();
+            foreach (Match campo in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                formulario[campo.Groups[1].Value] = WebUtility.HtmlDecode(campo.Groups[2].Value);
+            foreach (var campo in campos.Where(c => c.Key != campoArquivo))
+                formulario[campo.Key] = campo.Value;
+            formulario["__EVENTTARGET"] = controle;
+            formulario["__EVENTARGUMENT"] = "Click";
+            string limite = "----" + Guid.NewGuid().ToString("N");
+            var corpo = new System.IO.MemoryStream();
+            Action<string> escrever = texto => { var bytes = System.Text.Encoding.UTF8.GetBytes(texto); corpo.Write(bytes, 0, bytes.Length); };
+            foreach (var campo in formulario)
+                escrever($"--{limite}\r\nContent-Disposition: form-data; name=\"{campo.Key}\"\r\n\r\n{campo.Value}\r\n");
+            escrever($"--{limite}\r\nContent-Disposition: form-data; name=\"{campoArquivo}\"; filename=\"{nomeArquivo}\"\r\nContent-Type: text/plain\r\n\r\n");
+            corpo.Write(arquivo, 0, arquivo.Length);
+            escrever($"\r\n--{limite}--\r\n");
+            var conteudo = new ByteArrayContent(corpo.ToArray());
+            conteudo.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=" + limite);
+            Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = conteudo });
+        }
+
+        /// <summary>
         /// The scripts the page runs when it loads (messages, windows opened), their text unescaped.
         /// </summary>
         public string Scripts => string.Join("\n", Regex.Matches(Html ?? "", @"window\.(?:alert|open)\([^;]*\);").Cast<Match>().Select(x => Regex.Unescape(x.Value)));

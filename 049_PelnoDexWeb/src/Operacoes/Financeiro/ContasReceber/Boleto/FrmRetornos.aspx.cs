@@ -390,7 +390,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                             {
                                 Usuario = usuario,
                                 Recebimento = recebimento,
-                                DocTipo = DocumentoTipoEnum.ReciboBoleto,
+                                DocTipo = DocumentoTipoEnum.Boleto,
                                 ValorCapital = valorCapital,
                                 ValorTotal = valorCapital,
                                 ValorRecebido = valorCapital,
@@ -401,7 +401,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                                 ValorJurosMaximo = 0
                             };
 
-                            var operacaoFinanceiroEntity = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(recebimento.Operacao, formaPagamento, valorCapital, TipoOperacaoFinanceiraEnum.TituloLiquidar, TipoOperacaoFinanceiraEnum.RecebimentoBoleto);
+                            var operacaoFinanceiroEntity = OperacaoRecebimentoBusiness.GerarOperacaoRecebimento(recebimento.Operacao, formaPagamento, valorCapital, TipoOperacaoFinanceiraEnum.Recebimento, TipoOperacaoFinanceiraEnum.ContaBancariaEspecie);
                             manager.Save(operacaoFinanceiroEntity);
 
                             // grava o recebimento, movimentacao bancaria conciliada e log do boleto processado.
@@ -573,14 +573,14 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
             {
                 // A layout other than 240 or 400 reads nothing. The grid is then left empty and
                 // the dictionaries stay empty.
-                if (cedente.LayoutRetorno == FinanceiroCedenteLayoutRetornoEnum.Layout240)
+                if (cedente.LayoutRetorno == (int)FinanceiroCedenteVO.LayoutType.CNAB240)
                 {
                     // processar arquivo retorno 240
                     var arquivoRetorno = new ArquivoRetornoCNAB240();
                     arquivoRetorno.LerArquivoRetorno(new Banco(cedente.ContaBancaria.Banco.Id.ToInteger()), stream);
                     this.ProcessarDetalhesCNAB240(arquivoRetorno.ListaDetalhes, apenasLer, cedente.ContaBancaria.Banco.Id);
                 }
-                else if (cedente.LayoutRetorno == FinanceiroCedenteLayoutRetornoEnum.Layout400)
+                else if (cedente.LayoutRetorno == (int)FinanceiroCedenteVO.LayoutType.CNAB400)
                 {
                     // processar arquivo retorno 400
                     var arquivoRetorno = new ArquivoRetornoCNAB400();
@@ -686,7 +686,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 newDataRow.Add("NumeroDocumento", detalheRetorno.SegmentoT.NumeroDocumento);
                 newDataRow.Add("Vencimento", new DateRenderer().Renderize(detalheRetorno.SegmentoT.DataVencimento));
                 newDataRow.Add("DescOcorrencia", new TextRenderer().Renderize($"{detalheRetorno.SegmentoT.CodigoMovimento.Codigo} - {detalheRetorno.SegmentoT.CodigoMovimento.Descricao}"));
-                newDataRow.Add("Tipo", new EnumRenderer().Renderize(TipoOcorrenciaRetornoEnum.Principal));
+                newDataRow.Add("Tipo", new EnumRenderer().Renderize(TipoOcorrenciaRetornoEnum.Ocorrencia));
                 newDataRow.Add("DataOcorrencia", new DateRenderer().Renderize(detalheRetorno.SegmentoU.DataOcorrencia));
                 newDataRow.Add("DataCredito", new DateRenderer().Renderize(detalheRetorno.SegmentoU.DataCredito));
                 newDataRow.Add("Taxa", new DoubleRenderer().Renderize(vlrTarifa));
@@ -718,7 +718,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 ProcessarBoletoRetornoArgs processarBoletoRetornoArgs = this.ProcessarBoletoRetorno(newDataRow, nossoNumero, codigoMovimento, retornoRecebimentoArgs, apenasLer);
                 retornoRecebimentoArgs.CodigoOcorrencia = FormaterUtils.FormatInteger(detalheRetorno.SegmentoT.CodigoMovimento.Codigo);
                 retornoRecebimentoArgs.DescricaoOcorrencia = detalheRetorno.SegmentoT.CodigoMovimento.Descricao;
-                retornoRecebimentoArgs.TipoOcorrencia = TipoOcorrenciaRetornoEnum.Principal;
+                retornoRecebimentoArgs.TipoOcorrencia = TipoOcorrenciaRetornoEnum.Ocorrencia;
                 this.gridRetornoArquivoData.Add(FormaterUtils.FormatInteger(i), newDataRow);
                 i++;
 
@@ -810,7 +810,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                     dataRow.Add("BulletImage", new ImageRenderer { ImageClass = "css-class-icon-GreenCheck", Renderer = new EmptyRenderer() }.Renderize(""));
                     dataRow.Add("Info", new TextRenderer().Renderize("LIQUIDADO"));
                 }
-                else if (boleto.DocumentoParcelaReceber.Situacao.Id == DocumentoSituacaoEnum.Cancelada.ToInteger())
+                else if (boleto.DocumentoParcelaReceber.Situacao.Id == DocumentoSituacaoEnum.Cancelado.ToInteger())
                 {
                     dataRow.Add("BulletImage", new ImageRenderer { ImageClass = "css-class-icon-RedCross", Renderer = new EmptyRenderer() }.Renderize(""));
                     dataRow.Add("Info", new TextRenderer().Renderize("CANCELADO"));
@@ -909,7 +909,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                     }
                     else if (item.Key == "Tipo")
                     {
-                        clonedRow.Add(item.Key, new EnumRenderer().Renderize(TipoOcorrenciaRetornoEnum.Complementar));
+                        clonedRow.Add(item.Key, new EnumRenderer().Renderize(TipoOcorrenciaRetornoEnum.Motivo));
                     }
                     else
                     {
@@ -927,7 +927,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                     DataOcorrencia = processarBoletoRetornoArgs.BoletoRetornoRecebimentoArgs.DataOcorrencia,
                     CodigoOcorrencia = motivoOcorrencia.Codigo,
                     DescricaoOcorrencia = motivoOcorrencia.Descricao,
-                    TipoOcorrencia = TipoOcorrenciaRetornoEnum.Complementar,
+                    TipoOcorrencia = TipoOcorrenciaRetornoEnum.Motivo,
                     NossoNumero = nossoNumero
                 };
 
