@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using BoletoNet.Arquivo;
 
 namespace BoletoNet
 {
@@ -81,7 +80,7 @@ namespace BoletoNet
 
         public static readonly Dictionary<string, string> MotivosLiquidacao = new Dictionary<string, string>
         {
-            { "01", "Por Saldo" }, { "02", "Por Conta" }, { "03", "No Próprio Banco" }, { "04", "Compensação Eletrônica" },
+            { "01", "Por Saldo" }, { "02", "Por Conta" }, { "03", "Liquidação no Guichê de Caixa em Dinheiro" }, { "04", "Compensação Eletrônica" },
             { "05", "Compensação Convencional" }, { "06", "Por Meio Eletrônico" }, { "07", "Após Feriado Local" }, { "08", "Em Cartório" }
         };
 
