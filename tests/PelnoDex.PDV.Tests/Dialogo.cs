@@ -15,10 +15,10 @@ namespace PelnoDex.PDV.Tests
         /// <summary>
         /// Runs abrir on the form's thread (as the key that opens the dialog) and hands each modal
         /// form that comes on top to operar; the messages shown meanwhile are answered OK and their
-        /// texts returned. Tela's answering of warnings waits meanwhile, as it would close the
+        /// texts returned (those sim picks answered Yes). Tela's answering of warnings waits meanwhile, as it would close the
         /// dialog too.
         /// </summary>
-        public static List<string> Operar(Action abrir, Action<Form> operar)
+        public static List<string> Operar(Action abrir, Action<Form> operar, Func<string, bool> sim = null)
         {
             var mensagens = new List<string>();
             var operados = new HashSet<Form>();
@@ -50,7 +50,11 @@ namespace PelnoDex.PDV.Tests
                         foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && EMensagem(f)).ToList())
                         {
                             mensagens.Add(Texto(form));
-                            form.Close();
+                            // A question answered Yes (sim), as the operator would.
+                            if (sim?.Invoke(Texto(form)) == true)
+                                form.DialogResult = DialogResult.Yes;
+                            else
+                                form.Close();
                         }
                     };
                     var confirmador = (Timer)typeof(Tela).GetField("confirmador", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
