@@ -35,5 +35,17 @@ namespace PelnoDex.Web.Tests
             linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/Pessoa/Tabelas/FrmCad_PessoaFisicaEstadoCivil.aspx", "UNIAO ESTAVEL");
             Assert.DoesNotContain("'UNIAO ESTAVEL'", linhas);
         }
+
+        [Fact]
+        public void PostoCombustivelTanqueIncluidoApareceNaListaEExcluidoSai()
+        {
+            // The tank holds a product (the form marks it as fuel).
+            PaginaCadastro.Executar("SET SESSION sql_mode = ''; SET SESSION foreign_key_checks = 0; INSERT INTO TbCad_Produto (cProduto, Descricao) VALUES (30, 'GASOLINA COMUM')");
+            string linhas = PaginaCadastro.IncluirEListar(navegador, "/Cadastros/PostoCombustivel/FrmCad_PostoCombustivelTanque.aspx", new Dictionary<string, string> { ["txtEmpresa"] = "1", ["txtProduto"] = "30", ["txtDescricao"] = "TANQUE GASOLINA", ["txtCapacidade"] = "15000" });
+            Assert.Contains("'TANQUE GASOLINA'", linhas);
+
+            linhas = PaginaCadastro.ExcluirEListar(navegador, "/Cadastros/PostoCombustivel/FrmCad_PostoCombustivelTanque.aspx", "TANQUE GASOLINA");
+            Assert.DoesNotContain("'TANQUE GASOLINA'", linhas);
+        }
     }
 }
