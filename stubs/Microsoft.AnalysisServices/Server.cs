@@ -1,5 +1,6 @@
 // Stand-in for Analysis Management Objects (AMO): a server connection, its databases and their cubes.
-// No Analysis Services server can run here: Connect refuses, so the databases stay empty.
+// No Analysis Services server can run here: Connect fails as it does when the server can't be reached
+// (a ConnectionException), so the databases stay empty.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +12,7 @@ namespace Microsoft.AnalysisServices
 
         public void Connect(string connectionString)
         {
-            throw new InvalidOperationException("Nenhum servidor Analysis Services disponível: " + connectionString);
+            throw new ConnectionException("Não foi possível conectar ao servidor Analysis Services: " + connectionString);
         }
 
         public void Disconnect()
@@ -21,6 +22,21 @@ namespace Microsoft.AnalysisServices
         public void Dispose()
         {
         }
+    }
+
+    /// <summary>
+    /// The server could not be reached.
+    /// </summary>
+    public class ConnectionException : Exception
+    {
+        public ConnectionException(string message) : base(message)
+        {
+        }
+    }
+
+    public enum ProcessType
+    {
+        ProcessFull
     }
 
     public class Database
@@ -36,11 +52,23 @@ namespace Microsoft.AnalysisServices
 
         public string Description { get; set; }
 
+        public List<CubeDimension> Dimensions { get; } = new List<CubeDimension>();
+
+        public List<MeasureGroup> MeasureGroups { get; } = new List<MeasureGroup>();
+
         /// <summary>
         /// Reads the cube's definition again from the server.
         /// </summary>
         public void Refresh()
         {
+        }
+
+        /// <summary>
+        /// Processing runs on the server, which can't be reached here.
+        /// </summary>
+        public void Process(ProcessType type)
+        {
+            throw new ConnectionException("Não foi possível conectar ao servidor Analysis Services para processar o cubo " + Name);
         }
     }
 }

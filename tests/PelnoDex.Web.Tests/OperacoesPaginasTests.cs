@@ -27,7 +27,6 @@ namespace PelnoDex.Web.Tests
         {
             ["~/Operacoes/Calsalio/FrmLiberacaoCalsalio.aspx"] = "release passwords of contracts: left out of the build on purpose (licence)",
             ["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"] = "counter sale: another helper's page (branch web-atend), class not yet in the build",
-            ["~/Operacoes/BI/FrmCubeViewer.aspx"] = "BI cube viewer: DevExpress pivot and Analysis Services, class left out of the build",
             ["~/Operacoes/Servicos/Backup/FrmBackupDetalhar.aspx"] = "class left out of the build",
             ["~/Operacoes/Servicos/Backup/FrmUploadServico.aspx"] = "class left out of the build",
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmcOperacao.aspx"] = "no such page file (the catalogue names it)",

@@ -1,4 +1,6 @@
 <%@ Page Language="C#" CodeBehind="FrmCubeViewer.aspx.cs" Inherits="PelnoDex.Web.Operacoes.BI.FrmCubeViewer" %>
+<%@ Register Assembly="DevExpress.Web.ASPxPivotGrid" Namespace="DevExpress.Web.ASPxPivotGrid" TagPrefix="dx" %>
+<%@ Register Assembly="DevExpress.Web.ASPxPivotGrid" Namespace="DevExpress.Web.ASPxPivotGrid.Export" TagPrefix="dx" %>
 
 <!DOCTYPE html>
 <html>
@@ -18,6 +20,9 @@
         <uc1:PSmallButton ID="btnExcluirAnalise" runat="server" />
         <uc1:PSmallButton ID="btnProcessar" runat="server" />
         <uc1:PLabel ID="lblTitulo" runat="server" />
+        <dx:ASPxPivotCustomizationControl ID="pivotCustomization" runat="server" />
+        <dx:ASPxPivotGrid ID="pivotGrid" runat="server" />
+        <dx:ASPxPivotGridExporter ID="pivotExporter" runat="server" ASPxPivotGridID="pivotGrid" />
     </form>
 </body>
 </html>

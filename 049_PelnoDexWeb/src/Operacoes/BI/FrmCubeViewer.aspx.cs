@@ -7,7 +7,6 @@ using Veltatec.Data.Framework.Util;
 using Veltatec.Data.Utils;
 using Veltatec.Serialization.Enums;
 using Veltatec.Serialization.Serializers;
-using DevExpress.Data.PivotGrid;
 using DevExpress.Utils;
 using DevExpress.Web.ASPxPivotGrid;
 using DevExpress.XtraPivotGrid;
