@@ -3,6 +3,11 @@ using System.IO;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.UI;
+using Xunit;
+
+// The pages run in an ASP.NET application domain made while the tests run: Mono's runtime was seen to
+// crash when that domain is made while other tests run on other threads, so these run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PelnoDex.Tests
 {
