@@ -62,6 +62,15 @@ namespace PelnoDex.Core
         };
 
         /// <summary>
+        /// Register pages that list their entity's table, not the view beside it: their edit form
+        /// saves the entity the list names.
+        /// </summary>
+        private static readonly string[] PAGINAS_TABELA =
+        {
+            "~/Cadastros/Atendimento/FrmCad_Comanda.aspx",
+        };
+
+        /// <summary>
         /// Register pages that add their own filter on the description (after the configuration's).
         /// </summary>
         private static readonly string[] PAGINAS_FILTRO_PROPRIO =
@@ -108,7 +117,7 @@ namespace PelnoDex.Core
                 if (ENTIDADES_CONSULTA.ContainsKey(pagina.Url))
                     tipos = tipos.Append(ENTIDADES_CONSULTA[pagina.Url]);
                 if (nome == Path.GetFileNameWithoutExtension(pagina.Url).Substring("FrmCad_".Length) && !pagina.IsSpecific && tipos.Any())
-                    pagina.SearchConfig = ConfiguracaoConsulta(pagina, tipos.OrderBy(x => x.Name.EndsWith("VW") ? 0 : 1).First());
+                    pagina.SearchConfig = ConfiguracaoConsulta(pagina, tipos.OrderBy(x => x.Name.EndsWith("VW") && !PAGINAS_TABELA.Contains(pagina.Url) ? 0 : 1).First());
                 foreach (Type tipo in tipos)
                 {
                     string md5 = EncryptUtils.EncryptMd5(tipo.FullName);

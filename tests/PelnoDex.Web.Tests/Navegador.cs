@@ -111,13 +111,18 @@ namespace PelnoDex.Web.Tests
             Action<string> escrever = texto => { var bytes = System.Text.Encoding.UTF8.GetBytes(texto); corpo.Write(bytes, 0, bytes.Length); };
             foreach (var campo in formulario)
                 escrever($"--{limite}\r\nContent-Disposition: form-data; name=\"{campo.Key}\"\r\n\r\n{campo.Value}\r\n");
-            escrever($"--{limite}\r\nContent-Disposition: form-data; name=\"{campoArquivo}\"; filename=\"{nomeArquivo}\"\r\nContent-Type: text/plain\r\n\r\n");
+            escrever($"--{limite}\r\nContent-Disposition: form-data; name=\"{campoArquivo}\"; filename=\"{nomeArquivo}\"\r\nContent-Type: {TipoDoAnexo}\r\n\r\n");
             corpo.Write(arquivo, 0, arquivo.Length);
             escrever($"\r\n--{limite}--\r\n");
             var conteudo = new ByteArrayContent(corpo.ToArray());
             conteudo.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=" + limite);
             Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = conteudo });
         }
+
+        /// <summary>
+        /// The content type Anexar gives its file, as the browser names the file's type.
+        /// </summary>
+        public string TipoDoAnexo { get; set; } = "text/plain";
 
         /// <summary>
         /// The scripts the page runs when it loads (messages, windows opened), their text unescaped.
