@@ -148,5 +148,16 @@ namespace PelnoDex.Web.Tests
             Assert.DoesNotContain("'MESA SALAO'", linhas);
             Assert.Contains("'MESA VARANDA'", linhas);
         }
+
+        [Fact]
+        public void EmpresaSemEnderecoERecusada()
+        {
+            // The company's form (legal person, addresses, phones) confirmed with its CNPJ and
+            // names and no address.
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Empresa/FrmCad_Empresa.aspx"), new Dictionary<string, string> { ["txtCNPJ"] = "45543915000181", ["txtRazao"] = "FILIAL CENTRO LTDA", ["txtFantasia"] = "FILIAL CENTRO" });
+
+            Assert.Contains("É obrigatório cadastrar um endereço.", navegador.Html);
+            Assert.DoesNotContain("destroy();", navegador.Html);
+        }
     }
 }
