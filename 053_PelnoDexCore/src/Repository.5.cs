@@ -116,10 +116,10 @@ namespace PelnoDex.Core
             paginasModulo.Add("~/Operacoes/Atendimento/Distribuidora/FrmDistribuicaoCargaOperacao.aspx");
             // These four entries are also registered under the delivery module below. A page may
             // sit in several modules' sets, and each set keeps its own copy of the path string.
-            paginasModulo.Add("~/Cadastro/Atendimento/FrmCad_Entregador.aspx");
-            paginasModulo.Add("~/Cadastro/Atendimento/FrmCad_EntregadorOperacao.aspx");
-            paginasModulo.Add("~/Cadastro/Veiculo/FrmCad_Veiculo.aspx");
-            paginasModulo.Add("~/Cadastro/Veiculo/FrmCad_VeiculoOperacao.aspx");
+            paginasModulo.Add("~/Cadastros/Atendimento/FrmCad_Entregador.aspx");
+            paginasModulo.Add("~/Cadastros/Atendimento/FrmCad_EntregadorOperacao.aspx");
+            paginasModulo.Add("~/Cadastros/Veiculo/FrmCad_Veiculo.aspx");
+            paginasModulo.Add("~/Cadastros/Veiculo/FrmCad_VeiculoOperacao.aspx");
         }
 
         /// <summary>
@@ -141,10 +141,10 @@ namespace PelnoDex.Core
             paginasModulo.Add("~/Operacoes/Atendimento/Entrega/FrmEntregaOperacao.aspx");
             // These entries duplicate ones in the distributor module. Removing them from one set
             // leaves the pages still listed under the other module.
-            paginasModulo.Add("~/Cadastro/Atendimento/FrmCad_Entregador.aspx");
-            paginasModulo.Add("~/Cadastro/Atendimento/FrmCad_EntregadorOperacao.aspx");
-            paginasModulo.Add("~/Cadastro/Veiculo/FrmCad_Veiculo.aspx");
-            paginasModulo.Add("~/Cadastro/Veiculo/FrmCad_VeiculoOperacao.aspx");
+            paginasModulo.Add("~/Cadastros/Atendimento/FrmCad_Entregador.aspx");
+            paginasModulo.Add("~/Cadastros/Atendimento/FrmCad_EntregadorOperacao.aspx");
+            paginasModulo.Add("~/Cadastros/Veiculo/FrmCad_Veiculo.aspx");
+            paginasModulo.Add("~/Cadastros/Veiculo/FrmCad_VeiculoOperacao.aspx");
         }
 
         /// <summary>
