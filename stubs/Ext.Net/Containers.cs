@@ -14,7 +14,8 @@ namespace Ext.Net
         /// <summary>The layout by name ("FitLayout", "Form", ...) or one of the layout items.</summary>
         public string Layout { get; set; }
 
-        public ItemsCollection<LayoutConfig> LayoutConfig { get; } = new ItemsCollection<LayoutConfig>();
+        /// <summary>The layout's configs; markup may also give the layout itself here (a BorderLayout).</summary>
+        public ItemsCollection<object> LayoutConfig { get; } = new ItemsCollection<object>();
 
         /// <summary>Config options applied to every item.</summary>
         public ParameterCollection Defaults { get; } = new ParameterCollection();
@@ -249,6 +250,9 @@ namespace Ext.Net
     {
         protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Span;
     }
+
+    /// <summary>A text shown in a toolbar.</summary>
+    public class ToolbarTextItem : Label { }
 
     public class PagingToolbar : Toolbar
     {

@@ -1,7 +1,7 @@
 // Stand-in for Ext.NET 1.x: the option enums the project sets.
 namespace Ext.Net
 {
-    public enum Icon { None, Error, Exclamation, OK, Accept, Add, ApplicationEdit, ApplicationSideListOk, Calculator, Cancel, Clock, Delete, Information, Tick, TelephoneAuthentication, WorldAdd }
+    public enum Icon { None, Error, Exclamation, OK, Accept, Add, ApplicationEdit, ApplicationSideListOk, Calculator, Cancel, Clock, Delete, Information, Tick, TelephoneAuthentication, WorldAdd, BulletEdit }
 
     public enum Alignment { Left, Center, Right, Stretch }
 
@@ -11,7 +11,7 @@ namespace Ext.Net
 
     public enum LoadMode { Merge, Frame, IFrame }
 
-    public enum InputType { Text, Password }
+    public enum InputType { Text, Password, Number }
 
     public enum TabPosition { Top, Bottom }
 

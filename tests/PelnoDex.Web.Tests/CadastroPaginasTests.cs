@@ -38,13 +38,6 @@ namespace PelnoDex.Web.Tests
             ["/Cadastros/Tabelas/FrmCad_UF.aspx"] = "404",
             // Its code is left out of the site's build (it calls the NCM update service left out).
             ["/Cadastros/EFD/Tabelas/FrmCad_EFD_NCM.aspx"] = "Cannot find type PelnoDex.Web.Cadastros.EFD.Tabelas.FrmCad_EFD_NCM",
-            // The one markup the site came with: Ext.NET layouts the stand-in doesn't parse (a
-            // BorderLayout given as a panel's LayoutConfig).
-            ["/Cadastros/Estoque/FrmEtiqueta.aspx"] = "Cannot add a Ext.Net.BorderLayout to Ext.Net.LayoutConfig",
-            // A filter of the page searches an entity through its look-up page, found by the entity's
-            // hash: the catalogue has no look-up page for that entity.
-            ["/Cadastros/EFD/FrmCad_RegraTributaria.aspx"] = "was not present in the dictionary",
-            ["/Cadastros/Produto/FrmCad_ProdutoEmbalagem.aspx"] = "was not present in the dictionary",
             // Named after no entity: the catalogue gives them no search configuration.
             ["/Cadastros/Cliente/Consultas/FrmCad_ClienteConsultaVO.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/Produto/FrmCad_FormacaoPrecoSimples.aspx"] = SEM_CONFIGURACAO,

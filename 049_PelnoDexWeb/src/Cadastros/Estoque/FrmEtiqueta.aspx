@@ -3,7 +3,6 @@
 <%@ Import Namespace="PelnoDex.Web.UI.Entity.Controls.Grids.Columns" %>
 <%@ Import Namespace="PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments" %>
 <%@ Import Namespace="PelnoDex.Web.UI.Entity.Controls.Utils" %>
-<%@ Import Namespace="Veltatec.Data.Framework.Contracts" %>
 <%@ Import Namespace="Veltatec.Data.Utils" %>
 <%@ Import Namespace="PelnoDex.Web.UI.Entity.Extensions" %>
 <%@ Import Namespace="PelnoDex.Web.UI.Entity.Utils" %>
