@@ -4,6 +4,8 @@
 <%@ Register Src="~/Gui/UserControls/Cadastros/Produtos/UcCadProdutoEmbalagemPreferencia.ascx" TagPrefix="uc" TagName="UcCadProdutoEmbalagemPreferencia" %>
 <%@ Register Src="~/Gui/UserControls/Cadastros/Produtos/UcCadProdutoEmbalagemKit.ascx" TagPrefix="uc" TagName="UcCadProdutoEmbalagemKit" %>
 <%@ Register Src="~/Gui/UserControls/Cadastros/Produtos/UcCadProdutoReferencia.ascx" TagPrefix="uc" TagName="UcCadProdutoReferencia" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Produtos/UcCadProdutoEmbalagemVencimento.ascx" TagPrefix="uc" TagName="UcCadProdutoEmbalagemVencimento" %>
+<%@ Register Src="~/Gui/UserControls/Cadastros/Produtos/UcCadProdutoEmbalagemObservacao.ascx" TagPrefix="uc" TagName="UcCadProdutoEmbalagemObservacao" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <uc1:PPanel ID="pnlProduto" runat="server" />
@@ -78,7 +80,7 @@
     <uc1:PPanel ID="pnlEmbalagens" runat="server" />
     <uc:UcCadProdutoEmbalagem ID="cadProdutoEmbalagem" runat="server" />
     <uc1:PPanel ID="pnlVencimentos" runat="server" />
-    <pw1:UcCadProdutoEmbalagemVencimento ID="cadProdutoEmbalagemVencimento" runat="server" />
+    <uc:UcCadProdutoEmbalagemVencimento ID="cadProdutoEmbalagemVencimento" runat="server" />
     <uc1:PPanel ID="pnlPreferencia" runat="server" />
     <uc:UcCadProdutoEmbalagemPreferencia ID="cadProdutoEmbalagemPreferencia" runat="server" />
     <uc1:PPanel ID="pnlKit" runat="server" />
@@ -90,7 +92,7 @@
     <uc1:PPanel ID="pnlNFeNFCe" runat="server" />
     <uc1:PTextArea ID="txtInformacoesAdicionais" runat="server" />
     <uc1:PPanel ID="pnlObservacao" runat="server" />
-    <pw1:UcCadProdutoEmbalagemObservacao ID="cadProdutoEmbalagemObservacao" runat="server" />
+    <uc:UcCadProdutoEmbalagemObservacao ID="cadProdutoEmbalagemObservacao" runat="server" />
     <uc1:PPanel ID="pnlReferencias" runat="server" />
     <uc:UcCadProdutoReferencia ID="cadProdutoReferencia" runat="server" />
     <uc1:PPanel ID="pnlEstoque" runat="server" />
