@@ -378,6 +378,16 @@ namespace Ext.Net
         public class Config { }
 
         protected override string HtmlInputType => "hidden";
+
+        /// <summary>A hidden field posted empty holds the empty text, which its callers read as text.</summary>
+        protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            if (Value == null && postCollection[postDataKey] == string.Empty)
+            {
+                Value = string.Empty;
+            }
+            return base.LoadPostData(postDataKey, postCollection);
+        }
     }
 
     public class Checkbox : Field

@@ -39,6 +39,7 @@ namespace PelnoDex.Web.Cadastros.CentralCredito
         {
             base.Page_Load(sender, e);
 
+            Master.EntityInstance = Master.EntityInstance ?? new MedicoPessoaFisicaVO();
             Master.OnFrmLoad += Master_OnFrmLoad;
             Master.OnSaveEntityDependences += Master_SaveEntityDependences;
             Master.OnManualFillForm += Master_OnManualFillForm;
@@ -54,6 +55,9 @@ namespace PelnoDex.Web.Cadastros.CentralCredito
 
             cadPessoaEndereco.Master = this.Master;
             cadPessoaFone.Master = this.Master;
+
+            cadPessoaFisica.ControlePessoaEndereco = cadPessoaEndereco;
+            cadPessoaFisica.ControlePessoaFone = cadPessoaFone;
 
             // Tells the master which tab panel to switch when showing validation errors.
             Master.MainTabPanel = tabMedico;

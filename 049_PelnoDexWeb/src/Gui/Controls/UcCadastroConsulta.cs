@@ -405,7 +405,11 @@ namespace PelnoDex.Web.Gui.Controls
                     {
                         if (Convert.ToBoolean(e.ExtraParams["confirmaExclusao"]))
                         {
-                            EntityUtils.InitializeEntity<PelnoDexEntity>(entityFullName).SetPrimaryKey(selectedId).DeleteSingleOperation();
+                            // A list over a view (query only) deletes through the entity the view extends.
+                            Type tipo = EntityUtils.InitializeEntity<PelnoDexEntity>(entityFullName).GetType();
+                            if (((Veltatec.Data.Framework.Attributes.TableAttribute)Attribute.GetCustomAttribute(tipo, typeof(Veltatec.Data.Framework.Attributes.TableAttribute), false))?.IsView == true)
+                                tipo = tipo.BaseType;
+                            EntityUtils.InitializeEntity<PelnoDexEntity>(tipo).SetPrimaryKey(selectedId).DeleteSingleOperation();
                             ReloadGrid();
                         }
                         return;

@@ -1,5 +1,8 @@
 <%@ Control Language="C#" CodeBehind="UcCadPessoaEndereco.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaEndereco" %>
+<%@ Register Src="~/Gui/UserControls/Generic/UcCadGridUnpersistent.ascx" TagPrefix="uc" TagName="UcCadGridUnpersistent" %>
 
+<uc:UcCadGridUnpersistent ID="entityDependenciesGrid" runat="server" />
+<uc1:PTriggerField ID="txtCep" runat="server" />
 <uc1:PTextBox ID="txtEndereco" runat="server" />
 <uc1:PTextBox ID="txtNumero" runat="server" />
 <uc1:PTextBox ID="txtComplemento" runat="server" />
