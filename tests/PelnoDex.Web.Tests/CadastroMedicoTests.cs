@@ -8,7 +8,8 @@ namespace PelnoDex.Web.Tests
     /// <summary>
     /// The physician register (CentralCredito) through its pages as the site serves them, behind the
     /// login: a physician included through the edit form that the list page opens, shown by the list
-    /// and deleted through it; a physician without an address refused as the form says.
+    /// and deleted through it; a physician without an address refused as the form says; the
+    /// accredited person's form, with the same address control, opens.
     /// </summary>
     public class CadastroMedicoTests : IClassFixture<CadastroSiteFixture>
     {
@@ -75,6 +76,19 @@ namespace PelnoDex.Web.Tests
             Assert.DoesNotContain("primaryKey:'1|'", linhas);
             Assert.Empty(OperacoesPaginasTests.Consultar("SELECT cMedico FROM TbCad_Medico"));
             Assert.Single(OperacoesPaginasTests.Consultar("SELECT cPessoa FROM TbCad_Pessoa WHERE cPessoa = 70"));
+        }
+
+        [Fact]
+        public void FormularioDeCredenciadoComSeusUsuariosAbreDaLista()
+        {
+            // The accredited person's form holds the address control and the grid of its users.
+            string lista = PaginaCadastro.Lista("/Cadastros/CentralCredito/FrmCad_CredenciadoPessoaFisica.aspx");
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "btnIncluir"), PaginaCadastro.Campos(navegador));
+            navegador.Abrir(Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'").Groups[1].Value);
+
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            PaginaCadastro.Controle(navegador, "cadUsuario$entityDependenciesGrid$EntityGridUnpersistent$hiddenCommandList");
         }
 
         [Fact]
