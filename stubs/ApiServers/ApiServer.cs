@@ -34,6 +34,7 @@ namespace ApiServers
         public BoletoApi Boleto { get; } = new BoletoApi();
         public LiberacaoApi Liberacao { get; } = new LiberacaoApi();
         public EpharmaApi Epharma { get; } = new EpharmaApi();
+        public TabelasFiscaisApi TabelasFiscais { get; } = new TabelasFiscaisApi();
 
         public ApiServer(int port, string dataFile = null)
         {
@@ -48,6 +49,7 @@ namespace ApiServers
             Boleto.Register(_routes);
             Liberacao.Register(_routes);
             Epharma.Register(_routes);
+            TabelasFiscais.Register(_routes);
         }
 
         public void Start()

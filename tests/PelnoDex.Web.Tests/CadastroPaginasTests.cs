@@ -36,8 +36,6 @@ namespace PelnoDex.Web.Tests
             ["/Cadastros/Produto/FrmReajustePreco.aspx"] = "404",
             ["/Cadastros/Tabelas/FrmCad_PessoaFoneOperadora.aspx"] = "404",
             ["/Cadastros/Tabelas/FrmCad_UF.aspx"] = "404",
-            // Its code is left out of the site's build (it calls the NCM update service left out).
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_NCM.aspx"] = "Cannot find type PelnoDex.Web.Cadastros.EFD.Tabelas.FrmCad_EFD_NCM",
             // The one markup the site came with: Ext.NET layouts the stand-in doesn't parse (a
             // BorderLayout given as a panel's LayoutConfig).
             ["/Cadastros/Estoque/FrmEtiqueta.aspx"] = "Cannot add a Ext.Net.BorderLayout to Ext.Net.LayoutConfig",
