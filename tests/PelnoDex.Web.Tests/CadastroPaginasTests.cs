@@ -36,8 +36,6 @@ namespace PelnoDex.Web.Tests
             ["/Cadastros/Produto/FrmReajustePreco.aspx"] = "404",
             ["/Cadastros/Tabelas/FrmCad_PessoaFoneOperadora.aspx"] = "404",
             ["/Cadastros/Tabelas/FrmCad_UF.aspx"] = "404",
-            // Its code is left out of the site's build (it calls the NCM update service left out).
-            ["/Cadastros/EFD/Tabelas/FrmCad_EFD_NCM.aspx"] = "Cannot find type PelnoDex.Web.Cadastros.EFD.Tabelas.FrmCad_EFD_NCM",
             // Named after no entity: the catalogue gives them no search configuration.
             ["/Cadastros/Cliente/Consultas/FrmCad_ClienteConsultaVO.aspx"] = SEM_CONFIGURACAO,
             ["/Cadastros/Produto/FrmCad_FormacaoPrecoSimples.aspx"] = SEM_CONFIGURACAO,
