@@ -28,8 +28,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Calsalio/FrmLiberacaoCalsalio.aspx"] = "release passwords of contracts: left out of the build on purpose (licence)",
             ["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"] = "counter sale: another helper's page (branch web-atend), class not yet in the build",
             ["~/Operacoes/BI/FrmCubeViewer.aspx"] = "BI cube viewer: DevExpress pivot and Analysis Services, class left out of the build",
-            ["~/Operacoes/Servicos/Backup/FrmBackupDetalhar.aspx"] = "class left out of the build",
-            ["~/Operacoes/Servicos/Backup/FrmUploadServico.aspx"] = "class left out of the build",
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmcOperacao.aspx"] = "no such page file (the catalogue names it)",
             ["~/Operacoes/Seguranca/FrmCad_UsuarioAlterarSenha.aspx"] = "no such page file: the page is FrmUsuarioAlterarSenha.aspx",
             ["~/Operacoes/Servicos/Backup/FrmUploadRetorno.aspx"] = "no such page file: the page is ~/Operacoes/Upload/FrmUploadRetorno.aspx",

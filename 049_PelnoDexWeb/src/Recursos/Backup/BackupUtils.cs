@@ -137,6 +137,40 @@ namespace PelnoDex.Web
             }
         }
 
+        /// <summary>
+        /// Saves whether the backup's file reached an upload destination (the list's "Upload Realizado?").
+        /// </summary>
+        public static void SalvarIsUploadRealizado(BackupVO backup, bool isUploadRealizado = true)
+        {
+            backup.IsUploadRealizado = isUploadRealizado;
+            backup.Save(() => backup.IsUploadRealizado);
+        }
+
+        /// <summary>
+        /// A line of the backup's log (of its upload, when given), cut to the column's 250 characters.
+        /// </summary>
+        public static void Log(string observacao, BackupVO backup, UsuarioVO usuario, UploadVO upload = null)
+        {
+            var log = new BackupLogVO { Backup = backup, Upload = upload, Usuario = usuario, DataHora = DateTime.Now, Observacao = Cortar(observacao) };
+            EntityUtils.SaveSingleOperation(log);
+        }
+
+        /// <summary>
+        /// The upload's new state with its note, the note also written in the backup's log.
+        /// </summary>
+        public static void SalvarUploadEstadoLog(UsuarioVO usuario, BackupVO backup, UploadVO upload, UploadEstadoEnum estado, string observacao)
+        {
+            upload.Estado = estado;
+            upload.Observacao = Cortar(observacao);
+            EntityUtils.SaveSingleOperation(upload, () => upload.Estado, () => upload.Observacao);
+            Log(observacao, backup, usuario, upload);
+        }
+
+        private static string Cortar(string texto)
+        {
+            return texto.Length > 250 ? texto.Substring(0, 250) : texto;
+        }
+
         private static void Dump(string arquivo)
         {
             var info = new ProcessStartInfo("mysqldump",

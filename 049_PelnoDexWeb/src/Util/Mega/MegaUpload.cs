@@ -57,7 +57,7 @@ namespace PelnoDex.Web.Util.Mega
 
                 usuario = EntityUtils.FillEntity(usuario, ExpressionList.New(() => usuario.Nome, () => usuario.ContaMega, () => usuario.SenhaMega));
 
-                BackupUtils.SalvarUploadEstadoLog(usuario, upload.Backup, upload, UploadEstadoEnum.Iniciado, "Upload iniciado pelo usuário [" + usuario.Id + " - " + usuario.Nome + "]");
+                BackupUtils.SalvarUploadEstadoLog(usuario, upload.Backup, upload, UploadEstadoEnum.Iniciando, "Upload iniciado pelo usuário [" + usuario.Id + " - " + usuario.Nome + "]");
 
                 // The stored password is encrypted; an account with an empty decrypted password is
                 // treated as not configured.
@@ -94,7 +94,7 @@ namespace PelnoDex.Web.Util.Mega
                         BackupUtils.Log("Pasta [VeltatecBackup] localizada.", backup, usuario, upload);
                     }
 
-                    BackupUtils.SalvarUploadEstadoLog(usuario, upload.Backup, upload, UploadEstadoEnum.Executando, "Realizando upload do Backup [" + upload.Backup.Id + " - " + upload.Backup.DataHora + "] para o [" + TipoUploadEnum.Mega.Description() + "]");
+                    BackupUtils.SalvarUploadEstadoLog(usuario, upload.Backup, upload, UploadEstadoEnum.Realizando, "Realizando upload do Backup [" + upload.Backup.Id + " - " + upload.Backup.DataHora + "] para o [" + TipoUploadEnum.Mega.Description() + "]");
 
                     // The handler is attached just before the upload so progress is only reported
                     // for this file.

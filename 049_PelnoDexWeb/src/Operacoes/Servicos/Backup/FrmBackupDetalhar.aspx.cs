@@ -231,7 +231,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 					{
 						// Only backups finished fully or partially have a file to send; any other
 						// state is refused before any pending upload is touched.
-						if (_backup.Estado == BackupEstadoEnum.FinalizadoOk || _backup.Estado == BackupEstadoEnum.FinalizadoParcialmente)
+						if (_backup.Estado == BackupEstadoEnum.Finalizado || _backup.Estado == BackupEstadoEnum.FinalizadoParcialmente)
 						{
 
 							// Uploads still scheduled or running, for any backup and any
@@ -304,7 +304,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 
 					try
 					{
-						if (_backup.Estado == BackupEstadoEnum.FinalizadoOk || _backup.Estado == BackupEstadoEnum.FinalizadoParcialmente)
+						if (_backup.Estado == BackupEstadoEnum.Finalizado || _backup.Estado == BackupEstadoEnum.FinalizadoParcialmente)
 						{
 
 							var uploadsEmAndamento = UploadEmAndamento();
@@ -359,7 +359,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 				{
 
 					// Only finished or partially finished backups have a file to download.
-					if (_backup.Estado.Equals(BackupEstadoEnum.FinalizadoParcialmente) || _backup.Estado.Equals(BackupEstadoEnum.FinalizadoOk))
+					if (_backup.Estado.Equals(BackupEstadoEnum.FinalizadoParcialmente) || _backup.Estado.Equals(BackupEstadoEnum.Finalizado))
 					{
 
 						string _arquivo = _backup.NomeDoArquivo;
@@ -609,7 +609,7 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 		}
 
 		/// <summary>
-		/// Returns uploads in the Agendado or EmAndamento state; only the backup id, destination
+		/// Returns uploads in the Iniciando or Realizando state; only the backup id, destination
 		/// and file name are loaded.
 		/// </summary>
 		private IList<UploadVO> UploadEmAndamento()
@@ -619,8 +619,8 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 			var disjunction = new Disjunction();
 
 			disjunction
-				.Add(() => upload.Estado == UploadEstadoEnum.EmAndamento)
-				.Add(() => upload.Estado == UploadEstadoEnum.Agendado);
+				.Add(() => upload.Estado == UploadEstadoEnum.Realizando)
+				.Add(() => upload.Estado == UploadEstadoEnum.Iniciando);
 
 			var detachedCriteria = DetachedCriteria.New();
 			detachedCriteria.Conjunction
