@@ -26,7 +26,7 @@ namespace PelnoDex.Web.Tests
         private static readonly Dictionary<string, string> FORA = new Dictionary<string, string>
         {
             ["~/Operacoes/Calsalio/FrmLiberacaoCalsalio.aspx"] = "release passwords of contracts: left out of the build on purpose (licence)",
-            ["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"] = "counter sale: another helper's page (branch web-atend), class not yet in the build",
+            ["~/Operacoes/Atendimento/FrmAtendimentoBalcao.aspx"] = "opened from the counter sale's start with its AtendimentoKeys (AtendimentoBalcaoPaginaTests)",
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmcOperacao.aspx"] = "no such page file (the catalogue names it)",
             ["~/Operacoes/Seguranca/FrmCad_UsuarioAlterarSenha.aspx"] = "no such page file: the page is FrmUsuarioAlterarSenha.aspx",
             ["~/Operacoes/Servicos/Backup/FrmUploadRetorno.aspx"] = "no such page file: the page is ~/Operacoes/Upload/FrmUploadRetorno.aspx",
