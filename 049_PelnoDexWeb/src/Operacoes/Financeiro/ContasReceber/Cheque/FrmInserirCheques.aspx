@@ -1,5 +1,5 @@
 <%@ Page Language="C#" CodeBehind="FrmInserirCheques.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque.FrmInserirCheques" MasterPageFile="~/Operacoes/Financeiro/ContasReceber/Master/Pages/WMContaReceberInserir.Master" %>
-<%@ Register TagPrefix="pw1" Namespace="PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro" Assembly="PelnoDex.Web" %>
+<%@ Register Src="~/Gui/UserControls/Operacoes/Financeiro/UcChequeParcelaReceber.ascx" TagPrefix="uc" TagName="UcChequeParcelaReceber" %>
 
 <asp:Content ContentPlaceHolderID="contentInsertCamposAdicionais" runat="server">
     <uc1:PPanel ID="PPanel2" runat="server" />
@@ -13,7 +13,7 @@
     <uc1:PTextBox ID="txtFone" runat="server" />
     <ext:BorderLayout ID="BorderLayout1" runat="server" />
     <uc1:PPanel ID="Panel3" runat="server" />
-    <pw1:UcChequeParcelaReceber ID="GridChequeParcelasReceber" runat="server" />
+    <uc:UcChequeParcelaReceber ID="GridChequeParcelasReceber" runat="server" />
     <ext:Panel ID="pnlCheques" runat="server" />
     <uc1:PPanel ID="pnlLeft" runat="server" />
     <uc1:PDateBox ID="txtDataVencimento" runat="server" />
