@@ -104,6 +104,9 @@ namespace PelnoDex.Core
             "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaContaBancaria.aspx",
             "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaRegistradora.aspx",
             "~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaTesouraria.aspx",
+            // the vouchers' list (a menu page no module's list holds) and the payment window it opens by its path
+            "~/Operacoes/Financeiro/Vale/FrmValeCredito.aspx",
+            "~/Operacoes/Financeiro/Vale/FrmValeCreditoPagamentoDinheiro.aspx",
             "~/Operacoes/NotaFiscal/Agua/FrmNotaFiscalAguaOperacao.aspx",
             "~/Operacoes/NotaFiscal/Energia/FrmNotaFiscalEnergiaOperacao.aspx",
             "~/Operacoes/NotaFiscal/Fornecedor/FrmNotaFiscalFornecedorConferenciaPedido.aspx",

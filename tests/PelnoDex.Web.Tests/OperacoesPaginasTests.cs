@@ -55,6 +55,7 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaCartaCorrecaoOperacao.aspx"] = "opened from a row (PrimaryKey)",
             ["~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx"] = "opened from a payment (Operacao)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
+            ["~/Operacoes/Financeiro/Vale/FrmValeCreditoPagamentoDinheiro.aspx"] = "opened from a voucher of the vouchers' list (Vale)",
             ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
             // Faults left open.
             ["~/Operacoes/Email/FrmEmail.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
