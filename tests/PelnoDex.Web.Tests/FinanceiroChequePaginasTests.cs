@@ -28,7 +28,7 @@ namespace PelnoDex.Web.Tests
             // The customer 43 released with a credit limit, the cheque payment term, the bank and the cost centre
             OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0",
                 "INSERT IGNORE INTO TbCad_FinanceiroDocumentoSituacao (cDocumentoSituacao, Descricao, Liquidado) VALUES (1, 'ABERTO', 0)",
-                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (43, 'PEDRO CLIENTE', '39053344705', 'F')",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (43, 'PEDRO CLIENTE', '12345678909', 'F')",
                 "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (43)",
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (43, 43)",
                 "INSERT IGNORE INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (9044, 1, 1, 'LIBERACAO DE CLIENTE', NOW(), CURTIME()), (9045, 1, 1, 'LIMITE DE CLIENTE', NOW(), CURTIME())",
