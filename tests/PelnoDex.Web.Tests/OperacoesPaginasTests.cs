@@ -62,8 +62,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "opened from the selected rows of the payables (PrimaryKeys)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
-            ["~/Operacoes/Estoque/FrmSaidaDiversaEstoque.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
-            ["~/Operacoes/Supervisao/FrmSupervisaoLiberacao.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
             ["~/Operacoes/Estoque/FrmEstoqueBalanco.aspx"] = "open: menu items added to a search panel not yet built (OnInit)",
             ["~/Operacoes/Estorno/FrmVendaEstorno.aspx"] = "open: company filter missing for the user's company grid control",

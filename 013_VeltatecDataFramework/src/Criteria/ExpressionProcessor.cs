@@ -977,9 +977,16 @@ namespace Veltatec.Data.Framework.Criteria
                 = ConfigurationEnvironment.UniversalDialect.InternalAliasSeparator + expressionInternal.Member.Name;
 
 
-            // When the member is the captured variable itself, as in () => order, or is read
-            // directly off a constant, only the runtime type name of its value is returned, e.g.
-            // Order. A null value makes GetType throw.
+            // A property read off the entity itself (() => Id in its own DefaultTextExpressions)
+            // starts at that constant: the entity is its root.
+            if (expressionInternal.Expression is ConstantExpression root && expressionInternal.Member is PropertyInfo)
+            {
+                return root.Value.GetType().Name + result;
+            }
+
+            // When the member is the captured variable itself, as in () => order, only the
+            // runtime type name of its value is returned, e.g. Order. A null value makes GetType
+            // throw.
             if (expressionInternal.Expression.NodeType == ExpressionType.Constant
                     || expressionInternal.Member.MemberType == MemberTypes.Field)
             {

@@ -90,20 +90,20 @@ namespace PelnoDex.Domain.Entities.Operacao.Estoque
         }
         /// <summary>
         /// Builds the correlated subquery for PrimeiroAnexo. accessPathReference is the path of
-        /// this entity inside fatherQuery and is joined with ".Operacao..." to reach the outer
-        /// columns.
+        /// this entity inside fatherQuery; the outer Operacao columns are reached under it.
         /// </summary>
         public QueryCommand PrimeiroAnexoQuery(QueryCommand fatherQuery, String accessPathReference)
         {
             ArquivoOperacaoVO arquivoOperacao = new ArquivoOperacaoVO();
+            SaidaDiversaEstoqueVO saidaDiversaEstoque = new SaidaDiversaEstoqueVO();
             // Takes the maximum operation Id over matching attachment rows, so the result is null
             // when the operation has no attachments.
             QueryCommand query = QueryCommand.OfSub(arquivoOperacao).Select(() => arquivoOperacao.Operacao.Id).Max(1);
             // Matches on both company and operation Id, since operation Ids are only unique within
             // a company.
             QueryCommand qr = query.Where(DetachedCriteria.New(
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference + ".Operacao.Empresa.Id"),
-                () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference + ".Operacao.Id")));
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, saidaDiversaEstoque.Operacao.Empresa.Id),
+                () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, saidaDiversaEstoque.Operacao.Id)));
             return qr;
         }
 

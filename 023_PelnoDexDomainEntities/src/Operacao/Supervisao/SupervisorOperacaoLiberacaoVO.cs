@@ -92,8 +92,8 @@ namespace PelnoDex.Domain.Entities.Operacao.Supervisao
             return query
                 .Where(
                 DetachedCriteria.New(
-                    () => query.EqProperty(() => arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference + "." + supervisorOperacaoLiberacao.Operacao.Empresa.Id),
-                    () => query.EqProperty(() => arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference + "." + supervisorOperacaoLiberacao.Operacao.Id))
+                    () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Empresa.Id, fatherQuery, accessPathReference, supervisorOperacaoLiberacao.Operacao.Empresa.Id),
+                    () => query.EqProperty(arquivoOperacao.Operacao, arquivoOperacao.Operacao.Id, fatherQuery, accessPathReference, supervisorOperacaoLiberacao.Operacao.Id))
             );
         }
 

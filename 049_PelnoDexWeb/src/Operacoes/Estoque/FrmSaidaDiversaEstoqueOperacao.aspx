@@ -16,7 +16,7 @@
     <uc1:PTextBox ID="txtItemQuantidade" runat="server" />
     <uc1:PPanel ID="pnlPrincipal" runat="server" />
     <ext:Toolbar ID="Toolbar2" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PHidden ID="hiddenLiberacaoKeys" runat="server" />

@@ -333,9 +333,8 @@ namespace PelnoDex.Business.Operacoes.Estoque
 
             if (operacaoList == null)
             {
-                // Miscellaneous exits default to the production exit type; no CFOP is passed for
-                // these.
-                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.FichaTecnicaSaida };
+                // Miscellaneous exits default to their own exit type; no CFOP is passed for these.
+                operacaoList = new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.SaidaDiversa };
             }
 
             ExecuteProcedureCalcularEstoque(em, saidaDiversaEstoque.Empresa, saidaDiversaEstoque.Id, saidaDiversaEstoqueItemList.Select(x => x.ProdutoEmbalagem.Id).Distinct(), operacaoList, null, dataInicial);
@@ -499,6 +498,11 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
                 WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND NF.IsEstoqueConfirmado = 1
                 AND C.IsConsumo = 0 AND C.IsComodato = 0 AND C.IsNaoContabilizaEstoqueNFFornecedor = 0 AND NF.IsNaoContabilizaEstoque = 0") },
+            { TipoOperacaoEstoqueEnum.SaidaDiversa, new KeyValuePair<string, string>("SaidaDiversa", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_SaidaDiversaEstoqueItem I
+                INNER JOIN TbOpr_SaidaDiversaEstoque S ON S.cEmpresa = I.cEmpresa AND S.cSaidaDiversaEstoque = I.cSaidaDiversaEstoque
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND S.Estado = 2") },
             { TipoOperacaoEstoqueEnum.VendaEstorno, new KeyValuePair<string, string>("VendaEstorno", @"
                 SELECT SUM(VEI.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_VendaEstornoItem VEI
                 INNER JOIN TbOpr_VendaEstorno VE ON VE.cEmpresa = VEI.cEmpresa AND VE.cOperacao = VEI.cOperacao
