@@ -1,6 +1,7 @@
 <%@ Page Language="C#" CodeBehind="FrmEstoqueBalanco.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmEstoqueBalanco" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
+    <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
     <uc1:PWindow ID="windowBalanco" runat="server" />
     <ext:Toolbar ID="WindowToolbar" runat="server" />
     <uc1:PButton ID="btnConfirmarBalanco" runat="server" />

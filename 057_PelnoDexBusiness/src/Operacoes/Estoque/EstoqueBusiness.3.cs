@@ -502,8 +502,9 @@ namespace PelnoDex.Business.Operacoes.Estoque
             { TipoOperacaoEstoqueEnum.VendaEstorno, new KeyValuePair<string, string>("VendaEstorno", @"
                 SELECT SUM(VEI.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_VendaEstornoItem VEI
                 INNER JOIN TbOpr_VendaEstorno VE ON VE.cEmpresa = VEI.cEmpresa AND VE.cOperacao = VEI.cOperacao
-                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = VEI.cProdutoEmbalagem
-                WHERE VEI.cEmpresa = @Empresa AND VEI.cProdutoEmbalagem = @ProdutoEmbalagem AND VE.Estado IN (2, 3)") },
+                INNER JOIN TbOpr_AtendimentoItem AI ON AI.cAtendimentoItem = VEI.cAtendimentoItem
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = AI.cProdutoEmbalagem
+                WHERE VEI.cEmpresa = @Empresa AND AI.cProdutoEmbalagem = @ProdutoEmbalagem AND VE.Estado IN (2, 3)") },
         };
 
         /// <summary>
