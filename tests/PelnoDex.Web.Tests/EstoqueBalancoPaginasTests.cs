@@ -87,7 +87,7 @@ namespace PelnoDex.Web.Tests
             AbrirLista(navegador);
             navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuLancarItens"), PaginaCadastro.Selecionar(navegador, "CONTAGEM DO DEPOSITO"));
             var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
-            Assert.True(aba.Success, navegador.Html);
+            Assert.True(aba.Success, "the list opens the items page");
             string itens = WebUtility.HtmlDecode(aba.Groups[1].Value);
             Assert.Contains("BalancoPrimaryKey=", itens);
             navegador.Abrir(itens);
