@@ -63,7 +63,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
-            ["~/Operacoes/Estoque/FrmEstoqueBalanco.aspx"] = "open: menu items added to a search panel not yet built (OnInit)",
             ["~/Operacoes/Estorno/FrmVendaEstorno.aspx"] = "open: company filter missing for the user's company grid control",
         };
 
