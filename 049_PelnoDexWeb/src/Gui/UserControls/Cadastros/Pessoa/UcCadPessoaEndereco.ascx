@@ -1,7 +1,7 @@
 <%@ Control Language="C#" CodeBehind="UcCadPessoaEndereco.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaEndereco" %>
 <%@ Register Src="~/Gui/UserControls/Generic/UcCadGridUnpersistent.ascx" TagPrefix="uc" TagName="UcCadGridUnpersistent" %>
 
-<uc:UcCadGridUnpersistent ID="entityDependenciesGrid" runat="server" />
+<uc:UcCadGridUnpersistent ID="entityDependenciesGrid" runat="server"><WindowContent>
 <uc1:PTriggerField ID="txtCep" runat="server" />
 <uc1:PTextBox ID="txtEndereco" runat="server" />
 <uc1:PTextBox ID="txtNumero" runat="server" />
@@ -18,5 +18,6 @@
 <uc1:PTextBox ID="txtDistrito" runat="server" />
 <ext:CompositeField ID="cpfEnderecoTipo" runat="server" />
 <uc1:PEntitySearchField ID="txtEnderecoTipo" runat="server" />
-<uc1:PTextBox ID="txtEnderecoTipoDescricao" runat="server" />
+<uc1:PTextBox ID="txtEnderecoTipoDescricao" runat="server" ControleDeDado="Inativo" />
 <uc1:PCheckBox ID="chkPadrao" runat="server" />
+</WindowContent></uc:UcCadGridUnpersistent>
