@@ -57,11 +57,8 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
             ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
             // Faults left open.
-            ["~/Operacoes/Email/FrmEmail.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
-            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "opened from the selected rows of the payables (PrimaryKeys)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
-            ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/Estoque/FrmSaidaDiversaEstoque.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Supervisao/FrmSupervisaoLiberacao.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",

@@ -4,7 +4,6 @@
     <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
     <uc1:PPanel ID="PPanel1" runat="server" />
     <uc1:PWindow ID="winAnexo" runat="server" />
-    <uc2:UcConsulta ID="GridConsultaAnexo" runat="server" />
     <uc1:PHidden ID="gridAnexoHiddenPreFilters" runat="server" />
     <uc1:PHidden ID="hiddenEmailPrimaryKey" runat="server" />
     <uc2:UcConsulta ID="GridConsultaEmail" runat="server" />

@@ -57,6 +57,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             gridCupomRef.HiddenPreFilters = gridCupomRefHiddenPreFilters;
             gridCupomRef.PrepareGridFilters += gridCupomRef_PrepareGridFilters;
 
+            this.gridProdutos.PrepareGrid += this.gridProdutos_FrmLoad;
+            this.gridProdutos.HiddenPreFilters = this.gridProdutosHiddenPreFilters;
+            this.gridProdutos.PrepareGridFilters += gridProdutos_PrepareGridFilters;
+
             this.TabId = this.Request.QueryString["TabId"];
             this.MenuId = Request.QueryString[QUERY_STRING_MENU_ID].ToInteger();
 
@@ -292,10 +296,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             #endregion
 
             #region Grid dos Produtos
-
-            this.gridProdutos.PrepareGrid += this.gridProdutos_FrmLoad;
-            this.gridProdutos.HiddenPreFilters = this.gridProdutosHiddenPreFilters;
-            this.gridProdutos.PrepareGridFilters += gridProdutos_PrepareGridFilters;
 
             // Double-clicking a product row opens it for editing through the same handler as the
             // Edit button, with a mask shown while the request runs.
