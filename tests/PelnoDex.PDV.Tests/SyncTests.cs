@@ -23,6 +23,7 @@ namespace PelnoDex.PDV.Tests
 
         private readonly BackOffice backOffice;
         private readonly string urlAnterior;
+        private readonly bool podeReceber, podeEnviar;
 
         public SyncTests(BackOffice backOffice)
         {
@@ -32,10 +33,15 @@ namespace PelnoDex.PDV.Tests
             urlAnterior = preferencias.SistemaWebServiceUrl;
             preferencias.SistemaWebServiceUrl = backOffice.WebServiceUrl;
             preferencias.SavePreferences();
+            // The main screen's sync loop (online once its service check reaches the back office)
+            // would receive and send in the background: held as the program holds it while busy.
+            (podeReceber, podeEnviar) = (ReceiveData.PodeReceber, SendData.PordeEnviar);
+            ReceiveData.PodeReceber = SendData.PordeEnviar = false;
         }
 
         public void Dispose()
         {
+            (ReceiveData.PodeReceber, SendData.PordeEnviar) = (podeReceber, podeEnviar);
             var preferencias = PreferencesHelper.GetGlobalPreferences();
             preferencias.SistemaWebServiceUrl = urlAnterior;
             preferencias.SavePreferences();
@@ -143,7 +149,8 @@ namespace PelnoDex.PDV.Tests
 
             Assert.Equal("5 Maria Souza 12345678909, 60 CONSUMIDOR",
                 Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cCliente, NomeRazao, CpfCnpj) ORDER BY cCliente SEPARATOR ', ') FROM TbCad_Cliente"));
-            Assert.False(DataSyncHelper.ChecarSeContemCargaOperador().contemOperadorCarga);
+            // The confirmation is posted in the background (PdvApiHelper.Post).
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !DataSyncHelper.ChecarSeContemCargaOperador().contemOperadorCarga, TimeSpan.FromSeconds(30)));
         }
 
         [Fact]

@@ -233,8 +233,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
         // operation together.
         subQuery.Where(
           DetachedCriteria.New(
-                () => subQuery.EqProperty(() => notaFiscalFornecedor.Operacao.Empresa.Id, fatherQuery, () => duplicataParcela.DocumentoParcelaPagar.OperacaoGeradora.Empresa.Id),
-                () => subQuery.EqProperty(() => notaFiscalFornecedor.Operacao.Id, fatherQuery, () => duplicataParcela.DocumentoParcelaPagar.OperacaoGeradora.Id)
+                () => subQuery.EqProperty(notaFiscalFornecedor.Operacao.Empresa.Id, fatherQuery, duplicataParcela.DocumentoParcelaPagar.OperacaoGeradora.Empresa.Id),
+                () => subQuery.EqProperty(notaFiscalFornecedor.Operacao.Id, fatherQuery, duplicataParcela.DocumentoParcelaPagar.OperacaoGeradora.Id)
           )
         );
 
