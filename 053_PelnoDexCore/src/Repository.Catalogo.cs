@@ -60,6 +60,7 @@ namespace PelnoDex.Core
             "~/Consultas/Pessoa/FrmConsulta_PessoaEmail.aspx",
             "~/Consultas/NotaFiscal/FrmConsulta_FrmNotaFiscalFornecedor.aspx",
             "~/Consultas/Fornecedor/FrmCad_FornecedorConsulta.aspx",
+            "~/Cadastros/Mobile/FrmCad_MobileDispositivo.aspx",
         };
 
         /// <summary>

@@ -19,8 +19,10 @@ namespace PelnoDex.Core
     public static partial class Repository
     {
         /// <summary>
-        /// Pages that search fields and list pages open besides the pages the modules grant; they
-        /// are numbered after them.
+        /// Pages that search fields and list pages open besides the pages the modules grant, and the
+        /// registers the site names by their path (Sistema/SisObjetos) or that open their own edit
+        /// form, in areas no module's list holds (Balanca, Farmacia, the mobile devices); they are
+        /// numbered after them.
         /// </summary>
         private static readonly string[] PAGINAS_CONSULTA =
         {
@@ -35,6 +37,13 @@ namespace PelnoDex.Core
             "~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx",
             "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx",
             "~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx",
+            "~/Cadastros/CentralCredito/FrmCad_ServicoCentralCredito.aspx",
+            "~/Cadastros/Balanca/FrmCad_Departamento.aspx",
+            "~/Cadastros/Balanca/FrmCad_Balanca.aspx",
+            "~/Cadastros/Farmacia/FrmCad_FarmaciaLaboratorio.aspx",
+            "~/Cadastros/Farmacia/FrmCad_FarmaciaPrincipioAtivo.aspx",
+            "~/Cadastros/Farmacia/FrmCad_FarmaciaMedicamento.aspx",
+            "~/Cadastros/Mobile/FrmCad_MobileDispositivo.aspx",
         };
 
         /// <summary>
@@ -68,6 +77,7 @@ namespace PelnoDex.Core
         private static readonly string[] PAGINAS_TABELA =
         {
             "~/Cadastros/Atendimento/FrmCad_Comanda.aspx",
+            "~/Cadastros/CentralCredito/FrmCad_ServicoCentralCredito.aspx",
         };
 
         /// <summary>
@@ -92,7 +102,7 @@ namespace PelnoDex.Core
             foreach (string url in PAGINAS_CONSULTA.Where(x => !Paginas.ContainsKey(x)))
             {
                 string titulo = Path.GetFileNameWithoutExtension(url);
-                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "" });
+                Paginas.AddPagina(url, new PageVO { Id = id++, Url = url, Descricao = titulo, TituloAba = titulo, TituloPage = titulo, SearchConfig = "", EntityMd5 = "", IsSpecific = PAGINAS_ESPECIFICAS.Contains(url) });
             }
 
             var entidades = typeof(PelnoDexEntity).Assembly.GetTypes()
@@ -130,16 +140,17 @@ namespace PelnoDex.Core
         /// <summary>
         /// The search configuration of a register page named after its entity (its view, when it has
         /// one), encrypted as the grid reads it: the entity, the page's title, its edit form (FrmCad_XOperacao beside it, when the
-        /// site has it) and the entity's key and description as columns, ordered by the key; the
+        /// site has it) and the entity's key and description (its name, when it has no description) as columns, ordered by the key; the
         /// description is its filter (unless the page adds its own), which the "search all" box also fills.
         /// </summary>
         private static string ConfiguracaoConsulta(PageVO pagina, Type tipo)
         {
             string operacao = pagina.Url.Substring(0, pagina.Url.Length - ".aspx".Length) + "Operacao.aspx";
+            string texto = tipo.GetProperty("Descricao") == null && tipo.GetProperty("Nome") != null ? "Nome" : "Descricao";
             var colunas = tipo.GetProperties()
-                .Where(x => x.IsDefined(typeof(IncrementalKeyAttribute), true) || x.IsDefined(typeof(CompositeKeyPartAttribute), true) || x.Name == "Descricao" && x.IsDefined(typeof(ColumnAttribute), true))
+                .Where(x => x.IsDefined(typeof(IncrementalKeyAttribute), true) || x.IsDefined(typeof(CompositeKeyPartAttribute), true) || x.Name == texto && x.IsDefined(typeof(ColumnAttribute), true))
                 .Select(x => tipo.Name + "__" + x.Name).ToList();
-            var filtros = new XElement("Filters", colunas.Where(x => x.EndsWith("__Descricao") && !PAGINAS_FILTRO_PROPRIO.Contains(pagina.Url)).Select(x => new XElement("Filter", new XElement("AccessPath", x), new XElement("Operation", "Like"))));
+            var filtros = new XElement("Filters", colunas.Where(x => x.EndsWith("__" + texto) && !PAGINAS_FILTRO_PROPRIO.Contains(pagina.Url)).Select(x => new XElement("Filter", new XElement("AccessPath", x), new XElement("Operation", "Like"))));
             var xml = new XElement("SearchConfig",
                 new XElement("EntityFullName", tipo.FullName),
                 new XElement("Title", pagina.TituloPage),

@@ -269,7 +269,7 @@ namespace PelnoDex.Web.Cadastros.Balanca
                     {
                         throw new Exception("Já existe um mesmo código de balança neste departamento.");
                     }
-                    else if (retornoDepaProduto.Count == 1 && departamentoProduto.ProdutoEmbalagem.Id != retornoDepaProduto.FirstOrDefault()?.ProdutoEmbalagem?.Id)
+                    else if (retornoDepaProduto.Count == 1 && produtoEmbalagem.Id != retornoDepaProduto.FirstOrDefault()?.ProdutoEmbalagem?.Id)
                     {
                         throw new Exception("Já existe um mesmo código de balança neste departamento.");
                     }

@@ -6,7 +6,7 @@
     <uc1:PCheckBox ID="chkProdutos" runat="server" />
     <uc1:PCheckBox ID="chkClientes" runat="server" />
     <uc1:PCheckBox ID="chkConfiguracoes" runat="server" />
-    <uc1:PFormButton ID="btnConfirmar" runat="server" />
+    <uc1:PFormButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PFormButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="panelBalanca" runat="server" />
 </asp:Content>
