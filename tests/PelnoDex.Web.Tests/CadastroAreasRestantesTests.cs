@@ -43,6 +43,47 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void CentralCreditoCredenciadoDeUmaPessoaCadastradaIncluidoApareceNaListaEExcluidoSai()
+        {
+            // A person already registered, with her default address and her default phone.
+            PaginaCadastro.Executar("SET SESSION sql_mode = ''; SET SESSION foreign_key_checks = 0; " +
+                "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (80, 'CARLOS CREDENCIADO', '12345678909', 'F', '2026-01-01'); " +
+                "INSERT INTO TbCad_PessoaFisica (cPessoa) VALUES (80); " +
+                "INSERT INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, Padrao) VALUES (80, 80, '80020310', 'RUA DAS FARMACIAS', '20', 1); " +
+                "INSERT INTO TbCad_PessoaFoneTipo (cFoneTipo, Descricao) VALUES (80, 'CELULAR'); " +
+                "INSERT INTO TbCad_PessoaFone (cFone, cPessoa, cFoneTipo, Fone, Padrao) VALUES (80, 80, 80, '41988887777', 1)");
+            const string lista = "/Cadastros/CentralCredito/FrmCad_CredenciadoPessoaFisica.aspx";
+            navegador.Abrir(PaginaCadastro.Lista(lista));
+            navegador.Clicar(PaginaCadastro.Lista(lista), PaginaCadastro.Controle(navegador, "btnIncluir"), PaginaCadastro.Campos(navegador));
+            string formulario = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'").Groups[1].Value;
+            navegador.Abrir(formulario);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            // Her CPF found by the form's search, the form takes her record (yes to its question) and is confirmed.
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtCPF")] = "12345678909";
+            navegador.Disparar(formulario, PaginaCadastro.Controle(navegador, "txtCPF"), "TriggerClick", campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            campos = PaginaCadastro.Campos(navegador);
+            campos["aproveitarCadastroExistente"] = "true";
+            navegador.Chamar(formulario, Regex.Match(navegador.Html, @"ctl00[\w$]*\$contentResourceManager\$").Value + "resourceManagerGenericoBase", "PerguntarCadastrarNovaPessoa", campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtRGDataEmissao")] = "2010-05-20";
+            navegador.Clicar(formulario, PaginaCadastro.Controle(navegador, "btnConfirmar"), campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            Assert.Contains("destroy();", navegador.Html);
+
+            // The accredited stored for her person; the list shows him by his code; deleted, he leaves it.
+            Assert.Equal(new object[] { 1m }, OperacoesPaginasTests.Consultar("SELECT cCredenciado FROM TbCad_Credenciado WHERE cPessoa = 80").Single());
+            navegador.Abrir(PaginaCadastro.Lista(lista));
+            Assert.Contains("primaryKey:'1|'", navegador.Html);
+            string linhas = PaginaCadastro.ExcluirEListar(navegador, lista, "1");
+            Assert.DoesNotContain("primaryKey:'1|'", linhas);
+            Assert.Empty(OperacoesPaginasTests.Consultar("SELECT cCredenciado FROM TbCad_Credenciado"));
+        }
+
+        [Fact]
         public void FarmaciaLaboratorioIncluidoApareceNaListaESuaPesquisaEExcluidoSai()
         {
             const string lista = "/Cadastros/Farmacia/FrmCad_FarmaciaLaboratorio.aspx";

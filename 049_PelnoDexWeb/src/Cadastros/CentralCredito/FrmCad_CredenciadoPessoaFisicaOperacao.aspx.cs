@@ -55,6 +55,8 @@ namespace PelnoDex.Web.Cadastros.CentralCredito
             cadPessoaEndereco.Master = Master;
             cadPessoaFone.Master = Master;
             cadUsuario.Master = Master;
+            cadPessoaFisica.ControlePessoaEndereco = cadPessoaEndereco;
+            cadPessoaFisica.ControlePessoaFone = cadPessoaFone;
 
             Master.MainTabPanel = tabCredenciado;
 
