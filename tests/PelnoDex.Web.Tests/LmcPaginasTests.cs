@@ -64,6 +64,7 @@ namespace PelnoDex.Web.Tests
             string dias = Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
             Assert.Contains("01/11/2026", dias);
             Assert.Contains("02/11/2026", dias);
+            Assert.Matches(@"4\.?920", dias);
         }
 
         [Fact]
