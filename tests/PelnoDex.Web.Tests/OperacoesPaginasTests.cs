@@ -64,9 +64,7 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/PostoCombustivel/FrmPostoCombustivelLmc.aspx"] = "open: its grid fails applying the filters on its first load (ApplyFilters)",
             ["~/Operacoes/Estoque/FrmSaidaDiversaEstoque.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
             ["~/Operacoes/Supervisao/FrmSupervisaoLiberacao.aspx"] = "open: PrimeiroAnexo sub-query cast fails",
-            ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
             ["~/Operacoes/Estoque/FrmEstoqueBalanco.aspx"] = "open: menu items added to a search panel not yet built (OnInit)",
-            ["~/Operacoes/Estorno/FrmVendaEstorno.aspx"] = "open: company filter missing for the user's company grid control",
         };
 
         private readonly SiteFixture site;

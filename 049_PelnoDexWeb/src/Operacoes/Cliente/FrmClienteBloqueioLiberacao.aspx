@@ -7,8 +7,8 @@
     <uc1:PWindow ID="window" runat="server" />
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:Toolbar ID="WindowToolbar" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
-    <uc1:PButton ID="btnCancelar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_DirectClick" />
+    <uc1:PButton ID="btnCancelar" runat="server" OnDirectClick="btnCancelar_DirectClick" />
     <uc1:PPanel ID="panelForm" runat="server" />
     <ext:CompositeField ID="CompositeField2" runat="server" />
     <uc1:PEntitySearchField ID="txtCliente" runat="server" />

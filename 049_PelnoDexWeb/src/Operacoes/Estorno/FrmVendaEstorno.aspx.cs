@@ -461,7 +461,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
             this.consulta.GridPanel.InitFilters(entityInstance);
             // The three prefilters (company, customer, sale code) go into HiddenPreFilters,
             // assigned to the grid in Page_Load.
-            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, header: "Empresa");
+            this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Empresa, header: "Empresa", filterName: "Empresa");
             this.consulta.GridPanel.AddFilter(() => entityInstance.Pessoa, header: "Pessoa");
             this.consulta.GridPanel.AddFilter(() => entityInstance.Venda.Id, header: "Código Venda");
             // The date filters use Equal, so each one matches a single day and not a range.

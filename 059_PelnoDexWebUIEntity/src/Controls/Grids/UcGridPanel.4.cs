@@ -137,9 +137,9 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                         BtnFilters.Menu.Primary.Items.Insert(BtnFilters.Menu.Primary.Items.Count - 1, menuItem);
                     }
 
-                    // An explicit Select type wins over the column's data type. It gives a
-                    // three-state combo whose "null" value means no filtering.
-                    if (filterConfig.FilterType == FilterTypeEnum.Select)
+                    // An explicit Select or IsNull type wins over the column's data type. It gives a
+                    // three-state combo whose "null" value means no filtering (IsNull: "false" is null).
+                    if (filterConfig.FilterType == FilterTypeEnum.Select || filterConfig.FilterType == FilterTypeEnum.IsNull)
                     {
                         var field = new CompositeField { Width = 150, LabelSeparator = "" };
                         field.ID = filterKey + Cfg.ConfigurationEnvironment.UniversalDialect.InternalAliasSeparator + "CompositeField";
