@@ -59,8 +59,6 @@ namespace PelnoDex.Web.Tests
             // Faults left open.
             ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "opened from the selected rows of the payables (PrimaryKeys)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
-            ["~/Operacoes/Cliente/FrmClienteBloqueioLiberacao.aspx"] = "open: a date filter's initial value is a bool",
-            ["~/Operacoes/Estorno/FrmVendaEstorno.aspx"] = "open: company filter missing for the user's company grid control",
         };
 
         private readonly SiteFixture site;
