@@ -504,6 +504,15 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 INNER JOIN TbOpr_VendaEstorno VE ON VE.cEmpresa = VEI.cEmpresa AND VE.cOperacao = VEI.cOperacao
                 INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = VEI.cProdutoEmbalagem
                 WHERE VEI.cEmpresa = @Empresa AND VEI.cProdutoEmbalagem = @ProdutoEmbalagem AND VE.Estado IN (2, 3)") },
+            { TipoOperacaoEstoqueEnum.CondicionalSaida, new KeyValuePair<string, string>("CondicionalSaida", @"
+                SELECT SUM(CIC.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM VwOpr_CondicionalItemControle CIC
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = CIC.cProdutoEmbalagem
+                WHERE CIC.cEmpresa = @Empresa AND CIC.cProdutoEmbalagem = @ProdutoEmbalagem") },
+            { TipoOperacaoEstoqueEnum.CondicionalEntrada, new KeyValuePair<string, string>("CondicionalEntrada", @"
+                SELECT SUM((CI.QuantidadeConfirmada + CI.QuantidadeDevolvida) * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_CondicionalItem CI
+                INNER JOIN TbOpr_AtendimentoItem AI ON AI.cAtendimentoItem = CI.cAtendimentoItem
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = AI.cProdutoEmbalagem
+                WHERE AI.cEmpresa = @Empresa AND AI.cProdutoEmbalagem = @ProdutoEmbalagem AND CI.IsConfirmado = 1") },
         };
 
         /// <summary>
