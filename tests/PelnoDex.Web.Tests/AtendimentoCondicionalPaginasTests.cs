@@ -14,7 +14,8 @@ namespace PelnoDex.Web.Tests
     /// (FrmAtendimentoBalcao) is confirmed with its return date (FrmCondicionalConfirmacao), the goods
     /// going out of the stock; on the conditionals' list (FrmCondicional) it is concluded
     /// (FrmCondicionalOperacao): part returned, the rest confirmed as a new sale. A conditional for the
-    /// general consumer is refused.
+    /// general consumer is refused. A counter sale finished as a DAV (sales document) is listed on the
+    /// DAVs' page (FrmDAV), where it is concluded as a pre-sale, once only.
     /// </summary>
     public class AtendimentoCondicionalPaginasTests : IClassFixture<SiteFixture>
     {
@@ -37,10 +38,10 @@ namespace PelnoDex.Web.Tests
             // product with its price and stock, the company's preferences; and a customer of its own.
             string senha = Veltatec.Base.Utils.EncryptUtils.Encrypt("4321");
             Executar(
-                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (2, 'CONSUMIDOR', '', 'F'), (6, 'ANA VENDEDORA', '11144477735', 'F'), (7, 'RUI VENDEDOR', '39053344705', 'F'), (8, 'BEATRIZ CLIENTE', '52998224725', 'F')",
-                "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (2), (6), (7), (8)",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (2, 'CONSUMIDOR', '', 'F'), (6, 'ANA VENDEDORA', '11144477735', 'F'), (7, 'RUI VENDEDOR', '39053344705', 'F'), (9, 'EVA VENDEDORA', '15350946056', 'F'), (8, 'BEATRIZ CLIENTE', '52998224725', 'F')",
+                "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (2), (6), (7), (8), (9)",
                 "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (2, 2), (8, 8)",
-                $"INSERT IGNORE INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario, Senha) VALUES (6, 1, 6, 1, '{senha}'), (7, 1, 7, 1, '{senha}')",
+                $"INSERT IGNORE INTO TbCad_Vendedor (cVendedor, cEmpresa, cPessoa, cUsuario, Senha) VALUES (6, 1, 6, 1, '{senha}'), (7, 1, 7, 1, '{senha}'), (9, 1, 9, 1, '{senha}')",
                 "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, Ativo) VALUES (20, 'CAFE 500G', 1)",
                 "INSERT IGNORE INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (90, 'UNIDADE', 'UN')",
                 "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, cProdutoUnidade, Descricao, Ean, QtdeEmbalagem, Fator) VALUES (200, 20, 90, 'CAFE 500G', '7890000000200', 1, 100)",
@@ -207,6 +208,37 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Não é possível efetuar um condicional para um Cliente Consumidor Padrão.", navegador.Scripts);
             Assert.Empty(Consultar($"SELECT cCondicional FROM TbOpr_Condicional WHERE cAtendimento = {atendimento}"));
             Assert.Equal(new[] { "1" }, Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {atendimento}"));
+        }
+
+        [Fact]
+        public void DavDoBalcaoViraPreVendaUmaVezSo()
+        {
+            var navegador = VendaNoBalcao(9, 8, out string balcao, out string atendimento);
+            var campos = Campos(navegador.Html);
+            campos["result"] = "true";
+            navegador.Disparar(balcao, Gerenciador(navegador), "DirectMethod:btnDAV_Click", campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            Assert.Equal(new[] { "0" }, Consultar($"SELECT Estado FROM TbOpr_Dav WHERE cAtendimento = {atendimento}"));
+            Assert.Equal(new[] { "11" }, Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {atendimento}"));
+
+            // the DAVs' list: the DAV selected, "Pré-Venda" confirmed
+            var lista = OperacoesPaginasTests.Endereco("~/Operacoes/Atendimento/FrmDAV.aspx", PaginaCadastro.Paginas("/Operacoes/Atendimento/FrmDAV.aspx").First().Key);
+            navegador.Abrir(lista);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            campos = PaginaCadastro.Selecionar(navegador, "BEATRIZ CLIENTE");
+            campos["result"] = "true";
+            string gerenciador = Gerenciador(navegador);
+            navegador.Disparar(lista, gerenciador, "DirectMethod:menuPreVenda_Click", campos);
+            Assert.Contains("DAV concluído em pré-venda com sucesso.", navegador.Scripts);
+            var preVenda = Consultar($"SELECT cPreVenda FROM TbOpr_PreVenda WHERE cAtendimento = {atendimento}");
+            Assert.Single(preVenda);
+            Assert.Equal(new[] { "1|" + preVenda[0] }, Consultar($"SELECT Estado, cPreVendaGerada FROM TbOpr_Dav WHERE cAtendimento = {atendimento}"));
+            Assert.Equal(new[] { "10" }, Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {atendimento}"));
+
+            // the same DAV once more: refused
+            navegador.Disparar(lista, gerenciador, "DirectMethod:menuPreVenda_Click", campos);
+            Assert.Contains("DAV já foi concluído em Pré-Venda.", navegador.Scripts);
+            Assert.Single(Consultar($"SELECT cPreVenda FROM TbOpr_PreVenda WHERE cAtendimento = {atendimento}"));
         }
     }
 }

@@ -148,7 +148,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             em.Save(dav);
 
             // Atualizo o atendimento para indicar que ele está concluído em um DAV.
-            atendimento.Estado = AtendimentoEstadoEnum.EncerradoVenda;
+            atendimento.Estado = AtendimentoEstadoEnum.EncerradoDAV;
             // Only the Estado column is written, so other fields of the in-memory atendimento that
             // differ from the stored row are not persisted by this call.
             em.Save(atendimento, () => atendimento.Estado);
