@@ -57,7 +57,6 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
             ["~/Operacoes/Financeiro/Vale/FrmValeCreditoPagamentoDinheiro.aspx"] = "opened from a voucher of the vouchers' list (Vale)",
             ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
-            // Faults left open.
             ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "opened from the selected rows of the payables (PrimaryKeys)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
         };
