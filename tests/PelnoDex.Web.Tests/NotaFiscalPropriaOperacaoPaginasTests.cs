@@ -51,11 +51,10 @@ namespace PelnoDex.Web.Tests
     }
 
     /// <summary>
-    /// The same page for the company the operation pages' site has, with no default price table: the
-    /// page's own refusal is shown.
+    /// The same page for a company with no default price table (a site of its own, as the operation
+    /// pages' site gets one from other tests): the page's own refusal is shown.
     /// </summary>
-    [Collection("Operacoes")]
-    public class NotaFiscalPropriaOperacaoSemTabelaTests
+    public class NotaFiscalPropriaOperacaoSemTabelaTests : IClassFixture<SiteFixture>
     {
         private readonly SiteFixture site;
 

@@ -57,6 +57,7 @@ namespace PelnoDex.Web.Tests
             ["~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx"] = "opened from a receipt (Operacao)",
             ["~/Operacoes/Financeiro/Vale/FrmValeCreditoPagamentoDinheiro.aspx"] = "opened from a voucher of the vouchers' list (Vale)",
             ["~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx"] = "opened from a receipt (DocumentoRecebimentoPrimaryKey)",
+            ["~/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropriaOperacao.aspx"] = "opened from the own invoices' list (Lançar Nota, with its operation type)",
             ["~/Operacoes/Financeiro/ContasPagar/FrmContasPagarPagamento.aspx"] = "opened from the selected rows of the payables (PrimaryKeys)",
             ["~/Operacoes/Financeiro/ContasReceber/FrmContasReceberRecebimento.aspx"] = "opened from the selected rows of the receivables (PrimaryKeys)",
         };
