@@ -518,6 +518,16 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 INNER JOIN TbOpr_AtendimentoItem AI ON AI.cAtendimentoItem = CI.cAtendimentoItem
                 INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = AI.cProdutoEmbalagem
                 WHERE AI.cEmpresa = @Empresa AND AI.cProdutoEmbalagem = @ProdutoEmbalagem AND CI.IsConfirmado = 1") },
+            { TipoOperacaoEstoqueEnum.FichaTecnicaEntrada, new KeyValuePair<string, string>("FichaTecnicaEntrada", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_FichaTecnicaProducaoOperacaoEntradaItem I
+                INNER JOIN TbOpr_FichaTecnicaProducaoOperacao O ON O.cEmpresa = I.cEmpresa AND O.cFichaTecnicaProducaoOperacao = I.cFichaTecnicaProducaoOperacao
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND O.Estado = 1") },
+            { TipoOperacaoEstoqueEnum.FichaTecnicaSaida, new KeyValuePair<string, string>("FichaTecnicaSaida", @"
+                SELECT SUM(I.QuantidadeTotal * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_FichaTecnicaProducaoOperacaoSaidaItem I
+                INNER JOIN TbOpr_FichaTecnicaProducaoOperacao O ON O.cEmpresa = I.cEmpresa AND O.cFichaTecnicaProducaoOperacao = I.cFichaTecnicaProducaoOperacao
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND O.Estado = 1") },
         };
 
         /// <summary>
@@ -549,6 +559,17 @@ namespace PelnoDex.Business.Operacoes.Estoque
                                                            IEnumerable<DateTime?> dataHoraFinalList = null)
         {
             var tipos = operacaoEstoqueEnumList.Distinct().Where(x => SQL_MOVIMENTACAO_ESTOQUE.ContainsKey(x)).ToList();
+
+            // The productions of the operations given, saved while processing, are processed now:
+            // valid, they move the stock.
+            if (tipos.Contains(TipoOperacaoEstoqueEnum.FichaTecnicaEntrada) || tipos.Contains(TipoOperacaoEstoqueEnum.FichaTecnicaSaida))
+            {
+                foreach (var codigoOperacao in codigoOperacaoList.Where(x => x.HasValue).Distinct())
+                {
+                    em.Connection.Execute("UPDATE TbOpr_FichaTecnicaProducaoOperacao SET Estado = @Valida WHERE cEmpresa = @Empresa AND cFichaTecnicaProducaoOperacao = @Operacao AND Estado = @Processando",
+                        new { Valida = (int)FichaTecnicaOperacaoEstadoEnum.Valida, Processando = (int)FichaTecnicaOperacaoEstadoEnum.Processando, Empresa = empresa.Id, Operacao = codigoOperacao }, em.Transaction);
+                }
+            }
 
             foreach (var embalagemCodigo in embalagemCodigoList.Where(x => x.HasValue).Distinct())
             {
