@@ -86,6 +86,8 @@ namespace PelnoDex.Core
             "~/Operacoes/Dev/FrmTarefaIncluir.aspx",
             "~/Operacoes/Dev/FrmTarefaOperacao.aspx",
             "~/Operacoes/Estoque/FrmAjustarEstoqueOperacao.aspx",
+            // the stock inventories' list (no module's list holds it), whose rows open its items page by its path
+            "~/Operacoes/Estoque/FrmEstoqueInventario.aspx",
             "~/Operacoes/Estoque/FrmEstoqueInventarioItem.aspx",
             "~/Operacoes/Estoque/FrmEtiquetaInstantanea.aspx",
             "~/Operacoes/Estorno/FrmVendaEstornoDetalharDependecia.aspx",
