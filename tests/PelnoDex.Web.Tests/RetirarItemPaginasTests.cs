@@ -13,7 +13,8 @@ namespace PelnoDex.Web.Tests
     /// The items a customer picks up later through the started site: a counter sale finished "À Retirar"
     /// (FrmAtendimentoBalcao) leaves its items to be withdrawn; on the list of customers with items to
     /// withdraw (FrmRetirarItem) the customer's "Retirar Itens" opens the withdrawal (FrmRetirarItemOperacao),
-    /// where part of them is withdrawn and the withdrawal confirmed. More than remains is refused.
+    /// where part of them is withdrawn and the withdrawal confirmed; the customer's detailed movements
+    /// (FrmRetirarItemDetalhe) show the sale's entry and the withdrawal. More than remains is refused.
     /// </summary>
     public class RetirarItemPaginasTests : IClassFixture<SiteFixture>
     {
@@ -156,7 +157,7 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { $"{cliente}|200|3.0000|0|True" }, Consultar($"SELECT cPessoa, cProdutoEmbalagem, Quantidade, Estado, IsCredito FROM TbOpr_RetirarOperacaoItem WHERE cVenda = {venda}"));
 
             // the list: the customer selected, "Retirar Itens" opens the withdrawal
-            var lista = OperacoesPaginasTests.Endereco("~/Operacoes/RetirarItem/FrmRetirarItem.aspx", PaginaCadastro.Paginas("/Operacoes/RetirarItem/FrmRetirarItem.aspx").First().Key);
+            string lista = Lista();
             navegador.Abrir(lista);
             Assert.Null(PaginaCadastro.Falha(navegador));
             navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuRetirar"), PaginaCadastro.Selecionar(navegador, nome));
@@ -166,6 +167,12 @@ namespace PelnoDex.Web.Tests
             navegador.Abrir(operacao);
             Assert.Null(PaginaCadastro.Falha(navegador));
             return navegador;
+        }
+
+        /// <summary>The list of customers with items to withdraw, as its menu entry opens it.</summary>
+        private static string Lista()
+        {
+            return OperacoesPaginasTests.Endereco("~/Operacoes/RetirarItem/FrmRetirarItem.aspx", PaginaCadastro.Paginas("/Operacoes/RetirarItem/FrmRetirarItem.aspx").First().Key);
         }
 
         /// <summary>The withdrawal window's product and quantity confirmed.</summary>
@@ -195,6 +202,20 @@ namespace PelnoDex.Web.Tests
             Assert.Null(PaginaCadastro.Falha(navegador));
             Assert.Equal(new[] { "1|True" }, Consultar("SELECT Estado, IsConfirmado FROM TbOpr_RetirarOperacao WHERE cPessoa = 13"));
             Assert.Equal(new[] { "3.0000|2.0000|1.0000|0" }, Consultar("SELECT QuantidadeEntrada, QuantidadeSaida, QuantidadeRestante, IsConcluido FROM VwOpr_RetirarOperacaoItemControle WHERE cPessoa = 13"));
+
+            // the customer's detailed movements (FrmRetirarItemDetalhe, from the list): the sale's entry and the withdrawal
+            string lista = Lista();
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuDetalharMovimentacao"), PaginaCadastro.Selecionar(navegador, "CARLOS RETIRA"));
+            var detalhe = Regex.Match(navegador.Html, "(/Operacoes/RetirarItem/FrmRetirarItemDetalhe\\.aspx[^'\"]*)");
+            Assert.True(detalhe.Success, navegador.Scripts + PaginaCadastro.Falha(navegador));
+            navegador.Abrir(WebUtility.HtmlDecode(detalhe.Groups[1].Value));
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            string linhas = Regex.Unescape(navegador.Html);
+            Assert.Contains("'color: blue; float: right; font-weight:bold;'>3,00</div></span>',5:", linhas);
+            Assert.Contains("VENDEDOR [11]", linhas);
+            Assert.Contains("'color: red; float: right; font-weight:bold;'>-2,00</div></span>',5:", linhas);
+            Assert.Contains("USUÁRIO [1]", linhas);
         }
 
         [Fact]
