@@ -57,7 +57,7 @@
     <uc1:PTextBox ID="txtProdutoCofinsValor" runat="server" />
     <uc1:PPanel ID="PPanel2" runat="server" />
     <ext:Toolbar ID="Toolbar1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PHidden ID="hiddenNotaPrimaryKey" runat="server" />

@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnCancelarProduto" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnConfirmarProduto" runat="server" />
     <uc1:PMenuItem ID="btnDetalharProduto" runat="server" />
     <uc1:PMenuItem ID="btnEditarProduto" runat="server" />
