@@ -43,7 +43,7 @@ namespace PelnoDex.Web.Tests
                 "SET FOREIGN_KEY_CHECKS = 1");
         }
 
-        /// <summary>The page as the menu's tab opens it, the provider's invoice 'numero' started from its header.</summary>
+        /// <summary>The page as the menu's tab opens it, the invoice 'numero' of 'pessoa' started from its header.</summary>
         private Navegador Iniciar(string url, string pessoa, string cfop, int numero, out string pagina, out Dictionary<string, string> cabecalho)
         {
             var navegador = OperacoesPaginasTests.Entrar(site);
