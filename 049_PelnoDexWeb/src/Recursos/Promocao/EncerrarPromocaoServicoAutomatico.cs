@@ -166,9 +166,7 @@ namespace PelnoDex.Web.Recursos.Promocao
                 }
                 catch (Exception ex)
                 {
-                    // Failures from this job are recorded under the RALBETO sending code, not under
-                    // CodigoEnum.
-                    VeltatecServiceBusiness.SaveErrorLog(empresaVO, ServicoCodigoEnum.RalbetoServicoAutomatico, ex.Message);
+                    VeltatecServiceBusiness.SaveErrorLog(empresaVO, this.CodigoEnum, ex.Message);
                 }
 
                 // 59.95 seconds, just under a minute.
