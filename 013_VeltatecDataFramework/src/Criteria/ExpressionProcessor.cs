@@ -978,8 +978,9 @@ namespace Veltatec.Data.Framework.Criteria
 
 
             // A property read off the entity itself (() => Id in its own DefaultTextExpressions)
-            // starts at that constant: the entity is its root.
-            if (expressionInternal.Expression is ConstantExpression root && expressionInternal.Member is PropertyInfo)
+            // starts at that constant: the entity is its root. Read off another object (a page's
+            // () => Operacao), it is the value itself, as below.
+            if (expressionInternal.Expression is ConstantExpression root && expressionInternal.Member is PropertyInfo && root.Value is IManagedEntity)
             {
                 return root.Value.GetType().Name + result;
             }
