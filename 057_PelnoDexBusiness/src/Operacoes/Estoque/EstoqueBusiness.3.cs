@@ -498,6 +498,20 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
                 WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND NF.IsEstoqueConfirmado = 1
                 AND C.IsConsumo = 0 AND C.IsComodato = 0 AND C.IsNaoContabilizaEstoqueNFFornecedor = 0 AND NF.IsNaoContabilizaEstoque = 0") },
+            { TipoOperacaoEstoqueEnum.SaidaPropriaNFe, new KeyValuePair<string, string>("SaidasNFe", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_NotaFiscalPropriaItem I
+                INNER JOIN TbCad_EFD_CFOP C ON C.cCfop = I.cCfop
+                INNER JOIN TbOpr_NotaFiscalPropria NF ON NF.cEmpresa = I.cEmpresa AND NF.cNotaFiscalModelo = I.cNotaFiscalModelo
+                    AND NF.Serie = I.Serie AND NF.Numero = I.Numero
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND NF.Estado = 3 AND NF.IsNaoContabilizaEstoque = 0 AND C.IsEntrada = 0") },
+            { TipoOperacaoEstoqueEnum.EntradaPropriaNFe, new KeyValuePair<string, string>("EntradasPropriaNFe", @"
+                SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_NotaFiscalPropriaItem I
+                INNER JOIN TbCad_EFD_CFOP C ON C.cCfop = I.cCfop
+                INNER JOIN TbOpr_NotaFiscalPropria NF ON NF.cEmpresa = I.cEmpresa AND NF.cNotaFiscalModelo = I.cNotaFiscalModelo
+                    AND NF.Serie = I.Serie AND NF.Numero = I.Numero
+                INNER JOIN TbCad_ProdutoEmbalagem PE ON PE.cProdutoEmbalagem = I.cProdutoEmbalagem
+                WHERE I.cEmpresa = @Empresa AND I.cProdutoEmbalagem = @ProdutoEmbalagem AND NF.Estado = 3 AND NF.IsNaoContabilizaEstoque = 0 AND C.IsEntrada = 1") },
             { TipoOperacaoEstoqueEnum.SaidaDiversa, new KeyValuePair<string, string>("SaidaDiversa", @"
                 SELECT SUM(I.Quantidade * PE.QtdeEmbalagem * (PE.Fator / 100)) FROM TbOpr_SaidaDiversaEstoqueItem I
                 INNER JOIN TbOpr_SaidaDiversaEstoque S ON S.cEmpresa = I.cEmpresa AND S.cSaidaDiversaEstoque = I.cSaidaDiversaEstoque

@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:Toolbar ID="Toobar1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
@@ -51,7 +51,7 @@
     <uc1:PWindow ID="windowDevolucao" runat="server" />
     <uc1:PPanel ID="PPanel10" runat="server" />
     <ext:Toolbar ID="Toolbar2" runat="server" />
-    <uc1:PButton ID="btnConfirmarDevolucaoItem" runat="server" />
+    <uc1:PButton ID="btnConfirmarDevolucaoItem" runat="server" OnDirectClick="btnConfirmarDevolucaoItem_Click" />
     <uc1:PButton ID="btnCancelarDevolucaoItem" runat="server" />
     <uc1:PPanel ID="PPanel11" runat="server" />
     <uc1:PTextBox ID="txtQuantidadeDevolucao" runat="server" />

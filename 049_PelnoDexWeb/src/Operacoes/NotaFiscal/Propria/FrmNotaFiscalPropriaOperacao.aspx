@@ -225,7 +225,7 @@
     <ext:Toolbar ID="toolbarEnvio" runat="server" />
     <uc1:PButton ID="btnAcoesNFe" runat="server" />
     <ext:Menu ID="menuAcoesNFe" runat="server" />
-    <uc1:PMenuItem ID="btnGerarAssinarEnviar" runat="server" />
+    <uc1:PMenuItem ID="btnGerarAssinarEnviar" runat="server" OnDirectClick="btnGerarAssinarEnviar_Click" />
     <uc1:PMenuItem ID="btnImprimirDanfe" runat="server" />
     <uc1:PMenuItem ID="btnEnviarEmail" runat="server" />
     <uc1:PMenuItem ID="btnEnviarEmailContabilista" runat="server" />
