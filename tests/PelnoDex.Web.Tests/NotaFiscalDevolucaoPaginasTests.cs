@@ -10,11 +10,14 @@ using Xunit;
 namespace PelnoDex.Web.Tests
 {
     /// <summary>
-    /// The return of a supplier invoice through the pages as the site serves them: "Devolução" on the
+    /// The returns of invoices through the pages as the site serves them. The return of a supplier
+    /// invoice through the pages as the site serves them: "Devolução" on the
     /// invoice's row of the supplier invoices' list (FrmNotaFiscalFornecedor) opens the return
     /// (FrmNotaFiscalFornecedorDevolucaoOperacao), an item is returned in its window and the return
     /// confirmed, which makes the own NF-e of return and opens it (FrmNotaFiscalPropriaOperacao), where
-    /// it is authorised at the SEFAZ stand-in: the boxes returned leave the stock.
+    /// it is authorised at the SEFAZ stand-in: the boxes returned leave the stock. The customer's return
+    /// of an own NF-e the same way, from "Devolução" of the own invoices' list
+    /// (FrmNotaFiscalPropriaDevolucaoOperacao): the boxes returned come back into the stock.
     /// </summary>
     [Collection("NotaFiscal")]
     public class NotaFiscalDevolucaoPaginasTests : IClassFixture<SiteFixture>, IClassFixture<NotaFiscalPaginasTests.SefazDoSite>
@@ -44,8 +47,9 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_PessoaFone (cFone, cPessoa, Fone, Padrao) VALUES (1, 1, '4133334444', 1)",
                 // The model, the purchase CFOP and the CFOP of the return of a purchase, the tax codes
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
-                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada, IsDevolucao) VALUES (1102, 'COMPRA PARA COMERCIALIZACAO', 1, 0), (5202, 'DEVOLUCAO DE COMPRA PARA COMERCIALIZACAO', 0, 1)",
-                "UPDATE TbCad_EFD_CFOP SET IsDevolucao = cCfop = 5202, IsEntrada = cCfop = 1102 WHERE cCfop IN (1102, 5202)",
+                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada, IsDevolucao) VALUES (1102, 'COMPRA PARA COMERCIALIZACAO', 1, 0), (5202, 'DEVOLUCAO DE COMPRA PARA COMERCIALIZACAO', 0, 1), " +
+                "(5102, 'VENDA DE MERCADORIA', 0, 0), (1202, 'DEVOLUCAO DE VENDA DE MERCADORIA', 1, 1)",
+                "UPDATE TbCad_EFD_CFOP SET IsDevolucao = cCfop IN (5202, 1202), IsEntrada = cCfop IN (1102, 1202) WHERE cCfop IN (1102, 5202, 5102, 1202)",
                 "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('102', '2026-01-01', 1)",
                 "INSERT IGNORE INTO TbCad_EFD_CST_IPI (cCstIpi, Data) VALUES ('50', '2026-01-01')",
                 "INSERT IGNORE INTO TbCad_EFD_CST_PIS (cCstPis, Data) VALUES ('50', '2026-01-01')",
@@ -55,11 +59,21 @@ namespace PelnoDex.Web.Tests
                 // A box of 12 whose tax rule names the rule of its return (CFOP 5202), 60 units in stock
                 "INSERT IGNORE INTO TbCad_RegraTributaria (cRegraTributaria, cEmpresa, Descricao, IdRegraTributariaDevolucao) VALUES (50, 1, 'TRIBUTADO', 51)",
                 "INSERT IGNORE INTO TbCad_RegraTributaria (cRegraTributaria, cEmpresa, Descricao, cCfopSaida, cCfopSaidaFora, cCstIcmsSaida, cCstIcmsSaidaFora, cCstIpiSaida, cCstIpiSaidaFora, " +
-                "cCstPisSaida, cCstPisSaidaFora, cCstCofinsSaida, cCstCofinsSaidaFora) VALUES (51, 1, 'DEVOLUCAO', 5202, 5202, '102', '102', '50', '50', '50', '50', '50', '50')",
+                "cCstPisSaida, cCstPisSaidaFora, cCstCofinsSaida, cCstCofinsSaidaFora, cCfopEntrada, cCfopEntradaFora, cCstIcmsEntrada, cCstIpiEntrada, cCstPisEntrada, cCstCofinsEntrada) " +
+                "VALUES (51, 1, 'DEVOLUCAO', 5202, 5202, '102', '102', '50', '50', '50', '50', '50', '50', 1202, 1202, '102', '50', '50', '50')",
+                "UPDATE TbCad_RegraTributaria SET DataUltimaAlteracao = NOW() WHERE cRegraTributaria IN (50, 51)",
                 "INSERT IGNORE INTO TbCad_ProdutoUnidade (cProdutoUnidade, Sigla, Descricao) VALUES (1, 'CX', 'CAIXA')",
                 "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, cNcm) VALUES (1, 'REFRIGERANTE 2L', '22021000')",
                 "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cProdutoUnidade, cRegraTributaria) VALUES (50, 1, 12, 100, '7891000100103', 1, 50)",
                 "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EntradasNFe, EstoqueAtual) VALUES (50, 1, 60, 60)",
+                // A box of 6 of the same rule, 60 units in stock, sold to a customer with her address
+                "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cProdutoUnidade, cRegraTributaria, Descricao) VALUES (60, 1, 6, 100, '7891000100110', 1, 50, 'REFRIGERANTE 2L CX6')",
+                "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa, EntradasNFe, EstoqueAtual) VALUES (60, 1, 60, 60)",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (3, 'MARIA CLIENTE', '15877516663', 'F')",
+                "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (3)",
+                "INSERT IGNORE INTO TbCad_PessoaEndereco (cEndereco, cPessoa, CEP, Descricao, Numero, cMunicipio, cBairro, Padrao) VALUES (3, 3, '80030000', 'RUA DO CLIENTE', '300', 4106902, 1, 1)",
+                // The user's right to return an own NF-e
+                "INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) SELECT cUsuarioParametro, 1, 1, 'true' FROM TbSys_UsuarioParametro WHERE `Key` = 'DevolucaoNfe'",
                 "INSERT IGNORE INTO TbCad_TabelaPreco (cTabelaPreco, Descricao) VALUES (1, 'VAREJO')",
                 "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (4, 'CONSUMIDOR', '', 'F')",
                 "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (4)",
@@ -177,6 +191,64 @@ namespace PelnoDex.Web.Tests
             Assert.True(sefaz.Documentos.ContainsKey((string)propria[1]));
             // 2 boxes of 12 left the stock
             Assert.Equal(new object[] { 24m, 36m }, OperacoesPaginasTests.Consultar("SELECT SaidasNFe, EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50").Single());
+        }
+
+        /// <summary>
+        /// Own NF-e 'numero' of model 55 sold to the customer, authorised: one item of 2 boxes of 6 at 10.00.
+        /// </summary>
+        private static void InserirNotaPropria(int numero, string chave)
+        {
+            Executar(
+                "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (" + numero * 10 + ", 1, 1, 'NOTA FISCAL', NOW(), CURTIME())",
+                "INSERT INTO TbOpr_NotaFiscalPropria (Numero, cEmpresa, cNotaFiscalModelo, Serie, cOperacao, cCfop, Chave, NumeroProtocolo, DataEmissao, DataLancamento, DataSaida, Estado, " +
+                "Motivo, Finalidade, PresencaComprador, TransportadoraModalidadeFrete, cRegimeFiscal, EmitenteNomeRazao, EmitenteCpfCnpj, EmitenteRgIe, cDestinatarioPessoa, " +
+                "DestinatarioNomeRazao, DestinatarioCpfCnpj, TotalProdutosValor, TotalNotaValor) VALUES (" + numero + ", 1, '55', '1', " + numero * 10 + ", 5102, '" + chave +
+                "', '141260000000001', NOW(), NOW(), NOW(), 3, '', 1, 1, 9, 1, 'Comercio Exemplo Ltda', '00000000000191', '9012345678', 3, 'MARIA CLIENTE', '15877516663', 20.00, 20.00)",
+                "INSERT INTO TbOpr_NotaFiscalPropriaItem (cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie, cProdutoEmbalagem, CodigoProduto, Descricao, Ean, " +
+                "Unidade, Quantidade, ValorUnitarioBruto, ValorUnitarioLiquido, ValorTotalBruto, ValorTotalLiquido, Origem, cCstIcms, cCfop, cCstIpi, cCstPis, cCstCofins, Ncm) VALUES (" +
+                numero + ", " + numero + ", 1, '55', '1', 60, '60', 'REFRIGERANTE 2L CX6', '7891000100110', 'CX', 2, 10.00, 10.00, 20.00, 20.00, 0, '102', 5102, '50', '50', '50', '22021000')");
+        }
+
+        [Fact]
+        public void DevolucaoDoClienteAutorizadaNaSefazComEntradaNoEstoque()
+        {
+            InserirNotaPropria(801, "41261200000000000191550010000008011000008010");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            const string lista = "/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropria.aspx?Q=1&TabId=tabPanelPrincipal";
+            navegador.Abrir(lista);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "consulta$rowSelectionModelGridPanel_gridPanelConsultaControl")] = "801|1|55|1|";
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuDevolucao"), campos);
+            string pagina = Aba(navegador);
+            navegador.Abrir(pagina);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            // 1 of the 2 boxes returned in the item's window
+            campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "rowSelectionModelGridPanel_gridProdutos")] = "801|801|1|55|1|";
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "menuDevolucao"), campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtQuantidadeDevolucao")] = "1";
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmarItem"), campos);
+            Assert.Equal(new object[] { 1m }, OperacoesPaginasTests.Consultar("SELECT Quantidade FROM TbOpr_NotaFiscalPropriaDevolucaoItem WHERE cNotaFiscalPropriaItem = 801").Single());
+
+            // Confirmed with the CFOP of a sale's return: the own NF-e of entry made and sent from its page
+            campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtCfop")] = "1202";
+            campos[PaginaCadastro.Controle(navegador, "txtPessoa")] = "3";
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmar"), campos);
+            string nota = Aba(navegador);
+            navegador.Abrir(nota);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            navegador.Clicar(nota, PaginaCadastro.Controle(navegador, "btnGerarAssinarEnviar"), PaginaCadastro.Campos(navegador));
+            var propria = OperacoesPaginasTests.Consultar("SELECT Estado, Chave, ChaveReferenciada FROM TbOpr_NotaFiscalPropria WHERE cDestinatarioPessoa = 3 AND cCfop = 1202").Single();
+            Assert.True(Convert.ToInt32(propria[0]) == 3, navegador.Scripts);
+            Assert.Equal("41261200000000000191550010000008011000008010", propria[2]);
+            Assert.True(sefaz.Documentos.ContainsKey((string)propria[1]));
+            // The sale's 2 boxes of 6 out, the returned box back in
+            Assert.Equal(new object[] { 12m, 6m, 54m }, OperacoesPaginasTests.Consultar("SELECT SaidasNFe, EntradasPropriaNFe, EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 60").Single());
         }
 
         [Fact]

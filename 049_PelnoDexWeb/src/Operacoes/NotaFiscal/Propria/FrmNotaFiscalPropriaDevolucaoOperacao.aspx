@@ -4,7 +4,7 @@
     <ext:Viewport ID="Viewport1" runat="server" />
     <uc1:PPanel ID="PPanel1" runat="server" />
     <ext:Toolbar ID="Toobar1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
@@ -52,7 +52,7 @@
     <uc1:PWindow ID="windowDevolucao" runat="server" />
     <uc1:PPanel ID="PPanel10" runat="server" />
     <ext:Toolbar ID="Toolbar2" runat="server" />
-    <uc1:PButton ID="btnConfirmarItem" runat="server" />
+    <uc1:PButton ID="btnConfirmarItem" runat="server" OnDirectClick="btnConfirmarItem_Click" />
     <uc1:PButton ID="btnCancelarDevolucao" runat="server" />
     <uc1:PPanel ID="PPanel11" runat="server" />
     <uc1:PTextBox ID="txtQuantidadeDevolucao" runat="server" />
