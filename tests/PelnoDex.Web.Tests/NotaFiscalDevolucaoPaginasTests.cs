@@ -252,6 +252,22 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void DevolucaoDeUmaNotaDeDevolucaoERecusada()
+        {
+            InserirNotaPropria(901, "41261200000000000191550010000009011000009011");
+            Executar("UPDATE TbOpr_NotaFiscalPropria SET cCfop = 1202 WHERE Numero = 901");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            const string lista = "/Operacoes/NotaFiscal/Propria/FrmNotaFiscalPropria.aspx?Q=1&TabId=tabPanelPrincipal";
+            navegador.Abrir(lista);
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "consulta$rowSelectionModelGridPanel_gridPanelConsultaControl")] = "901|1|55|1|";
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuDevolucao"), campos);
+
+            Assert.Contains("Não é possível gerar uma nota de devolução a partir de uma outra nota de devolução!", Regex.Unescape(navegador.Html));
+            Assert.Empty(OperacoesPaginasTests.Consultar("SELECT cOperacao FROM TbOpr_NotaFiscalPropriaDevolucao WHERE Numero = 901"));
+        }
+
+        [Fact]
         public void DevolucaoDeMaisQueORestanteERecusada()
         {
             InserirNotaFornecedor(1235, "41261111222333000181550010000012351000012358");
