@@ -1,5 +1,5 @@
 <%@ Page Language="C#" CodeBehind="FrmPreVendaConfirmarFaturamento.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Atendimento.Faturamento.FrmPreVendaConfirmarFaturamento" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
-<%@ Register TagPrefix="pw1" Namespace="PelnoDex.Web.Operacoes.Atendimento.Faturamento" Assembly="PelnoDex.Web" %>
+<%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoDescontoAcrescimoOutrasDespesas.ascx" TagPrefix="uc" TagName="UcAtendimentoDescontoAcrescimoOutrasDespesas" %>
 <%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoFaturamento.ascx" TagPrefix="uc" TagName="UcAtendimentoFaturamento" %>
 <%@ Register Src="~/Operacoes/Atendimento/Faturamento/UcAtendimentoInformacoesFooter.ascx" TagPrefix="uc" TagName="UcAtendimentoInformacoesFooter" %>
 
@@ -24,7 +24,7 @@
     <ext:BorderLayout ID="layoutPrincipal1" runat="server" />
     <uc1:PTabPanel ID="tabPreVenda" runat="server" />
     <uc1:PPanel ID="panelDesconto" runat="server" />
-    <pw1:UcAtendimentoDescontoAcrescimoOutrasDespesas ID="ucAtendimentoDescontoAcrescimoOutrasDespesas" runat="server" />
+    <uc:UcAtendimentoDescontoAcrescimoOutrasDespesas ID="ucAtendimentoDescontoAcrescimoOutrasDespesas" runat="server" />
     <uc1:PPanel ID="pnlFaturamento" runat="server" />
     <uc:UcAtendimentoFaturamento ID="ucAtendimentoFaturamento" runat="server" />
     <uc1:PUserControlContainer ID="panelUcAtendimentoInformacoesFooter" runat="server" />

@@ -1037,9 +1037,9 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
         /// <summary>
         /// Creates or reuses the sale for an order and closes it: the sale becomes Concluida, the
-        /// pre-sale is cancelled and the order becomes Finalizado. Throws when the pre-sale is not
-        /// pending, the order is not Pendente or PedidoVenda, or a sale already counts for this
-        /// order.
+        /// pre-sale is concluded as a sale and the order becomes Finalizado. Throws when the pre-sale
+        /// is not pending, the order is neither open, nor paid, nor closed as the given pre-sale, or
+        /// a sale already counts for this order.
         /// </summary>
         private VendaVO GerarVenda(
             IEntityManager em,
@@ -1055,7 +1055,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
             }
 
             if (atendimento.Estado != AtendimentoEstadoEnum.Aberto &&
-                atendimento.Estado != AtendimentoEstadoEnum.DadosFinanceiroFinalizado)
+                atendimento.Estado != AtendimentoEstadoEnum.DadosFinanceiroFinalizado &&
+                !(preVenda != null && atendimento.Estado == AtendimentoEstadoEnum.EncerradoPreVenda))
             {
                 throw new Exception(
                     "Atendimento não pode ser finalizado devido seu estado. Estado atual: " +
@@ -1120,9 +1121,9 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             if (preVenda != null)
             {
-                // The consumed pre-sale is marked Cancelada, which also stops it from passing the
-                // pending check of a later call.
-                preVenda.Estado = PreVendaEstadoEnum.Cancelado;
+                // The consumed pre-sale is marked concluded as a sale, which also stops it from
+                // passing the pending check of a later call.
+                preVenda.Estado = PreVendaEstadoEnum.ConcluidoVenda;
                 em.Save(preVenda, () => preVenda.Estado);
             }
 
