@@ -37,6 +37,7 @@ namespace PelnoDex.Core
             "~/Operacoes/Financeiro/ContasPagar/FrmPagamentoDinheiro.aspx",
             "~/Operacoes/Financeiro/ContasReceber/FrmRecebimentoDinheiro.aspx",
             "~/Operacoes/Impressoes/ContasReceber/FrmRecebimentoImpressoes.aspx",
+            "~/Operacoes/Impressoes/Distribuidora/FrmDistribuicaoCargaImpressoes.aspx",
             "~/Cadastros/CentralCredito/FrmCad_ServicoCentralCredito.aspx",
             "~/Cadastros/Balanca/FrmCad_Departamento.aspx",
             "~/Cadastros/Balanca/FrmCad_Balanca.aspx",

@@ -27,8 +27,19 @@ namespace PelnoDex.Web.Tests
         public ConferenciaPaginasTests(SiteFixture site)
         {
             this.site = site;
-            // As AtendimentoBalcaoPaginaTests: the seller (password 4321), the general consumer, a
-            // product (with its unit) with its price and stock, the user's open register, the company's preferences.
+            Cadastrar();
+            if (!reiniciado)
+                site.Reiniciar();
+            reiniciado = true;
+        }
+
+        /// <summary>
+        /// As AtendimentoBalcaoPaginaTests: the seller (password 4321), the general consumer, a
+        /// product (with its unit) with its price and stock, the user's open register, the company's
+        /// preferences (read when the site starts).
+        /// </summary>
+        internal static void Cadastrar()
+        {
             OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''; SET SESSION foreign_key_checks = 0; " + string.Join("; ", new[] {
                 "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (2, 'CONSUMIDOR', '', 'F'), (6, 'ANA VENDEDORA', '11144477735', 'F')",
                 "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (2), (6)",
@@ -50,18 +61,15 @@ namespace PelnoDex.Web.Tests
                 "DELETE C FROM TbCad_EmpresaParametroConfig C INNER JOIN TbSys_EmpresaParametro P ON P.cEmpresaParametro = C.cEmpresaParametro WHERE C.cEmpresa = 1 AND P.`Key` IN ('ClienteConsumidorGeral', 'TabelaPrecoPadrao', 'CentroCustoVendaDinheiro')",
                 "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, CASE `Key` WHEN 'ClienteConsumidorGeral' THEN '2' WHEN 'TabelaPrecoPadrao' THEN '1' ELSE '11' END " +
                 "FROM TbSys_EmpresaParametro WHERE `Key` IN ('ClienteConsumidorGeral', 'TabelaPrecoPadrao', 'CentroCustoVendaDinheiro')" }));
-            if (!reiniciado)
-                site.Reiniciar();
-            reiniciado = true;
         }
 
-        private static string[] Consultar(string sql)
+        internal static string[] Consultar(string sql)
         {
             return OperacoesPaginasTests.Consultar(sql).Select(l => string.Join("|", l.Select(v => System.Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)))).ToArray();
         }
 
         /// <summary>The tab a page's answer opens: its address on the site.</summary>
-        private static string Aba(Navegador navegador)
+        internal static string Aba(Navegador navegador)
         {
             var aba = Regex.Match(navegador.Html, @"addTab\([^,]*, '[^']*', '[^']*', 'https?://[^/]*([^']*)'");
             Assert.True(aba.Success, "the page opens a tab: " + navegador.Scripts + PaginaCadastro.Falha(navegador));
@@ -78,7 +86,7 @@ namespace PelnoDex.Web.Tests
         /// A counter sale of two coffees paid in cash, as AtendimentoBalcaoPaginaTests makes it: the
         /// seller's service, its item, its cash payment and its finishing; the sale's id.
         /// </summary>
-        private static string Vender(Navegador navegador)
+        internal static string Vender(Navegador navegador)
         {
             navegador.Abrir(NOVO);
             navegador.Clicar(NOVO, CAMPO + "btnConfirmarAcesso", new Dictionary<string, string> { [CAMPO + "txtVendedor"] = "6", [CAMPO + "txtSenha"] = "4321" });
