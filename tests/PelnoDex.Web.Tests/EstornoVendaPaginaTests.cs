@@ -85,7 +85,7 @@ namespace PelnoDex.Web.Tests
         /// A counter sale of two coffees paid in cash, as AtendimentoBalcaoPaginaTests makes it: the
         /// seller's service, its item, its cash payment and its finishing; the sale's id.
         /// </summary>
-        private static string Vender(Navegador navegador)
+        internal static string Vender(Navegador navegador)
         {
             navegador.Abrir(NOVO);
             navegador.Clicar(NOVO, CAMPO + "btnConfirmarAcesso", new Dictionary<string, string> { [CAMPO + "txtVendedor"] = "6", [CAMPO + "txtSenha"] = "4321" });
@@ -120,7 +120,7 @@ namespace PelnoDex.Web.Tests
         /// (the reversal made in the open state), then "Editar" on its row of the reversals list; the
         /// operation page opened, its address.
         /// </summary>
-        private string Estornar(Navegador navegador, string venda)
+        internal static string Estornar(Navegador navegador, string venda)
         {
             var vendas = OperacoesPaginasTests.Consultar("SELECT cPage FROM TbSys_Page WHERE Url = '~/Operacoes/Atendimento/FrmVenda.aspx'").Single();
             string lista = OperacoesPaginasTests.Endereco("~/Operacoes/Atendimento/FrmVenda.aspx", vendas[0]);

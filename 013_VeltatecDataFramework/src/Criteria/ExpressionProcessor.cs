@@ -978,8 +978,9 @@ namespace Veltatec.Data.Framework.Criteria
 
 
             // A property read off the entity itself (() => Id in its own DefaultTextExpressions)
-            // starts at that constant: the entity is its root.
-            if (expressionInternal.Expression is ConstantExpression root && expressionInternal.Member is PropertyInfo)
+            // starts at that constant: the entity is its root. A property of another object (a
+            // page's () => Operacao) is the captured value itself, as below.
+            if (expressionInternal.Expression is ConstantExpression root && root.Value is IManagedEntity && expressionInternal.Member is PropertyInfo)
             {
                 return root.Value.GetType().Name + result;
             }
