@@ -10,7 +10,8 @@ namespace PelnoDex.Web.Tests
     /// items as EstornoVendaPaginaTests does it, then the cashier's pre-sales page (FrmPreVenda,
     /// "Confirmar Faturamento Estorno" on the reversal's row) opens its billing
     /// (FrmEstornoRealizarFaturamentoPagar), whose billing tab (FrmOperacaoFaturamentoPagar) enters the
-    /// refund in cash (FrmOperacaoFaturamentoPagarDinheiro) before the billing is confirmed.
+    /// refund in cash (FrmOperacaoFaturamentoPagarDinheiro) or as a voucher
+    /// (FrmOperacaoFaturamentoPagarVale) before the billing is confirmed.
     /// </summary>
     public class EstornoFaturamentoPagarPaginaTests : IClassFixture<SiteFixture>
     {
@@ -19,9 +20,12 @@ namespace PelnoDex.Web.Tests
         public EstornoFaturamentoPagarPaginaTests(SiteFixture site)
         {
             this.site = site;
-            // The sale's data as EstornoVendaPaginaTests writes them, and a cost centre for refunds.
+            // The sale's data as EstornoVendaPaginaTests writes them, a cost centre for refunds and
+            // the vouchers' payment means.
             new EstornoVendaPaginaTests(site);
-            OperacoesPaginasTests.Executar("INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao) VALUES (12, 'DEVOLUCOES')");
+            OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao) VALUES (12, 'DEVOLUCOES')",
+                "INSERT IGNORE INTO TbCad_FinanceiroMeioPagamento (cMeioPagamento, Descricao, Dinheiro, Prazo, Cartao, Cheque, Vale) VALUES (7, 'VALE', 0, 0, 0, 0, 1)",
+                "INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, UsaMaxParcelas) VALUES (7, 7, 'VALE', 1, 0, 0)");
             if (!reiniciado)
                 site.Reiniciar();
             reiniciado = true;
@@ -76,6 +80,24 @@ namespace PelnoDex.Web.Tests
             return venda;
         }
 
+        /// <summary>
+        /// The billing page's billing tab (FrmOperacaoFaturamentoPagar) and the page of a payment
+        /// kind it opens (its button): that page opened, its address.
+        /// </summary>
+        private static string Lancar(Navegador navegador, string faturamento, string botao, string pagina)
+        {
+            string painel = PaginaCadastro.Controle(navegador, "btnConfirmar").Replace("btnConfirmar", "pnlFaturamento");
+            navegador.Disparar(faturamento, painel, "Activate", PaginaCadastro.Campos(navegador));
+            string pagar = Carregada(navegador, "/Operacoes/FaturamentoPagar/FrmOperacaoFaturamentoPagar.aspx");
+            navegador.Abrir(pagar);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            navegador.Clicar(pagar, PaginaCadastro.Controle(navegador, botao), PaginaCadastro.Campos(navegador));
+            string endereco = Carregada(navegador, "/Operacoes/FaturamentoPagar/" + pagina);
+            navegador.Abrir(endereco);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            return endereco;
+        }
+
         private static void Confirmar(Navegador navegador, string faturamento)
         {
             navegador.Abrir(faturamento);
@@ -90,16 +112,8 @@ namespace PelnoDex.Web.Tests
             var navegador = OperacoesPaginasTests.Entrar(site);
             string venda = AbrirFaturamento(navegador, out string faturamento);
 
-            // The billing tab, its cash entry of the whole refund from the user's register (preselected)
-            string painel = PaginaCadastro.Controle(navegador, "btnConfirmar").Replace("btnConfirmar", "pnlFaturamento");
-            navegador.Disparar(faturamento, painel, "Activate", PaginaCadastro.Campos(navegador));
-            string pagar = Carregada(navegador, "/Operacoes/FaturamentoPagar/FrmOperacaoFaturamentoPagar.aspx");
-            navegador.Abrir(pagar);
-            Assert.Null(PaginaCadastro.Falha(navegador));
-            navegador.Clicar(pagar, PaginaCadastro.Controle(navegador, "btnDinheiro"), PaginaCadastro.Campos(navegador));
-            string dinheiro = Carregada(navegador, "/Operacoes/FaturamentoPagar/FrmOperacaoFaturamentoPagarDinheiro.aspx");
-            navegador.Abrir(dinheiro);
-            Assert.Null(PaginaCadastro.Falha(navegador));
+            // The whole refund in cash, from the user's register (preselected)
+            string dinheiro = Lancar(navegador, faturamento, "btnDinheiro", "FrmOperacaoFaturamentoPagarDinheiro.aspx");
             var campos = PaginaCadastro.Campos(navegador);
             Assert.Equal("3", campos[PaginaCadastro.Controle(navegador, "txtRegistradora")]);
             campos[PaginaCadastro.Controle(navegador, "txtCentroCusto")] = "12";
@@ -117,6 +131,29 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { "-25.00" }, Consultar($"SELECT M.Credito - M.Debito FROM TbOpr_FinanceiroRegistradoraMovimentacaoEspecie M INNER JOIN TbOpr_OperacaoPagamento P ON P.cOperacaoPagamento = M.cOperacaoPagamento AND P.cEmpresa = M.cEmpresa WHERE P.cOperacao = {estorno}"));
             // The two coffees returned to the stock
             Assert.Equal(estoque + 2, decimal.Parse(Consultar(ESTOQUE).Single(), System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void EstornoFaturadoEmValeGeraOValeDoCliente()
+        {
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            string venda = AbrirFaturamento(navegador, out string faturamento);
+
+            string vale = Lancar(navegador, faturamento, "btnVale", "FrmOperacaoFaturamentoPagarVale.aspx");
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtCentroCusto")] = "12";
+            campos[PaginaCadastro.Controle(navegador, "txtValor")] = "25,00";
+            navegador.Clicar(vale, PaginaCadastro.Controle(navegador, "btnConfirmar"), campos);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            Confirmar(navegador, faturamento);
+            Assert.Contains("Faturamento realizado com sucesso.", navegador.Scripts);
+
+            string estorno = $"(SELECT cOperacao FROM TbOpr_VendaEstorno WHERE cVenda = {venda})";
+            Assert.Equal(new[] { "2" }, Consultar($"SELECT Estado FROM TbOpr_VendaEstorno WHERE cVenda = {venda}"));
+            Assert.Equal(new[] { "True|25.00" }, Consultar($"SELECT IsConfirmado, ValorFatura FROM TbOpr_OperacaoFaturamento WHERE cOperacao = {estorno}"));
+            // The customer's voucher for the refund
+            Assert.Equal(new[] { "2|25.00" }, Consultar("SELECT cPessoaDestino, ValorVale FROM TbOpr_FinanceiroValeCredito ORDER BY cValeCredito DESC LIMIT 1"));
         }
 
         [Fact]

@@ -9,5 +9,5 @@
     <uc1:PEntitySearchField ID="txtCentroCusto" runat="server" />
     <uc1:PTextBox ID="txtCentroCustoDescricao" runat="server" />
     <uc1:PTextBox ID="txtValor" runat="server" />
-    <uc1:PFormButton ID="btnConfirmar" runat="server" />
+    <uc1:PFormButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
 </asp:Content>
