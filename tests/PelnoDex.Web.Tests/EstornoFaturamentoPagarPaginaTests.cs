@@ -56,6 +56,9 @@ namespace PelnoDex.Web.Tests
         private static string AbrirFaturamento(Navegador navegador, out string faturamento)
         {
             string venda = EstornoVendaPaginaTests.Vender(navegador);
+            // A sale left Concluída is billed back through a return NF-e of its ECF coupon (the
+            // page's EstornarVendaECF); one of the fiscal printer (Emitido Cupom Fiscal) is refunded
+            // through the payment kinds entered.
             OperacoesPaginasTests.Executar($"UPDATE TbOpr_Venda SET Estado = 3 WHERE cVenda = {venda}");
             string operacao = EstornoVendaPaginaTests.Estornar(navegador, venda);
             var campos = PaginaCadastro.Campos(navegador);
