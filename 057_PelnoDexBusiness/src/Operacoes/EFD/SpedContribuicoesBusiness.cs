@@ -79,6 +79,8 @@ namespace PelnoDex.Business.Operacoes.EFD
                 DT_INI = dataInicial.Date,
                 DT_FIN = dataFinal.Date
             };
+            // The writer opens its file in the folder as it is, so the folder is made here
+            System.IO.Directory.CreateDirectory(sped.Pasta);
 
             string cnpj = TratarStringNumerica(empresa.PessoaJuridica.Pessoa.CpfCnpj);
             string uf = empresa.Endereco.Municipio.UF?.Sigla ?? empresa.Endereco.Municipio.Sigla;
@@ -86,7 +88,7 @@ namespace PelnoDex.Business.Operacoes.EFD
             Registro0000 r0000 = sped.Bloco_0.Registro0000;
             r0000.COD_VER = args.VersaoLayout;
             r0000.TIPO_ESCRIT = args.TipoEscrituracao;
-            r0000.NUM_REC_ANTERIOR = args.ReciboAnterior;
+            r0000.NUM_REC_ANTERIOR = string.IsNullOrEmpty(args.ReciboAnterior) ? null : args.ReciboAnterior;
             r0000.NOME = TratarString(empresa.PessoaJuridica.Pessoa.NomeRazao);
             r0000.CNPJ = cnpj;
             r0000.UF = uf;
