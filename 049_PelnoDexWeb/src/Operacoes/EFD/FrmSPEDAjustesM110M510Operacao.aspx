@@ -29,7 +29,7 @@
     <uc1:PTextBox ID="txtValorCofins" runat="server" />
     <uc1:PPanel ID="PPanel2" runat="server" />
     <ext:Toolbar ID="Toolbar1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="BtnConfirmar_Click" />
     <uc1:PButton ID="btnCancelar" runat="server" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <ext:ColumnLayout ID="ColumnLayout1" runat="server" />
