@@ -21,6 +21,12 @@ namespace PelnoDex.Web.Tests
         public SpedContribuicoesPaginasTests(SiteFixture site)
         {
             this.site = site;
+            Cadastrar();
+        }
+
+        /// <summary>The company's address and the invoices' model, CFOP and tax codes.</summary>
+        internal static void Cadastrar()
+        {
             OperacoesPaginasTests.Executar(
                 // The company's address in Curitiba, which the file's opening record carries
                 "INSERT IGNORE INTO TbCad_Pais (cPais, Nome) VALUES (1058, 'BRASIL')",
@@ -38,20 +44,20 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>
-        /// An authorised sale invoice of the company issued on the day, with one item of the sale
-        /// CFOP (none when null) bearing PIS 0,65 and COFINS 3,00.
+        /// An authorised sale invoice of the company issued on the day, of the CFOP, with one item
+        /// of that CFOP bearing PIS 0,65 and COFINS 3,00.
         /// </summary>
-        private static void InserirNota(int numero, string data, string cfop)
+        internal static void InserirNota(int numero, string data, int cfop)
         {
             OperacoesPaginasTests.Executar(
                 "SET SESSION foreign_key_checks = 0",
-                "INSERT IGNORE INTO TbOpr_NotaFiscalPropria (Numero, cEmpresa, cNotaFiscalModelo, Serie, Chave, DataEmissao, DataSaida, DataAutorizacao, Estado, IsEntrada, " +
-                "Motivo, TotalProdutosValor, TotalNotaValor) VALUES (" + numero + ", 1, '55', '1', '412503112223330001815500100000" + numero + "1000000010', '" + data +
-                " 09:30:00', '" + data + " 09:30:00', '" + data + " 09:31:00', 3, 0, '', 100.00, 100.00)",
+                "INSERT IGNORE INTO TbOpr_NotaFiscalPropria (Numero, cEmpresa, cNotaFiscalModelo, Serie, Chave, cCfop, DataEmissao, DataSaida, DataAutorizacao, Estado, IsEntrada, " +
+                "Motivo, TotalProdutosValor, TotalNotaValor) VALUES (" + numero + ", 1, '55', '1', '412503112223330001815500100000" + numero + "1000000010', " + cfop +
+                ", '" + data + " 09:30:00', '" + data + " 09:30:00', '" + data + " 09:31:00', 3, 0, '', 100.00, 100.00)",
                 "INSERT IGNORE INTO TbOpr_NotaFiscalPropriaItem (cNotaFiscalPropriaItem, Numero, cEmpresa, cNotaFiscalModelo, Serie, CodigoProduto, Descricao, Quantidade, " +
                 "Unidade, ValorTotalLiquido, Origem, cCstIcms, cCfop, BaseCalculoIcms, IcmsPercentual, IcmsValor, BaseCalculoPis, PisPercentual, PisValor, BaseCalculoCofins, " +
                 "CofinsPercentual, CofinsValor, cCstIpi, cCstPis, cCstCofins) VALUES (" + numero + ", " + numero + ", 1, '55', '1', 'P1', 'ARROZ 5KG', 2, 'UN', 100.00, 0, '00', " +
-                (cfop ?? "NULL") + ", 100.00, 18.00, 18.00, 100.00, 0.65, 0.65, 100.00, 3.00, 3.00, '50', '50', '50')");
+                cfop + ", 100.00, 18.00, 18.00, 100.00, 0.65, 0.65, 100.00, 3.00, 3.00, '50', '50', '50')");
         }
 
         private Navegador Gerar(string dataInicial, string dataFinal)
@@ -73,7 +79,7 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void ArquivoDoMesComAsNotasEAsContribuicoes()
         {
-            InserirNota(7101, "2025-03-10", "5102");
+            InserirNota(7101, "2025-03-10", 5102);
 
             var navegador = Gerar("2025-03-01", "2025-03-31");
 
