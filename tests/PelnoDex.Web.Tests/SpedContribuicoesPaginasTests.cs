@@ -60,7 +60,7 @@ namespace PelnoDex.Web.Tests
                 cfop + ", 100.00, 18.00, 18.00, 100.00, 0.65, 0.65, 100.00, 3.00, 3.00, '50', '50', '50')");
         }
 
-        private Navegador Gerar(string dataInicial, string dataFinal)
+        private Navegador Gerar(string dataInicial, string dataFinal, params string[] opcoes)
         {
             var navegador = OperacoesPaginasTests.Entrar(site);
             navegador.Abrir(PAGINA);
@@ -69,10 +69,13 @@ namespace PelnoDex.Web.Tests
             var botao = Regex.Match(navegador.Html, "__doPostBack\\(&#39;([^&]*)&#39;[^>]*>Gerar SPED Contribui");
             Assert.True(botao.Success, "Gerar SPED Contribuições is on the page");
             // Layout 006 (as the page's client call selects it), non-cumulative, with the items (C170) of every invoice
-            OperacoesPaginasTests.Clicar(navegador, PAGINA, botao.Groups[1].Value, new Dictionary<string, string>
+            var campos = new Dictionary<string, string>
             {
                 ["txtDataInicial"] = dataInicial, ["txtDataFinal"] = dataFinal, ["cmbVersaoLayout"] = "5", ["cmbCodIncidenciaTributaria"] = "1", ["chkIsPreencherC170ParaTodasNFs"] = "on"
-            });
+            };
+            foreach (string opcao in opcoes)
+                campos[opcao] = "on";
+            OperacoesPaginasTests.Clicar(navegador, PAGINA, botao.Groups[1].Value, campos);
             return navegador;
         }
 
@@ -91,6 +94,18 @@ namespace PelnoDex.Web.Tests
             // The month's PIS due
             Assert.Contains(linhas, l => l.StartsWith("|M200|0,65|"));
             Assert.Equal("|9999|" + linhas.Length + "|", linhas.Last());
+        }
+
+        [Fact]
+        public void PorDataDeAutorizacaoTrazANotaAutorizadaNoMes()
+        {
+            // Issued on the last day of September, authorised on the 1st of October
+            InserirNota(7102, "2025-09-30", 5102);
+            OperacoesPaginasTests.Executar("UPDATE TbOpr_NotaFiscalPropria SET DataAutorizacao = '2025-10-01 08:00:00' WHERE Numero = 7102 AND cEmpresa = 1");
+
+            var navegador = Gerar("2025-10-01", "2025-10-31", "radioDataAutorizacao");
+
+            Assert.Contains("|C100|1|0||55|00|1|7102|", navegador.Html);
         }
     }
 }

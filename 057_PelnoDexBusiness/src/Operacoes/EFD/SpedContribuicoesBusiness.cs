@@ -62,7 +62,7 @@ namespace PelnoDex.Business.Operacoes.EFD
 
         /// <summary>
         /// The EFD-Contribuições (PIS/COFINS) file of the company for the period: the company
-        /// (0000, 0110 with the regime chosen, 0140), its own invoices of the period (C010/C100,
+        /// (0000, 0110 with the regime chosen, 0140), its own invoices of the period by the date chosen (C010/C100,
         /// with C170 when asked) and the contributions they bear (M200 PIS, M600 COFINS), less the
         /// credits carried in from before, never below zero. The 9 block and the counters come
         /// from the writer.
@@ -114,7 +114,7 @@ namespace PelnoDex.Business.Operacoes.EFD
             RegistroC010 c010 = new RegistroC010 { CNPJ = cnpj, IND_ESCRI = IndicadorEscrituracao.RegistroIndividualizadoC100C170C400 };
             decimal pis = 0m, cofins = 0m;
 
-            var notas = SpedFiscalBusiness.GetNotasFiscaisProprias(new Arguments.SpedIcmsArgs { Empresa = empresa, DataInicial = dataInicial, DataFinal = dataFinal });
+            var notas = SpedFiscalBusiness.GetNotasFiscaisProprias(new Arguments.SpedIcmsArgs { Empresa = empresa, DataInicial = dataInicial, DataFinal = dataFinal, TipoData = args.TipoData });
             foreach (NotaFiscalPropriaVO nota in notas)
             {
                 RegistroC100 c100 = new RegistroC100
