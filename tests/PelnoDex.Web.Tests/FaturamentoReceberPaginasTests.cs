@@ -22,7 +22,7 @@ namespace PelnoDex.Web.Tests
         public FaturamentoReceberPaginasTests(SiteFixture site)
         {
             this.site = site;
-            if (preparado)
+            if (preparado == site)
                 return;
             OperacoesPaginasTests.Executar(
                 "SET SESSION foreign_key_checks = 0",
@@ -41,13 +41,13 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('55', 'NOTA FISCAL ELETRONICA')",
                 "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada, IsDevolucao) VALUES (1202, 'DEVOLUCAO DE VENDA', 1, 1)");
             site.Reiniciar();
-            preparado = true;
+            preparado = site;
         }
 
-        private static bool preparado;
+        private static SiteFixture preparado;
 
         /// <summary>The customer's return invoice 'numero' of 20,00, authorised, with its operation.</summary>
-        private static void InserirNota(int numero)
+        internal static void InserirNota(int numero)
         {
             OperacoesPaginasTests.Executar(
                 "INSERT INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (" + numero + ", 1, 1, 'NOTA FISCAL', NOW(), CURTIME())",
@@ -60,7 +60,7 @@ namespace PelnoDex.Web.Tests
         /// Logs in, edits the note from its row of the list and activates its return-invoicing tab:
         /// the invoicing page as the tab loads it (its address), opened.
         /// </summary>
-        private Navegador AbrirFaturamento(int numero, out string faturamento)
+        internal Navegador AbrirFaturamento(int numero, out string faturamento)
         {
             var navegador = OperacoesPaginasTests.Entrar(site);
             string lista = OperacoesPaginasTests.Endereco(LISTA, OperacoesPaginasTests.Consultar("SELECT cPage FROM TbSys_Page WHERE Url = '" + LISTA + "'")[0][0]);
@@ -86,7 +86,7 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>The address of the page the answer loads into a panel.</summary>
-        private static string Carregada(Navegador navegador, string pagina)
+        internal static string Carregada(Navegador navegador, string pagina)
         {
             var url = Regex.Match(navegador.Html, "\\.load\\(\\{\"url\":\"[^\"]*?(/Operacoes/FaturamentoReceber/" + pagina + "\\.aspx[^\"]*)\"");
             Assert.True(url.Success, pagina + " is loaded");

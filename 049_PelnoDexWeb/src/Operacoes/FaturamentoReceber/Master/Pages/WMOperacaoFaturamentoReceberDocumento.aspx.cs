@@ -66,6 +66,8 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber.Master.Pages
             // The father entity is set before base.OnInit, so it is ready when the base
             // initialises the grid.
             this.GridParcelas.FatherEntityInstance = new OperacaoFaturamentoReceberVO();
+            this.GridParcelas.OnLoadGrid += LoadGrid;
+            this.GridParcelas.AfterLoadGrid += AfterLoadGrid;
             base.OnInit(e);
 
             // The controls are copied to a list first, because adding them to another container
@@ -84,6 +86,39 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber.Master.Pages
             this.BtnAlterar.Text = "Alterar";
             this.BtnAlterar.IconCls = "css-class-icon-editar";
             this.PnlInfoParcelas.ContentControls.Add(this.BtnAlterar);
+        }
+
+        protected override void Page_Load(object sender, EventArgs e)
+        {
+            base.Page_Load(sender, e);
+            Parametros = this.Page.Request.QueryString;
+            this.OperacaoPrimaryKey = EncryptUtils.Decrypt(Parametros["Operacao"]);
+            this.ValorTotal = EncryptUtils.Decrypt(Parametros["ValorTotal"]).ToDecimalPTBR();
+            if (Parametros["FaturamentoKeys"] != null)
+                this.FaturamentoPrimaryKey = EncryptUtils.Decrypt(Parametros["FaturamentoKeys"]);
+            if (Parametros["ParentButton"] != null)
+            {
+                this.ParentButton = EncryptUtils.Decrypt(Parametros["ParentButton"]);
+                this.btnVoltar.Listeners.Click.Handler += ControlUtils.GetParentButtonClick(ParentButton);
+            }
+            this.btnVoltar.Listeners.Click.Handler += ControlUtils.GetHideParentControl();
+
+            FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
+            this.TxtFormaPagamento.SetDataColumn(() => formaPagamento);
+            this.TxtFormaPagamento.DefaultTextControl = this.txtFormaPagamentoDescricao;
+            this.TxtFormaPagamento.ConsultaUrl = "~/Cadastros/Financeiro/FrmCad_FinanceiroFormaPagamento.aspx";
+            this.TxtFormaPagamento.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+            this.TxtFormaPagamento.DirectEvents.Blur.Event += txtFormaPagamento_Blur;
+            if (!IsPostBack)
+                this.txtValor.SetTextValue(ValorTotal);
+
+            if (this.PrepareControls != null)
+                this.PrepareControls();
+
+            this.btnSimular.DirectClick += btnSimular_Click;
+            this.btnConfirmar.DirectClick += btnConfirmar_Click;
+            this.BtnAlterar.DirectClick += btnAlterar_Click;
+            this.GridParcelas.RowSelect += GridParcelas_RowSelect;
         }
 
         private void AfterLoadGrid(LoadGridEventArgs args)
