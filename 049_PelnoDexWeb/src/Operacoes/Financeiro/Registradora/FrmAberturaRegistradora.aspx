@@ -2,7 +2,7 @@
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PPanel ID="PPanel1" runat="server" />
-    <uc1:PButton ID="btnAbrir" runat="server" />
+    <uc1:PButton ID="btnAbrir" runat="server" OnDirectClick="btnAbrir_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="formPanel" runat="server" />
     <ext:CompositeField ID="CompositeField1" runat="server" />

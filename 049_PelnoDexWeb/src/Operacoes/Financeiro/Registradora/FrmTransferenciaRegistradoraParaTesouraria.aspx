@@ -1,7 +1,7 @@
 <%@ Page Language="C#" CodeBehind="FrmTransferenciaRegistradoraParaTesouraria.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.Registradora.FrmTransferenciaRegistradoraParaTesouraria" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="pnlPrincipal" runat="server" />
     <uc1:PPanel ID="formPanel" runat="server" />

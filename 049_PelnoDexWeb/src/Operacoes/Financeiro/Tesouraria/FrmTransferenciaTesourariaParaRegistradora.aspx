@@ -1,7 +1,7 @@
 <%@ Page Language="C#" CodeBehind="FrmTransferenciaTesourariaParaRegistradora.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.Tesouraria.FrmTransferenciaTesourariaParaRegistradora" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="formPanel" runat="server" />
     <ext:CompositeField ID="CompositeField2" runat="server" />
