@@ -13,7 +13,8 @@ namespace PelnoDex.Web.Tests
     /// behind the contract check: the register opened with cash taken from the treasury
     /// (FrmAberturaRegistradora), cash moved back to the treasury (FrmTransferenciaRegistradoraParaTesouraria),
     /// the register closed with its counted cash going to the treasury (FrmEncerramentoRegistradora), and
-    /// cash moved from the treasury into an open register (FrmTransferenciaTesourariaParaRegistradora).
+    /// cash moved from the treasury into an open register (FrmTransferenciaTesourariaParaRegistradora) or
+    /// into a bank account (FrmTransferenciaTesourariaParaContaBancaria).
     /// </summary>
     [Collection("Operacoes")]
     public class RegistradoraPaginasTests
@@ -31,6 +32,8 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_FinanceiroRegistradora (cRegistradora, cEmpresa, Descricao, Senha, IsPDV, Ativo) VALUES (81, 1, 'CAIXA 81', '" + EncryptUtils.Encrypt(SENHA) + "', 0, 1)",
                 // the safe's cash, and no session of the register left open by an earlier run
                 "DELETE FROM TbOpr_FinanceiroTesourariaMovimentacaoEspecie WHERE cTesouraria = 81",
+                "INSERT IGNORE INTO TbCad_FinanceiroBanco (cBanco, Descricao) VALUES (1, 'BANCO DO BRASIL')",
+                "INSERT IGNORE INTO TbCad_FinanceiroContaBancaria (cContaBancaria, Descricao, cBanco, Agencia, NumeroConta, cEmpresa, Ativo) VALUES (81, 'CONTA DEPOSITOS', 1, '8181-1', '81818-1', 1, 1)",
                 "INSERT IGNORE INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (9081, 1, 1, 'FUNDO DO COFRE', NOW(), CURTIME())",
                 "INSERT INTO TbOpr_FinanceiroTesourariaMovimentacaoEspecie (cTesourariaMovimentacaoEspecie, cEmpresa, cOperacao, cTesouraria, cCentroCusto, Data, Hora, Credito, Debito) VALUES (9081, 1, 9081, 81, 81, CURDATE(), CURTIME(), 500, 0)",
                 "UPDATE TbOpr_FinanceiroRegistradoraAbertura SET IsEncerrada = 1, DataEncerramento = CURDATE() WHERE cRegistradora = 81",
@@ -38,8 +41,8 @@ namespace PelnoDex.Web.Tests
                 "DELETE C FROM TbCad_UsuarioParametroConfig C INNER JOIN TbSys_UsuarioParametro P ON P.cUsuarioParametro = C.cUsuarioParametro WHERE C.cUsuario = 1 AND P.`Key` IN ('IsTodasRegistradoras', 'RealizarTransferenciaFinanceira', 'PedirSupervisorInclusaoRegistradora')",
                 "INSERT INTO TbCad_UsuarioParametroConfig (cUsuarioParametro, cUsuario, cEmpresa, Value) SELECT cUsuarioParametro, 1, 1, IF(`Key` = 'PedirSupervisorInclusaoRegistradora', 'False', 'True') FROM TbSys_UsuarioParametro " +
                 "WHERE `Key` IN ('IsTodasRegistradoras', 'RealizarTransferenciaFinanceira', 'PedirSupervisorInclusaoRegistradora')",
-                "DELETE C FROM TbCad_EmpresaParametroConfig C INNER JOIN TbSys_EmpresaParametro P ON P.cEmpresaParametro = C.cEmpresaParametro WHERE C.cEmpresa = 1 AND P.`Key` IN ('CentroCustoTransferenciaTesourariaRegistradora', 'CentroCustoTransferenciaRegistradoraTesouraria')",
-                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '81' FROM TbSys_EmpresaParametro WHERE `Key` IN ('CentroCustoTransferenciaTesourariaRegistradora', 'CentroCustoTransferenciaRegistradoraTesouraria')");
+                "DELETE C FROM TbCad_EmpresaParametroConfig C INNER JOIN TbSys_EmpresaParametro P ON P.cEmpresaParametro = C.cEmpresaParametro WHERE C.cEmpresa = 1 AND P.`Key` IN ('CentroCustoTransferenciaTesourariaRegistradora', 'CentroCustoTransferenciaRegistradoraTesouraria', 'CentroCustoTransferenciaTesourariaContaBancaria')",
+                "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, 1, '81' FROM TbSys_EmpresaParametro WHERE `Key` IN ('CentroCustoTransferenciaTesourariaRegistradora', 'CentroCustoTransferenciaRegistradoraTesouraria', 'CentroCustoTransferenciaTesourariaContaBancaria')");
             if (!reiniciado)
                 site.Reiniciar();
             reiniciado = true;
@@ -135,6 +138,20 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Transferência realizada com sucesso.", Regex.Unescape(navegador.Html));
             Assert.Equal(new[] { "0.00|0.00", "70.00|0.00" }, MovimentosRegistradora(abertura));
             Assert.Equal(430m, SaldoTesouraria());
+        }
+
+        [Fact]
+        public void TesourariaTransfereParaAContaBancaria()
+        {
+            var navegador = Confirmar("~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaContaBancaria.aspx", "btnConfirmar", new Dictionary<string, string>
+            {
+                ["txtTesouraria"] = "81", ["txtContaBancaria"] = "81", ["txtValor"] = "120,00", ["txtObservacao"] = "DEPOSITO"
+            });
+
+            Assert.Contains("Transferência realizada com sucesso.", Regex.Unescape(navegador.Html));
+            Assert.Equal(380m, SaldoTesouraria());
+            var conta = OperacoesPaginasTests.Consultar("SELECT Credito, Debito, cTesouraria FROM TbOpr_FinanceiroContaBancariaMovimentacaoEspecie WHERE cContaBancaria = 81 ORDER BY cContaBancariaMovimentacaoEspecie DESC");
+            Assert.Equal(new object[] { 120m, 0m, 81d }, new object[] { conta[0][0], conta[0][1], System.Convert.ToDouble(conta[0][2]) });
         }
 
         [Fact]
