@@ -77,6 +77,8 @@ namespace PelnoDex.Core
             "~/Cadastros/Pessoa/FrmCad_PessoaJuridicaOperacao.aspx",
             "~/Operacoes/Atendimento/FrmDetalharDependecia.aspx",
             "~/Operacoes/Calsalio/FrmContratoCalsalioOperacao.aspx",
+            // the stock entries' list (no module's list holds it), whose actions open its operation page by its path
+            "~/Operacoes/Compra/FrmCompraNaoFiscal.aspx",
             "~/Operacoes/Compra/FrmCompraNaoFiscalExportarEtiqueta.aspx",
             "~/Operacoes/Compra/FrmCompraNaoFiscalOperacao.aspx",
             "~/Operacoes/Dev/FrmBuildOperacao.aspx",

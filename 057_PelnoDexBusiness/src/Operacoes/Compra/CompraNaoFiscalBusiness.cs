@@ -542,14 +542,14 @@ namespace PelnoDex.Business.Operacoes.Compra
          );
 
          // Stock is recalculated only for the distinct packagings in this purchase and only for
-         // stock-entry operations, dated on the purchase date. A packaging that appears on several
+         // non-fiscal purchase movements (the kind its items count under), dated on the purchase date. A packaging that appears on several
          // items is recalculated once.
          EstoqueBusiness.ExecuteProcedureCalcularEstoque(
              em,
              compraNaoFiscal.Empresa,
              compraNaoFiscal.Id,
              compraNaoFiscalItems.Select(x => x.ProdutoEmbalagem.Id).Distinct(),
-             new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.EntradaEstoque },
+             new TipoOperacaoEstoqueEnum[] { TipoOperacaoEstoqueEnum.CompraNaoFiscal },
              null,
              compraNaoFiscal.Data,
              null
