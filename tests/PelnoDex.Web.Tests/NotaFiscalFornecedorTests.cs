@@ -89,7 +89,9 @@ namespace PelnoDex.Web.Tests
 
             Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedor WHERE Numero = 1234 AND Estado = 1 AND IsEstoqueConfirmado = 1")));
             Assert.Equal(60m, Convert.ToDecimal(fixture.Valor("SELECT EntradasNFe FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50")));
-            Assert.Equal(60m, Convert.ToDecimal(fixture.Valor("SELECT EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50")));
+            // less what the collection's own NF-e authorised of the same packaging took out
+            Assert.Equal(60m - Convert.ToDecimal(fixture.Valor("SELECT COALESCE(SaidasNFe, 0) FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50")),
+                Convert.ToDecimal(fixture.Valor("SELECT EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cEmpresa = 1 AND cProdutoEmbalagem = 50")));
 
             // The same supplier's invoice of the same model, series and number is refused
             var erro = Assert.Throws<Exception>(() => NotaFiscalFornecedorBusiness.IniciarNotaFornecedor(Inicio()));
