@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Web.Administration;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
+using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Enum;
 using PelnoDex.Update.Database.Config;
 using PelnoDex.Update.Database.Forms.Generic;
@@ -60,13 +61,20 @@ namespace PelnoDex.Update.Database.Forms.Config
                     return;
                 }
 
-                // The database must answer before anything is written.
+                // The database must answer before anything is written; a configuration refused
+                // before is replaced by the one typed now.
+                if (ConfigurationEnvironment.Configurations.TryGetValue("PelnoDex", out var anterior))
+                {
+                    ConfigurationEnvironment.Remove(anterior);
+                }
                 var configuration = EntityManagerHelper.AddConfiguration("PelnoDex", UpdaterConfig.Assembly, UpdaterConfig.ServerName,
                     UpdaterConfig.DataBaseName, UpdaterConfig.DataBaseDialect, UpdaterConfig.DbProviderFactory,
                     UpdaterConfig.ServerUser, UpdaterConfig.ServerPassword);
                 using (var em = EntityManagerHelper.CreateEntityManager(configuration))
                 {
-                    em.TestConnection();
+                    // Opened, not tested: the server's refusal (a wrong password, say) is shown.
+                    em.OpenConnection();
+                    em.CloseConnection();
                 }
 
                 ConfigJson.Create(UpdaterConfig.ERPPath, UpdaterConfig.ServerName, UpdaterConfig.DataBaseName, null, null, UpdaterConfig.DataBaseDialect);
