@@ -29,6 +29,11 @@ namespace Veltatec.NFe.Monitor.Tests
                 Assert.True(Janela("Veltatec NF-e Monitor"), monitor.Saida);
                 Assert.True(MonitorFixture.Aguardar(() => fixture.Estado(numero) == Estados.Autorizada, 120), monitor.Saida);
                 Assert.Contains("Rodando", monitor.Saida);
+
+                // An invoice released after the first was processed is taken by a later round
+                var (chave2, numero2, xml2) = fixture.GerarNFe();
+                fixture.InserirNota(numero2, Estados.Contingencia, chave2, xml2);
+                Assert.True(MonitorFixture.Aguardar(() => fixture.Estado(numero2) == Estados.Autorizada, 120), monitor.Saida);
             }
         }
 

@@ -40,19 +40,23 @@ namespace Veltatec.NFe.Monitor.Panels
             Controls.Add(lblStatus);
         }
 
+        /// <summary>
+        /// Marshalled through this panel, whose handle is made with the window: the label starts
+        /// hidden and has none, so under Mono it would get its handle on the calling worker.
+        /// </summary>
         public void ShowStatus(string msg)
         {
-            lblStatus.InvokeIfRequired(label =>
+            this.InvokeIfRequired(() =>
             {
-                label.Text = msg;
-                label.Visible = true;
-                label.Update();
+                lblStatus.Text = msg;
+                lblStatus.Visible = true;
+                lblStatus.Update();
             });
         }
 
         public void HideStatus()
         {
-            lblStatus.InvokeIfRequired(label => label.Visible = false);
+            this.InvokeIfRequired(() => lblStatus.Visible = false);
         }
 
         public void HideStatus(UcNFCeItem item)
