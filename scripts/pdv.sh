@@ -69,7 +69,7 @@ env VeltatecApiHost=http://127.0.0.1:8085 "Veltatec.NFe.SefazUrl=http://127.0.0.
     mono PelnoDex.PDV.exe "$@" >"'"$run"'/pdv.log" 2>&1 &
     pid=$!
     sleep 20
-    xwd -root -silent | $(ls /usr/bin/convert 2>/dev/null || echo convert) xwd:- "'"$shot"'"
+    import -window root "'"$shot"'"
     echo "screenshot: '"$shot"'"
     [ -n "${PDV_STOP:-}" ] && kill $pid
     wait $pid' _ "$@" || true

@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using MySql.Data.MySqlClient;
+using Newtonsoft.Json.Linq;
 using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Config;
+using PelnoDex.PDV.Database;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Model.Models.Cadastros.Operador;
 using Tests.Shared;
@@ -130,6 +134,12 @@ namespace PelnoDex.PDV.Tests
         [Fact]
         public void Receive_ACustomerLoadScheduledByTheMonitorReplacesTheTerminalsCustomers()
         {
+            // As the README starts them (scripts/pdv.sh, then scripts/pdvweb.sh on the site's config.json),
+            // the support password each side derives is keyed on its database password: the PDV's is fixed
+            // in its MySQL dialect, the server's is its config.json's; the server refuses the PDV unless they agree.
+            var site = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../056_PelnoDexPDVWeb/site/config.json")));
+            Assert.Equal(typeof(MySqlDatabaseDialect).GetField("password", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), (string)site["Password"]);
+
             backOffice.Execute(
                 "INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, cEmpresaPadrao, Ativo) VALUES (1, 'OPERADOR', 'operador', '', 1, 1)",
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (5, 'Maria Souza', '12345678909', 'F', '2026-01-01')",
