@@ -190,21 +190,26 @@ namespace PelnoDex.PDV.Tests
                 // A tab and a nozzle, which a terminal with the restaurant and the fuel station enabled receives
                 "INSERT INTO TbCad_Comanda (cComanda, cEmpresa, Descricao, Numero, IsBloqueado, IsEntrega) VALUES (5, 1, 'MESA 5', 5, 1, 0)",
                 "INSERT INTO TbCad_PostoCombustivelTanque (cPostoTanque, cEmpresa, Descricao, cProduto) VALUES (1, 1, 'TANQUE 1', 20)",
-                "INSERT INTO TbCad_PostoCombustivelBombaBico (cPostoBombaBico, cPostoTanque, cPostoBomba, Descricao, Bico) VALUES (3, 1, 1, 'BICO 3', '03')");
+                "INSERT INTO TbCad_PostoCombustivelBombaBico (cPostoBombaBico, cPostoTanque, cPostoBomba, Descricao, Bico) VALUES (3, 1, 1, 'BICO 3', '03')",
+                // A Scanntech promotion (buy 3, pay 2) of the packaging, which a terminal with Scanntech enabled receives
+                "INSERT INTO TbCad_PromocaoScanntech (cPromocao, cEmpresa, IdPromocaoScanntech, Titulo, Descricao, Tipo, Autor, DataInicial, DataFinal, Paga, LimitePorVenda, IsInativo) " +
+                "VALUES (4, 1, 900, 'LEVE 3 PAGUE 2', 'FEIJAO', 1, 'SCANNTECH', '2026-01-01', '2026-12-31', 2, 5, 0)",
+                "INSERT INTO TbCad_PromocaoScanntechItem (cPromocaoItem, cPromocao, Tipo, Quantidade) VALUES (6, 4, 1, 3)",
+                "INSERT INTO TbCad_PromocaoScanntechProdutoEmbalagem (cPromocaoItem, cProdutoEmbalagem) VALUES (6, 21)");
 
             // The data-sync screen's receive (FrmDataSync: ReceberDados, a full receive) on a
-            // restaurant's and fuel station's terminal.
+            // restaurant's and fuel station's terminal with Scanntech enabled.
             Terminal.Entrar();
             var preferencias = PreferencesHelper.GetGlobalPreferences();
-            var (restaurante, abastecimento) = (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita);
-            preferencias.RestauranteHabilita = preferencias.AbastecimentoHabilita = true;
+            var (restaurante, abastecimento, scanntech) = (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita, preferencias.ScanntechHabilita);
+            preferencias.RestauranteHabilita = preferencias.AbastecimentoHabilita = preferencias.ScanntechHabilita = true;
             try
             {
                 Sync(new ReceiveData()).ReceberTudo(false);
             }
             finally
             {
-                (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita) = (restaurante, abastecimento);
+                (preferencias.RestauranteHabilita, preferencias.AbastecimentoHabilita, preferencias.ScanntechHabilita) = (restaurante, abastecimento, scanntech);
             }
 
             Assert.Equal("21 FEIJAO 1KG 7890000000024 UN 9.9000 5102 102",
@@ -214,6 +219,8 @@ namespace PelnoDex.PDV.Tests
             Assert.Equal("7 A VISTA 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cFormaPagamento, Descricao, cMeioPagamento)) FROM TbCad_FinanceiroFormaPagamento"));
             Assert.Equal("5 MESA 5 1", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cComanda, Descricao, IsBloqueada)) FROM TbCad_Comanda"));
             Assert.Equal("3 BICO 3 03 20", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', cAbastecimentoBico, Descricao, Bico, cProduto)) FROM TbCad_AbastecimentoBico"));
+            Assert.Equal("4 900 LEVE 3 PAGUE 2 6 21", Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ', p.cPromocao, p.PromocaoId, p.Titulo, i.cPromocaoItem, d.cProduto)) FROM TbCad_PromocaoScan p " +
+                "JOIN TbCad_PromocaoScanItem i ON i.cPromocao = p.cPromocao JOIN TbCad_PromocaoScanProd d ON d.cPromocaoItem = i.cPromocaoItem"));
         }
 
         [Fact]
