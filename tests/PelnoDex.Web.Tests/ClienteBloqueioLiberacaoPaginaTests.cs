@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PelnoDex.Web.Tests
@@ -8,7 +9,8 @@ namespace PelnoDex.Web.Tests
     /// <summary>
     /// The customer block/release page (FrmClienteBloqueioLiberacao) as its menu entry opens it: a
     /// blocked customer chosen in its window and confirmed is released (the open block closed, a
-    /// release recorded on a new operation); confirming with no customer is refused.
+    /// release recorded on a new operation); confirming with no customer is refused. The customers' list
+    /// (FrmCad_ClienteConsulta, over ClienteVW) marks the customer blocked, then released.
     /// </summary>
     [Collection("Operacoes")]
     public class ClienteBloqueioLiberacaoPaginaTests
@@ -48,6 +50,16 @@ namespace PelnoDex.Web.Tests
             return navegador;
         }
 
+        /// <summary>The customer's row in the customers' list as its search shows it.</summary>
+        private static string NaConsulta(Navegador navegador)
+        {
+            const string CONSULTA = "~/Cadastros/Cliente/Consultas/FrmCad_ClienteConsulta.aspx";
+            var pagina = OperacoesPaginasTests.Endereco(CONSULTA, OperacoesPaginasTests.Consultar("SELECT cPage FROM TbSys_Page WHERE Url = '" + CONSULTA + "'").Single()[0]);
+            navegador.Abrir(pagina);
+            Assert.True(PaginaCadastro.Falha(navegador) == null, PaginaCadastro.Falha(navegador));
+            return Regex.Match(PaginaCadastro.Pesquisar(navegador, pagina, "ClienteVW", "CARLA BLOQUEADA"), @"<tr>((?!</tr>).)*CARLA BLOQUEADA.*?</tr>", RegexOptions.Singleline).Value;
+        }
+
         private static string[] Registros()
         {
             return OperacoesPaginasTests.Consultar("SELECT B.Bloqueado, B.DataEncerramento IS NULL, B.Historico, O.Descricao FROM TbOpr_ClienteBloqueioLiberacao B " +
@@ -58,10 +70,13 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void ClienteBloqueadoELiberado()
         {
+            Assert.Contains("RedCircle", NaConsulta(OperacoesPaginasTests.Entrar(site)));
+
             var navegador = Confirmar("7101");
 
             Assert.True(navegador.Scripts.Contains("Cliente liberado com sucesso!"), navegador.Scripts + PaginaCadastro.Falha(navegador));
             Assert.Equal(new[] { "True|0||Bloqueio de Cliente", "False|1|PAGOU O ATRASADO|Liberação de Cliente" }, Registros());
+            Assert.Contains("BlueCircle", NaConsulta(navegador));
         }
 
         [Fact]
