@@ -40,7 +40,7 @@ namespace PelnoDex.Web.Tests
         /// The company's sender address (preference SmtpEmail) set or removed; the site reads the
         /// preferences when it starts, so it starts again when they change.
         /// </summary>
-        private void EmailDaEmpresa(bool configurado)
+        internal static void EmailDaEmpresa(SiteFixture site, bool configurado)
         {
             const string CONFIG = "FROM TbCad_EmpresaParametroConfig C INNER JOIN TbSys_EmpresaParametro P ON P.cEmpresaParametro = C.cEmpresaParametro WHERE C.cEmpresa = 1 AND P.`Key` = 'SmtpEmail'";
             if ((OperacoesPaginasTests.Consultar("SELECT C.Value " + CONFIG).Count > 0) == configurado)
@@ -99,7 +99,7 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void AniversarioLigadoPelaPaginaEnfileiraOEmailDoAniversarianteDeHoje()
         {
-            EmailDaEmpresa(true);
+            EmailDaEmpresa(site, true);
             var navegador = OperacoesPaginasTests.Entrar(site);
             try
             {
@@ -124,7 +124,7 @@ namespace PelnoDex.Web.Tests
         [Fact]
         public void EmpresaSemEmailConfiguradoNaoEnfileiraEOErroFicaNoLogDoServico()
         {
-            EmailDaEmpresa(false);
+            EmailDaEmpresa(site, false);
             OperacoesPaginasTests.Executar("DELETE FROM TbOpr_ServicoErrorLog WHERE CodigoServico = 1");
             var navegador = OperacoesPaginasTests.Entrar(site);
             try

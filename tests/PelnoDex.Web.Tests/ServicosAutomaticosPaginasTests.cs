@@ -12,13 +12,16 @@ namespace PelnoDex.Web.Tests
     /// login: the promotion-ending page switches on the service that the site registered when it
     /// started (VeltatecServiceManager), whose round, at the configured minute, ends the promotions
     /// whose period has passed (the price table gets the original price back) and starts the scheduled
-    /// ones; its failures are listed in the services' central page.
+    /// ones; its failures are listed in the services' central page. The due-today receivables page
+    /// switches on its service, whose round queues the notice e-mail of each customer (read through the
+    /// customers' view) whose open instalments fall due today.
     /// </summary>
     [Collection("Operacoes")]
     public class ServicosAutomaticosPaginasTests
     {
         private const string PROMOCAO = "~/Operacoes/Servicos/Promocao/FrmEncerrarPromocaoServicoAutomatico.aspx";
         private const string CENTRAL = "~/Operacoes/Servicos/FrmCentralServico.aspx";
+        private const string VENCE_HOJE = "~/Operacoes/Servicos/ContasReceber/FrmContasReceberVenceHojeServicoAutomatico.aspx";
 
         private readonly SiteFixture site;
 
@@ -64,6 +67,34 @@ namespace PelnoDex.Web.Tests
             campos[PaginaCadastro.Controle(navegador, "txtHoraVerificacao")] = hora;
             if (ligar)
                 campos[PaginaCadastro.Controle(navegador, "chkAtivarEncerramentoPromocao")] = "on";
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmar"), campos);
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+        }
+
+        /// <summary>
+        /// The due-today service switched on (or off) for the company with its e-mail through the page's
+        /// "Confirmar", at the current minute as in Ligar (the stored row too, read before the page saves it).
+        /// </summary>
+        private static void LigarVenceHoje(Navegador navegador, bool ligar)
+        {
+            if (DateTime.Now.Second > 45)
+                Thread.Sleep((61 - DateTime.Now.Second) * 1000);
+            string hora = DateTime.Now.ToString("HH:mm");
+            OperacoesPaginasTests.Executar("DELETE FROM TbThr_ContasReceberVenceHojeServicoAutomatico",
+                "INSERT INTO TbThr_ContasReceberVenceHojeServicoAutomatico (IsAtivo, IsAtivoEmail, IsAtivoRalbeto, HoraVerificacao, Assunto, Corpo, cEmpresa) " +
+                "VALUES (0, " + (ligar ? 1 : 0) + ", 0, '" + hora + "', '{3}, sua parcela vence hoje', 'Total de {4} em {5}', 1)");
+            string pagina = Abrir(navegador, VENCE_HOJE);
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtEmpresa")] = "1";
+            campos[PaginaCadastro.Controle(navegador, "txtHoraVerificacao")] = hora;
+            campos[PaginaCadastro.Controle(navegador, "txtAssunto")] = "{3}, sua parcela vence hoje";
+            campos[PaginaCadastro.Controle(navegador, "htmlCorpo")] = "Total de {4} em {5}";
+            if (ligar)
+            {
+                campos[PaginaCadastro.Controle(navegador, "chkAtivarContasReceberVenceHoje")] = "on";
+                campos[PaginaCadastro.Controle(navegador, "chkAtivarContasReceberVenceHojeEmail")] = "on";
+            }
             navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmar"), campos);
             Assert.Equal(HttpStatusCode.OK, navegador.Status);
             Assert.Null(PaginaCadastro.Falha(navegador));
@@ -138,6 +169,39 @@ namespace PelnoDex.Web.Tests
             string linhas = Regex.Match(navegador.Html, @"addBulkGrid\([^;]*;").Value;
             Assert.Contains("Encerrar Promoção Serviço Automático", WebUtility.HtmlDecode(Regex.Unescape(linhas)));
             Assert.Contains("sem produtos com estado", linhas);
+        }
+
+        [Fact]
+        public void VenceHojeLigadoPelaPaginaEnfileiraOEmailDoClienteComParcelaVencendoHoje()
+        {
+            // A customer with an e-mail, an open instalment of 80,00 due today and one of 20,00 due tomorrow.
+            OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (9803, 'MARIA DEVEDORA', '98039803942', 'F')",
+                "INSERT IGNORE INTO TbCad_PessoaEmail (cEmail, cPessoa, Email) VALUES (9803, 9803, 'maria.devedora@example.com')",
+                "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (9803, 9803)",
+                "INSERT IGNORE INTO TbCad_FinanceiroDocumentoSituacao (cDocumentoSituacao, Descricao) VALUES (1, 'ABERTO')",
+                "INSERT IGNORE INTO TbFin_DocumentoContratoReceber (cDocumentoContratoReceber, cEmpresa, cCliente) VALUES (9803, 1, 9803)",
+                "DELETE FROM TbFin_DocumentoParcelaReceber WHERE cDocumentoContratoReceber = 9803",
+                "INSERT INTO TbFin_DocumentoParcelaReceber (cDocumentoParcelaReceber, cEmpresa, Tipo, cDocumentoSituacao, ValorRestante, DataVencimento, cDocumentoContratoReceber, ValorCapitalTotal, Persisted) VALUES " +
+                "(9803, 1, 1, 1, 80, CURDATE(), 9803, 80, 1), (9804, 1, 1, 1, 20, CURDATE() + INTERVAL 1 DAY, 9803, 20, 1)",
+                "DELETE FROM TbOpr_Email WHERE Funcao = 371 AND EmailTo = 'maria.devedora@example.com'");
+            AniversarioServicoAutomaticoPaginaTests.EmailDaEmpresa(site, true);
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            try
+            {
+                LigarVenceHoje(navegador, true);
+
+                var email = Esperar("SELECT EmailSubject, EmailBody, isAutomatico, isEnviado, cUsuarioEnvio FROM TbOpr_Email WHERE Funcao = 371 AND EmailTo = 'maria.devedora@example.com'");
+                Assert.NotNull(email);
+                Assert.Equal("MARIA DEVEDORA, sua parcela vence hoje", email[0]);
+                Assert.Matches(@"^Total de 80[.,]00 em " + Regex.Escape(DateTime.Now.ToString("dd/MM/yyyy")) + "$", (string)email[1]);
+                Assert.Equal("1|0|0", Convert.ToInt32(email[2]) + "|" + Convert.ToInt32(email[3]) + "|" + Convert.ToInt32(email[4]));
+            }
+            finally
+            {
+                LigarVenceHoje(navegador, false);
+            }
+            Assert.Equal(0, Convert.ToInt32(OperacoesPaginasTests.Consultar("SELECT IsAtivo FROM TbThr_ContasReceberVenceHojeServicoAutomatico")[0][0]));
         }
     }
 }

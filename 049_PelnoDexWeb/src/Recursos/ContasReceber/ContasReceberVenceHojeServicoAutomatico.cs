@@ -117,6 +117,7 @@ namespace PelnoDex.Web.Recursos.ContasReceber
                                                                            () => parcelaVO.ValorRestante,
                                                                            () => parcelaVO.ValorTotalJuros,
                                                                            () => parcelaVO.ValorTotalMulta,
+                                                                           () => parcelaVO.Situacao.Id,
                                                                            () => parcelaVO.DocumentoContratoReceber.Cliente.Id,
                                                                            () => parcelaVO.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao,
                                                                            () => parcelaVO.DocumentoContratoReceber.Cliente.Email.Email,
