@@ -51,6 +51,14 @@ namespace PelnoDex.PDV.Web.Tests
         /// <summary>What the ERP must hold before the site starts (it caches the company parameters).</summary>
         protected virtual void Preparar() { }
 
+        /// <summary>The back office the site serves (its config.json's ApplicationType), whose entities make its database.</summary>
+        protected virtual string Gestor => "PelnoDex";
+
+        protected virtual System.Reflection.Assembly Entidades => typeof(PelnoDexEntity).Assembly;
+
+        /// <summary>The database the site and Execute work on.</summary>
+        public virtual string Banco => Database;
+
         /// <summary>The PDV's Basic credential: user veltatec, the support password encrypted.</summary>
         public string Authorization { get; }
 
@@ -66,17 +74,45 @@ namespace PelnoDex.PDV.Web.Tests
 
         public SiteFixture()
         {
-            MariaDb.Recreate(Database);
-            var assembly = typeof(PelnoDexEntity).Assembly;
-            if (!ConfigurationEnvironment.Configurations.ContainsKey(Database))
-                EntityManagerHelper.AddConfiguration(Database, assembly, MariaDb.Server, Database,
+            repoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+            if (!ConfigurationEnvironment.Configurations.ContainsKey(Banco))
+                EntityManagerHelper.AddConfiguration(Banco, Entidades, MariaDb.Server, Banco,
                     DatabaseTypeEnum.MySql, MySqlClientFactory.Instance, MariaDb.User, MariaDb.Password);
-            UpdaterConfig.Assembly = assembly;
+            CriarBanco();
+            Cadastrar();
+
+            Authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("veltatec:" + EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword())));
+
+            var configuration = AppDomain.CurrentDomain.BaseDirectory.Contains("/bin/Release/") ? "Release" : "Debug";
+            siteDir = Path.Combine(Path.GetTempPath(), "pdvweb-site-" + Guid.NewGuid().ToString("N"));
+            Copy(Path.Combine(repoRoot, "build/PelnoDex.PDV.Web/bin", configuration, "net48/site"), siteDir);
+            var configJson = Path.Combine(siteDir, "config.json");
+            var config = JObject.Parse(File.ReadAllText(configJson));
+            config["ApplicationType"] = Gestor;
+            config["DataBaseName"] = Banco;
+            config["Username"] = MariaDb.User;
+            config["Password"] = MariaDb.Password;
+            File.WriteAllText(configJson, config.ToString());
+
+            Preparar();
+            Port = FreePort();
+            Site("start", siteDir, Port.ToString(), DiretorioVirtual ?? "");
+        }
+
+        /// <summary>The ERP schema, as the database updater (007) makes it.</summary>
+        protected virtual void CriarBanco()
+        {
+            MariaDb.Recreate(Banco);
+            UpdaterConfig.Assembly = Entidades;
             var log = new ErrosDoUpdater();
             new DatabaseUpdater(log).Update().Wait();
             // The menu and page catalogue is the ERP web's; the PDV server reads none of it.
             Assert.DoesNotContain(log.Erros, x => !x.StartsWith("PAGINAS") && !x.StartsWith("MENUS"));
+        }
 
+        /// <summary>The company the PDV works for, in the ERP.</summary>
+        protected virtual void Cadastrar()
+        {
             Execute(
                 "INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, RgIe, TipoPessoa, DataInclusao) VALUES " +
                 "(1, 'Mercado Exemplo Ltda', '11222333000181', '901234567', 'J', '2026-01-01')",
@@ -88,29 +124,12 @@ namespace PelnoDex.PDV.Web.Tests
                 "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (60, 60)",
                 "INSERT INTO TbCad_EmpresaParametroConfig (cEmpresaParametro, cEmpresa, Value) SELECT cEmpresaParametro, " + EmpresaId + ", '60' " +
                 "FROM TbSys_EmpresaParametro WHERE `Key` = 'ClienteConsumidorGeral'");
-
-            Authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("veltatec:" + EncryptUtils.Encrypt(UsuarioBusiness.GetVeltatecPassword())));
-
-            var configuration = AppDomain.CurrentDomain.BaseDirectory.Contains("/bin/Release/") ? "Release" : "Debug";
-            repoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
-            siteDir = Path.Combine(Path.GetTempPath(), "pdvweb-site-" + Guid.NewGuid().ToString("N"));
-            Copy(Path.Combine(repoRoot, "build/PelnoDex.PDV.Web/bin", configuration, "net48/site"), siteDir);
-            var configJson = Path.Combine(siteDir, "config.json");
-            var config = JObject.Parse(File.ReadAllText(configJson));
-            config["DataBaseName"] = Database;
-            config["Username"] = MariaDb.User;
-            config["Password"] = MariaDb.Password;
-            File.WriteAllText(configJson, config.ToString());
-
-            Preparar();
-            Port = FreePort();
-            Site("start", siteDir, Port.ToString(), DiretorioVirtual ?? "");
         }
 
         /// <summary>Runs statements in the test database, with no checks of the rows' parents.</summary>
         public void Execute(params string[] statements)
         {
-            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Banco};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
             {
                 connection.Open();
                 foreach (var statement in new[] { "SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0" }.Concat(statements))
@@ -122,7 +141,7 @@ namespace PelnoDex.PDV.Web.Tests
         /// <summary>The first column of the first row a query returns in the test database.</summary>
         public object Value(string sql)
         {
-            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
+            using (var connection = new MySqlConnection($"Server={MariaDb.Server};Database={Banco};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
             using (var command = new MySqlCommand(sql, connection))
             {
                 connection.Open();
@@ -157,9 +176,12 @@ namespace PelnoDex.PDV.Web.Tests
             return (status, (string)reply["Data"], (string)reply["Message"]);
         }
 
-        private void Site(params string[] arguments)
+        private void Site(params string[] arguments) => Bash("scripts/site.sh " + string.Join(" ", arguments));
+
+        /// <summary>Runs a script of the repository: what it printed.</summary>
+        protected string Bash(string arguments)
         {
-            var start = new ProcessStartInfo("bash", "scripts/site.sh " + string.Join(" ", arguments))
+            var start = new ProcessStartInfo("bash", arguments)
             {
                 WorkingDirectory = repoRoot,
                 UseShellExecute = false,
@@ -167,8 +189,9 @@ namespace PelnoDex.PDV.Web.Tests
             };
             using (var process = Process.Start(start))
             {
-                process.StandardOutput.ReadToEnd();
+                var saida = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                return saida;
             }
         }
 
@@ -213,7 +236,7 @@ namespace PelnoDex.PDV.Web.Tests
             Site("stop", Port.ToString());
             Directory.Delete(siteDir, true);
             using (var connection = new MySqlConnection($"Server={MariaDb.Server};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None"))
-            using (var command = new MySqlCommand($"DROP DATABASE IF EXISTS `{Database}`", connection))
+            using (var command = new MySqlCommand($"DROP DATABASE IF EXISTS `{Banco}`", connection))
             {
                 connection.Open();
                 command.ExecuteNonQuery();

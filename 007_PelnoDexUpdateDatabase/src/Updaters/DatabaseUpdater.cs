@@ -198,15 +198,14 @@ namespace PelnoDex.Update.Database.Updaters
             DictionaryFieldMetaData.Clear();
             DictionaryIndexMetaData.Clear();
 
-            foreach (var mapping in Tables)
+            // A table that several entities map (as the Safe's are) gets the columns of them all.
+            foreach (var mapping in configuration.Mappings.Values.Where(x => !x.Table.IsView && !x.Table.IsNotDefinition && Tables.Contains(configuration.TableMappings[x.Table.Name.ToUpper()])))
             {
                 var tableName = mapping.Table.Name;
-                var fields = new Dictionary<string, FieldMetadata>();
-                var definitions = new List<string>();
+                var fields = DictionaryFieldMetaData.TryGetValue(tableName, out var mapped) ? mapped : new Dictionary<string, FieldMetadata>();
                 foreach (var column in Configuration.GetColumns(mapping.Type))
                 {
                     var definition = column.Value.Column.GetColumnCreateScript(column.Value, null, column.Key).TrimEnd(',', '\n');
-                    definitions.Add(definition);
                     foreach (var field in column.Value.GetFieldMetadatList(tableName, column))
                     {
                         // The type as information_schema names it: DECIMAL(15,2) is DECIMAL.
@@ -217,6 +216,7 @@ namespace PelnoDex.Update.Database.Updaters
                     }
                 }
 
+                var definitions = fields.Keys.Select(x => columnDefinitions[x]).Distinct().ToList();
                 var keys = GetKeyColumns(mapping.Type);
                 if (keys != "")
                 {

@@ -7,7 +7,7 @@ namespace Safe.Domain.Entities.Cadastro.Atendimento
     /// <summary>
     /// Read-only view of cashier operators, including the stored password column.
     /// </summary>
-    [Table(Name = "VwOperadorPDV", IsView = true)]
+    [Table(Name = "VwOperadorPDV", IsView = true, Resource = "View.VwOperadorPDV.sql")]
     public class PdvOperadorVW : SafeEntity
     {
         public PdvOperadorVW()

@@ -38,7 +38,7 @@ namespace Safe.Domain.Entities.Cadastro.Cliente
         /// <summary>
         /// Foto do Cliente foto
         /// </summary>
-        [Column(Name = "Arq", Header = "Arquivo foto", Description = "Arquivo foto")]
+        [Column(Name = "Arq", Header = "Arquivo foto", Description = "Arquivo foto", IsMax = true, DbType = System.Data.DbType.Binary)]
         public byte[] Foto
         {
             get;

@@ -203,10 +203,10 @@ namespace Safe.Domain.Entities.Cadastro.Empresa
         [Column(Name = "ChecarCorreioInternoPedidoVendaPDA", Header = "Checar se possui correio não lido ao efetuar pedido e venda")]
         public Boolean? ChecarCorreioInternoPedidoVendaPDA { get; set; }
 
-        [Column(Name = "IsPesquisaCamposExtrasProdutosPDA ", Header = "Validação para enviar campos extras dos produtos")]
+        [Column(Name = "IsPesquisaCamposExtrasProdutosPDA", Header = "Validação para enviar campos extras dos produtos")]
         public Boolean? IsPesquisaCamposExtrasProdutosPDA { get; set; }
 
-        [Column(Name = "IsPermiteDescontoFinalVendaPDA ", Header = "Validação para permitir desconto final na venda")]
+        [Column(Name = "IsPermiteDescontoFinalVendaPDA", Header = "Validação para permitir desconto final na venda")]
         public Boolean? IsPermiteDescontoFinalVendaPDA { get; set; }
 
         /// <summary>

@@ -353,13 +353,13 @@ namespace Safe.Domain.Entities.Cadastro.Empresa
         /// The column name ends with a space, and mapping depends on that exact text, so trimming
         /// it changes which column is looked up.
         /// </summary>
-        [Column(Name = "IsPesquisaCamposExtrasProdutosPDA ", Header = "Validação para enviar campos extras dos produtos")]
+        [Column(Name = "IsPesquisaCamposExtrasProdutosPDA", Header = "Validação para enviar campos extras dos produtos")]
         public bool IsPesquisaCamposExtrasProdutosPDA { get; set; }
 
         /// <summary>
         /// The column name also ends with a space and must be kept as written.
         /// </summary>
-        [Column(Name = "IsPermiteDescontoFinalVendaPDA ", Header = "Validação para permitir desconto final na venda")]
+        [Column(Name = "IsPermiteDescontoFinalVendaPDA", Header = "Validação para permitir desconto final na venda")]
         public bool IsPermiteDescontoFinalVendaPDA { get; set; }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Safe.Domain.Entities.Cadastro.Financeiro
         /// <summary>
         /// Código do usuário
         /// </summary>
-        [Column(Name = "Usuario", Header = "Usuário", Description = "Código do usuário")]
+        [BelongsTo(Name = "Usuario", ForeignKey = "Codigo", Header = "Usuário", Description = "Código do usuário")]
         public UsuarioVO Usuario { get; set; }
 
 

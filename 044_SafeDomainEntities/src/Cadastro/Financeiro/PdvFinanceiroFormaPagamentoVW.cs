@@ -6,9 +6,9 @@ namespace Safe.Domain.Entities.Cadastro.Financeiro
     using Safe.Domain.Contracts;
 
     /// <summary>
-    /// Terminal payment plans view. Unlike the other views, IsView is not set here.
+    /// Terminal payment plans view.
     /// </summary>
-    [Table(Name = "VwPlanosPDV", Description = "Planos de Pagamento")]
+    [Table(Name = "VwPlanosPDV", Description = "Planos de Pagamento", IsView = true, Resource = "View.VwPlanosPDV.sql")]
     public class PdvFinanceiroFormaPagamentoVW : SafeEntity
     {
 

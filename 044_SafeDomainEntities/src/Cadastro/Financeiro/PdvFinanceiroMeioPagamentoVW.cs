@@ -9,7 +9,7 @@ namespace Safe.Domain.Entities.Cadastro.Financeiro
     /// View of terminal payment methods. The key is an int here, while linked plans use double
     /// codes.
     /// </summary>
-    [Table(Name = "VwMeiosPagamentoPDV")]
+    [Table(Name = "VwMeiosPagamentoPDV", IsView = true, Resource = "View.VwMeiosPagamentoPDV.sql")]
     public class PdvFinanceiroMeioPagamentoVW : SafeEntity
     {
 

@@ -8,7 +8,7 @@ namespace Safe.Domain.Entities.Cadastro.Produto
 	/// Caminho: PontoDeVenda >> Cadastro >> ProdutoVW
 	/// Tabela: VwProdutosPDV
 	/// </summary>
-	[Table(Name = "VwProdutosPDV", Description = "TbCad_Produto")]
+	[Table(Name = "VwProdutosPDV", Description = "TbCad_Produto", IsView = true, Resource = "View.VwProdutosPDV.sql")]
 	public class PdvProdutoVW : SafeEntity
 	{
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Safe.Domain.Entities.Cadastro.Produto
         [Column(Name = "Codigo", Header = "Número da foto", Description = "Número da foto")]
         public int NumeroFoto { get; set; }
 
-        [Column(Name = "Arq", Header = "Arquivo foto", Description = "Arquivo foto")]
+        [Column(Name = "Arq", Header = "Arquivo foto", Description = "Arquivo foto", IsMax = true, DbType = System.Data.DbType.Binary)]
         public byte[] Foto { get; set; }
 
         [Column(Name = "Stream", Header = "Stream", Description = "Stream")]

@@ -1,0 +1,186 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Xml.Linq;
+using PelnoDex.PDV.Domain.Contracts;
+using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
+using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
+using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
+using PelnoDex.PDV.Domain.Enums;
+using PelnoDex.PDV.Web.Utils;
+using Safe.Domain.Contracts;
+using Veltatec.Business.Cadastros.Seguranca;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Cfg;
+using Veltatec.Data.Framework.Enum;
+using Veltatec.Serialization.Serializers;
+using Tests.Shared;
+using Xunit;
+
+// The two sites' fixtures each register their back office's entities, which the framework keeps in static settings.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PelnoDex.PDV.Web.Tests
+{
+    [CollectionDefinition("Safe")]
+    public class SafeCollection : ICollectionFixture<SafeSiteFixture>
+    {
+    }
+
+    /// <summary>
+    /// The PDV web server on the second back office (config.json "ApplicationType": "Safe"), over the Safe
+    /// database stand-in the database updater makes from 044's mappings, as scripts/pdvweb.sh start-safe
+    /// starts it; then the company the PDV works for.
+    /// </summary>
+    public class SafeSiteFixture : SiteFixture
+    {
+        public static readonly string BancoSafe = "test_pdvweb_safe_" + Process.GetCurrentProcess().Id;
+
+        protected override string Gestor => "Safe";
+
+        protected override System.Reflection.Assembly Entidades => typeof(SafeEntity).Assembly;
+
+        public override string Banco => BancoSafe;
+
+        /// <summary>The stand-in as the README's command makes it.</summary>
+        protected override void CriarBanco()
+        {
+            Assert.EndsWith("Safe database stand-in: " + Banco, Bash("scripts/pdvweb.sh safe " + Banco).Trim());
+        }
+
+        protected override void Cadastrar()
+        {
+            Execute($"INSERT INTO Empresa (Codigo, Razao, Fantasia, CGC, ClienteaVista, RegimeTributario) VALUES ({EmpresaId}, 'Mercado Exemplo Ltda', 'Mercado Exemplo', '11222333000181', 5, 'SIMPLES NACIONAL')",
+                // The companies' databases (all in this one)
+                $"INSERT INTO EmpresasInter (Codigo, Descricao, BD, Servidor) VALUES ({EmpresaId}, 'Mercado Exemplo', '', '')");
+        }
+    }
+
+    /// <summary>
+    /// The second back office's (Safe) jobs of the PDV web server, on its database stand-in.
+    /// </summary>
+    [Collection("Safe")]
+    public class SafeTests
+    {
+        private const string Ns = "http://www.vendorsoft.example/";
+
+        private readonly SafeSiteFixture site;
+
+        public SafeTests(SafeSiteFixture site)
+        {
+            this.site = site;
+            // The PDV's entity mapping, as the PDV has it, to serialize its uploads.
+            if (!ConfigurationEnvironment.ConfigurationsByAssembly.ContainsKey(typeof(PdvEntity).Assembly.GetName().Name))
+                EntityManagerHelper.AddConfiguration("pdv", typeof(PdvEntity).Assembly, DatabaseTypeEnum.MySql);
+        }
+
+        /// <summary>Sends the PDV's entities, zipped, to a web method of the ASMX PDVService: its WsResult's Erro and Result.</summary>
+        private (string Erro, string Result) Call(string method, params PdvEntity[] entities)
+        {
+            var payload = Convert.ToBase64String(IntegratorUtils.Compress(EntitySerializer.EntityCollectionSerialize(entities)));
+            var versao = Veltatec.Base.Utils.AssemblyUtils.GetVersion(typeof(Global).Assembly, false);
+            var envelope =
+                "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Header>" +
+                $"<UserCredentials xmlns=\"{Ns}\"><Usuario>veltatec</Usuario><Senha>{UsuarioBusiness.GetVeltatecPassword()}</Senha>" +
+                $"<Versao>{versao}</Versao><Cnpj>11222333000181</Cnpj><Empresa>{SiteFixture.EmpresaId}</Empresa></UserCredentials>" +
+                $"</soap:Header><soap:Body><{method} xmlns=\"{Ns}\"><zippedEntitySerializableObjectCollection>{payload}</zippedEntitySerializableObjectCollection>" +
+                $"</{method}></soap:Body></soap:Envelope>";
+
+            using (var client = new HttpClient { Timeout = TimeSpan.FromMinutes(2) })
+            using (var request = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{site.Port}/Services/PDVService.asmx"))
+            {
+                request.Content = new StringContent(envelope, Encoding.UTF8, "text/xml");
+                request.Headers.TryAddWithoutValidation("SOAPAction", $"\"{Ns}{method}\"");
+                using (var response = client.SendAsync(request).Result)
+                {
+                    var body = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.StatusCode == HttpStatusCode.OK, body);
+                    var result = XDocument.Parse(body).Root.Element(XName.Get("Body", "http://schemas.xmlsoap.org/soap/envelope/"))
+                        .Element(XName.Get(method + "Response", Ns)).Element(XName.Get(method + "Result", Ns));
+                    return ((string)result.Element(XName.Get("Erro", Ns)), (string)result.Element(XName.Get("Result", Ns)));
+                }
+            }
+        }
+
+        [Fact]
+        public void StandIn_HoldsEveryTableAndViewOfTheSafeMappings()
+        {
+            // Each table the Safe entities map, with the columns of every entity that maps it, and each view.
+            var configuration = ConfigurationEnvironment.ConfigurationsByAssembly[typeof(SafeEntity).Assembly.GetName().Name];
+            foreach (var mapping in configuration.Mappings.Values.Where(x => !x.Table.IsNotDefinition))
+            {
+                var tipo = site.Value($"SELECT TABLE_TYPE FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = '{mapping.Table.Name}'");
+                Assert.True((mapping.Table.IsView ? "VIEW" : "BASE TABLE").Equals(tipo), mapping.Table.Name + ": " + tipo);
+                foreach (var coluna in Configuration.GetColumns(mapping.Type).Keys)
+                    Assert.True(Convert.ToInt32(site.Value("SELECT COUNT(*) FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() " +
+                        $"AND TABLE_NAME = '{mapping.Table.Name}' AND COLUMN_NAME = '{coluna}'")) == 1, mapping.Table.Name + "." + coluna);
+            }
+        }
+
+        [Fact]
+        public void Registers_AnsweredFromTheSafeRows()
+        {
+            // A salesperson with a register that closes into a treasury, a sale plan by card and a product with stock.
+            site.Execute("INSERT INTO CaixaConta (Codigo, Descricao, CaixaFechamento) VALUES (3, 'CAIXA 1', 9), (9, 'TESOURARIA', NULL)",
+                "INSERT INTO Vendedor (Codigo, Descricao, Senha, Caixa, Inativo) VALUES (7, 'MARIA', '1234', 3, 0)",
+                "INSERT INTO Planos (Codigo, Descricao, Dias, Inativo, Qtd, Venda, Juros, PlanoECF, Cartao, CartaoIsDebito) VALUES (2, 'CARTAO 3X', 30, 0, 3, 1, 2.5, '3', 1, 0)",
+                "INSERT INTO Produtos (Codigo, Descricao, EAN, Unidade, PrecoVenda) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.9)",
+                "INSERT INTO ProdutosEstoque (Produto, SaldoInicial, Entradas, EntradasNF, Compras, Estornos, Saidas, SaidasNF, Vendas, Condicional, Os) VALUES (10, 10, 5, 0, 0, 0, 0, 0, 3, 0, 0)");
+
+            var (status, data, _) = site.Get("api/servidor/status");
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.True(DateTimeOffset.TryParse(data, out _));
+
+            Assert.Contains("\r\n7;MARIA;" + Veltatec.Base.Utils.EncryptUtils.Encrypt("1234") + ";7;3;9\r\n", (string)Newtonsoft.Json.Linq.JObject.Parse(site.Get("api/operador/operadores").Data)["Csv"]);
+            Assert.Contains("\r\n2;CARTAO 3X;3;3;30;0;;0;2.5;0;0;0;1\r\n", (string)Newtonsoft.Json.Linq.JObject.Parse(site.Get("api/formaPagamento/formasPagamentos").Data)["Csv"]);
+            var (_, body) = site.Send(HttpMethod.Get, "api/produto/produtos/1");
+            using (var gzip = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(Convert.FromBase64String((string)Newtonsoft.Json.Linq.JObject.Parse(body)["Data"])), System.IO.Compression.CompressionMode.Decompress))
+            using (var reader = new System.IO.StreamReader(gzip))
+                Assert.Contains("\r\n10;7890000000010;ARROZ 5KG;UN;;;;1;12;0;0;25.9;25.9;", (string)Newtonsoft.Json.Linq.JObject.Parse(reader.ReadToEnd())["Csv"]);
+        }
+
+        private static VendaVO Venda(double id, double idGestor)
+        {
+            var cliente = new ClienteVO();
+            cliente.SetEntityId(5d);
+            var venda = new VendaVO { Tipo = VendaTipoEnum.Venda, Estado = VendaEstadoEnum.Concluida, EstadoCancelamento = 0, IdGestor = idGestor, Cliente = cliente, DataHora = new DateTime(2026, 12, 1, 10, 30, 0) };
+            venda.SetEntityId(id);
+            return venda;
+        }
+
+        [Fact]
+        public void ExportarVenda_TheSaleIsImportedIntoTheSafesProposal()
+        {
+            // The Safe proposal the PDV's sale closes (its IdGestor), its customer and salesperson.
+            site.Execute("INSERT INTO Clientes (Codigo, Descricao) VALUES (5, 'JOSE DA SILVA')",
+                "INSERT INTO Vendas (Codigo, Vendedor, Cliente, Data, TotalVenda) VALUES (40, 7, 5, '2026-12-01', 20)");
+            var venda = Venda(61, 40);
+            venda.Observacoes = "ENTREGAR NA PORTA";
+            var nfe = new NfeVO { Venda = venda, Modelo = "65", Serie = "1", NumeroNf = "123", Chave = "41261211222333000181650010000001231000001230" };
+            var item = new VendaItemGeralVW
+            {
+                Venda = venda, ProdutoId = 10, Descricao = "ARROZ 5KG", Ean = "7890000000010", Unidade = "UN", Cfop = "5102", Origem = "0", Ncm = "10063021",
+                IcmsCst = "102", PisCst = "49", CofinsCst = "49", Quantidade = 2, PrecoTotal = 20, PrecoTotalLiquido = 20, ValorUnitarioComercialNF = 10, ValorBrutoProdutoNF = 20
+            };
+            item.SetEntityId(62);
+
+            var (erro, _) = Call("ExportarVenda", venda, nfe, item);
+
+            Assert.True(string.IsNullOrEmpty(erro), erro);
+            Assert.Equal("ENTREGAR NA PORTA", site.Value("SELECT Obs FROM Vendas WHERE Codigo = 40"));
+            Assert.Equal(20m, Convert.ToDecimal(site.Value("SELECT TotalVenda FROM NotasFiscaisPropria WHERE Modelo = '65' AND NumeroNF = 123 AND Venda = 40")));
+            Assert.Equal(1, Convert.ToInt32(site.Value("SELECT COUNT(*) FROM NotasFiscaisPropriaItens WHERE Modelo = '65' AND NumeroNF = 123")));
+        }
+
+        [Fact]
+        public void ExportarVenda_AProposalTheSafeLacksIsRefused()
+        {
+            var (erro, _) = Call("ExportarVenda", Venda(63, 999));
+
+            Assert.Contains("Proposta '63' inválida no Sistema Gestor.", erro);
+        }
+    }
+}
