@@ -6,8 +6,13 @@ using System.Net.Http;
 using System.Text;
 using System.Xml.Linq;
 using PelnoDex.PDV.Domain.Contracts;
+using PelnoDex.PDV.Domain.Entities.Cadastro.Atendimento;
 using PelnoDex.PDV.Domain.Entities.Cadastro.Cliente;
+using PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro;
+using PelnoDex.PDV.Domain.Entities.Operacao.ECF;
+using PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
+using PelnoDex.PDV.Domain.Entities.Operacao.Pagamento;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Web.Utils;
@@ -124,9 +129,8 @@ namespace PelnoDex.PDV.Web.Tests
         public void Registers_AnsweredFromTheSafeRows()
         {
             // A salesperson with a register that closes into a treasury, a sale plan by card and a product with stock.
-            site.Execute("INSERT INTO CaixaConta (Codigo, Descricao, CaixaFechamento) VALUES (3, 'CAIXA 1', 9), (9, 'TESOURARIA', NULL)",
-                "INSERT INTO Vendedor (Codigo, Descricao, Senha, Caixa, Inativo) VALUES (7, 'MARIA', '1234', 3, 0)",
-                "INSERT INTO Planos (Codigo, Descricao, Dias, Inativo, Qtd, Venda, Juros, PlanoECF, Cartao, CartaoIsDebito) VALUES (2, 'CARTAO 3X', 30, 0, 3, 1, 2.5, '3', 1, 0)",
+            OperadorComCaixa();
+            site.Execute("INSERT INTO Planos (Codigo, Descricao, Dias, Inativo, Qtd, Venda, Juros, PlanoECF, Cartao, CartaoIsDebito) VALUES (2, 'CARTAO 3X', 30, 0, 3, 1, 2.5, '3', 1, 0)",
                 "INSERT INTO Produtos (Codigo, Descricao, EAN, Unidade, PrecoVenda) VALUES (10, 'ARROZ 5KG', '7890000000010', 'UN', 25.9)",
                 "INSERT INTO ProdutosEstoque (Produto, SaldoInicial, Entradas, EntradasNF, Compras, Estornos, Saidas, SaidasNF, Vendas, Condicional, Os) VALUES (10, 10, 5, 0, 0, 0, 0, 0, 3, 0, 0)");
 
@@ -154,9 +158,9 @@ namespace PelnoDex.PDV.Web.Tests
         [Fact]
         public void ExportarVenda_TheSaleIsImportedIntoTheSafesProposal()
         {
-            // The Safe proposal the PDV's sale closes (its IdGestor), its customer and salesperson.
-            site.Execute("INSERT INTO Clientes (Codigo, Descricao) VALUES (5, 'JOSE DA SILVA')",
-                "INSERT INTO Vendas (Codigo, Vendedor, Cliente, Data, TotalVenda) VALUES (40, 7, 5, '2026-12-01', 20)");
+            // The Safe proposal the PDV's sale closes (its IdGestor), with its customer and salesperson.
+            OperadorComCaixa();
+            site.Execute("INSERT INTO Vendas (Codigo, Vendedor, Cliente, Data, TotalVenda) VALUES (40, 7, 5, '2026-12-01', 20)");
             var venda = Venda(61, 40);
             venda.Observacoes = "ENTREGAR NA PORTA";
             var nfe = new NfeVO { Venda = venda, Modelo = "65", Serie = "1", NumeroNf = "123", Chave = "41261211222333000181650010000001231000001230" };
@@ -181,6 +185,66 @@ namespace PelnoDex.PDV.Web.Tests
             var (erro, _) = Call("ExportarVenda", Venda(63, 999));
 
             Assert.Contains("Proposta '63' inválida no Sistema Gestor.", erro);
+        }
+
+        /// <summary>A non-fiscal entry of the till (register 3) by operator 7, and its cash payment of the given value.</summary>
+        private static (EcfLancamentoNaoFiscalVO Lancamento, OperacaoPagamentoDinheiroVO Dinheiro) LancamentoEmDinheiro(double id, int coo, decimal valor)
+        {
+            var lancamento = new EcfLancamentoNaoFiscalVO { Operador = new OperadorVO { Id = 7 }, Registradora = new FinanceiroRegistradoraVO { Id = 3 },
+                NumCOO = coo, DataHora = new DateTime(2026, 12, 2, 9, 15, 0), ValorCredito = valor };
+            lancamento.SetEntityId(id);
+            var operacaoPagamento = new OperacaoPagamentoVO { Valor = valor,
+                FormaPagamento = new FinanceiroFormaPagamentoVO { Id = 1, MeioPagamento = new FinanceiroMeioPagamentoVO { Id = 1, Dinheiro = true } } };
+            operacaoPagamento.SetEntityId(id);
+            return (lancamento, new OperacaoPagamentoDinheiroVO { OperacaoPagamento = operacaoPagamento, Valor = valor, ValorPagamento = valor });
+        }
+
+        private void OperadorComCaixa() => site.Execute("INSERT IGNORE INTO CaixaConta (Codigo, Descricao, CaixaFechamento) VALUES (3, 'CAIXA 1', 9)",
+            "INSERT IGNORE INTO Vendedor (Codigo, Descricao, Senha, Caixa, Inativo) VALUES (7, 'MARIA', '1234', 3, 0)",
+            "INSERT IGNORE INTO Clientes (Codigo, Descricao) VALUES (5, 'JOSE DA SILVA')");
+
+        [Fact]
+        public void ExportarRecebimentos_TheReceivableIsSettledAndTheCashPostedInTheSafe()
+        {
+            // A receivable of the Safe the PDV received in cash.
+            OperadorComCaixa();
+            site.Execute("INSERT INTO ContasReceber (Cod, NumeroDocumento, Cliente, Valor) VALUES (80, '000080', 5, 100)");
+            var (lancamento, dinheiro) = LancamentoEmDinheiro(70, 55, 100);
+            var titulo = new FinanceiroContasReceberBaixaVO { Id = 80, ClienteId = 5, NumeroDocumento = "000080", Valor = 100, ValorPago = 100, Pagamento = lancamento.DataHora };
+
+            var (erro, _) = Call("ExportarRecebimentos", lancamento, titulo, dinheiro);
+
+            Assert.True(string.IsNullOrEmpty(erro), erro);
+            var baixa = Convert.ToDouble(site.Value("SELECT Codigo FROM BaixaCR WHERE Concluido = 1 AND TPago = 100"));
+            Assert.Equal("B " + baixa, Convert.ToString(site.Value("SELECT CONCAT(Situacao, ' ', CodBaixa) FROM ContasReceber WHERE Cod = 80")));
+            Assert.Equal(100m, Convert.ToDecimal(site.Value($"SELECT Credito FROM LancCaixaConta WHERE Conta = 3 AND CodBaixa = {baixa}")));
+        }
+
+        [Fact]
+        public void ExportarRecebimentos_AResendWithAnotherTotalIsRefused()
+        {
+            // The settlement of this receipt the Safe already holds, unfinished, for 120.
+            OperadorComCaixa();
+            var (lancamento, dinheiro) = LancamentoEmDinheiro(71, 57, 100);
+            site.Execute("INSERT INTO BaixaCR (Codigo, TPago, Concluido, IdOrigemPDV) VALUES (500, 120, 0, '000057|021220260915|71|0')");
+            var titulo = new FinanceiroContasReceberBaixaVO { Id = 81, ClienteId = 5, NumeroDocumento = "000081", Valor = 100, ValorPago = 100, Pagamento = lancamento.DataHora };
+
+            var (erro, _) = Call("ExportarRecebimentos", lancamento, titulo, dinheiro);
+
+            Assert.Contains("Total pago divergente para baixa de recebimento", erro);
+        }
+
+        [Fact]
+        public void ExportarRecargaCelular_TheTopUpIsPostedToTheRegisterInTheSafe()
+        {
+            OperadorComCaixa();
+            var (lancamento, dinheiro) = LancamentoEmDinheiro(72, 58, 20);
+
+            var (erro, resultado) = Call("ExportarRecargaCelular", lancamento, dinheiro);
+
+            Assert.True(string.IsNullOrEmpty(erro), erro);
+            Assert.Equal("72", resultado);
+            Assert.Equal(20m, Convert.ToDecimal(site.Value("SELECT Credito FROM LancCaixaConta WHERE Conta = 3 AND Obs = 'Recarga Celular a Vista No.: 58'")));
         }
     }
 }

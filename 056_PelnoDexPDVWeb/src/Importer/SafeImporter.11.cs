@@ -1,4 +1,5 @@
 using Veltatec.Base.Utils;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -13,12 +14,14 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Model.Models.Operacoes.Financeiro;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.PDV.Web.Results;
+using PelnoDex.PDV.Web.Utils;
 using Safe.Business.Operacoes.ContasReceber;
 using Safe.Data.Utils;
 using Safe.Domain;
 using Safe.Domain.Entities.Cadastro.Cliente;
 using Safe.Domain.Entities.Cadastro.Financeiro;
 using Safe.Domain.Entities.Operacao.ContasReceber;
+using Safe.Domain.Entities.Operacao.ContasReceber.Boleto;
 using Safe.Domain.Entities.Operacao.Venda;
 using System;
 using System.Collections;
@@ -117,25 +120,16 @@ namespace PelnoDex.PDV.Web.Importer
                     throw new InvalidOperationException("Baixa de título com cliente inválido no Sistema Gestor.");
                 }
 
-                var args = new RepBaixaRecebimentoArgs
-                {
-                    empresaId = empresaId,
-                    lancamentoNaoFiscal = lancamentoNaoFiscal,
-                    operacaoPagamentoPdvCollection = operacaoPagamentoPdvCollection,
-                    contasReceberCollection = contasReceberCollection,
-                    clienteId = clienteId.Value
-                };
-
                 // The origin id built from the non-fiscal entry is the key for finding an earlier
                 // attempt of this same receipt.
                 var idOrigemPdvAuxiliar = FormatBaixaContasReceberIdOrigemPdv(lancamentoNaoFiscal);
-                args.baixaRecebimento = SafeIntegratorBusiness.GetContaReceberPorIdOrigemPdv(args.empresaId, idOrigemPdvAuxiliar);
+                var baixaRecebimento = SafeIntegratorBusiness.GetContaReceberPorIdOrigemPdv(empresaId, idOrigemPdvAuxiliar);
 
                 // The received total is the sum of ValorPago. Capital and interest are stored
                 // separately below, with fines added to interest, so the two need not add up to
                 // the paid total.
                 var valorTotalRecebido = contasReceberCollection.Sum(x => x.ValorPago);
-                var valorTotalBaixa = args.baixaRecebimento?.TotalPago ?? decimal.Zero;
+                var valorTotalBaixa = baixaRecebimento?.TotalPago ?? decimal.Zero;
                 // A stored total of zero is taken as nothing to compare against, so only a
                 // nonzero, differing total stops the import. For example, stored 150.00 against
                 // 150.00 received carries on, while stored 120.00 against 150.00 received throws
@@ -146,14 +140,14 @@ namespace PelnoDex.PDV.Web.Importer
                 }
 
                 //Caso a baixa de recebimento esteja concluída, não exportar. 
-                if (!(args.baixaRecebimento?.Concluido ?? false))
+                if (!(baixaRecebimento?.Concluido ?? false))
                 {
 
                 #region Recuperar coleções...
 
                 //Estas coleçõeções serão utilizadas durante o processamento de cada tipo de pagamento.
-                args.contaReceberSafeCollection = new List<PdvVendaPagamentoPrazoVO>();
-                args.operacaoPagamentoPrazoPdvCollection = new List<OperacaoPagamentoPrazoVO>();
+                var contaReceberSafeCollection = new List<PdvVendaPagamentoPrazoVO>();
+                var operacaoPagamentoPrazoPdvCollection = new List<OperacaoPagamentoPrazoVO>();
 
                 foreach (var operacaoPagamentoPdvArgs in operacaoPagamentoPdvCollection.Values)
                 {
@@ -162,7 +156,7 @@ namespace PelnoDex.PDV.Web.Importer
                     // Instalment-type instalments are collected for use while each payment method
                     // is processed. The cast assumes every instalment whose method is flagged
                     // Prazo is an OperacaoPagamentoPrazoVO.
-                    args.operacaoPagamentoPrazoPdvCollection.AddRange(operacaoPagamentoPdvArgs.OperacaoPagamentoParcelas.Where(x => x.OperacaoPagamento.FormaPagamento.MeioPagamento.Prazo).Cast<OperacaoPagamentoPrazoVO>().ToArray());
+                    operacaoPagamentoPrazoPdvCollection.AddRange(operacaoPagamentoPdvArgs.OperacaoPagamentoParcelas.Where(x => x.OperacaoPagamento.FormaPagamento.MeioPagamento.Prazo).Cast<OperacaoPagamentoPrazoVO>().ToArray());
 
                     #endregion
                 }
@@ -171,33 +165,33 @@ namespace PelnoDex.PDV.Web.Importer
 
                 #region Exportar contas à receber...
 
-                using (var em = SafeEntityUtils.CreateEntityManager(args.empresaId))
+                using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
                     try
                     {
                         em.BeginTransaction();
 
-                        var usuarioNome = GetUsuarioNome(em, args.lancamentoNaoFiscal.Operador.Id);
+                        var usuarioNome = GetUsuarioNome(em, lancamentoNaoFiscal.Operador.Id);
                         var valorCapital = contasReceberCollection.Sum(x => x.Valor);
                         var valorJuros = contasReceberCollection.Sum(x => x.ValorJuros) + contasReceberCollection.Sum(x => x.ValorMulta);                        
 
-                        args.baixaRecebimento = args.baixaRecebimento
+                        baixaRecebimento = baixaRecebimento
                             ?? new PdvBaixaContasReceberVO();
 
-                        args.baixaRecebimento.TotalCapital = valorCapital;
-                        args.baixaRecebimento.TotalJuros = valorJuros;
-                        args.baixaRecebimento.TotalPago = valorTotalRecebido;
-                        args.baixaRecebimento.IdOrigemPdv = idOrigemPdvAuxiliar;
-                        args.baixaRecebimento.Usuario = usuarioNome;
+                        baixaRecebimento.TotalCapital = valorCapital;
+                        baixaRecebimento.TotalJuros = valorJuros;
+                        baixaRecebimento.TotalPago = valorTotalRecebido;
+                        baixaRecebimento.IdOrigemPdv = idOrigemPdvAuxiliar;
+                        baixaRecebimento.Usuario = usuarioNome;
                         // Only the date part of the non-fiscal entry's timestamp is stored, and
                         // the time of day is dropped.
-                        args.baixaRecebimento.Data = args.lancamentoNaoFiscal.DataHora.Date;
+                        baixaRecebimento.Data = lancamentoNaoFiscal.DataHora.Date;
                         // The header is saved as unfinished first, so a failure later in the
                         // export leaves it retryable.
-                        args.baixaRecebimento.Concluido = false;
+                        baixaRecebimento.Concluido = false;
 
                         //Exportar baixa para recuperar id. de destino.
-                        em.Save(args.baixaRecebimento);
+                        em.Save(baixaRecebimento);
 
                         em.CommitTransaction();
                     }
@@ -208,14 +202,14 @@ namespace PelnoDex.PDV.Web.Importer
                     }
                 }
 
-                args.baixaId = (Double)args.baixaRecebimento.Id;
-                var isBoleto = args.contasReceberCollection.Any(x => this.IsTituloBoleto(x));
+                var baixaId = (Double)baixaRecebimento.Id;
+                var isBoleto = contasReceberCollection.Any(x => IsTituloBoleto(x));
 
                 // Boleto remittance is created between the two transactions, outside both. A
                 // rollback of the second one does not undo it.
                 if (isBoleto)
                 {
-                    this.CriarRemessaBoleto(args.baixaId);
+                    CriarRemessaBoleto(baixaId);
                 }
 
                 // This second transaction is separate from the header save. If it rolls back, the
@@ -230,16 +224,24 @@ namespace PelnoDex.PDV.Web.Importer
                         // Exportar parcelas da baixa.
                         if (!isBoleto)
                         {
-                            this.ImportarRecebimentoParcelas(em, args.contasReceberCollection, args.baixaId);
+                            ImportarRecebimentoParcelas(em, contasReceberCollection, baixaId);
                         }
 
                         #region Exportar formas de pagamentos...
 
-                        var caixaRegistradoraId = args.lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId;
+                        var caixaRegistradoraId = lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId;
                         var cliente = GetCliente(em, clienteId.Value);
                         // The cost centre of the first receivable with a positive one is used.
                         // With none, the configured default receipt cost centre is used.
-                        args.centroCustoRecebimento = args.contaReceberSafeCollection.Find(x => x.CentroCusto > 0)?.CentroCusto ?? GetCentroCustoRecebimentoId(em);
+                        var centroCustoRecebimento = contaReceberSafeCollection.Find(x => x.CentroCusto > 0)?.CentroCusto ?? GetCentroCustoRecebimentoId(em);
+
+                        // The till entry of a payment and its check, which the decompiler's closure called, as the
+                        // local functions they stand for (written from their callers): a resend posts none twice.
+                        bool ChecarSeMovimentacaoCaixaExiste(int nrLancamento, IEntityManager em, OperacaoPagamentoArgs operacaoPagamentoArgs) =>
+                            SafeIntegratorBusiness.ChecarSeRecebimentoTituloLancCaixaContaExiste(em, lancamentoNaoFiscal, baixaId, nrLancamento, centroCustoRecebimento, operacaoPagamentoArgs.OperacaoPagamento.Valor);
+
+                        void ExportarMovimentacaoDeCaixa(int nrLancamento, string complementoLancamento, double codPix, string idePix, IEntityManager em, OperacaoPagamentoArgs operacaoPagamentoArgs) =>
+                            SafeIntegratorBusiness.LancarRecebimentoTituloLancCaixaConta(em, lancamentoNaoFiscal, baixaId, nrLancamento, centroCustoRecebimento, operacaoPagamentoArgs.OperacaoPagamento.Valor, complementoLancamento, codPix, idePix);
 
                         //Sequência de recebimento via forma de pagamento na movimentação do caixa.
                         var sequencialMovimentacaoRecebimentoSafe = 1;
@@ -248,7 +250,7 @@ namespace PelnoDex.PDV.Web.Importer
                         {
                             var operacaoPagamentoPdv = operacaoPagamentoArgs.OperacaoPagamento;
                             var meioPagamento = operacaoPagamentoPdv.FormaPagamento.MeioPagamento;
-                            var caixaRegistradora = args.lancamentoNaoFiscal.Registradora.Id;
+                            var caixaRegistradora = lancamentoNaoFiscal.Registradora.Id;
 
                             // A payment group with a zero or negative value aborts the whole
                             // second transaction rather than being skipped.
@@ -262,19 +264,18 @@ namespace PelnoDex.PDV.Web.Importer
                             // wins when a method has several flags set.
                             if (meioPagamento.Dinheiro)
                             {
-                                    var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                    var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
                                     // This check looks for an entry with the same number, so a
                                     // retried batch does not post a second till entry for this
                                     // payment.
-                                    if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                    if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                     {
-                                        var complementoLancamento = $"Rec. Dh: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{args.baixaId}";
+                                        var complementoLancamento = $"Rec. Dh: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{baixaId}";
                                         ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                     complementoLancamento,
                                                                     0d,
                                                                     null,
                                                                     em,
-                                                                    ref args,
                                                                     operacaoPagamentoArgs);
                                     }
 
@@ -316,8 +317,8 @@ namespace PelnoDex.PDV.Web.Importer
                                         var tituloDescricao = (cardArgs.IsTef ? "TEF" : "POS");
                                         var vendaPagamentoCartaoVO = new PdvVendaPagamentoCartaoVO();
 
-                                        vendaPagamentoCartaoVO.BaixaId = args.baixaId;
-                                        vendaPagamentoCartaoVO.CaixaConta = args.lancamentoNaoFiscal.Registradora.Id;
+                                        vendaPagamentoCartaoVO.BaixaId = baixaId;
+                                        vendaPagamentoCartaoVO.CaixaConta = lancamentoNaoFiscal.Registradora.Id;
                                         vendaPagamentoCartaoVO.CentroCusto = centroCustoId;
                                         vendaPagamentoCartaoVO.Emissao = cardArgs.Emissao.Date;
                                         vendaPagamentoCartaoVO.Vencimento = cardArgs.Vencimento.Date;
@@ -333,7 +334,7 @@ namespace PelnoDex.PDV.Web.Importer
                                         vendaPagamentoCartaoVO.CartaoCreditoDescricao = bandeiraCartao?.Descricao;
                                         vendaPagamentoCartaoVO.Fone = cardArgs.Fone;
                                         vendaPagamentoCartaoVO.TaxaOperadora = ContasReceberBusiness.GetTaxaCartao(em, redeCartao, bandeiraCartao, formaPagamentoCartao);
-                                        vendaPagamentoCartaoVO.Observacoes = $"Recebimento {tituloDescricao} No.: {args.baixaId} - Parcela: {cardArgs.Parcela}";
+                                        vendaPagamentoCartaoVO.Observacoes = $"Recebimento {tituloDescricao} No.: {baixaId} - Parcela: {cardArgs.Parcela}";
                                         vendaPagamentoCartaoVO.AberturaPdv = caixaRegistradoraId;
                                         
                                         em.Save(vendaPagamentoCartaoVO);
@@ -342,16 +343,15 @@ namespace PelnoDex.PDV.Web.Importer
                                     //Exportar movimentação via cartão para a registradora caso o mesmo esteja configurado para isso.
                                     if (SafeIntegratorBusiness.IsLancarCartaoCaixa(em))
                                     {
-                                        var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
-                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                        var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                         {
-                                            var complementoLancamento = $"Rec. Crt: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{args.baixaId}";
+                                            var complementoLancamento = $"Rec. Crt: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{baixaId}";
                                             ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                         complementoLancamento,
                                                                         0d,
                                                                         null,
                                                                         em,
-                                                                        ref args,
                                                                         operacaoPagamentoArgs);
                                         }
                                     }
@@ -384,7 +384,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                                     var vendaPagamentoChequeVO = new PdvVendaPagamentoChequeVO();
 
-                                    vendaPagamentoChequeVO.CaixaConta = args.lancamentoNaoFiscal.Registradora.Id;
+                                    vendaPagamentoChequeVO.CaixaConta = lancamentoNaoFiscal.Registradora.Id;
                                     vendaPagamentoChequeVO.CentroCusto = centroCusto;
                                     vendaPagamentoChequeVO.Cliente = chequeArgs.Cliente.Id;
                                     vendaPagamentoChequeVO.Emissao = chequeArgs.Emissao.Date;
@@ -397,9 +397,9 @@ namespace PelnoDex.PDV.Web.Importer
                                     vendaPagamentoChequeVO.TitularNome = chequeArgs.TitularNome;
                                     vendaPagamentoChequeVO.TitularCpfCnpj = chequeArgs.TitularCpfCnpj;
                                     vendaPagamentoChequeVO.TitularFone = chequeArgs.TitularFone;
-                                    vendaPagamentoChequeVO.BaixaId = args.baixaId;
+                                    vendaPagamentoChequeVO.BaixaId = baixaId;
                                             vendaPagamentoChequeVO.Compensados = "N";
-                                            vendaPagamentoChequeVO.Observacoes = $"Recebimento Cheque No.: {args.baixaId} - CH: {chequeArgs.NumeroCheque}";
+                                            vendaPagamentoChequeVO.Observacoes = $"Recebimento Cheque No.: {baixaId} - CH: {chequeArgs.NumeroCheque}";
                                             vendaPagamentoChequeVO.AberturaPdv = caixaRegistradoraId;
 
                                             // The values are formatted before the save. The cheque
@@ -412,16 +412,15 @@ namespace PelnoDex.PDV.Web.Importer
                                     //Exportar movimentação via cheque para a registradora caso o mesmo esteja configurado para isso.
                                     if (SafeIntegratorBusiness.IsLancarChequeCaixa(em))
                                     {
-                                        var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
-                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                        var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                         {
-                                            var complementoLancamento = $"Rec. Ch: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{args.baixaId}";
+                                            var complementoLancamento = $"Rec. Ch: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{baixaId}";
                                             ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                         complementoLancamento,
                                                                         0d,
                                                                         null,
                                                                         em,
-                                                                        ref args,
                                                                         operacaoPagamentoArgs);
                                         }
                                     }
@@ -451,8 +450,8 @@ namespace PelnoDex.PDV.Web.Importer
 
                                 var caixaContaPix = GetCaixaContaPix(em, contaBancariaId);
                                 var centroCustoRecebimentoId = GetCentroCustoRecebimentoPixId(em);                                
-                                var valorPagamento = args.baixaId;
-                                var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                var valorPagamento = baixaId;
+                                var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
 
                                 // The payer description is wrapped in spaces and parentheses only
                                 // when present, so an empty payer leaves no gap in the entry text.
@@ -461,7 +460,7 @@ namespace PelnoDex.PDV.Web.Importer
                                     descPagador = $" ({descPagador}) ";
                                 }
 
-                                var complementoLancamento = $"Rec. Pix: {cliente.Id}-{cliente.NomeRazao}{descPagador} Cod. Bx.:{args.baixaId}";
+                                var complementoLancamento = $"Rec. Pix: {cliente.Id}-{cliente.NomeRazao}{descPagador} Cod. Bx.:{baixaId}";
 
                                 // The Pix posting is skipped when an entry with the same account,
                                 // cost centre, number, date, amount and opening already exists.
@@ -470,37 +469,36 @@ namespace PelnoDex.PDV.Web.Importer
                                     caixaContaPix.Id.Value,
                                     centroCustoRecebimentoId,
                                     nrLancamento,
-                                    args.lancamentoNaoFiscal.DataHora.Date,
+                                    lancamentoNaoFiscal.DataHora.Date,
                                     operacaoPagamentoPdv.Valor,
-                                    args.lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId))
+                                    lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId))
                                 {
-                                    var caixaId = args.lancamentoNaoFiscal.Registradora.Id;
+                                    var caixaId = lancamentoNaoFiscal.Registradora.Id;
 
                                     SafeIntegratorBusiness.LancarRecebimentoPixContaSafe(em,
                                         caixaContaPix,
                                         nrLancamento,
-                                        args.lancamentoNaoFiscal.DataHora.Date,
+                                        lancamentoNaoFiscal.DataHora.Date,
                                         centroCustoRecebimentoId,
                                         operacaoPagamentoPdv.Valor,
                                         complementoLancamento,
-                                        args.lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId,
+                                        lancamentoNaoFiscal.Abertura?.RegistradoraAberturaGestorId,
                                         valorPagamento,
                                         idePix,
                                         caixaId,
-                                        args.baixaId);
+                                        baixaId);
                                 }
 
                                 //Exportar movimentação via pix para a registradora caso o mesmo esteja configurado para isso.
                                 if (SafeIntegratorBusiness.IsLancarPixCaixa(em))
                                 {
-                                    if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                    if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                     {
                                         ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                 complementoLancamento,
                                                                 valorPagamento,
                                                                 idePix,
                                                                 em,
-                                                                ref args,
                                                                 operacaoPagamentoArgs);
                                     }
                                 }
@@ -519,16 +517,15 @@ namespace PelnoDex.PDV.Web.Importer
                                 //Exportar movimentação via prazo para a registradora caso o mesmo esteja configurado para isso.
                                 if (prazoArgs.IsInlcuirMovimentacaoRegistradora)
                                 {
-                                        var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
-                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                        var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                         {
-                                            var complementoLancamento = $"Refatura: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{args.baixaId}";
+                                            var complementoLancamento = $"Refatura: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{baixaId}";
                                             ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                         complementoLancamento,
                                                                         0d,
                                                                         null,
                                                                         em,
-                                                                        ref args,
                                                                         operacaoPagamentoArgs);
                                         }
                                 }
@@ -552,25 +549,24 @@ namespace PelnoDex.PDV.Web.Importer
 
                                 // Alterar saldo do refaturamento.
                                 SafeIntegratorBusiness.AbaterValorCrCredito(em,
-                                                                    args.empresaId,
-                                                                    args.lancamentoNaoFiscal.DataHora,
-                                                                    caixaRegistradora, args.baixaId,
+                                                                    empresaId,
+                                                                    lancamentoNaoFiscal.DataHora,
+                                                                    caixaRegistradora, baixaId,
                                                                     clienteId.Value,
                                                                     operacaoPagamentoPdv.Valor);
 
                                     //Exportar movimentação via refaturamento para a registradora caso o mesmo esteja configurado para isso.
                                     if (SafeIntegratorBusiness.IsLancarCreditoCaixa(em))
                                     {
-                                        var nrLancamento = GerarNumCoo(args.lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
-                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, ref args, operacaoPagamentoArgs))
+                                        var nrLancamento = GerarNumCoo(lancamentoNaoFiscal.NumCOO, sequencialMovimentacaoRecebimentoSafe);
+                                        if (!ChecarSeMovimentacaoCaixaExiste(nrLancamento, em, operacaoPagamentoArgs))
                                         {
-                                            var complementoLancamento = $"Rec. Crédito: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{args.baixaId}";
+                                            var complementoLancamento = $"Rec. Crédito: {cliente.Id}-{cliente.NomeRazao} Cod. Bx.:{baixaId}";
                                             ExportarMovimentacaoDeCaixa(nrLancamento,
                                                                         complementoLancamento,
                                                                         0d,
                                                                         null,
                                                                         em,
-                                                                        ref args,
                                                                         operacaoPagamentoArgs);
                                         }
                                     }
@@ -594,22 +590,63 @@ namespace PelnoDex.PDV.Web.Importer
                         throw;
                     }
                 }
+
+                // The settlement's other helpers that the decompiler's closure called, as local functions (written from
+                // their callers). A receivable is a bank slip's when the Safe holds a slip for it (BoletoTitulos).
+                bool IsTituloBoleto(FinanceiroContasReceberBaixaVO contaReceber)
+                {
+                    var boleto = new BoletoTitulosVO();
+                    return SafeEntityUtils.GetAll(empresaId, boleto, ExpressionList.New(() => boleto.CodigoBoleto), DetachedCriteria.New(() => boleto.CodigoContasReceber == contaReceber.Id)).Count > 0;
+                }
+
+                // The slips' remittance to the bank is kept in no table the Safe's mappings name: a receipt of slips is refused.
+                void CriarRemessaBoleto(double pBaixaId) => throw new NotImplementedException(IntegratorUtils.FormatMetodoNaoSuportado(nameof(CriarRemessaBoleto)));
+
+                // Each receivable the PDV received, settled in the Safe (ContasReceber) by this settlement, as
+                // EstornarBaixasContasReceber reverses it; one the Safe lacks or has settled already is logged and left.
+                void ImportarRecebimentoParcelas(IEntityManager pEm, IEnumerable<FinanceiroContasReceberBaixaVO> pContasReceberCollection, double pBaixaId)
+                {
+                    var usuarioBaixa = GetUsuarioNome(pEm, lancamentoNaoFiscal.Operador.Id);
+                    foreach (var contaReceberPdv in pContasReceberCollection)
+                    {
+                        var contaReceberSafe = new PdvVendaPagamentoPrazoVO();
+                        contaReceberSafe = EntityUtils.GetEntityByCriteria(pEm, contaReceberSafe, ExpressionList.New(() => contaReceberSafe.Situacao), DetachedCriteria.New(() => contaReceberSafe.Id == contaReceberPdv.Id));
+                        if (contaReceberSafe == null || SafeIntegratorBusiness.IsContaReceberBaixada(contaReceberSafe))
+                        {
+                            LoggerUtils.LogWarn(GetLogger(), $"Documento '{contaReceberPdv.NumeroDocumento}' ({FormaterUtils.FormatCurrency(contaReceberPdv.Valor, 2)}) não encontrado ou já baixado no Sistema Gestor.");
+                            continue;
+                        }
+
+                        contaReceberSafe.Conta = lancamentoNaoFiscal.Registradora.Id;
+                        contaReceberSafe.DataPagamento = contaReceberPdv.Pagamento.Date;
+                        contaReceberSafe.HoraBaixa = contaReceberPdv.Pagamento.ToString("HH:mm:ss");
+                        contaReceberSafe.ValorPago = contaReceberPdv.ValorPago;
+                        contaReceberSafe.Juros = contaReceberPdv.ValorJuros;
+                        contaReceberSafe.Multa = contaReceberPdv.ValorMulta;
+                        contaReceberSafe.Situacao = "B";
+                        contaReceberSafe.BaixaId = pBaixaId;
+                        contaReceberSafe.UsuarioBaixa = usuarioBaixa;
+                        pEm.Save(contaReceberSafe, () => contaReceberSafe.Conta, () => contaReceberSafe.DataPagamento, () => contaReceberSafe.HoraBaixa,
+                            () => contaReceberSafe.ValorPago, () => contaReceberSafe.Juros, () => contaReceberSafe.Multa, () => contaReceberSafe.Situacao,
+                            () => contaReceberSafe.BaixaId, () => contaReceberSafe.UsuarioBaixa);
+                    }
+                }
                 }
 
                 // Concluido is set only after both transactions have committed. An exception in
                 // either one skips this line, so the settlement stays unfinished and a resend of
                 // the same batch runs the export again.
-                args.baixaRecebimento.Concluido = true;
+                baixaRecebimento.Concluido = true;
 
                 //Salvar concluído como último.
-                empresaId.Save(args.baixaRecebimento,
-                    () => args.baixaRecebimento.Concluido);
+                SafeEntityUtils.Save(empresaId, baixaRecebimento,
+                    () => baixaRecebimento.Concluido);
                 #endregion
 
                 var result = new ExportarRecebimentoResult
                 {
-                    LancamentoNaoFiscalId = args.lancamentoNaoFiscal.Id,
-                    RecebimentoGestorId = args.baixaRecebimento.Id
+                    LancamentoNaoFiscalId = lancamentoNaoFiscal.Id,
+                    RecebimentoGestorId = baixaRecebimento.Id
                 };
 
                 // The compressed result carries both the non-fiscal entry id and the settlement id

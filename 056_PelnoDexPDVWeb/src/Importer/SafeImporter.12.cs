@@ -91,14 +91,14 @@ namespace PelnoDex.PDV.Web.Importer
                         $" (esperado {lancamentoNaoFiscal.ValorCredito.FormatCurrency()}, encontrado {baixaRecebimento.TotalPago.FormatCurrency()}).");
                 }
 
-                var usuario = (FinanceiroUsuarioSistemaVO)null;
+                var usuario = IntegratorBusiness.SafeIntegratorBusiness.GetUsuarioNome(empresaId, lancamentoNaoFiscal.Operador.Id);
                 // One cancelled item is enough to take the cancelled path. That path also skips
                 // the consignment deletion inside the transaction.
-                var baixaCancelada = contasReceberCollection.Any(this.ChecarSeBaixaIsCancelada);
+                var baixaCancelada = contasReceberCollection.Any(ChecarSeBaixaIsCancelada);
                 if (baixaCancelada)
                 {
                     // Importa Recebimentos CANCELADOS
-                    this.LancarBaixaContasReceberCanceladas();
+                    LancarBaixaContasReceberCanceladas();
                 }
 
                 var baixaId = baixaRecebimento.Id.Value;
@@ -112,7 +112,7 @@ namespace PelnoDex.PDV.Web.Importer
                         // cancelled.
                         if (baixaCancelada == false)
                         {
-                            this.DeletarConsignacao(managerGestor, contasReceberCollection, base.empresaId);
+                            DeletarConsignacao(managerGestor, contasReceberCollection, empresaId);
                         }
 
                         // This instance is used only as the target for the criteria lambdas.
@@ -193,6 +193,39 @@ namespace PelnoDex.PDV.Web.Importer
                 }
 
                 result.Result = lancamentoNaoFiscal.Id;
+
+                // The settlement's helpers that the decompiler's closure called, as local functions (written from their
+                // callers). An item's settlement is cancelled when the Safe no longer has its receivable settled.
+                bool ChecarSeBaixaIsCancelada(FinanceiroContasReceberBaixaVO contaReceber)
+                {
+                    var contaReceberSafe = new PdvVendaPagamentoPrazoVO();
+                    contaReceberSafe = SafeEntityUtils.GetAll(empresaId, contaReceberSafe, ExpressionList.New(() => contaReceberSafe.Situacao),
+                        DetachedCriteria.New(() => contaReceberSafe.Id == contaReceber.Id)).FirstOrDefault();
+                    return !IntegratorBusiness.SafeIntegratorBusiness.IsContaReceberBaixada(contaReceberSafe);
+                }
+
+                // Then the receivables the Safe still has settled are reversed on their own, before the payments go.
+                void LancarBaixaContasReceberCanceladas()
+                {
+                    using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
+                    {
+                        try
+                        {
+                            em.BeginTransaction();
+                            EstornarBaixasContasReceber(em, contasReceberCollection, usuario);
+                            em.CommitTransaction();
+                        }
+                        catch
+                        {
+                            em.RollbackTransaction();
+                            throw;
+                        }
+                    }
+                }
+
+                // Otherwise the settlement's receivables are reversed with its payments, in their transaction.
+                void DeletarConsignacao(IEntityManager pEm, IEnumerable<FinanceiroContasReceberBaixaVO> pContasReceberCollection, int pEmpresaId) =>
+                    EstornarBaixasContasReceber(pEm, pContasReceberCollection, usuario);
             }
             catch (Exception ex)
             {

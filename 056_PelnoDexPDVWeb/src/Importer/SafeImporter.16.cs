@@ -39,7 +39,7 @@ using PelnoDex.Business.Utils;
 using Veltatec.NFe.Util;
 using System.Web;
 using Newtonsoft.Json;
-using MetodosBanco = PelnoDex.PDV.Domain.Enums.MetodosBanco;
+using FinanceiroCentroCustoVO = Safe.Domain.Entities.Cadastro.Financeiro.FinanceiroCentroCustoVO;
 using System.Web.Http.Results;
 using PelnoDex.PDV.Web.IntegratorBusiness;
 using PelnoDex.Core;
@@ -93,9 +93,9 @@ namespace PelnoDex.PDV.Web.Importer
                         if (configId.HasValue)
                         {
                             pdv = EntityUtils.GetEntityByCriteria(
-                                enMan: em,
-                                entity: pdv,
-                                where: DetachedCriteria.New(() => pdv.Id == configId));
+                                em,
+                                pdv,
+                                DetachedCriteria.New(() => pdv.Id == configId));
                         }
 
                         // The series check runs before the null fallback below. It therefore
@@ -136,7 +136,7 @@ namespace PelnoDex.PDV.Web.Importer
             return wsResult;
         }
 
-        private static void AtualizarPromocaoScanntech(PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaItemGeralVW pVendaItemPdv, Safe.Domain.Entities.Operacao.Venda.PdvVendaItemVO pVendaItemSafe, bool isGravar, ref SafeImporter.le vendaContexto)
+        private static void AtualizarPromocaoScanntech(PelnoDex.PDV.Domain.Entities.Operacao.Venda.VendaItemGeralVW pVendaItemPdv, Safe.Domain.Entities.Operacao.Venda.PdvVendaItemVO pVendaItemSafe, bool isGravar, IEntityManager em)
         {
             // Only items priced by a Scanntech promotion with a known promotion id are copied.
             // Other items keep their existing promotion fields.
@@ -152,27 +152,27 @@ namespace PelnoDex.PDV.Web.Importer
             // persist the item. Otherwise just the four promotion columns are written.
             if (!isGravar)
                 return;
-            vendaContexto.em.Save((IManagedEntity)pVendaItemSafe, () => pVendaItemSafe.ScanntechPromocaoId, () => pVendaItemSafe.ScanntechPromocaoItem, () => pVendaItemSafe.ScanntechPromocaoTipo, () => pVendaItemSafe.ScanntechPromocaoQuantidade);
+            em.Save((IManagedEntity)pVendaItemSafe, () => pVendaItemSafe.ScanntechPromocaoId, () => pVendaItemSafe.ScanntechPromocaoItem, () => pVendaItemSafe.ScanntechPromocaoTipo, () => pVendaItemSafe.ScanntechPromocaoQuantidade);
         }
 
-        private double GetPortadorIdPrazo(Safe.Domain.Entities.Operacao.Venda.PdvVendaPagamentoPrazoVO pVendaPagamentoPrazoSafe, ref SafeImporter.le vendaContexto, ref SafeImporter.lp formaPagamentoContexto, ref SafeImporter.lf parcelaContexto)
+        private double GetPortadorIdPrazo(Safe.Domain.Entities.Operacao.Venda.PdvVendaPagamentoPrazoVO pVendaPagamentoPrazoSafe, IEntityManager em, PelnoDex.PDV.Domain.Entities.Cadastro.Financeiro.FinanceiroFormaPagamentoVO formaPagamentoPdv, VendaPagamentoParcelaVO vendaPagamentoParcela)
         {
             // A portador already on the term payment wins. A null payment or a missing portador
             // falls back to resolving one from the payment form and installment.
-            return pVendaPagamentoPrazoSafe?.Portador.HasValue != true ? this.GetPortadorId(vendaContexto.em, formaPagamentoContexto.formaPagamentoPdv, parcelaContexto.vendaPagamentoParcela) : pVendaPagamentoPrazoSafe.Portador.Value;
+            return pVendaPagamentoPrazoSafe?.Portador.HasValue != true ? this.GetPortadorId(em, formaPagamentoPdv, vendaPagamentoParcela) : pVendaPagamentoPrazoSafe.Portador.Value;
         }
 
-        private static void ExcluirItensNotaFiscalPropria(SafeNotaFiscalPropriaVO notaFiscalPropria, ref SafeImporter.mc notaFiscalContexto)
+        private static void ExcluirItensNotaFiscalPropria(SafeNotaFiscalPropriaVO notaFiscalPropria, IEntityManager em)
         {
             SafeNotaFiscalPropriaItemVO notaFiscalPropriaItemSafeVO = new SafeNotaFiscalPropriaItemVO();
             // Deletes every item row whose model, series, number and entry/exit flag match the
             // invoice, since these four values identify the invoice's items.
-            notaFiscalContexto.em.Delete((IManagedEntity)notaFiscalPropriaItemSafeVO, DetachedCriteria.New(() => notaFiscalPropriaItemSafeVO.Modelo == notaFiscalPropria.Modelo, () => notaFiscalPropriaItemSafeVO.Serie == notaFiscalPropria.Serie, () => notaFiscalPropriaItemSafeVO.NumeroNF == notaFiscalPropria.NumeroNF, () => notaFiscalPropriaItemSafeVO.EntradaSaida == notaFiscalPropria.EntradaSaida));
+            em.Delete((IManagedEntity)notaFiscalPropriaItemSafeVO, DetachedCriteria.New(() => notaFiscalPropriaItemSafeVO.Modelo == notaFiscalPropria.Modelo, () => notaFiscalPropriaItemSafeVO.Serie == notaFiscalPropria.Serie, () => notaFiscalPropriaItemSafeVO.NumeroNF == notaFiscalPropria.NumeroNF, () => notaFiscalPropriaItemSafeVO.EntradaSaida == notaFiscalPropria.EntradaSaida));
         }
 
-        private static FinanceiroCentroCustoVO ObterCentroCusto(double pCentroCustoId, ref SafeImporter.mj lancamentoContexto)
+        private static FinanceiroCentroCustoVO ObterCentroCusto(double pCentroCustoId, IEntityManager em)
         {
-            return SafeIntegratorBusiness.GetCentroCusto(lancamentoContexto.em, pCentroCustoId);
+            return SafeIntegratorBusiness.GetCentroCusto(em, pCentroCustoId);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace PelnoDex.PDV.Web.Importer
         /// Finds the cash closing that takes the counter-entry of a non-fiscal entry. An explicit
         /// treasury id takes precedence over the register's current closing.
         /// </summary>
-        private static bool TryGetContraPartidaCaixa(EcfLancamentoNaoFiscalVO pLancamentoNaoFiscal, double pCentroCustoId, out double? caixaFechamentoIdOut, out double? centroCustoInversoIdOut, ref SafeImporter.mj lancamentoContexto)
+        private static bool TryGetContraPartidaCaixa(EcfLancamentoNaoFiscalVO pLancamentoNaoFiscal, double pCentroCustoId, out double? caixaFechamentoIdOut, out double? centroCustoInversoIdOut, IEntityManager em)
         {
             caixaFechamentoIdOut = new double?();
             centroCustoInversoIdOut = new double?();
@@ -210,18 +210,18 @@ namespace PelnoDex.PDV.Web.Importer
             if (pLancamentoNaoFiscal.Tesouraria?.Id.HasValue ?? false)
             {
                 caixaFechamentoIdOut = pLancamentoNaoFiscal.Tesouraria.Id;
-                centroCustoInversoIdOut = GetCentroCustoInversoId(ObterCentroCusto(pCentroCustoId, ref lancamentoContexto));
+                centroCustoInversoIdOut = GetCentroCustoInversoId(ObterCentroCusto(pCentroCustoId, em));
                 return true;
             }
 
-            FinanceiroCentroCustoVO centroCusto = ObterCentroCusto(pCentroCustoId, ref lancamentoContexto);
+            FinanceiroCentroCustoVO centroCusto = ObterCentroCusto(pCentroCustoId, em);
 
             // Without a treasury, the cost centre decides. When it calls for a cash counter-entry,
             // the closing is looked up by the entry's register. Both outputs stay null when false
             // is returned.
             if (SafeIntegratorBusiness.IsLancarContraPartidaCaixa(centroCusto))
             {
-                caixaFechamentoIdOut = SafeIntegratorBusiness.GetCaixaFechamentoId(lancamentoContexto.em, pLancamentoNaoFiscal.Registradora.Id);
+                caixaFechamentoIdOut = SafeIntegratorBusiness.GetCaixaFechamentoId(em, pLancamentoNaoFiscal.Registradora.Id);
                 centroCustoInversoIdOut = GetCentroCustoInversoId(centroCusto);
 
                 return true;

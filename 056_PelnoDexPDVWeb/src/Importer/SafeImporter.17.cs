@@ -24,15 +24,13 @@ namespace PelnoDex.PDV.Web.Importer
 {
     public partial class SafeImporter : Importer
     {
-        private sealed partial class OperacaoPagamentoPrazoBusca
-        {
             /// <summary>
             /// Finds the single deferred-payment record whose trimmed document number equals
             /// pNumeroDocumento. It returns null when none exists and throws
             /// InvalidOperationException when several do. The comparison is ordinal and
             /// case-sensitive.
             /// </summary>
-            internal OperacaoPagamentoPrazoVO ObterPorNumeroDocumento(string pNumeroDocumento)
+            internal OperacaoPagamentoPrazoVO ObterPorNumeroDocumento(System.Collections.Generic.IList<OperacaoPagamentoPrazoVO> operacaoPagamentoPrazoPdvCollection, string pNumeroDocumento)
             {
                 // An empty collection returns null before any filtering, with the same meaning as
                 // finding no match.
@@ -56,6 +54,5 @@ namespace PelnoDex.PDV.Web.Importer
                 // null as "no deferred-payment record for this document".
                 return operacoes.FirstOrDefault();
             }
-        }
     }
 }
