@@ -68,6 +68,77 @@ namespace Veltatec.NFe.Monitor.Tests
         }
 
         [Fact]
+        public void EmissaoNoSafeGravaANotaDaVenda()
+        {
+            var banco = fixture.BancoSafe();
+            MonitorFixture.Executar(new[]
+            {
+                "INSERT INTO Vendas (Codigo, Vendedor, CaixaOrigem, Cliente, CondicoesPagamento, Data, TotalVenda, Fechada) VALUES (1, 1, 1, 1, 1, CURDATE(), 10, 1)",
+                "INSERT INTO ItemsVenda (Cod, Codigo, Produto, Numero, Descricao, Qtd, PrecoTabela, PrecoVenda, `Desconto$`, `DescontoGeral$`, `FreteGeral$Item`, Cancelada) " +
+                "VALUES (1, 1, 1, '1', 'REFRIGERANTE 2L', 2, 5, 5, 0, 0, 0, 0)"
+            }, banco);
+            fixture.Configurar("Safe", banco);
+            try
+            {
+                using (var monitor = fixture.Iniciar("-v", "1", "-h", "127.0.0.1", "-d", banco, "-m", "65", "-s", "1", "-n", "5"))
+                {
+                    Assert.True(Janela("Veltatec NFe"), monitor.Saida);
+                    // The sale's own invoice, not issued yet (the service issues it), with its item
+                    Assert.True(MonitorFixture.Aguardar(() => fixture.Contar("SELECT COUNT(*) FROM NotasFiscaisPropriaItens WHERE Modelo = '65' AND Serie = 1 AND NumeroNF = 5 AND Produto = 1", banco) == 1, 60), monitor.Saida);
+                    Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM NotasFiscaisPropria WHERE Modelo = '65' AND Serie = 1 AND NumeroNF = 5 AND Venda = 1 AND TotalVenda = 10 AND Estado = 0", banco));
+                }
+            }
+            finally
+            {
+                fixture.Configurar("PelnoDex", MonitorFixture.Database);
+            }
+        }
+
+        [Fact]
+        public void ContingenciaNoSafeAssinaANotaEOServicoAEnvia()
+        {
+            // The NFC-e the Safe holds, not issued yet, with its item's tax data
+            var banco = fixture.BancoSafe();
+            MonitorFixture.Executar(new[]
+            {
+                "INSERT INTO NotasFiscaisPropria (Cod, Modelo, Serie, NumeroNF, EntradaSaida, Cliente, Vendedor, Emissao, Saida, HoraSaida, DataLanc, NaturezaOper, Venda, OS, NFeTPag, " +
+                "TotalVenda, DescontoP, OutrasDespesas, Frete, RegimeTributario, Estado, NFeContingencia, NFeInutilizada, NFeCancelada, NFeDenegada, IsNaoInformarCPFNFCe) " +
+                "VALUES (100, '65', 1, 6, 'S', 1, 1, CURDATE(), CURDATE(), NOW(), CURDATE(), 5102, 0, 0, '01', 10, 0, 0, 0, 'SIMPLES NACIONAL', 0, 0, 0, 0, 0, 0)",
+                "INSERT INTO NotasFiscaisPropriaItens (Cod, Modelo, Serie, NumeroNF, EntradaSaida, Cliente, Produto, Numero, Descricao, Unidade, Ncm, Cfop, Quantidade, PrecoBruto, " +
+                "DescontoGeral, Frete, OutrasDespesas, ValorTotalBruto, ValorTotalLiquido, IcmsCst, IcmsAliquota, IcmsValorBaseCalculo, IcmsReducaoBaseCalculo, IcmsValor, " +
+                "PisCst, PisAliquota, PisValorBaseCalculo, PisValor, CofinsCst, CofinsAliquota, CofinsValorBaseCalculo, CofinsValor) " +
+                "VALUES (100, '65', 1, 6, 'S', 1, 1, '1', 'REFRIGERANTE 2L', 'UN', '22021000', '5102', 2, 5, 0, 0, 0, 10, 10, '102', 0, 0, 0, 0, '49', 0, 0, 0, '49', 0, 0, 0)"
+            }, banco);
+            fixture.Configurar("Safe", banco);
+            try
+            {
+                var servidor = "\"Server=127.0.0.1;Database=" + banco + "\"";
+                using (var monitor = fixture.Iniciar("-d", servidor, "-n", "\"Serie=1;Numero=60\""))
+                {
+                    Assert.True(monitor.Aguardar(60), monitor.Saida);
+                    Assert.Contains("NF-e modelo 65 série 1 número 60 não encontrada no Sistema Gestor.", monitor.Saida);
+                }
+                using (var monitor = fixture.Iniciar("-d", servidor, "-n", "\"Serie=1;Numero=6\""))
+                {
+                    Assert.True(monitor.Aguardar(60), monitor.Saida);
+                    Assert.Contains("NF-e modelo 65 série 001 número 000000006 gerada com sucesso.", monitor.Saida);
+                }
+                Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM NotasFiscaisPropria WHERE Cod = 100 AND Estado = 1 AND NFeContingencia = 1 AND NFeXMLAssinada LIKE '%<tpEmis>9</tpEmis>%'", banco));
+
+                // The service sends it to the SEFAZ stand-in and records the authorisation
+                using (var monitor = fixture.Iniciar())
+                {
+                    Assert.True(MonitorFixture.Aguardar(() => fixture.Contar("SELECT COUNT(*) FROM NotasFiscaisPropria WHERE Cod = 100 AND Estado = 3 AND cStatus = '100' AND NFeProtocolo LIKE '141%'", banco) == 1, 120), monitor.Saida);
+                    Assert.True(monitor.Parar(), monitor.Saida);
+                }
+            }
+            finally
+            {
+                fixture.Configurar("PelnoDex", MonitorFixture.Database);
+            }
+        }
+
+        [Fact]
         public void CorrecaoAbreAJanela()
         {
             using (var monitor = fixture.Iniciar("-p"))
