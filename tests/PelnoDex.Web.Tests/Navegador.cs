@@ -38,9 +38,9 @@ namespace PelnoDex.Web.Tests
         public void Abrir(string pagina)
         {
             Enviar(new HttpRequestMessage(HttpMethod.Get, url + pagina));
-            // Mono's FastCGI server now and then answers a page's first request (its compilation) with a
-            // bare "Error 500" page; the page is asked for once more, as a user reloads it.
-            if (Status == HttpStatusCode.InternalServerError && Html.Contains("<title>Error 500</title>"))
+            // Mono's FastCGI server now and then answers a page's first requests (its compilation) with a
+            // bare "Error 500" page (seen twice in a row); the page is asked for again, as a user reloads it.
+            for (int vez = 0; vez < 3 && Status == HttpStatusCode.InternalServerError && Html.Contains("<title>Error 500</title>"); vez++)
                 Enviar(new HttpRequestMessage(HttpMethod.Get, url + pagina));
             if (Status == HttpStatusCode.OK && Html.Contains("location.reload"))
                 Enviar(new HttpRequestMessage(HttpMethod.Get, url + pagina));
