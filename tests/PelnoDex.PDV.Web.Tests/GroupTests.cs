@@ -34,7 +34,7 @@ namespace PelnoDex.PDV.Web.Tests
             new MySqlConnection($"Server={MariaDb.Server};Database={SiteFixture.Database};Uid={MariaDb.User};Pwd={MariaDb.Password};SslMode=None");
 
         /// <summary>Calls a web method of the ASMX PDVService with the PDV's credential: its WsResult.</summary>
-        private XElement Call(string method, params (string Name, string Value)[] parameters)
+        internal static XElement Call(SiteFixture site, string method, params (string Name, string Value)[] parameters)
         {
             var versao = AssemblyUtils.GetVersion(typeof(Global).Assembly, false);
             var envelope =
@@ -162,8 +162,8 @@ namespace PelnoDex.PDV.Web.Tests
         {
             var parametros = Convert.ToBase64String("{\"NfceSerie\":\"3\"}".Zip());
 
-            var primeiro = Call("ImportarPdvParametros", ("descricao", "Caixa 1"), ("ip", "10.0.0.5"), ("zippedParametrosJson", parametros));
-            var segundo = Call("ImportarPdvParametros", ("descricao", "Caixa 2"), ("ip", "10.0.0.6"), ("zippedParametrosJson", parametros));
+            var primeiro = Call(site, "ImportarPdvParametros", ("descricao", "Caixa 1"), ("ip", "10.0.0.5"), ("zippedParametrosJson", parametros));
+            var segundo = Call(site, "ImportarPdvParametros", ("descricao", "Caixa 2"), ("ip", "10.0.0.6"), ("zippedParametrosJson", parametros));
 
             Assert.True(string.IsNullOrEmpty(Field(primeiro, "Erro")), Field(primeiro, "Erro"));
             Assert.Equal("10.0.0.5", site.Value($"SELECT Ip FROM TbPdv_PDV WHERE cPdv = {Field(primeiro, "Result")}"));
@@ -178,7 +178,7 @@ namespace PelnoDex.PDV.Web.Tests
                 "INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, cComanda, DataHora, Estado, OrdemServicoEstado, Tipo) " +
                 $"VALUES (170, {SiteFixture.EmpresaId}, 1, 1, 171, 3, '2026-12-01 12:00', 0, 0, 0)");
 
-            var result = Call("InformarObservacaoAtendimentoGourmet", ("atendimentoId", "170"), ("observacao", "Sem cebola"));
+            var result = Call(site, "InformarObservacaoAtendimentoGourmet", ("atendimentoId", "170"), ("observacao", "Sem cebola"));
 
             Assert.True(string.IsNullOrEmpty(Field(result, "Erro")), Field(result, "Erro"));
             Assert.Equal("Sem cebola", site.Value("SELECT Observacoes FROM TbOpr_Atendimento WHERE cAtendimento = 170"));
@@ -192,7 +192,7 @@ namespace PelnoDex.PDV.Web.Tests
                 $"INSERT INTO TbOpr_PreVenda (cPreVenda, cEmpresa, cOperacao, cAtendimento, Estado) VALUES (180, {SiteFixture.EmpresaId}, 1, 180, 0)",
                 "INSERT INTO TbCad_Usuario (cUsuario, Nome, Login, Senha) VALUES (6, 'Caixa 6', 'caixa6', '')");
 
-            var result = Call("CancelarPreVenda", ("preVendaId", "180"), ("operadorId", "6"), ("motivo", "Desistência"));
+            var result = Call(site, "CancelarPreVenda", ("preVendaId", "180"), ("operadorId", "6"), ("motivo", "Desistência"));
 
             Assert.True(string.IsNullOrEmpty(Field(result, "Erro")), Field(result, "Erro"));
             Assert.Equal((int)PelnoDex.Domain.Enums.Atendimento.PreVendaEstadoEnum.Cancelado, Convert.ToInt32(site.Value("SELECT Estado FROM TbOpr_PreVenda WHERE cPreVenda = 180")));

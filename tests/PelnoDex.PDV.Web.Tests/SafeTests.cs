@@ -86,28 +86,8 @@ namespace PelnoDex.PDV.Web.Tests
         private (string Erro, string Result) Call(string method, params PdvEntity[] entities)
         {
             var payload = Convert.ToBase64String(IntegratorUtils.Compress(EntitySerializer.EntityCollectionSerialize(entities)));
-            var versao = Veltatec.Base.Utils.AssemblyUtils.GetVersion(typeof(Global).Assembly, false);
-            var envelope =
-                "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Header>" +
-                $"<UserCredentials xmlns=\"{Ns}\"><Usuario>veltatec</Usuario><Senha>{UsuarioBusiness.GetVeltatecPassword()}</Senha>" +
-                $"<Versao>{versao}</Versao><Cnpj>11222333000181</Cnpj><Empresa>{SiteFixture.EmpresaId}</Empresa></UserCredentials>" +
-                $"</soap:Header><soap:Body><{method} xmlns=\"{Ns}\"><zippedEntitySerializableObjectCollection>{payload}</zippedEntitySerializableObjectCollection>" +
-                $"</{method}></soap:Body></soap:Envelope>";
-
-            using (var client = new HttpClient { Timeout = TimeSpan.FromMinutes(2) })
-            using (var request = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{site.Port}/Services/PDVService.asmx"))
-            {
-                request.Content = new StringContent(envelope, Encoding.UTF8, "text/xml");
-                request.Headers.TryAddWithoutValidation("SOAPAction", $"\"{Ns}{method}\"");
-                using (var response = client.SendAsync(request).Result)
-                {
-                    var body = response.Content.ReadAsStringAsync().Result;
-                    Assert.True(response.StatusCode == HttpStatusCode.OK, body);
-                    var result = XDocument.Parse(body).Root.Element(XName.Get("Body", "http://schemas.xmlsoap.org/soap/envelope/"))
-                        .Element(XName.Get(method + "Response", Ns)).Element(XName.Get(method + "Result", Ns));
-                    return ((string)result.Element(XName.Get("Erro", Ns)), (string)result.Element(XName.Get("Result", Ns)));
-                }
-            }
+            var result = GroupTests.Call(site, method, ("zippedEntitySerializableObjectCollection", payload));
+            return ((string)result.Element(XName.Get("Erro", Ns)), (string)result.Element(XName.Get("Result", Ns)));
         }
 
         [Fact]
