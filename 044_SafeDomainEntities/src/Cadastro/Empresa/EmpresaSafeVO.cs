@@ -350,14 +350,13 @@ namespace Safe.Domain.Entities.Cadastro.Empresa
         public bool? ChecarCorreioInternoPedidoVendaPDA { get; set; }
 
         /// <summary>
-        /// The column name ends with a space, and mapping depends on that exact text, so trimming
-        /// it changes which column is looked up.
+        /// The column name is mapped without the trailing space it was written with.
         /// </summary>
         [Column(Name = "IsPesquisaCamposExtrasProdutosPDA", Header = "Validação para enviar campos extras dos produtos")]
         public bool IsPesquisaCamposExtrasProdutosPDA { get; set; }
 
         /// <summary>
-        /// The column name also ends with a space and must be kept as written.
+        /// The column name is also mapped without its trailing space.
         /// </summary>
         [Column(Name = "IsPermiteDescontoFinalVendaPDA", Header = "Validação para permitir desconto final na venda")]
         public bool IsPermiteDescontoFinalVendaPDA { get; set; }
