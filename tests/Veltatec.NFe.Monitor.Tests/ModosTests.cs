@@ -1,4 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using Veltatec.NFe.Monitor.Config;
+using Veltatec.NFe.Monitor.Forms;
 using Xunit;
 
 namespace Veltatec.NFe.Monitor.Tests
@@ -44,6 +52,46 @@ namespace Veltatec.NFe.Monitor.Tests
             {
                 Assert.True(Janela("Configurações"), monitor.Saida);
                 Assert.False(monitor.HasExited, monitor.Saida);
+            }
+        }
+
+        /// <summary>
+        /// The configuration form confirmed with another server name: config.json holds it, and the
+        /// service commands go to the command shell's stand-in (stubs/Cmd, on PATH) with no error box.
+        /// </summary>
+        [Fact]
+        public void ConfiguracaoGravaAAlteracao()
+        {
+            var cmd = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../..", "stubs/Cmd"));
+            Environment.SetEnvironmentVariable("PATH", cmd + ":" + Environment.GetEnvironmentVariable("PATH"));
+            var mensagens = new List<string>();
+            try
+            {
+                using (var form = new FrmConfig())
+                using (var avisos = new Timer { Interval = 200 })
+                {
+                    avisos.Tick += (s, e) =>
+                    {
+                        foreach (var mensagem in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToList())
+                        {
+                            mensagens.Add(mensagem.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(mensagem) as string ?? mensagem.Text);
+                            mensagem.Close();
+                        }
+                    };
+                    // As FrmConfig.Configurar does, without its Environment.Exit
+                    typeof(FrmConfig).GetProperty("Empresas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, Preferences.Empresas);
+                    form.Show();
+                    form.Controls.Find("txtServidorBancoDados", true)[0].Text = "localhost";
+                    avisos.Start();
+                    form.BtnConfirmar.PerformClick();
+                }
+                Assert.Contains("Configurações gravadas com sucesso.", mensagens);
+                Assert.DoesNotContain(mensagens, m => m.Contains("Cannot find"));
+                Assert.Equal("localhost", (string)JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json")))["ServidorBancoDados"]);
+            }
+            finally
+            {
+                fixture.Configurar("PelnoDex", MonitorFixture.Database);
             }
         }
 
