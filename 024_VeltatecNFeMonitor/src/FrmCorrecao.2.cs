@@ -34,12 +34,11 @@ namespace Veltatec.NFe.Monitor
                 if (somenteAutorizada)
                     criteria.Add(() => nf.Estado == NotaFiscalPropriaEstado.Autorizada);
 
-                return QueryCommand.Of(em, nf)
+                return ToDataTable(QueryCommand.Of(em, nf)
                     .Select(ExpressionList.New(() => nf.DataEmissao, () => nf.Serie, () => nf.Numero, () => nf.Chave,
                         () => nf.NumeroProtocolo, () => nf.DataAutorizacao, () => nf.Estado, () => nf.TotalNotaValor))
                     .Where(criteria)
-                    .OrderBy(OrderBy.NewArray(() => nf.DataEmissao, () => nf.Serie, () => nf.Numero))
-                    .ToDataTable();
+                    .OrderBy(OrderBy.NewArray(() => nf.DataEmissao, () => nf.Serie, () => nf.Numero)));
             }
         }
 
@@ -62,13 +61,24 @@ namespace Veltatec.NFe.Monitor
                 if (somenteAutorizada)
                     criteria.Add(() => nf.Estado == (int)NFeEstado.Autorizada);
 
-                return QueryCommand.Of(em, nf)
+                return ToDataTable(QueryCommand.Of(em, nf)
                     .Select(ExpressionList.New(() => nf.Emissao, () => nf.Serie, () => nf.NumeroNF, () => nf.NFeNumero,
                         () => nf.NFeProtocolo, () => nf.Estado, () => nf.ValorTotal))
                     .Where(criteria)
-                    .OrderBy(OrderBy.NewArray(() => nf.Emissao, () => nf.Serie, () => nf.NumeroNF))
-                    .ToDataTable();
+                    .OrderBy(OrderBy.NewArray(() => nf.Emissao, () => nf.Serie, () => nf.NumeroNF)));
             }
+        }
+
+        /// <summary>
+        /// The query's rows with each column named by its mapped column name (the name the comparison
+        /// reads), not by the query's alias.
+        /// </summary>
+        private static DataTable ToDataTable(QueryCommand query)
+        {
+            var table = query.ToDataTable();
+            foreach (var field in query.SelectFieldsCollection.Values)
+                table.Columns[field.GetColumnAliasNonQuoted()].ColumnName = field.Name;
+            return table;
         }
     }
 }

@@ -1,13 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
+using NPOI.HSSF.UserModel;
+using Veltatec.Util.Lib.Data;
 using Veltatec.NFe.Monitor.Config;
 using Veltatec.NFe.Monitor.Forms;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Veltatec.NFe.Monitor.Tests
 {
@@ -68,16 +73,8 @@ namespace Veltatec.NFe.Monitor.Tests
             try
             {
                 using (var form = new FrmConfig())
-                using (var avisos = new Timer { Interval = 200 })
+                using (var avisos = Avisos(form, mensagens))
                 {
-                    avisos.Tick += (s, e) =>
-                    {
-                        foreach (var mensagem in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToList())
-                        {
-                            mensagens.Add(mensagem.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(mensagem) as string ?? mensagem.Text);
-                            mensagem.Close();
-                        }
-                    };
                     // As FrmConfig.Configurar does, without its Environment.Exit
                     typeof(FrmConfig).GetProperty("Empresas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, Preferences.Empresas);
                     form.Show();
@@ -93,6 +90,23 @@ namespace Veltatec.NFe.Monitor.Tests
             {
                 fixture.Configurar("PelnoDex", MonitorFixture.Database);
             }
+        }
+
+        /// <summary>
+        /// Closes each message box the form opens, keeping its text.
+        /// </summary>
+        private static Timer Avisos(Form form, List<string> mensagens)
+        {
+            var avisos = new Timer { Interval = 200 };
+            avisos.Tick += (s, e) =>
+            {
+                foreach (var mensagem in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToList())
+                {
+                    mensagens.Add(mensagem.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(mensagem) as string ?? mensagem.Text);
+                    mensagem.Close();
+                }
+            };
+            return avisos;
         }
 
         [Fact]
@@ -193,6 +207,113 @@ namespace Veltatec.NFe.Monitor.Tests
             {
                 Assert.True(Janela("Veltatec NFC-e Comparador"), monitor.Saida);
                 Assert.False(monitor.HasExited, monitor.Saida);
+            }
+        }
+
+        /// <summary>
+        /// The correction (-p) with the Jet provider's stand-in named by its setting, as the README starts it:
+        /// the SEFAZ spreadsheet of one month beside the system's NFC-e. Filtrar reads the authorised rows and
+        /// the period, Mostrar lists the system's invoices, Comparar logs the differences and marks the
+        /// invoice the period lacks; a sheet the file lacks shows the code's error.
+        /// </summary>
+        [Fact]
+        public void CorrecaoComparaAPlanilhaComOSistema()
+        {
+            string Chave(int n) => "412611" + MonitorFixture.Cnpj + "65002000000" + n + "1000003010";
+            MonitorFixture.Executar(new[] { "DELETE FROM TbOpr_NotaFiscalPropria WHERE cNotaFiscalModelo = '65' AND Serie = '2'" }.Concat(
+                new[] { (301, "2026-11-03 10:00:00", 10m), (302, "2026-11-05 11:00:00", 30m), (303, "2026-10-15 09:00:00", 12m), (305, "2026-11-25 08:00:00", 7m) }.Select(n =>
+                    "INSERT INTO TbOpr_NotaFiscalPropria (Numero, cEmpresa, cNotaFiscalModelo, Serie, cOperacao, cCfop, Chave, DataEmissao, DataLancamento, Estado, Motivo, EmitenteCpfCnpj, TotalNotaValor) " +
+                    $"VALUES ({n.Item1}, 1, '65', '2', 1, 5102, '{Chave(n.Item1)}', '{n.Item2}', '{n.Item2}', {Estados.Autorizada}, '', '{MonitorFixture.Cnpj}', {n.Item3.ToString(CultureInfo.InvariantCulture)})")));
+
+            var arquivo = Path.Combine(fixture.Pasta, "ConsultaNfe.xls");
+            using (var workbook = new HSSFWorkbook())
+            {
+                var sheet = workbook.CreateSheet("ConsultaNfe");
+                var cabecalho = new[] { "DATA EMISSÃO", "SÉRIE", "NUMERO NOTA FISCAL", "CHAVE DE ACESSO", "TIPO DE EMISSÃO", "NUMR DE PROTOCOLO", "DATA AUTORIZAÇÃO", "SITUAÇÃO", "VALR TOTAL NOTA FISCAL" };
+                var linha = sheet.CreateRow(0);
+                for (var i = 0; i < cabecalho.Length; i++)
+                    linha.CreateCell(i).SetCellValue(cabecalho[i]);
+                foreach (var (n, emissao, situacao, total) in new[] { (302, "05/11/2026 11:00:00", "Autorizada", 25.5), (301, "03/11/2026 10:00:00", "Autorizada", 10),
+                    (303, "20/11/2026 09:00:00", "Autorizada Fora Prazo", 12), (304, "21/11/2026 09:00:00", "Cancelada", 8) })
+                {
+                    linha = sheet.CreateRow(sheet.LastRowNum + 1);
+                    linha.CreateCell(0).SetCellValue(emissao);
+                    linha.CreateCell(1).SetCellValue(2);
+                    linha.CreateCell(2).SetCellValue(n);
+                    linha.CreateCell(3).SetCellValue(Chave(n));
+                    linha.CreateCell(4).SetCellValue("Normal");
+                    linha.CreateCell(5).SetCellValue("14126000000" + n);
+                    linha.CreateCell(6).SetCellValue(emissao);
+                    linha.CreateCell(7).SetCellValue(situacao);
+                    linha.CreateCell(8).SetCellValue(total);
+                }
+                using (var stream = File.Create(arquivo))
+                    workbook.Write(stream);
+            }
+
+            foreach (var log in Directory.GetFiles(Environment.CurrentDirectory, "Log*.log"))
+                File.Delete(log);
+            var cultura = CultureInfo.DefaultThreadCurrentCulture;
+            var contexto = SynchronizationContext.Current;
+            Environment.SetEnvironmentVariable(ExcelJetModule.ProviderSetting, "JetOleDb");
+            var mensagens = new List<string>();
+            try
+            {
+                // The pt-BR Windows the monitor runs on (the README starts it with LANG=pt_BR.UTF-8)
+                CultureInfo.DefaultThreadCurrentCulture = Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                using (var form = new FrmCorrecao())
+                using (var avisos = Avisos(form, mensagens))
+                {
+                    T Controle<T>(string nome) => (T)(object)form.Controls.Find(nome, true)[0];
+                    bool Esperar(Func<bool> condicao)
+                    {
+                        for (var fim = DateTime.Now.AddSeconds(120); !condicao() && DateTime.Now < fim; Thread.Sleep(50))
+                            Application.DoEvents();
+                        return condicao();
+                    }
+                    int Linhas(string grade) => ((System.Data.DataTable)Controle<DataGridView>(grade).DataSource)?.Rows.Count ?? -1;
+
+                    form.Show();
+                    avisos.Start();
+                    Application.DoEvents();
+                    // As the file dialog's OK does
+                    Controle<Control>("txtNomePlanilha").Text = arquivo;
+                    Controle<CheckBox>("chkSomenteAutorizada").Checked = true;
+                    Controle<Button>("btnFiltrar").Enabled = true;
+                    Controle<Button>("btnFiltrar").PerformClick();
+
+                    Assert.True(Esperar(() => Linhas("dataGridNotaFiscalPropria") >= 0), string.Join("\n", mensagens));
+                    Assert.Equal(3, Linhas("dataGridPlanilha"));
+                    Assert.Equal("Total (R$): 47,50", Controle<Label>("lblTotalValorPlanilha").Text);
+                    Assert.Equal("03/11/2026", Controle<Control>("txtDataInicial").Text);
+                    Assert.Equal("30/11/2026", Controle<Control>("txtDataFinal").Text);
+                    Assert.Equal(3, Linhas("dataGridNotaFiscalPropria"));
+                    Assert.Equal("Total (R$): 47,00", Controle<Label>("lblTotalValorNotaFiscalPropria").Text);
+
+                    Controle<Button>("btnComparar").PerformClick();
+                    // Its end opens the log (Process.Start), which Mono refuses ("Access denied"), see the README
+                    Assert.True(Esperar(() => mensagens.Count > 0), "Comparar");
+                    var texto = File.ReadAllText(Directory.GetFiles(Environment.CurrentDirectory, "Log*.log").Single());
+                    Assert.Contains("Modelo: 65 - Série: 2 - Número: 302 [Valor Total Nota diferente: Planilha 25,50 - Sistema Gestor: 30,00]", texto);
+                    Assert.Contains("*** Notas Fiscais não encontradas na Planilha ***" + Environment.NewLine + Environment.NewLine + "Modelo: 65 - Série: 2 - Número: 305", texto);
+                    Assert.DoesNotContain("Número: 301", texto);
+                    Assert.Equal(1, fixture.Contar("SELECT COUNT(*) FROM TbOpr_NotaFiscalPropria WHERE cNotaFiscalModelo = '65' AND Serie = '2' AND Numero = 303 AND Estado = 999 " +
+                        "AND DataEmissao = '2026-11-20 09:00:00' AND Motivo LIKE '% - Autorizada Fora Prazo - Correção Planilha NFC-e SEFAZ'"));
+
+                    mensagens.Clear();
+                    Controle<Control>("txtPlanilha").Text = "Outra";
+                    Controle<Button>("btnFiltrar").PerformClick();
+                    Assert.True(Esperar(() => mensagens.Count > 0));
+                    Assert.StartsWith("Falha ao abrir planilha:", mensagens[0]);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(ExcelJetModule.ProviderSetting, null);
+                CultureInfo.DefaultThreadCurrentCulture = cultura;
+                Thread.CurrentThread.CurrentCulture = cultura ?? CultureInfo.InvariantCulture;
+                SynchronizationContext.SetSynchronizationContext(contexto);
             }
         }
     }
