@@ -88,8 +88,9 @@ namespace PelnoDex.Web.Tests
             // Encoded here: FormUrlEncodedContent refuses a field as long as a large page's view state.
             string corpo = string.Join("&", formulario.Select(c => WebUtility.UrlEncode(c.Key) + "=" + WebUtility.UrlEncode(c.Value)));
             Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new StringContent(corpo, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded") });
-            // Mono's bare "Error 500" (the request never reached the page, see Abrir): posted once more.
-            if (Status == HttpStatusCode.InternalServerError && Html.Contains("<title>Error 500</title>"))
+            // Mono's bare "Error 500" (the request never reached the page, see Abrir; seen twice in a row on a
+            // page's first postback too): posted again.
+            for (int vez = 0; vez < 3 && Status == HttpStatusCode.InternalServerError && Html.Contains("<title>Error 500</title>"); vez++)
                 Enviar(new HttpRequestMessage(HttpMethod.Post, url + pagina) { Content = new StringContent(corpo, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded") });
         }
 
