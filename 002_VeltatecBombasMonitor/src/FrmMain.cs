@@ -476,9 +476,9 @@ namespace Veltatec.Bombas.Monitor
 		{
 			try
 			{
-				// Configuration is blocked while reading. After a saved change, the app reconnects
-				// with the new preferences.
-				if (backgroundWorker?.IsBusy ?? false)
+				// Configuration is blocked while reading or connecting. After a saved change, the
+				// app reconnects with the new preferences.
+				if ((backgroundWorker?.IsBusy ?? false) || (backgroundWorkerTecnologia?.IsBusy ?? false))
 				{
 					Show();
 					ControlUtils.ShowWarning(this, "É necessário parar o serviço.");
