@@ -843,8 +843,8 @@ namespace Veltatec.Bombas.Monitor.Integrator.TecnologiaIntegrator
             {
                 // Keeps reading until the buffer holds one whole "(...)" frame. With nothing
                 // received, it gives up after about 100 sleeps of 100 ms (about 10 s) and returns
-                // an empty string. Partial data that never closes keeps the loop reading without a
-                // limit.
+                // an empty string. Partial data that never forms a whole frame is dropped after
+                // the same limit.
                 while (true)
                 {
                     respostaSerialPort += serialPort.ReadExisting();
@@ -876,6 +876,14 @@ namespace Veltatec.Bombas.Monitor.Integrator.TecnologiaIntegrator
                         timeoutSerialPort = 0;
                         break;
                     }
+
+                    if (timeoutSerialPort > 100)
+                    {
+                        timeoutSerialPort = 0;
+                        respostaSerialPort = String.Empty;
+                        break; //timeout
+                    }
+                    Thread.Sleep(100);
                 }
             }
             catch
