@@ -108,9 +108,9 @@ namespace Veltatec.Bombas.Monitor.Integrator.TecnologiaIntegrator
                         continue;
                     }
 
-                    // GoodResult throws on any non-zero result, so the continue is never reached
-                    // and a failed lock ends the whole poll.
-                    if (!GoodResult(EZInterface.LockDelivery(h))) {
+                    // A delivery that cannot be locked is skipped and the poll goes on.
+                    string lockMsg;
+                    if (!GoodResult(EZInterface.LockDelivery(h), out lockMsg)) {
                         continue;
                     } else {
                         // Marks this delivery as locked by this pass; the clear step below runs
