@@ -361,9 +361,9 @@ namespace Veltatec.NFe.Impressao.Utils
                         continue;
                     }
 
-                    // orig and CST are codes and are returned as text, so leading zeros such as
-                    // "00" are kept.
-                    if (campoNode.Name == "CST" || campoNode.Name == "orig")
+                    // orig, CST and CSOSN are codes and are returned as text, so leading zeros
+                    // such as "00" are kept.
+                    if (campoNode.Name == "CST" || campoNode.Name == "CSOSN" || campoNode.Name == "orig")
                     {
                         return campoNode.InnerText;
                     }
