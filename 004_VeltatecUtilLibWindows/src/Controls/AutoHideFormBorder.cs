@@ -89,10 +89,9 @@ namespace Veltatec.Util.Lib.Windows.Controls
                 if(this.mouseMessageFilter == null) return ;
                 if(this.targetForm == null) return ;
 
+                Application.RemoveMessageFilter(this.mouseMessageFilter) ;
                 if(enabled)
                     Application.AddMessageFilter(this.mouseMessageFilter);
-                else
-                    Application.RemoveMessageFilter(this.mouseMessageFilter) ;
             }
             catch
             {}
