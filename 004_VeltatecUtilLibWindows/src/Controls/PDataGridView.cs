@@ -1091,8 +1091,9 @@ namespace Veltatec.Util.Lib.Windows.Controls
                     }
                 }
 
-                // Every other type uses plain ToString with the current culture.
-                returnValue = value.ToString();
+                // Bool and image values are kept as they are for check box and image cells. Every
+                // other type uses plain ToString with the current culture.
+                returnValue = value is bool || value is Image || value is byte[] ? value : value.ToString();
             }
 
             return returnValue;
