@@ -30,7 +30,7 @@ namespace Veltatec.Util.Lib.Windows.Controls {
 			}
 			set {
 				base.ReadOnly = value;
-				this.ColorEnabled = SystemColors.Control;
+				this.ColorEnabled = value ? SystemColors.Control : SystemColors.Window;
 			}
 		}
 
