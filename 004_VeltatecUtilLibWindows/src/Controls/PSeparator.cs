@@ -20,6 +20,7 @@ namespace Veltatec.Util.Lib.Windows.Controls
             // Lets the Transparent BackColor default below be accepted; without this style,
             // setting a transparent back colour throws.
             SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            BackColor = Color.Transparent;
         }
 
         protected override Size DefaultSize
@@ -77,7 +78,7 @@ namespace Veltatec.Util.Lib.Windows.Controls
         }
 
         /// <summary>
-        /// Only declares the designer default; the Transparent value itself is not assigned here.
+        /// Declares the designer default; the constructor assigns the Transparent value itself.
         /// </summary>
         [DefaultValue(typeof(Color), "Transparent")]
         public override Color BackColor
