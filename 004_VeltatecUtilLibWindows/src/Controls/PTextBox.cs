@@ -576,7 +576,7 @@ namespace Veltatec.Util.Lib.Windows.Controls
                     Mask = @"00:00";
                     break;
                 case DataType.TimeHHmmss:
-                    Mask = @"00:00:0000";
+                    Mask = @"00:00:00";
                     break;
                 case DataType.DateTime:
                     Mask = @"00/00/0000 00:00";
@@ -661,7 +661,7 @@ namespace Veltatec.Util.Lib.Windows.Controls
                 return data;
             }
 
-            if (!value.DateTimeTryParse("ddMMyyyy HHmm", culture, out DateTime dataHora))
+            if (!value.Replace(" ", "").DateTimeTryParse("ddMMyyyyHHmm", culture, out DateTime dataHora))
                 return DateTime.MinValue;
 
             return dataHora;
@@ -840,8 +840,8 @@ namespace Veltatec.Util.Lib.Windows.Controls
             year = str.Length >= 6 ? Convert.ToInt32(str.Substring(4)) : 0;
 
             // A two-digit year takes the first two digits of the current year as its century.
-            if (year.ToString(culture).Length == 2)
-                year = Convert.ToInt32(DateTime.Now.ToString("yyyy").Substring(0, 2) + FormaterUtils.FormatInteger(year));
+            if (str.Length == 6 && year > 0)
+                year = Convert.ToInt32(DateTime.Now.ToString("yyyy").Substring(0, 2) + year.ToString(culture).PadLeft(2, '0'));
 
             // A day of 0 replaces the entry with today's date.
             if (day == 0)
@@ -938,8 +938,8 @@ namespace Veltatec.Util.Lib.Windows.Controls
             month = Convert.ToInt32(data.Substring(2, 2).Trim().PadLeft(2, '0'));
             year = Convert.ToInt32(data.Substring(4, 4).Trim().PadLeft(4, '0'));
 
-            if (year.ToString(culture).Length == 2)
-                year = Convert.ToInt32(DateTime.Now.ToString("yyyy").Substring(0, 2) + FormaterUtils.FormatInteger(year));
+            if (data.Substring(4, 4).Trim().Length == 2 && year > 0)
+                year = Convert.ToInt32(DateTime.Now.ToString("yyyy").Substring(0, 2) + year.ToString(culture).PadLeft(2, '0'));
 
             if (day == 0)
                 Text = FormaterUtils.FormatDate(DateTime.Now) + FormaterUtils.FormatTime(DateTime.Now, "HH:mm");
