@@ -55,6 +55,7 @@ namespace Veltatec.Util.Lib.Windows.Controls
             // Allows a transparent BackColor, so the area outside the panel can show the parent's
             // background.
             SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             #region  Panel
 
