@@ -324,7 +324,8 @@ namespace Veltatec.Util.Lib.Windows.Gui
         this.isInEquals = false;
       }
       // put value on display onto the stack
-      this.stack.Push(this.DisplayValue);
+      if (!this.restart || this.stack.Count == 0)
+        this.stack.Push(this.DisplayValue);
       //
       if(!numerosDigitados.Equals(""))
                 AddTextoBobina(numerosDigitados + " " + op + "\r\n", true);
@@ -369,6 +370,7 @@ namespace Veltatec.Util.Lib.Windows.Gui
       this.lastOp = (char)0;
       this.restart = true;
       this.stack.Clear();
+      builder.Length = 0;
       AddTextoBobina("", true);
       SetDisplayBobina("");
     }
@@ -1009,7 +1011,7 @@ namespace Veltatec.Util.Lib.Windows.Gui
       this.btnNumDecimalSep.Name = "btnNumDecimalSep";
       this.btnNumDecimalSep.Size = new Size(30, 30);
       this.btnNumDecimalSep.TabIndex = 4;
-      this.btnNumDecimalSep.Text = ",";
+      this.btnNumDecimalSep.Text = this.GetSeparatorChar().ToString();
       this.btnNumDecimalSep.UseVisualStyleBackColor = true;
       this.btnNumDecimalSep.Click += new EventHandler(this.NumberBtnClick);
       //
