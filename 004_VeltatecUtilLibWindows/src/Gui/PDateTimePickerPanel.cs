@@ -102,7 +102,7 @@ namespace Veltatec.Util.Lib.Windows.Gui
             int x = ctl.Location.X;
             int y = ctl.Location.Y;
             Control c = ctl.Parent;
-            while (c.Parent  != null)
+            while (c.Parent  != null && !(c is Form))
             {
                 x += c.Location.X;
                 y += c.Location.Y;
