@@ -75,7 +75,6 @@ namespace Veltatec.Util.Lib.Windows.IIS
                 deNewVdir.Properties["AuthNTLM"][0] = bChkAuth;
                 deNewVdir.Properties["EnableDefaultDoc"][0] = true;
                 deNewVdir.Properties["EnableDirBrowsing"][0] = bCkDirBrowsing;
-                deNewVdir.Properties["DefaultDoc"][0] = true;
                 deNewVdir.Properties["Path"][0] = sPath;
 
                 if (!bUserAppSetting)
