@@ -382,7 +382,7 @@ namespace PelnoDex.PDV.Resources.DB.Firebird
         public override string GetSgbdVersionScript()
         {
             var result = @"SELECT RDB$GET_CONTEXT('SYSTEM', 'ENGINE_VERSION') AS DB_VERSION FROM RDB$DATABASE 
-WHERE RDB$GET_CONTEXT('SYSTEM', 'ENGINE_VERSION') Starting With " + SgbdVersion;
+WHERE RDB$GET_CONTEXT('SYSTEM', 'ENGINE_VERSION') Starting With '" + SgbdVersion + "'";
 
             return result;
         }
