@@ -277,8 +277,10 @@ namespace PelnoDex.Update.Database.Forms.Updates
 
                         // Se o drop de indexes e chaves primarias e unicas falhar, dropar todas as Foreign Keys e tentar novamente
                         bool ok = false;
-                        // The loop exits only after both drops succeed in the same pass. An
-                        // exception thrown by DropForeignKeys itself escapes to the outer catch.
+                        bool foreignKeysDropped = false;
+                        // The loop exits after both drops succeed in the same pass. An exception
+                        // thrown once the foreign keys are already dropped, or by DropForeignKeys
+                        // itself, escapes to the outer catch.
                         while (!ok)
                         {
                             try
@@ -287,9 +289,10 @@ namespace PelnoDex.Update.Database.Forms.Updates
                                 databaseUpdaterVerificacao.DropAllInvalidPrimayKeyAndUnique();
                                 ok = true;
                             }
-                            catch
+                            catch when (!foreignKeysDropped)
                             {
                                 databaseUpdaterVerificacao.DropForeignKeys();
+                                foreignKeysDropped = true;
                             }
                         }
 
@@ -425,6 +428,7 @@ namespace PelnoDex.Update.Database.Forms.Updates
                     catch (Exception ex)
                     {
                         _isWorking = false;
+                        BlockControls(false);
                         ShowError(ex);
                     }
                 });
@@ -516,6 +520,8 @@ namespace PelnoDex.Update.Database.Forms.Updates
                 }
                 catch (Exception ex)
                 {
+                    BlockControls(false);
+                    _isWorking = false;
                     ShowError(ex);
                 }
             });
