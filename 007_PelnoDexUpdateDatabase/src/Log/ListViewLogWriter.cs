@@ -47,7 +47,7 @@ namespace PelnoDex.Update.Database.Log
             LogItems.Add(log);
             // The tag is the index the item gets in LogItems, e.g. the third message is tagged 2,
             // which the double-click uses to find it.
-            ListViewLog.Items.Add(new ListViewItem(log.LogMessage) { Tag = ListViewLog.Items.Count });
+            ListViewLog.Items.Add(new ListViewItem(log.LogMessage) { Tag = LogItems.Count - 1 });
             ListViewLog.Items[ListViewLog.Items.Count - 1].EnsureVisible();
         }
 
@@ -61,7 +61,7 @@ namespace PelnoDex.Update.Database.Log
             ListViewLog.Items[ListViewLog.Items.Count - 1].ForeColor = System.Drawing.Color.Red;
             ListViewLog.Items[ListViewLog.Items.Count - 1].EnsureVisible();
 
-            ListViewError.Items.Add(new ListViewItem(log) { Tag = ListViewLog.Items.Count - 1 });
+            ListViewError.Items.Add(new ListViewItem(log) { Tag = LogItems.Count - 1 });
             ListViewError.Items[ListViewError.Items.Count - 1].ForeColor = System.Drawing.Color.Red;
             ListViewError.Items[ListViewError.Items.Count - 1].EnsureVisible();
         }
