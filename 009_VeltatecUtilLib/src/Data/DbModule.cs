@@ -292,7 +292,11 @@ namespace Veltatec.Util.Lib.Data
             }
             finally
             {
-                CloseConnection();
+                // Mantém a conexão aberta enquanto houver transação pendente.
+                if (Transacao?.Connection == null)
+                {
+                    CloseConnection();
+                }
             }
 
             // Retorna.
