@@ -56,7 +56,7 @@ namespace Veltatec.Util.Lib.Util
 
         public static byte[] GetDataFile(string fileName)
         {
-            using (var fs = new FileStream(fileName, FileMode.Open))
+            using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 var data = new byte[fs.Length];
                 fs.Read(data, 0, data.Length);
