@@ -288,7 +288,7 @@ namespace Veltatec.Util.Lib.Util
             // dialog, and KeyNumber 1 selects the exchange key pair.
             var parameters = new CspParameters(rsa.CspKeyContainerInfo.ProviderType,
                                                rsa.CspKeyContainerInfo.ProviderName,
-                                               certificate.GetType().Assembly.GetName().Name,
+                                               rsa.CspKeyContainerInfo.KeyContainerName,
                                                new CryptoKeySecurity(),
                                                securePin) { KeyNumber = 1, Flags = CspProviderFlags.NoPrompt };
             var rsaNew = new RSACryptoServiceProvider(parameters) { PersistKeyInCsp = true };
