@@ -12,13 +12,12 @@ namespace Veltatec.Api.eCommerce.Client.Mappers
 
         public virtual StatusPedido Map(string platformStatus)
         {
-            if (MapDict is null)
+            if (MapDict is null || platformStatus is null)
             {
                 return StatusPedido.INVALID;
             }
 
-            // An unknown status yields 0 (INVALID). A null status is not guarded here, unlike the
-            // payment mapper.
+            // An unknown status yields 0 (INVALID). A null status is guarded above and yields INVALID.
             return MapDict.TryGetValue(platformStatus, out var status) ? status : 0;
         }
     }
