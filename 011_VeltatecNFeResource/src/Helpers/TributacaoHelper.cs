@@ -129,7 +129,7 @@ namespace Veltatec.NFe.Resource.Helpers
 
                     localizouOrigem = true;
                 }
-                else if (uf == ufDestino)
+                if (uf == ufDestino)
                 {
                     decimal aliquota = 0;
                     // The destination row crossed with its own column gives that state's internal
