@@ -404,6 +404,8 @@ namespace Veltatec.Data.Framework.Attributes {
 				// first arguments.
 				newCommandArgs.Command.QueryCommandArgsDictionary.AddUnique(newCommandArgs.AccessPath, newCommandArgs);
 
+				newCommandArgs.HasSharedKeys = commandArgs.HasSharedKeys || HasSharedKeys;
+
 				TableAlias tableAlias;
 
 				// With shared keys and the referenced type's key already joined, the existing
