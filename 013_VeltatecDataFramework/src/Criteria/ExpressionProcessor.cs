@@ -704,15 +704,56 @@ namespace Veltatec.Data.Framework.Criteria
                 throw new Exception("The left expression must be a MemberExpression.");
             }
             
+            var field
+                = Configuration.GetField((MemberExpression)left).First();
+
+            var belongsTo
+                = field.Value.Column as Attributes.BelongsToAttribute;
+
             foreach (var column in dictionary)
             {
-                var func
-                    = _simpleExpressionCreators[nodeType];
+                // As BelongsToAttribute stores them, the key part named by ForeignKey is in the
+                // link's own column and the other parts are in columns of their own names.
+                var name = belongsTo == null || column.Key == belongsTo.ForeignKey ? field.Value.Name : column.Key;
 
-                conjunction.Add(func((MemberExpression)left, column.Value));
+                conjunction.Add(CreateFieldExpression(field, name, nodeType, column.Value.FieldValue));
             }
 
             return conjunction;
+        }
+
+        private static AbstractExpression CreateFieldExpression(KeyValuePair<string, FieldValueItem> field, string name,
+            ExpressionType nodeType, object value)
+        {
+            AbstractExpression result;
+
+            switch (nodeType)
+            {
+                case ExpressionType.GreaterThan:
+                    result = Restrictions.Gt(field.Value.Alias, name, value);
+                    break;
+                case ExpressionType.GreaterThanOrEqual:
+                    result = Restrictions.Ge(field.Value.Alias, name, value);
+                    break;
+                case ExpressionType.LessThan:
+                    result = Restrictions.Lt(field.Value.Alias, name, value);
+                    break;
+                case ExpressionType.LessThanOrEqual:
+                    result = Restrictions.Le(field.Value.Alias, name, value);
+                    break;
+                case ExpressionType.NotEqual:
+                    result = Restrictions.Not(Restrictions.Eq(field.Value.Alias, name, value));
+                    break;
+                default:
+                    result = Restrictions.Eq(field.Value.Alias, name, value);
+                    break;
+            }
+
+            result.Alias = field.Value.Alias;
+
+            result.AccessPath = field.Value.AccessPath;
+
+            return result;
         }
 
         private static AbstractExpression ProcessMemberExpression(BinaryExpression be)
