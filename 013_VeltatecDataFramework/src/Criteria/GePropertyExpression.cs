@@ -33,21 +33,24 @@ namespace Veltatec.Data.Framework.Criteria
 
         /// <summary>
         /// The right alias is looked up in the same table as the left. If the right key is missing
-        /// from AccessPathKeyToAlias, the left alias has already been replaced, so the fallback
-        /// looks up an already-resolved alias by table name.
+        /// from AccessPathKeyToAlias, only the right alias is looked up by table name; the left
+        /// keeps its resolved alias.
         /// </summary>
         public override void ResolveCriteriaAliases(FromDictionary fromDictionary)
         {
             if (string.IsNullOrEmpty(lhsAlias) == false)
             {
+                var lhsResolved = false;
                 try
                 {
                     lhsAlias = fromDictionary.AccessPathKeyToAlias[lhsAlias];
+                    lhsResolved = true;
                     rhsAlias = fromDictionary.AccessPathKeyToAlias[rhsAlias];
                 }
                 catch
                 {
-                    lhsAlias = fromDictionary.TableNameToAlias[lhsAlias];
+                    if (!lhsResolved)
+                        lhsAlias = fromDictionary.TableNameToAlias[lhsAlias];
                     rhsAlias = fromDictionary.TableNameToAlias[rhsAlias];
                 }
             }
