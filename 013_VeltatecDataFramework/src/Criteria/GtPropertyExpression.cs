@@ -33,22 +33,25 @@ namespace Veltatec.Data.Framework.Criteria
         }
 
         /// <summary>
-        /// Access-path keys are tried first and table names second. Any failure in the first
-        /// lookup, including on the right alias, switches both lookups to TableNameToAlias with the
-        /// possibly half-updated aliases.
+        /// Access-path keys are tried first and table names second. A failure on the left alias
+        /// switches both lookups to TableNameToAlias; a failure on the right alias switches only the
+        /// right lookup, keeping the already-resolved left alias.
         /// </summary>
         public override void ResolveCriteriaAliases(FromDictionary fromDictionary)
         {
             if (string.IsNullOrEmpty(lhsAlias) == false)
             {
+                var lhsResolved = false;
                 try
                 {
                     lhsAlias = fromDictionary.AccessPathKeyToAlias[lhsAlias];
+                    lhsResolved = true;
                     rhsAlias = fromDictionary.AccessPathKeyToAlias[rhsAlias];
                 }
                 catch
                 {
-                    lhsAlias = fromDictionary.TableNameToAlias[lhsAlias];
+                    if (!lhsResolved)
+                        lhsAlias = fromDictionary.TableNameToAlias[lhsAlias];
                     rhsAlias = fromDictionary.TableNameToAlias[rhsAlias];
                 }
             }
