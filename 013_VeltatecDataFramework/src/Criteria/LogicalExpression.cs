@@ -86,6 +86,7 @@ namespace Veltatec.Data.Framework.Criteria
 
         public override void SetEntityManager(IEntityManager em)
         {
+            EntityManager = em;
             Left.SetEntityManager(em);
             Right.SetEntityManager(em);
         }
