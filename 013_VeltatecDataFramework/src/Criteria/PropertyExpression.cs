@@ -79,7 +79,7 @@ namespace Veltatec.Data.Framework.Criteria
             // has no qualifier.
             if (PrintTableNameAsAlias)
             {
-                sb.Append(lhsAlias + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator + _lhsPropertyName);
+                sb.Append((leftType != null ? leftTableName : lhsAlias) + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator + _lhsPropertyName);
                 sb.Append(Op);
                 if (Value == null)
                 {
