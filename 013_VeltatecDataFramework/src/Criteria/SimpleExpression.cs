@@ -48,7 +48,7 @@ namespace Veltatec.Data.Framework.Criteria
             if (Value is DateTime && op == CriteriaOperation.EQUAL.Description())
             {
                 String field = null;
-                if (Alias == null)
+                if (string.IsNullOrEmpty(Alias))
                     field = EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName);
                 else
                     field = Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName);
@@ -57,7 +57,7 @@ namespace Veltatec.Data.Framework.Criteria
             }
             else
             {
-                if (Alias != null)
+                if (!string.IsNullOrEmpty(Alias))
                     sb.Append(Alias + EntityManager.Configuration.Dialect.TableAliasSeparator);
                 
                 sb.Append(EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName));
