@@ -103,9 +103,9 @@ namespace Veltatec.Data.Framework.Dialect
             }
 
             string firstClauseExpr = "";
-            // TOP applies only when nothing is skipped. With a skip, every row must reach the
-            // outer ROWNUMBER filter.
-            if (maxRows != null && maxRows >= 0 && query.SkipRows == 0)
+            // TOP applies only when nothing is skipped and no ROWNUMBER is produced. Otherwise every
+            // row must reach the outer ROWNUMBER filter.
+            if (maxRows != null && maxRows >= 0 && query.SkipRows == 0 && innerRowsCtr == "")
             {
                 firstClauseExpr = string.Format("TOP {0}", maxRows);
             }
