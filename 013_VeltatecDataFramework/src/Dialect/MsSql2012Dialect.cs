@@ -117,12 +117,13 @@ namespace Veltatec.Data.Framework.Dialect
             string fetchClauseExpr = "";
 
             // OFFSET/FETCH is added only when there is an ORDER BY and SkipRows > 0. A null
-            // MaxRows makes the comparison false, so no paging is added. Example: SkipRows 20 and
+            // MaxRows makes the comparison false, so only the OFFSET is added. Example: SkipRows 20 and
             // MaxRows 10 give "OFFSET 20 ROWS FETCH NEXT 10 ROWS ONLY".
-            if (queryCommand.OrderByCollection.Count > 0 && queryCommand.SkipRows > 0 && queryCommand.MaxRows >= 0 )
+            if (queryCommand.OrderByCollection.Count > 0 && queryCommand.SkipRows > 0)
             {
                 offsetClauseExpr = string.Format("OFFSET {0} ROWS", queryCommand.SkipRows);
-                fetchClauseExpr = string.Format("FETCH NEXT {0} ROWS ONLY", queryCommand.MaxRows);
+                if (queryCommand.MaxRows >= 0)
+                    fetchClauseExpr = string.Format("FETCH NEXT {0} ROWS ONLY", queryCommand.MaxRows);
             }
 
             // Appended straight after the select, so the select must end with its ORDER BY.
@@ -167,10 +168,11 @@ namespace Veltatec.Data.Framework.Dialect
             //for SQL Server 2012
             if (StringUtils.IsEmpty(firstClauseExpr))
             {
-                if (query.OrderByCollection.Count > 0 && query.SkipRows > 0 && query.MaxRows >= 0 )
+                if (query.OrderByCollection.Count > 0 && query.SkipRows > 0)
                 {
                     clause.Append(string.Format(" OFFSET {0} ROWS", query.SkipRows));
-                    clause.Append(string.Format(" FETCH NEXT {0} ROWS ONLY", query.MaxRows));
+                    if (query.MaxRows >= 0)
+                        clause.Append(string.Format(" FETCH NEXT {0} ROWS ONLY", query.MaxRows));
                 }
             }
 
