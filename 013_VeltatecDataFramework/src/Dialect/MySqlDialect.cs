@@ -136,6 +136,10 @@ namespace Veltatec.Data.Framework.Dialect
             {
                 limitString = string.Format("LIMIT {0}", queryCommand.MaxRows);
             }
+            else if (queryCommand.SkipRows > 0)
+            {
+                limitString = string.Format("LIMIT {0}", ulong.MaxValue);
+            }
 
             var skipString = "";
             if (queryCommand.SkipRows > 0)
@@ -189,6 +193,10 @@ namespace Veltatec.Data.Framework.Dialect
             if (query.MaxRows >= 0)
             {
                 sql.Append(string.Format(" LIMIT {0}", query.MaxRows));
+            }
+            else if (query.SkipRows > 0)
+            {
+                sql.Append(string.Format(" LIMIT {0}", ulong.MaxValue));
             }
 
             if (query.SkipRows > 0)
