@@ -63,7 +63,7 @@ namespace Veltatec.Data.Framework.Dialect
             string commandLimit = "";
             // Same rule as the MySQL dialect: the inner LIMIT is dropped when rows are skipped, so
             // the outer query handles LIMIT and OFFSET together.
-            if ((maxRows != null && maxRows >= 0) && query.SkipRows == 0)
+            if ((maxRows != null && maxRows > 0) && query.SkipRows == 0)
             {
                 commandLimit = string.Format("LIMIT {0}", maxRows);
             }
