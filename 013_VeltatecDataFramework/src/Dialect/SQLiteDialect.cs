@@ -104,9 +104,11 @@ namespace Veltatec.Data.Framework.Dialect
             // "LIMIT 0".
             if (maxRows >= 0)
                 sql += string.Format(" LIMIT {0}", maxRows);
+            else if (query.SkipRows > 0)
+                sql += " LIMIT -1";
 
-            // SQLite only accepts OFFSET after LIMIT, so a skip with no limit produces invalid
-            // SQL.
+            // SQLite only accepts OFFSET after LIMIT, so a skip with no limit uses "LIMIT -1"
+            // above.
             if (query.SkipRows > 0)
                 sql += string.Format(" OFFSET {0}", query.SkipRows);
 
@@ -144,6 +146,10 @@ namespace Veltatec.Data.Framework.Dialect
             if (query.MaxRows >= 0)
             {
                 sql.Append(string.Format(" LIMIT {0}", query.MaxRows));
+            }
+            else if (query.SkipRows > 0)
+            {
+                sql.Append(" LIMIT -1");
             }
 
             if (query.SkipRows > 0)
