@@ -966,28 +966,28 @@ namespace Veltatec.Data.Framework.Manager
 
         public IList<IManagedEntity> Get(IManagedEntity entity, DetachedCriteria criteria, OrderBy orderBy, int skip, int max)
         {
-            return QueryCommand.Of(this, entity).Where(criteria).Skip(skip).Max(max).ToList();
+            return QueryCommand.Of(this, entity).Where(criteria).OrderBy(orderBy).Skip(skip).Max(max).ToList();
         }
 
         public IList<IManagedEntity> Get(IManagedEntity entity, IEnumerable<Expression<Func<object>>> expressionsUsed, OrderBy orderBy, int skip, int max)
         {
-            return QueryCommand.Of(this, entity).Select(expressionsUsed).Skip(skip).Max(max).ToList();
+            return QueryCommand.Of(this, entity).Select(expressionsUsed).OrderBy(orderBy).Skip(skip).Max(max).ToList();
         }
 
         public IList<IManagedEntity> Get(IManagedEntity entity, IEnumerable<Expression<Func<object>>> expressionsUsed, DetachedCriteria criteria, OrderBy orderBy, int skip, int max)
         {
-            return QueryCommand.Of(this, entity).Select(expressionsUsed).Where(criteria).Skip(skip).Max(max).ToList();
+            return QueryCommand.Of(this, entity).Select(expressionsUsed).Where(criteria).OrderBy(orderBy).Skip(skip).Max(max).ToList();
         }
 
 
         public IList<IManagedEntity> Get(IManagedEntity entity, IEnumerable<string> accessPaths, OrderBy orderBy, int skip, int max)
         {
-            return QueryCommand.Of(this, entity).Select(accessPaths).Skip(skip).Max(max).ToList();
+            return QueryCommand.Of(this, entity).Select(accessPaths).OrderBy(orderBy).Skip(skip).Max(max).ToList();
         }
 
         public IList<IManagedEntity> Get(IManagedEntity entity, IEnumerable<string> accessPaths, DetachedCriteria criteria, OrderBy orderBy, int skip, int max)
         {
-            return QueryCommand.Of(this, entity).Select(accessPaths).Where(criteria).Skip(skip).Max(max).ToList();
+            return QueryCommand.Of(this, entity).Select(accessPaths).Where(criteria).OrderBy(orderBy).Skip(skip).Max(max).ToList();
         }
 
         public IManagedEntity GetByPrimaryKey(IManagedEntity entity, DetachedCriteria criteria)
