@@ -45,7 +45,7 @@ namespace Veltatec.Data.Framework.SqlCommand
 		public static AttributesTreeDictionary FindExpressionAttributesEnvolved(Expression<Func<object>> rawExpression, AttributesTreeDictionary attributesEnvolved)
 		{
 			List<ColumnAttribute> propertyAttributes = new List<ColumnAttribute>();
-			Expression verifyExpression = rawExpression.Body;
+			Expression verifyExpression = rawExpression.Body.NodeType == ExpressionType.Convert ? ((UnaryExpression)rawExpression.Body).Operand : rawExpression.Body;
 			while (verifyExpression is MemberExpression)
 			{
 				if (((MemberExpression)verifyExpression).Member is PropertyInfo)
