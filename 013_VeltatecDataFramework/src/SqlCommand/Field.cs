@@ -27,7 +27,7 @@ namespace Veltatec.Data.Framework.SqlCommand
 		public static string GetFieldAliasName(ColumnAttribute attribute, TableAttribute table, FromDictionary tableAliases)
 		{
 			string tableAlias = tableAliases.AccessPathKeyToAlias[table.Name];
-			Field field = new Field { Name = attribute.Name, ColumnName = attribute.ColumnName };
+			Field field = new Field { Name = attribute.Name, ColumnName = attribute.ColumnName, ColumnAttribute = attribute };
             field.TableAlias = tableAliases.MainTableAlias.Alias == tableAlias ? tableAliases.MainTableAlias : tableAliases[table.Name].RightTable;
 			return field.GetColumnAliasNonQuoted();
 		}
