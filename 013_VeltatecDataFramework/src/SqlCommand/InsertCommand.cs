@@ -168,7 +168,7 @@ namespace Veltatec.Data.Framework.SqlCommand {
 
                     if (Parameters.Count > 0 && incrementalKeyAttribute.GenerationMethod == IdGenerationMethodEnum.Identity) {
                         num = DataModule.ExecuteStatement(EntityManager, ToSqlString(), parameters, EntityManager.Configuration.Dialect.IsInsertUsingScalar);
-                        value = Convert.ToDouble(Parameters[parameterName].Value);
+                        value = ConvertUtils.ConvertType(Parameters[parameterName].Value, incrementalKeyAttribute.Column.Property.PropertyType);
                     } else {
                         num = DataModule.ExecuteStatement(EntityManager, ToSqlString(), parameters, EntityManager.Configuration.Dialect.IsInsertUsingScalar);
 
