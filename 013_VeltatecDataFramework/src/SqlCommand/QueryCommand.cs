@@ -386,7 +386,7 @@ namespace Veltatec.Data.Framework.SqlCommand
 						// A related object contributes only its key columns, unless its own path
 						// was requested explicitly. In that case all of its column properties are
 						// loaded as well.
-						if (LastAccessPathsRequested.ContainsKey(accessPath))
+						if (LastAccessPathsRequested != null && LastAccessPathsRequested.ContainsKey(accessPath))
 						{
 							keyProperties.AddRange(
 								Configuration.GetProperties(
@@ -1117,12 +1117,15 @@ namespace Veltatec.Data.Framework.SqlCommand
 								}
 								else
 								{
-									// Unlike the other materializers, this looks up
-									// FullColumnAlias as it stands, without passing it through the
-									// dialect's GetTableAliasUnQuoted.
-									if (row.Table.Columns.Contains(attributeKey.FullColumnAlias))
+									// Like the other materializers, this passes FullColumnAlias
+									// through the dialect's GetTableAliasUnQuoted.
+									string prefix = entityInstance.GetType().Assembly.GetName().Name;
+
+									string columnAlias = ConfigurationEnvironment.ConfigurationsByAssembly[prefix].Dialect.GetTableAliasUnQuoted(attributeKey.FullColumnAlias);
+
+									if (row.Table.Columns.Contains(columnAlias))
 									{
-										ManagedEntityUtils.SetPropertyValue(EntityManager, entityInstance, attributeKey.Column.Property, row[attributeKey.FullColumnAlias]);
+										ManagedEntityUtils.SetPropertyValue(EntityManager, entityInstance, attributeKey.Column.Property, row[columnAlias]);
 									}
 								}
 							}
