@@ -286,15 +286,15 @@ namespace Veltatec.Data.Framework.Util
 
         #region Conversões genéricas de apoio ao SQL
         /// <summary>
-        /// The declared type, not the value's, chooses the formatting. Strings that start with "@"
-        /// are treated as parameter names and passed through unquoted.
+        /// The declared type, not the value's, chooses the formatting. Strings of the form "@name"
+        /// (letters, digits or underscores) are treated as parameter names and passed through unquoted.
         /// </summary>
         public static object GetFormattedValue(Type type, object value, string op, bool isCompareDateTime = false)
         {
             object returnValue;
             if (value == null)
                 returnValue = ConfigurationEnvironment.UniversalDialect.GetNullValue;
-            else if (value is string && ((string)value).StartsWith("@"))
+            else if (value is string && IsParameterName((string)value))
             {
                 returnValue = value;
             }
@@ -360,6 +360,11 @@ namespace Veltatec.Data.Framework.Util
                 }
             }
             return returnValue;
+        }
+
+        private static bool IsParameterName(string text)
+        {
+            return text.Length > 1 && text[0] == '@' && text.Skip(1).All(c => char.IsLetterOrDigit(c) || c == '_');
         }
 
         public static object GetFormattedValue(object value, string op, bool isCompareDateTime = false)
