@@ -132,9 +132,9 @@ namespace Veltatec.Data.Framework.Util
             string[] split = Regex.Split(accessPath, delimiter);
             if (split.Length > 1)
             {
-                // A key with exactly two segments leaves an empty sequence, and Aggregate throws
-                // on it.
-                return split.Skip(2).Aggregate((i, j) => i + delimiter + j);
+                // A key with exactly two segments leaves an empty sequence, which gives an empty
+                // string.
+                return string.Join(delimiter, split.Skip(2));
             }
             return null;
         }
