@@ -485,7 +485,10 @@ namespace Veltatec.Data.Framework.Util {
 
                 // TimeSpan has no TypeCode of its own, so it cannot take the TypeCode path of
                 // Convert.ChangeType and is converted by Type instead.
-                if (type == typeof (TimeSpan)) {
+                if (type.IsEnum) {
+                    property.SetValue(fatherEntity, System.Enum.ToObject(type, value), null);
+                }
+                else if (type == typeof (TimeSpan)) {
                     property.SetValue(fatherEntity, Convert.ChangeType(value, type), null);
                 }
                 else {
