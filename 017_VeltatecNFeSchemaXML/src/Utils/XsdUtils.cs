@@ -31,14 +31,15 @@ namespace Veltatec.NFe.SchemaXML.Utils
                 var namePart = recurso.Split('.');
                 var fileName = namePart[namePart.Length - 3] + "." + namePart[namePart.Length - 2] + "." + namePart[namePart.Length - 1];
 
-                // Only resources whose fourth-from-last segment appears in the requested directory
-                // are extracted, so one call unpacks one schema folder rather than every bundled
-                // schema.
-                if (!path.Contains(namePart[namePart.Length - 4]))
+                // Only resources whose fourth-from-last segment names the last folder of the
+                // requested directory are extracted, so one call unpacks one schema folder rather
+                // than every bundled schema.
+                var pasta = namePart[namePart.Length - 4];
+                if (path != pasta && !path.EndsWith("\\" + pasta, StringComparison.Ordinal) && !path.EndsWith("/" + pasta, StringComparison.Ordinal))
                     continue;
 
-                // The path parameter is reassigned here, so later iterations test Contains against
-                // the rebuilt folder path and not the caller's original directory.
+                // The path parameter is reassigned here, so later iterations match against the
+                // rebuilt folder path and not the caller's original directory.
                 path = Path.Combine(serverPath, namePart[namePart.Length - 5], namePart[namePart.Length - 4]);
                 fileName = Path.Combine(path, fileName);
 
