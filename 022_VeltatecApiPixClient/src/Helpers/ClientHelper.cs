@@ -242,10 +242,9 @@ namespace Veltatec.Api.Pix.Client.Helpers
                 cpfCnpj = args.Cnpj,
             };
 
-            // The body is already JSON here, and PostAsync serializes again, so the service
-            // receives a JSON string that holds the JSON.
+            // The object itself goes to PostAsync, which serializes it to JSON once.
             string json = ObjectToJson(req);
-            var resp = await PostAsync<OprSysResp>(Urls.VELTATEC_PIX_API, args.Resource, json, cancellationToken);
+            var resp = await PostAsync<OprSysResp>(Urls.VELTATEC_PIX_API, args.Resource, req, cancellationToken);
             if (resp == null)
                 throw new InvalidOperationException(NewMessage("Resposta inválida."));
 
@@ -285,7 +284,7 @@ namespace Veltatec.Api.Pix.Client.Helpers
             };
 
             json = ObjectToJson(req);
-            var resp = await PostAsync<OprSysResp>(Urls.VELTATEC_PIX_API, args.Resource, json, cancellationToken);
+            var resp = await PostAsync<OprSysResp>(Urls.VELTATEC_PIX_API, args.Resource, req, cancellationToken);
             if (resp == null)
                 throw new InvalidOperationException(NewMessage("Resposta inválida."));
 
