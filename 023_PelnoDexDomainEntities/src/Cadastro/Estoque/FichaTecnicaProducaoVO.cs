@@ -66,10 +66,10 @@ namespace PelnoDex.Domain.Entities.Cadastro.Estoque
         }
 
         /// <summary>
-        /// This throws if Produto is null, because only Descricao is checked for null. When the
+        /// Both Produto and Descricao are checked for null. When either the product or its
         /// description is null, it falls back to the base text.
         /// </summary>
-        public override string DefaultText => Produto.Descricao != null ? Produto.Descricao : base.DefaultText;
+        public override string DefaultText => Produto?.Descricao != null ? Produto.Descricao : base.DefaultText;
 
         #endregion propriedades
     }
