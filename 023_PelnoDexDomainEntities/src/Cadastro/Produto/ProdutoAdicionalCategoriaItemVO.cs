@@ -65,7 +65,7 @@ namespace PelnoDex.Domain.Entities.Cadastro.Produto
         /// When the add-on's own description is empty, it falls back to the base package
         /// description, then to the default text. It throws if ProdutoAdicional is not loaded.
         /// </summary>
-        public override string DefaultText => ProdutoAdicional.Descricao.IsEmpty() ? ProdutoAdicional.ProdutoEmbalagemBase.Descricao ?? base.DefaultText :  ProdutoAdicional.Descricao;
+        public override string DefaultText => ProdutoAdicional.Descricao.IsEmpty() ? ProdutoAdicional.ProdutoEmbalagemBase?.Descricao ?? base.DefaultText :  ProdutoAdicional.Descricao;
 
         /// <summary>
         /// Returns the same text the display uses, so lists and debugging show the same label.
