@@ -21,7 +21,7 @@ namespace PelnoDex.Domain.Entities.Cadastro.Produto
     public class ProdutoEstoqueFiscalVW : PelnoDexEntity
     {
         [CompositeKeyPart]
-        [BelongsTo(Name = "cProduto", ForeignKey = "cProdutombalagem", Description = "Código do Produto", Lazy = true)]
+        [BelongsTo(Name = "cProduto", ForeignKey = "cProduto", Description = "Código do Produto", Lazy = true)]
         public ProdutoVO Produto { get; set; }
 
         [CompositeKeyPart]
