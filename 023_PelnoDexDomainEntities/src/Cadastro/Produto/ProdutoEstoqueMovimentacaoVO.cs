@@ -66,7 +66,7 @@ namespace PelnoDex.Domain.Entities.Cadastro.Produto
         public override string DefaultText => DescricaoProduto;
 
         /// <summary>
-        /// Only the packaging id takes part in the default text expressions.
+        /// The packaging id and the stored description take part in the default text expressions.
         /// </summary>
         public override IEnumerable<Expression<Func<object>>> DefaultTextExpressions
         {
@@ -74,7 +74,8 @@ namespace PelnoDex.Domain.Entities.Cadastro.Produto
             {
                 return new List<Expression<Func<object>>>
                 {
-                    () => IdProdutoEmbalagem
+                    () => IdProdutoEmbalagem,
+                    () => DescricaoProduto
                 };
             }
         }
