@@ -156,8 +156,8 @@ namespace PelnoDex.Domain.Entities.Cadastro.Supervisao
         {
             get
             {
-                // No null check. This throws if the lazy user reference is null.
-                return Usuario.Nome;
+                // Empty text when the lazy user reference is not set.
+                return Usuario != null ? Usuario.Nome : string.Empty;
             }
         }
 
