@@ -290,7 +290,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento
         [Column(Name = "FreteServicoValor", Header = "Frete Serviço(R$)", Default = 0)]
         public decimal FreteServicoValor { get; set; }
 
-        [Column(Name = "OutrasDespesasProdutoValor", Header = "Frete Produto(R$)", Default = 0)]
+        [Column(Name = "FreteProdutoValor", Header = "Frete Produto(R$)", Default = 0)]
         public decimal FreteProdutoValor { get; set; }
 
         [Column(Name = "FreteServicoPercentual", Header = "Frete Serviço(%)", Default = 0)]
