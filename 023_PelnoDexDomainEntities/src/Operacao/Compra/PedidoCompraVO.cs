@@ -80,7 +80,7 @@ namespace PelnoDex.Domain.Entities.Operacao.Compra
         public decimal FreteValor { get; set; }
 
 		[Column(Name="Observacoes", Header="Observacoes", IsNullable = true, Length = 1000)]
-		public double Observacoes{ get; set; }
+		public string Observacoes{ get; set; }
 
         [Column(Name="Estado", Header="Estado", Description="Estado do Pedido de Compra")]
         public PedidoCompraEstadoEnum Estado { get; set; }
