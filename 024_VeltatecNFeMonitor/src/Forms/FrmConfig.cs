@@ -265,13 +265,16 @@ namespace Veltatec.NFe.Monitor.Forms
 
 
         /// <summary>
-        /// Returns false, and leaves the Empresa untouched, when a required field is empty. This
-        /// assumes Empresas has an item at empresaAtualIndex.
+        /// Returns false, and leaves the Empresa untouched, when a required field is empty. When
+        /// Empresas is empty, the panel is stored as its first item.
         /// </summary>
         private bool AtualizarEmpresaAtual()
         {
             if (!controleObrigatorioBuilder.ValidarControles())
                 return false;
+
+            if (EmpresasCount == 0)
+                Empresas.Add(new Empresa());
 
             PopularEmpresa(Empresas[empresaAtualIndex]);
             return true;
