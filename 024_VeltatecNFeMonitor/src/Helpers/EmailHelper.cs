@@ -120,8 +120,13 @@ namespace Veltatec.NFe.Monitor.Helpers
                 };
 
                 smtp.SendCompleted += Smtp_SendCompleted;
+                smtp.SendCompleted += (s, e) =>
+                {
+                    mailMessage.Dispose();
+                    smtp.Dispose();
+                };
                 // Sending is asynchronous: SMTP errors reach Smtp_SendCompleted, not the catch
-                // below. The message and client are not disposed here.
+                // below. The message and client are disposed once the send completes.
                 smtp.SendAsync(mailMessage, userState);
             }
             catch (System.Exception ex)
