@@ -482,6 +482,7 @@ namespace Veltatec.NFe.Monitor.Integrator
                         , () => nfeElretecVO.NumeroRecibo
                         , () => nfeElretecVO.NumeroProtocolo
                         , () => nfeElretecVO.Xml
+                        , () => nfeElretecVO.XmlProcesso
                         , () => nfeElretecVO.Cfop.Id
                         , () => nfeElretecVO.Operacao.Id
                     ));
