@@ -230,7 +230,8 @@ namespace Veltatec.Win.UI.Gui.Controls
             SetTotalRegistrosInfo(skip + 1, btnUltimaPagina.Enabled ? PageWidth + skip : TotalCount);
             // BeginInvoke needs the control's handle to exist. The repaint is queued behind the
             // current message.
-            BeginInvoke(new MethodInvoker(Update));
+            if (IsHandleCreated)
+                BeginInvoke(new MethodInvoker(Update));
         }
 
         private void OrdenarDataSource(string dataPropertyName) {
