@@ -602,9 +602,9 @@ namespace Veltatec.Win.UI.Gui.Forms
 
                 //Se valor de desconto inferior a 0, sai fora
                 var descontoValor = GetDescontoValor();
-                // Confirmation requires a positive discount amount. It runs after validation
+                // Confirmation rejects a negative discount amount. It runs after validation
                 // because validation may rewrite the price.
-                if (descontoValor <= 0)
+                if (descontoValor < 0)
                 {
                     ShowInformation("É necessário informar o desconto.");
                     txtDesconto.Focus();
