@@ -95,7 +95,7 @@ namespace Veltatec.Win.UI.Gui.Forms
             if (activeForm == null)
                 return;
 
-            if (activeForm.GetType() == this.GetType())
+            if (activeForm == form)
             {
                 e.Cancel = true;
                 this.Hide();
