@@ -89,7 +89,7 @@ namespace Veltatec.Win.UI.Gui.UserControls.Bars
             // pushes earlier ones left.
             button.BringToFront();
 
-            AtualizarTema(button);
+            AtualizarTemaBotao(button);
         }
 
         /// <summary>
@@ -130,6 +130,26 @@ namespace Veltatec.Win.UI.Gui.UserControls.Bars
         #region Private Methods
 
         /// <summary>
+        /// Recolours a single flat PButton, using the same rules as AtualizarTema.
+        /// </summary>
+        private void AtualizarTemaBotao(PButton button)
+        {
+            if (button.FlatStyle != FlatStyle.Flat)
+            {
+                return;
+            }
+
+            var theme = GetTheme();
+            button.FlatAppearance.MouseOverBackColor = theme.ButtonMouseOverBackColor;
+            button.FlatAppearance.CheckedBackColor = theme.ButtonMouseOverBackColor;
+
+            if (button.Image != null)
+            {
+                button.Image = ControlUtils.ApplyColorSubstitution(button.Image, theme.ContentBorderColor);
+            }
+        }
+
+        /// <summary>
         /// Descends through containers but only recolours flat PButtons, and never looks inside a
         /// PButton. Each call recolours the image currently on the button, not the resource it came
         /// from.
@@ -140,19 +160,7 @@ namespace Veltatec.Win.UI.Gui.UserControls.Bars
             {
                 if (control is PButton button)
                 {
-                    if (button.FlatStyle != FlatStyle.Flat)
-                    {
-                        continue;
-                    }
-
-                    var theme = GetTheme();
-                    button.FlatAppearance.MouseOverBackColor = theme.ButtonMouseOverBackColor;
-                    button.FlatAppearance.CheckedBackColor = theme.ButtonMouseOverBackColor;
-
-                    if (button.Image != null)
-                    {
-                        button.Image = ControlUtils.ApplyColorSubstitution(button.Image, theme.ContentBorderColor);
-                    }
+                    AtualizarTemaBotao(button);
                 }
                 else
                 {
