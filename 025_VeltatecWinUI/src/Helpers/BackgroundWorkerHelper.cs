@@ -106,24 +106,24 @@ namespace Veltatec.Win.UI.Helpers
         }
 
         /// <summary>
-        /// Returns right away. The process is disposed at return, before actionCompleted runs.
+        /// Returns right away. The process is disposed once actionCompleted has run.
         /// </summary>
         public static void RunTaskContinueWith(IWin32Window owner, string msg, Action action, Action<TaskCompletionResult> actionCompleted)
         {
-            using var process = new BackgroundWorkerProcess();
-            process.RunTaskContinueWith(owner, msg, action, actionCompleted);
+            var process = new BackgroundWorkerProcess();
+            process.RunTaskContinueWith(owner, msg, action, r => { try { actionCompleted(r); } finally { process.Dispose(); } });
         }
 
         public static void RunTaskContinueWith<T>(IWin32Window owner, string msg, Func<T> function, Action<TaskCompletionResult<T>> actionCompleted)
         {
-            using var process = new BackgroundWorkerProcess();
-            process.RunTaskContinueWith(owner, msg, function, actionCompleted);
+            var process = new BackgroundWorkerProcess();
+            process.RunTaskContinueWith(owner, msg, function, r => { try { actionCompleted(r); } finally { process.Dispose(); } });
         }
 
         public static void RunTaskContinueWith<T>(IWin32Window owner, string msg, Func<Task<T>> function, Action<TaskCompletionResult<T>> actionCompleted)
         {
-            using var process = new BackgroundWorkerProcess();
-            process.RunTaskContinueWith(owner, msg, function, actionCompleted);
+            var process = new BackgroundWorkerProcess();
+            process.RunTaskContinueWith(owner, msg, function, r => { try { actionCompleted(r); } finally { process.Dispose(); } });
         }
     }
 
