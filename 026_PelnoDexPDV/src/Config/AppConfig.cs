@@ -1278,9 +1278,9 @@ namespace PelnoDex.PDV.Config
             private static string GetIniFileName()
             {
                 string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
-                string executablePath = Directory.GetCurrentDirectory();
-                // The ini path is built from the process's current directory, not the executable's
-                // folder. If the working directory changes, a different file is read or created.
+                string executablePath = AppDomain.CurrentDomain.BaseDirectory;
+                // The ini path is built from the application's base folder, so changes to the
+                // process's working directory do not move it.
                 return Path.Combine(executablePath, assemblyName + ".ini");
             }
             public static T ReadValue<T>(Control control, string name, T defaultValue)
