@@ -699,6 +699,7 @@ namespace PelnoDex.PDV.Data.Sync
             IList<FinanceiroContasReceberBaixaVO> tituloBaixadoCollection)
         {
             Double? recebimentoGestorId = null;
+            var isOcupadoAnterior = IsOcupado;
 
             try
             {
@@ -781,7 +782,7 @@ namespace PelnoDex.PDV.Data.Sync
             }
             finally
             {
-                OnSendDataFinished(lancamentoNaoFiscal, false);
+                OnSendDataFinished(lancamentoNaoFiscal, isOcupadoAnterior);
             }
 
             return recebimentoGestorId;
@@ -886,6 +887,7 @@ namespace PelnoDex.PDV.Data.Sync
         /// </summary>
         private void EnviarRecargaCelular(EcfLancamentoNaoFiscalVO lancamentoNaoFiscal, IList<OperacaoPagamentoGenericVO> operacaoPagamentoList)
         {
+            var isOcupadoAnterior = IsOcupado;
             try
             {
                 OnSendDataStarted(lancamentoNaoFiscal, true);
@@ -939,7 +941,7 @@ namespace PelnoDex.PDV.Data.Sync
             }
             finally
             {
-                OnSendDataFinished(lancamentoNaoFiscal, false);
+                OnSendDataFinished(lancamentoNaoFiscal, isOcupadoAnterior);
             }
         }
 
@@ -1004,6 +1006,7 @@ namespace PelnoDex.PDV.Data.Sync
             Boolean isConfirmarEnvio)
         {
             Double? recebimentoGestorId = null;
+            var isOcupadoAnterior = IsOcupado;
 
             try
             {
@@ -1066,7 +1069,7 @@ namespace PelnoDex.PDV.Data.Sync
             }
             finally
             {
-                OnSendDataFinished(lancamentoNaoFiscal, false);
+                OnSendDataFinished(lancamentoNaoFiscal, isOcupadoAnterior);
             }
 
             return recebimentoGestorId;
