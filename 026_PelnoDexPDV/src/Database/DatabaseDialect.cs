@@ -357,10 +357,11 @@ namespace PelnoDex.PDV.Database
                             {
                                 em.BeginTransaction();
                                 em.ExecuteStatement(script);
+                                em.CommitTransaction();
                             }
                             catch
                             {
-                                em.CommitTransaction();
+                                em.RollbackTransaction();
 
                                 throw e;
                             }
