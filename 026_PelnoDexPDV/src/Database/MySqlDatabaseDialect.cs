@@ -509,8 +509,10 @@ namespace PelnoDex.PDV.Database
                     if (File.Exists(messageFile))
                         File.Delete(messageFile);
 
-                    var mySqlArgs = string.Format("/c {0} -u {1} -p{2} -h {3} {4} --dump-date -v --log-error={5} | {6} -9 > {7}",
-                        fileName, userName, password, ServerName, dbName, messageFile, gzFileName, bkFileName);
+                    var sqlFileName = Path.ChangeExtension(bkFileName, null);
+
+                    var mySqlArgs = string.Format("/c \"\"{0}\" -u {1} -p{2} -h {3} {4} --dump-date -v --log-error=\"{5}\" --result-file=\"{6}\" && \"{7}\" -9 \"{6}\"\"",
+                        fileName, userName, password, ServerName, dbName, messageFile, sqlFileName, gzFileName);
 
                     using (Process prc = new Process())
                     {
@@ -521,6 +523,15 @@ namespace PelnoDex.PDV.Database
                         prc.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
                         prc.Start();
                         prc.WaitForExit();
+
+                        if (prc.ExitCode != 0)
+                        {
+                            if (File.Exists(sqlFileName))
+                                File.Delete(sqlFileName);
+                            if (File.Exists(bkFileName))
+                                File.Delete(bkFileName);
+                            throw new InvalidOperationException("Falha ao gerar o arquivo de backup. Código de saída: " + prc.ExitCode);
+                        }
                     }
                 }
                 catch (Exception e)
