@@ -90,7 +90,7 @@ namespace PelnoDex.PDV.Database
                             {
                                 if (e.Data == null)
                                 {
-                                    outputWaitHandle.Set();
+                                    try { outputWaitHandle.Set(); } catch (ObjectDisposedException) { }
                                 }
                                 else
                                 {
@@ -130,15 +130,14 @@ namespace PelnoDex.PDV.Database
                 using (var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity), MakeDefaultDbConnectionInfo()))
                 {
                     // Single quotes doubled so the name stays one literal.
-                    dbExists = Veltatec.Data.Utils.DataUtils.Any(entityManager, $"SELECT 1 FROM pg_database WHERE datname='{DatabaseName.Replace("'", "''")}'");
+                    dbExists = Veltatec.Data.Utils.DataUtils.Any(entityManager, $"SELECT 1 FROM pg_database WHERE datname='{DatabaseName.ToLower().Replace("'", "''")}'");
 
                     if (!dbExists)
                     {
                         try
                         {
                             entityManager.OpenConnection();
-                            // Created with a lowercased name, while the existence check above uses
-                            // the name as given.
+                            // Created with a lowercased name, matching the existence check above.
                             entityManager.ExecuteStatement("CREATE DATABASE \"" + DatabaseName.ToLower().Replace("\"", "\"\"") + "\" WITH OWNER = postgres ENCODING = 'UTF8' TABLESPACE = pg_default;");
                             entityManager.CloseConnection();
                         }
@@ -194,7 +193,7 @@ namespace PelnoDex.PDV.Database
                     {
                         if (e.Data == null)
                         {
-                            outputWaitHandle.Set();
+                            try { outputWaitHandle.Set(); } catch (ObjectDisposedException) { }
                         }
                         else
                         {
