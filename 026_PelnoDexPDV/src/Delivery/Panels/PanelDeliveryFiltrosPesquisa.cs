@@ -61,8 +61,8 @@ namespace PelnoDex.PDV.Delivery.Panels
             chkSomenteDataAtual.SetDefaultFontSize(FontStyle.Bold);
             chkSomenteDataAtual.CheckedChanged += ChkSomenteDataAtual_CheckedChanged;
 
-            chkListStatus.SelectedIndexChanged += ChkListStatus_SelectedIndexChanged;
-            chkListTipo.SelectedIndexChanged += ChkListTipo_SelectedIndexChanged;
+            chkListStatus.ItemCheck += ChkListStatus_SelectedIndexChanged;
+            chkListTipo.ItemCheck += ChkListTipo_SelectedIndexChanged;
 
             // Both lists are filled here from the enum defaults, because DeliveryService is still
             // null while the constructor runs.
@@ -87,12 +87,21 @@ namespace PelnoDex.PDV.Delivery.Panels
 
         private void ChkListStatus_SelectedIndexChanged(object sender, EventArgs e)
         {
-            OnFiltrosPesquisaChanged(sender, DeliveryFiltrosPesquisaTipo.CheckedStatus);
+            RaiseAfterItemCheck(sender, DeliveryFiltrosPesquisaTipo.CheckedStatus);
         }
 
         private void ChkListTipo_SelectedIndexChanged(object sender, EventArgs e)
         {
-            OnFiltrosPesquisaChanged(sender, DeliveryFiltrosPesquisaTipo.CheckedTipos);
+            RaiseAfterItemCheck(sender, DeliveryFiltrosPesquisaTipo.CheckedTipos);
+        }
+
+        private void RaiseAfterItemCheck(object sender, DeliveryFiltrosPesquisaTipo tipo)
+        {
+            // ItemCheck fires before the checked state is applied, so the raise is queued until after it.
+            if (IsHandleCreated)
+                BeginInvoke((Action)(() => OnFiltrosPesquisaChanged(sender, tipo)));
+            else
+                OnFiltrosPesquisaChanged(sender, tipo);
         }
 
         private void OnFiltrosPesquisaChanged(object sender, DeliveryFiltrosPesquisaTipo tipo)
