@@ -192,7 +192,7 @@ namespace PelnoDex.PDV.Epharma.Helpers
 
                 var result = default(System.Xml.XmlNode);
                 // Inicializar is the only caller that uses try/finally. The finally block stores
-                // the deserialized reply in Parametros even when the response code is not "00".
+                // the deserialized reply in Parametros only when the response code is "00".
                 // Once that value is non-null, later calls return true at the early check without
                 // contacting the service again.
                 if (!Execute(() => GetConcentrador().Execute(xmlStr), out result))
@@ -206,6 +206,7 @@ namespace PelnoDex.PDV.Epharma.Helpers
                 if (retorno.CodigoResposta != "00")
                 {
                     msg = $"{retorno.CodigoResposta} ({retorno.Mensagem})";
+                    retorno = null;
                     return false;
                 }
 
