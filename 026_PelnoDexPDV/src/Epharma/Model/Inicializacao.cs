@@ -17,10 +17,10 @@ namespace PelnoDex.PDV.Epharma.Model
         [XmlElement(ElementName = "Data")]
         public string? ProxydData
         {
-            // "hh" is the 12-hour clock, so 15:04:05 on Mar 5 writes "0305030405"; the pattern
+            // "HH" is the 24-hour clock, so 15:04:05 on Mar 5 writes "0305150405"; the pattern
             // also has no year.
-            get => Utils.FormaterUtils.FormatDateTime(Data, "MMddhhmmss");
-            set => Data = Utils.ConverterUtils.ToTryDateTime(value, "MMddhhmmss");
+            get => Utils.FormaterUtils.FormatDateTime(Data, "MMddHHmmss");
+            set => Data = Utils.ConverterUtils.ToTryDateTime(value, "MMddHHmmss");
         }
         public string? NSUPos
         {
