@@ -42,11 +42,11 @@ namespace PelnoDex.PDV.Extensions
 
         private static Exception GetWsException(string erro, Type erroTipo)
         {
-            if (erroTipo != null)
+            if (erroTipo != null && typeof(Exception).IsAssignableFrom(erroTipo))
             {
                 // Rebuilds the server's exception type with the message as its only constructor
-                // argument. If the type has no such constructor or is not an Exception, the
-                // failure is swallowed and the generic exception is used.
+                // argument. If the type has no such constructor, the failure is swallowed and the
+                // generic exception is used. A type that is not an Exception is never created.
                 try
                 {
                     return (Exception)Activator.CreateInstance(erroTipo, erro);
