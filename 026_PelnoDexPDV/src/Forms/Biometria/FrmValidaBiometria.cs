@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace PelnoDex.PDV.Forms.Biometria
@@ -158,7 +159,7 @@ namespace PelnoDex.PDV.Forms.Biometria
                         this.cTokenSource?.Dispose();
                         this.cTokenSource = null;
                     }
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
