@@ -105,6 +105,11 @@ namespace PelnoDex.PDV.Forms.Data
 			Uri webService = new Uri(preferences.SistemaWebServiceUrl);
 			string novoWebservice = $"{webService.Scheme}://{txtIPWebServer.Text}:{txtPortaWebServer.Text}{webService.AbsolutePath}";
 
+			if (!Uri.TryCreate(novoWebservice, UriKind.Absolute, out _))
+			{
+				throw new Exception("Endereço ou porta do servidor inválido.");
+			}
+
 			preferences.SistemaWebServiceUrl = novoWebservice;
 
 			if (tipoSincronia == TipoSincronia.Receber)
