@@ -276,12 +276,12 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
         private void FrmPagamentoCartaoComFaturamento_Shown(object sender, EventArgs e)
         {
-            Update();
-
-            FinanceiroFormaPagamentoBusiness.ChecarSeContemCadastrosNecessariosParaPagamentoEmCartao();
-
             try
             {
+                Update();
+
+                FinanceiroFormaPagamentoBusiness.ChecarSeContemCadastrosNecessariosParaPagamentoEmCartao();
+
                 Cursor = Cursors.WaitCursor;
 
                 // Plano
@@ -343,7 +343,8 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
         private void BtnConfirmar_Click(FrmPagamento.ConfirmaEventArgs e)
         {
-            // Reset first so every early return below leaves FormClosing blocking the close.
+            // Reset first so the early returns below, other than the promotion exclusion, leave
+            // FormClosing blocking the close.
             podeFechar = false;
 
             FinanceiroRedeCartaoVO redeCartao = null;
@@ -403,6 +404,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
                 if (ExcluirPromocao)
                 {
+                    podeFechar = true;
                     Close();
                     return;
                 }
@@ -484,7 +486,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
             EfetuaPagamentoArgs.AtendimentoFaturamento = AtendimentoFaturamento;
             EfetuaPagamentoArgs.AcrescimoValor = AcrescimoFormaPagamentoValor;
-            // Set only after every argument is filled, which is what lets FormClosing allow the
+            // Set here after every argument is filled, which is what lets FormClosing allow the
             // close.
             podeFechar = true;
             e.IsConfirmado = true;
@@ -548,6 +550,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
                 if (ExcluirPromocao)
                 {
+                    podeFechar = true;
                     Close();
                     return;
                 }
@@ -585,7 +588,8 @@ namespace PelnoDex.PDV.Forms.Pagamento
 
         private void FrmPagamentoCartao_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Any close is cancelled until a confirmation has completed and set podeFechar.
+            // Any close is cancelled until podeFechar is set, by a completed confirmation or a
+            // promotion exclusion.
             if (!podeFechar)
             {
                 e.Cancel = true;
@@ -642,7 +646,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             // at ItemHeight 25 add 75 px.
             groupMeioPagamento.Height += (listBoxMeioPagamento.ItemHeight * (listBoxMeioPagamento.Items.Count - 1));
 
-            // Indexes 0 and 1 follow the credit and debit order of the fallback items added above.
+            // A preset plan selects the first item whose brand matches its credit or debit kind.
             if (FormaPagamento == null)
             {
                 listBoxMeioPagamento.SelectedIndex = 0;
@@ -651,10 +655,9 @@ namespace PelnoDex.PDV.Forms.Pagamento
             {
                 listBoxMeioPagamento.Enabled = false;
 
-                if (FormaPagamento.IsCartaoCredito)
-                    listBoxMeioPagamento.SelectedIndex = 0;
-                else
-                    listBoxMeioPagamento.SelectedIndex = 1;
+                var isCredito = FormaPagamento.IsCartaoCredito;
+                listBoxMeioPagamento.SelectedIndex = listBoxMeioPagamento.Items.Cast<ListBoxDataSource>()
+                    .ToList().FindIndex(i => i.Bandeira.IsCredito.GetValueOrDefault() == isCredito);
 
                 txtNrAutorizacao.Focus();
             }
