@@ -161,6 +161,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 LblInfoTroco.Cursor = Cursors.Hand;
                 // The whole change starts in the voucher field.
                 txtTrocoVale.Text = trocoValor.ToString(txtTrocoVale.Culture);
+                txtTrocoDinheiro.Text = "0";
 
                 AcbrEcfHelper.EnviarComandoAbrirGaveta(this);
             }
