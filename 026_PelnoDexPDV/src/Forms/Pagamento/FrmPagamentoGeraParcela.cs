@@ -283,6 +283,10 @@ namespace PelnoDex.PDV.Forms.Pagamento
         private void Confirmar()
         {
             if (!AtualizarParcelaAtual()) return;
+            if (ParcelasCount > 0) // A ultima parcela recebe o valor restante, mesmo sem ter sido visitada
+            {
+                Parcelas[ParcelasCount - 1].Valor += (ValorPagamento - Parcelas.Sum(p => p.Valor));
+            }
             DialogResult = DialogResult.OK;
             Close();
         }
