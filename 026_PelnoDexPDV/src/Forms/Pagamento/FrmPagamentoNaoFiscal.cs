@@ -379,6 +379,10 @@ namespace PelnoDex.PDV.Forms.Pagamento
             }
             catch (Exception ex)
             {
+                if (!Visible)
+                {
+                    Show();
+                }
                 AnalisarExcecao(ex);
             }
         }
@@ -526,6 +530,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             var operacao = lancamentoNaoFiscal.Operacao;
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity), null))
             {
+                EfetuaPagamentoBusinessArgs[] pagamentosPendentes = null;
                 try
                 {
                     em.BeginTransaction();
@@ -534,6 +539,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                     // before it is drained, so it can still read or change the pending payments;
                     // anything it saves is rolled back together with the rest.
                     OnEfetuaPagamento?.Invoke(new EfetuaPagamentoNaoFiscalBusinessArgs(em, operacao, pagamentoArgsQueue, valorRestante));
+                    pagamentosPendentes = pagamentoArgsQueue.ToArray();
 
                     while (pagamentoArgsQueue.Count > 0)
                     {
@@ -822,6 +828,14 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 catch (Exception)
                 {
                     em.RollbackTransaction();
+                    if (pagamentosPendentes != null)
+                    {
+                        pagamentoArgsQueue.Clear();
+                        foreach (var pendente in pagamentosPendentes)
+                        {
+                            pagamentoArgsQueue.Enqueue(pendente);
+                        }
+                    }
                     // Any failure while saving rolls back the whole database transaction and also
                     // asks the TEF layer to cancel pending card transactions, so an approved
                     // terminal transaction is not left without its record.
@@ -859,10 +873,16 @@ namespace PelnoDex.PDV.Forms.Pagamento
                     ShowWarning(MethodBase.GetCurrentMethod(), $"Operação ({Title}) concluída, porém houve falha ao imprimir comprovante TEF:{NewLine(1)}{ex.Message}{NewLine(2)}Favor reimprimir último comprovante através do Menu ADM.");
                 }
 
-                // This callback is not wrapped in its own try, so an exception from it skips
-                // receipt printing and reaches BtnConfirmar_Click as an error, although the data
-                // is already committed.
-                OnPagamentoConcluido?.Invoke(lancamentoNaoFiscal, ideWelmevia);
+                // This callback has its own try, so an exception from it only raises a warning,
+                // since the data is already committed.
+                try
+                {
+                    OnPagamentoConcluido?.Invoke(lancamentoNaoFiscal, ideWelmevia);
+                }
+                catch (Exception ex)
+                {
+                    ShowWarning(MethodBase.GetCurrentMethod(), $"Operação ({Title}) concluída, porém houve falha ao finalizar o pagamento:{NewLine(1)}{ex.Message}");
+                }
 
                 try
                 {
