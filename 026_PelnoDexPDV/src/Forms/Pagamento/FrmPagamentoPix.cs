@@ -415,7 +415,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
             // A preset QR string makes the account able to generate a static code whatever its key
             // type. This order must match GetQrCodeEstatico, which checks the preset before the
             // key type.
-            if (string.IsNullOrEmpty(conta.ChavePixQrCode)) return true;
+            if (!string.IsNullOrEmpty(conta.ChavePixQrCode)) return true;
 
             return dataSource.TipoChave != TipoChave.Invalida;
         }
