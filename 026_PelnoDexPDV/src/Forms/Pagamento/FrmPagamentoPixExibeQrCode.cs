@@ -158,6 +158,14 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 if (tipoPix == TipoPix.Dinamico && !Confirm("Tem certeza que não quer continuar aguardando o pagamento da cobrança?", "Atenção"))
                     return;
 
+                if (tipoPix == TipoPix.Estatico)
+                {
+                    this.PodeFechar = true;
+                    this.DialogResult = DialogResult.Cancel;
+                    this.Close();
+                    return;
+                }
+
                 // The form stays open until the wait callback runs. Disabling the button keeps
                 // further clicks from cancelling again in the meantime.
                 this.BtnCancelar.Enabled = false;
