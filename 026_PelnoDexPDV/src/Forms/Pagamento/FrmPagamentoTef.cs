@@ -220,7 +220,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 EfetuaPagamentoArgs.QuantidadeParcelas = crtResult.QuantidadeParcelas;
                 EfetuaPagamentoArgs.PagamentoCartaoArgs = pagamentoCartaoArgs;
 
-                EfetuaPagamentoArgs.ValorPagamento = valorPagamento;
+                EfetuaPagamentoArgs.ValorPagamento = valorPagamento - descontoValor + saqueValor;
                 EfetuaPagamentoArgs.MeioPagamentoEnum = MenuPagamentoItemEnum.Tef;
                 EfetuaPagamentoArgs.QuantidadeParcelas = crtResult.QuantidadeParcelas;
 
