@@ -145,7 +145,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 if (!CheckValeResult(checagemResult))
                     return;
 
-                AtribuirControles($"{checagemResult}", checagemResult.ValorRestante);
+                AtribuirControles($"{checagemResult}", VendaBusiness.GetValeSaldoAtual(this.Venda, txtControle.Text, checagemResult.ValorRestante));
             }
             catch (Exception ex)
             {
@@ -228,7 +228,7 @@ namespace PelnoDex.PDV.Forms.Pagamento
                 if (!CheckValeResult(checagemResult))
                     return;
 
-                AtribuirControles($"{checagemResult}", checagemResult.ValorRestante, false);
+                AtribuirControles($"{checagemResult}", VendaBusiness.GetValeSaldoAtual(this.Venda, controleId, checagemResult.ValorRestante), false);
             }
 
             decimal txtValorAux = txtValor.ToDecimal();
