@@ -1120,9 +1120,10 @@ namespace PelnoDex.PDV.Forms.Venda
                                 ShowInfo($"");
                             }
                             break;
-                        // ultimoPeso is not reset here. It goes back to zero in LimparTela after
-                        // the order is sent, so until then further zero readings keep producing
-                        // RetirouPeso.
+                        // With auto-finish, ultimoPeso is reset here before the order is sent, so
+                        // further zero readings do not send it again. Otherwise it goes back to
+                        // zero in LimparTela after the order is sent, so until then further zero
+                        // readings keep producing RetirouPeso.
                         case BalancaAcao.RetirouPeso:
                             if (IsRefeicaoOuSobremesa)
                             {
@@ -1138,6 +1139,7 @@ namespace PelnoDex.PDV.Forms.Venda
                             }
                             if (IsAutoFinalizar)
                             {
+                                ultimoPeso = default;
                                 Concluir();
                             }
                             break;
