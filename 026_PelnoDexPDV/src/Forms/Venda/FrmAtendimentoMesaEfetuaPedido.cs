@@ -1162,7 +1162,7 @@ namespace PelnoDex.PDV.Forms.Venda
                     if (produtoResult != null)
                     {
                         produto = produtoResult;
-                        produto.PrecoVenda = precoPorPeso;
+                        produto.PrecoTabela = precoPorPeso;
                         sb.Text = string.Empty;
                         InserirProdutoPorPeso(produto, quantidadeResult);
 
@@ -1750,7 +1750,7 @@ namespace PelnoDex.PDV.Forms.Venda
             var atendimentoResult = RunTask("Informando comprador/descrição do atendimento", () => AtendimentoMesaHelper.InformarCompradorOuDescricaoAtendimento(atendimento.Id.Value, comprador));
             if (atendimentoResult != null)
             {
-                MostrarAtendimentoInfo(atendimento);
+                MostrarAtendimentoInfo(atendimentoResult);
             }
 
             SetFocusPrincipal();
@@ -1771,7 +1771,7 @@ namespace PelnoDex.PDV.Forms.Venda
             var atendimentoResult = RunTask("Informando observação do atendimento", () => AtendimentoMesaHelper.InformarObservacaoAtendimento(atendimento.Id.Value, observacaoResult));
             if (atendimentoResult != null)
             {
-                MostrarAtendimentoInfo(atendimento);
+                MostrarAtendimentoInfo(atendimentoResult);
             }
 
             SetFocusPrincipal();
