@@ -62,7 +62,7 @@ namespace PelnoDex.PDV.Forms.Venda {
                 // if filling them fails.
                 this.Update();
                 this.lbLTotalVenda.Text = FormaterUtils.FormatNumber(ValorTotal, 2, 0, true);
-                this.txtSubTotal.Text = ValorTotal.ToString();
+                this.txtSubTotal.Text = ValorTotal.ToString(culture);
                 RefreshFields();
             } catch (Exception ex) {
                 ShowError(ex);
@@ -165,7 +165,7 @@ namespace PelnoDex.PDV.Forms.Venda {
                     valorLiquidoVenda = 0;
                 }
 
-                this.txtSubTotal.Text = valorLiquidoVenda.ToString();
+                this.txtSubTotal.Text = valorLiquidoVenda.ToString(culture);
 
                 RefreshFields();
 
@@ -194,12 +194,12 @@ namespace PelnoDex.PDV.Forms.Venda {
 
                 if (radioAcrescimoValor.Checked) {
                     acrescimo = MathUtils.RoundD(subtotal - ValorTotal, 2);
-                    this.txtAcrescimo.Text = acrescimo.ToString();
+                    this.txtAcrescimo.Text = acrescimo.ToString(culture);
                 } else {
                     // Unlike value mode this difference is not rounded before the percentage is
                     // derived, so the rate reflects the exact subtotal typed.
                     acrescimo = subtotal - ValorTotal;
-                    this.txtAcrescimo.Text = FinancialsUtils.GetPercentualValue(ValorTotal, acrescimo).ToString();
+                    this.txtAcrescimo.Text = FinancialsUtils.GetPercentualValue(ValorTotal, acrescimo).ToString(culture);
                 }
 
                 RefreshFields();
@@ -285,7 +285,7 @@ namespace PelnoDex.PDV.Forms.Venda {
                     return;
                 }
 
-                this.txtAcrescimo.Text = acrescimo.ToString();
+                this.txtAcrescimo.Text = acrescimo.ToString(culture);
                 RefreshFields();
 
             } catch (Exception ex) {
@@ -309,7 +309,7 @@ namespace PelnoDex.PDV.Forms.Venda {
                     ShowWarning(MethodBase.GetCurrentMethod(), $"Subtotal '{this.txtSubTotal.Text}' inválido.");
 
                     this.txtAcrescimo.Text = "0";
-                    this.txtSubTotal.Text = ValorTotal.ToString();
+                    this.txtSubTotal.Text = ValorTotal.ToString(culture);
                     this.txtSubTotal.Focus();
                     this.txtSubTotal.SelectAll();
 
