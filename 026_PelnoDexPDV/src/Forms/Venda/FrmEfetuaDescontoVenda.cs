@@ -591,6 +591,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 {
                     DialogResult = DialogResult.OK;
                     Close();
+                    return;
                 }
 
                 decimal descontoValor = GetDescontoValor();
