@@ -31,12 +31,14 @@ namespace PelnoDex.PDV.Forms.Venda
             {
                 DialogResult result = frm.ShowDialog(Global.FrmMain);
 
-                // Copied back whatever the result, so on cancel the caller gets whatever the
-                // fields hold at close, not necessarily the values passed in.
-                taxaGarcomPercentual = frm.TaxaGarcomPercentual;
-                couvertArtisticoValor = frm.CouvertArtisticoValor;
-                taxaEntregaPercentual = frm.TaxaEntregaPercentual;
-                taxaEntregaValor = frm.TaxaEntregaValor;
+                // Copied back only on confirm, so on cancel the caller keeps the values passed in.
+                if (result == DialogResult.OK)
+                {
+                    taxaGarcomPercentual = frm.TaxaGarcomPercentual;
+                    couvertArtisticoValor = frm.CouvertArtisticoValor;
+                    taxaEntregaPercentual = frm.TaxaEntregaPercentual;
+                    taxaEntregaValor = frm.TaxaEntregaValor;
+                }
 
                 // Only OK counts as confirmed; "Ignorar" returns false.
                 return result == DialogResult.OK;
