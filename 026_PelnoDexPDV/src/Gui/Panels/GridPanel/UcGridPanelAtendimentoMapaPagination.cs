@@ -92,7 +92,7 @@ namespace PelnoDex.PDV.Gui.Panels.GridPanel
             // The range end is skip plus PageWidth while the last-page button is enabled, and
             // TotalCount otherwise. On page 2 of 120 records it shows "51 à 100 de 120", and on
             // page 3 "101 à 120 de 120".
-            MostrarTotalRecordsInfo(skip + 1, ((Control)btnUltimaPagina).Enabled ? PageWidth + skip : TotalCount);
+            MostrarTotalRecordsInfo(skip + 1, currentPage < totalPages ? PageWidth + skip : TotalCount);
             Invalidate();
         }
 
