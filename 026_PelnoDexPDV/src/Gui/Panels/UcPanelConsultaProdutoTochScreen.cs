@@ -48,6 +48,7 @@ namespace PelnoDex.PDV.Gui.Panels
         /// </summary>
         private Queue<UcGridItemAtendimentoGrupo> gridItemGrupoQueue;
         private Queue<UcGridItemAtendimentoProduto> gridItemProdutoQueue;
+        private readonly object gridItemProdutoQueueLock = new object();
 
         private System.ComponentModel.IContainer components = null;
         #endregion
@@ -412,7 +413,10 @@ namespace PelnoDex.PDV.Gui.Panels
                 gridItemAtendimentoProduto.FavoritarItem += this.GridItemProduto_FavoritarItem;
 
                 gridItemAtendimentoProdutoList.Add(gridItemAtendimentoProduto);
-                this.GetGridItemProdutoQueue().Enqueue(gridItemAtendimentoProduto);
+                lock (this.gridItemProdutoQueueLock)
+                {
+                    this.GetGridItemProdutoQueue().Enqueue(gridItemAtendimentoProduto);
+                }
             }
             return gridItemAtendimentoProdutoList;
         }
@@ -428,7 +432,10 @@ namespace PelnoDex.PDV.Gui.Panels
             this.gridPanelProdutos.Visible = false;
             this.gridPanelProdutos.Invalidate();
             this.gridPanelProdutos.ClearItems();
-            this.GetGridItemProdutoQueue().Clear();
+            lock (this.gridItemProdutoQueueLock)
+            {
+                this.GetGridItemProdutoQueue().Clear();
+            }
         }
 
         private void ConcluirCarregamentoProdutos()
@@ -677,9 +684,16 @@ namespace PelnoDex.PDV.Gui.Panels
                 TaskUtils.RunContinueWith(
                     () =>
                     {
-                        while (this.GetGridItemProdutoQueue().Count > 0)
+                        while (true)
                         {
-                            this.CarregarImagemProdutoCallback(this.GetGridItemProdutoQueue().Dequeue());
+                            UcGridItemAtendimentoProduto gridRow;
+                            lock (this.gridItemProdutoQueueLock)
+                            {
+                                if (this.GetGridItemProdutoQueue().Count == 0)
+                                    break;
+                                gridRow = this.GetGridItemProdutoQueue().Dequeue();
+                            }
+                            this.CarregarImagemProdutoCallback(gridRow);
                         }
                     },
                     this.CarregarImagemProdutoTaskCompleted
