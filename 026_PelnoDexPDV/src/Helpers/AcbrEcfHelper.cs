@@ -272,7 +272,8 @@ namespace PelnoDex.PDV.Helpers
 
                 serialPort.Open();
 
-                serialPort.Write(pCmdText);
+                var bytes = Array.ConvertAll(pCmdText.ToCharArray(), ch => (byte)ch);
+                serialPort.Write(bytes, 0, bytes.Length);
             }
             catch (Exception e)
             {
