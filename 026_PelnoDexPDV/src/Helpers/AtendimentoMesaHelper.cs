@@ -900,8 +900,14 @@ namespace PelnoDex.PDV.Helpers
                 }
 
                 // The blocked flag is read from the server copy, not the local one. If the refresh
-                // fails this becomes null, and the next line does not guard against that.
+                // fails this becomes null, and the operator is warned and asked again.
                 comanda = RunTask(owner, "Atualizando comanda", () => ReceiveAndGetComanda(comanda));
+
+                if (comanda == null)
+                {
+                    ControlUtils.ShowWarning(owner, GetComandaNaoLocalizadaInfo(value));
+                    continue;
+                }
 
                 if (comanda.IsBloqueada)
                 {
