@@ -153,6 +153,8 @@ namespace PelnoDex.PDV.Helpers
                     return imagemAtualCache;
 
                 imagem = ClienteBusiness.GetImagem(cliente);
+                if (imagem != null)
+                    return Image.FromStream(new MemoryStream(imagem));
             }
 
             if (imagem == null)
