@@ -178,8 +178,7 @@ namespace PelnoDex.PDV.Helpers
                         var progress = new Progress<string>(message => { LogHelper.GravarLogTask(MethodBase.GetCurrentMethod(), message, SistemaLogTipoEnum.Informacoes); });
 
                         // The loop ends only through a branch that sets isProcessado. A generic
-                        // exception only records the message, so the same XML is sent again with
-                        // no retry limit or delay.
+                        // exception records the message and ends the loop without a protocol.
                         do
                         {
                             try
@@ -236,6 +235,7 @@ namespace PelnoDex.PDV.Helpers
                             catch (Exception ex)
                             {
                                 xMotivo = ex.Message;
+                                isProcessado = true;
                             }
                         }
                         while (!isProcessado);
@@ -434,8 +434,8 @@ namespace PelnoDex.PDV.Helpers
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
             {
                 var nfe = new NfeVO();
-                // Only the two XML columns are loaded for the NF-e that belongs to this sale.
-                nfe = EntityUtils.GetEntityByCriteria(em, nfe, ExpressionList.New(() => nfe.XmlNFe, () => nfe.XmlProcessoNFe), DetachedCriteria.New(() => nfe.Venda.Id == venda.Id));
+                // Only the XML, model, series and number columns are loaded for the NF-e that belongs to this sale.
+                nfe = EntityUtils.GetEntityByCriteria(em, nfe, ExpressionList.New(() => nfe.XmlNFe, () => nfe.XmlProcessoNFe, () => nfe.Modelo, () => nfe.Serie, () => nfe.NumeroNf), DetachedCriteria.New(() => nfe.Venda.Id == venda.Id));
 
                 if (nfe == null)
                     throw new InvalidOperationException($@"Não foi gerada NF-e para a venda '{venda.Id}'.");
