@@ -127,10 +127,13 @@ namespace PelnoDex.PDV.Helpers
         {
             IsRunning = true;
             ProcessName = processName;
+            State = null;
+            IsCompletionRequested = false;
 
             // A new source for each run; Cancel and ThrowIfCancellationRequested act on the latest
             // run.
             cTokenSource = new CancellationTokenSource();
+            CancellationTokenSource runTokenSource = cTokenSource;
             RunEventArgs args = runArgs = new RunEventArgs();
 
             // The token only prevents the task from starting. Once the handler runs, it must call
@@ -151,13 +154,16 @@ namespace PelnoDex.PDV.Helpers
                 {
                     try
                     {
-                        IsRunning = false;
+                        if (ReferenceEquals(cTokenSource, runTokenSource))
+                            IsRunning = false;
                         actionCompleted(TaskCompletionResult<T>.Default(pTask));
                     }
                     finally
                     {
                         pTask.Dispose();
-                        cTokenSource.Dispose();
+                        if (ReferenceEquals(cTokenSource, runTokenSource))
+                            cTokenSource = null;
+                        runTokenSource.Dispose();
                     }
                 }, scheduler);
         }
