@@ -991,9 +991,9 @@ namespace PelnoDex.PDV.Panels.Menus
             catch
             {
                 // Card and TEF payments are not left partly recorded. If any is queued, all
-                // payments of the sale are deleted and both queues are cleared. Otherwise only the
-                // pending faturamento queue is dropped, which stops the draining loop in
-                // OnConfirmaFaturamento.
+                // payments of the sale are deleted and both queues are cleared. Otherwise the
+                // failed args leave the payment queue and the pending faturamento queue is
+                // dropped, which stops the draining loop in OnConfirmaFaturamento.
                 EfetuaPagamentoBusinessArgs efetuaPagamentoArgsExist = this.GetPagamentoArgsQueue().FirstOrDefault(f => f.FormaPagamento.MeioPagamento.TEF
                                                                || f.FormaPagamento.MeioPagamento.Cartao);
 
@@ -1003,6 +1003,8 @@ namespace PelnoDex.PDV.Panels.Menus
                 }
                 else
                 {
+                    this.pagamentoArgsQueue = new Queue<EfetuaPagamentoBusinessArgs>(
+                        this.GetPagamentoArgsQueue().Where(p => !ReferenceEquals(p, efetuaPagamentoArgs)));
                     this.LimparAtendimentoFaturamentoArgsQueue();
                 }
 
