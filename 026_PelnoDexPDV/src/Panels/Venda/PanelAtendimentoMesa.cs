@@ -77,6 +77,7 @@ namespace PelnoDex.PDV.Panels.Venda
         /// and CarregarImagemConsumidorTask drains it off the UI thread.
         /// </summary>
         Queue<UcGridItemAtendimentoMapa> gridItemAtendimentoMapaQueue = null;
+        private readonly object gridItemAtendimentoMapaQueueLock = new object();
         private Label lblValorTotal;
         /// <summary>
         /// Page offset from the pager. It is reset to 0 whenever a new search starts, so that a
@@ -749,8 +750,11 @@ namespace PelnoDex.PDV.Panels.Venda
         /// </summary>
         private Queue<UcGridItemAtendimentoMapa> GetGridItemAtendimentoMapaQueue()
         {
-            gridItemAtendimentoMapaQueue = gridItemAtendimentoMapaQueue ?? new Queue<UcGridItemAtendimentoMapa>();
-            return gridItemAtendimentoMapaQueue;
+            lock (gridItemAtendimentoMapaQueueLock)
+            {
+                gridItemAtendimentoMapaQueue = gridItemAtendimentoMapaQueue ?? new Queue<UcGridItemAtendimentoMapa>();
+                return gridItemAtendimentoMapaQueue;
+            }
         }
 
         /// <summary>
@@ -762,7 +766,7 @@ namespace PelnoDex.PDV.Panels.Venda
             if (IsEmOperacao == false) return;
             //---
             EsconderDesabilitarAcoesPedido();
-            GetGridItemAtendimentoMapaQueue().Clear();
+            lock (gridItemAtendimentoMapaQueueLock) GetGridItemAtendimentoMapaQueue().Clear();
             pnlGridComandas.ClearItems();
             PanelOperacao.LimparAmbiente();
             CarregarPnlComandas();
@@ -776,7 +780,7 @@ namespace PelnoDex.PDV.Panels.Venda
         {
             PanelOperacao.TxtProdutoPesquisa.Text = string.Empty;
             EsconderDesabilitarAcoesPedido();
-            GetGridItemAtendimentoMapaQueue().Clear();
+            lock (gridItemAtendimentoMapaQueueLock) GetGridItemAtendimentoMapaQueue().Clear();
             pnlGridComandas.ClearItems();
             CarregarPnlComandas();
             AtualizarDataGrid();
@@ -1097,9 +1101,14 @@ namespace PelnoDex.PDV.Panels.Venda
         /// </summary>
         private void CarregarImagemConsumidorTask()
         {
-            while (GetGridItemAtendimentoMapaQueue().Count > 0)
+            while (true)
             {
-                var item = GetGridItemAtendimentoMapaQueue().Dequeue();
+                UcGridItemAtendimentoMapa item;
+                lock (gridItemAtendimentoMapaQueueLock)
+                {
+                    if (GetGridItemAtendimentoMapaQueue().Count == 0) break;
+                    item = GetGridItemAtendimentoMapaQueue().Dequeue();
+                }
                 //---
                 Image imagem = ClienteHelper.GetClienteImagem(item.Cliente);
                 item.PostCallback(gridRow => CarregarImagemConsumidor(gridRow, imagem));
@@ -1249,7 +1258,7 @@ namespace PelnoDex.PDV.Panels.Venda
         /// </summary>
         private ComandaDataSource MakeComandaDataSource(IList<ComandaVO> comandas, IList<AtendimentoMesaMapa> atendimentoMesaMapaModelList, int totalRegistros, bool isAbaComanda)
         {
-            GetGridItemAtendimentoMapaQueue().Clear();
+            lock (gridItemAtendimentoMapaQueueLock) GetGridItemAtendimentoMapaQueue().Clear();
             //---
             var atendimentoMesaMapaModelDict = atendimentoMesaMapaModelList.Distinct(new AtendimentoMesaMapaComparer()).ToDictionary(a => a.ComandaId);
             var gridItems = new List<UcGridItemAtendimentoMapa>(comandas.Count);
@@ -1306,7 +1315,7 @@ namespace PelnoDex.PDV.Panels.Venda
                 // no customer and are skipped.
                 if (gridItem.Cliente != null)
                 {
-                    GetGridItemAtendimentoMapaQueue().Enqueue(gridItem);
+                    lock (gridItemAtendimentoMapaQueueLock) GetGridItemAtendimentoMapaQueue().Enqueue(gridItem);
                 }
             }
 
@@ -1819,7 +1828,7 @@ namespace PelnoDex.PDV.Panels.Venda
                      AtendimentoMesaHelper.InformarNumeroIntegrantesAtendimento(atendimento, numeroIntegrantes) :
                      AtendimentoMesaHelper.ReceiveAndGetAtendimento(atendimento);
                 //---
-                AtendimentoMesaHelper.ChecarSeAtendimentoEstaValido(atendimento, atendimentoId);
+                AtendimentoMesaHelper.ChecarSeAtendimentoEstaValido(atendimentoReceived, atendimentoId);
                 //---
                 PrintEngineHelper.ImprimirCupomAtendimentoGourmet(atendimentoId, atendimentoMesaConferenciaTipo, (short)1, false);
                 //---
