@@ -763,6 +763,9 @@ namespace PelnoDex.PDV.Panels.Venda
             if (atendimento == null)
             {
                 ReCarregarPanelAtendimentoOperacao();
+                EsconderDesabilitarAcoesPedido();
+                MostrarTotaisZerados();
+                HabilitarBotoesOperacao();
             }
             else
             {
