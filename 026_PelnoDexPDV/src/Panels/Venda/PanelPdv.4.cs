@@ -226,12 +226,12 @@ namespace PelnoDex.PDV.Panels.Venda
 				});
 			}
 
-            // Checking stops at the first service record that fails the integrity check. Merging
-            // still goes ahead with every record.
+            // Checking stops at the first service record that fails the integrity check, and no
+            // record is merged in that case.
             foreach (var atendimento in atendimentos)
             {
                 if (!Helpers.AtendimentoMesaHelper.ValidarIntegridadeAtendimentoAoIncluirNaVenda(atendimento, Venda))
-                    break;
+                    return;
             }
 
             string runTaskMsg;
@@ -604,13 +604,14 @@ namespace PelnoDex.PDV.Panels.Venda
 						throw new InvalidOperationException($"Bico '{bicoId}' não contém produto no Sistema Gestor.");
 
 					var produto = ProdutoBusiness.GetProdutoByCodigo(ids, abastecimento.Bico.Produto.Id, TabelaPreco.Id);
+					var usarPrecoTabela = usarTodabelaPrecoPadrao;
 
 					// Only retry against the default table when the current table is not already
 					// the default, so the same lookup is never repeated.
 					if (null == produto && TabelaPreco.Id != todabelaPrecoPadraoId)
 					{
 						produto = ProdutoBusiness.GetProdutoByCodigo(ids, abastecimento.Bico.Produto.Id, todabelaPrecoPadraoId);
-						usarTodabelaPrecoPadrao = false;
+						usarPrecoTabela = false;
 					}
 
 					if (null == produto)
@@ -622,7 +623,7 @@ namespace PelnoDex.PDV.Panels.Venda
 					// current price table and the product was found there; falling back to the
 					// default table clears that flag, so the price recorded on the dispense is
 					// kept.
-					var preco = usarTodabelaPrecoPadrao ? produto.PrecoTabela : abastecimento.PrecoUnitario;
+					var preco = usarPrecoTabela ? produto.PrecoTabela : abastecimento.PrecoUnitario;
 
 					// A zero or negative price is rebuilt from the dispense totals, e.g. total
 					// 150.00 over 30.000 volume gives 5.000 per unit. A zero VolumeTotal here
