@@ -126,7 +126,7 @@ namespace PelnoDex.PDV.Panels.Venda
                         // net-total-over-quantity unit price as the single-item case.
                         var vendaItensListStr = vendaItens.Select(x => FormatExtraProduto(null, x.Produto.Id, x.Ean, x.Descricao, (x.PrecoTotalLiquido / x.Quantidade).RoundD())).Aggregate((concat, str) => $"{concat}{NewLine()}{str}");
                         var quantidade = vendaItens.Sum(x => x.Quantidade);
-                        var total = vendaItens.Sum(x => (x.PrecoTotalLiquido / x.Quantidade)).RoundD();
+                        var total = vendaItens.Sum(x => x.PrecoTotalLiquido).RoundD();
 
                         var supervisorMessageExtraBuilder = new StringBuilder();
                         supervisorMessageExtraBuilder.AppendFormat("{0}{1}", $"Cancelamento de Itens: {vendaItensIdListStr}", NewLine(2));
@@ -550,7 +550,7 @@ namespace PelnoDex.PDV.Panels.Venda
                 {
                     // Passing false skips the yes/no confirmation and goes straight to collecting
                     // the tax ID.
-                    var cpfNota = ObtemCpf(false);
+                    var cpfNota = isInformarCpfNaNota ? ObtemCpf(false) : null;
 
                     if (!string.IsNullOrEmpty(cpfNota))
                     {
