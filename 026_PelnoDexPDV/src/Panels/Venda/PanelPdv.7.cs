@@ -972,9 +972,9 @@ namespace PelnoDex.PDV.Panels.Venda
                             msg = string.Format("Deseja aplicar os preços de tabela nos {0} itens contidos na venda?", count);
                         }
 
-                        // The lambda returns true when the answer is anything but Yes. That is the
-                        // reverse of the automatic path, which returns true to apply.
-                        return FrmMain.InvokeIfRequired(form => PMessageBox.Show(form, msg, "Tabela de Preços", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes);
+                        // The lambda returns true only when the answer is Yes. That matches the
+                        // automatic path, which returns true to apply.
+                        return FrmMain.InvokeIfRequired(form => PMessageBox.Show(form, msg, "Tabela de Preços", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes);
                     });
 
                 if (isRecalculouEm)
