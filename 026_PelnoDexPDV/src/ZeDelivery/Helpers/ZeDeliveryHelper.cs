@@ -850,9 +850,9 @@ namespace PelnoDex.PDV.ZeDelivery.Helpers
                     onDadosInconsistentesWarning?.Invoke(ex.Message);
                     return new PedidoAceitoItemVO[0];
                 }
-                // This tests the count read before the rebuild, so an order that had no stored
-                // items returns after the rebuild without being read again.
-                if (itens.Count == 0)
+                // This tests the API items, so an order that arrived with no items returns after
+                // the rebuild without being read again.
+                if (pedido.Itens == null || pedido.Itens.Count == 0)
                 {
                     onDadosInconsistentesWarning?.Invoke(GetPedidoNaoPossuiItensMsg(pedido.Codigo));
                     return new PedidoAceitoItemVO[0];
