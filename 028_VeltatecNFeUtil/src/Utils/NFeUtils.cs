@@ -1023,7 +1023,8 @@ namespace Veltatec.NFe.Util.Utils
             var attribute = AttributeUtils.GetAttribute<System.Xml.Serialization.XmlRootAttribute>(type);
 
             // Without an XmlRoot attribute or element name, the type name is used as the root tag.
-            return attribute?.ElementName ?? type.Name;
+            var elementName = attribute?.ElementName;
+            return string.IsNullOrEmpty(elementName) ? type.Name : elementName;
         }
 
         /// <summary>
