@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace Veltatec.Base.FastDeepCloner
 {
@@ -11,7 +12,12 @@ namespace Veltatec.Base.FastDeepCloner
     internal class ClonerShared
     {
         private FastDeepClonerSettings _settings;        
-        private Dictionary<ClonedItems, object> _alreadyCloned = new Dictionary<ClonedItems, object>();
+        private Dictionary<ClonedItems, object> _alreadyCloned = new Dictionary<ClonedItems, object>(new ClonedItemsComparer());
+        private class ClonedItemsComparer : IEqualityComparer<ClonedItems>
+        {
+            public bool Equals(ClonedItems x, ClonedItems y) { return ReferenceEquals(x.Value, y.Value); }
+            public int GetHashCode(ClonedItems obj) { return RuntimeHelpers.GetHashCode(obj.Value); }
+        }
         internal ClonerShared(FieldType fieldType)
         {
             _settings = new FastDeepClonerSettings { FieldType = fieldType };
@@ -26,6 +32,7 @@ namespace Veltatec.Base.FastDeepCloner
             // instead of a new one.
             var cloned = appendToValue == null ? _settings.OnCreateInstance(_primaryType) : appendToValue;
             var parentTypeName = _primaryType.Name;
+            if (appendToValue == null) _alreadyCloned[new ClonedItems() {Value = objectToBeCloned, Key = parentTypeName}] = cloned;
             foreach (var prop in properties)
             {
                 // Unreadable, ignored and null members keep whatever OnCreateInstance left in the
@@ -48,7 +55,7 @@ namespace Veltatec.Base.FastDeepCloner
                 else
                 {
                     var clonedObj = Clone(objPropValue);
-                    _alreadyCloned.Add(clonedKey, clonedObj);
+                    _alreadyCloned[clonedKey] = clonedObj;
                     prop.SetValue(cloned, clonedObj);
                 }
             }
