@@ -6,7 +6,7 @@ using System.Text;
 namespace Veltatec.Base.Utils {
     public static class CompressUtils {
         /// <summary>
-        /// Any read or write error is swallowed, so output may be truncated without warning.
+        /// Any read or write error propagates to the caller.
         /// </summary>
         private static void CopyTo(Stream src, Stream dest) {
             try {
@@ -20,6 +20,7 @@ namespace Veltatec.Base.Utils {
 
             }
             catch {
+                throw;
             }
         }
 
