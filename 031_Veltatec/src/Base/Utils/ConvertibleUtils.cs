@@ -108,9 +108,8 @@ namespace Veltatec.Base.Utils {
 
         public static double ToTryDouble(this object value, CultureInfo culture)
         {
-            // The check uses the current culture while conversion uses the given one, so both must
-            // agree on separators; on failure the out value is 0.
-            if (double.TryParse(value.ToString(), out var escala))
+            // The check and the conversion both use the given culture; on failure the out value is 0.
+            if (double.TryParse(Convert.ToString(value, culture), NumberStyles.Float | NumberStyles.AllowThousands, culture, out var escala))
             {
                 return Convert.ToDouble(value, culture);
             }
@@ -316,8 +315,8 @@ namespace Veltatec.Base.Utils {
                 return string.Empty;
             }
 
-            // ASCII encoding turns non-ASCII characters into '?', so the round trip loses them.
-            var bytes = System.Text.Encoding.ASCII.GetBytes(value);
+            // UTF-8 encoding keeps non-ASCII characters, so the round trip preserves them.
+            var bytes = System.Text.Encoding.UTF8.GetBytes(value);
             return Convert.ToBase64String(bytes);
         }
 
@@ -328,7 +327,7 @@ namespace Veltatec.Base.Utils {
             }
 
             var valueBytes = Convert.FromBase64String(value);
-            return System.Text.Encoding.ASCII.GetString(valueBytes);
+            return System.Text.Encoding.UTF8.GetString(valueBytes);
         }
 
         public static byte[] HexStringToByteArray(this string inputHex)
