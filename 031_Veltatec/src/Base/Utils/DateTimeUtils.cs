@@ -31,12 +31,12 @@ namespace Veltatec.Base.Utils
 
         public static DateTime OnlyDate(this DateTime dateTime)
         {
-            return Convert.ToDateTime(dateTime.ToString("dd/MM/yyyy 00:00:00", currentCulture), currentCulture);
+            return DateTime.ParseExact(dateTime.ToString("dd/MM/yyyy 00:00:00", currentCulture), "dd/MM/yyyy 00:00:00", currentCulture);
         }
 
         public static DateTime OnlyDate(this DateTime dateTime, CultureInfo culture)
         {
-            return Convert.ToDateTime(dateTime.ToString("dd/MM/yyyy 00:00:00", culture), culture);
+            return DateTime.ParseExact(dateTime.ToString("dd/MM/yyyy 00:00:00", culture), "dd/MM/yyyy 00:00:00", culture);
         }
 
         public static DateTime? CreateDateTime(DateTime? dateTimeParam, TimeSpan? timeParam)
