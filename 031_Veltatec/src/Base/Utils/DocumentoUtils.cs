@@ -61,7 +61,7 @@ namespace Veltatec.Base.Utils
             var soma = r1 + r2 + r3 + r4 + r5 + r6 + r7 + r8 + r9;
 
             var rst = soma % 11;
-            var d1 = rst > 2 ? 11 - rst : 0;
+            var d1 = rst >= 2 ? 11 - rst : 0;
 
             r1 = c1 * 11;
             r2 = c2 * 10;
@@ -77,7 +77,7 @@ namespace Veltatec.Base.Utils
             var soma1 = r1 + r2 + r3 + r4 + r5 + r6 + r7 + r8 + r9 + r10;
 
             var rst1 = soma1 % 11;
-            var d2 = rst1 > 2 ? 11 - rst1 : 0;
+            var d2 = rst1 >= 2 ? 11 - rst1 : 0;
             return $"{c1}{c2}{c3}{c4}{c5}{c6}{c7}{c8}{c9}{d1}{d2}";
         }
 
@@ -98,7 +98,7 @@ namespace Veltatec.Base.Utils
             var n12 = rnd.Next(10);
             var d1 = n1 * 5 + n2 * 4 + n3 * 3 + n4 * 2 + n5 * 9 + n6 * 8 + n7 * 7 + n8 * 6 + n9 * 5 + n10 * 4 + n11 * 3 + n12 * 2;
             d1 = d1 % 11;
-            if (d1 <= 2)
+            if (d1 < 2)
             {
                 d1 = 0;
             } else
@@ -108,7 +108,7 @@ namespace Veltatec.Base.Utils
 
             var d2 = n1 * 6 + n2 * 5 + n3 * 4 + n4 * 3 + n5 * 2 + n6 * 9 + n7 * 8 + n8 * 7 + n9 * 6 + n10 * 5 + n11 * 4 + n12 * 3 + d1 * 2;
             d2 = d2 % 11;
-            if (d2 <= 2)
+            if (d2 < 2)
             {
                 d2 = 0;
             } else
