@@ -53,7 +53,7 @@ namespace Veltatec.Base.Utils
             var strDataHoraAtual = FormaterUtils.FormatString(dataHoraAtual.Ticks);
             var n = ConvertibleUtils.ToInteger(StringUtils.Right(strDataHoraAtual, 9));
             var rnd = new Random(n);
-            var novoEan = StringUtils.StrMaxPadLeft(FormaterUtils.FormatString(rnd.Next()), 9, ' ');
+            var novoEan = StringUtils.StrMaxPadLeft(FormaterUtils.FormatString(rnd.Next()), 9, '0');
             return GerarNovoEanValido(novoEan);
         }
 
@@ -99,6 +99,10 @@ namespace Veltatec.Base.Utils
             if (!IsEanLength(ean))
             {
                 return false;
+            }
+            if (ean.Length == 12)
+            {
+                ean = StringUtils.PadLeftZero(ean, 13);
             }
             var prefixEan = Convert.ToInt32(ean.Substring(0, 3));
             if ((prefixEan >= 0) && (prefixEan <= 19))
