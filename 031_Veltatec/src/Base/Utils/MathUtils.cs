@@ -61,8 +61,8 @@ namespace Veltatec.Base.Utils
             if (index < 0)
                 index = str.IndexOf(".");
             if (index < 0)
-                index = 0;
-            return str.Substring(index).Length;
+                return 0;
+            return str.Substring(index + 1).Length;
         }
     }
 }
