@@ -137,8 +137,8 @@ namespace Veltatec.Base.Utils
 				if (stream == null)
 					return commands;
 
-				// Read as ASCII, so any byte above 0x7F becomes '?'.
-				using (StreamReader streamReader = new StreamReader(stream, Encoding.ASCII))
+				// Read as UTF-8 unless a byte order mark names another encoding.
+				using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
 				{
 					StringBuilder commandText = new StringBuilder();
 
@@ -147,8 +147,8 @@ namespace Veltatec.Base.Utils
 					while ((line = streamReader.ReadLine()) != null)
 					{
 						// A line that is only "GO" (any case, surrounding spaces ignored) ends a
-						// batch and is not part of it. Text after the last GO is never added, and
-						// two GO lines in a row add an empty batch.
+						// batch and is not part of it. Non-blank text after the last GO is added as
+						// a final batch, and two GO lines in a row add an empty batch.
 						if (String.CompareOrdinal(line.Trim().ToUpper(), "GO") == 0)
 						{
 							commands.Add(commandText.ToString().Trim());
@@ -157,6 +157,13 @@ namespace Veltatec.Base.Utils
 						}
 
 						commandText.AppendLine(line);
+					}
+
+					string lastCommand = commandText.ToString().Trim();
+
+					if (lastCommand.Length > 0)
+					{
+						commands.Add(lastCommand);
 					}
 				}
 			}
@@ -178,7 +185,7 @@ namespace Veltatec.Base.Utils
 
 				StringBuilder commandText = new StringBuilder();
 
-				using (StreamReader streamReader = new StreamReader(stream, Encoding.ASCII))
+				using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
 				{
 					string line;
 
