@@ -107,7 +107,7 @@ namespace Veltatec.Base.Utils
 		
 		public static X509Certificate2 GetCertificateFromFile(string certFile, string certPass)
 		{
-			using (FileStream fileStream = new FileStream(certFile, FileMode.Open))
+			using (FileStream fileStream = new FileStream(certFile, FileMode.Open, FileAccess.Read))
 			{
 				byte[] bytesInStream = new byte[fileStream.Length];
 
@@ -191,11 +191,11 @@ namespace Veltatec.Base.Utils
 			var rsaPrivateKey = (RSACryptoServiceProvider)certificate.PrivateKey;
 
 			// KeyNumber 1 picks the exchange key and NoPrompt stops the provider from asking for
-			// the PIN itself; the container name comes from the certificate type's assembly name.
+			// the PIN itself; the container name comes from the certificate's private key.
 			CspParameters csp =
 				new CspParameters(rsaPrivateKey.CspKeyContainerInfo.ProviderType,
 				                  rsaPrivateKey.CspKeyContainerInfo.ProviderName,
-				                  certificate.GetType().Assembly.GetName().Name)
+				                  rsaPrivateKey.CspKeyContainerInfo.KeyContainerName)
 				{
 					KeyNumber = 1,
 					Flags = CspProviderFlags.NoPrompt,
