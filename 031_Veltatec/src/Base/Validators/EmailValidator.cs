@@ -49,9 +49,9 @@ namespace Veltatec.Base.Validators {
             if (pontoEmail == ".")
                 return Valid;
 
-            // The pattern only allows lowercase letters, so uppercase addresses fail.
+            // The pattern is written in lowercase and matched without regard to case.
             const string uriPattern = @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z";
-            Valid = Regex.IsMatch(email, uriPattern);
+            Valid = Regex.IsMatch(email, uriPattern, RegexOptions.IgnoreCase);
             return Valid;
         }
     }
