@@ -20,13 +20,9 @@ namespace PelnoDex.Common.Info {
         public static readonly string HOUR_DEFAULT_FORMAT = CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
         public static readonly string ID_DEFAULT_FORMAT = "0";
         /// <summary>
-        /// Built by concatenating culture pattern values and the decimal separator, so the result
-        /// depends on the culture at type initialisation.
+        /// Zero placeholders around '.', which a custom format reads as the decimal separator of
+        /// the culture used when formatting.
         /// </summary>
-        public static readonly string DOUBLE_DEFAULT_FORMAT =
-            CultureInfo.CurrentCulture.NumberFormat.CurrencyPositivePattern +
-            CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator +
-            CultureInfo.CurrentCulture.NumberFormat.CurrencyPositivePattern +
-            CultureInfo.CurrentCulture.NumberFormat.CurrencyPositivePattern;
+        public static readonly string DOUBLE_DEFAULT_FORMAT = "0.00";
     }
 }
