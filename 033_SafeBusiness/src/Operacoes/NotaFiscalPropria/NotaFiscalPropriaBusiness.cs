@@ -359,6 +359,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                     () => notaFiscalPropriaItem.Cfop,
                     () => notaFiscalPropriaItem.Quantidade,
                     () => notaFiscalPropriaItem.PrecoBruto,
+                    () => notaFiscalPropriaItem.Preco,
                     () => notaFiscalPropriaItem.DescontoGeral,
                     () => notaFiscalPropriaItem.OutrasDespesas,
                     () => notaFiscalPropriaItem.ValorTotalBruto,
@@ -642,7 +643,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                     if (municipio != null)
                     {
                         infNFeDestArgs.Endereco.Logradouro = cliente.Endereco.ToUpper();
-                        infNFeDestArgs.Endereco.Bairro = cliente.Bairro.ToUpper();
+                        infNFeDestArgs.Endereco.Bairro = FormaterUtils.FormatString(cliente.Bairro).ToUpper();
                         infNFeDestArgs.Endereco.Municipio = municipio.Id.ToString();
                         infNFeDestArgs.Endereco.MunicipioNome = FormaterUtils.FormatString(municipio.Descricao).ToUpper();
                         infNFeDestArgs.Endereco.Uf = FormaterUtils.FormatString(cliente.UF).ToUpper();
