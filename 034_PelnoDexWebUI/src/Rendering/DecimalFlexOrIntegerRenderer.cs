@@ -16,7 +16,11 @@ namespace PelnoDex.Web.UI.Rendering
 
         public override String Renderize(Object obj)
         {
-            // The unboxing cast throws unless obj is a boxed decimal; null also throws here.
+            // The unboxing cast throws unless obj is a boxed decimal; null renders as empty text.
+            if (obj == null)
+            {
+                return string.Empty;
+            }
             decimal valorDecimal = (decimal)obj;
 
             // Only values with a fractional part above their floor get decimals; 3.50 gives "3.50"
