@@ -34,7 +34,7 @@ namespace PelnoDex.Web.UI.Rendering
         {
             // When Renderer is null, or its ClientRendererFunction returns null, the last argument
             // is empty and the generated call ends in ", )".
-            return "((value, metadata, record, rowIndex, colIndex, store) => rendererImage(value, metadata, record, rowIndex, colIndex, store, imageClass, " + this.Renderer?.ClientRendererFunction() + "))";
+            return "((value, metadata, record, rowIndex, colIndex, store) => rendererImage(value, metadata, record, rowIndex, colIndex, store, '" + ImageClass + "', " + this.Renderer?.ClientRendererFunction() + "))";
         }
     }
 }
