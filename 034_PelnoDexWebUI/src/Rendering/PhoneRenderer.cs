@@ -31,7 +31,7 @@ namespace PelnoDex.Web.UI.Rendering
                 // For example, 1134567890 has 10 digits and becomes (11) 3456-7890.
                 if (StringUtils.OnlyNumericChars(obj.ToString()).Length > 10)
                 {
-                    Format = "(00) 0000-00000";
+                    Format = "(00) 00000-0000";
                 }
 
                 // Throws when the value has no digits at all.
