@@ -84,8 +84,10 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
             var disjunction = Restrictions.Disjunction();
             // The reference search is an OR of three things: the numeric id, the EAN (only when
             // the code has EAN length), and every product id whose reference equals the code. A
-            // non-numeric code throws here before any query runs.
-            disjunction.Add(() => produto.Id == Convert.ToDouble(codigo));
+            // non-numeric code leaves out the id term.
+            double idOut;
+            if (double.TryParse(codigo, out idOut))
+                disjunction.Add(() => produto.Id == idOut);
             
             if (EanUtils.IsEanLength(codigo)) {
                 disjunction.Add(() => produto.Ean == codigo);
@@ -106,6 +108,10 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
             {
                 disjunction.Add(() => produto.Id == id);
             }
+
+            // With no term the OR would render as 1=1 and match every product, so nothing is found.
+            if (disjunction.Count == 0)
+                return new ProdutoVW[] { };
 
             detachedCriteria.Conjunction.Add(disjunction);
 
