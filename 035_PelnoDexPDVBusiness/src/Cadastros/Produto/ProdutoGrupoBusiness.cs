@@ -119,9 +119,10 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                 }
                 catch
                 {
-                    // Any failure rolls both saves back and is swallowed, so the caller gets no
-                    // signal that nothing was stored.
+                    // Any failure rolls both saves back and is rethrown, so the caller learns
+                    // that nothing was stored.
                     em.RollbackTransaction();
+                    throw;
                 }
             }
         }
