@@ -31,13 +31,12 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
 
                 var tabelaPreco = new TabelaPrecoVO();
                 var tabelasPreco = QueryCommand.Of(em, tabelaPreco)
-                    .Select(ExpressionList.New<TabelaPrecoVO>(() => tabelaPreco.Descricao, () => tabelaPreco.ClienteId))
+                    .Select(ExpressionList.New<TabelaPrecoVO>(() => tabelaPreco.Id, () => tabelaPreco.Descricao, () => tabelaPreco.ClienteId))
                     .Where(DetachedCriteria.New<TabelaPrecoVO>(
                         () => tabelaPreco.Id == tabelaPrecoId))
                     .Max(1);
 
-                // The returned table has only Descricao and ClienteId loaded; Id is not in the
-                // select list.
+                // The returned table has only Id, Descricao and ClienteId loaded.
                 return tabelasPreco.ToArray<TabelaPrecoVO>().FirstOrDefault();
             }
         }
