@@ -270,7 +270,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Abastecimento
                         // When no dispensing exists yet in this session, the opening totalizer
                         // reading stored for the nozzle is the base instead.
                         AbastecimentoEncerranteLeituraInicialVO encerranteLeituraInicial = GetAbastecimentoEncerranteLeituraInicialBico(em, bico, abertura);
-                        encerrante = volumeTotal + encerranteLeituraInicial?.Encerrante ?? Decimal.Zero;
+                        encerrante = volumeTotal + (encerranteLeituraInicial?.Encerrante ?? Decimal.Zero);
                     }
 
                     // The same number serves as Id and OrigemId. IncluirAferiacao and
