@@ -234,9 +234,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Atendimento
       PreVendaTipoEnum tipo = GetAtendimentoTipoByVenda(venda);
 
       var atendimentoFaturamentoParcela = new AtendimentoFaturamentoParcelaTempVO();
-      // This filter uses only the order Id, not the type, so instalments of any type with the same
-      // Id are removed. The payment delete below also filters by Tipo.
-      em.Delete(atendimentoFaturamentoParcela, DetachedCriteria.New(() => atendimentoFaturamentoParcela.AtendimentoFaturamento.Atendimento.Id == atendimentoId));
+      // This filter uses the order Id and type, matching the payment delete below.
+      em.Delete(atendimentoFaturamentoParcela, DetachedCriteria.New(() => atendimentoFaturamentoParcela.AtendimentoFaturamento.Atendimento.Id == atendimentoId, () => atendimentoFaturamentoParcela.AtendimentoFaturamento.Atendimento.Tipo == tipo));
 
       var atendimentoFaturamento = new AtendimentoFaturamentoTempVO();
       em.Delete(atendimentoFaturamento, DetachedCriteria.New(() => atendimentoFaturamento.Atendimento.Id == atendimentoId, () => atendimentoFaturamento.Atendimento.Tipo == tipo));
