@@ -139,17 +139,20 @@ namespace PelnoDex.PDV.Business.Operacoes.Delivery
         }
 
         /// <summary>
-        /// Deletes the order rows first and then their items. The caller owns the transaction.
+        /// Deletes the items of the order rows first and then the order rows. The caller owns the transaction.
         /// </summary>
         private static void ExcluirPedidoAceito(IEntityManager em, string idePedido)
         {
             var pedidoAceito = new PedidoAceitoVO();
 
-            em.Delete(pedidoAceito, DetachedCriteria.New(() => pedidoAceito.IdePedido == idePedido));
+            var pedidos = em.GetAllArray(pedidoAceito, ExpressionList.New<object>(() => pedidoAceito.Id), DetachedCriteria.New(() => pedidoAceito.IdePedido == idePedido));
 
             var pedidoAceitoItem = new PedidoAceitoItemVO();
 
-            em.Delete(pedidoAceitoItem, DetachedCriteria.New(() => pedidoAceitoItem.PedidoAceito.Id == pedidoAceito.Id));
+            foreach (var pedido in pedidos)
+                em.Delete(pedidoAceitoItem, DetachedCriteria.New(() => pedidoAceitoItem.PedidoAceito.Id == pedido.Id));
+
+            em.Delete(pedidoAceito, DetachedCriteria.New(() => pedidoAceito.IdePedido == idePedido));
         }
 
         /// <summary>
