@@ -676,9 +676,9 @@ namespace PelnoDex.PDV.Business.Operacoes.ECF
                 }
                 catch
                 {
-                    // Errors here are rolled back and swallowed. Callers are never told that the
-                    // state change failed.
+                    // Errors here are rolled back and passed on to the caller.
                     em.RollbackTransaction();
+                    throw;
                 }
             }
         }
