@@ -335,8 +335,8 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
     public static void ChecarSeNFePercenteAVenda(VendaVO venda, NfeVO nfe)
     {
       if (nfe.Modelo != venda.Modelo
-          && nfe.Serie != venda.Serie
-          && Convert.ToDouble(nfe.NumeroNf) != venda.NumeroNf)
+          || nfe.Serie != venda.Serie
+          || Convert.ToDouble(nfe.NumeroNf) != venda.NumeroNf)
       {
         throw new InvalidOperationException(string.Format("A venda '{0}' contém informação (modelo: {1} - série: {2} - número: {3}) pertencente à outra NF-e.", venda.Id, venda.Modelo, venda.Serie, venda.NumeroNf));
       }
