@@ -236,6 +236,9 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             // so both carry the same numbers, dates and values.
             var pagamentoChequeParcelasPdv = GerarVendaPagamentoChequeParcelas(em, args.PagamentoChequeArgs, faturamento);
             var parcelas = GerarVendaPagamentoParcelas(pagamentoChequeParcelasPdv);
+            var vendaPagamentoExistente = GetVendaPagamentoPorIdOrigemAtendimentoFaturamento(em, venda, AtendimentoGourmetBusiness.FormatAtendimentoFaturamentoIdOrigemGestor(faturamento));
+            if (vendaPagamentoExistente != null)
+                return vendaPagamentoExistente;
             // The instalment count is zero because the instalments are always supplied from the
             // cheques.
             var vendaPagamento = GerarVendaPagamento(em, venda, valorDocumento, valorPagamento, 0, formaPagamento, cliente, meioPagamentoTroco, idOrigemControle, faturamento, parcelas);
@@ -292,6 +295,10 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             // them from the count.
             if (!isTef)
                 parcelas = GerarValidarVendaPagamentoParcelas(em, faturamento);
+
+            var vendaPagamentoExistente = GetVendaPagamentoPorIdOrigemAtendimentoFaturamento(em, venda, AtendimentoGourmetBusiness.FormatAtendimentoFaturamentoIdOrigemGestor(faturamento));
+            if (vendaPagamentoExistente != null)
+                return vendaPagamentoExistente;
 
             var vendaPagamento = GerarVendaPagamento(em, venda, valorDocumento, valorPagamento, quantidadeParcelas, formaPagamento, cliente, meioPagamentoTroco, idOrigemControle, faturamento, parcelas);
             // This check runs after the payment has already been saved.
