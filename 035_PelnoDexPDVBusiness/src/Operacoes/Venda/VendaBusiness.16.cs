@@ -48,6 +48,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                 // surcharge and a wholesale quantity of zero, paired with their product's
                 // wholesale quantity.
                 var result = QueryCommand.Of(em, vendaItemVO).Select(
+                    () => vendaItemVO.Id,
                     () => vendaItemVO.Produto.Id,
                     () => vendaItemVO.Produto.QuantidadeAtacado)
                     .Where(DetachedCriteria.New(() => vendaItemVO.Venda.Id == vendaId, () => vendaItemVO.Cancelado == false, () => vendaItemVO.DescontoValor == decimal.Zero, () => vendaItemVO.AcrescimoValor == decimal.Zero, () => vendaItemVO.PrecoAtacado > decimal.Zero, () => vendaItemVO.QuantidadeAtacado == decimal.Zero)).ToArray<VendaItemVO>();
