@@ -122,11 +122,11 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                 return new VendaItemVO[0];
 
             var vendaItem = new VendaItemVO();
-            // An item qualifies when its product's taxable unit is not null or not empty; the two
-            // tests are joined by OR and then ANDed with the sale filter.
+            // An item qualifies when its product's taxable unit is neither null nor empty; the two
+            // tests are joined by AND and then ANDed with the sale filter.
             var disjunction = Restrictions.Disjunction();
-            disjunction.Add(() => vendaItem.Produto.UnidadeTributavel != null);
-            disjunction.Add(() => vendaItem.Produto.UnidadeTributavel != String.Empty);
+            disjunction.Add(() => vendaItem.Produto.UnidadeTributavel != null &&
+                vendaItem.Produto.UnidadeTributavel != String.Empty);
 
             var criteria = DetachedCriteria.New(() => vendaItem.Venda.Id == venda.Id);
             criteria.Conjunction.Add(disjunction);
