@@ -264,8 +264,9 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             if (dataFinal != null)
             {
                 // Only the date part of dataFinal is kept. The comparison is against midnight at
-                // the start of that day.
-                criteria.Add(() => vendaItemCancelado.DataHoraCancelamento <= ((DateTime)dataFinal).Date);
+                // the start of the following day, so the whole final day is included.
+                DateTime dataFinalLimite = ((DateTime)dataFinal).Date.AddDays(1);
+                criteria.Add(() => vendaItemCancelado.DataHoraCancelamento < dataFinalLimite);
             }
 
             if (registradoraAbertura != null)
