@@ -108,6 +108,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                         if(vendaItem != null)
                         {
                             vendaItem.Cancelado = true;
+                            vendaItem.UsuarioCancelamento = supervisor;
                             vendaItem.DataHoraCancelamento = DateTime.Now;
                             em.Save(vendaItem, () => vendaItem.Cancelado, () => vendaItem.DataHoraCancelamento, () => vendaItem.UsuarioCancelamento);
                         }
@@ -134,6 +135,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                                     throw new InvalidOperationException($"O item '{vendaItem.Produto.Id}' ({vendaItem.Descricao}) pertence a um Pedido Gourmet.{NewLine()}Não é possível cancelar diretamente na venda.");
                                 }
                                 vendaItem.Cancelado = true;
+                                vendaItem.UsuarioCancelamento = supervisor;
                                 vendaItem.DataHoraCancelamento = DateTime.Now;
                                 em.Save(vendaItem, () => vendaItem.Cancelado, () => vendaItem.DataHoraCancelamento, () => vendaItem.UsuarioCancelamento);
                             }
