@@ -397,7 +397,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         /// </summary>
         public static bool ClienteIdentificacaoEstaIgualCliente(VendaIdentificaConsumidorVO identificacaoConsumidor, ClienteVO cliente, double clienteConsumidorId)
         {
-            if (identificacaoConsumidor == null || identificacaoConsumidor.ClienteId == clienteConsumidorId)
+            if (identificacaoConsumidor == null || identificacaoConsumidor.ClienteId == null || identificacaoConsumidor.ClienteId == clienteConsumidorId)
             {
                 return true;
             }
