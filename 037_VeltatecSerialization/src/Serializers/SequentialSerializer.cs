@@ -23,7 +23,9 @@ namespace Veltatec.Serialization.Serializers
 
         public T Deserialize<T>(string data)
         {
-            return (T)(object)this.Deserialize<IEntity>(data, new EntityTextSerializerConfig());
+            return (T)((Func<string, EntityTextSerializerConfig, IEntity>)this.Deserialize<IEntity>).Method
+                .GetGenericMethodDefinition().MakeGenericMethod(typeof(T))
+                .Invoke(this, new object[] { data, new EntityTextSerializerConfig() });
         }
         
         /// <summary>
@@ -53,9 +55,13 @@ namespace Veltatec.Serialization.Serializers
             var result = "";
             foreach (var item in entityPlainObject.EntityPlainItems.Values)
             {
-                // Regex.Escape keeps separators and special characters inside values from being
-                // split on read; null values become empty strings.
-                result += Regex.Escape(System.Convert.ToString(item.Value));
+                // Values are regex-escaped and any field separator inside them is written as a
+                // \u escape, so it is not split on read; null values become empty strings.
+                result += Regex.Replace(Regex.Escape(System.Convert.ToString(item.Value)), @"\\.|.",
+                    m => m.Value.IndexOf(entityTextSerializerConfig.FieldSeparator) >= 0
+                        ? "\\u" + ((int)entityTextSerializerConfig.FieldSeparator).ToString("X4")
+                        : m.Value,
+                    RegexOptions.Singleline);
                 result += entityTextSerializerConfig.FieldSeparator.ToString();
             }
 
