@@ -61,7 +61,7 @@ namespace Veltatec.Serialization.Serializers
                 case TypeCode.UInt64:
                     return "'" + System.Convert.ToString(value) + "'";
                 case TypeCode.String:
-                    return "'" + System.Convert.ToString(value) + "'";
+                    return "'" + System.Convert.ToString(value).Replace("\\", "\\\\").Replace("'", "\\'") + "'";
                 case TypeCode.DateTime:
                     // Dates default to the invariant short date pattern, for example 01/31/2024.
                     format = string.Format("{{0:{0}}}",
