@@ -122,7 +122,8 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.ECF
                     () => entity.Abertura.RegistradoraAberturaGestorId,
                     () => entity.Abertura.Exportada,
                     () => entity.Operacao.Id,
-                    () => entity.CentroCustoGestor.Id
+                    () => entity.CentroCustoGestor.Id,
+                    () => entity.Supervisor
                 );
             }
         }
