@@ -232,9 +232,13 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Financeiro.Registradora
         public Dictionary<string, decimal> GetValoresComDiferenca()
         {
             //Validação para caso valor seja zero, nao precisa nem montar dicionario
-            if (ValorDiferencaTotal == 0)
+            if (ValorConferenciaDinheiro == ValorCalculadoDinheiro && ValorConferenciaCartao == ValorCalculadoCartao &&
+                ValorConferenciaCheque == ValorCalculadoCheque && ValorConferenciaPrazo == ValorCalculadoPrazo &&
+                ValorConferenciaVale == ValorCalculadoVale && ValorConferenciaBoleto == ValorCalculadoBoleto &&
+                ValorConferenciaCredito == ValorCalculadoCredito && ValorConferenciaPix == ValorCalculadoPix &&
+                ValorConferenciaDeposito == ValorCalculadoDeposito && ValorConferenciaTroca == ValorCalculadoTroca)
             {
-                // The gate uses the stored ValorDiferencaTotal. The entries below do not read the
+                // The gate compares each method's counted and calculated amounts. The entries below do not read the
                 // ValorDiferenca columns at all.
                 return new Dictionary<string, decimal>();
             }
