@@ -44,7 +44,7 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         public double? ProdutoAdicionalCategoriaItemModificadorId { get; set; }
         [Column(Name = "cProdutoAdicionalModificador", IsNullable = true)]
         public double? ProdutoAdicionalModificadorId { get; set; }
-        [Column(Name = "ProdutoAdicionalModDescricao", IsNullable = false)]
+        [Column(Name = "ProdutoAdicionalModDescricao", IsNullable = true)]
         public string ProdutoAdicionalModificadorDescricao { get; set; }
         [Column(Name = "cProdutoModificador", IsNullable = true)]
         public double? ProdutoModificadorId { get; set; }
