@@ -6,24 +6,25 @@ using Veltatec.Data.Framework.Attributes;
 namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 {
     /// <summary>
-    /// One row per cheque instalment; the instalment number is the key part.
+    /// One row per cheque instalment; the payment and the instalment number are the key parts.
     /// </summary>
     [Table(Name = "TbOpr_VendaPagamentoChequeParc",
         Description = "Tabela de Pagamentos de Venda - Cheque")]
     public class VendaPagamentoChequeParcelaVO : PdvEntity
     {
         /// <summary>
-        /// Not marked as a key part, unlike on the card entity; only Parcela is a key part here.
+        /// Marked as a key part, as on the card entity; together with Parcela it forms the key.
         /// </summary>
         [BelongsTo(Name = "cVendaPagamento",
             ForeignKey = "cVendaPagamento",
             IsNullable = false,
             Lazy = false)]
+        [CompositeKeyPart]
         public VendaPagamentoVO VendaPagamento { get; set; }
 
         /// <summary>
-        /// The instalment number must be unique within the key, since it is the only marked key
-        /// part.
+        /// The instalment number must be unique within its payment, since both are marked key
+        /// parts.
         /// </summary>
         [Column(Name = "Parcela", Header = "Parcela")]
         [CompositeKeyPart]
