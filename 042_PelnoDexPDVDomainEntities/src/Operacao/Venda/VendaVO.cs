@@ -300,10 +300,10 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
         public decimal DescontoRealValorTotal => DescontoValor + DescontoValorProdutos;
 
         /// <summary>
-        /// Only the sale-level surcharge counts; product and payment surcharges are left out,
-        /// unlike the discount total above.
+        /// Adds the sale-level and product-level surcharges, like the discount total above. The
+        /// payment surcharge is not included.
         /// </summary>
-        public decimal AcrescimoRealValorTotal => AcrescimoValor;
+        public decimal AcrescimoRealValorTotal => AcrescimoValor + AcrescimoValorProdutos;
 
         /// <summary>
         /// True for model 55 or 65, or when the receipt flag is set. Any other model text,
