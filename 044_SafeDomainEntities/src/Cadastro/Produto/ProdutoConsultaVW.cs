@@ -23,7 +23,7 @@ namespace Safe.Domain.Entities.Cadastro.Produto
 		/// Header and description identify this as the product code, separate from the packaging
 		/// code in Id.
 		/// </summary>
-		[Column(Name = "Codigo", Header = "cProduto", Description = "Código do Produto")]
+		[Column(Name = "cProduto", Header = "cProduto", Description = "Código do Produto")]
 		public double Produto { get; set; }
 
 		[Column(Name = "Ean", Header = "Código de barras", Description = "Código de barras")]
