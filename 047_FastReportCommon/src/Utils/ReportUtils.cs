@@ -88,13 +88,11 @@ namespace FastReport.Common.Utils
                     // read back from it.
                     exp.SeparateFiles = false;
 
-                    using (var ms = new MemoryStream())
-                    {
-                        report.Export(exp, ms);
-                        // GDI+ requires the source stream to stay open for the life of an Image
-                        // made with Image.FromStream, and this stream is disposed on return.
-                        return Image.FromStream(ms);
-                    }
+                    // GDI+ requires the source stream to stay open for the life of an Image
+                    // made with Image.FromStream, so this memory stream is left to the Image.
+                    var ms = new MemoryStream();
+                    report.Export(exp, ms);
+                    return Image.FromStream(ms);
                 }
             }
             catch (Exception ex)
@@ -128,13 +126,12 @@ namespace FastReport.Common.Utils
                     images = new List<Image>(exp.GeneratedFiles.Count);
                     foreach (var file in exp.GeneratedFiles)
                     {
-                        using (var stream = File.OpenRead(file))
-                        {
-                            // The stream is disposed right after loading, while GDI+ may still
-                            // need it for the Image's lifetime.
-                            var image = Image.FromStream(stream);
-                            images.Add(image);
-                        }
+                        // The Image keeps its own in-memory stream, which GDI+ may need for the
+                        // Image's lifetime, so the file can be removed right after loading.
+                        var stream = new MemoryStream(File.ReadAllBytes(file));
+                        var image = Image.FromStream(stream);
+                        images.Add(image);
+                        File.Delete(file);
                     }
                 }
 
@@ -168,13 +165,12 @@ namespace FastReport.Common.Utils
                     images = new Dictionary<string, Image>(exp.GeneratedFiles.Count);
                     foreach (var file in exp.GeneratedFiles)
                     {
-                        using (var stream = File.OpenRead(file))
-                        {
-                            var image = Image.FromStream(stream);
-                            // Keys are the full paths of the generated files, which are unique per
-                            // export, so Add does not collide.
-                            images.Add(file, image);
-                        }
+                        var stream = new MemoryStream(File.ReadAllBytes(file));
+                        var image = Image.FromStream(stream);
+                        // Keys are the full paths of the generated files, which are unique per
+                        // export, so Add does not collide.
+                        images.Add(file, image);
+                        File.Delete(file);
                     }
                 }
 
