@@ -417,7 +417,7 @@ namespace Veltatec.Util.Lib.Windows.Gui
             int x = ctl.Location.X;
             int y = ctl.Location.Y;
             Control parent = ctl.Parent;
-            while (parent.Parent != null)
+            while (parent.Parent != null && !(parent is Form))
             {
                 x += parent.Location.X;
                 y += parent.Location.Y;
