@@ -1,3 +1,4 @@
+using System;
 using Veltatec.Base.Enums;
 using Veltatec.Util.Lib.Windows.Controls;
 using Xunit;
@@ -33,6 +34,17 @@ namespace Veltatec.Windows.Tests
                 textBox.ValidateTextValue();
 
                 Assert.Equal("CNPJ '11.222.333/0001-80' inválido.", textBox.ValidationError);
+            }
+        }
+
+        [Fact]
+        public void DateTimeValueIsReadBack()
+        {
+            using (var textBox = new PTextBox { DataType = DataType.DateTime })
+            {
+                textBox.SetValue(new DateTime(2024, 6, 10, 14, 30, 0));
+
+                Assert.Equal(new DateTime(2024, 6, 10, 14, 30, 0), textBox.ValueAsDateTime());
             }
         }
     }
