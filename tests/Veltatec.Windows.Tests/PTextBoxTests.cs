@@ -47,5 +47,17 @@ namespace Veltatec.Windows.Tests
                 Assert.Equal(new DateTime(2024, 6, 10, 14, 30, 0), textBox.ValueAsDateTime());
             }
         }
+
+        [Fact]
+        public void PartialDateWithATwoDigitYearGetsTheCentury()
+        {
+            using (var textBox = new PTextBox { DataType = DataType.Date })
+            {
+                textBox.Text = "010105";
+                textBox.ValidateTextValue();
+
+                Assert.Equal(new DateTime(DateTime.Now.Year / 100 * 100 + 5, 1, 1), textBox.ToDateTime());
+            }
+        }
     }
 }
