@@ -55,7 +55,7 @@ namespace Veltatec.Util.Lib.Util
 
         public static byte[] SignFile(string certFile, string certPass, byte[] data)
         {
-            using (var fs = new FileStream(certFile, FileMode.Open))
+            using (var fs = new FileStream(certFile, FileMode.Open, FileAccess.Read))
             {
                 var bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, bytes.Length);
@@ -72,7 +72,7 @@ namespace Veltatec.Util.Lib.Util
 
         public static byte[] SignFile(X509Certificate2 cert, string fileName)
         {
-            using (var fs = new FileStream(fileName, FileMode.Open))
+            using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 var bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, bytes.Length);
@@ -82,7 +82,7 @@ namespace Veltatec.Util.Lib.Util
 
         public static byte[] SignFile(string certFile, string certPass, string fileName)
         {
-            using (var fs = new FileStream(fileName, FileMode.Open))
+            using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 var bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, bytes.Length);
@@ -224,7 +224,7 @@ namespace Veltatec.Util.Lib.Util
 
         public static X509Certificate2 GetCertificateFromFile(string certFile, string certPass)
         {
-            using (var fs = new FileStream(certFile, FileMode.Open))
+            using (var fs = new FileStream(certFile, FileMode.Open, FileAccess.Read))
             {
                 var bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, bytes.Length);
