@@ -638,15 +638,15 @@ namespace PelnoDex.PDV.Helpers
                     }
                     WriteToLogicalPage(FormaterUtils.FormatNumber(regAberturaVW.ValorConferenciaTotal, 2, 0, true) + " =", 1, printEngine.NextLine, width, TextAlignment.Right);
 
-                    // The difference section appears only when the declared total differs from the
-                    // computed one. Each entry printed is the difference for one payment type as
-                    // the view supplies it.
-                    if (imprimirRegistradoraSaldo && regAberturaVW.ValorConferenciaTotal != regAberturaVW.ValorCalculadoTotal)
+                    // The difference section appears only when some payment type's declared
+                    // amount differs from the computed one. Each entry printed is the difference
+                    // for one payment type as the view supplies it.
+                    Dictionary<string, decimal> valoresComDiferenca = regAberturaVW.GetValoresComDiferenca();
+                    if (imprimirRegistradoraSaldo && valoresComDiferenca.Count > 0)
                     {
                         PrintSimpleLine();
                         WriteToLogicalPage("DIFERENCA", 1, width, TextAlignment.Center);
                         PrintSimpleLine();
-                        Dictionary<string, decimal> valoresComDiferenca = regAberturaVW.GetValoresComDiferenca();
                         foreach (var item in valoresComDiferenca)
                         {
                             nextLine = printEngine.NextLine;
