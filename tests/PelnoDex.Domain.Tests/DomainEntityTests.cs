@@ -7,6 +7,7 @@ using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
+using PelnoDex.Domain.Entities.Operacao.Atendimento;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
@@ -221,6 +222,25 @@ namespace PelnoDex.Domain.Tests
                 Assert.Equal(new TimeSpan(9, 30, 0), d.HoraEmissao);
                 Assert.Null(d.DataLiquidacao);
                 Assert.True(d.Persisted);
+            }
+        }
+
+        [Fact]
+        public void AtendimentoFreteEOutrasDespesasDoProdutoIdaEVolta()
+        {
+            using (var em = fixture.NewEm())
+            {
+                em.BeginTransaction();
+                var atendimento = new AtendimentoVO { Empresa = Loaded<EmpresaVO>(1d), FreteProdutoValor = 12m, OutrasDespesasProdutoValor = 3m };
+                em.Save(atendimento, () => atendimento.Empresa, () => atendimento.FreteProdutoValor, () => atendimento.OutrasDespesasProdutoValor);
+                em.CommitTransaction();
+
+                var a = new AtendimentoVO();
+                var id = atendimento.Id;
+                a = em.GetEntityByCriteria(a, ExpressionList.New(() => a.Id, () => a.FreteProdutoValor, () => a.OutrasDespesasProdutoValor),
+                    DetachedCriteria.New(() => a.Id == id, () => a.Empresa.Id == 1d));
+                Assert.Equal(12m, a.FreteProdutoValor);
+                Assert.Equal(3m, a.OutrasDespesasProdutoValor);
             }
         }
 

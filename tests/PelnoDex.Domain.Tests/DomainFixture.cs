@@ -66,6 +66,10 @@ namespace PelnoDex.Domain.Tests
                 "DataEmissao DATETIME NOT NULL, HoraEmissao TIME NOT NULL, DataVencimento DATETIME NOT NULL, HoraVencimento TIME NOT NULL, " +
                 "DataLiquidacao DATETIME NULL, HoraLiquidacao TIME NULL, cDocumentoSituacao DOUBLE NOT NULL, cOperacaoRecebimento DOUBLE NULL, " +
                 "Referencia VARCHAR(255) NULL, Observacao VARCHAR(5000) NULL, Persisted TINYINT(1) NOT NULL, PRIMARY KEY (cDocumentoContratoReceber, cEmpresa))",
+                // Service order (the columns the test writes)
+                "CREATE TABLE TbOpr_Atendimento (cAtendimento DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
+                "FreteProdutoValor DECIMAL(15,2) NOT NULL DEFAULT 0, OutrasDespesasProdutoValor DECIMAL(15,2) NOT NULL DEFAULT 0, " +
+                "PRIMARY KEY (cAtendimento, cEmpresa))",
                 // The customer view (its SQL resource is not in the tree): the customer rows
                 "CREATE VIEW VwCad_Cliente AS SELECT * FROM TbCad_Cliente");
             Configuration = ConfigurationEnvironment.Configurations.ContainsKey(Database)
