@@ -86,6 +86,21 @@ namespace PelnoDex.PDV.Core.Tests
             Assert.Throws<InvalidOperationException>(() => SaleTests.IniciarVenda());
         }
 
+        [Fact]
+        public void ClosingDifferencesThatCancelOutAreListed()
+        {
+            // Cash is 5 over and card 5 under: the total difference is zero, each method's is not.
+            var conferido = new Domain.Entities.Operacao.Financeiro.Registradora.FinanceiroRegistradoraAberturaVW
+            {
+                ValorCalculadoDinheiro = 10m, ValorConferenciaDinheiro = 15m, ValorDiferencaDinheiro = 5m,
+                ValorCalculadoCartao = 25m, ValorConferenciaCartao = 20m, ValorDiferencaCartao = -5m
+            };
+
+            var diferencas = conferido.GetValoresComDiferenca();
+            Assert.Equal(5m, diferencas["Dinheiro"]);
+            Assert.Equal(-5m, diferencas["Cartao"]);
+        }
+
         internal static Domain.Entities.Operacao.Financeiro.Registradora.FinanceiroRegistradoraAberturaVW FecharRegistradora(decimal dinheiroContado)
         {
             using (var em = PdvFixture.NewEm())
