@@ -83,5 +83,24 @@ namespace PelnoDex.PDV.Tests
                 Assert.StartsWith("14 ", msg);
             }
         }
+
+        [Fact]
+        public void AnInitialisationTheAuthoriserRefusedIsTriedAgain()
+        {
+            using (var api = Iniciar(out _))
+            {
+                // The authoriser refuses the pharmacy's login once (its password changed there), then
+                // accepts it again: the next initialisation asks it anew.
+                AppConfig.Epharma.Parametros = null;
+                api.Epharma.CadastrarFarmacia("4321", "farmacia", "outra");
+                Assert.False(EpharmaHelper.Inicializar(out var msg));
+                Assert.StartsWith("05 ", msg);
+
+                api.Epharma.CadastrarFarmacia("4321", "farmacia", "segredo");
+                Assert.True(EpharmaHelper.Inicializar(out msg), msg);
+                Assert.Equal("00", AppConfig.Epharma.Parametros.CodigoResposta);
+                Assert.Single(AppConfig.Epharma.Parametros.Convenios);
+            }
+        }
     }
 }
