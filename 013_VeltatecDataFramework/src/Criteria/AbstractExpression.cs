@@ -105,7 +105,7 @@ namespace Veltatec.Data.Framework.Criteria
             var sb = new StringBuilder();
 
             // Without an alias the bare quoted column name is written.
-            if (Alias != null) sb.Append(Alias + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator);
+            if (!string.IsNullOrEmpty(Alias)) sb.Append(Alias + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator);
             sb.Append(ConfigurationEnvironment.UniversalDialect.GetColumnQuoted(PropertyName));
 
             return sb.ToString();
@@ -115,7 +115,7 @@ namespace Veltatec.Data.Framework.Criteria
         {
             var sb = new StringBuilder();
 
-            if (Alias != null) sb.Append(Alias + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator);
+            if (!string.IsNullOrEmpty(Alias)) sb.Append(Alias + ConfigurationEnvironment.UniversalDialect.TableAliasSeparator);
             sb.Append(ConfigurationEnvironment.UniversalDialect.GetColumnQuoted(PropertyName));
 
             return sb.ToString();
