@@ -38,12 +38,12 @@ public class BetweenExpression : AbstractExpression
 		{
 			// The alias and separator are built before the cast so the whole qualified column sits
 			// inside the cast function.
-			string text = ((Alias == null) ? EntityManager.Configuration.Dialect.GetColumnQuoted(base.PropertyName) : (Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + EntityManager.Configuration.Dialect.GetColumnQuoted(base.PropertyName)));
+			string text = ((string.IsNullOrEmpty(Alias)) ? EntityManager.Configuration.Dialect.GetColumnQuoted(base.PropertyName) : (Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + EntityManager.Configuration.Dialect.GetColumnQuoted(base.PropertyName)));
 			stringBuilder.Append(Veltatec.Data.Framework.Dialect.Dialect.Universal.CastFieldDateFunction(text));
 		}
 		else
 		{
-			if (Alias != null)
+			if (!string.IsNullOrEmpty(Alias))
 			{
 				stringBuilder.Append(Alias + EntityManager.Configuration.Dialect.TableAliasSeparator);
 			}
