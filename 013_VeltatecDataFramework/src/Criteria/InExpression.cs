@@ -50,12 +50,12 @@ namespace Veltatec.Data.Framework.Criteria
             // in the universal date cast, and the rest of the list is assumed to match.
             if (values[0] is DateTime)
             {
-                var columnNameQuoted = Alias == null ? EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName) : Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName);
+                var columnNameQuoted = string.IsNullOrEmpty(Alias) ? EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName) : Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName);
                 sb.Append(Dialect.Dialect.Universal.CastFieldDateFunction(columnNameQuoted));
             }
             else
             {
-                if (Alias != null)
+                if (!string.IsNullOrEmpty(Alias))
                 {
                     sb.Append(Alias + EntityManager.Configuration.Dialect.TableAliasSeparator);
                 }
