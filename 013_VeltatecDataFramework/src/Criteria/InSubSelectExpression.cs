@@ -58,7 +58,7 @@ namespace Veltatec.Data.Framework.Criteria
             var sb = new StringBuilder();
             if (Value == null)
             {
-                if (Alias != null)
+                if (!string.IsNullOrEmpty(Alias))
                 {
                     sb.Append(Alias + EntityManager.Configuration.Dialect.TableAliasSeparator);
                 }
