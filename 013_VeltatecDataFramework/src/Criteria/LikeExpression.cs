@@ -41,7 +41,7 @@ namespace Veltatec.Data.Framework.Criteria
         public override string ToSqlString()
         {
             var column = EntityManager.Configuration.Dialect.GetColumnQuoted(PropertyName);
-            if (Alias != null)
+            if (!string.IsNullOrEmpty(Alias))
             {
                 column = Alias + EntityManager.Configuration.Dialect.TableAliasSeparator + column;
             }
