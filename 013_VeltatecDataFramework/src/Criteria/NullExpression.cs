@@ -31,7 +31,7 @@ namespace Veltatec.Data.Framework.Criteria
         public override string ToSqlString()
         {
             var sb = new StringBuilder();
-            if (Alias != null)
+            if (!string.IsNullOrEmpty(Alias))
             {
                 sb.Append(Alias + EntityManager.Configuration.Dialect.TableAliasSeparator);
             }
