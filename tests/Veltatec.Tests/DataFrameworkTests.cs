@@ -170,6 +170,25 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void GetPagesInTheGivenOrder()
+        {
+            using (var em = NewEm())
+            {
+                em.BeginTransaction();
+                var bebidas = NovoGrupo(em, "Bebidas");
+                NovoProduto(em, "E1", 3m, bebidas);
+                NovoProduto(em, "E2", 1m, bebidas);
+                NovoProduto(em, "E3", 2m, bebidas);
+                em.CommitTransaction();
+
+                var p = new ProdutoTeste();
+                var pagina = em.Get(p, DetachedCriteria.New(() => p.Grupo.Descricao == "Bebidas"), OrderBy.New(() => p.Preco), 1, 2);
+
+                Assert.Equal(new[] { "E3", "E1" }, pagina.Cast<ProdutoTeste>().Select(x => x.Codigo).ToArray());
+            }
+        }
+
+        [Fact]
         public void RolledBackTransactionLeavesNoRow()
         {
             using (var em = NewEm())
