@@ -189,6 +189,23 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void GetAllComparesALinkWithAnEntity()
+        {
+            using (var em = NewEm())
+            {
+                em.BeginTransaction();
+                var bebidas = NovoGrupo(em, "Bebidas");
+                var frios = NovoGrupo(em, "Frios");
+                NovoProduto(em, "F1", 1m, bebidas);
+                NovoProduto(em, "F2", 2m, frios);
+                em.CommitTransaction();
+
+                var p = new ProdutoTeste();
+                Assert.Equal(new[] { "F2" }, em.GetAll(p, DetachedCriteria.New(() => p.Grupo == frios)).Cast<ProdutoTeste>().Select(x => x.Codigo).ToArray());
+            }
+        }
+
+        [Fact]
         public void RolledBackTransactionLeavesNoRow()
         {
             using (var em = NewEm())
