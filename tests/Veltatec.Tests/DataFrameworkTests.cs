@@ -10,6 +10,8 @@ using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Domain.Contracts.Contracts;
+using Veltatec.Serialization.Enums;
+using Veltatec.Serialization.Serializers;
 using Xunit;
 
 namespace Veltatec.Tests
@@ -203,6 +205,14 @@ namespace Veltatec.Tests
                 var p = new ProdutoTeste();
                 Assert.Equal(new[] { "F2" }, em.GetAll(p, DetachedCriteria.New(() => p.Grupo == frios)).Cast<ProdutoTeste>().Select(x => x.Codigo).ToArray());
             }
+        }
+
+        [Fact]
+        public void SequentialSerializerRoundTripsAnEntity()
+        {
+            var serializer = SerializerFactory.CreateSerializer(SerializationType.Sequential);
+            var lido = serializer.Deserialize<GrupoTeste>(serializer.Serialize(new GrupoTeste { Id = 4, Descricao = "Frios" }));
+            Assert.Equal((4, "Frios"), (lido.Id, lido.Descricao));
         }
 
         [Fact]
