@@ -307,8 +307,8 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
 
                     produtoImagem.Imagem = imagem;
                     // The image and the product's checksum are saved in one transaction, so they
-                    // change together or not at all. Any exception rolls both back and is not
-                    // rethrown, so the caller gets no signal that the save failed.
+                    // change together or not at all. Any exception rolls both back and is
+                    // rethrown, so the caller learns that the save failed.
                     em.Save(produtoImagem, () => produtoImagem.ProdutoId, () => produtoImagem.Imagem);
 
                     // NewLoaded builds a product object from the id alone, and only ImagemChecksum
@@ -322,6 +322,7 @@ namespace PelnoDex.PDV.Business.Cadastros.Produto
                 catch
                 {
                     em.RollbackTransaction();
+                    throw;
                 }
             }
         }
