@@ -75,7 +75,7 @@ namespace PelnoDex.Tests
             var renderer = new PhoneRenderer();
 
             Assert.Equal("(41) 3456-7890", renderer.Renderize("4134567890"));
-            Assert.Equal("(41) 9876-54321", renderer.Renderize("(41) 98765-4321"));
+            Assert.Equal("(41) 98765-4321", renderer.Renderize("(41) 98765-4321"));
             Assert.Equal("(41) 3456-7890", renderer.Renderize(4134567890L));
             Assert.Null(renderer.Renderize(""));
             Assert.Equal("''", renderer.Encapsulate(""));
