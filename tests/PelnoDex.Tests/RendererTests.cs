@@ -47,6 +47,12 @@ namespace PelnoDex.Tests
         }
 
         [Fact]
+        public void DecimalOrIntegerLeavesANullCellEmpty()
+        {
+            Assert.Equal("", new DecimalFlexOrIntegerRenderer().Renderize(null));
+        }
+
+        [Fact]
         public void CpfAndCnpjAreMaskedByTheirDigitCount()
         {
             var renderer = new CpfCnpjRenderer();
