@@ -88,6 +88,14 @@ namespace PelnoDex.Tests
         }
 
         [Fact]
+        public void TheImageColumnPassesItsClassToTheClientRenderer()
+        {
+            var renderer = new ImageRenderer { ImageClass = "icone-ok" };
+
+            Assert.Contains("store, 'icone-ok', ", renderer.ClientRendererFunction());
+        }
+
+        [Fact]
         public void BooleansReadSimOrNao()
         {
             var renderer = new BooleanRendererPtBr();
