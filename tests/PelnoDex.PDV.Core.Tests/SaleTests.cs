@@ -151,6 +151,18 @@ namespace PelnoDex.PDV.Core.Tests
         }
 
         [Fact]
+        public void ProductFoundByALetteredReference()
+        {
+            PdvFixture.Run("INSERT IGNORE INTO TbCad_ProdutoReferencia (cProduto, Referencia) VALUES (10, 'ARZ-5KG')");
+
+            var achados = ProdutoBusiness.GetProdutosByReferencia(PdvFixture.NewEm(), "ARZ-5KG", 1);
+            Assert.Equal(10, achados.Single().Id);
+
+            // A code that is no id, barcode or reference finds nothing.
+            Assert.Empty(ProdutoBusiness.GetProdutosByReferencia(PdvFixture.NewEm(), "XYZ-1", 1));
+        }
+
+        [Fact]
         public void CancelASale()
         {
             AbrirRegistradora();
