@@ -4,6 +4,7 @@ using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Cadastros.Produto;
+using PelnoDex.PDV.Business.Operacoes.Atendimento;
 using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
@@ -190,6 +191,20 @@ namespace PelnoDex.PDV.Core.Tests
 
             Assert.Equal(double.Parse(nfe1.NumeroNf) + 1, double.Parse(nfe2.NumeroNf));
             Assert.Equal(nfe2.NumeroNf, NfeBusiness.GetNfceUltimoNumero().ToString());
+        }
+
+        [Fact]
+        public void DroppingASalesBillingsKeepsThoseOfAnotherOrderType()
+        {
+            PdvFixture.Run(
+                "INSERT INTO TbOpr_AtendimentoFaturamTemp (cAtendimentoFaturamento, cAtendimento, Tipo, Valor) VALUES (1, 77, 0, 10), (1, 77, 1, 10)",
+                "INSERT INTO TbOpr_AtendimentoFatParcTemp (cAtendimentoFaturamentoParcela, cAtendimentoFaturamento, cAtendimento, Tipo, Valor) VALUES (1, 1, 77, 0, 10), (1, 1, 77, 1, 10)");
+
+            // A sale from order 77 of the sale type drops the billing of that type only.
+            AtendimentoBusiness.ExcluirAtendimentoFaturamentos(new VendaVO { PreVendaId = 77, Tipo = VendaTipoEnum.Venda });
+
+            var restantes = PdvFixture.NewEm().GetDataTable("SELECT Tipo FROM TbOpr_AtendimentoFatParcTemp WHERE cAtendimento = 77");
+            Assert.Equal((int)PreVendaTipoEnum.PreVenda, Convert.ToInt32(restantes.Rows.Cast<System.Data.DataRow>().Single()["Tipo"]));
         }
 
         [Fact]
