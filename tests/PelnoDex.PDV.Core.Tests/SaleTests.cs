@@ -7,6 +7,7 @@ using PelnoDex.PDV.Business.Cadastros.Produto;
 using PelnoDex.PDV.Business.Operacoes.Atendimento;
 using PelnoDex.PDV.Business.Operacoes.Financeiro;
 using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Domain.Entities.Operacao.NFe;
 using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using Xunit;
@@ -205,6 +206,15 @@ namespace PelnoDex.PDV.Core.Tests
 
             var restantes = PdvFixture.NewEm().GetDataTable("SELECT Tipo FROM TbOpr_AtendimentoFatParcTemp WHERE cAtendimento = 77");
             Assert.Equal((int)PreVendaTipoEnum.PreVenda, Convert.ToInt32(restantes.Rows.Cast<System.Data.DataRow>().Single()["Tipo"]));
+        }
+
+        [Fact]
+        public void AnNfceOfAnotherNumberIsNotTheSales()
+        {
+            var venda = new VendaVO { Modelo = "65", Serie = "1", NumeroNf = 100 };
+
+            NfeBusiness.ChecarSeNFePercenteAVenda(venda, new NfeVO { Modelo = "65", Serie = "1", NumeroNf = "100" });
+            Assert.Throws<InvalidOperationException>(() => NfeBusiness.ChecarSeNFePercenteAVenda(venda, new NfeVO { Modelo = "65", Serie = "1", NumeroNf = "101" }));
         }
 
         [Fact]
