@@ -202,8 +202,8 @@ namespace PelnoDex.PDV.Forms.Venda
                 lblValorLivre.Text = FormaterUtils.FormatNumber(ValorTotalLivre);
                 lblDescontoMaximo.Text = "(" + FormaterUtils.FormatDecimalOrInteger(descontoMaximoPercentual, culture) + "%) " + FormaterUtils.FormatNumber(descontoMaximoValor);
 
-                txtSubTotal.Text = ValorTotal.ToString();
-                txtValorNegociavel.Text = ValorTotalLivre.ToString();
+                txtSubTotal.Text = ValorTotal.ToString(culture);
+                txtValorNegociavel.Text = ValorTotalLivre.ToString(culture);
 
                 // The negotiable field is only needed when some value is blocked. When everything
                 // is free it would just repeat the sale total.
@@ -352,7 +352,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 }
                 else
                 {
-                    txtSubTotal.Text = subTotalValor.ToString();
+                    txtSubTotal.Text = subTotalValor.ToString(culture);
                 }
 
                 decimal valorNegociavel = MathUtils.RoundD(totalNegociavel - descontoValor);
@@ -362,7 +362,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 }
                 else
                 {
-                    txtValorNegociavel.Text = valorNegociavel.ToString();
+                    txtValorNegociavel.Text = valorNegociavel.ToString(culture);
                 }
 
                 RefreshFields();
@@ -394,16 +394,16 @@ namespace PelnoDex.PDV.Forms.Venda
                 {
                     descontoValor = MathUtils.RoundD(totalNegociavel - valorNegociavel);
 
-                    txtDesconto.Text = descontoValor.ToString();
+                    txtDesconto.Text = descontoValor.ToString(culture);
                 }
                 else
                 {
                     descontoValor = totalNegociavel - valorNegociavel;
 
-                    txtDesconto.Text = FinancialsUtils.GetPercentualValue(totalNegociavel, descontoValor).ToString();
+                    txtDesconto.Text = FinancialsUtils.GetPercentualValue(totalNegociavel, descontoValor).ToString(culture);
                 }
 
-                txtSubTotal.Text = (ValorTotal - descontoValor).ToString();
+                txtSubTotal.Text = (ValorTotal - descontoValor).ToString(culture);
 
                 RefreshFields();
             }
@@ -424,7 +424,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 if (subTotalValor > ValorTotal)
                 {
                     txtDesconto.Text = "0";
-                    txtValorNegociavel.Text = ValorTotalLivre.ToString();
+                    txtValorNegociavel.Text = ValorTotalLivre.ToString(culture);
                     return;
                 }
 
@@ -440,7 +440,7 @@ namespace PelnoDex.PDV.Forms.Venda
                         descontoValor = GetTotalNegociavelValor();
                     }
 
-                    txtDesconto.Text = descontoValor.ToString();
+                    txtDesconto.Text = descontoValor.ToString(culture);
                 }
                 else
                 {
@@ -451,11 +451,11 @@ namespace PelnoDex.PDV.Forms.Venda
                         descontoValor = GetTotalNegociavelValor();
                     }
 
-                    txtDesconto.Text = FinancialsUtils.GetPercentualValue(GetTotalNegociavelValor(), descontoValor).ToString();
+                    txtDesconto.Text = FinancialsUtils.GetPercentualValue(GetTotalNegociavelValor(), descontoValor).ToString(culture);
                 }
 
                 // The negotiable field is derived after the cap, so it never goes below 0 here.
-                txtValorNegociavel.Text = (GetTotalNegociavelValor() - descontoValor).ToString();
+                txtValorNegociavel.Text = (GetTotalNegociavelValor() - descontoValor).ToString(culture);
 
                 RefreshFields();
             }
@@ -553,7 +553,7 @@ namespace PelnoDex.PDV.Forms.Venda
                     return;
                 }
 
-                txtDesconto.Text = descontoValor.ToString();
+                txtDesconto.Text = descontoValor.ToString(culture);
 
                 RefreshFields();
             }
@@ -581,7 +581,7 @@ namespace PelnoDex.PDV.Forms.Venda
                 {
                     ShowWarning(MethodInfo.GetCurrentMethod(), "Subtotal '" + txtSubTotal.Text + "' inválido.");
                     txtDesconto.Text = "0";
-                    txtSubTotal.Text = ValorTotal.ToString();
+                    txtSubTotal.Text = ValorTotal.ToString(culture);
                     txtSubTotal.Focus();
                     txtSubTotal.SelectAll();
                     return;
@@ -673,7 +673,7 @@ namespace PelnoDex.PDV.Forms.Venda
                             // On refusal, the subtotal falls back to the minimum, and the subtotal
                             // Leave handler is reused to bring the discount and negotiable fields
                             // back in line with it.
-                            txtSubTotal.Text = SubTotalMinimo.ToString();
+                            txtSubTotal.Text = SubTotalMinimo.ToString(culture);
                             TxtSubTotal_Leave(txtSubTotal, e);
                             txtDesconto.Focus();
                             txtDesconto.SelectAll();
