@@ -55,7 +55,7 @@ namespace PelnoDex.PDV.Gui.Panels
 
         #region property
         /// <summary>
-        /// Receives product id, tile image, and for a scale label the product (with PrecoVenda set
+        /// Receives product id, tile image, and for a scale label the product (with PrecoTabela set
         /// to the label value) and weighed quantity; both last arguments are null for a plain tile
         /// click.
         /// </summary>
@@ -493,9 +493,9 @@ namespace PelnoDex.PDV.Gui.Panels
                         // like ordinary input.
                         if (produto != null)
                         {
-                            // The price read from the label replaces the sale price of the
-                            // returned product.
-                            produto.PrecoVenda = valor;
+                            // The price read from the label replaces the table price of the
+                            // returned product, the price the order is charged at.
+                            produto.PrecoTabela = valor;
 
                             result.Produto = produto;
                             result.Quantidade = quantidade;
