@@ -106,6 +106,8 @@ namespace PelnoDex.PDV.Helpers
 				}
 
 				imgBytes = ProdutoBusiness.GetImagem(produto);
+				if (imgBytes != null)
+					return Image.FromStream(new MemoryStream(imgBytes));
 			}
 
 			if (imgBytes == null)
@@ -156,6 +158,8 @@ namespace PelnoDex.PDV.Helpers
 				}
 
 				imgBytes = ProdutoGrupoBusiness.GetImagem(grupo);
+				if (imgBytes != null)
+					return Image.FromStream(new MemoryStream(imgBytes));
 			}
 
 			if (imgBytes == null)
