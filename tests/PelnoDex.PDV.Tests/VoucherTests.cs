@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using PelnoDex.PDV.Business.BusinessArgs;
+using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Forms.Pagamento;
 using PelnoDex.PDV.Helpers;
@@ -71,6 +73,40 @@ namespace PelnoDex.PDV.Tests
             var xml = NfeBusiness.GetNFe(venda).XmlProcessoNFe;
             Assert.Contains("<tPag>05</tPag><vPag>20.00</vPag>", xml);
             Assert.Contains("<tPag>01</tPag><vPag>30.00</vPag>", xml);
+        }
+
+        [Fact]
+        public void AVoucherUsedAgainInTheSameSaleGivesOnlyWhatIsLeftOfIt()
+        {
+            var venda = Terminal.IniciarVenda();
+            Terminal.Vender(venda, "10", 2);
+            VendaBusiness.SubTotalizarVenda(venda);
+
+            // 15.00 of the voucher's 20.00 already paid on this sale, as the payment panel records it.
+            using (var em = PdvFixture.NewEm())
+            {
+                em.BeginTransaction();
+                var forma = FinanceiroFormaPagamentoBusiness.GetFormaPagamentoById(em, 8);
+                VendaBusiness.IncluirVendaPagamento(new IncluiVendaPagamentoBusinessArgs
+                {
+                    EntityManager = em, Venda = venda, ValorDocumento = 15m, ValorPagamento = 15m, QuantidadeParcelas = 1,
+                    FormaPagamento = forma, MeioPagamentoTroco = forma.MeioPagamento, IdOrigemControle = "0012",
+                    ClienteConsumidorId = PelnoDex.PDV.Config.AppConfig.Ambiente.ClienteConsumidorId, PodeIdentificarConsumidor = true
+                });
+                em.CommitTransaction();
+            }
+
+            // The same voucher again: only the 5.00 left of it is taken.
+            var avisos = Painel.Pagar(venda, "Vale", form =>
+            {
+                if (!(form is FrmPagamentoVale))
+                    return false;
+                Painel.Campo<PTextBox>(form, "txtControle").Text = "0012";
+                return true;
+            });
+            Assert.Empty(avisos);
+            using (var em = PdvFixture.NewEm())
+                Assert.Equal(new[] { 15m, 5m }, VendaBusiness.GetVendaPagamentoCollection(em, venda).Select(p => p.Valor).OrderByDescending(v => v));
         }
 
         [Fact]
