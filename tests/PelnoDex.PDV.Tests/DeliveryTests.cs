@@ -68,8 +68,9 @@ namespace PelnoDex.PDV.Tests
                     Tela.NaTela(() => typeof(FrmMain).GetMethod("GerarVendaDelivery", Tela.Privado).Invoke(Global.FrmMain, new object[] { pedidoAceito }));
                     for (var i = 0; i < 300 && (Global.Venda?.DeliveryPedidoId != pedidoAceito.PedidoId || !ReceiveData.PodeReceber); i++)
                         await Task.Delay(100);
-                    // The operator only answers the CPF question (none given): no error is shown.
-                    Assert.Equal(new[] { "CPF na Nota" }, avisos);
+                    // The CPF question is off (the terminal's default), so it is not asked, and no
+                    // error is shown.
+                    Assert.Empty(avisos);
                     var venda = Global.Venda;
                     Assert.Equal(pedidoAceito.PedidoId, venda.DeliveryPedidoId);
                     VendaBusiness.SubTotalizarVenda(venda);

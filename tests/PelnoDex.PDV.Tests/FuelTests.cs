@@ -27,7 +27,7 @@ namespace PelnoDex.PDV.Tests
             Terminal.Entrar();
 
             // The fuel tab's confirmation: the delivery taken from the pump table, then sold.
-            // The sale opens asking for a CPF on the receipt; the operator gives none.
+            // Any warning shown while the sale opens is confirmed (the CPF question is off).
             Tela.ConfirmarAvisos();
             var abastecimentos = AbastecimentoHelper.ReceiveAndGetAbastecimentoTempCollection(new[] { 1d });
             Tela.NaPanelPdv("EfetuarVendaAbastecimentosTask", abastecimentos);
