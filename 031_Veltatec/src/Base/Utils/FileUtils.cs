@@ -78,8 +78,8 @@ namespace Veltatec.Base.Utils
                 {
                     throw (new IOException(string.Format("Resource '{0}' não encontrado.", resourceName)));
                 }
-                // Bytes above 0x7F become '?' unless a byte order mark switches the encoding.
-                using (var sr = new StreamReader(stream, Encoding.ASCII))
+                // Read as UTF-8 unless a byte order mark names another encoding.
+                using (var sr = new StreamReader(stream, Encoding.UTF8))
                 {
                     string s;
                     // Lines are rewritten with Environment.NewLine, normalizing endings and adding
