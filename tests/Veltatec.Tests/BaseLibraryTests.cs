@@ -75,6 +75,13 @@ namespace Veltatec.Tests
             Assert.True("123e4567-e89b-12d3-a456-426614174000".ValidarChaveAleatoriaPix());
             Assert.False("123e4567-e89b-12d3-a456-42661417400!".ValidarChaveAleatoriaPix());
         }
+
+        [Fact]
+        public void GeneratedCpfsPassTheirOwnCheck()
+        {
+            for (var codigo = 1; codigo <= 30; codigo++)
+                Assert.True(DocumentoUtils.GerarCpf(codigo).ValidarCpf(), DocumentoUtils.GerarCpf(codigo));
+        }
     }
 
     public class FormatAndConvertTests
