@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using Veltatec.Base.Logger;
 using Veltatec.Base.Utils;
 using Veltatec.Base.Validators;
@@ -107,6 +108,14 @@ namespace Veltatec.Tests
             Assert.Equal(12.75m, "12.75".ToDecimal());
             Assert.Equal(0m, "".ToDecimal());
             Assert.Equal(42, "42".ToInteger());
+        }
+
+        [Fact]
+        public void OnlyDateKeepsDayAndMonthInAnyCulture()
+        {
+            var data = new DateTime(2024, 3, 25, 14, 30, 0);
+            Assert.Equal(new DateTime(2024, 3, 25), data.OnlyDate(new CultureInfo("en-US")));
+            Assert.Equal(new DateTime(2024, 3, 25), data.OnlyDate(new CultureInfo("pt-BR")));
         }
     }
 
