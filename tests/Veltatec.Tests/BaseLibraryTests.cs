@@ -117,6 +117,12 @@ namespace Veltatec.Tests
             Assert.Equal(new DateTime(2024, 3, 25), data.OnlyDate(new CultureInfo("en-US")));
             Assert.Equal(new DateTime(2024, 3, 25), data.OnlyDate(new CultureInfo("pt-BR")));
         }
+
+        [Fact]
+        public void Base64KeepsAccentedText()
+        {
+            Assert.Equal("Ana Lúcia, São Paulo", "Ana Lúcia, São Paulo".EncodeToBase64().DecodeFrom64());
+        }
     }
 
     public class EncryptAndCompressTests
