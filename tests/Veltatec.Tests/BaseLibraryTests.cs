@@ -145,6 +145,12 @@ namespace Veltatec.Tests
             Assert.Equal(texto, zipado.UnZip());
             Assert.Equal(texto, texto.ZipToBase64String().UnZipFromBase64String());
         }
+
+        [Fact]
+        public void DataThatIsNotZippedIsRefused()
+        {
+            Assert.ThrowsAny<Exception>(() => System.Text.Encoding.UTF8.GetBytes("texto sem compressão").UnZip());
+        }
     }
 
     public class LoggerTests
