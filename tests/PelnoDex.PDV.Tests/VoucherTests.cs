@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using PelnoDex.PDV.Business.BusinessArgs;
 using PelnoDex.PDV.Business.Cadastros.Financeiro;
 using PelnoDex.PDV.Business.Operacoes.Venda;
+using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Forms.Pagamento;
 using PelnoDex.PDV.Helpers;
 using PelnoDex.PDV.Utils;
@@ -57,13 +59,7 @@ namespace PelnoDex.PDV.Tests
             VendaBusiness.SubTotalizarVenda(venda);
 
             // The operator types the voucher's number; its 20.00 left at the back office is taken.
-            var avisos = Painel.Pagar(venda, "Vale", form =>
-            {
-                if (!(form is FrmPagamentoVale))
-                    return false;
-                Painel.Campo<PTextBox>(form, "txtControle").Text = "0012";
-                return true;
-            });
+            var avisos = PagarComVale0012(venda);
             Assert.Empty(avisos);
             using (var em = PdvFixture.NewEm())
                 Assert.Equal(("0012", 20m), VendaBusiness.GetVendaPagamentoCollection(em, venda).Select(p => (p.IdOrigemControle, p.Valor)).Single());
@@ -97,13 +93,7 @@ namespace PelnoDex.PDV.Tests
             }
 
             // The same voucher again: only the 5.00 left of it is taken.
-            var avisos = Painel.Pagar(venda, "Vale", form =>
-            {
-                if (!(form is FrmPagamentoVale))
-                    return false;
-                Painel.Campo<PTextBox>(form, "txtControle").Text = "0012";
-                return true;
-            });
+            var avisos = PagarComVale0012(venda);
             Assert.Empty(avisos);
             using (var em = PdvFixture.NewEm())
                 Assert.Equal(new[] { 15m, 5m }, VendaBusiness.GetVendaPagamentoCollection(em, venda).Select(p => p.Valor).OrderByDescending(v => v));
@@ -125,6 +115,18 @@ namespace PelnoDex.PDV.Tests
             });
 
             Assert.Contains(avisos, a => a.Contains("Controle '99' inválido."));
+        }
+
+        // The operator picks Vale and types the voucher's number 0012.
+        private static List<string> PagarComVale0012(VendaVO venda)
+        {
+            return Painel.Pagar(venda, "Vale", form =>
+            {
+                if (!(form is FrmPagamentoVale))
+                    return false;
+                Painel.Campo<PTextBox>(form, "txtControle").Text = "0012";
+                return true;
+            });
         }
     }
 }
