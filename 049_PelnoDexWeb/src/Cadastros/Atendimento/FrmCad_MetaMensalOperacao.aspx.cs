@@ -33,8 +33,8 @@ namespace PelnoDex.Web.Cadastros.Atendimento
         }
 
         /// <summary>
-        /// The thrown error is caught here and shown to the user instead of propagating, so this
-        /// handler reports an invalid month but does not itself abort the save.
+        /// The thrown error is caught here, shown to the user and cancels the save, so an invalid
+        /// month is not stored.
         /// </summary>
         private void Master_OnValidateFormFields(ValidateFormFieldsEventArgs args)
         {
@@ -52,6 +52,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             catch (Exception e)
             {
                 ControlUtils.ShowApplicationError(e.Message);
+                args.IsCanceled = true;
             }
             
         }
