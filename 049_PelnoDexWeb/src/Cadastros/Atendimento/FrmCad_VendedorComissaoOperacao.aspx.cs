@@ -257,9 +257,9 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                 }
 
                 VendedorComissaoNivelVO nivelVO = new VendedorComissaoNivelVO();
-                // Counts use VendedorComissao.Id, which is only set when the page loaded an
-                // existing plan or btnLancarComissao ran in this same request; the hidden-key
-                // check above is what guarantees a plan was launched.
+                // Counts use VendedorComissao.Id, so the plan is loaded from the hidden key first;
+                // the hidden-key check above is what guarantees a plan was launched.
+                LoadVendedorComissao();
                 int countNivel = EntityUtils.Count(nivelVO,
                     ExpressionList.New(() => nivelVO.Id)
                     , DetachedCriteria.New(() => nivelVO.VendedorComissao.Id == VendedorComissao.Id)
@@ -475,6 +475,8 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
         private void ExcluirTodosVendedores()
         {
+            LoadVendedorComissao();
+
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 try
                 {
@@ -538,6 +540,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
 
                 // VendedorComissao is not kept between requests, so its key is set again from the
                 // hidden field after the delete.
+                VendedorComissao = new VendedorComissaoVO();
                 ManagedEntityUtils.SetPrimaryKey(VendedorComissao,
                     FormaterUtils.FormatString(hiddenVendedorComissaoPrimaryKey.StatelessValue));
 
@@ -771,6 +774,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
                     }
                 }
 
+                VendedorComissao = new VendedorComissaoVO();
                 ManagedEntityUtils.SetPrimaryKey(VendedorComissao,
                     FormaterUtils.FormatString(hiddenVendedorComissaoPrimaryKey.StatelessValue));
 
