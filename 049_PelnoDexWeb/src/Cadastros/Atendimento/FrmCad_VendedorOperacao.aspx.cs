@@ -157,7 +157,7 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             this.cadPessoaFisica.FatherEntityId = vendedor.Id;
             this.cadPessoaFisica.FillForm(vendedor.PessoaFisica);
 
-            this.txtSenha.Text = EncryptUtils.Decrypt(vendedor.Senha);
+            this.txtSenha.Text = string.Empty;
             vendedor.SetTextValue(this.cadPessoaFisica.txtCodigo);
             this.cbxIsFrentistaPostoCombustivel.Checked = vendedor.IsFrentistaPostoCombustivel;
             this.txtIdentificacaoPostoCombustivel.Text = vendedor.IdentificacaoPostoCombustivel;
@@ -217,7 +217,8 @@ namespace PelnoDex.Web.Cadastros.Atendimento
             }
 
             vendedor.PessoaFisica = this.cadPessoaFisica.FillEntity(args.EntityManager, vendedor.PessoaFisica, args.Operation);
-            vendedor.Senha = EncryptUtils.Encrypt(this.txtSenha.Text);
+            if (args.Operation.Equals(Operation.Insert) || !string.IsNullOrEmpty(this.txtSenha.Text))
+                vendedor.Senha = EncryptUtils.Encrypt(this.txtSenha.Text);
             vendedor.IsFrentistaPostoCombustivel = this.cbxIsFrentistaPostoCombustivel.Checked;
             vendedor.IdentificacaoPostoCombustivel = this.txtIdentificacaoPostoCombustivel.Text;
             vendedor.ComissaoPorcentagem = this.txtComissao.GetDecimalValue();
