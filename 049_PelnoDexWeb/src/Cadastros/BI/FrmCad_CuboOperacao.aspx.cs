@@ -123,8 +123,8 @@ namespace PelnoDex.Web.Cadastros.BI
 		{
 			try
 			{
-				CertificadoDigitalVO entityInstance = (CertificadoDigitalVO)args.EntityInstance;
-				this.cmbCubo.SetTextValue(entityInstance.Serial);
+				CuboVO entityInstance = (CuboVO)args.EntityInstance;
+				this.cmbCubo.SetTextValue(entityInstance.Nome);
 				args.IsOperationOk = true;
 			}
 			catch
