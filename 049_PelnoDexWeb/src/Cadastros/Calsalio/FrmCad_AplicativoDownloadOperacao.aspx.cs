@@ -106,6 +106,12 @@ namespace PelnoDex.Web.Cadastros.Calsalio
                     {
                         Directory.CreateDirectory(this.Server.MapPath(@"~/Aplicativos"));
 
+                        if (!ExtensaoPermitida(Path.GetExtension(this.txtAplicativoFileUpload.PostedFile.FileName)))
+                        {
+                            ControlUtils.ShowApplicationError("Tipo de arquivo não permitido.");
+                            return;
+                        }
+
                         if (!string.IsNullOrEmpty(arquivo.Path))
                         {
                             if (File.Exists(this.Server.MapPath($@"~/{ @"Aplicativos" }/{ arquivo.Path }")))
@@ -116,7 +122,7 @@ namespace PelnoDex.Web.Cadastros.Calsalio
 
                         string nomeAplicativo = this.txtAplicativoFileUpload.PostedFile.FileName;
 
-                        nomeAplicativo = EncryptUtils.EncryptMd5(nomeAplicativo) + extensaoArquivo;
+                        nomeAplicativo = EncryptUtils.EncryptMd5(nomeAplicativo + Guid.NewGuid().ToString()) + extensaoArquivo;
 
                         string pathAplicativo = this.Server.MapPath($@"~/{ @"Aplicativos" }/{ nomeAplicativo }");
 
@@ -160,6 +166,17 @@ namespace PelnoDex.Web.Cadastros.Calsalio
         }
 
         #endregion
+
+        private static bool ExtensaoPermitida(string extensao)
+        {
+            string[] bloqueadas = { ".aspx", ".ascx", ".ashx", ".asmx", ".asax", ".asa", ".asp", ".axd", ".cer", ".cdx", ".config", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".xamlx", ".idc", ".php", ".cs", ".vb" };
+            if (string.IsNullOrEmpty(extensao))
+                return true;
+            for (int i = 1; i < extensao.Length; i++)
+                if (!char.IsLetterOrDigit(extensao[i]))
+                    return false;
+            return Array.IndexOf(bloqueadas, extensao.ToLowerInvariant()) < 0;
+        }
 
         /// <summary>
         /// Propriedade que obtém o master page.
