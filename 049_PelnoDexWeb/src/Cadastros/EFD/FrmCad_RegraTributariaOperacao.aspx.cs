@@ -281,8 +281,8 @@ namespace PelnoDex.Web.Cadastros.EFD
 
             // imposto saída - informações específicas para o bloco E
             EfdSpedIcmsTabela5_2VO efdSpedIcmsTabela5_2 = new EfdSpedIcmsTabela5_2VO();
-            // This field is bound to the benefit code on the rule. Its value is not read in the
-            // fill, save or validation handlers.
+            // This field is bound to the benefit code on the rule. Its value is copied in the
+            // fill and save handlers and is not read in the validation handlers.
             txtTabelaSPEDIcms5_2.SetDataColumn(() => regraTributaria.CodigoBeneficioIcmsTabela5_2Saida);
             txtTabelaSPEDIcms5_2.DefaultTextControl = txtTabelaSPEDIcms5_2Descricao;
             // This lookup URL is a bare page name with no "~/" path, unlike the other lookups
@@ -567,6 +567,9 @@ namespace PelnoDex.Web.Cadastros.EFD
             // imposto saída - aba outras regras
             chkIsUsarIcmsComoCreditoIcmsStZerarIcmsSaida.SetValue(regraTributaria.IsUsarIcmsComoCreditoIcmsStZerarIcmsSaida);
 
+            // imposto saída - informações específicas para o bloco E
+            txtTabelaSPEDIcms5_2.SetTextValue(regraTributaria.CodigoBeneficioIcmsTabela5_2Saida);
+
 
             // cfop
             txtCfopSaidaFora.SetTextValue(regraTributaria.CfopSaidaFora);
@@ -640,6 +643,10 @@ namespace PelnoDex.Web.Cadastros.EFD
                 if (StringUtils.IsEmpty(txtRegraDevolucao.Text) == false)
                 {
                     regraTributaria.IdRegraTributariaDevolucao = txtRegraDevolucao.Text.ToDouble();
+                }
+                else
+                {
+                    regraTributaria.IdRegraTributariaDevolucao = null;
                 }
 
                 // These lookups return the selected RegraTributariaVO, or nothing when they are
@@ -782,6 +789,9 @@ namespace PelnoDex.Web.Cadastros.EFD
 
                 // aba outras regras
                 regraTributaria.SetEntityValue(chkIsUsarIcmsComoCreditoIcmsStZerarIcmsSaida);
+
+                // informações específicas para o bloco E
+                regraTributaria.SetEntityValue(txtTabelaSPEDIcms5_2);
 
 
                 // cfop
