@@ -112,8 +112,8 @@ namespace PelnoDex.Web.Cadastros.EFD.Tabelas
             {
                 // A new row takes the operation code's Id, so the two stay one-to-one.
                 cfopParametros.Id = cfop.Id;
-                cfopParametros.IsPrecoCusto = false;
-                cfopParametros.IsPrecoCompra = false;
+                cfopParametros.IsPrecoCusto = !this.rdPrecoCompra.Checked && this.rdPrecoCusto.Checked;
+                cfopParametros.IsPrecoCompra = this.rdPrecoCompra.Checked;
             }
 
             args.EntityManager.Save(cfopParametros);
