@@ -269,11 +269,12 @@ namespace PelnoDex.Web.Cadastros.Estoque
             if (args.Operation.Equals(global::Veltatec.Data.Framework.Enum.Operation.Update))
             {
                 var produto = fichaTecnicaProducao.Produto;
+                var fichaId = fichaTecnicaProducao.Id;
                 // Counts sheets with the same product id and a different id; any count above zero
                 // rejects the save before anything is written.
                 var exists = EntityUtils.Count(args.EntityManager, fichaTecnicaProducao, ExpressionList.New(() => fichaTecnicaProducao.Id),
                                                 DetachedCriteria.New(() => fichaTecnicaProducao.Produto.Id == produto.Id,
-                                                                     () => fichaTecnicaProducao.Id != fichaTecnicaProducao.Id)) > 0;
+                                                                     () => fichaTecnicaProducao.Id != fichaId)) > 0;
 
                 if (exists)
                 {
