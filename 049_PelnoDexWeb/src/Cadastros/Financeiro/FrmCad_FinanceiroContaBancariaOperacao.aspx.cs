@@ -220,12 +220,12 @@ namespace PelnoDex.Web.Cadastros.Financeiro
         {
             if (txtAgencia.Text.IsEmpty())
             {
-                args.IsCanceled = false;
+                args.IsCanceled = true;
                 ControlUtils.ShowMessageBox("O campo Agência deve ser preenchido.");
             }
             else if (txtConta.Text.IsEmpty())
             {
-                args.IsCanceled = false;
+                args.IsCanceled = true;
                 ControlUtils.ShowMessageBox("O campo Número da Conta deve ser preenchido.");
             }
             else
