@@ -503,6 +503,7 @@ namespace PelnoDex.Web.Cadastros.PostoCombustivel
                 {
                     // The bomba is refetched by key and then overwritten with the form values, so
                     // every other stored field keeps its database value.
+                    this.PostoCombustivelBomba = new PostoCombustivelBombaVO();
                     ManagedEntityUtils.SetPrimaryKey<PostoCombustivelBombaVO>(this.PostoCombustivelBomba, FormaterUtils.FormatString(hiddenBombaPrimaryKey.StatelessValue));
                     this.PostoCombustivelBomba = EntityUtils.FillEntity(this.PostoCombustivelBomba);
 
