@@ -1078,6 +1078,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             tributacaoArgs.ImpostoIcmsCreditoStPercentual = txtAliquotaIcmsStCreditoEntradaPercentual.GetDecimalValue();
             tributacaoArgs.ImpostoIcmsStPercentual = txtAliquotaIcmsStEntradaPercentual.GetDecimalValue();
             tributacaoArgs.ImpostoIcmsStValor = txtAliquotaIcmsStEntradaValor.GetDecimalValue();
+            tributacaoArgs.ImpostoFcpStValor = txtFcpStEntradaValor.GetDecimalValue();
             tributacaoArgs.ImpostoMvaStPercentual = txtMvaEntradaPercentual.GetDecimalValue();
             tributacaoArgs.ImpostoPautaValor = txtPautaEntradaValor.GetDecimalValue();
             tributacaoArgs.ImpostoIpiPercentual = txtAliquotaIpiEntradaPercentual.GetDecimalValue();
@@ -1137,8 +1138,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             txtAliquotaIcmsStEntradaValor.SetTextValue(tributacaoResult.ImpostoIcmsStValor);
             txtMvaEntradaValor.SetTextValue(tributacaoResult.ImpostoMvaStValor);
             // As in the client script, pauta and FCP-ST are echoed from the arguments instead of
-            // the result. Note that ImpostoFcpStValor is never assigned from the form above, so it
-            // is whatever TributacaoArgs defaults it to.
+            // the result.
             txtPautaEntradaValor.SetTextValue(tributacaoArgs.ImpostoPautaValor);
             txtFcpStEntradaValor.SetTextValue(tributacaoArgs.ImpostoFcpStValor);
             txtAliquotaIpiEntradaValor.SetTextValue(tributacaoResult.ImpostoIpiValor);
@@ -1242,6 +1242,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             txtAliquotaIcmsEntradaPercentual.SetTextValue(formacaoPreco.AliquotaIcmsEntradaPercentual);
             txtIcmsDesoneradoEntradaPercentual.SetTextValue(formacaoPreco.IcmsDesoneradoEntradaPercentual);
             txtAliquotaReducaoIcmsEntradaPercentual.SetTextValue(formacaoPreco.AliquotaReducaoIcmsEntradaPercentual);
+            txtAliquotaReducaoIcmsStEntradaPercentual.SetTextValue(formacaoPreco.AliquotaReducaoIcmsStEntradaPercentual);
             txtAliquotaIcmsStEntradaPercentual.SetTextValue(formacaoPreco.AliquotaIcmsStEntradaPercentual);
             txtMvaEntradaPercentual.SetTextValue(formacaoPreco.MvaEntradaPercentual);
             txtAliquotaIpiEntradaPercentual.SetTextValue(formacaoPreco.AliquotaIpiEntradaPercentual);
@@ -1253,6 +1254,7 @@ namespace PelnoDex.Web.Cadastros.Produto
             txtAliquotaCppPercentual.SetTextValue(formacaoPreco.AliquotaCppSaidaPercentual);
             txtAliquotaIcmsSaidaPercentual.SetTextValue(formacaoPreco.AliquotaIcmsSaidaPercentual);
             txtAliquotaReducaoIcmsSaidaPercentual.SetTextValue(formacaoPreco.AliquotaReducaoIcmsSaidaPercentual);
+            txtAliquotaReducaoIcmsStSaidaPercentual.SetTextValue(formacaoPreco.AliquotaReducaoIcmsStSaidaPercentual);
             txtAliquotaIcmsStSaidaPercentual.SetTextValue(formacaoPreco.AliquotaIcmsStSaidaPercentual);
             txtMvaSaidaPercentual.SetTextValue(formacaoPreco.MvaSaidaPercentual);
             txtAliquotaIpiSaidaPercentual.SetTextValue(formacaoPreco.AliquotaIpiSaidaPercentual);
