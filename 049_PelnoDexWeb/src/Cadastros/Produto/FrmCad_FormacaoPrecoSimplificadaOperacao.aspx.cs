@@ -77,7 +77,7 @@ namespace PelnoDex.Web.Cadastros.Produto
                         new Expression<Func<object>>[]
                             {
                                 () => produtoEmbalagem.Id, () => produtoEmbalagem.Produto.Descricao,
-                                () => produtoEmbalagem.ProdutoUnidade.Sigla
+                                () => produtoEmbalagem.ProdutoUnidade.Sigla, () => produtoEmbalagem.PrecoCompra
                             }),
                     DetachedCriteria.NewFromKeys(produtoEmbalagem, PrimaryKey));
 
