@@ -685,8 +685,9 @@ namespace PelnoDex.Web.Cadastros.Produto
                 }
 
                 // The start date is compared with today's date at midnight, so a start date of
-                // today is accepted. Any earlier day is rejected.
-                if (DataAgendamento < DateTime.Now.Date)
+                // today is accepted. Any earlier day is rejected, unless the start-date box is
+                // disabled because the promotion has already started.
+                if (!txtDataAgendamento.Disabled && DataAgendamento < DateTime.Now.Date)
                 {
                     txtDataAgendamento.Focus();
                     throw new Exception("Data de Agendamento Menor que Data Atual.");
