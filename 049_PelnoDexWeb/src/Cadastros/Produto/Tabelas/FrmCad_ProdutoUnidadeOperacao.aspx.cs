@@ -23,6 +23,8 @@ namespace PelnoDex.Web.Cadastros.Produto.Tabelas
 
 			public new WMCadastroOperacao Master => (WMCadastroOperacao)base.Master;
 
+			private ProdutoUnidadeVO unidadeAtual;
+
 		#endregion
 
 		#region Methods
@@ -42,6 +44,7 @@ namespace PelnoDex.Web.Cadastros.Produto.Tabelas
 			private void Master_OnManualSaveEntity(Arguments.ManualOperationEventArgs args)
 			{
 				var produtoUnidadeVO = (ProdutoUnidadeVO)args.EntityInstance;
+				unidadeAtual = produtoUnidadeVO;
 				if (IsSiglaDuplicada(produtoUnidadeVO.Sigla.Trim()))
 				{
 					throw new Exception($"Há um cadastro com a mesma sigla! \nDescrição: {produtoUnidadeVO.Descricao} - Sigla: {produtoUnidadeVO.Sigla}");
@@ -63,9 +66,12 @@ namespace PelnoDex.Web.Cadastros.Produto.Tabelas
 				{
 					ProdutoUnidadeVO produtoUnidadeVO = new ProdutoUnidadeVO();
 					var produtosSigla = EntityUtils.GetAll(produtoUnidadeVO, DetachedCriteria.New(() => produtoUnidadeVO.Sigla == sigla));
-					if (produtosSigla.Count > 1)
+					foreach (ProdutoUnidadeVO produtoSigla in produtosSigla)
 					{
-						return true;
+						if (!Equals(produtoSigla.Id, unidadeAtual.Id))
+						{
+							return true;
+						}
 					}
 
 					return false;
