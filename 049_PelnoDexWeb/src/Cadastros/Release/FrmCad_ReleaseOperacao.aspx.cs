@@ -537,7 +537,7 @@ namespace PelnoDex.Web.Cadastros.Release
             txtDescricao.Disabled = false;
             txtObservacoes.Disabled = false;
             txtVersao.Disabled = true;
-            fileUpload.Disabled = true;
+            fileUpload.Disabled = Request.QueryString["Detalhar"] != null;
             btnConfirmar.Disabled = false;
         }
 
@@ -580,6 +580,7 @@ namespace PelnoDex.Web.Cadastros.Release
 
                 // Reloads the release from the database before applying form edits, so fields
                 // other than description and observations keep their stored values.
+                this.Release = new ReleaseVO();
                 this.Release.SetPrimaryKey(FormaterUtils.FormatString(this.hiddenReleasePrimaryKey.StatelessValue));
                 this.Release = EntityUtils.FillEntity(this.Release, null);
 
