@@ -116,13 +116,17 @@ namespace PelnoDex.Web.Cadastros.Sistema.Etiqueta
                 }
                 else
                 {
-                    // A new label needs a file; an edit with no file succeeds without saving the
-                    // title or description.
+                    // A new label needs a file; an edit with no file saves only the title and
+                    // description.
                     if (Master.OperacaoTipoEnum == OperacaoTipoEnum.Incluir)
                     {
                         ControlUtils.ShowApplicationError("É necessário selecionar um relatório de etiquetas.");
                         return;
                     }
+
+                    etiquetaVO.Titulo = txtTitulo.Text;
+                    etiquetaVO.Descricao = txtDescricao.Text;
+                    args.EntityManager.Save(etiquetaVO);
 
                     args.IsOperationOk = true;
                 }
