@@ -120,10 +120,12 @@ namespace PelnoDex.Web.Cadastros.Sistema.Relatorio
                                 }
                             }
 
-                            // The file is named from the report Id, so a record without an Id yet
-                            // gives a name that does not belong to it. A new upload always
+                            // The file is named from the report Id; a new record without an Id yet
+                            // gets a unique name instead. A new upload always
                             // replaces the file with the same name.
-                            string fileName = Veltatec.Base.Utils.FormaterUtils.FormatInteger(relatorio.Id) + ".frx";
+                            string fileName = Master.OperacaoTipoEnum == OperacaoTipoEnum.Incluir
+                                ? Guid.NewGuid().ToString("N") + ".frx"
+                                : Veltatec.Base.Utils.FormaterUtils.FormatInteger(relatorio.Id) + ".frx";
                             // This path is not checked for the Rpt folder; the folder is created
                             // above only when Path already had a value.
                             string physicalPath = Server.MapPath(string.Format("~/{0}/{1}", "Rpt", fileName));
