@@ -140,7 +140,9 @@ namespace PelnoDex.Web.Cadastros.Supervisao {
 
         private void Master_OnManualSaveEntity(PelnoDex.Web.Arguments.ManualOperationEventArgs args) {
             var entityInstance = (SupervisorOperacionalVO)args.EntityInstance;
-            entityInstance.Senha = EncryptUtils.Encrypt(this.txtSenha.Text);
+            if (args.Operation == Veltatec.Data.Framework.Enum.Operation.Insert || !string.IsNullOrEmpty(this.txtSenha.Text)) {
+                entityInstance.Senha = EncryptUtils.Encrypt(this.txtSenha.Text);
+            }
 
             args.IsOperationOk = true;
         }
@@ -148,7 +150,7 @@ namespace PelnoDex.Web.Cadastros.Supervisao {
         private void Master_OnManualFillForm(ManualOperationEventArgs args) {
             var supervisor = (SupervisorOperacionalVO)args.EntityInstance;
             
-            this.txtSenha.Text = EncryptUtils.Decrypt(supervisor.Senha);
+            this.txtSenha.Text = string.Empty;
 
             FillLiberacaoAcessosTree(supervisor);
         }
