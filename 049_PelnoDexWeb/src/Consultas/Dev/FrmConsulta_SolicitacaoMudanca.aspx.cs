@@ -50,7 +50,7 @@ namespace PelnoDex.Web.Consultas.Dev
 
                 // Widths on this page add up to 125 (10+10+10+30+15+50).
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new ColumnMetaData() { Sortable = true, Header = "Código", Width = 10, Renderer = new IntegerRenderer() });
-                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Projeto.Nome, new ColumnMetaData() { Sortable = true, Header = "Projeto", Width = 10, Renderer = new IntegerRenderer() });
+                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Projeto.Nome, new ColumnMetaData() { Sortable = true, Header = "Projeto", Width = 10 });
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Estado, new ColumnMetaData() { Sortable = true, Header = "Estado", Width = 10, Renderer = new EnumRenderer() });
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.UsuarioSolicitacao.Nome, new ColumnMetaData() { Sortable = true, Header = "Solicitante", Width = 30 });
                 // Not Sortable, unlike the four columns before it.
