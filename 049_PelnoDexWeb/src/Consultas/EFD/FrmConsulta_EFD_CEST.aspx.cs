@@ -125,7 +125,6 @@ namespace PelnoDex.Web.Consultas.EFD
                     Sortable = true,
                     Header = "Descrição",
                     Width = 450,
-                    Renderer = new UI.Rendering.DateRenderer(),
                 });
 
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NCMs, new ColumnMetaData()
@@ -133,7 +132,6 @@ namespace PelnoDex.Web.Consultas.EFD
                     Sortable = true,
                     Header = "NCMs",
                     Width = 150,
-                    Renderer = new UI.Rendering.DateRenderer(),
 
                 });
 
