@@ -46,9 +46,9 @@ namespace PelnoDex.Web.Controllers
             var cookiesDictionary = new Dictionary<string, string>();
             for (int cookieIndex = 0; cookieIndex < requestQuery.Cookies.Count; cookieIndex++)
             {
-                // Duplicate cookie names in a request would throw here, since Dictionary.Add
-                // rejects repeated keys.
-                cookiesDictionary.Add(requestQuery.Cookies.GetKey(cookieIndex), requestQuery.Cookies.Get(cookieIndex).Value);
+                // Duplicate cookie names in a request overwrite the earlier entry, so the last
+                // value is shown.
+                cookiesDictionary[requestQuery.Cookies.GetKey(cookieIndex)] = requestQuery.Cookies.Get(cookieIndex).Value;
             }
 
             var headerDictionary = new Dictionary<string, string>();
