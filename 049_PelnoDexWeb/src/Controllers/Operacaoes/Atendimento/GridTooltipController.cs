@@ -180,7 +180,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
             if (vendaCriteria.Atendimento.JustificativaCancelamento == null)
                 return "";
 
-            return GetDesistenciaMotivo(vendaCriteria.Atendimento.JustificativaCancelamento, vendaCriteria.Empresa);
+            return GetDesistenciaMotivo(vendaCriteria.Atendimento.JustificativaCancelamento, vendaCriteria.Atendimento.Empresa);
         }
 
         public string DesistenciaMotivoPreVenda(string dataString)
@@ -198,7 +198,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
             if (preVendaCriteria.Atendimento.JustificativaCancelamento == null)
                 return "";
 
-            return GetDesistenciaMotivo(preVendaCriteria.Atendimento.JustificativaCancelamento, preVendaCriteria.Empresa);
+            return GetDesistenciaMotivo(preVendaCriteria.Atendimento.JustificativaCancelamento, preVendaCriteria.Atendimento.Empresa);
         }
 
         public string DesistenciaMotivoDav(string dataString)
@@ -216,7 +216,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
             if (davCriteria.Atendimento.JustificativaCancelamento == null)
                 return "";
 
-            return GetDesistenciaMotivo(davCriteria.Atendimento.JustificativaCancelamento, davCriteria.Empresa);
+            return GetDesistenciaMotivo(davCriteria.Atendimento.JustificativaCancelamento, davCriteria.Atendimento.Empresa);
         }
 
         private string GetDesistenciaMotivo(double? justificativaCancelamento, EmpresaVO empresa)
@@ -301,7 +301,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                     divItensModificado += @"
                     <tr>
                         <td class='template-tooltip-modificado template-tooltip-tipo'>Modificado</td>
-                        <td class ='template-tooltip-embalagem'>" + JavaScriptUtils.EscapeString(strRemovedor) + " -> " + JavaScriptUtils.EscapeString(strModificador) + @"</td>
+                        <td class ='template-tooltip-embalagem'>" + strRemovedor + " -> " + strModificador + @"</td>
                         <td class='template-tooltip-quantidade'></td>
                         <td class='template-tooltip-valor-total'>" + FormaterUtils.FormatDecimalPTBR(atendimentoItemAdicional.AtendimentoItem.Quantidade * atendimentoItemAdicional.ValorTotal) + @"</td>
                     </tr>
@@ -312,7 +312,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                     divItensAdicionado += @"
                     <tr>
                         <td class='template-tooltip-adicionado template-tooltip-tipo'>Adicionado</td>
-                        <td class='template-tooltip-embalagem'>" + JavaScriptUtils.EscapeString(strRemovedor) + @"</td>
+                        <td class='template-tooltip-embalagem'>" + strRemovedor + @"</td>
                         <td class='template-tooltip-quantidade'> " + FormaterUtils.FormatDecimalFlex(atendimentoItemAdicional.AtendimentoItem.Quantidade) + " X "
                            + FormaterUtils.FormatDecimalFlex(atendimentoItemAdicional.Quantidade) +" X "+ FormaterUtils.FormatDecimalPTBR(atendimentoItemAdicional.Valor) + @" = </td>
                         <td class='template-tooltip-valor-total'>" + FormaterUtils.FormatDecimalPTBR(atendimentoItemAdicional.AtendimentoItem.Quantidade * atendimentoItemAdicional.ValorTotal) + @"</td>
@@ -324,7 +324,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                     divItensRemovido += @"
                     <tr>
                         <td class='template-tooltip-removido template-tooltip-tipo'>Removido</td>
-                        <td class='template-tooltip-embalagem'>" + JavaScriptUtils.EscapeString(strRemovedor) + @"</td>
+                        <td class='template-tooltip-embalagem'>" + strRemovedor + @"</td>
                         <td class='template-tooltip-quantidade'> " + FormaterUtils.FormatDecimalFlex(atendimentoItemAdicional.AtendimentoItem.Quantidade) + " X "
                           + FormaterUtils.FormatDecimalFlex(atendimentoItemAdicional.Quantidade) +" X "+ FormaterUtils.FormatDecimalPTBR(atendimentoItemAdicional.Valor) + @" = </td>
                         <td class='template-tooltip-valor-total'>" + FormaterUtils.FormatDecimalPTBR(atendimentoItemAdicional.AtendimentoItem.Quantidade * atendimentoItemAdicional.ValorTotal) + @"</td>
@@ -333,7 +333,7 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                 }
             }
 
-            var toolTip = string.Format(divToolTip, divItensModificado + divItensAdicionado + divItensRemovido);
+            var toolTip = JavaScriptUtils.EscapeString(string.Format(divToolTip, divItensModificado + divItensAdicionado + divItensRemovido));
 
             return toolTip;
         }
@@ -396,13 +396,13 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                 divItensAdicionado += @"
                     <tr>
                         <td class='template-tooltip-influenciada-adicionais "+ replaceValor +@"'></td>
-                        <td class ='template-tooltip-embalagem'>" + JavaScriptUtils.EscapeString(fichaTecnica.ProdutoEmbalagem.Descricao) + @"</td>
+                        <td class ='template-tooltip-embalagem'>" + fichaTecnica.ProdutoEmbalagem.Descricao + @"</td>
                         <td class='template-tooltip-valor-total'>" + FormaterUtils.FormatDecimalPTBR(fichaTecnica.QuantidadeSolicitada * fichaTecnica.QuantidadeFichaTecnica) + @"</td>
                     </tr>
                     ";
             }
 
-            var toolTip = string.Format(divToolTip, divItensAdicionado);
+            var toolTip = JavaScriptUtils.EscapeString(string.Format(divToolTip, divItensAdicionado));
 
             return toolTip;
         }
@@ -787,10 +787,10 @@ namespace PelnoDex.Web.Controllers.Operacaoes.Atendimento
                         <td class ='template-tooltip-embalagem'>{0:0} - {1}</td>
                         <td class='template-tooltip-valor-total'>{2}%</td>
                     </tr>
-                    ", rateio.Vendedor.Id, JavaScriptUtils.EscapeString(rateio.Vendedor.PessoaFisica.Pessoa.NomeRazao), FormaterUtils.FormatDecimalPTBR(rateio.ComissaoPercentual));
+                    ", rateio.Vendedor.Id, rateio.Vendedor.PessoaFisica.Pessoa.NomeRazao, FormaterUtils.FormatDecimalPTBR(rateio.ComissaoPercentual));
             }
 
-            var toolTip = string.Format(divToolTip, divItens);
+            var toolTip = JavaScriptUtils.EscapeString(string.Format(divToolTip, divItens));
 
             return toolTip;
         }
