@@ -12,6 +12,7 @@ namespace PelnoDex.Web.Gui.Controls.Generic
         protected override void OnLoad(EventArgs e)
         {
             TimesLoaded++;
+            base.OnLoad(e);
         }
     }
 }
