@@ -361,21 +361,17 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                     VendaBusiness.SendMensagemPedidoVenda(em, empresaVW, cliente, venda);
 
-                    // The first commit makes the sale, its payments and the message durable on
-                    // their own; withdrawal generation and the e-mail then run in a second
-                    // transaction, so a failure there rolls back only that second part and leaves
-                    // the sale in place.
-                    em.CommitTransaction();
-                    // A new transaction is opened right after the commit because the catch below
-                    // calls RollbackTransaction, which needs an open transaction to act on.
-                    em.BeginTransaction();
-					
 					if (Atendimento.IsRetirarItem)
 					{
 						RetirarItemBusiness.GerarRetirada(em, venda, usuario);
 						tipoOperacaoEstoqueEnumList.Add(TipoOperacaoEstoqueEnum.EntregaFuturaRetirada);
 					}
 
+                    // The sale, its payments, the message and the withdrawal are committed
+                    // together, so a withdrawal failure rolls back the whole sale; the e-mail's
+                    // report reads the sale on its own connection, so it runs after this commit.
+                    em.FlushTransaction();
+					
 					if (cliente.IsEnvioAutomaticoEmail)
                     {
                         VendaReportUtils.EnviarPedidoVendaEmail(Server.MapPath("~"), em, venda, usuario, empresaVW);
@@ -1027,10 +1023,10 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 atendimentoFaturamento.IsGerado = true;
                 em.Save(atendimentoFaturamento, () => atendimentoFaturamento.IsGerado);
 
-                // Runs once per payment line, so with three lines it is called three times for the
-                // same order; with no lines it is never called.
-                FichaTecnicaProducaoBusiness.GravarFichaTecnicaProducaoAtendimento(em, usuario, atendimento);
             }
+
+            // Runs once per order, whatever the number of payment lines.
+            FichaTecnicaProducaoBusiness.GravarFichaTecnicaProducaoAtendimento(em, usuario, atendimento);
 
             return venda;
         }
@@ -2523,9 +2519,9 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
             decimal totalLancadoDinheiro = AtendimentoFaturamentoBusiness.GetTotalLancadoDinheiro(Atendimento, true);
             decimal totalLancadoFaturaDinheiro = AtendimentoFaturamentoBusiness.GetTotalLancadoFaturaDinheiro(Atendimento, true);
-            // If more cash was entered than the cash invoiced lines account for, no change window
-            // is shown; change is asked only when this difference is zero or negative.
-            if (totalLancadoDinheiro - totalLancadoFaturaDinheiro > 0) return false;
+            // If no more cash was entered than the cash invoiced lines account for, no change
+            // window is shown; change is asked only when this difference is positive.
+            if (totalLancadoDinheiro - totalLancadoFaturaDinheiro <= 0) return false;
 
             decimal totalTroco = AtendimentoFaturamentoBusiness.GetTotalTrocoPendente(Atendimento);
 
@@ -2635,6 +2631,8 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
 
                 () => vendaVO .Id,
                 () => vendaVO .Empresa.Id,
+                () => vendaVO.Estado,
+                () => vendaVO.NotaFiscalPropria.Numero,
 
                 () => vendaVO .Atendimento.Id,
                 () => vendaVO .Atendimento.Estado,
@@ -3221,6 +3219,19 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Atendimento
                 TxtCliente.SearchEntityWithoutSearch(cliente);
 
                 TxtCpfCnpj.SetTextValue(cliente.Pessoa.CpfCnpj);
+
+                if (cliente.Endereco == null)
+                {
+                    TxtCep.Clear();
+                    TxtEndereco.Clear();
+                    TxtNumero.Clear();
+                    TxtComplemento.Clear();
+                    TxtBairro.ClearTexts();
+                    TxtMunicipio.ClearTexts();
+
+                    return;
+                }
+
                 TxtCep.SetTextValue(cliente.Endereco.Cep);
                 TxtEndereco.SetTextValue(cliente.Endereco.Descricao, false);
                 TxtNumero.SetTextValue(cliente.Endereco.Numero, false);
