@@ -62,6 +62,12 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
 
         private bool Maximized { get; set; }
 
+        private string EmailPermitido
+        {
+            get { return Convert.ToString(Session["UcEmailOperacao.EmailPermitido." + this.UniqueID]); }
+            set { Session["UcEmailOperacao.EmailPermitido." + this.UniqueID] = value; }
+        }
+
         protected PButton btnEnviar { get; set; }
 
         protected PButton btnNaoEnviar { get; set; }
@@ -88,6 +94,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
                 var emailAddress = EncryptUtils.Decrypt(Request.QueryString["EmailParaEnvio"]);
                 txtTo.Text = emailAddress;
                 hiddenEmail.SetValueCall(emailAddress);
+                EmailPermitido = emailAddress;
             }
             if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
             {
@@ -387,6 +394,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
         public void ClearControls()
         {
             hiddenEmail.Clear();
+            EmailPermitido = null;
             hiddenAnexo.Clear();
             hiddenFuncao.Clear();
             hiddenPrimaryKey.Clear();
@@ -437,6 +445,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
 
                     txtTo.Text = mailTo;
                     hiddenEmail.SetValueCall(txtTo.Text);
+                    EmailPermitido = txtTo.Text;
 
                 }
                 txtSubject.Text = emailOperacaoArgs.Subject;
@@ -460,7 +469,7 @@ namespace PelnoDex.Web.Gui.Controls.Operacao.Email
             {
                 if (!EmailUtils.HasEmailFindPermisson(PageUtils.GetEmpresaLogada(this.Page), PageUtils.GetUsuarioLogado(this.Page)))
                 {
-                    if(txtTo.Text != Convert.ToString(hiddenEmail.StatelessValue))
+                    if(txtTo.Text != EmailPermitido)
                     {
                         throw new Exception("E-Mail utilizado não coincide com E-mail do Destinatário.");
                     }
