@@ -349,7 +349,7 @@ namespace PelnoDex.Web.Gui.Controls
 
         public static void ShowCadastroOperacao(string tabId, Page page, IEntity entity, string primaryKey, string url, OperacaoTipoEnum operacaoTipoEnum, int pageId, string gridId = null)
         {
-            string newUrl = GetCadastroUrl(url, EncryptUtils.Encrypt(entity.GetType().FullName), primaryKey, operacaoTipoEnum, gridId, tabId, pageId);
+            string newUrl = GetCadastroUrl(url, EncryptUtils.Encrypt(entity.GetType().FullName), string.IsNullOrEmpty(primaryKey) ? primaryKey : EncryptUtils.Encrypt(primaryKey), operacaoTipoEnum, gridId, tabId, pageId);
             SetCadastroOperacao(tabId, page, newUrl, operacaoTipoEnum, primaryKey);
         }
 
