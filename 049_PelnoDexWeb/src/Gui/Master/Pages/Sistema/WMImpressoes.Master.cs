@@ -337,29 +337,31 @@ namespace PelnoDex.Web.Gui.Master.Pages.Sistema
 
             // The .frx file is opened from ~/Rpt only to read which parameters it declares. A
             // missing file throws FileNotFoundException here.
-            Stream arquivoRelatorio = new FileStream(Server.MapPath("~/Rpt/" + impressao.Relatorio.Path), FileMode.Open, FileAccess.Read);
-            Report report = new Report();
-            report.Load(arquivoRelatorio);
-
-            foreach (FastReport.Data.Parameter item in report.Parameters)
+            using (Stream arquivoRelatorio = new FileStream(Server.MapPath("~/Rpt/" + impressao.Relatorio.Path), FileMode.Open, FileAccess.Read))
+            using (Report report = new Report())
             {
-                switch (item.Name)
-                {
-                    // Verificações de default/padrão para parâmetros de relatórios
-                    case "cUsuario":
-                        item.Clear();
-                        // Dictionary.Add throws if the host already supplied "cUsuario", or if the
-                        // same dictionary instance is prepared twice. The logged-in user's id
-                        // always fills this parameter, as a string.
-                        parameterList.Add("cUsuario", new ParameterItem()
-                        {
-                            Type = typeof(string).ToString(),
-                            Value = PageUtils.GetUsuarioLogado(this.Page).Id.ToString()
-                        });
-                        break;
-                    default:
+                report.Load(arquivoRelatorio);
 
-                        break;
+                foreach (FastReport.Data.Parameter item in report.Parameters)
+                {
+                    switch (item.Name)
+                    {
+                        // Verificações de default/padrão para parâmetros de relatórios
+                        case "cUsuario":
+                            item.Clear();
+                            // Dictionary.Add throws if the host already supplied "cUsuario", or if the
+                            // same dictionary instance is prepared twice. The logged-in user's id
+                            // always fills this parameter, as a string.
+                            parameterList.Add("cUsuario", new ParameterItem()
+                            {
+                                Type = typeof(string).ToString(),
+                                Value = PageUtils.GetUsuarioLogado(this.Page).Id.ToString()
+                            });
+                            break;
+                        default:
+
+                            break;
+                    }
                 }
             }
         }
