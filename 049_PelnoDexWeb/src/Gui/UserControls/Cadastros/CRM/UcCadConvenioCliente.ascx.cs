@@ -91,11 +91,11 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.CRM
                 var entitySerializable = this.EntitySerializedCollection[i];
                 ConvenioClienteVO endereco = new ConvenioClienteVO();
                 // The client id is read as a double and compared with the selected entity's id; a
-                // popup with no client selected leaves clienteSel null and the comparison throws.
+                // popup with no client selected leaves clienteSel null and the comparison is skipped.
                 double idCliente = entitySerializable.GetField<double>(() => endereco.Cliente.Id);
                 
                 //verificando se o cliente já foi selecionado
-                if (idCliente == clienteSel.Id)
+                if (clienteSel != null && idCliente == clienteSel.Id)
                 {
                     args.IsCanceled = true;
                     ControlUtils.ShowNotificationError(new ValidationNotification()
