@@ -183,12 +183,11 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Cliente
 
                         entityManager.Save(clienteBloqueioLiberacao);
 
-                        // Message, hide and clearing happen before the commit; if the commit
-                        // throws, the rollback runs but the user has already seen success.
+                        // Message, hide and clearing happen only after the commit succeeds.
+                        entityManager.CommitTransaction();
                         ControlUtils.ShowMessageBox(mensagem);
                         this.window.Hide();
                         ControlUtils.LimpaTodosOsCamposNoContainer(this.window);
-                        entityManager.CommitTransaction();
 
                         if (OnClose != null)
                             OnClose();
@@ -198,6 +197,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Cliente
                     {
 
                         entityManager.RollbackTransaction();
+                        throw;
                     }
                 }
             }
