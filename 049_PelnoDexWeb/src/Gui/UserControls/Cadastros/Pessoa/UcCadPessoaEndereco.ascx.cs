@@ -257,9 +257,10 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 
         public HasPadraoResult HasEnderecoPadrao()
         {
-            // This count includes rows marked deleted, so a person whose only address was deleted
-            // still passes the empty check.
-            int totalCount = EntitySerializedCollection.Count();
+            // Only rows not marked deleted are counted, so a person whose only address was deleted
+            // fails the empty check.
+            var liveCollection = EntitySerializedCollection.Where(x => !x.IsDeleted).ToList();
+            int totalCount = liveCollection.Count;
             PessoaEnderecoVO endereco = new PessoaEnderecoVO();
             HasPadraoResult result = new HasPadraoResult();
             // The tab index tells the caller which tab to bring forward when validation fails.
@@ -276,14 +277,14 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
             {
                 // With a single row it is forced to be the default, so the flag never has to be
                 // set by hand for one address.
-                EntitySerializedCollection[0].SetField(() => endereco.Padrao, true);
+                liveCollection[0].SetField(() => endereco.Padrao, true);
             }
             //Caso haja mais de um endereço, será necessário que o usuário selecione na grid um e o defina como padrão.
             else if (totalCount > 1)
             {
                 // With two or more rows the default count must be exactly one. Zero and more than
                 // one each set their own message and fail.
-                List<PessoaEnderecoVO> enderecos = GetEntityList<PessoaEnderecoVO>();
+                List<PessoaEnderecoVO> enderecos = liveCollection.Select(x => Veltatec.Serialization.Serializers.EntitySerializer.EntitySerializableObjectDeserialize<PessoaEnderecoVO>(x)).ToList();
                 List<PessoaEnderecoVO> enderecosPadrao = enderecos.FindAll(x => x.Padrao);
                 if (enderecosPadrao.Count == 0)
                 {
@@ -363,9 +364,9 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                 bairro = EntityUtils.GetAll(bairro, bairro.DefaultTextExpressions, criteria).FirstOrDefault();
 
                 // An unmatched neighbourhood is created and saved at once, including when the
-                // result carries an id that was not found, in which case the saved name may be
-                // null.
-                if (bairro == null)
+                // result carries an id that was not found, provided a name is present; otherwise
+                // the address is added with no neighbourhood.
+                if (bairro == null && !string.IsNullOrWhiteSpace(pessoaEndereco.BairroNome))
                 {
                     bairro = new BairroVO()
                     {
