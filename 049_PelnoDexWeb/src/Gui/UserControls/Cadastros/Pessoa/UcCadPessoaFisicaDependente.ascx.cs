@@ -218,13 +218,13 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                 {
                     List<PelnoDexEntity> entityList = this.GetEntityList();
 
-                    // First() throws on an empty list, so deletaAll needs at least one row in the
-                    // grid.
+                    // With an empty grid a new instance supplies the entity type, so deletaAll
+                    // still removes the stored rows.
                     if (deletaAll)
                     {
                         // The first row only supplies the entity type; the criteria pick every row
                         // of this person.
-                        em.Delete(entityList.First(), base.GetProperCriteria(fatherEntity));
+                        em.Delete(entityList.FirstOrDefault() ?? new PessoaFisicaTrabalhoLocalVO(), base.GetProperCriteria(fatherEntity));
                     }
 
                     foreach (PelnoDexEntity entity in entityList)
