@@ -96,7 +96,10 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                             IEntity e = EntityUtils.GetEntityByKeys<IEntity>(em, EntityGridUnpersistent.EntityInstance, ei);
                             // A key that no longer matches a stored row is ignored instead of
                             // failing the save.
-                            if (e != null)
+                            PessoaHistoricoVO historico = e as PessoaHistoricoVO;
+                            PessoaVO pessoa = fatherEntity as PessoaVO;
+                            if (historico != null && pessoa != null && historico.Pessoa != null
+                                && object.Equals(historico.Pessoa.Id, pessoa.Id))
                                 em.Delete(e);
                         }
                     }
