@@ -242,7 +242,20 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                 var produtoEmbalagem = (ProdutoEmbalagemVO)obj;
                 
                 // The first unit added while none is taxable becomes the taxable one by default.
-                if (HasEmbalagemTributavel() == false)
+                ProdutoVO produto = null;
+
+                if (!StringUtils.IsEmpty(this.FatherEntityKeyValuesSerialized))
+                {
+                    var produtoChave = new ProdutoVO();
+
+                    produtoChave.SetPrimaryKey(this.FatherEntityKeyValuesSerialized);
+
+                    produto = new ProdutoVO();
+
+                    produto = produto.GetEntityByCriteria(ExpressionList.New(() => produto.ProdutoEmbalagemTributavel.Id), DetachedCriteria.New(() => produto.Id == produtoChave.Id));
+                }
+
+                if (HasEmbalagemTributavel(produto) == false)
                 {
                     produtoEmbalagem.IsTributavel = true;
                 }
