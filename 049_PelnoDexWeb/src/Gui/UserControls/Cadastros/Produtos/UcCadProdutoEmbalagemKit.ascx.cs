@@ -277,7 +277,11 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                         {
                             var produtoEmbalagemKitExcluir = new ProdutoEmbalagemKitVO();
                             ManagedEntityUtils.SetPrimaryKey(produtoEmbalagemKitExcluir, id);
-                            em.Delete(produtoEmbalagemKitExcluir);
+                            var idExcluir = produtoEmbalagemKitExcluir.Id;
+                            var kitExcluir = new ProdutoEmbalagemKitVO();
+                            em.Delete(kitExcluir, EntityUtils.GetCriteria(
+                                () => kitExcluir.Id == idExcluir && kitExcluir.Produto.Id == produto.Id
+                            ));
                         }
                     }
                 }
