@@ -121,7 +121,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
         public HasPadraoResult HasReferenciaPadrao(bool obrigatorioAoMenosUm = false)
         {
-            int num = this.EntitySerializedCollection.Count;
+            int num = this.EntitySerializedCollection.Count(x => !x.IsDeleted);
             ProdutoReferenciaVO suppForExpressionProperty = new ProdutoReferenciaVO();
             HasPadraoResult result = new HasPadraoResult();
             result.Success = true;
@@ -132,7 +132,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             }
             else if (num == 1)
             {
-                this.EntitySerializedCollection[0].SetField(() => suppForExpressionProperty.Padrao, (object)true);
+                this.EntitySerializedCollection.First(x => !x.IsDeleted).SetField(() => suppForExpressionProperty.Padrao, (object)true);
             }
             else if (num > 1)
             {
