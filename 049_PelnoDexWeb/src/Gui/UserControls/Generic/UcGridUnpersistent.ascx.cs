@@ -303,8 +303,11 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
             }
         }
 
+        private bool gridPrepared;
+
         private LoadGridEventArgs PrepareGrid()
         {
+            gridPrepared = true;
             var args = new LoadGridEventArgs();
 
             args.Configure.GridPanel = GridPanel;
@@ -357,7 +360,8 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
 
         public override void PrepareGridData()
         {
-            PrepareGrid();
+            if (!gridPrepared)
+                PrepareGrid();
             LoadEntities(Configure);
         }
 
