@@ -429,6 +429,8 @@ namespace PelnoDex.Web.Gui.UserControls.Generic
             {
                 if (this.BeforeLoadEntity != null)
                     this.BeforeLoadEntity(this.FatherEntityInstance, entity);
+
+                this.EntitySerializedCollection.Add(EntitySerializer.EntitySerialize(entity));
             }            
         }
         
