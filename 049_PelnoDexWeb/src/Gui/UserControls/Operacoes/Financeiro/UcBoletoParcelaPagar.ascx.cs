@@ -24,7 +24,7 @@ namespace PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro
 		public override UcGridUnpersistentBase EntityGridUnpersistent { get { return this.entityDependenciesGrid; } }
 
 		/// <summary>
-		/// Filters instalments whose payable document id equals the contract's payable document id.
+		/// Filters instalments whose contract link equals the father contract's payable document.
 		/// The cast throws InvalidCastException if the father is not a BoletoContratoPagarVO.
 		/// </summary>
 		public override DetachedCriteria GetCriteria(IEntity fatherEntity)
@@ -34,7 +34,7 @@ namespace PelnoDex.Web.Gui.UserControls.Operacoes.Financeiro
 			BoletoParcelaPagarVO entity = new BoletoParcelaPagarVO();
 			return EntityUtils.GetCriteria(
 
-			() => entity.DocumentoParcelaPagar.Id == ((BoletoContratoPagarVO) fatherEntity).DocumentoContratoPagar.Id
+			() => entity.BoletoContratoPagar.DocumentoContratoPagar.Id == ((BoletoContratoPagarVO) fatherEntity).DocumentoContratoPagar.Id
 			);
 
 		}
