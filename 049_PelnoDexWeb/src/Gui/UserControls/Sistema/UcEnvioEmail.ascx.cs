@@ -98,7 +98,7 @@ namespace PelnoDex.Web.Gui.UserControls.Sistema
                 this.txtContato.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
                 this.txtContato.AddPreFilter(() => agendaContatoVO.Email != null);
                 // Only active contacts can be picked one by one. The "all contacts" query in
-                // btnAdicionarContatoTodos_Click has no IsInativo filter.
+                // btnAdicionarContatoTodos_Click also leaves inactive contacts out.
                 this.txtContato.AddPreFilter(() => agendaContatoVO.IsInativo, false, false);
 
                 this.btnAdicionarPessoaTodas.DirectEvents.Click.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(btnAdicionarPessoaTodas_Click);
@@ -192,7 +192,8 @@ namespace PelnoDex.Web.Gui.UserControls.Sistema
                     ExpressionList.New
                     (
                     () => contatoVO.Nome,
-                    () => contatoVO.Email
+                    () => contatoVO.Email,
+                    () => contatoVO.IsInativo
                     ),
                     DetachedCriteria.New(
                     () => contatoVO.Email != null)
@@ -204,7 +205,7 @@ namespace PelnoDex.Web.Gui.UserControls.Sistema
 
                 // Keeps the first contact for each address. The comparison is exact, so addresses
                 // that differ only in letter case still give separate rows here.
-                var distinctEmails = contatoVOs.GroupBy(x => x.Email).Select(y => y.First()).ToList();
+                var distinctEmails = contatoVOs.Where(x => x.IsInativo == false).GroupBy(x => x.Email).Select(y => y.First()).ToList();
 
                 foreach (var i in distinctEmails)
                 {
