@@ -233,10 +233,12 @@ namespace PelnoDex.Web.MVC.Controllers
             DateTime dateLastMonthDay = DateTimeUtils.GetMonthLastDayDate(currentDateTime);
 
             AgendaCompromissoVO agendaCompromissoVO = new AgendaCompromissoVO();
-            // The filter does not restrict by company or user, unlike GetListaAgendaCompromisso.
+            // The filter restricts by company and user, like GetListaAgendaCompromisso.
             var resultList = EntityUtils.GetAll(agendaCompromissoVO,
                                                 ExpressionList.New(() => agendaCompromissoVO.Id, () => agendaCompromissoVO.DataInicio),
-                                                DetachedCriteria.New(() => agendaCompromissoVO.DataInicio >= dateFirstMonthDay,
+                                                DetachedCriteria.New(() => agendaCompromissoVO.Empresa.Id == Empresa.Id,
+                                                                     () => agendaCompromissoVO.Usuario.Id == Usuario.Id,
+                                                                     () => agendaCompromissoVO.DataInicio >= dateFirstMonthDay,
                                                                      () => agendaCompromissoVO.DataInicio <= dateLastMonthDay,
                                                                      () => agendaCompromissoVO.IsInativo == false));
 
