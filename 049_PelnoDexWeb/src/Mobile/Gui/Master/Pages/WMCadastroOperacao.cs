@@ -47,11 +47,11 @@ namespace PelnoDex.Web.Mobile.Gui.Master.Pages
         private int fatherMenuId;
         private string gridPanelId = "";
         /// <summary>
-        /// These three flags keep their default false unless an OnFrmLoad handler exists. Without a
-        /// handler, the form and the entity are never filled automatically.
+        /// These three flags keep the same defaults an OnFrmLoad handler sees unless a handler
+        /// changes them. Without a handler, the form and the entity are filled automatically.
         /// </summary>
-        private bool isAutomaticallyFillEntity;
-        private bool isAutomaticallyFillForm;
+        private bool isAutomaticallyFillEntity = true;
+        private bool isAutomaticallyFillForm = true;
         private bool isManualSave;
         private string tabPanelId = "";
         private string lblStatus = "";
@@ -122,7 +122,7 @@ namespace PelnoDex.Web.Mobile.Gui.Master.Pages
                     //Instancia o FrmLoadEventArgs e seta, infos como se trata de uma operação de Incluir, Editar ou Excluir
                     var frmLoadEventArgs = new FrmLoadEventArgs();
                     // These are the defaults a handler sees; it may override them. Without a
-                    // handler the fields keep false instead.
+                    // handler the fields keep these same defaults.
                     frmLoadEventArgs.IsAutomaticallyFillEntity = true;
                     frmLoadEventArgs.IsAutomaticallyFillForm = true;
                     frmLoadEventArgs.IsManualSave = false;
