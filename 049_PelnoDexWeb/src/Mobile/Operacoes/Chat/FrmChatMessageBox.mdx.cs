@@ -269,6 +269,16 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
 
                         MainTaskManagerBox.StartAll();
                     }
+                    else
+                    {
+                        ControlUtils.ShowNotificationError(new ValidationNotification
+                        {
+                            Message = "Não foi possível enviar a mensagem.",
+                            ShowMassage = true
+                        });
+
+                        MainTaskManagerBox.StartAll();
+                    }
                 }
             }
         }
