@@ -527,17 +527,17 @@ namespace PelnoDex.Web.Mobile.Sistema
 
                         colPosition += 1;
                         panel.Cls = $"tile-group {widgetConteinerClass}";
-                        // The panel is added to pnlMenus inside the loop and again after it, so
-                        // the same panel object is added once per tile plus once more.
+                        // The panel is added to pnlMenus at most once, at the first tile or
+                        // after the loop.
                         panel.StyleSpec = $"height:300px;width:'{Width}px';";
                         panel.Html = sb.ToString();
-                        this.pnlMenus.Items.Add(panel);
+                        if (!this.pnlMenus.Items.Contains(panel)) this.pnlMenus.Items.Add(panel);
                     }
                 }
                 metroWidth += Width;
                 panel.Html = sb.ToString();
 
-                this.pnlMenus.Items.Add(panel);
+                if (!this.pnlMenus.Items.Contains(panel)) this.pnlMenus.Items.Add(panel);
             }
             catch (Exception e)
             {
