@@ -186,7 +186,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                 // This branch covers the case where that setup has not run.
                 if (Venda == null && !StringUtils.IsEmpty(Request.QueryString["VendaPrimaryKey"]))
                 {
-                    ManagedEntityUtils.SetPrimaryKey(Venda, Request.QueryString["VendaPrimaryKey"]);
+                    Venda = new VendaVO();
+                    ManagedEntityUtils.SetPrimaryKey(Venda, VendaPrimaryKey);
                 }
 
                 // Only one open delivery per sale is allowed. A new one is refused while a
