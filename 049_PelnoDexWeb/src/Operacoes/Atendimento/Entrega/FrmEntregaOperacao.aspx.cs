@@ -789,7 +789,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
 
         /// <summary>
         /// Everything runs in one transaction. The current items are removed first and then every
-        /// service item is added with its full ordered quantity, so repeated clicks do not
+        /// service item is added with its remaining quantity, so repeated clicks do not
         /// duplicate rows. Any failure rolls back, so the earlier items are kept.
         /// </summary>
         private void btnAddAll_Click(object sender, Ext.Net.DirectEventArgs e)
@@ -822,9 +822,16 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
                         AtendimentoItemVO atendimentoItemVO = new AtendimentoItemVO();
                         AtendimentoItemVO item = EntityUtils.FillEntity(atendimentoItem, em, ExpressionList.New(() => atendimentoItemVO.Quantidade));
 
-                        // This saves the full Quantidade rather than the remaining quantity. That
-                        // works only because every item of this delivery was removed just above.
-                        EntregaBusiness.SalvarItemEntrega(em, item.Quantidade, item.PrimaryKey, this.PrimaryKey, PageUtils.GetUsuarioLogado(this.Page));
+                        // The remaining quantity is read after this delivery's items were removed
+                        // above, so quantities delivered elsewhere are not added again.
+                        EntregaAtendimentoItemControleVW atendimentoControle = new EntregaAtendimentoItemControleVW();
+                        atendimentoControle.SetPrimaryKey(item.PrimaryKey);
+                        atendimentoControle = EntityUtils.FillEntity(atendimentoControle, em, ExpressionList.New(() => atendimentoControle.QuantidadeRestante));
+
+                        if (atendimentoControle.QuantidadeRestante > 0)
+                        {
+                            EntregaBusiness.SalvarItemEntrega(em, atendimentoControle.QuantidadeRestante, item.PrimaryKey, this.PrimaryKey, PageUtils.GetUsuarioLogado(this.Page));
+                        }
                     }
 
                     em.CommitTransaction();
@@ -897,12 +904,26 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
             ClienteVO clienteVO = new ClienteVO();
             ClienteVO cliente = txtCliente.GetEntity<ClienteVO>(ExpressionList.New(() => clienteVO.Pessoa.Id));
 
+            if (cliente == null)
+            {
+                ControlUtils.ShowNotificationError("Cliente Inválido.");
+                txtCliente.Focus();
+                return;
+            }
+
             if (!cliente.Id.Equals(this.ConsumidorGeral.Id))
             {
                 string entregaCep = txtEntregaCep.UnmaskedText;
                 string entregaDescricao = txtEntregaEndereco.Text;
                 string entregaNumero = txtEntregaNumero.Text;
                 MunicipioVO entregaMunicipio = txtEntregaMunicipio.GetEntity<MunicipioVO>();
+
+                if (entregaMunicipio == null)
+                {
+                    ControlUtils.ShowNotificationError("Município Inválido.");
+                    txtEntregaMunicipio.Focus();
+                    return;
+                }
 
                 List<PessoaEnderecoVO> resultList = EntityUtils.GetAll<PessoaEnderecoVO>(pessoaEnderecoVO, ExpressionList.New(() => pessoaEnderecoVO.Id),
                                         DetachedCriteria.New(() => pessoaEnderecoVO.Pessoa.Id == cliente.Pessoa.Id, () => pessoaEnderecoVO.Cep == entregaCep,
@@ -1416,7 +1437,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Entrega
             EntregaItemVO entityInstance = new EntregaItemVO();
             // The grid row id comes from the item's primary key and is what btnRemove_Click reads
             // as SelectedRecordID.
-            args.GridPanel.SearchConfig.PrimaryKeyExpression = () => entityInstance.Entrega.PrimaryKey;
+            args.GridPanel.SearchConfig.PrimaryKeyExpression = () => entityInstance.PrimaryKey;
             args.GridPanel.SearchConfig.EntityInstance = entityInstance;
             args.GridPanel.EntityType = entityInstance.GetType();
             args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => entityInstance.Id);
