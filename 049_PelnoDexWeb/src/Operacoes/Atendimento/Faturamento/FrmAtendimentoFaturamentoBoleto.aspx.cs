@@ -120,6 +120,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 
         private bool ValidateForm()
         {
+            if (txtCedente.GetEntity<FinanceiroCedenteVO>() == null)
+            {
+                txtCedente.Focus();
+                throw new Exception("Informe o cedente.");
+            }
 
             return true;
         }
