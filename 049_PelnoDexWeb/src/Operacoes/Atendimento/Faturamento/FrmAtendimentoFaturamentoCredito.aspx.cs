@@ -243,6 +243,11 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                     throw new Exception("O valor não pode ser zero.");
                 }
 
+                if (valorPago < decimal.Zero)
+                {
+                    throw new Exception("O valor não pode ser negativo.");
+                }
+
                 if (valorPago > ValorRestante)
                 {
                     throw new Exception("O valor não pode ser maior que o valor restante.");
