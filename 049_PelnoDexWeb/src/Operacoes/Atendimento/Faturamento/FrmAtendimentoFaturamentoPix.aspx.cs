@@ -262,10 +262,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
 				decimal valor =
 					txtValor.GetDecimalValue();
 
-				// Only zero is rejected here; a negative amount is not checked.
-				if (valor == decimal.Zero)
+				// Zero and negative amounts are rejected here.
+				if (valor <= decimal.Zero)
 				{
-					ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+					ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
 					return;
 				}
 
