@@ -51,7 +51,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
             {
                 // A table exclusive to several customers is accepted if the current customer is
                 // one of them; the first other customer found is named in the warning.
-                ClienteVO clienteComTabelaExclusiva = clientes.FirstOrDefault(x => x.Id != clienteAtual.Id);
+                ClienteVO clienteComTabelaExclusiva = clientes.Any(x => x.Id == clienteAtual.Id) ? null : clientes.FirstOrDefault(x => x.Id != clienteAtual.Id);
 
                 if (null != clienteComTabelaExclusiva)
                 {
