@@ -803,6 +803,8 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 var atendimento = new AtendimentoVO();
                 AtendimentoVO atendimentoCliente = GetAtendimentoSelecionado(ExpressionList.New(
+                        () => atendimento.Id,
+                        () => atendimento.Empresa.Id,
                         () => atendimento.Comanda.Id,
                         () => atendimento.Estado
                         ));
