@@ -219,10 +219,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento
 
                 var condicional = new CondicionalVO();
                 condicional = EntityUtils.GetEntityByCriteria(condicional, ExpressionList.New(
-                        () => condicional.Estado),
+                        () => condicional.Id, () => condicional.Empresa.Id, () => condicional.Estado),
                     DetachedCriteria.NewFromKeys(condicional, (string)rowSelect.SelectedRecordID));
 
-                // Only Estado is loaded, which is enough for this check. Concluding is refused
+                // Id and Empresa.Id are loaded for the cleanup, and Estado for this check. Concluding is refused
                 // unless the loan is Pendente, so the cleanup and the tab never run for loans in
                 // any other state.
                 if (condicional.Estado != CondicionalEstadoEnum.Pendente)
@@ -665,11 +665,15 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     var condicionalVO = new CondicionalVO();
                     ManagedEntityUtils.SetPrimaryKey(condicionalVO, CondicionalSelecionadoHiddenField.StatelessValue.ToString());
 
-                    UcGridAtendimentoItens.ClearPreFilters();
-                    UcGridAtendimentoItens.AddPreFilter(() => entityInstance.Condicional.Id, condicionalVO.Id);
-                    UcGridAtendimentoItens.AddPreFilter(() => entityInstance.Condicional.Empresa.Id,
-                        condicionalVO.Empresa.Id);
-                    return;
+                    var empresaVW = (EmpresaVW)PageUtils.GetEmpresaVWLogada(Page);
+                    if (condicionalVO.Empresa.Id == empresaVW.Id)
+                    {
+                        UcGridAtendimentoItens.ClearPreFilters();
+                        UcGridAtendimentoItens.AddPreFilter(() => entityInstance.Condicional.Id, condicionalVO.Id);
+                        UcGridAtendimentoItens.AddPreFilter(() => entityInstance.Condicional.Empresa.Id,
+                            condicionalVO.Empresa.Id);
+                        return;
+                    }
                 }
             }
 
