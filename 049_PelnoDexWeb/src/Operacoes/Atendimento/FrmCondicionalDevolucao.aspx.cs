@@ -344,6 +344,25 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     );
 
                 gridProdutos.AddPreFilter(() => itemVO.CondicionalDevolucao.Id, devolucoesVO.Id, true);
+
+                var condicionalVO = new CondicionalVO();
+                condicionalVO = EntityUtils.GetEntityByCriteria<CondicionalVO>(condicionalVO,
+                        ExpressionList.New(
+                            () => condicionalVO.Id,
+                            () => condicionalVO.Empresa.Id
+                        ),
+                        DetachedCriteria.NewFromKeys(
+                            condicionalVO,
+                            EncryptUtils.Decrypt(
+                                FormaterUtils.FormatString(
+                                    this.hiddenCondicionalPrimaryKey.StatelessValue
+                                )
+                            )
+                        )
+                    );
+
+                gridProdutos.AddPreFilter(() => itemVO.CondicionalDevolucao.Condicional.Id, condicionalVO.Id, true);
+                gridProdutos.AddPreFilter(() => itemVO.CondicionalDevolucao.Condicional.Empresa.Id, condicionalVO.Empresa.Id, true);
             }
             else if (this.hiddenDevolucoesMovimentacaoPrimaryKey.StatelessValue != null
                 && !StringUtils.IsEmpty(this.hiddenDevolucoesMovimentacaoPrimaryKey.StatelessValue.ToString()))
