@@ -67,7 +67,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                                     o.Condicional.Id == this.CondicionalDevolucao.Condicional.Id &&
                                     o.Condicional.Empresa.Id.Equals(this.CondicionalDevolucao.Condicional.Empresa.Id) &&
                                     o.CodProdutoEmbalagem == produtoEmbalagem.Id &&
-                                    condicionalItemControleVW.QuantidadeRestante > 0),
+                                    o.QuantidadeRestante > 0),
                             Veltatec.Data.Framework.SqlCommand.OrderBy.New(() => condicionalItemControleVW.CodAtendimentoItem), 1).FirstOrDefault();
 
                     if (condicionalItemControle == null)
