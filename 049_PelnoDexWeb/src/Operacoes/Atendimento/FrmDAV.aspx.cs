@@ -532,7 +532,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                 if (GridConsulta.GetSelectedCount != 1) throw new Exception("É necessário selecionar apenas uma linha do grid!");
 
                 DavVO selectedDav = new DavVO();
-                DavVO selectedDavEdit = GetDavSelecionado(ExpressionList.New(() => selectedDav.Atendimento.Id, () => selectedDav.Atendimento.Empresa.Id, () => selectedDav.Atendimento.Vendedor.Id));
+                DavVO selectedDavEdit = GetDavSelecionado(ExpressionList.New(() => selectedDav.Id, () => selectedDav.Empresa.Id, () => selectedDav.Atendimento.Id, () => selectedDav.Atendimento.Empresa.Id, () => selectedDav.Atendimento.Vendedor.Id));
 
                 if (selectedDavEdit == null) throw new Exception("É necessário selecionar uma DAV.");
 
@@ -940,6 +940,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         // A quote already turned into a pre-sale is refused, so a second approval
                         // cannot produce a second pre-sale.
                         if (dav.PreVendaGerada != null) throw new Exception("DAV já foi concluído em Pré-Venda.");
+                        if (dav.Estado != DAVEstadoEnum.Pendente) throw new Exception("Apenas DAVs pendentes podem ser concluídos em Pré-Venda.");
 
                         decimal qtdTotal = AtendimentoBusiness.GetCountQuantidadeItems(dav.Atendimento);
                         // A quote with a quantity total of zero cannot become a pre-sale.
