@@ -75,6 +75,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                         ExpressionList.New(
                             () => venda.Id,
                             () => venda.Empresa.Id,
+                            () => venda.Estado,
                             () => venda.Atendimento.Vendedor.Id,
                             () => venda.Atendimento.Id,
                             () => venda.Atendimento.Empresa.Id,
