@@ -42,6 +42,17 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
         protected UcOperacaoLiberacao OperacaoLiberacaoControl { get; set; }
         private SupervisorOperacionalVO SupervisorOperacional { get; set; }
 
+        private const string SessionVendedorAutenticado = "FrmAtendimentoMesa.VendedorAutenticado";
+
+        private string GetVendedorAutenticadoKey()
+        {
+            string key = this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString();
+            object autenticado = this.Session[SessionVendedorAutenticado];
+            if (autenticado == null || autenticado.ToString() != key)
+                throw new Exception("Vendedor não autenticado.");
+            return key;
+        }
+
         #region Evento Criar e Carregar controles
 
         protected override void OnInit(EventArgs e)
@@ -593,6 +604,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                     return;
                 }
 
+                this.Session[SessionVendedorAutenticado] = vendedor.PrimaryKey.ToString();
                 this.hiddenWinVendedorPrimaryKey.SetValueCall(vendedor.PrimaryKey);
 
                 this.windowUsuario.Hide();
@@ -661,6 +673,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                     }
                 }
 
+                this.Session[SessionVendedorAutenticado] = vendedor.PrimaryKey.ToString();
                 this.hiddenWinVendedorPrimaryKey.SetValueCall(vendedor.PrimaryKey);
 
                 this.windowUsuario.Hide();
@@ -761,7 +774,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                         }
 
                         VendedorVO vendedor = new VendedorVO();
-                        vendedor.SetPrimaryKey(this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString());
+                        vendedor.SetPrimaryKey(this.GetVendedorAutenticadoKey());
 
                         int produtoId = this.hiddenProdutoPrimaryKey.StatelessValue.FormatString().ToInteger();
                         ProdutoEmbalagemVO produtoEmbalagem = GourmetBusiness.GetProdutoEmbalagem(em, produtoId);
@@ -829,7 +842,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                     ComandaVO comanda = EntityUtils.NewLoadedByPrimaryKey<ComandaVO>(this.hiddenComandaPrimaryKey.StatelessValue.FormatString());
 
                     EmpresaVO empresa = PageUtils.GetEmpresaLogada(this.Page);
-                    VendedorVO vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString());
+                    VendedorVO vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.GetVendedorAutenticadoKey());
                     double empresaId = empresa.Id.Value;
                     double vendedorId = vendedor.Id.Value;
                     UsuarioVO usuario = GourmetBusiness.GetUsuarioLogado(em, empresaId, vendedorId);
@@ -870,7 +883,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
                     ComandaVO comanda = EntityUtils.NewLoadedByPrimaryKey<ComandaVO>(this.hiddenComandaPrimaryKey.StatelessValue.FormatString());
 
                     EmpresaVO empresa = PageUtils.GetEmpresaLogada(this.Page);
-                    VendedorVO vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString());
+                    VendedorVO vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.GetVendedorAutenticadoKey());
                     double empresaId = empresa.Id.Value;
                     double vendedorId = vendedor.Id.Value;
                     UsuarioVO usuario = GourmetBusiness.GetUsuarioLogado(em, empresaId, vendedorId);
@@ -994,7 +1007,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Mesa
 
                     if (!StringUtils.IsEmpty(this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString()))
                     {
-                        vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.hiddenWinVendedorPrimaryKey.StatelessValue.ToString());
+                        vendedor = EntityUtils.NewLoadedByPrimaryKey<VendedorVO>(this.GetVendedorAutenticadoKey());
                         double empresaId = empresa.Id.Value;
                         double vendedorId = vendedor.Id.Value;
                         usuario = GourmetBusiness.GetUsuarioLogado(em, empresaId, vendedorId);
