@@ -98,7 +98,7 @@ namespace PelnoDex.Web.Operacoes.BI
                         {
                             foreach (Cube cube in database.Cubes)
                             {
-                                if (cube.Name == NomeCubo)
+                                if (cube.Name == ConfigBI.Cubes[NomeCubo].Name)
                                 {
                                     // Each dimension is fully processed before the cube, so the
                                     // cube's processing picks up the dimensions' current members.
@@ -214,6 +214,7 @@ namespace PelnoDex.Web.Operacoes.BI
             cuboAnalise.NomeAnalise = nomeAnalise;
             cuboAnalise.NomeCubo = NomeCubo;
             cuboAnalise.Analise = ((ISerializer<String>)serializer).Serialize<Dictionary<String, PivotFieldJson>>(visibleFields);
+            EntityUtils.SaveSingleOperation(cuboAnalise);
             // The combo is cleared and refilled from the database so it reflects the user's
             // current layouts for this cube.
             this.cmbAnalise.Clear();
@@ -230,7 +231,6 @@ namespace PelnoDex.Web.Operacoes.BI
                 }
                 i++;
             }
-            EntityUtils.SaveSingleOperation(cuboAnalise);
             ControlUtils.ShowMessageBox("Análise salva com sucesso.");
         }
 
@@ -439,10 +439,8 @@ namespace PelnoDex.Web.Operacoes.BI
                         {
                             if (cube.Name == cubeName)
                             {
-                                foreach (CubeDimension cubedimension in cube.Dimensions)
+                                foreach (MeasureGroup group in cube.MeasureGroups)
                                 {
-                                    foreach (MeasureGroup group in cube.MeasureGroups)
-                                    {
                                         foreach (Measure measure in group.Measures)
                                         {
                                             // A measure named Total becomes the field name
@@ -473,15 +471,16 @@ namespace PelnoDex.Web.Operacoes.BI
                                             }
                                             this.pivotGrid.Fields.Add(field);
                                         }
-                                        foreach (MeasureGroupDimension dimension in group.Dimensions)
-                                        {
+                                }
+                                foreach (CubeDimension cubedimension in cube.Dimensions)
+                                {
                                             foreach (CubeAttribute attribute in cubedimension.Attributes)
                                             {
                                                 // The field name follows the OLAP unique-name
                                                 // pattern [dimension].[attribute].[attribute]. It
                                                 // has to match the keys written by SalvarAnalise, or
                                                 // the saved layout is not found for that field.
-                                                String fieldName = $@"[{dimension.CubeDimension.Name}].[{attribute.Attribute.Name}].[{attribute.Attribute.Name}]";
+                                                String fieldName = $@"[{cubedimension.Name}].[{attribute.Attribute.Name}].[{attribute.Attribute.Name}]";
                                                 PivotGridField field = new PivotGridField();
                                                 field.FieldName = fieldName;
                                                 field.Caption = StringUtils.IsEmpty(attribute.Attribute.Description) ? attribute.Attribute.Name : attribute.Attribute.Description;
@@ -516,8 +515,6 @@ namespace PelnoDex.Web.Operacoes.BI
                                                 }
                                                 this.pivotGrid.Fields.Add(field);
                                             }
-                                        }
-                                    }
                                 }
                             }
                         }
