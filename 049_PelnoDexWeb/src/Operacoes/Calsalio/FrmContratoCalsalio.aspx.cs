@@ -346,7 +346,8 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                 Response.Clear();
                 // The file name is the client's NomeRazao with an .egc extension. For example, a
                 // client named Acme gets Acme.egc.
-                Response.AddHeader("content-disposition", string.Format("attachment; filename={0}", contrato.Cliente.Pessoa.NomeRazao + ".egc"));
+                string nomeArquivo = Uri.EscapeDataString(contrato.Cliente.Pessoa.NomeRazao + ".egc");
+                Response.AddHeader("content-disposition", string.Format("attachment; filename=\"{0}\"; filename*=UTF-8''{0}", nomeArquivo));
                 // The key string is sent as its UTF-8 bytes.
                 Response.BinaryWrite(System.Text.Encoding.UTF8.GetBytes(contratoAditivo.ContratoKey));
                 Response.ContentType = "application/octet-stream";
@@ -435,7 +436,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                                    new ColumnMetaData { Sortable = true, Header = "Cliente", Width = 10, Renderer = new IntegerRenderer() });
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => contrato.Cliente.Pessoa.NomeRazao,
-                                   new ColumnMetaData { Sortable = true, Header = "Nome/Razão", Width = 40, Renderer = new IntegerRenderer() });
+                                   new ColumnMetaData { Sortable = true, Header = "Nome/Razão", Width = 40 });
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => contrato.Data,
                                     new ColumnMetaData { Width = 10, Header = "Emissão", Renderer = new DateRenderer() });
