@@ -311,6 +311,9 @@ namespace PelnoDex.Web.Operacoes.Calsalio
                         throw new Exception("O valor da mensalidade deve ser maior que zero.");
 
                     int qtdParcelasMensalidade = this.txtParcelasMensalidade.GetIntegerValue();
+
+                    if (qtdParcelasMensalidade == 0)
+                        throw new Exception("A mensalidade deve ter pelo menos uma parcela.");
                 }
 
                 DateTime vencimentoMensalidade = this.txtVencimentoMensalidade.GetDateTime().ToDateTime().Date;
