@@ -542,10 +542,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                                                                                                     () => cartaoFidelidade.Cliente.IsRestrito));
             var formaPagamento = txtFormaPagamento.GetEntity<FinanceiroFormaPagamentoVO>();
             var valor = txtValor.GetDecimalValue();
-            // An empty instalment field becomes -1 and is never rejected below, so -1 reaches the
-            // division. For example, a value of 100 and a minimum instalment of 10 gives -100,
-            // which is below the minimum and is rejected. With no minimum set, the -1 goes on to
-            // GetDatas and the monthly check.
+            // An empty instalment field becomes -1, which is rejected below together with zero.
             var parcelas = txtParcelas.IsEmpty ? -1 : txtParcelas.GetIntegerValue();
             var dataPrimeiroVencimento = CartaoFidelidadeBusiness.GetPrimeiroVencimento(empresa, cartaoFidelidade);
             var centroCusto = PreferenciaEmpresaCentralCreditoBusiness.GetCentroCustoCentralCredito(empresa);
@@ -608,7 +605,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                 }
             }
 
-            if (parcelas == 0)
+            if (parcelas <= 0)
             {
                 txtValor.Focus();
                 txtValor.SelectText();
@@ -725,8 +722,8 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
                 var vendedor = GetVendedor();
                 var centroCusto = PreferenciaEmpresaCentralCreditoBusiness.GetCentroCustoCentralCredito(empresa);
 
-                // Instalments are built from the same count as VerificarLiberacoes, including -1
-                // when the field is empty, and from the card's first due date.
+                // Instalments are built from the same count as VerificarLiberacoes, and from the
+                // card's first due date.
                 var documentoParcelas = ContaReceberDocumentoParcelaBusiness.GerarDocumentoParcelas(empresa, formaPagamento, valor, "", "", parcelas, dataPrimeiroVencimento);
                 var duplicataParcelas = ContaReceberDuplicataBusiness.GerarDuplicataParcelas(documentoParcelas);
 
@@ -898,9 +895,8 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
 
         private MedicoPessoaFisicaVO GetMedico()
         {
-            // The doctor is loaded with the accredited entity's expression list, not the doctor
-            // field's own.
-            return txtMedico.GetEntity<MedicoPessoaFisicaVO>(txtCredenciado.ExpressionList);
+            // The doctor is loaded with the doctor field's own expression list.
+            return txtMedico.GetEntity<MedicoPessoaFisicaVO>(txtMedico.ExpressionList);
         }
 
         private ServicoCentralCreditoVO GetServico()
