@@ -310,7 +310,7 @@ namespace PelnoDex.Web.Operacoes.Cliente
 
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Operacao.Data, new ColumnMetaData { Header = "Data", Width = 10, Renderer = new DateRenderer(), Alignment = Ext.Net.Alignment.Center });
                 ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DataEncerramento, new ColumnMetaData { Header = "Encerramento", Width = 10, Renderer = new DateRenderer(), Alignment = Ext.Net.Alignment.Center });
-                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Operacao.Usuario.Login, new ColumnMetaData { Header = "Usuário", Width = 10, Renderer = new DateRenderer(), Alignment = Ext.Net.Alignment.Center });
+                ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Operacao.Usuario.Login, new ColumnMetaData { Header = "Usuário", Width = 10, Renderer = new PelnoDex.Web.UI.Rendering.Renderer(), Alignment = Ext.Net.Alignment.Center });
 
                 // The master page title is set only after SearchConfig.Title has been filled from
                 // the menu entry.
