@@ -948,7 +948,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         throw new Exception("Apenas Entradas de Estoque do mesmo Tipo podem gerar Nota Fiscal Própria!");
                     }
 
-                    if (compraNaoFiscalList.Any(x => x.Fornecedor.Pessoa.Id != compraNaoFiscalList.First().Fornecedor.Pessoa.Id) || compraNaoFiscalList.Any(x => x.Fornecedor.Pessoa == null))
+                    if (compraNaoFiscalList.Any(x => x.Fornecedor.Pessoa != null && x.Fornecedor.Pessoa.Id != compraNaoFiscalList.First(y => y.Fornecedor.Pessoa != null).Fornecedor.Pessoa.Id))
                     {
                         throw new Exception("Apenas Entradas de Estoque com o mesmo destinatário podem gerar Nota Fiscal Própria!");
                     }
@@ -973,9 +973,9 @@ namespace PelnoDex.Web.Operacoes.Compra
                         return;
                     }
 
-                    // The recipient is taken from the first entry only. That is valid because the
-                    // checks above require every entry to share the same person.
-                    var destinatario = compraNaoFiscalList.First().Fornecedor.Pessoa;
+                    // The recipient is taken from the first entry that has a person. That is valid
+                    // because the checks above require every entry with a person to share the same one.
+                    var destinatario = compraNaoFiscalList.Select(x => x.Fornecedor.Pessoa).FirstOrDefault(p => p != null);
 
                     if (destinatario == null)
                     {
