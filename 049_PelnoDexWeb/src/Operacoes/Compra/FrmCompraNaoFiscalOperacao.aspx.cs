@@ -336,7 +336,8 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                     this.LoadCompraNaoFiscal(ExpressionList.New<CompraNaoFiscalVO>(
                         () => compraNaoFiscal.Id,
-                        () => compraNaoFiscal.Empresa.Id
+                        () => compraNaoFiscal.Empresa.Id,
+                        () => compraNaoFiscal.Data
                         ));
                 }
 
@@ -899,7 +900,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     ));
                 }
 
-                this.CalcularTotais(this.CompraNaoFiscal);
+                this.SaveCalculosCompraNaoFiscal();
 
                 this.gridProdutos.Reload();
                 ControlUtils.ShowMessageBox("Item excluido com sucesso.");
