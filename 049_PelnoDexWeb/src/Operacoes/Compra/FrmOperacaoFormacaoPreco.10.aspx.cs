@@ -181,7 +181,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                                                                                                                         () => vCompraNaoFiscalItemSemFormacaoPreco.ProdutoEmbalagem.Produto.Id,
                                                                                                                         () => vCompraNaoFiscalItemSemFormacaoPreco.ProdutoEmbalagem.Produto.Descricao,
                                                                                                                         () => vCompraNaoFiscalItemSemFormacaoPreco.ProdutoEmbalagem.RegraTributaria.Id),
-                                                        DetachedCriteria.New(() => vCompraNaoFiscalItemSemFormacaoPreco.CompraNaoFiscal.Empresa.Id == vCompraNaoFiscal.Empresa.Id,
+                                                        DetachedCriteria.New(() => vCompraNaoFiscalItemSemFormacaoPreco.CompraNaoFiscal.Empresa.Id == vEmpresa.Id,
                                                                              () => vCompraNaoFiscalItemSemFormacaoPreco.CompraNaoFiscal.Operacao.Id == vCompraNaoFiscal.Operacao.Id), OrderBy.NewArray(() => vCompraNaoFiscalItemSemFormacaoPreco.Id), 1).FirstOrDefault();
 
                     // A null result means nothing is left to price in this operation, so the
