@@ -210,7 +210,10 @@ namespace PelnoDex.Web.Operacoes.Compra {
                     var precoVendaAnterior = new Domain.Entities.Cadastro.Produto.FormacaoPrecoVO();
                     precoVendaAnterior = EntityUtils.GetEntityByCriteria(precoVendaAnterior,
                         ExpressionList.New(
-                            () => precoVendaAnterior.PrecoVenda
+                            () => precoVendaAnterior.PrecoVenda,
+                            () => precoVendaAnterior.PrecoCusto,
+                            () => precoVendaAnterior.PrecoCompra,
+                            () => precoVendaAnterior.QtdeMinimaPrecoAtacado
                         ),
                         DetachedCriteria.New(
                             () => precoVendaAnterior.TabelaPreco.Id == tabelaPreco.Id,
