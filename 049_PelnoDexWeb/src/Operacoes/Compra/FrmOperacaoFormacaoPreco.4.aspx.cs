@@ -109,7 +109,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 IcmsDesoneradoEntradaValor = MathUtils.RoundD(compraNaoFiscalItem.IcmsDesoneradoValor / compraNaoFiscalItem.Quantidade, 2),
                 IcmsDesoneradoEntradaPercentual = FinancialsUtils.GetPercentualValue(compraNaoFiscalItem.ValorUnitarioBruto, MathUtils.RoundD(compraNaoFiscalItem.IcmsDesoneradoValor / compraNaoFiscalItem.Quantidade, 2)),
 
-                AliquotaIcmsStCreditoEntradaValor = compraNaoFiscalItem.IcmsStCreditoValor,
+                AliquotaIcmsStCreditoEntradaValor = MathUtils.RoundD(compraNaoFiscalItem.IcmsStCreditoValor / compraNaoFiscalItem.Quantidade, 2),
                 AliquotaIcmsStEntradaValor = MathUtils.RoundD(compraNaoFiscalItem.IcmsStValor / compraNaoFiscalItem.Quantidade, 2),
 
                 PautaEntradaValor = MathUtils.RoundD(compraNaoFiscalItem.PautaValor / compraNaoFiscalItem.Quantidade, 2),
