@@ -135,7 +135,10 @@ namespace PelnoDex.Web.Operacoes.Compra
             // wholesale profit and the minimum wholesale quantity are left unset.
             if (formacaoPrecoBaseAtual == null)
             {
-                RegraTributariaVO regraTributaria = compraNaoFiscalItem.ProdutoEmbalagem.RegraTributaria;
+                RegraTributariaVO regraTributaria = new RegraTributariaVO();
+                regraTributaria = EntityUtils.GetEntityByCriteria<RegraTributariaVO>(regraTributaria,
+                    ExpressionList.New(() => regraTributaria),
+                    DetachedCriteria.New(() => regraTributaria.Id == compraNaoFiscalItem.ProdutoEmbalagem.RegraTributaria.Id));
 
                 formacaoPrecoBaseAtual = new FormacaoPrecoBaseVO();
                 formacaoPrecoBaseAtual.AliquotaIcmsSaidaPercentual = regraTributaria.AliquotaIcmsSaida;
