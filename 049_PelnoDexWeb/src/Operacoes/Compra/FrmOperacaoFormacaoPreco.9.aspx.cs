@@ -155,6 +155,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 txtIcmsDesoneradoEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
                 txtAliquotaIcmsStCreditoEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
                 txtAliquotaReducaoIcmsEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
+                txtAliquotaReducaoIcmsStEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
                 txtAliquotaIcmsStEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
                 txtMvaEntradaPercentualAnterior.SetTextValue(0, changedProperties: false);
                 // The entry pauta field holds an amount, not a percentage, and it is cleared in
