@@ -271,9 +271,9 @@ namespace PelnoDex.Web.Operacoes.Compra
                 // read and would otherwise overwrite the sale and markup values set afterwards.
                 CalcularValoresSimplificadaNovo(true);
 
-                // The current price is carried over only when price table 2 exists. That gate also
-                // covers the copy of the current sale price.
-                if (tabelaPrecoDois != null)
+                // The current price is carried over when it exists, and the table 2 price is shown
+                // when it exists.
+                if (formacaoPrecoAnterior != null || formacaoPrecoDois != null)
                 {
                     if (formacaoPrecoAnterior != null)
                     {
