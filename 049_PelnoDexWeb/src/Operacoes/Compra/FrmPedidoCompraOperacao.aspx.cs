@@ -545,8 +545,8 @@ namespace PelnoDex.Web.Operacoes.Compra
         {
             //Carrega pedido de compra.
             PedidoCompraVO pedidoCompra = new PedidoCompraVO();
-            // Only the fields shown in the header are fetched. Totals are computed separately by
-            // CalcularTotaisNormal.
+            // Only the fields shown in the header and the state are fetched. Totals are computed
+            // separately by CalcularTotaisNormal.
             pedidoCompra = EntityUtils.GetEntityByCriteria<PedidoCompraVO>(
                 pedidoCompra,
                 ExpressionList.New(
@@ -556,7 +556,8 @@ namespace PelnoDex.Web.Operacoes.Compra
                 () => pedidoCompra.Fornecedor.Pessoa.Id,
                 () => pedidoCompra.Fornecedor.Pessoa.NomeRazao,
                 () => pedidoCompra.DataEmissao,
-                () => pedidoCompra.DataPrevisao),
+                () => pedidoCompra.DataPrevisao,
+                () => pedidoCompra.Estado),
                 DetachedCriteria.NewFromKeys<PedidoCompraVO>(pedidoCompra, EncryptUtils.Decrypt((string)HiddenPedidoCompra.StatelessValue)));
 
             PedidoCompra = pedidoCompra;
@@ -985,7 +986,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                     () => produtoEstoque.EstoqueAtual
                     );
 
-                var empresa = produtoEstoque.Empresa;
+                var empresa = PageUtils.GetEmpresaLogada(this);
                 Boolean utilizaReferenciaBusca = PreferenciaEmpresaEstoqueBusiness.IsUtilizaReferenciaBusca(empresa);
 
                 if (utilizaReferenciaBusca)
@@ -1453,9 +1454,9 @@ namespace PelnoDex.Web.Operacoes.Compra
 
                 //Valida se a embalagem existe, caso contrário valida preenchimento manual de campos.
                 ProdutoEstoqueVO produtoEstoque = new ProdutoEstoqueVO();
-                // GetEntity is dereferenced straight away. Only the ProdutoEmbalagem property may
-                // be null, which is what signals a manual item.
-                ProdutoEmbalagemVO produtoEmbalagem = txtProdutoEstoque.GetEntity<ProdutoEstoqueVO>(ExpressionList.NewArray(() => produtoEstoque.ProdutoEmbalagem)).ProdutoEmbalagem;
+                // An empty field or a missing ProdutoEmbalagem leaves the package null, which is
+                // what signals a manual item.
+                ProdutoEmbalagemVO produtoEmbalagem = txtProdutoEstoque.GetEntity<ProdutoEstoqueVO>(ExpressionList.NewArray(() => produtoEstoque.ProdutoEmbalagem))?.ProdutoEmbalagem;
                 // A manual item needs a reference or a description. Both being empty with no
                 // package stops the confirm.
                 if (produtoEmbalagem == null && (this.txtProdutoReferencia.Text.IsEmpty() && this.txtProdutoDescricao.Text.IsEmpty()))
@@ -1472,7 +1473,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 }
 
                 //Realiza verificação que pode existir produtos com mesma referencia para mesma empresa e fornecedor.
-                if (EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenProdutoPrimaryKey.StatelessValue)).IsEmpty())
+                if (produtoEmbalagem != null && EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenProdutoPrimaryKey.StatelessValue)).IsEmpty())
                 {
                     // The order key is copied onto PedidoCompra so the duplicate lookup below uses
                     // this order's id and company.
@@ -1534,7 +1535,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         ProdutoEstoqueVO produtoEstoque = new ProdutoEstoqueVO();
                         // The package is read through the transaction's entity manager so the
                         // lookup shares the same connection as the save.
-                        pedidoCompraItemVO.ProdutoEmbalagem = txtProdutoEstoque.GetEntity<ProdutoEstoqueVO>(entityManager, ExpressionList.NewArray(() => produtoEstoque.ProdutoEmbalagem.Id, () => produtoEstoque.ProdutoEmbalagem.Produto.Descricao, () => produtoEstoque.ProdutoEmbalagem.Ean)).ProdutoEmbalagem;
+                        pedidoCompraItemVO.ProdutoEmbalagem = txtProdutoEstoque.GetEntity<ProdutoEstoqueVO>(entityManager, ExpressionList.NewArray(() => produtoEstoque.ProdutoEmbalagem.Id, () => produtoEstoque.ProdutoEmbalagem.Produto.Descricao, () => produtoEstoque.ProdutoEmbalagem.Ean))?.ProdutoEmbalagem;
                         ProdutoUnidadeVO unidade = new ProdutoUnidadeVO();
                         pedidoCompraItemVO.Unidade = txtProdutoUnidade.GetEntity<ProdutoUnidadeVO>(ExpressionList.New(() => unidade.Id));
                         pedidoCompraItemVO.Ncm = "00";
@@ -2423,6 +2424,25 @@ namespace PelnoDex.Web.Operacoes.Compra
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.Produto.Ativo, "Prod. Ativo", false, new object[] { true }, "ProdAtivo", false, new FilterConfig() { IsConsiderOnFilterAll = true });
             gridProdutosFornecedor.AddFilter(() => entityInstance.ProdutoEmbalagem.IsInativo, "Emb. Inativa", false, new object[] { false }, "EmbAtivo", false, new FilterConfig() { IsConsiderOnFilterAll = true });
 
+            FornecedorVW fornecedor = new FornecedorVW();
+            // The supplier is re-read from the field on each filter build. Changing the supplier
+            // and reloading the grid therefore switches the product list.
+            fornecedor = txtFornecedor.GetEntity<FornecedorVW>(
+                ExpressionList.New(() => fornecedor.Pessoa.Id));
+
+            if (fornecedor != null)
+            {
+                // ClearPreFilters drops earlier pre-filters before the supplier's person id filter
+                // is added. The company pre-filter is added below.
+                gridProdutosFornecedor.ClearPreFilters();
+                gridProdutosFornecedor.AddPreFilter(() => entityInstance.Pessoa, fornecedor.Pessoa.Id);
+            }
+            else
+            {
+                gridProdutosFornecedor.ClearPreFilters();
+                gridProdutosFornecedor.AddPreFilter(() => entityInstance.Pessoa, -1);
+            }
+
             // The company comes from the order key when an order has been started, and from the
             // logged company otherwise.
             PedidoCompraVO pedidoCompra = new PedidoCompraVO();
@@ -2436,25 +2456,6 @@ namespace PelnoDex.Web.Operacoes.Compra
                 //Pré-filtro que filtra os produtos para a empresa logada. 
                 EmpresaVO empresa = PageUtils.GetEmpresaLogada(this);
                 gridProdutosFornecedor.AddPreFilter(() => entityInstance.Empresa, empresa.Id);
-            }
-
-            FornecedorVW fornecedor = new FornecedorVW();
-            // The supplier is re-read from the field on each filter build. Changing the supplier
-            // and reloading the grid therefore switches the product list.
-            fornecedor = txtFornecedor.GetEntity<FornecedorVW>(
-                ExpressionList.New(() => fornecedor.Pessoa.Id));
-
-            if (fornecedor != null)
-            {
-                // ClearPreFilters also drops the company pre-filter added just above, so after
-                // this point the grid is filtered by the supplier's person id alone.
-                gridProdutosFornecedor.ClearPreFilters();
-                gridProdutosFornecedor.AddPreFilter(() => entityInstance.Pessoa, fornecedor.Pessoa.Id);
-            }
-            else
-            {
-                gridProdutosFornecedor.ClearPreFilters();
-                gridProdutosFornecedor.AddPreFilter(() => entityInstance.Pessoa, -1);
             }
 
         }
