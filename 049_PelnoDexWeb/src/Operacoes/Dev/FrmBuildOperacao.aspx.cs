@@ -566,14 +566,15 @@ namespace PelnoDex.Web.Operacoes.Dev
                     () => solicitacao.Id,
                     () => solicitacao.Estado,
                     () => solicitacao.DataHoraSolicitacao,
-                    () => solicitacao.Observacao),
+                    () => solicitacao.Observacao,
+                    () => solicitacao.Cliente.Pessoa.NomeRazao),
                     DetachedCriteria.NewFromKeys(solicitacao, rowSelectionModel.SelectedRecordID));
 
                 var infoGrid = new Dictionary<string, object>();
                 infoGrid.Add("PrimaryKey", rowSelectionModel.SelectedRecordID);
                 infoGrid.Add("0", solicitacao.Id);
                 infoGrid.Add("1", new EnumRenderer().Renderize(solicitacao.Estado));
-                infoGrid.Add("2", new EnumRenderer().Renderize(solicitacao.Cliente.Pessoa.NomeRazao));
+                infoGrid.Add("2", new EnumRenderer().Renderize(solicitacao.Cliente?.Pessoa.NomeRazao));
                 infoGrid.Add("3", new DateTimeRenderer().Renderize(solicitacao.DataHoraSolicitacao));
                 infoGrid.Add("4", new TextRenderer().Renderize(solicitacao.Observacao));
 
