@@ -118,9 +118,9 @@ namespace PelnoDex.Web.Operacoes.Dev
             try
             {
                 PreSolicitacaoMudancaVO prePreSolicitacaoMudanca = new PreSolicitacaoMudancaVO();
-                // Only the operation Id and its company Id are loaded, which is all the upload
-                // page's key needs.
-                prePreSolicitacaoMudanca = EntityUtils.GetEntityByCriteria<PreSolicitacaoMudancaVO>(prePreSolicitacaoMudanca, ExpressionList.New(() => prePreSolicitacaoMudanca.Operacao.Id, () => prePreSolicitacaoMudanca.Operacao.Empresa.Id), DetachedCriteria.NewFromKeys<PreSolicitacaoMudancaVO>(prePreSolicitacaoMudanca, this.PrimaryKey));
+                // Only the record Id, the operation Id and its company Id are loaded, which is all
+                // the upload page's key and tag need.
+                prePreSolicitacaoMudanca = EntityUtils.GetEntityByCriteria<PreSolicitacaoMudancaVO>(prePreSolicitacaoMudanca, ExpressionList.New(() => prePreSolicitacaoMudanca.Id, () => prePreSolicitacaoMudanca.Operacao.Id, () => prePreSolicitacaoMudanca.Operacao.Empresa.Id), DetachedCriteria.NewFromKeys<PreSolicitacaoMudancaVO>(prePreSolicitacaoMudanca, this.PrimaryKey));
 
                 PageVO page = Core.Repository.Paginas["~/Operacoes/Upload/FrmUploadRetorno.aspx"];
                 String url = string.Format("~/Operacoes/Upload/FrmUploadRetorno.aspx?cOperacao={0}&PageId={1}&tag={2}",
