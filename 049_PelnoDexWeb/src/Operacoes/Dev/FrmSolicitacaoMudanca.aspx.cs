@@ -381,7 +381,8 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     () => solicitacaoMudanca.PrioridadeOrdem,
                     () => solicitacaoMudanca.Estado,
                     () => solicitacaoMudanca.Operacao.Id,
-                    () => solicitacaoMudanca.Operacao.Empresa.Id
+                    () => solicitacaoMudanca.Operacao.Empresa.Id,
+                    () => solicitacaoMudanca.DataUltimaPrevisao
                 ), DetachedCriteria.NewFromKeys(solicitacaoMudanca, this.consulta.GetSelectedId));
                 var estado = ConvertibleUtils.ToEnum<SolicitacaoMudancaEstadoEnum>(FormaterUtils.FormatString(this.hiddenEstado.Value));
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
@@ -484,6 +485,11 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     () => solicitacaoMudanca.Projeto.Nome
                 ), DetachedCriteria.NewFromKeys(solicitacaoMudanca, this.consulta.GetSelectedId));
                 UsuarioVO usuario = PageUtils.GetUsuarioLogado(this.Page);
+
+                if (!PreferenciaUsuarioDeveloperBusiness.IsAtenderSolicitacaoMudanca(PageUtils.GetEmpresaLogada(Page), usuario)) {
+                    ControlUtils.ShowMessageBox("Usuário sem permissão para finalizar a solicitação.");
+                    return;
+                }
 
                 solicitacaoMudanca.UsuarioFinalizacao = usuario;
                 solicitacaoMudanca.DataFinalizacao = DateTime.Now;
@@ -735,7 +741,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     x => x != null)
             });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Id, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Código", Width = 10, Renderer = new IntegerRenderer() });
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Projeto.Nome, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Projeto", Width = 10, Renderer = new IntegerRenderer() });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Projeto.Nome, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Projeto", Width = 10 });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Tipo, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Tipo", Width = 10, Renderer = new EnumRenderer() });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Prioridade, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Prioridade", Width = 10, Renderer = new EnumRenderer() });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Estado, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData() { Sortable = true, Header = "Estado", Width = 10, Renderer = new EnumRenderer() });
