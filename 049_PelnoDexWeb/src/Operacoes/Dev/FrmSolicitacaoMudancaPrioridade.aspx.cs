@@ -712,6 +712,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                         solicitacaoMudancaAlteracaoPrioridade.Hora = DateTime.Now.TimeOfDay;
                         solicitacaoMudancaAlteracaoPrioridade.DataHora = DateTime.Now;
                         var projeto = new ProjetoVO();
+                        ProjetoPrimaryKey = txtProjeto.GetEntity<ProjetoVO>(ExpressionList.New<ProjetoVO>(() => projeto.Id)).PrimaryKey;
                         projeto.SetPrimaryKey(ProjetoPrimaryKey);
                         projeto = EntityUtils.FillEntity(projeto, ExpressionList.New<ProjetoVO>(() => projeto.Id, () => projeto.Nome));
                         solicitacaoMudancaAlteracaoPrioridade.Projeto = projeto;
@@ -719,7 +720,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                         var solicitacaoMudancaParaEmail = new SolicitacaoMudancaVO();
                         solicitacaoMudancaParaEmail.PrioridadeOrdem = null;
-                        var updateCommand = UpdateCommand.Update(entityManager, solicitacaoMudancaParaEmail, true).Set(() => solicitacaoMudancaParaEmail.PrioridadeOrdem).Where(DetachedCriteria.New());
+                        var updateCommand = UpdateCommand.Update(entityManager, solicitacaoMudancaParaEmail, true).Set(() => solicitacaoMudancaParaEmail.PrioridadeOrdem).Where(DetachedCriteria.New(() => solicitacaoMudancaParaEmail.Projeto.Id == projeto.Id));
                         updateCommand.Execute();
 
                         var index = 0;
