@@ -648,7 +648,7 @@ using System;
             //------------------------------------------------------------------------------------------
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => tarefa_template.Id, new ColumnMetaData { Sortable = true, Header = "Código", Width = 10, Renderer = new IntegerRenderer() });
 
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => tarefa_template.Projeto.Nome, new ColumnMetaData { Sortable = true, Header = "Projeto", Width = 10, Renderer = new IntegerRenderer() });
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => tarefa_template.Projeto.Nome, new ColumnMetaData { Sortable = true, Header = "Projeto", Width = 10 });
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => tarefa_template.Estado, new ColumnMetaData { Sortable = true, Header = "Estado", Width = 10, Renderer = new EnumRenderer() });
 
