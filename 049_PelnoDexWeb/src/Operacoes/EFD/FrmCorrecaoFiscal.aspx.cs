@@ -449,6 +449,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                     catch
                     {
                         entityManager.RollbackTransaction();
+                        throw;
                     }
                 }
             }
