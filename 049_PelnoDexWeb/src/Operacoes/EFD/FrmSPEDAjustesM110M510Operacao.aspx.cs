@@ -320,12 +320,12 @@ namespace PelnoDex.Web.Operacoes.EFD
                         {
                             ControlUtils.ShowMessageBox(er);
                             manager.RollbackTransaction();
+                            return;
                         }
                     }                   
 
                     // Storing the new header key is what later saves, grid filters and the final
-                    // confirm depend on; these steps also run when the save above failed and was
-                    // rolled back.
+                    // confirm depend on; these steps run only after the save above succeeded.
                     this.hiddenM110M510PrimaryKey.StatelessValue = AjusteFiscalM110M510.PrimaryKey;
                     this.EnablePanels(true);
                     this.btnIniciarM115M515.Disabled = true;
@@ -620,11 +620,12 @@ namespace PelnoDex.Web.Operacoes.EFD
                         {
                             ControlUtils.ShowMessageBox(er);
                             manager.RollbackTransaction();
+                            return;
                         }
                     }
 
-                    // This message and the closing of the parent run even when the save above
-                    // failed and its error was shown.
+                    // This message and the closing of the parent run only after the save above
+                    // succeeded.
                     ControlUtils.ShowMessageBox("M110/M510 concluída com sucesso.");
                     ControlUtils.Call(ControlUtils.GetDestroyParentControl(""));
                 }
@@ -644,6 +645,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                 {
                     this.AjusteFiscalM110M510 = new AjusteFiscalM110M510VO();
                     ManagedEntityUtils.SetPrimaryKey(this.AjusteFiscalM110M510, FormaterUtils.FormatString(hiddenM110M510PrimaryKey.StatelessValue));
+                    this.AjusteFiscalM110M510 = EntityUtils.FillEntity<AjusteFiscalM110M510VO>(this.AjusteFiscalM110M510);
 
                     // The lines are limited to the current header and to its company.
                     this.gridM115M515.AddPreFilter(() => instance.AjusteFiscalM110M510.Id, this.AjusteFiscalM110M510.Id, true);
@@ -750,7 +752,7 @@ namespace PelnoDex.Web.Operacoes.EFD
                     Sortable = true,
                     Header = "Informações",
                     Width = 30,
-                    Renderer = new DoubleRenderer()
+                    Renderer = new TextRenderer()
                 });
             }                   
     }
