@@ -82,12 +82,12 @@ namespace PelnoDex.Web.Operacoes.EFD
                                 {
                                     // An existing code is only overwritten when its stored start
                                     // date is on or after the file's start date. Otherwise the
-                                    // line is left as it is. This comparison parses column 2
-                                    // without the empty check used below, so for an existing code
+                                    // line is left as it is. An empty column 2 skips this
+                                    // comparison, like the empty check used below; otherwise
                                     // that column needs at least 8 characters or the import fails.
                                     // Example: "01012020" becomes "01/01/2020", which
                                     // Convert.ToDateTime reads in the server's current culture.
-                                    if (tabelaVO.DataInicio >= Convert.ToDateTime(String.Format("{0}/{1}/{2}", column[2].Substring(0, 2), column[2].Substring(2, 2), column[2].Substring(4, 4))))
+                                    if (column[2] == "" || tabelaVO.DataInicio >= Convert.ToDateTime(String.Format("{0}/{1}/{2}", column[2].Substring(0, 2), column[2].Substring(2, 2), column[2].Substring(4, 4))))
                                     {
                                         // Marks the fetched entity as loaded before editing, so
                                         // the Save below works on this existing row.
