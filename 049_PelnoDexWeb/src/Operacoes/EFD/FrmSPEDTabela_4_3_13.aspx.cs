@@ -72,8 +72,8 @@ namespace PelnoDex.Web.Operacoes.EFD {
                                  // current culture, e.g. "31122020" becomes "31/12/2020". An
                                  // existing row is updated only if its stored start date is on or
                                  // after the file's; otherwise the line changes nothing. An empty
-                                 // start field throws here for codes that already exist.
-                                 if (SPEDTabelaVO.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", fErr[2].Substring(0, 2), fErr[2].Substring(2, 2), fErr[2].Substring(4, 4)) + ""))
+                                 // start field skips this comparison and the row is updated.
+                                 if (fErr[2] == "" || SPEDTabelaVO.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", fErr[2].Substring(0, 2), fErr[2].Substring(2, 2), fErr[2].Substring(4, 4)) + ""))
                                  {
                                      SPEDTabelaVO.MakeLoaded();
                                      SPEDTabelaVO.Descricao = fErr[1];
