@@ -72,9 +72,9 @@ namespace PelnoDex.Web.Operacoes.EFD {
                                  // The date is rebuilt from ddMMyyyy as "dd/MM/yyyy" and parsed
                                  // with the current culture, e.g. "01012019" becomes "01/01/2019".
                                  // An existing code is changed only when its stored start date is
-                                 // on or after the file's. For an existing code, this runs before
-                                 // the empty check, so an empty start field throws here.
-                                 if (SPEDTabelaVO.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", fErr[2].Substring(0, 2), fErr[2].Substring(2, 2), fErr[2].Substring(4, 4)) + ""))
+                                 // on or after the file's, or when the file's start field is
+                                 // empty.
+                                 if (fErr[2] == "" || SPEDTabelaVO.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", fErr[2].Substring(0, 2), fErr[2].Substring(2, 2), fErr[2].Substring(4, 4)) + ""))
                                  {
                                      SPEDTabelaVO.MakeLoaded();
                                      SPEDTabelaVO.Descricao = fErr[1];
