@@ -325,6 +325,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 if (estoqueBalanco.Estado != EstoqueBalancoEstadoEnum.Aberto)
                     throw new Exception("Apenas Balanços Abertos Podem Ser Cancelados.");
 
+                if (!PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), Page.GetUsuarioLogado()))
+                    throw new Exception("Usuário sem permissão para cancelar balanço.");
+
                 UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(this.Page);
 
                 estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Cancelado;
