@@ -203,6 +203,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     return;
                 }
 
+                if (!PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
+                {
+                    throw new Exception("Usuário sem permissão de supervisor de balanço.");
+                }
+
                 using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
@@ -407,6 +412,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     return;
                 }
 
+                if (!PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
+                {
+                    throw new Exception("Usuário sem permissão de supervisor de balanço.");
+                }
+
                 using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
                 {
                     try
@@ -486,6 +496,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
         private void ImportarEmbalagensParaBalanco(bool isContabilizarEstoqueFiscal)
         {
             UsuarioVO usuarioLogado = PageUtils.GetUsuarioLogado(Page);
+
+            if (!PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), usuarioLogado))
+            {
+                throw new Exception("Usuário sem permissão de supervisor de balanço.");
+            }
 
             using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
             {
