@@ -222,9 +222,13 @@ namespace PelnoDex.Web.Operacoes.Estoque
                 // Counts are looked up per company and exact date. Only Id is loaded, because only
                 // the count matters.
                 var listInventario = EntityUtils.GetAll<EstoqueInventarioVO>(estoqueInventario, ExpressionList.New(() => estoqueInventario.Id), DetachedCriteria.New(() => estoqueInventario.Empresa.Id == empresa.Id, () => estoqueInventario.Data == data));
-                // The one-count-per-date rule is checked only when creating. Redating an existing
-                // count does not run this check.
-                if (listInventario.Count > 0 && keyInventario.IsEmpty())
+                // The one-count-per-date rule is checked when creating and when redating. The
+                // count being edited does not conflict with itself.
+                bool existeOutroInventario = false;
+                foreach (var item in listInventario)
+                    if (keyInventario.IsEmpty() || item.PrimaryKey != keyInventario)
+                        existeOutroInventario = true;
+                if (existeOutroInventario)
                 {
                     this.txtDataPrevisao.Focus();
                     throw new Exception("Já existe um inventário com essa data.");
