@@ -368,8 +368,8 @@ namespace PelnoDex.Web.Operacoes.Estoque
 			consulta.GridPanel.InitFilters(entityInstance);
 
 			consulta.GridPanel.AddFilter(() => entityInstance.ProducaoOperacao.Empresa, "Empresa", true, null, "Empresa", false, null, true);
-			// Date and cancellation date use the NotEqual operator as given here.
-			consulta.GridPanel.AddFilter(() => entityInstance.Data, Veltatec.Data.Framework.Enum.OperatorEnum.NotEqual, "Data");
+			// Date and cancellation date use the Equal operator as given here.
+			consulta.GridPanel.AddFilter(() => entityInstance.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Data");
 			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem, "Embalagem");
 			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem.Descricao, Veltatec.Data.Framework.Enum.OperatorEnum.ILike, "Descrição", true);
 			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem.Produto.Grupo, "Grupo");
@@ -377,7 +377,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 			// productions are listed.
 			consulta.GridPanel.AddFilter(() => entityInstance.IsProducaoLote, "Produção Lote?", false, new object[] { true });
 			consulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", false);
-			consulta.GridPanel.AddFilterExtra(() => entityInstance.DataCancelamento, Veltatec.Data.Framework.Enum.OperatorEnum.NotEqual, "D/H Cancelamento");
+			consulta.GridPanel.AddFilterExtra(() => entityInstance.DataCancelamento, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "D/H Cancelamento");
 
 			// aplica controle por empresa do usuario logado
 			Util.EmpresaUtils.ControleGridUsuarioPorEmpresa(consulta.GridPanel);
