@@ -390,7 +390,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
             if (embalagemPrimaryKey == null)
             {
-                embalagemPrimaryKey = produto.ProdutoEmbalagemTributavel.PrimaryKey;
+                embalagemPrimaryKey = produto.ProdutoEmbalagemTributavel?.PrimaryKey;
             }
 
             foreach (var embalagem in embalagemList)
@@ -584,8 +584,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     DetachedCriteria.NewFromKeys(produtoEmbalagemVOAux, embalagemPrimaryKey)
                 );
 
-                consulta.QtdeEmbalagem = produtoEmbalagemVO.QtdeEmbalagem;
-                hiddenQuantidadeEmbalagem.SetValueCall(consulta.QtdeEmbalagem);
+                if (produtoEmbalagemVO != null)
+                {
+                    consulta.QtdeEmbalagem = produtoEmbalagemVO.QtdeEmbalagem;
+                    hiddenQuantidadeEmbalagem.SetValueCall(consulta.QtdeEmbalagem);
+                }
 
                 if (consulta.ProdutoEmbalagem == null && produtoEmbalagemVO != null)
                 {
@@ -659,7 +662,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             var totalEstoque = totalEstoqueAnterior + totalNfeFornecedor + totalNfePropriaEntrada + totalAjusteEntradaEstoque + totalEntradaEstoque + totalEstorno + totalCondicionalEntrada + totalFichaTecnicaEntrada + totalVendaFuturaEntrega
                              - totalNfePropriaSaida - totalEcfSaida - totalVenda - totalAjusteSaidaEstoque - totalSaidaDiversa - totalCondicionalSaida - totalVendaFuturaRetirada - totalFichaTecnicaSaida;
 
-            if (!produtoEmbalagemVO.IsEstoqueFracionado)
+            if (produtoEmbalagemVO != null && !produtoEmbalagemVO.IsEstoqueFracionado)
             {
                 totalEstoque = Math.Truncate(Convert.ToDecimal(totalEstoque));
             }
