@@ -439,8 +439,21 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     return;
                 }
 
+                if (!hiddenIsEmbalagensFiltradas.StatelessValue.ToInteger().ToBoolean())
+                {
+                    ControlUtils.ShowNotificationError("É necessário filtrar as Embalagens antes de " +
+                                                       "realizar o Reajuste dos Preços.");
+                    return;
+                }
+
                 FormacaoPrecoVW formacaoPrecoVW = new FormacaoPrecoVW();
                 ReajustePrecoFiltrosResult reajustarPrecoFiltrosResult = GetReajustePrecoFiltros();
+
+                if (reajustarPrecoFiltrosResult.TabelaPreco == null)
+                {
+                    ControlUtils.ShowApplicationError("É obrigatório o preenchimento da Tabela de Preço.");
+                    return;
+                }
                 DetachedCriteria forcedCitiery = reajustarPrecoFiltrosResult.DetachedCriteria;
 
                 // Every write below happens in one transaction. Any exception for any package
@@ -1113,7 +1126,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
             formacaoPreco.AliquotaCppSaidaValor = formacaoPrecoResult.CppValor;
             formacaoPreco.AliquotaIcmsSaidaValor = formacaoPrecoResult.PrecoIcmsValor;
             formacaoPreco.AliquotaReducaoIcmsSaidaValor = formacaoPrecoResult.PrecoReducaoIcmsValor;
-            formacaoPreco.AliquotaIpiEntradaValor = formacaoPrecoResult.PrecoIpiValor;
+            formacaoPreco.AliquotaIpiSaidaValor = formacaoPrecoResult.PrecoIpiValor;
             formacaoPreco.AliquotaPisSaidaValor = formacaoPrecoResult.PrecoPisValor;
             formacaoPreco.AliquotaCofinsSaidaValor = formacaoPrecoResult.PrecoCofinsValor;
 
