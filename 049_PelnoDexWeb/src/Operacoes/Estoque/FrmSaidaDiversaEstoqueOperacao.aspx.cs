@@ -849,7 +849,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
 						// Type, person and notes are taken from the screen at confirmation time,
 						// so edits made after starting are saved here.
-						SaidaDiversaEstoque.TipoSaida = GetTipoSaida();
+						TipoSaidaDiversaEstoqueVO tipoSaidaVO = new TipoSaidaDiversaEstoqueVO();
+						SaidaDiversaEstoque.TipoSaida = GetTipoSaida(ExpressionList.New<TipoSaidaDiversaEstoqueVO>(
+							() => tipoSaidaVO.Id,
+							() => tipoSaidaVO.Descricao,
+							() => tipoSaidaVO.TipoEntradaDiversaEstoque.Id));
 						SaidaDiversaEstoque.Pessoa = GetPessoa();
 						SaidaDiversaEstoque.Observacoes = txtObservacoes.Text;
 
