@@ -95,6 +95,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                                                                                                                   () => vendaEstorno.NotaFiscalPropriaGerada.Empresa.Id,
                                                                                                                   () => vendaEstorno.Venda.Id,
                                                                                                                   () => vendaEstorno.Venda.Empresa.Id,
+                                                                                                                  () => vendaEstorno.Venda.Estado,
 
                                                                                                                   () => vendaEstorno.Venda.Operacao.Id,
                                                                                                                   () => vendaEstorno.Venda.Operacao.Empresa.Id,
