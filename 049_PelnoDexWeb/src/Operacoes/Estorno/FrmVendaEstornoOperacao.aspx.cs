@@ -306,8 +306,10 @@ namespace PelnoDex.Web.Operacoes.Estorno
             btnCancelar.Disabled = value;
 
             menuEstorno.Disabled = value;
+            menuEstornarTodos.Disabled = value;
             menuEditarItem.Disabled = value;
             menuExcluirItem.Disabled = value;
+            menuExcluirTodosItem.Disabled = value;
         }
 
 
@@ -487,6 +489,7 @@ namespace PelnoDex.Web.Operacoes.Estorno
                                 () => vendaEstornoItemNaoDevolvidoVW.QuantidadeNaoDevolvida,
                                 () => vendaEstornoItemNaoDevolvidoVW.ValorUnitarioLiquido,
                                 () => vendaEstornoItemNaoDevolvidoVW.ValorTotalLiquido,
+                                () => vendaEstornoItemNaoDevolvidoVW.Quantidade,
                                 () => vendaEstornoItemNaoDevolvidoVW.Descricao,
                                 () => vendaEstornoItemNaoDevolvidoVW.ProdutoEmbalagem.Id,
                                 () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Cliente.Pessoa.Id,
@@ -876,12 +879,15 @@ namespace PelnoDex.Web.Operacoes.Estorno
                         (
                             () => vendaEstornoItemNaoDevolvidoVW.Id,
                             () => vendaEstornoItemNaoDevolvidoVW.QuantidadeNaoDevolvida,
-                            () => vendaEstornoItemNaoDevolvidoVW.ValorUnitarioLiquido
+                            () => vendaEstornoItemNaoDevolvidoVW.ValorUnitarioLiquido,
+                            () => vendaEstornoItemNaoDevolvidoVW.ValorTotalLiquido,
+                            () => vendaEstornoItemNaoDevolvidoVW.Quantidade
                         ),
                         DetachedCriteria.New
                         (
                             () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Id == VendaEstorno.Venda.Atendimento.Id,
-                            () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Empresa.Id == VendaEstorno.Venda.Atendimento.Empresa.Id
+                            () => vendaEstornoItemNaoDevolvidoVW.Atendimento.Empresa.Id == VendaEstorno.Venda.Atendimento.Empresa.Id,
+                            () => vendaEstornoItemNaoDevolvidoVW.Estado == AtendimentoItemEstadoEnum.Valido
                         )
                     );
 
