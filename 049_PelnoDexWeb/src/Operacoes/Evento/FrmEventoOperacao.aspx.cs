@@ -507,7 +507,7 @@ namespace PelnoDex.Web.Operacoes.Evento
 
         #region GridLotes
         [Ext.Net.DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Evento", ShowMask = true)]
-        private void ExcluirLote(bool result)
+        public void ExcluirLote(bool result)
         {
             try
             {
