@@ -677,9 +677,9 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
 
                 em.Delete(operacaoFaturamentoPagar);
             }
-            catch (Exception ex)
+            catch
             {
-                ControlUtils.ShowMessageBox(ex.Message);
+                throw;
             }
         }
 
