@@ -123,10 +123,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             {
                 var valor = this.txtValor.GetDecimalValue();
 
-                // Only zero is rejected, while negative amounts reach the save.
-                if (valor == 0)
+                // Zero and negative amounts are rejected before the save.
+                if (valor <= 0)
                 {
-                    Web.UI.Entity.Controls.Utils.ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    Web.UI.Entity.Controls.Utils.ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
