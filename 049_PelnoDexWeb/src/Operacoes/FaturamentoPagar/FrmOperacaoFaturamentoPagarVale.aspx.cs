@@ -139,11 +139,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
             {
                 var valor = this.txtValor.GetDecimalValue();
 
-                // Only zero is rejected here. A negative amount or one above ValorMaximo is not
+                // Zero and negative amounts are rejected here. An amount above ValorMaximo is not
                 // blocked on this path.
-                if (valor == 0)
+                if (valor <= 0)
                 {
-                    Web.UI.Entity.Controls.Utils.ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    Web.UI.Entity.Controls.Utils.ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
