@@ -231,7 +231,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar.Master.Pages
                         // 80 to spread.
                         subtrair = totalPago - totalParcelado - valorParcela;
                         arredondar = subtrair;
-                        if (subtrair > 0)
+                        if (subtrair >= 0)
                         {
                             // When the edited installment is the last one there is nothing to
                             // spread over, parcelar stays 0 and the whole leftover goes through
