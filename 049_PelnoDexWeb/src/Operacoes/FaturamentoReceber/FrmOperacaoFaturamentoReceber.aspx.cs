@@ -729,9 +729,9 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
 
                 em.Delete(operacaoFaturamentoReceber);
             }
-            catch (Exception ex)
+            catch
             {
-                ControlUtils.ShowMessageBox(ex.Message);
+                throw;
             }
         }
 
