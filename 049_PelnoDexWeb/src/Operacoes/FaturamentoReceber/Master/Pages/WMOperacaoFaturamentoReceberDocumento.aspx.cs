@@ -301,7 +301,8 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber.Master.Pages
 
                 // The host page adds its own checks last. It is invoked without a null check, so a
                 // host that uses this page is expected to subscribe.
-                this.ValidateForm();
+                if (!this.ValidateForm())
+                    throw new Exception("Formulário inválido.");
 
             }
             catch
