@@ -281,9 +281,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     { "Memo", transaction.Memo}
                 };
 
-                // Add throws on a repeated key, so two transactions sharing a reference (or id,
-                // when the reference is empty) make the read fail.
-                dictionary.Add(codigoRegistro, registro);
+                // The row key is the position in the list, so transactions sharing a reference (or
+                // id, when the reference is empty) are all shown.
+                dictionary.Add(Convert.ToString(dictionary.Count), registro);
             }
 
             UcGridPanel.AddRangeGrid(this.gridArquivoExtratoOfx, dictionary);
@@ -315,7 +315,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                               () => contaBancariaMovimentacaoEspecieVO.Credito,
                               () => contaBancariaMovimentacaoEspecieVO.Debito,
                               () => contaBancariaMovimentacaoEspecieVO.Data,
-                              () => contaBancariaMovimentacaoEspecieVO.NumeroReferenciaOfx
+                              () => contaBancariaMovimentacaoEspecieVO.NumeroReferenciaOfx,
+                              () => contaBancariaMovimentacaoEspecieVO.IsConciliado
                                ), DetachedCriteria.New(
                               () => contaBancariaMovimentacaoEspecieVO.Empresa.Id == empresa.Id,
                               () => contaBancariaMovimentacaoEspecieVO.ContaBancaria.Id == contaBancaria.Id,
@@ -354,7 +355,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                             // movement.
                             bool MyFunc(ContaBancariaMovimentacaoEspecieVO m)
                             {
-                                return m.NumeroReferenciaOfx == transaction.ReferenceNumber;
+                                return !string.IsNullOrEmpty(transaction.ReferenceNumber) && m.NumeroReferenciaOfx == transaction.ReferenceNumber;
                             }
 
                             // Busca a movimentação caso ela ja tenha sido cadastrada antes
