@@ -343,7 +343,17 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                             () => movimentacao.Observacao
                         );
 
-                        Boolean inclusaoManual = ContaBancariaBusiness.IsInclusaoManual(movimentacao);
+                        ContaBancariaMovimentacaoEspecieVO movimentacaoOrigem = new ContaBancariaMovimentacaoEspecieVO();
+                        movimentacaoOrigem = EntityUtils.GetEntityByCriteria<ContaBancariaMovimentacaoEspecieVO>(movimentacaoOrigem,
+                            ExpressionList.New(
+                                () => movimentacaoOrigem.Id,
+                                () => movimentacaoOrigem.OperacaoPagamento.Id,
+                                () => movimentacaoOrigem.OperacaoRecebimento.Id
+                            ),
+                            DetachedCriteria.NewFromKeys<ContaBancariaMovimentacaoEspecieVO>(movimentacaoOrigem, this.PrimaryKey)
+                        );
+
+                        Boolean inclusaoManual = ContaBancariaBusiness.IsInclusaoManual(movimentacaoOrigem);
                         if (inclusaoManual)
                         {
                             fieldList.Add(() => movimentacao.Credito);
