@@ -217,7 +217,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                         valorMov,
                         financeiroCentroCusto,
                         txtObservacao.Text,
-                        null,
+                        txtNumeroDocumento.Text,
                         true,
                         this.txtData.GetDateTime()
                     );
