@@ -143,7 +143,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                 menuEstornarLancamento.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuEstornarLancamento_DirectClick);
                 // The extra parameter's value is JavaScript evaluated on the client, so the
                 // prompt's result travels with the click.
-                menuEstornarLancamento.DirectEvents.Click.ExtraParams.Add(new Parameter("Confirmacao", string.Format("confirmar('Deseja realmente estornar este lançamento?')"), ParameterMode.Value));
+                menuEstornarLancamento.DirectEvents.Click.ExtraParams.Add(new Parameter("Confirmacao", string.Format("confirmar('Deseja realmente estornar este lançamento?')"), ParameterMode.Raw));
                 this.consulta.AddMenuItemAcoes(menuEstornarLancamento);
             }
             
