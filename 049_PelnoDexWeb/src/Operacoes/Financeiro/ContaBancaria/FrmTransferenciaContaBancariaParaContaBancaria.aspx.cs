@@ -85,10 +85,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                 // missing configuration blocks every transfer for that company.
                 if (centroCusto == null)
                     throw new System.Exception("Centro de custo de transferência não cadastrado.");
-                // Only zero is rejected; a negative amount passes this check and would reverse the
+                // Zero and negative amounts are rejected; a negative amount would reverse the
                 // direction of both entries.
-                if (valor == decimal.Zero)
-                    throw new System.Exception("O valor não pode ser zero.");
+                if (valor <= decimal.Zero)
+                    throw new System.Exception("O valor deve ser maior que zero.");
 
                 using (Veltatec.Data.Framework.Manager.IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
                 {
