@@ -61,9 +61,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
         private void Master_FillEntity(IEntityManager em, string primaryKey)
         {
             ChequeParcelaPagarVO chequeParcela = EntityUtils.GetEntityByKeys<ChequeParcelaPagarVO>(em, primaryKey);
-            // Only an instalment that already has a bank gets its fields overwritten from the
-            // form; one with no bank is saved unchanged.
-            if (chequeParcela.Banco != null)
+            // An instalment gets its bank fields overwritten from the form when it already has a
+            // bank or a bank is chosen on the form.
+            if (chequeParcela.Banco != null || this.txtBanco.GetEntity<FinanceiroBancoVO>() != null)
             {
                 chequeParcela.Banco = this.txtBanco.GetEntity<FinanceiroBancoVO>();
                 chequeParcela.Agencia = this.txtAgencia.Text;
@@ -71,14 +71,18 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Cheque
                 chequeParcela.Emitente = this.txtEmitente.Text;
                 chequeParcela.CpfCnpjEmitente = this.txtEmitentePessoa.Text;
             }
-            // Only these five properties are persisted; number, phone and the other cheque fields
-            // shown on the page are not written back here.
+            chequeParcela.NumeroCheque = this.txtNumeroCheque.Text;
+            chequeParcela.Fone = this.txtFone.Text;
+            // Only these seven properties are persisted; the other cheque fields shown on the page
+            // are not written back here.
             em.Save(chequeParcela, 
                 () => chequeParcela.Banco,
                 () => chequeParcela.Agencia,
                 () => chequeParcela.NumeroConta,
                 () => chequeParcela.Emitente,
-                () => chequeParcela.CpfCnpjEmitente
+                () => chequeParcela.CpfCnpjEmitente,
+                () => chequeParcela.NumeroCheque,
+                () => chequeParcela.Fone
             );
         }
 
