@@ -191,8 +191,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Duplicata
                             tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.InclusaoDuplicataPagar;
                         }
 
-                        // This runs even when the lookup above returned null.
-                        em.Save(pagamentoOrigem);
+                        // This runs only when the lookup above found a payment document.
+                        if (pagamentoOrigem != null)
+                            em.Save(pagamentoOrigem);
                     }
 
                     DuplicataPagarOperacaoInclusaoVO operacaoInclusao = new DuplicataPagarOperacaoInclusaoVO();
