@@ -1195,7 +1195,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                 Sortable = false,
                 Header = "Número",
                 Width = 90,
-                Renderer = new DateRenderer(),
                 Alignment = Ext.Net.Alignment.Center
             });
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => pagamentoParcelaVO.DocumentoParcelaPagar.DataEmissao, new ColumnMetaData
