@@ -176,9 +176,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar {
                     ControlUtils.ShowMessageBox("Selecione um centro de custo.");
                     return;
                 }
-                // Only zero is rejected here; the sign of the amount is not checked.
-                if (valor2 == 0) {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                // Zero and negative amounts are rejected here.
+                if (valor2 <= 0) {
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
