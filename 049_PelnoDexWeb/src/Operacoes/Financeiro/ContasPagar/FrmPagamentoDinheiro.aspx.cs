@@ -490,9 +490,16 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                 }
                 else
                 {
-                    // Without a parent window nothing reports whether a movement was written; the
-                    // form is simply cleared for the next entry.
-                    ControlUtils.LimpaTodosOsCamposNoContainer(this.formPanel);
+                    // Without a parent window the form is cleared for the next entry once a
+                    // movement was written.
+                    if (sucesso)
+                    {
+                        ControlUtils.LimpaTodosOsCamposNoContainer(this.formPanel);
+                    }
+                    else
+                    {
+                        ControlUtils.ShowMessageBox("Selecione uma registradora, tesouraria ou conta bancária válida para este usuário.");
+                    }
                 }
             }
             catch (Exception error)
@@ -521,10 +528,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
 
                 if (args.PagamentoOperacaoParcela.DocumentoParcelaPagar.Tipo == DocumentoTipoEnum.Boleto)
                 {
-                    // For a boleto the name comes from args.Pessoa with no null check. Other
-                    // documents fall back to the contract's person when none is set, so a boleto
-                    // paid without a person throws here.
-                    observacao = string.Format("Pag. Boleto: {0} - {1} ", args.PagamentoOperacaoParcela.DocumentoParcelaPagar.NumeroDocumento, args.Pessoa.NomeRazao) + observacao;
+                    // For a boleto, as for other documents, the contract's person is used when no
+                    // person is set.
+                    observacao = string.Format("Pag. Boleto: {0} - {1} ", args.PagamentoOperacaoParcela.DocumentoParcelaPagar.NumeroDocumento, (args.Pessoa ?? args.PagamentoOperacaoParcela.DocumentoParcelaPagar.DocumentoContratoPagar.Pessoa).NomeRazao) + observacao;
                 }
                 else
                 {
