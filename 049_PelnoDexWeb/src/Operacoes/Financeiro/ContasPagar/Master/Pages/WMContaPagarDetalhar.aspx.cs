@@ -113,7 +113,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
                             () => documentoContratoPagar.Pessoa.NomeRazao,
                             () => documentoContratoPagar.OperacaoPagamento.FormaPagamento.Id,
                             () => documentoContratoPagar.OperacaoPagamento.FormaPagamento.Descricao,
-                            () => documentoContratoPagar.OperacaoPagamento.QuantidadeParcelas
+                            () => documentoContratoPagar.QuantidadeParcelas
                         ));
 
                         portador = new FinanceiroPortadorVO();
