@@ -163,7 +163,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages {
 
                         // ValorMaximo starts with no value on each request and is built only from
                         // the encrypted query string value.
-                        ValorMaximo = ValorMaximo + ConvertibleUtils.ToDecimalPTBR(EncryptUtils.Decrypt(qsCol["ValorMaximo"]));
+                        ValorMaximo = ConvertibleUtils.ToDecimalPTBR(EncryptUtils.Decrypt(qsCol["ValorMaximo"]));
                     }
                     if (qsCol["ParentButton"] != null) {
                         ParentButton = EncryptUtils.Decrypt(qsCol["ParentButton"]);
@@ -363,7 +363,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages {
                         // When the last installment is selected there are none left to share the
                         // remainder. diferencaNaoCorrigida is then added back to it below, which
                         // forces it to the original total minus the earlier installments.
-                        if (diferenca > 0 && (parcelas.Count - parcelaAtual) > 0) {
+                        if (diferenca >= 0 && (parcelas.Count - parcelaAtual) > 0) {
                             // The share is rounded down to cents so that the spread never goes
                             // over the total. The cents left over stay in diferencaNaoCorrigida.
                             valorAcumuladoAux = MathUtils.RoundDown(diferenca / (parcelas.Count - parcelaAtual), 2);
