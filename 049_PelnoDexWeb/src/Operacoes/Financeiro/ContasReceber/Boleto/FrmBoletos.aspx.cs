@@ -100,6 +100,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 IconCls = "css-class-icon-Send",
             };
             menuRegistrarOnline.DirectEvents.Click.Event += MenuRegistrarOnline_DirectClick;
+            Master.GridConsulta.AddMenuItemAcoes(menuRegistrarOnline);
 
             PMenuItem menuEnviarEmail = new PMenuItem
             {
