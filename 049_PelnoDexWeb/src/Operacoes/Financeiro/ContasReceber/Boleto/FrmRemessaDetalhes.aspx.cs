@@ -84,7 +84,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
 
       args.GridPanel.SearchConfig.AddColumn(() => entityInstance.BoletoParcelaReceber.NossoNumero, new ColumnMetaData { Fixed = true, Sortable = true, Header = "Nosso Nr.", Width = 150 });
       args.GridPanel.SearchConfig.AddColumn(() => entityInstance.BoletoParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Id, new ColumnMetaData { Fixed = true, Header = "Cliente", Width = 100 });
-      args.GridPanel.SearchConfig.AddColumn(() => entityInstance.BoletoParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao, new ColumnMetaData { Header = "Nome", Width = 300, Renderer = new DateRenderer() });
+      args.GridPanel.SearchConfig.AddColumn(() => entityInstance.BoletoParcelaReceber.DocumentoParcelaReceber.DocumentoContratoReceber.Cliente.Pessoa.NomeRazao, new ColumnMetaData { Header = "Nome", Width = 300 });
       args.GridPanel.SearchConfig.AddColumn(() => entityInstance.CodigoOcorrencia, new ColumnMetaData { Header = "Ocorrência", Fixed = true, Width = 100, Alignment = Ext.Net.Alignment.Left });
       args.GridPanel.SearchConfig.AddColumn(() => entityInstance.DescricaoOcorrencia, new ColumnMetaData { Header = "Descrição", Fixed = true, Width = 120 });
       args.GridPanel.SearchConfig.AddColumn(() => entityInstance.BoletoParcelaReceber.DocumentoParcelaReceber.DataEmissao, new ColumnMetaData { Fixed = true, Sortable = true, Header = "Emissão", Width = 110, Renderer = new DateRenderer() });
