@@ -373,7 +373,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 BoletoRemessaVO remessa = new BoletoRemessaVO();
                 remessa = EntityUtils.GetEntityByCriteria(remessa, ExpressionList.New(
                     () => remessa.Id,
-                    () => remessa.CodigoRemessa),
+                    () => remessa.CodigoRemessa,
+                    () => remessa.Cedente.Id),
                     DetachedCriteria.NewFromKeys(remessa, HiddenRemessa.StatelessValue.FormatString()));
                 BoletoRemessaItemVO remessaItemVO = new BoletoRemessaItemVO();
                 var items = EntityUtils.GetAll(remessaItemVO, ExpressionList.New(
@@ -957,8 +958,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                         // Bank 748 uses a name made from the agreement number, a one-character
                         // month code and a two-digit day. Example: agreement 12345 on 7 October
                         // gives 12345O07.CRM. The count query runs after the new batch is set up
-                        // but before it is saved. With a second batch already saved that day, the
-                        // count is 2 and the extension becomes .RM2. With only one, it stays .CRM.
+                        // but before it is saved, so one is added for it. With one batch already
+                        // saved that day, the total is 2 and the extension becomes .RM2. With none,
+                        // it stays .CRM.
                         if (remessa.Cedente.ContaBancaria.Banco.Id == 748)
                         {
                             nome = remessa.Cedente.NumeroConvenio + MesSicredi() + String.Format("{0:00}", DateTime.Now.Day);
@@ -969,7 +971,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                                 () => remessaDia.Cedente.Id == remessa.Cedente.Id,
                                 () => remessaDia.DataRemessa == remessa.DataRemessa));
 
-                            var totalRemessasDia = remessasDia.Count;
+                            var totalRemessasDia = remessasDia.Count + 1;
                             if (totalRemessasDia > 1)
                             {
                                 extensao = ".RM" + totalRemessasDia.FormatInteger();
