@@ -368,7 +368,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                     Sortable = false,
                     Header = "Rede",
                     Width = 120,
-                    Renderer = new IntegerRenderer()
+                    Renderer = new TextRenderer()
                 }
             );
 
@@ -379,7 +379,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                     Sortable = false,
                     Header = "Bandeira",
                     Width = 120,
-                    Renderer = new IntegerRenderer()
+                    Renderer = new TextRenderer()
                 }
             );
 
