@@ -182,19 +182,21 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cartao
                 recalcularTaxa = true;
             }
 
-            // The fee is recomputed only when the network or brand differs from what is stored;
-            // otherwise the stored TaxaCartao is kept even if the network's rates have since
-            // changed.
-            if (recalcularTaxa)
+            if (cartaoParcela.IsCredito != this.chkIsCredito.Checked)
             {
-                // The fee is looked up with the persisted IsCredito value, because the checkbox
-                // values are copied onto the entity only after this step; toggling credit alone
-                // never triggers a recalculation.
-                cartaoParcela.TaxaCartao = ContaReceberCartaoBusiness.GetTaxaCartao(em, cartaoParcela.DocumentoParcelaReceber.Empresa, rede, bandeira, null, cartaoParcela.IsCredito);
+                recalcularTaxa = true;
             }
 
-            // These flags are taken from the form after any fee recalculation, so the recalculated
-            // fee reflects the previous credit flag.
+            // The fee is recomputed only when the network, brand or credit flag differs from what
+            // is stored; otherwise the stored TaxaCartao is kept even if the network's rates have
+            // since changed.
+            if (recalcularTaxa)
+            {
+                // The fee is looked up with the credit flag chosen on the form.
+                cartaoParcela.TaxaCartao = ContaReceberCartaoBusiness.GetTaxaCartao(em, cartaoParcela.DocumentoParcelaReceber.Empresa, rede, bandeira, null, this.chkIsCredito.Checked);
+            }
+
+            // These flags are taken from the form after any fee recalculation.
             cartaoParcela.IsCredito = this.chkIsCredito.Checked;
             cartaoParcela.IsTEF = this.chkIsTef.Checked;
 
