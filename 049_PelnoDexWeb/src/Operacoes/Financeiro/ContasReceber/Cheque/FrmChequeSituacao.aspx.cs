@@ -212,6 +212,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
                 {
                     em.BeginTransaction();
 
+                    if (!PreferenciaUsuarioFinanceiroBusiness.IsEditarExcluirDevolucoesCheque(em, PageUtils.GetEmpresaLogada(Page), this.GetUsuarioLogado()))
+                    {
+                        throw new Exception("Usuário sem permissão para excluir o registro.");
+                    }
+
 
                     Ext.Net.RowSelectionModel RowSelectionModel1 = consulta.GridPanel.SelectionModel[0] as Ext.Net.RowSelectionModel;
                     if (RowSelectionModel1.SelectedRows.Count < 1)
