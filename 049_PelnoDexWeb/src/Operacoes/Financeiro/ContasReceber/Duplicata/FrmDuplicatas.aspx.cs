@@ -168,6 +168,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
                 parcela = EntityUtils.GetEntityByCriteria(parcela,
                     ExpressionList.New(() => parcela.Id,
                                            () => parcela.Situacao,
+                                           () => parcela.Situacao.Liquidado,
                                            () => parcela.DocumentoContratoReceber.Id,
                                            () => parcela.DocumentoRecebimento.Operacao.Id,
                                            () => parcela.DocumentoRecebimento.Operacao.Empresa.Id,
