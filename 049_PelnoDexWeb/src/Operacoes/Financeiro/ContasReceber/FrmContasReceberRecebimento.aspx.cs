@@ -637,6 +637,18 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
         {
             try
             {
+                if (!IsValoresDefinidos)
+                {
+                    ControlUtils.ShowMessageBox("É necessário definir os valores antes da conclusão.");
+                    return;
+                }
+
+                if (DocTipo == DocumentoTipoEnum.Cartao && ValorRestante > 0)
+                {
+                    ControlUtils.ShowMessageBox("Não é possível realizar recebimentos parciais de parcelas de cartões.");
+                    return;
+                }
+
                 // Change is capped by the business calculation for this settlement. The user may
                 // hand back less, but never more than that cap.
                 Decimal valorMaxTroco = ContasReceberRecebimentoBusiness.GetTotalTroco(Recebimento, ValorTotal);
@@ -1266,7 +1278,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
             lblValorPago.Text = FormaterUtils.FormatDecimal(ValorTotal - ValorRestante);
             lblRestante.Text = FormaterUtils.FormatDecimal(ValorRestante);
 
-            Decimal valorRecebido = vDinheiro + vCartao + vCheque + vCredito;
+            Decimal valorRecebido = vDinheiro + vCartao + vCheque + vCredito + vPix;
             Decimal valorTroco = 0;
 
             // Change only appears when the total received exceeds the total due. For example,
