@@ -64,7 +64,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
 			#region Consulta de cliente
 
-			this.txtCliente.SetDataColumn(() => entityInstance.Vendedor);
+			this.txtCliente.SetDataColumn(() => entityInstance.Cliente);
 			this.txtCliente.DefaultTextControl = this.txtClienteDescricao;
 			this.txtCliente.ConsultaUrl = "~/Cadastros/Cliente/Consultas/FrmCad_ClienteConsulta.aspx";
 			this.txtCliente.DirectEvents.TriggerClick.Event += new Ext.Net.ComponentDirectEvent.DirectEventHandler(UserControlsExtension.TriggerFieldConsultaClick_Event);
