@@ -276,9 +276,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 decimal valor = txtValor.GetDecimalValue();
                 FinanceiroCentroCustoVO centroCusto = txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>();
                 ClienteVO cliente = new ClienteVO();
-                // Only the customer Id is requested. Pessoa is read from this entity later for the
+                // The customer Id and Pessoa are requested. Pessoa is read from this entity later for the
                 // single-movement path.
-                cliente = txtCliente.GetEntity<ClienteVO>(ExpressionList.New(() => cliente.Id));
+                cliente = txtCliente.GetEntity<ClienteVO>(ExpressionList.New(() => cliente.Id, () => cliente.Pessoa));
                 FinanceiroRegistradoraVO registradora = txtRegistradora.GetEntity<FinanceiroRegistradoraVO>();
                 FinanceiroTesourariaVO tesouraria = txtTesouraria.GetEntity<FinanceiroTesourariaVO>();
                 FinanceiroContaBancariaVO contaBancaria = txtContaBancaria.GetEntity<FinanceiroContaBancariaVO>();
@@ -338,6 +338,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 if (camposUsados > 1)
                 {
                     ControlUtils.ShowMessageBox("Selecione uma registradora, uma tesouraria ou uma conta bancária apenas.", null);
+                    txtRegistradora.Focus();
+                    return;
+                }
+                if (camposUsados == 0)
+                {
+                    ControlUtils.ShowMessageBox("Selecione uma registradora, uma tesouraria ou uma conta bancária.", null);
                     txtRegistradora.Focus();
                     return;
                 }
