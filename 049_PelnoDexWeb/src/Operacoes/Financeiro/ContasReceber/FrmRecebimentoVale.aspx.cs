@@ -222,11 +222,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
 
                 decimal valorInformado = this.txtValor.GetDecimalValue();
 
-                // Only zero is rejected here; the amount is also checked against ValorMaximo and
-                // the voucher balance below.
-                if (valorInformado == 0)
+                // Zero and negative amounts are rejected here; the amount is also checked against
+                // ValorMaximo and the voucher balance below.
+                if (valorInformado <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
