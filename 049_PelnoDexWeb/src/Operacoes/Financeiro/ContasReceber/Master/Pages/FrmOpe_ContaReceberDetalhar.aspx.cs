@@ -474,6 +474,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                             () => documentoParcela.Portador,
                             () => documentoParcela.DataVencimento,
                             () => documentoParcela.ValorCapitalTotal,
+                            () => documentoParcela.ValorRestante,
                             () => documentoParcela.NumeroDocumento,
                             () => documentoParcela.Referencia,
                             () => documentoParcela.Observacoes
