@@ -404,7 +404,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
                 EmpresaVO empresa = PageUtils.GetEmpresaLogada(this.Page);
 
-                int? diaVencimentoCliente = cliente.DiaVencimento;
+                int? diaVencimentoCliente = cliente != null ? (int?)cliente.DiaVencimento : null;
 
                 // The customer's due day is applied only when the company preference asks for it.
                 // Otherwise dates follow only the payment method.
@@ -514,7 +514,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
 
                         restanteIteracao = debit;
 
-                        if (debit > 0)
+                        if (debit >= 0)
                         {
                             if ((parcelas.Count - i) > 0)
                             {
@@ -779,7 +779,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                     }
                 }
 
-                if (formaPagamento.ValorMinimoParcela > 0)
+                if (formaPagamento.ValorMinimoParcela > 0 && quantidadeParcelas > 0)
                 {
                     // Average instalment, for example 300.00 over 3 gives 100.00, which is
                     // compared with the method's minimum.
