@@ -290,11 +290,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.CreditoFornecedor
                     this.saldoAnterior = CreditoFornecedorBusiness.GetSaldo(new DetachedCriteria(), pessoa, data.Value.AddDays(-1));
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // Any failure while reading the prior balance is shown as zero instead of stopping
                 // the totals from being filled.
                 this.saldoAnterior = 0;
+                ControlUtils.ShowApplicationError(ex.Message);
             }
 
             decimal totalCredito = CreditoFornecedorBusiness.GetTotalCredito(criteria);
