@@ -87,6 +87,13 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
 
                 this.TabId = this.Request.QueryString["TabId"];
 
+                // The tab identifier is written into client script, so it must be a plain script
+                // member path.
+                if (this.TabId != null && !System.Text.RegularExpressions.Regex.IsMatch(this.TabId, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$"))
+                {
+                    throw new Exception("Identificador de aba inválido.");
+                }
+
                 // The hidden fields are reattached on every request because they carry the
                 // approval keys and filters between postbacks.
                 this.OperacaoLiberacaoControl.HiddenLiberacaoKey = this.hiddenLiberacaoKeys;
