@@ -189,7 +189,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     if (queryString["ValorPrePreenchido"] != null)
                     {
                         this.ValorPrePreenchido = EncryptUtils.Decrypt(queryString["ValorPrePreenchido"]).ToDecimal();
-                        txtValor.SetTextValue(ValorPrePreenchido);
+                        if (!IsPostBack)
+                        {
+                            txtValor.SetTextValue(ValorPrePreenchido);
+                        }
                     }
                     if (queryString["Pessoa"] != null)
                     {
