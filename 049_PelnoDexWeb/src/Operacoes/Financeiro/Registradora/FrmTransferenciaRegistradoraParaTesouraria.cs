@@ -184,6 +184,15 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("Registradora inválida.");
                 }
 
+                if (!PreferenciaUsuarioFinanceiroBusiness.IsTodasRegistradoras(empresa, usuarioLogado))
+                {
+                    var registradoraPadrao = RegistradoraBusiness.GetRegistradoraPadrao(empresa, usuarioLogado);
+                    if (registradoraPadrao == null || !Equals(registradoraPadrao.Id, registradora.Id))
+                    {
+                        throw new Exception("Este usuário só pode transferir da registradora vinculada a ele.");
+                    }
+                }
+
                 if (registradora.IsPDV)
                 {
                     throw new Exception("É possível apenas transferir de registradoras que não estão vinculadas a PDVs.");
@@ -204,9 +213,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                     throw new Exception("Centro de custo de transferência não cadastrado.");
                 }
 
-                if (valor == 0)
+                if (valor <= 0)
                 {
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
                 // The opening is fetched before the company check but tested after it, so a
