@@ -242,6 +242,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Registradora
                             throw new Exception("Tesouraria inválida.");
                         }
 
+                        if (tesouraria.Empresa == null || tesouraria.Empresa.Id != empresa.Id)
+                        {
+                            throw new Exception("Não é possível utilizar uma tesouraria de outra empresa.");
+                        }
+
                         // The new instance serves only as the typed template for the query and its
                         // criteria lambdas. It is never saved.
                         var pr = ExpressionList.New(() => registradoraUltimaAbertura.Id);
