@@ -267,6 +267,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
             movimentacao = EntityUtils.GetEntityByCriteria(movimentacao,
                 ExpressionList.New(
                     () => movimentacao.Id,
+                    () => movimentacao.Tesouraria.Id,
                     () => movimentacao.CentroCusto.Id,
                     () => movimentacao.Data,
                     () => movimentacao.NumeroDocumento,
@@ -276,6 +277,14 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                 ),
                 DetachedCriteria.NewFromKeys(movimentacao, PrimaryKey));
 
+            //Tesouraria
+            if (movimentacao.Tesouraria != null && this.txtTesouraria.GetEntity<FinanceiroTesourariaVO>() != null)
+            {
+                if (movimentacao.Tesouraria.Id.ToString() != this.txtTesouraria.GetEntity<FinanceiroTesourariaVO>().Id.ToString())
+                {
+                    return true;
+                }
+            }
             //CentroCusto
             if (movimentacao.CentroCusto != null && this.txtCentroCusto.GetEntity<FinanceiroCentroCustoVO>() != null)
             {
