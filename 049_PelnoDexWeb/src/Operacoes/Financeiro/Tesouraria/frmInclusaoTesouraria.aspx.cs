@@ -22,6 +22,7 @@ using Veltatec.Base.Utils;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
 using System.Collections.Specialized;
+using System.Text.RegularExpressions;
 using PelnoDex.Web.Util;
 using Veltatec.Data.Framework.Util;
 using Ext.Net;
@@ -284,11 +285,14 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
 
         /// <summary>
         /// Opens the receipt report in a new tab of the parent window, keyed by company and
-        /// movement Id; does nothing when there is no movement.
+        /// movement Id; does nothing when there is no movement or the tab id is not a plain name.
         /// </summary>
         public void ImprimirRecibo(TesourariaMovimentacaoEspecieVO reciboImpressao)
         {
             if (reciboImpressao == null)
+                return;
+
+            if (string.IsNullOrEmpty(this.TabId) || !Regex.IsMatch(this.TabId, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$"))
                 return;
 
             Dictionary<string, PelnoDex.Business.Reports.ParameterItem> parameters = new Dictionary<string, PelnoDex.Business.Reports.ParameterItem>();
