@@ -155,6 +155,8 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             this.NotaFiscalFornecedor = EntityUtils.GetEntityByCriteria<NotaFiscalFornecedorVO>(entityInstance,
                         ExpressionList.New<Object>
                         (() => entityInstance.Numero,
+                        () => entityInstance.Serie,
+                        () => entityInstance.Pessoa.Id,
                         () => entityInstance.Modelo.Id,
                         () => entityInstance.Modelo.Descricao,
                         () => entityInstance.Empresa.Id,
