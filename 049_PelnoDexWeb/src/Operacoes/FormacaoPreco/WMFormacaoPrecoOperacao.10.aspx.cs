@@ -76,9 +76,9 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                     // Percentages pass through unscaled because they do not depend on pack size;
                     // only monetary amounts such as freight, other expenses, discount, exempted
                     // ICMS, pauta and FCP-ST are multiplied by the factor.
-                    tributacao.ImpostoFreteValor = MathUtils.RoundD(operacaoItemOrigem.FreteValor * fator, 2);
-                    tributacao.ImpostoOutrasDespesasValor = MathUtils.RoundD(operacaoItemOrigem.OutrasDespesas * fator, 2);
-                    tributacao.ImpostoDescontosValor = MathUtils.RoundD(operacaoItemOrigem.DescontoValor * fator, 2);
+                    tributacao.ImpostoFreteValor = MathUtils.RoundD(operacaoItemOrigem.FreteValor / operacaoItemOrigem.Quantidade * fator, 2);
+                    tributacao.ImpostoOutrasDespesasValor = MathUtils.RoundD(operacaoItemOrigem.OutrasDespesas / operacaoItemOrigem.Quantidade * fator, 2);
+                    tributacao.ImpostoDescontosValor = MathUtils.RoundD(operacaoItemOrigem.DescontoValor / operacaoItemOrigem.Quantidade * fator, 2);
                     tributacao.ImpostoIcmsPercentual = operacaoItemOrigem.IcmsPercentual;
                     tributacao.ImpostoIcmsDesoneradoValor = MathUtils.RoundD(operacaoItemOrigem.IcmsDesoneradoValor * fator, 2);
                     tributacao.ImpostoReducaoIcmsPercentual = operacaoItemOrigem.ReducaoIcmsPercentual;
