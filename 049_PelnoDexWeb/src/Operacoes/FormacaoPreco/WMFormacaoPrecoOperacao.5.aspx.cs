@@ -87,11 +87,11 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
             bool usarUnidadeTributavel = PreferenciaUsuarioEstoqueBusiness.IsFormarPrecoNotaFiscalFornecedorUsarUnidadeTributavel(PageUtils.GetEmpresaLogada(Page), usuarioLogado);
 
-            if (usarUnidadeTributavel)
+            if (usarUnidadeTributavel && embalagens.Count > 0)
             {
-                // First() throws InvalidOperationException when the product has no packaging in
-                // this company; the list is only non-empty when the current packaging or another
-                // exists for the company.
+                // The preference is applied only when the product has packaging in this company;
+                // the list is only non-empty when the current packaging or another exists for the
+                // company.
                 var embalagem = embalagens.First().ProdutoEstoque.ProdutoEmbalagem;
                 var embalagemTributavel = embalagem.Produto.ProdutoEmbalagemTributavel;
                 // Overrides the match found in the loop, so with this preference the taxable unit
