@@ -190,6 +190,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
 
 			// The sale-side amounts and the final prices, break-even and markup fields of the
 			// previous breakdown are zeroed here.
+			txtAliquotaSimplesSaidaValorAnterior.SetTextValue(0);
 			txtImpostoRendaValorAnterior.SetTextValue(0);
 			txtAliquotaCsllValorAnterior.SetTextValue(0);
 			txtAliquotaCppValorAnterior.SetTextValue(0);
