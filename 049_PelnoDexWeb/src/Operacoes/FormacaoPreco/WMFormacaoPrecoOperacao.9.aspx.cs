@@ -124,6 +124,9 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                     // priced in this table.
                     formacaoPrecoAnterior = EntityUtils.GetEntityByCriteria<FormacaoPrecoVO>(formacaoPrecoAnterior
                         , ExpressionList.New(() => formacaoPrecoAnterior.PrecoVenda
+                            , () => formacaoPrecoAnterior.PrecoEfetivoDeCompra
+                            , () => formacaoPrecoAnterior.PrecoCusto
+                            , () => formacaoPrecoAnterior.PrecoCompra
                             , () => formacaoPrecoAnterior.QtdeMinimaPrecoAtacado
                             , () => formacaoPrecoAnterior.LucroPercentual
                             , () => formacaoPrecoAnterior.LucroAtacadoPercentual)
