@@ -272,7 +272,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
             // trigger it. The notification does not stop loading.
             if (formacaoPrecoItemNota == null && formacaoPrecoAnterior != null)
             {
-                if (MathUtils.RoundD(formacaoPrecoNota.PrecoCompra, 2) < MathUtils.RoundD(formacaoPrecoAnterior.PrecoCompra, 2))
+                if (MathUtils.RoundD(formacaoPrecoNota.PrecoCompra * qtdeEmbalagemConversao, 2) < MathUtils.RoundD(formacaoPrecoAnterior.PrecoCompra, 2))
                 {
                     ControlUtils.ShowNotificationError(
                         "O preço de compra da nota fiscal é menor que o preço atual faturado.",
