@@ -132,12 +132,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                     throw new Exception("Centro de custo de transferência não cadastrado.");
                 }
 
-                // Only zero is rejected. A negative amount passes this check and reverses the
+                // Zero and negative amounts are rejected; a negative amount would reverse the
                 // direction, because the bank side always gets the opposite sign of the drawer
                 // side.
-                if (valor == 0)
+                if (valor <= 0)
                 {
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
             
