@@ -149,9 +149,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                     throw new Exception("Centro de custo de transferência não cadastrado.");
                 }
 
-                if (valor == (decimal)0)
+                if (valor <= (decimal)0)
                 {
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
                 // The operation and both movements share this entity manager, so either all are
