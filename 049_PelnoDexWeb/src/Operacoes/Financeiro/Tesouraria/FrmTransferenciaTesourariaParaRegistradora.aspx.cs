@@ -119,11 +119,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                     throw new Exception("Centro de custo de transferência não cadastrado.");
                 }
 
-                // Only zero is rejected; a negative value passes and reverses the direction,
-                // debiting the register and crediting the treasury.
-                if (valor == 0M)
+                // Zero and negative values are rejected; a negative value would reverse the
+                // direction, debiting the register and crediting the treasury.
+                if (valor <= 0M)
                 {
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
                 // Cash can only go into a register session that is open; without an opening record
