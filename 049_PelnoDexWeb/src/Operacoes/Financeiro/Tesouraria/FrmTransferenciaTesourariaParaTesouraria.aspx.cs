@@ -140,11 +140,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                     throw new Exception("Centro de custo de transferência não cadastrado.");
                 }
 
-                // Only zero is rejected; a negative value swaps which treasury is debited and
-                // which is credited.
-                if (valor == 0M)
+                // Zero and negative values are rejected; a negative value would swap which
+                // treasury is debited and which is credited.
+                if (valor <= 0M)
                 {
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
                 using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
