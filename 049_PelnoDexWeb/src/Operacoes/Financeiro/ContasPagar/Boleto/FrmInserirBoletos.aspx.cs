@@ -202,7 +202,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Boleto
                             tipoOperacaoFinanceiraEnum = TipoOperacaoFinanceiraEnum.Pagamento;
                         }
 
-                        manager.Save(pagamentoOrigem);
+                        if (pagamentoOrigem != null)
+                            manager.Save(pagamentoOrigem);
                     }
 
                     var operacaoInclusao = new BoletoPagarOperacaoInclusaoVO();
