@@ -213,7 +213,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Duplicata
                         // The renewal type is passed into GerarOperacaoRecebimento below, so this
                         // lookup must come before that call.
                         if (recebimentoOrigem != null) tipoOperacaoFinanceira = TipoOperacaoFinanceiraEnum.Recebimento; 
-                        em.Save(recebimentoOrigem);
+                        if (recebimentoOrigem != null) em.Save(recebimentoOrigem);
                     }
 
                     DuplicataReceberOperacaoInclusaoVO operacaoInclusao = new DuplicataReceberOperacaoInclusaoVO();
