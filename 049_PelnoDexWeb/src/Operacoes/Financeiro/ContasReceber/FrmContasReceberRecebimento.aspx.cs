@@ -1876,7 +1876,6 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 Sortable = false,
                 Header = "Número",
                 Width = 90,
-                Renderer = new DateRenderer(),
                 Alignment = Alignment.Right
             });
 
