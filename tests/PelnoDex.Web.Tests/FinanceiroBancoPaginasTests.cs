@@ -33,13 +33,13 @@ namespace PelnoDex.Web.Tests
                 "DELETE FROM TbOpr_FinanceiroContaBancariaTransacaoOfx WHERE cContaBancaria = 70");
         }
 
-        /// <summary>An OFX 1.x statement of the given bank for account 70, one credit of 150.00 on 16/11/2026.</summary>
-        private static byte[] Extrato(string banco)
+        /// <summary>An OFX 1.x statement of the given bank for account 70, one credit of 150.00 on 16/11/2026, then the given transactions.</summary>
+        private static byte[] Extrato(string banco, string outras = "")
         {
             return Encoding.ASCII.GetBytes("OFXHEADER:100\r\nDATA:OFXSGML\r\nVERSION:102\r\n\r\n<OFX><BANKMSGSRSV1><STMTTRNRS><STMTRS><CURDEF>BRL\r\n" +
                 "<BANKACCTFROM><BANKID>" + banco + "<BRANCHID>3456-7<ACCTID>98765-4<ACCTTYPE>CHECKING</BANKACCTFROM>\r\n" +
                 "<BANKTRANLIST><DTSTART>20261116<DTEND>20261116\r\n" +
-                "<STMTTRN><TRNTYPE>CREDIT<DTPOSTED>20261116<TRNAMT>150.00<FITID>2026111601<REFNUM>DOC150<MEMO>DEPOSITO CLIENTE</STMTTRN>\r\n" +
+                "<STMTTRN><TRNTYPE>CREDIT<DTPOSTED>20261116<TRNAMT>150.00<FITID>2026111601<REFNUM>DOC150<MEMO>DEPOSITO CLIENTE</STMTTRN>\r\n" + outras +
                 "</BANKTRANLIST></STMTRS></STMTTRNRS></BANKMSGSRSV1></OFX>\r\n");
         }
 
@@ -73,6 +73,16 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { "True|DOC150|2026-11-16" }, Conciliacao());
             var transacao = OperacoesPaginasTests.Consultar("SELECT NumeroReferencia, Valor, Historico FROM TbOpr_FinanceiroContaBancariaTransacaoOfx WHERE cContaBancaria = 70").Single();
             Assert.Equal(new object[] { "DOC150", 150m, "DEPOSITO CLIENTE" }, transacao);
+        }
+
+        [Fact]
+        public void ExtratoComReferenciaRepetidaConciliaORecebimentoDoDia()
+        {
+            var navegador = Conciliar(Extrato("1", "<STMTTRN><TRNTYPE>CREDIT<DTPOSTED>20261116<TRNAMT>80.00<FITID>2026111602<REFNUM>DOC150<MEMO>DEPOSITO CLIENTE</STMTTRN>\r\n"));
+
+            Assert.Contains("Conciliação efetuada com sucesso.", navegador.Scripts);
+            Assert.Equal(new[] { "True|DOC150|2026-11-16" }, Conciliacao());
+            Assert.Equal(2, OperacoesPaginasTests.Consultar("SELECT cContaBancariaTransacao FROM TbOpr_FinanceiroContaBancariaTransacaoOfx WHERE cContaBancaria = 70").Count);
         }
 
         [Fact]
