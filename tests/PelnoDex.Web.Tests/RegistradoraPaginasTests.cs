@@ -155,6 +155,18 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void TransferenciaDeValorNegativoParaAContaBancariaERecusada()
+        {
+            var navegador = Confirmar("~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaContaBancaria.aspx", "btnConfirmar", new Dictionary<string, string>
+            {
+                ["txtTesouraria"] = "81", ["txtContaBancaria"] = "81", ["txtValor"] = "-120,00", ["txtObservacao"] = "DEPOSITO"
+            });
+
+            Assert.Contains("O valor deve ser maior que zero.", Regex.Unescape(navegador.Html));
+            Assert.Equal(500m, SaldoTesouraria());
+        }
+
+        [Fact]
         public void AberturaComMaisQueOSaldoDaTesourariaERecusada()
         {
             var navegador = AbrirRegistradora("900,00");
