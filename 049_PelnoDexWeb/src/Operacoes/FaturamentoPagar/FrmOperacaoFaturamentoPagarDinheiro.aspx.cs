@@ -170,10 +170,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoPagar
                 var valorMaximo = this.txtValor.GetDecimalValue();
                 
 
-                // Only zero is rejected here; the amount is otherwise not range-checked.
-                if (valorMaximo == 0)
+                // Zero and negative amounts are rejected here; the amount is otherwise not range-checked.
+                if (valorMaximo <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     this.txtValor.Focus();
                     return;
                 }
