@@ -266,6 +266,7 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar.Master.Pages
                             () => documentoParcela.Portador,
                             () => documentoParcela.DataVencimento,
                             () => documentoParcela.ValorCapitalTotal,
+                            () => documentoParcela.ValorRestante,
                             () => documentoParcela.NumeroDocumento,
                             () => documentoParcela.Referencia,
                             () => documentoParcela.Observacoes,
