@@ -348,9 +348,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Credito
                     _saldoAnterior = valeCreditoSaldoAnterior + valeCreditoValeSaldoAnterior;
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 _saldoAnterior = 0M;
+                ControlUtils.ShowApplicationError(ex.Message);
             }
 
             Decimal creditoParcial = CreditoBusiness.GetTotalCredito(criteria);
