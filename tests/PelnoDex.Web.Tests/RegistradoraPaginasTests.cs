@@ -125,6 +125,22 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void TransferenciaDeValorNegativoParaATesourariaERecusada()
+        {
+            AbrirRegistradora("100,00");
+            object abertura = Aberturas()[0][0];
+
+            var navegador = Confirmar("~/Operacoes/Financeiro/Registradora/FrmTransferenciaRegistradoraParaTesouraria.aspx", "btnConfirmar", new Dictionary<string, string>
+            {
+                ["txtRegistradora"] = "81", ["txtTesouraria"] = "81", ["txtValor"] = "-40,00", ["txtObservacao"] = "SANGRIA"
+            });
+
+            Assert.Contains("O valor deve ser maior que zero.", Regex.Unescape(navegador.Html));
+            Assert.Equal(new[] { "100.00|0.00" }, MovimentosRegistradora(abertura));
+            Assert.Equal(400m, SaldoTesouraria());
+        }
+
+        [Fact]
         public void TesourariaTransfereParaARegistradoraAberta()
         {
             AbrirRegistradora("0");
