@@ -169,10 +169,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             {
                 decimal valorPago = txtValor.GetDecimalValue();
 
-                // Zero stops here with a message, before any database work.
-                if (valorPago == decimal.Zero)
+                // Zero and negative amounts stop here with a message, before any database work.
+                if (valorPago <= decimal.Zero)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
