@@ -152,11 +152,11 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             {
                 var valorRestante = txtValor.GetDecimalValue();
 
-                // A zero amount is refused before any database work, so no empty billing is
-                // written.
-                if (valorRestante == 0)
+                // A zero or negative amount is refused before any database work, so no empty or
+                // reversed billing is written.
+                if (valorRestante <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
