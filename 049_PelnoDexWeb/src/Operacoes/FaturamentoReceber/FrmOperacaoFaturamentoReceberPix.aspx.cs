@@ -170,9 +170,9 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             try
             {
                 Decimal valor = txtValor.GetDecimalValue();
-                if (valor == 0)
+                if (valor <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
