@@ -174,10 +174,10 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             {
                 decimal valorPago = txtValor.GetDecimalValue();
 
-                // Zero returns with a message before anything is opened or saved.
-                if (valorPago == decimal.Zero)
+                // Zero and negative amounts return with a message before anything is opened or saved.
+                if (valorPago <= decimal.Zero)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
