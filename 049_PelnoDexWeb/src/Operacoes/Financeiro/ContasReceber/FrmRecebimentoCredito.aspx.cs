@@ -193,9 +193,9 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                     ControlUtils.ShowMessageBox("Selecione um centro de custo.");
                     return;
                 }
-                else if (valor == 0)
+                else if (valor <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
