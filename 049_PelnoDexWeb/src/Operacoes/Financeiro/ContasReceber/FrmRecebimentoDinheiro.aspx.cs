@@ -361,10 +361,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber
                 }
                 #endregion
 
-                // Negative values are not rejected here, only exactly zero.
-                if (valor == 0)
+                // Zero and negative amounts are rejected here.
+                if (valor <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.", null);
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.", null);
                     return;
                 }
                 else if ((IsBaixaPessoasDiferentes || IsLancamentosSeparados) && ValorMaximo != null && valor < (decimal)ValorMaximo)
