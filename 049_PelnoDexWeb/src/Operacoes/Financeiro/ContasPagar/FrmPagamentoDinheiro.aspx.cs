@@ -341,11 +341,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasPagar
                     return;
                 }
 
-                // Zero is refused because it would write a movement with no value.
-                if (Valor == 0)
+                // Zero and negative amounts are refused: they would write a movement with no value or reversed.
+                if (ValorAbsoluto <= 0)
                 {
                     this.txtValor.Focus();
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
