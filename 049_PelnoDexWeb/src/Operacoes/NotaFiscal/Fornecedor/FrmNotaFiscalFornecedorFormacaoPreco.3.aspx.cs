@@ -357,9 +357,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             // in the same way as freight.
             formacaoPrecoBase.IcmsDesoneradoEntradaValor = MathUtils.Round(notaFiscalFornecedorItem.IcmsDesoneradoValor / notaFiscalFornecedorItem.Quantidade, 2);
             formacaoPrecoBase.IcmsDesoneradoEntradaPercentual = FinancialsUtils.GetPercentualValue(notaFiscalFornecedorItem.ValorUnitarioBruto, formacaoPrecoBase.IcmsDesoneradoEntradaValor);
-            // This value is copied from the item as it stands, with no division by quantity or
-            // rounding, unlike the neighbouring entry values.
-            formacaoPrecoBase.AliquotaIcmsStCreditoEntradaValor = notaFiscalFornecedorItem.IcmsStCreditoValor;
+            // The ICMS-ST credit is spread per unit and rounded like the neighbouring entry values.
+            formacaoPrecoBase.AliquotaIcmsStCreditoEntradaValor = MathUtils.Round(notaFiscalFornecedorItem.IcmsStCreditoValor / notaFiscalFornecedorItem.Quantidade, 2);
             formacaoPrecoBase.AliquotaIcmsStEntradaValor = MathUtils.Round(notaFiscalFornecedorItem.IcmsStValor / notaFiscalFornecedorItem.Quantidade, 2);
 
             // The pauta value, IPI, PIS and COFINS are spread per unit and rounded to two places.
