@@ -174,10 +174,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
         {
             try
             {
-                // Blocks a zero amount. Negative values are not checked here.
-                if (txtValor.GetDecimalValue() == 0)
+                // Blocks a zero or negative amount.
+                if (txtValor.GetDecimalValue() <= 0)
                 {
-                    ControlUtils.ShowMessageBox("O valor não pode ser zero.");
+                    ControlUtils.ShowMessageBox("O valor deve ser maior que zero.");
                     return;
                 }
 
