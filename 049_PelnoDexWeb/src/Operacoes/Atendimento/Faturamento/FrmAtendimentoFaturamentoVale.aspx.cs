@@ -195,10 +195,10 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Faturamento
                 if (CreditoBusiness.GetValeCreditoUsadoAtendimento(entityAtendimento, this.txtIdControle.Text) > 0)
                     return;
 
-                if (valor == 0)
+                if (valor <= 0)
                 {
                     this.txtValor.Focus();
-                    throw new Exception("O valor não pode ser zero.");
+                    throw new Exception("O valor deve ser maior que zero.");
                 }
 
                 if (valor > ValorMaximo)
