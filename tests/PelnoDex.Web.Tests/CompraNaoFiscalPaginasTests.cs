@@ -120,5 +120,22 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Não é possível concluir uma entrada de estoque com valor total menor ou igual à R$0,00.", Regex.Unescape(navegador.Html));
             Assert.Equal(0, System.Convert.ToInt32(OperacoesPaginasTests.Consultar("SELECT Estado FROM TbOpr_CompraNaoFiscal WHERE cFornecedor = 63").Single()[0]));
         }
+
+        [Fact]
+        public void ProdutoExcluidoTiraSeuValorDoTotalGravado()
+        {
+            var navegador = Iniciar(out _, out string pagina);
+
+            // 4 units at 12,50 confirmed, then that line deleted: its grid row selected and the question answered yes
+            ConfirmarItem(navegador, pagina, "12,50", "50,00");
+            var item = OperacoesPaginasTests.Consultar("SELECT cCompraNaoFiscalItem, cCompraNaoFiscal FROM TbOpr_CompraNaoFiscalItem WHERE cProdutoEmbalagem = 63").Single();
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "rowSelectionModelGridPanel_gridProdutos")] = System.Convert.ToInt32(item[0]) + "|" + System.Convert.ToInt32(item[1]) + "|1|";
+            campos["value"] = "true";
+            navegador.Chamar(pagina, Regex.Match(navegador.Html, @"ctl00[\w$]*\$contentResourceManager\$").Value + "resourceManagerGenericoBase", "btnExcluirProduto_Click", campos);
+
+            Assert.Contains("Item excluido com sucesso.", Regex.Unescape(navegador.Html));
+            Assert.Equal(new object[] { 0m, 0m }, OperacoesPaginasTests.Consultar("SELECT ValorTotalBruto, ValorTotalLiquido FROM TbOpr_CompraNaoFiscal WHERE cFornecedor = 63").Single());
+        }
     }
 }
