@@ -292,6 +292,25 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void CalendarioDaAgendaMarcaSoOsDiasDoUsuarioNaEmpresa()
+        {
+            // The user's appointment in May 2031; another user's and another company's are left out.
+            Executar("INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login) VALUES (93, 'TERCEIRO', 'terceiro')",
+                "INSERT INTO TbOpr_AgendaCompromisso (cAgendaCompromisso, cEmpresa, cUsuario, Titulo, DataInicio, DataFinal, IsInativo) VALUES " +
+                "(9111, 1, 1, 'MINHA VISITA', '2031-05-10', '2031-05-10', 0), " +
+                "(9112, 1, 93, 'VISITA DE OUTRO', '2031-05-20', '2031-05-20', 0), " +
+                "(9113, 2, 1, 'VISITA EM OUTRA EMPRESA', '2031-05-25', '2031-05-25', 0)");
+            var sitio = new Sitio(site.Url).Entrar();
+
+            string dias = sitio.Post("/api/WidgetHome/GetAgendaCompromissos", "application/json", "{\"DateTime\":\"2031-05-15T00:00:00\"}");
+
+            Assert.Equal(HttpStatusCode.OK, sitio.Status);
+            Assert.Contains("2031-05-10", dias);
+            Assert.DoesNotContain("2031-05-20", dias);
+            Assert.DoesNotContain("2031-05-25", dias);
+        }
+
+        [Fact]
         public void CadastroMvcDeGrupoDeProdutoIncluiEListaOGrupo()
         {
             var sitio = new Sitio(site.Url).Entrar();
