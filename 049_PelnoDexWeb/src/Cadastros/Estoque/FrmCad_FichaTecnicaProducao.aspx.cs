@@ -146,8 +146,9 @@ namespace PelnoDex.Web.Cadastros.Estoque
                     // The copy is built from the source sheet for the chosen product.
                     var newfichaTecnicaProducao = FichaTecnicaProducaoBusiness.DuplicarFichaTecnicaProducao(manager, entity, produto);
 
+                    var novaFichaId = newfichaTecnicaProducao.Id;
                     var existsReg = EntityUtils.Count(manager, newfichaTecnicaProducao, ExpressionList.New(() => newfichaTecnicaProducao.Id),
-                        DetachedCriteria.New(() => newfichaTecnicaProducao.Produto.Id == produto.Id, () => newfichaTecnicaProducao.Id != newfichaTecnicaProducao.Id));
+                        DetachedCriteria.New(() => newfichaTecnicaProducao.Produto.Id == produto.Id, () => newfichaTecnicaProducao.Id != novaFichaId));
 
                     if (existsReg > 0)
                     {
