@@ -149,6 +149,17 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void UnidadeComSiglaJaCadastradaERecusada()
+        {
+            // A unit is included with the abbreviation of the one stored.
+            PaginaCadastro.Executar("INSERT IGNORE INTO TbCad_ProdutoUnidade (cProdutoUnidade, Descricao, Sigla) VALUES (9301, 'CAIXA', 'CX')");
+            PaginaCadastro.Incluir(navegador, PaginaCadastro.Lista("/Cadastros/Produto/Tabelas/FrmCad_ProdutoUnidade.aspx"), new Dictionary<string, string> { ["txtSigla"] = "CX", ["txtDescricao"] = "CAIXA COM 12" });
+
+            Assert.Contains("Há um cadastro com a mesma sigla!", navegador.Scripts);
+            Assert.DoesNotContain("destroy();", navegador.Html);
+        }
+
+        [Fact]
         public void MotivoDeDesistenciaSemDescricaoERecusado()
         {
             // The reason is confirmed with its description left empty.
