@@ -9,6 +9,7 @@ using Ext.Net;
 using Veltatec.Common.Collections;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.SqlCommand;
 using Veltatec.Data.Utils;
@@ -270,8 +271,8 @@ namespace PelnoDex.Web.Cadastros.Seguranca
         private void Master_OnManualFillForm(PelnoDex.Web.Arguments.ManualOperationEventArgs args)
         {
             usuario = (UsuarioVO)args.EntityInstance;
-            txtSenha.Text = EncryptUtils.Decrypt(usuario.Senha);
-            txtSenhaMega.Text = EncryptUtils.Decrypt(usuario.SenhaMega);
+            txtSenha.Text = string.Empty;
+            txtSenhaMega.Text = string.Empty;
 
             if (!Master.OperacaoTipoEnum.Equals(PelnoDex.Web.Gui.Enumeradores.OperacaoTipoEnum.Detalhar))
             {
@@ -323,8 +324,10 @@ namespace PelnoDex.Web.Cadastros.Seguranca
         private void Master_OnManualFillEntity(PelnoDex.Web.Arguments.ManualOperationEventArgs args)
         {
             UsuarioVO entity = (UsuarioVO)args.EntityInstance;
-            entity.Senha = EncryptUtils.Encrypt(txtSenha.Text);
-            entity.SenhaMega = EncryptUtils.Encrypt(txtSenhaMega.Text);
+            if (args.Operation.Equals(Operation.Insert) || !string.IsNullOrEmpty(txtSenha.Text))
+                entity.Senha = EncryptUtils.Encrypt(txtSenha.Text);
+            if (args.Operation.Equals(Operation.Insert) || !string.IsNullOrEmpty(txtSenhaMega.Text))
+                entity.SenhaMega = EncryptUtils.Encrypt(txtSenhaMega.Text);
 
             if (entity.Id == 0)
                 throw new Exception("Não é possível editar o usuário [Sistema].");
