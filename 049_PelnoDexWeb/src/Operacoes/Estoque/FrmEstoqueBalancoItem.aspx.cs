@@ -377,6 +377,11 @@ namespace PelnoDex.Web.Operacoes.Estoque
                     return;
                 }
 
+                if (!PreferenciaUsuarioEstoqueBusiness.IsSupervisorBalanco(PageUtils.GetEmpresaLogada(Page), PageUtils.GetUsuarioLogado(Page)))
+                {
+                    throw new Exception("Usuário sem permissão de supervisor de balanço.");
+                }
+
                 if (consulta.GetSelectedId == null)
                 {
                     throw new Exception("É necessário selecionar um item.");
