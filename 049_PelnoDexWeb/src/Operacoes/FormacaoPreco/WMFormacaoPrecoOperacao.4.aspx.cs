@@ -300,7 +300,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 // Both prices are rounded to 2 places so that differences below one cent do not
                 // raise the warning. For example, 10.004 and 10.001 both round to 10.00, and no
                 // warning is shown.
-                if (formacaoPrecoNovo.PrecoCompra.RoundD(2) < formacaoPrecoAnterior.PrecoCompra.RoundD(2))
+                if ((formacaoPrecoNovo.PrecoCompra * qtdMultiplicacao).RoundD(2) < formacaoPrecoAnterior.PrecoCompra.RoundD(2))
                 {
                     ControlUtils.ShowNotificationError("O preço de compra da nota fiscal é menor que o preço atual faturado.");
                 }
