@@ -289,9 +289,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             if (notaFiscalFormacaoPrecoItem == null)
             {
                 // Both prices are rounded to two decimals before comparing, so sub-cent
-                // differences raise no warning. The comparison uses the already-scaled new buy
-                // price against the current record's buy price.
-                if (formacaoPrecoAnterior != null && formacaoPrecoBaseProjecaoBaseNova.PrecoCompra.Round(2) < formacaoPrecoAnterior.PrecoCompra.Round(2))
+                // differences raise no warning. The comparison scales the new buy price to the
+                // selected package and sets it against the current record's buy price.
+                if (formacaoPrecoAnterior != null && (formacaoPrecoBaseProjecaoBaseNova.PrecoCompra * fatorMultilicadorQtdeEmbalagem).Round(2) < formacaoPrecoAnterior.PrecoCompra.Round(2))
                 {
                     ControlUtils.ShowNotificationError("O preço de compra da nota fiscal é menor que o preço atual faturado.");
                 }
