@@ -229,7 +229,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 if (formacaoPrecoAnterior != null)
                 {
                     if (
-                    itemFormacaoPreco.PrecoCompra.Round(2)
+                    (itemFormacaoPreco.PrecoCompra * qtdeMultiplicador).Round(2)
                         < formacaoPrecoAnterior.PrecoCompra.Round(2))
                     {
                         ControlUtils.ShowNotificationError(
