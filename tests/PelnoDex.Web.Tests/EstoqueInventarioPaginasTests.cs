@@ -53,6 +53,18 @@ namespace PelnoDex.Web.Tests
             navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmarInventario"), campos);
         }
 
+        /// <summary>"Editar Inventário" on the row of the given date: the window's new date confirmed.</summary>
+        private void Redatar(Navegador navegador, DateTime data, DateTime novaData)
+        {
+            string pagina = AbrirLista(navegador);
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "menuEditarInventario"), PaginaCadastro.Selecionar(navegador, data.ToString("dd/MM/yyyy")));
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            // the answer holds the count's key in the window's hidden field
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtDataPrevisao")] = novaData.ToString("yyyy-MM-dd");
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmarInventario"), campos);
+        }
+
         [Fact]
         public void InventarioLancadoRecebeOsItensContados()
         {
@@ -100,6 +112,21 @@ namespace PelnoDex.Web.Tests
 
             Assert.Contains("Já existe um inventário com essa data.", Regex.Unescape(navegador.Html));
             Assert.Single(OperacoesPaginasTests.Consultar("SELECT cEstoqueInventario FROM TbOpr_EstoqueInventario WHERE cEmpresa = 1"));
+        }
+
+        [Fact]
+        public void InventarioRedatadoParaADataDeOutroERecusado()
+        {
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            string lista = AbrirLista(navegador);
+            Lancar(navegador, lista, new DateTime(2026, 9, 30));
+            Lancar(navegador, lista, new DateTime(2026, 10, 31));
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            Redatar(navegador, new DateTime(2026, 9, 30), new DateTime(2026, 10, 31));
+
+            Assert.Contains("Já existe um inventário com essa data.", Regex.Unescape(navegador.Html));
+            Assert.Single(OperacoesPaginasTests.Consultar("SELECT cEstoqueInventario FROM TbOpr_EstoqueInventario WHERE cEmpresa = 1 AND Data = '2026-09-30'"));
         }
     }
 }
