@@ -84,14 +84,13 @@ namespace PelnoDex.Web.Operacoes.EFD
                 {
                   // An existing code is overwritten only when its stored start date is on or after
                   // the file's start date; a row starting later than the stored one is skipped.
+                  // An empty column 2 skips this comparison and keeps the stored start date.
                   // Columns 2 and 3 are ddMMyyyy, e.g. "01042015" becomes "01/04/2015", parsed
                   // with the server culture.
-                  if (tabelaExistente.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", campos[2].Substring(0, 2), campos[2].Substring(2, 2), campos[2].Substring(4, 4))))
+                  if (campos[2] == "" || tabelaExistente.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", campos[2].Substring(0, 2), campos[2].Substring(2, 2), campos[2].Substring(4, 4))))
                   {
                     tabelaExistente.MakeLoaded();
                     tabelaExistente.Descricao = campos[1];
-                    // This parse repeats the comparison above, which already requires a non-empty
-                    // column 2 of at least eight characters; an empty one throws there.
                     if (campos[2] != "") tabelaExistente.DataInicio = Convert.ToDateTime(string.Format("{0}/{1}/{2}", campos[2].Substring(0, 2), campos[2].Substring(2, 2), campos[2].Substring(4, 4)));
                     if (campos[3] != "") tabelaExistente.DataFim = Convert.ToDateTime(string.Format("{0}/{1}/{2}", campos[3].Substring(0,2), campos[3].Substring(2, 2), campos[3].Substring(4, 4)));
                     // An empty rate column stores zero rather than keeping the previous rate.
