@@ -74,12 +74,10 @@ namespace PelnoDex.Web.Operacoes.EFD
                                 {
                                     // An existing row is overwritten only when its stored start
                                     // date is on or after the file's start date, so a line with an
-                                    // earlier start leaves the stored row unchanged. Example:
-                                    // stored 01/07/2015 and file 01012015 means no update. This
-                                    // comparison parses field 2 unconditionally, so an empty start
-                                    // date on an existing code throws, even though the check below
-                                    // allows empty.
-                                    if (_existente.DataInicio >= Convert.ToDateTime($"{code[2].Substring(0, 2)}/{code[2].Substring(2, 2)}/{code[2].Substring(4, 4)}"))
+                                    // earlier start overwrites it. Example: stored 01/07/2015 and
+                                    // file 01012015 means an update. An empty start date skips the
+                                    // comparison and keeps the stored one.
+                                    if (code[2] == "" || _existente.DataInicio >= Convert.ToDateTime($"{code[2].Substring(0, 2)}/{code[2].Substring(2, 2)}/{code[2].Substring(4, 4)}"))
                                     {
                                         var entity = _existente;
                                         entity.MakeLoaded();
