@@ -78,10 +78,9 @@ namespace PelnoDex.Web.Operacoes.EFD
                         {
                             // An existing row is overwritten only when its stored DataInicio is on
                             // or after the file's start date. A row with an earlier stored start
-                            // date is left untouched. Field 2 is cut here before the emptiness
-                            // check below, so an empty or short date throws, and the whole upload
-                            // is rolled back.
-                            var baseOn = SPEDTabelaVOBanco.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", linha1[2].Substring(0, 2), linha1[2].Substring(2, 2), linha1[2].Substring(4, 4)));
+                            // date is left untouched. An empty field 2 skips the comparison and
+                            // keeps the stored start date.
+                            var baseOn = linha1[2] == "" || SPEDTabelaVOBanco.DataInicio >= Convert.ToDateTime(string.Format("{0}/{1}/{2}", linha1[2].Substring(0, 2), linha1[2].Substring(2, 2), linha1[2].Substring(4, 4)));
 
                             if (baseOn)
                             {
