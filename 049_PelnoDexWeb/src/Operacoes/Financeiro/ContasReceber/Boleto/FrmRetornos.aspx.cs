@@ -777,8 +777,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto
                 }
 
                 // An exact match on nosso número is tried first. Only when it finds nothing is a
-                // substring match tried, and that match returns whichever record
-                // GetEntityByCriteria picks among those containing the number.
+                // substring match tried, and that match is taken only when a single record
+                // contains the number (GetEntityByCriteria gives null for several).
                 boleto = EntityUtils.GetEntityByCriteria(
                     manager,
                     boleto,
