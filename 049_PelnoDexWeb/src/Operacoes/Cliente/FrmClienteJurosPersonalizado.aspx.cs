@@ -283,8 +283,8 @@ namespace PelnoDex.Web.Operacoes.Cliente
                     }), new EmptyRenderer(), x => x != null)
                 });
 
-                // Shows the paid icon for rates that ClienteOperacaoBusiness.IsEncerrado treats as
-                // closed, and nothing for open ones.
+                // Shows nothing for rates that ClienteOperacaoBusiness.IsEncerrado treats as
+                // closed, and the paid icon for the one still in force, as FrmClienteLimite.
                 args.GridPanel.SearchConfig.AddColumn(() => entityInstance.DataEncerramento, new ColumnMetaData()
                 {
                     Sortable = false,
