@@ -292,6 +292,7 @@ namespace PelnoDex.Web.Operacoes.ImportarAcesso
                     catch
                     {
                         manager.RollbackTransaction();
+                        throw;
                     }
                 }
 
