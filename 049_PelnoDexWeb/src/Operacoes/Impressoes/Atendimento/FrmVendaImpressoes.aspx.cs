@@ -105,6 +105,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
         {
             VendaVO venda = new VendaVO();
             venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(
+                () => venda.Empresa.Id,
                 () => venda.NotaFiscalPropria.Numero,
                 () => venda.NotaFiscalPropria.Serie,
                 () => venda.NotaFiscalPropria.Modelo.Id,
@@ -1009,7 +1010,7 @@ namespace PelnoDex.Web.Operacoes.Impressoes.Atendimento
         private Dictionary<String, ParameterItem> Master_OnGetParameterEntregaList()
         {
             VendaVO venda = new VendaVO();
-            venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.Atendimento.Id, () => venda.Atendimento.Empresa.Id), DetachedCriteria.NewFromKeys(venda, this.VendaPrimaryKey));
+            venda = EntityUtils.GetEntityByCriteria(venda, ExpressionList.New(() => venda.Empresa.Id, () => venda.Atendimento.Id, () => venda.Atendimento.Empresa.Id), DetachedCriteria.NewFromKeys(venda, this.VendaPrimaryKey));
 
             EntregaVO entregaVO = new EntregaVO();
             // The same newest-open-delivery query as the one that decides whether the button is
