@@ -695,6 +695,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                 windowProduto.Hide();
                 throw new Exception("É necessário selecionar uma linha do grid!");
             }
+            ControlUtils.LimpaTodosOsCamposNoContainer(windowProduto);
             var pProdutoVO = new NotaFiscalAguaProdutoItemVO();
             pProdutoVO = EntityUtils.FillEntity(pProdutoVO, sm.SelectedRecordID);
             hiddenProdutoPrimaryKey.StatelessValue = pProdutoVO.PrimaryKey;
@@ -1044,7 +1045,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Agua
                 NotaFiscalAgua.Operacao = EntityUtils.FillEntity(NotaFiscalAgua.Operacao);
 
                 NotaFiscalAgua.CodigoConsumoAgua = codigoConsumoAgua;
-                NotaFiscalAgua.Cfop = EntityUtils.FillEntity(NotaFiscalAgua.Cfop);
+                NotaFiscalAgua.Cfop = cfop;
                 NotaFiscalAgua.Observacoes = txtObservacoes.Text;
                 NotaFiscalAgua.NumeroCliente = txtNumeroCliente.Text;
                 // Marks the invoice as confirmed and saves the header fields that are still
