@@ -282,8 +282,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 }
 
                 NotaFiscalFornecedorVO notaFiscalFornecedor = new NotaFiscalFornecedorVO();
-                // Only XmlProcesso is listed for loading, yet Modelo.Id is read below.
-                notaFiscalFornecedor = EntityUtils.GetEntityByCriteria(notaFiscalFornecedor, ExpressionList.New(() => notaFiscalFornecedor.XmlProcesso), DetachedCriteria.NewFromKeys<NotaFiscalFornecedorVO>(notaFiscalFornecedor, sm.SelectedRecordID));
+                // XmlProcesso and Modelo.Id are listed for loading, since both are read below.
+                notaFiscalFornecedor = EntityUtils.GetEntityByCriteria(notaFiscalFornecedor, ExpressionList.New(() => notaFiscalFornecedor.XmlProcesso,
+                    () => notaFiscalFornecedor.Modelo.Id), DetachedCriteria.NewFromKeys<NotaFiscalFornecedorVO>(notaFiscalFornecedor, sm.SelectedRecordID));
 
                 // The mirror print is built from the stored process XML, so invoices entered by
                 // hand, which have no XML, cannot be printed.
