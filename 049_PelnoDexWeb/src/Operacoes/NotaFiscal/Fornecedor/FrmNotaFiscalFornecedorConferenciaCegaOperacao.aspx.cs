@@ -131,7 +131,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             btnIncluirProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.btnIncluirProduto_Click);
             btnEditarProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.btnEditarProduto_Click);
             btnExcluirProduto.DirectEvents.Click.Event += btnExcluirProduto_Click;
-            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", String.Format("confirmaExclusao('{0}')", this.gridProduto.ClientID), Ext.Net.ParameterMode.Value));
+            btnExcluirProduto.DirectEvents.Click.ExtraParams.Add(new Ext.Net.Parameter("confirmaExclusao", String.Format("confirmaExclusao('{0}')", this.gridProduto.ClientID), Ext.Net.ParameterMode.Raw));
             btnDetalharProduto.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(this.btnDetalharProduto_Click);
             
             gridProduto.PrepareGrid += this.GridProduto_PrepareGrid;
@@ -499,6 +499,15 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                         // key, so it is used here without Decrypt.
                         if (!StringUtils.IsEmpty(FormaterUtils.FormatString(hiddenProdutoPrimaryKey.StatelessValue)))
                         {
+                            NotaFiscalFornecedorConferenciaCegaItemVO itemExistente = new NotaFiscalFornecedorConferenciaCegaItemVO();
+                            itemExistente = itemExistente.FillEntity<NotaFiscalFornecedorConferenciaCegaItemVO>(FormaterUtils.FormatString(hiddenProdutoPrimaryKey.StatelessValue), ExpressionList.New(
+                                () => itemExistente.NotaFiscalFornecedorConferenciaCega
+                                ));
+                            if (itemExistente == null || itemExistente.NotaFiscalFornecedorConferenciaCega == null
+                                || FormaterUtils.FormatString(itemExistente.NotaFiscalFornecedorConferenciaCega.PrimaryKey) != FormaterUtils.FormatString(this.NotaFiscalFornecedorConferenciaCega.PrimaryKey))
+                            {
+                                throw new Exception("Item inválido.");
+                            }
                             ManagedEntityUtils.SetPrimaryKey(notaFiscalFornecedorConferenciaCegaItem, FormaterUtils.FormatString(hiddenProdutoPrimaryKey.StatelessValue));
                             // Marking the item as loaded makes Save treat it as an existing row
                             // instead of inserting a new one.
