@@ -804,7 +804,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     this.NotaFiscalFornecedorDevolucao.ValorTotalDevolvido = NotaFiscalFornecedorDevolucaoBusiness.GetValorTotalDevolucao(this.NotaFiscalFornecedorDevolucao);
                     this.NotaFiscalFornecedorDevolucao.MakeLoaded();
                     // Atualiza as informações do estorno total ou parcial
-                    entityManager.Save(this.NotaFiscalFornecedorDevolucao);
+                    entityManager.Save(this.NotaFiscalFornecedorDevolucao, () => this.NotaFiscalFornecedorDevolucao.QuantidadeTotalDevolvida, () => this.NotaFiscalFornecedorDevolucao.ValorTotalDevolvido);
 
                     entityManager.CommitTransaction();
 
