@@ -143,10 +143,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                             () => formacaoPrecoAnterior.ProdutoEmbalagem.Id == produtoEmbalagem.Id));
 
                     // With IsManterLucroFaturarTodos set, each product keeps the profit margins
-                    // from its previous pricing instead of the table's margins. In that branch
-                    // formacaoPrecoAnterior is dereferenced without a null check, so a product
-                    // with no previous pricing throws and stops the batch.
-                    if (tabelaPrecoPrincipal.IsManterLucroFaturarTodos)
+                    // from its previous pricing instead of the table's margins. A product with
+                    // no previous pricing uses the table's margins.
+                    if (tabelaPrecoPrincipal.IsManterLucroFaturarTodos && formacaoPrecoAnterior != null)
                     {
                         argsTributos.PrecoLucroPercentual = formacaoPrecoAnterior.LucroPercentual;
                         argsTributos.PrecoLucroAtacadoPercentual = formacaoPrecoAnterior.LucroAtacadoPercentual;
