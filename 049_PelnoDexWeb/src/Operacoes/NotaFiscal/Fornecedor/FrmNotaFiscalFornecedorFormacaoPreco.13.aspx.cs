@@ -165,7 +165,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                         formacaoPreco.DescontoValorEntradaValor = resultado.ImpostoDescontosValor;
                         formacaoPreco.AliquotaIcmsEntradaValor = resultado.ImpostoIcmsValor;
                         formacaoPreco.IcmsDesoneradoEntradaValor = resultado.ImpostoIcmsDesoneradoValor;
-                        formacaoPreco.AliquotaIcmsStCreditoEntradaValor = resultado.ImpostoIcmsStValor;
+                        formacaoPreco.AliquotaIcmsStCreditoEntradaValor = resultado.ImpostoCreditoIcmsStValor;
                         formacaoPreco.AliquotaReducaoIcmsEntradaValor = resultado.ImpostoReducaoIcmsValor;
                         formacaoPreco.AliquotaReducaoIcmsStEntradaValor = resultado.ImpostoReducaoIcmsStValor;
                         formacaoPreco.AliquotaIcmsStEntradaValor = resultado.ImpostoIcmsStValor;
