@@ -95,7 +95,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             if (tabelaPrecoDois != null)
             {
                 formacaoPrecoDois = new FormacaoPrecoVO();
-                formacaoPrecoDois = EntityUtils.GetEntityByCriteria(formacaoPrecoDois, ExpressionList.New(() => formacaoPrecoDois.PrecoVenda), DetachedCriteria.New(() => formacaoPrecoDois.TabelaPreco.Id == tabelaPrecoDois.Id, () => formacaoPrecoDois.ProdutoEmbalagem.Id == notaFiscalFornecedorItem.ProdutoEmbalagem.Id));
+                formacaoPrecoDois = EntityUtils.GetEntityByCriteria(formacaoPrecoDois, ExpressionList.New(() => formacaoPrecoDois.PrecoVenda), DetachedCriteria.New(() => formacaoPrecoDois.TabelaPreco.Id == tabelaPrecoDois.Id, () => formacaoPrecoDois.ProdutoEmbalagem.Id == embalagemSelecionada.Id));
             }
 
             if (formacaoPrecoAnterior != null)
