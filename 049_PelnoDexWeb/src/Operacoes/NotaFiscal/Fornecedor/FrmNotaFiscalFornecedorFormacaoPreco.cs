@@ -146,6 +146,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 txtIcmsDesoneradoEntradaPercentualAnterior.SetTextValue(0);
                 txtAliquotaIcmsStCreditoEntradaPercentualAnterior.SetTextValue(0);
                 txtAliquotaReducaoIcmsEntradaPercentualAnterior.SetTextValue(0);
+                txtAliquotaReducaoIcmsStEntradaPercentualAnterior.SetTextValue(0);
                 txtAliquotaIcmsStEntradaPercentualAnterior.SetTextValue(0);
                 txtMvaEntradaPercentualAnterior.SetTextValue(0);
                 // The entry tax base is a money field. It sits here among the percentages and is
@@ -193,6 +194,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 txtAliquotaPisEntradaValorAnterior.SetTextValue(0);
                 txtAliquotaCofinsEntradaValorAnterior.SetTextValue(0);
                 txtPrecoCustoAnterior.SetTextValue(0);
+                txtAliquotaSimplesSaidaValorAnterior.SetTextValue(0);
                 txtImpostoRendaValorAnterior.SetTextValue(0);
                 txtAliquotaCsllValorAnterior.SetTextValue(0);
                 txtAliquotaCppValorAnterior.SetTextValue(0);
