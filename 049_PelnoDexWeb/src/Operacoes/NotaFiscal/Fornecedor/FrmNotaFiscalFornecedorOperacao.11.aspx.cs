@@ -321,9 +321,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
         {
             try
             {
-                // Unlike the ICMS base handler, this recalculates the bases too, so a typed ICMS
-                // ST base is replaced by the calculated one.
-                CalcularIcmsSt();
+                // The user has just typed the ICMS ST base, so it must not be recalculated over;
+                // only the amounts are refreshed.
+                CalcularIcmsSt(false);
             }
             catch (Exception ex)
             {
