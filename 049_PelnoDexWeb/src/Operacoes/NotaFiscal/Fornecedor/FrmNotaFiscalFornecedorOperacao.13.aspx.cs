@@ -49,9 +49,17 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 displayFieldProdutoDataVencimento.Show();
             }
 
-            txtProdutoEmbalagem.SearchEntityWithoutSearch(produtoEmbalagem);
+            try
+            {
+                txtProdutoEmbalagem.SearchEntityWithoutSearch(produtoEmbalagem);
 
-            CarregarDadosEmbalagem(produtoEmbalagem);
+                CarregarDadosEmbalagem(produtoEmbalagem);
+            }
+            catch (Exception Ex)
+            {
+                LimparValoresTributos();
+                ControlUtils.ShowMessageBox(Ex.Message);
+            }
         }
 
         #endregion
