@@ -379,7 +379,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             decimal valorTotal = ((Label)lblTotal).Text.ToDecimalPTBR();
             decimal valorFrete = txtFreteFaturamentoValor.GetDecimalValue();
 
-            if (valorFrete != 0)
+            if (valorFrete != 0 && valorTotal != 0)
             {
                 // This is the reverse of the percentage blur. Example: 50 on a total of 500 gives
                 // 10%.
@@ -388,7 +388,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             }
             else
             {
-                // A zero value resets the percentage to zero without dividing.
+                // A zero value or a zero total resets the percentage to zero without dividing.
                 this.txtFreteFaturamentoPercentual.SetTextValue(0);
             }
         }
@@ -427,7 +427,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             decimal valorTotal = ((Label)lblTotal).Text.ToDecimalPTBR();
             decimal valorImposto = txtImpostosFaturamentoValor.GetDecimalValue();
 
-            if (valorImposto != 0)
+            if (valorImposto != 0 && valorTotal != 0)
             {
                 // Same as freight: the value is turned back into a percentage of the displayed
                 // total.
@@ -473,7 +473,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             decimal valorTotal = ((Label)lblTotal).Text.ToDecimalPTBR();
             decimal valorOutros = txtOutrosFaturamentoValor.GetDecimalValue();
 
-            if (valorOutros != 0)
+            if (valorOutros != 0 && valorTotal != 0)
             {
                 // Same as freight: the value is turned back into a percentage of the displayed
                 // total.
