@@ -214,9 +214,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
             // calculation.
             if (regra.IsImportarIpiNotaEntrada)
             {
-                itemNovo.BaseCalculoIpi = item.BaseCalculoIpi;
+                itemNovo.BaseCalculoIpi = MathUtils.Proporcional(quantidadeTotal, quantidade, item.BaseCalculoIpi);
                 itemNovo.IpiPercentual = item.IpiPercentual;
-                itemNovo.IpiValor = item.IpiValor;
+                itemNovo.IpiValor = MathUtils.Proporcional(quantidadeTotal, quantidade, item.IpiValor);
             }
             // This runs after the import step, so the IPI moved into other expenses is whichever
             // amount the line ended up with. The IPI rate and amount are then zeroed.
