@@ -935,13 +935,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas {
 
                 NotaFiscalGas.Pessoa            = pessoa;
                 NotaFiscalGas.Modelo            = modelo;
-                // Empresa, Operacao and Cfop are reloaded from the stored invoice's own references
+                // Empresa and Operacao are reloaded from the stored invoice's own references
                 // rather than taken from the form.
                 NotaFiscalGas.Empresa           = EntityUtils.FillEntity(NotaFiscalGas.Empresa);
                 NotaFiscalGas.Operacao          = EntityUtils.FillEntity(NotaFiscalGas.Operacao);
                 NotaFiscalGas.DataEmissao       = txtDataEmissao.GetDateTime().ToDateTime();
                 NotaFiscalGas.DataLancamento    = txtDataLancamento.GetDateTime().ToDateTime();
-                NotaFiscalGas.Cfop              = EntityUtils.FillEntity(NotaFiscalGas.Cfop);
+                NotaFiscalGas.Cfop              = cfop;
                 NotaFiscalGas.CodigoConsumoGas  = codigoConsumoGas;      
                 NotaFiscalGas.Observacoes       = txtObservacoes.Text;
                 NotaFiscalGas.NumeroCliente     = txtNumeroCliente.Text;
