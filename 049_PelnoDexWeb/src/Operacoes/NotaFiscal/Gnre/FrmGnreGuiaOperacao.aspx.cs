@@ -658,7 +658,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gnre
                 Sortable = true,
                 Header = "Pessoa",
                 Width = 15,
-                Renderer = new DoubleRenderer()
+                Renderer = new TextRenderer()
             });
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NotaFiscalFornecedor.DataEmissao, new ColumnMetaData()
