@@ -155,7 +155,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             // lookup below read only these fields.
             List<VendaVO> vendas = EntityUtils.GetAll(venda, ExpressionList.New(() => venda.Id,
                                                     () => venda.Estado, () => venda.Operacao.Id, () => venda.Operacao.Empresa.Id, () => venda.Atendimento.Cliente.Id,
-                                                    () => venda.Atendimento.Cliente.Pessoa.NomeRazao, () => venda.Atendimento.ValorTotalLiquido, () => venda.Atendimento.Vendedor.Id),
+                                                    () => venda.Atendimento.Cliente.Pessoa.NomeRazao, () => venda.Atendimento.ValorTotalLiquido, () => venda.Atendimento.Vendedor.Id,
+                                                    () => venda.Atendimento.Id, () => venda.Atendimento.Empresa.Id),
                                                         DetachedCriteria.New(() => venda.NotaFiscalPropria.Modelo.Id == notaFiscalPropria.Modelo.Id,
                                                                              () => venda.NotaFiscalPropria.Numero == notaFiscalPropria.Numero,
                                                                              () => venda.NotaFiscalPropria.Serie == notaFiscalPropria.Serie,
