@@ -1135,7 +1135,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                                                        () => notaFiscalPropriaNova.DestinatarioMunicipio,
                                                        () => notaFiscalPropriaNova.DestinatarioUF,
                                                        () => notaFiscalPropriaNova.DestinatarioTelefone,
-                                                       () => notaFiscalPropriaNova.DestinatarioEmail);
+                                                       () => notaFiscalPropriaNova.DestinatarioEmail,
+                                                       () => notaFiscalPropriaNova.Observacao);
 
                         em.CommitTransaction();
 
