@@ -502,6 +502,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         if (cfop == null)
           throw new Exception("É necessário selecionar um Cfop.");
 
+        if (this.NotaFiscalPropriaDevolucao == null)
+          FillNotaFiscalPropriaDevolucao(EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)));
+
         this.NotaFiscalPropriaDevolucao.MakeLoaded();
         this.NotaFiscalPropriaDevolucao.Cfop = cfop;
         EntityUtils.SaveSingleOperation(this.NotaFiscalPropriaDevolucao, () => this.NotaFiscalPropriaDevolucao.Cfop);
@@ -690,6 +693,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
       {
         try
         {
+          if (this.NotaFiscalPropriaDevolucao == null)
+            FillNotaFiscalPropriaDevolucao(EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)));
+
           this.NotaFiscalPropriaDevolucao.MakeLoaded();
           this.NotaFiscalPropriaDevolucao.QuantidadeTotalDevolvida  = NotaFiscalPropriaDevolucaoBusiness.GetQuantidadeTotalDevolucao(this.NotaFiscalPropriaDevolucao);
           this.NotaFiscalPropriaDevolucao.ValorTotalDevolvido       = NotaFiscalPropriaDevolucaoBusiness.GetValorTotalDevolucao(this.NotaFiscalPropriaDevolucao);
@@ -758,6 +764,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
           try
           {
             entityManager.BeginTransaction();
+
+            if (NotaFiscalPropriaDevolucao == null)
+              FillNotaFiscalPropriaDevolucao(EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)));
+
             NotaFiscalPropriaDevolucaoItemVO notaFiscalPropriaDevolucaoItem = new NotaFiscalPropriaDevolucaoItemVO();
             entityManager.Delete(notaFiscalPropriaDevolucaoItem, 
               DetachedCriteria.New(() => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.Operacao.Id == this.NotaFiscalPropriaDevolucao.Operacao.Id,
@@ -869,7 +879,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
       ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NotaFiscalPropriaItem.ProdutoEmbalagem.Id, new ColumnMetaData() { Sortable = true, Header = "Embalagem", Width = 10, Renderer = new IntegerRenderer() });
       ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NotaFiscalPropriaItem.ProdutoEmbalagem.Ean, new ColumnMetaData() { Sortable = true, Header = "Ean", Width = 10, Renderer = new IntegerRenderer() });
-      ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NotaFiscalPropriaItem.ProdutoEmbalagem.Produto.Descricao, new ColumnMetaData() { Sortable = true, Header = "Descrição", Width = 30, Renderer = new IntegerRenderer() });
+      ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.NotaFiscalPropriaItem.ProdutoEmbalagem.Produto.Descricao, new ColumnMetaData() { Sortable = true, Header = "Descrição", Width = 30, Renderer = new TextRenderer() });
       ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ValorUnitarioLiquido, new ColumnMetaData() { Sortable = true, Header = "Valor Unitário Liq.", Width = 30, Renderer = new DoubleRenderer() });
       ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Quantidade, new ColumnMetaData() { Sortable = true, Header = "Quantidade Devolução", Width = 30, Renderer = new DecimalFlexRenderer() });
       ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ValorTotalLiquido, new ColumnMetaData() { Sortable = true, Header = "Valor Total Liq.", Width = 30, Renderer = new DoubleRenderer() });
