@@ -494,6 +494,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                         () => notaFiscalPropria.HoraSaida,
                         () => notaFiscalPropria.Observacao,
                         () => notaFiscalPropria.TransportadoraPessoa,
+                        () => notaFiscalPropria.TransportadoraApelidoFantasia,
                         () => notaFiscalPropria.TransportadoraNomeRazao,
                         () => notaFiscalPropria.TransportadoraMunicipio,
                         () => notaFiscalPropria.TransportadoraCpfCnpj,
