@@ -134,10 +134,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 				// The issue time comes from the same DataEmissao value as the issue date, so both
 				// fields always match.
 				this.txtHoraEmissao.SetTextValue(notaFiscal.DataEmissao.TimeOfDay);
-				this.txtDataLancamento.SetTextValue(notaFiscal.DataSaida);
+				this.txtDataLancamento.SetTextValue(notaFiscal.DataLancamento);
 				this.txtDataSaida.SetTextValue(notaFiscal.DataSaida);
-				// The exit time is stored apart from the exit date, which also fills the posting
-				// date field.
+				// The exit time is stored apart from the exit date.
 				this.txtHoraSaida.SetTextValue(notaFiscal.HoraSaida.ToTime());
 			}
 			catch (Exception ex)
