@@ -450,7 +450,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                         this.btnGerarAssinarEnviar.Disabled = false;
                     }
 
-                    if (estado != PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Rejeitada)
+                    if (estado == PelnoDex.Domain.Enums.NotaFiscal.NotaFiscalPropriaEstado.Rejeitada)
                     {
                         this.btnBaixarXmlRejeitado.Show();
                     }
