@@ -263,6 +263,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
         /// </summary>
         private void PnlFaturamento_Activate(object sender, DirectEventArgs e)
         {
+            if (hiddenNotaPrimaryKey.StatelessValue == null || StringUtils.IsEmpty(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue)))
+                return;
+
             String strPK = FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue);
             NotaFiscalPropriaVO notaFiscalPropria = new NotaFiscalPropriaVO();
             // Only the operation ids and the total are fetched, since that is all the embedded
