@@ -50,6 +50,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     () => notaFiscalPropriaItem.NotaFiscalPropria.Operacao.Id,
                     () => notaFiscalPropriaItem.NotaFiscalPropria.Operacao.Empresa.Id,
                     () => notaFiscalPropriaItem.NotaFiscalPropria.DataEmissao,
+                    () => notaFiscalPropriaItem.NotaFiscalPropria.Empresa.Id,
+                    () => notaFiscalPropriaItem.NotaFiscalPropria.Modelo.Id,
+                    () => notaFiscalPropriaItem.NotaFiscalPropria.Serie,
+                    () => notaFiscalPropriaItem.NotaFiscalPropria.Numero,
                     () => notaFiscalPropriaItem.ProdutoEmbalagem.Id,
                     () => notaFiscalPropriaItem.Cfop.Id));
 
@@ -149,6 +153,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             // Only the listed fields are read for the selected record. Any item field shown in the
             // window must also appear in this list, or its box is filled from an unloaded value.
             notaFiscalPropriaItem = EntityUtils.FillEntity(notaFiscalPropriaItem, rowSelectionModel.SelectedRecordID, ExpressionList.New(() => notaFiscalPropriaItem.Id,
+                () => notaFiscalPropriaItem.ProdutoEmbalagem.Id,
                 () => notaFiscalPropriaItem.ProdutoEmbalagem.Descricao,
                 () => notaFiscalPropriaItem.Cfop.Id,
                 () => notaFiscalPropriaItem.Cfop.Descricao,
@@ -200,6 +205,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 () => notaFiscalPropriaItem.ReducaoIcmsPercentual,
                 () => notaFiscalPropriaItem.ReducaoIcmsStPercentual,
                 () => notaFiscalPropriaItem.IcmsStCreditoPercentual,                
+                () => notaFiscalPropriaItem.ModalidadeSt,
                 () => notaFiscalPropriaItem.MvaPercentual,
                 () => notaFiscalPropriaItem.PautaValor,
                 () => notaFiscalPropriaItem.PedidoItem,
