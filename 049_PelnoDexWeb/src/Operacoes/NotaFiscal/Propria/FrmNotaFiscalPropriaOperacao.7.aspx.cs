@@ -147,7 +147,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 // wins over cost when both flags are set. Only these two paths recompute the net
                 // total and the taxes. A code without parameters, or with neither flag, falls back
                 // to the sale price.
-                cfopParametros = Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria<EfdCfopParametrosVO>(cfopParametros, ExpressionList.New(() => cfopParametros.IsPrecoCompra, () => cfopParametros.IsPrecoCusto), DetachedCriteria.New(() => cfopParametros.Id == cfop.Id));
+                cfopParametros = cfop == null ? null : Veltatec.Data.Utils.EntityUtils.GetEntityByCriteria<EfdCfopParametrosVO>(cfopParametros, ExpressionList.New(() => cfopParametros.IsPrecoCompra, () => cfopParametros.IsPrecoCusto), DetachedCriteria.New(() => cfopParametros.Id == cfop.Id));
                 if (cfopParametros != null)
                 {
                     if (cfopParametros.IsPrecoCompra)
@@ -175,7 +175,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                 // CarregarCfop controls its visibility.
                 if (!this.IsPostBack)
                 {
-                    if (cfop.IsDevolucao)
+                    if (cfop != null && cfop.IsDevolucao)
                     {
                         this.pnlFaturamentoDevolucao.Show();
                     }
@@ -319,7 +319,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
                     throw;
                 }
             }
-            hiddenItemPrimaryKey.StatelessValue = null;
+            hiddenItemDiPrimaryKey.StatelessValue = null;
             hiddenContemDi.StatelessValue = null;
             LimpaTodosOsCamposNoWindowDeclaracaoImportacao();
         }
