@@ -126,9 +126,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
 
                     ControlUtils.ShowNotificationError(notification);
 
-                    // On rejection, the net total is reset to gross and selected so the user can
-                    // type again. The discount field is left as it was.
-                    txtProdutoPrecoTotalLiquido.SetTextValue(precoBruto);
+                    // On rejection, the net total is reset to gross minus the current discount and
+                    // selected so the user can type again. The discount field is left as it was.
+                    txtProdutoPrecoTotalLiquido.SetTextValue(precoBruto - txtProdutoDescontoValor.GetDecimalValue());
                     txtProdutoPrecoTotalLiquido.SelectText();
                 }
                 // Taxes are recomputed on both branches, so they always follow the net total now
