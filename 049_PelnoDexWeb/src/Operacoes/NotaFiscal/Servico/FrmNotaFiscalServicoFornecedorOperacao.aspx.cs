@@ -584,7 +584,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             txtProdutoPreco.SetTextValue(item.ValorUnitarioBruto);
             txtProdutoPrecoLiquido.SetTextValue(item.ValorTotalLiquido);
             txtProdutoOutrasDespesasValor.SetTextValue(item.OutrasDespesas);
-            txtProdutoOutrasDespesasPercentual.SetTextValue(item.DescontoPercentual);
+            txtProdutoDescontoPercentual.SetTextValue(item.DescontoPercentual);
             txtProdutoDescontoValor.SetTextValue(item.DescontoValor);
             txtProdutoBaseCalculoIssqn.SetTextValue(item.BaseCalculoIssqn);
             txtProdutoIssqn.SearchEntity<EfdCstIssqnVO>(item.CstIssqn.FillEntity<EfdCstIssqnVO>());
@@ -638,6 +638,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
 
                 // The invoice key is taken from the hidden field, because that field carries the
                 // invoice identity between direct events.
+                NotaFiscalServicoFornecedor = new NotaFiscalServicoFornecedorVO();
                 NotaFiscalServicoFornecedor.SetPrimaryKey(FormaterUtils.FormatString(hiddenNotaPrimaryKey.StatelessValue));
 
                 // The totals are recalculated after the commit so that the deleted item no longer
@@ -763,7 +764,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                         nfSerFornecedorItens.ValorTotalBruto = quantidade * preco;
                         nfSerFornecedorItens.ValorTotalLiquido = txtProdutoPrecoLiquido.Text.ToDecimalPTBR();
                         nfSerFornecedorItens.OutrasDespesas = txtProdutoOutrasDespesasValor.Text.ToDecimalPTBR();
-                        nfSerFornecedorItens.DescontoPercentual = txtProdutoOutrasDespesasPercentual.Text.ToDecimalPTBR();
+                        nfSerFornecedorItens.DescontoPercentual = txtProdutoDescontoPercentual.Text.ToDecimalPTBR();
                         nfSerFornecedorItens.DescontoValor = txtProdutoDescontoValor.Text.ToDecimalPTBR();
 
                         nfSerFornecedorItens.CstIssqn = cstIssqn;
@@ -940,7 +941,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 NotaFiscalServicoFornecedor.Modelo = modelo;
                 NotaFiscalServicoFornecedor.Empresa = NotaFiscalServicoFornecedor.Empresa.FillEntity<EmpresaVO>();
                 NotaFiscalServicoFornecedor.Operacao = NotaFiscalServicoFornecedor.Operacao.FillEntity<OperacaoVO>();
-                NotaFiscalServicoFornecedor.Cfop = NotaFiscalServicoFornecedor.Cfop.FillEntity<EfdCfopVO>();
+                NotaFiscalServicoFornecedor.Cfop = cfop;
                 NotaFiscalServicoFornecedor.Observacoes = txtObservacoes.Text;
                 // Setting this state is what finishes the invoice. Until this point it exists only
                 // as started.
