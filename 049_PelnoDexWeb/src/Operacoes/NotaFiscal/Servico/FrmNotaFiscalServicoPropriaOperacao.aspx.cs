@@ -663,9 +663,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             this.txtProdutoPreco.SetTextValue(propriaItensByOrdemServico.ValorUnitarioBruto);
             this.txtProdutoPrecoLiquido.SetTextValue(propriaItensByOrdemServico.ValorTotalLiquido);
             this.txtProdutoOutrasDespesasValor.SetTextValue(propriaItensByOrdemServico.OutrasDespesas);
-            // The other expenses percentage field receives the stored DescontoPercentual, which is
+            // The discount percentage field receives the stored DescontoPercentual, which is
             // the field that btnConfirmarProduto_Click saves it from.
-            this.txtProdutoOutrasDespesasPercentual.SetTextValue(propriaItensByOrdemServico.DescontoPercentual);
+            this.txtProdutoDescontoPercentual.SetTextValue(propriaItensByOrdemServico.DescontoPercentual);
             this.txtProdutoDescontoValor.SetTextValue(propriaItensByOrdemServico.DescontoValor);
 
             this.txtProdutoBaseCalculoIssqn.SetTextValue(propriaItensByOrdemServico.BaseCalculoIssqn);
@@ -715,8 +715,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                     }
                 }
 
-                // The key is set again on the header before the totals are computed. This line
-                // needs NotaFiscalServicoPropria to have been set earlier in the same request.
+                // The key is set again on the header before the totals are computed. The header
+                // is created here because the page property does not survive between requests.
+                this.NotaFiscalServicoPropria = new NotaFiscalServicoPropriaVO();
                 this.NotaFiscalServicoPropria.SetPrimaryKey(FormaterUtils.FormatString(this.hiddenNotaPrimaryKey.StatelessValue));
 
                 // The totals are recomputed after the delete commit so that they no longer count
@@ -827,10 +828,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                         produtoServicoPropriaItens.ValorTotalLiquido = ConvertibleUtils.ToDecimalPTBR(this.txtProdutoPrecoLiquido.Text);
                         produtoServicoPropriaItens.OutrasDespesas = ConvertibleUtils.ToDecimalPTBR(this.txtProdutoOutrasDespesasValor.Text);
 
-                        // This item's DescontoPercentual is filled from the other expenses
+                        // This item's DescontoPercentual is filled from the discount
                         // percentage field. fillWindowProduto writes it back to that same field,
                         // so the two stay consistent with each other.
-                        produtoServicoPropriaItens.DescontoPercentual = ConvertibleUtils.ToDecimalPTBR(this.txtProdutoOutrasDespesasPercentual.Text);
+                        produtoServicoPropriaItens.DescontoPercentual = ConvertibleUtils.ToDecimalPTBR(this.txtProdutoDescontoPercentual.Text);
 
                         produtoServicoPropriaItens.DescontoValor = ConvertibleUtils.ToDecimalPTBR(this.txtProdutoDescontoValor.Text);
                         produtoServicoPropriaItens.CstIssqn = cstISSQN;
@@ -1104,11 +1105,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
             this.txtProdutoPrecoLiquido.SetTextValue(this.TributacaoArgs.TotalLiquido);
 
             // Each tax base is the full net value when the chosen CST is taxed and zero otherwise.
-            // GetEntity is dereferenced directly, so this line needs a CST ISSQN, PIS and COFINS
-            // to be selected first.
-            this.txtProdutoBaseCalculoIssqn.SetTextValue(this.txtProdutoIssqn.GetEntity<EfdCstIssqnVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
-            this.txtProdutoBaseCalculoPis.SetTextValue(this.txtProdutoPis.GetEntity<EfdCstPisVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
-            this.txtProdutoBaseCalculoCofins.SetTextValue(this.txtProdutoCofins.GetEntity<EfdCstCofinsVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            // A CST that is not selected yet is treated as not taxed.
+            var cstIssqn = this.txtProdutoIssqn.GetEntity<EfdCstIssqnVO>();
+            var cstPis = this.txtProdutoPis.GetEntity<EfdCstPisVO>();
+            var cstCofins = this.txtProdutoCofins.GetEntity<EfdCstCofinsVO>();
+            this.txtProdutoBaseCalculoIssqn.SetTextValue(cstIssqn != null && cstIssqn.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            this.txtProdutoBaseCalculoPis.SetTextValue(cstPis != null && cstPis.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            this.txtProdutoBaseCalculoCofins.SetTextValue(cstCofins != null && cstCofins.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
 
             // The taxes are recomputed after the bases are written, because calculaImpostos reads
             // the bases back from the fields and not from TributacaoArgs.
