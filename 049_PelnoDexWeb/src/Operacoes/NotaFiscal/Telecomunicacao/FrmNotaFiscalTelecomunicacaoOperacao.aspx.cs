@@ -645,8 +645,11 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                 // Totals are recomputed only after the delete commits, so the header sums reflect
                 // the items that remain. The note key is read back from the hidden field because
                 // it is what carries the note's identity between requests.
+                this.NotaFiscalTelecomunicacao = new NotaFiscalTelecomunicacaoVO();
                 this.NotaFiscalTelecomunicacao.SetPrimaryKey( hiddenNotaPrimaryKey.StatelessValue.FormatString() );
+                this.NotaFiscalTelecomunicacao = this.NotaFiscalTelecomunicacao.FillEntity<NotaFiscalTelecomunicacaoVO>();
                 this.CalcularTotais( NotaFiscalTelecomunicacao );
+                this.NotaFiscalTelecomunicacao.SaveSingleOperation();
 
                 this.gridProduto.Reload();
                 ControlUtils.ShowMessageBox( "Item excluido com sucesso." );
@@ -943,7 +946,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Telecomunicacao
                 this.NotaFiscalTelecomunicacao.Operacao = NotaFiscalTelecomunicacao.Operacao.FillEntity<OperacaoVO>();
                 this.NotaFiscalTelecomunicacao.TipoAssinanteTelecomunicacao = tipoAssinanteTelecomunicacao;
 
-                this.NotaFiscalTelecomunicacao.Cfop = NotaFiscalTelecomunicacao.Cfop.FillEntity<EfdCfopVO>();
+                this.NotaFiscalTelecomunicacao.Cfop = cfop;
                 this.NotaFiscalTelecomunicacao.Observacoes = txtObservacoes.Text;
                 this.NotaFiscalTelecomunicacao.NumeroCliente = txtNumeroCliente.Text;
                 // Setting the state to Gerada is what marks the note as finished. The window
