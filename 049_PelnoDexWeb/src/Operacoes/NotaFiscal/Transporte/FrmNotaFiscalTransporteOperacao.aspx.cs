@@ -787,8 +787,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
 
             NotaFiscalTransporteProdutoItemVO entity = new NotaFiscalTransporteProdutoItemVO();
 
-            // Only the listed columns are fetched. DescontoPercentual is not in the list, so its
-            // field is filled from whatever the entity holds by default.
+            // Only the listed columns are fetched.
             entity = EntityUtils.FillEntity(entity, selectionView.SelectedRecordID, ExpressionList.New(
                     () => entity.Id,
                     () => entity.TransporteProduto.Id,
@@ -807,6 +806,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                     () => entity.ValorUnitarioBruto,
                     () => entity.ValorTotalLiquido,
                     () => entity.DescontoValor,
+                    () => entity.DescontoPercentual,
                     () => entity.CstIcms.Id,
                     () => entity.CstIcms.Descricao,
                     () => entity.IcmsPercentual,
@@ -1257,7 +1257,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Transporte
                 NotaFiscalTransporte.TipoRedespachoTransporte = tipoRedespachoTransporte;
                 NotaFiscalTransporte.MunicipioOrigem = municipioOrigemTransporte;
                 NotaFiscalTransporte.MunicipioDestino = municipioDestinoTransporte;
-                NotaFiscalTransporte.Cfop = EntityUtils.FillEntity(NotaFiscalTransporte.Cfop);
+                NotaFiscalTransporte.Cfop = cfop;
                 NotaFiscalTransporte.ContaContabil = this.txtContaContabil.GetEntity<ContaContabilVO>();
                 NotaFiscalTransporte.Observacoes = this.txtObservacoes.Text;
                 NotaFiscalTransporte.PlacaVeiculo = this.txtPlacaVeiculo.Text;
