@@ -29,9 +29,9 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
     {
         protected override void OnPreInit(EventArgs e)
         {
-            base.OnPreInit(e);
             // Set before the base pre-init runs, while the page controls are still being created.
             UcGridPanel.SetLockingGridView(Context);
+            base.OnPreInit(e);
         }
 
         public WMGenericBase Master { get { return (WMGenericBase)base.Master; } }
@@ -223,6 +223,10 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
         {
             ControlUtils.LimpaTodosOsCamposNoContainer(windowTanque);
             hiddenTanquePrimaryKey.StatelessValue = "";
+            txtTanque.Disabled = false;
+            btnConfirmarTanque.Hidden = false;
+            btnCancelarTanque.Hidden = false;
+            btnVoltarTanque.Hidden = true;
             windowTanque.Show();
         }
 
@@ -274,6 +278,10 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
             txtTanquePerca.SetTextValue(postoCombustivelLmcTanque.Perca, false);
             txtTanqueGanho.SetTextValue(postoCombustivelLmcTanque.Ganho, false);
             txtTanqueMedicaoRegua.SetTextValue(postoCombustivelLmcTanque.MedicaoRegua, false);
+            txtTanque.Disabled = false;
+            btnConfirmarTanque.Hidden = false;
+            btnCancelarTanque.Hidden = false;
+            btnVoltarTanque.Hidden = true;
             windowTanque.Show();
             ExtHelper.SetFocus(txtTanque);
         }
@@ -1389,8 +1397,8 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
         }
 
         /// <summary>
-        /// Narrows the nozzle grid to the selected day only. Unlike the double-click handler, this
-        /// does not filter on the tank.
+        /// Narrows the nozzle grid to the selected day and, when one was double-clicked, to the
+        /// selected tank.
         /// </summary>
         private void gridBico_PrepareGridFilters()
         {
@@ -1407,6 +1415,14 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
                 gridBico.AddPreFilter(() => postoCombustivelLmcBico.PostoCombustivelLmcTanque.PostoCombustivelLmc.Empresa.Id, lmcAtual.Empresa.Id, true);
                 gridBico.AddPreFilter(() => postoCombustivelLmcBico.PostoCombustivelLmcTanque.PostoCombustivelLmc.Produto.Id, lmcAtual.Produto.Id, true);
                 gridBico.AddPreFilter(() => postoCombustivelLmcBico.PostoCombustivelLmcTanque.PostoCombustivelLmc.DataInclusao, lmcAtual.DataInclusao, true);
+
+                String tanquePrimaryKey = FormaterUtils.FormatString(hiddenLmcTanquePrimaryKey.StatelessValue);
+                if (!StringUtils.IsEmpty(tanquePrimaryKey))
+                {
+                    PostoCombustivelLmcTanqueVO tanque = new PostoCombustivelLmcTanqueVO();
+                    tanque.SetPrimaryKey(tanquePrimaryKey);
+                    gridBico.AddPreFilter(() => postoCombustivelLmcBico.PostoCombustivelLmcTanque.Tanque.Id, tanque.Tanque.Id, true);
+                }
             }
         }
 
