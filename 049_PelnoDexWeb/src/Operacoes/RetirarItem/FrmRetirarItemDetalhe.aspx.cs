@@ -95,7 +95,8 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
             cliente = EntityUtils.GetEntityByCriteria<ClienteVO>(cliente, ExpressionList.New(() => cliente.Id, () => cliente.Pessoa.NomeRazao),
                 DetachedCriteria.New(() => cliente.Pessoa.Id == itemControleVW.Pessoa.Id));
 
-            hiddenClientePrimaryKey.SetValueCall(cliente.PrimaryKey);
+            if (cliente != null)
+                hiddenClientePrimaryKey.SetValueCall(cliente.PrimaryKey);
         }
 
 
@@ -122,12 +123,19 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
             ClienteVO clienteVO = new ClienteVO();
 
             // The customer key comes from the hidden field that LoadRetirada fills on the first
-            // load. If it is empty or matches nothing, cliente is null, no person pre-filter is
-            // added, and the grid lists items for every person allowed by the other filters.
+            // load. If it is empty or matches nothing, cliente is null; the grid is then limited to
+            // the control record's person when a control key is present, and otherwise lists items
+            // for every person allowed by the other filters.
             ClienteVO cliente = EntityUtils.GetEntityByCriteria<ClienteVO>(clienteVO, ExpressionList.New(() => clienteVO.Pessoa.Id), DetachedCriteria.NewFromKeys(clienteVO, FormaterUtils.FormatString(hiddenClientePrimaryKey.StatelessValue)));
 
             if (cliente != null)
                 consulta.GridPanel.AddPreFilter(() => entityInstance.Pessoa.Id, cliente.Pessoa.Id, true);
+            else if (!StringUtils.IsEmpty(FormaterUtils.FormatString(hiddenRetirarItemControlePrimaryKey.StatelessValue)))
+            {
+                RetirarOperacaoPessoaControleVW itemControleVW = new RetirarOperacaoPessoaControleVW();
+                itemControleVW = EntityUtils.FillEntity(itemControleVW, EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenRetirarItemControlePrimaryKey.StatelessValue)), ExpressionList.New(() => itemControleVW.Pessoa.Id));
+                consulta.GridPanel.AddPreFilter(() => entityInstance.Pessoa.Id, itemControleVW.Pessoa.Id, true);
+            }
         }
 
         private void ConsultaFrmLoad(ConsultaEventArgs args)
