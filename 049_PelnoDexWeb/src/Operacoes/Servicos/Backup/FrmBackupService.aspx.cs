@@ -386,15 +386,14 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
 
                         var backup = LoadBackupServicoAutomatico();
                         backup.Pasta = Ext.Net.JSON.Serialize(pastasGet);
-                        // The default moves to the first remaining folder only when the deleted
-                        // folder was the default and others remain. If the list becomes empty,
-                        // PastaPadrao keeps the deleted path, so the check in btnConfirmar_Click
-                        // still passes.
-                        if (backup.PastaPadrao.Equals(enderecoString) && pastasGet.Any())
+                        // The default moves to the first remaining folder when the deleted
+                        // folder was the default. If the list becomes empty, PastaPadrao is
+                        // cleared, so the check in btnConfirmar_Click fails.
+                        if (backup.PastaPadrao.Equals(enderecoString))
                         {
                             // A HashSet has no defined order, so which remaining folder becomes
                             // the default is not fixed.
-                            backup.PastaPadrao = pastasGet.First();
+                            backup.PastaPadrao = pastasGet.FirstOrDefault();
                         }
                         backup.UsuarioAlteracao = Page.GetUsuarioLogado();
                         backup.DataAlteracao = DateTime.Now;
@@ -655,8 +654,9 @@ namespace PelnoDex.Web.Operacoes.Servicos.Backup
                 var work = gridHorarios.RowSelecionModel.SelectedRow.RecordID.Replace("|", "");
                 txtHorario.Text = work;
                 var lst = GetHorariosExistentes();
-                // The upload checkbox is only ever set to true here, so the value left in it
-                // depends on the container having been cleared beforehand.
+                // The upload checkbox is cleared first and then set from the stored value of
+                // the selected schedule.
+                chkIsRealizarUpload.Checked = false;
                 foreach (var item in lst)
                 {
                     if (item.Key == work)
