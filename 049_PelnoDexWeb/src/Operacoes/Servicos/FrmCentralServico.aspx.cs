@@ -191,8 +191,16 @@ namespace PelnoDex.Web.Operacoes.Servicos
             chkAtivarEnvioRalbeto.DirectEvents.Check.Event += chkAtivarEnvioRalbeto_Check;
             chkAtivarEnvioRalbeto.DirectEvents.Check.Complete += ExtHelper.UnblockScreen();
 
-            // For the birthday job, only the RALBETO box raises a server event. Its handler reads the
-            // general, e-mail and RALBETO boxes together and saves all three.
+            // For the birthday job, the general, e-mail and RALBETO boxes share one handler. It reads
+            // the three boxes together and saves all three.
+            chkAtivarAniversario.DirectEvents.Check.Before += ExtHelper.BlockScreen();
+            chkAtivarAniversario.DirectEvents.Check.Event += chkAtivarAniversarioRalbeto_Check;
+            chkAtivarAniversario.DirectEvents.Check.Complete += ExtHelper.UnblockScreen();
+
+            chkAtivarAniversarioEmail.DirectEvents.Check.Before += ExtHelper.BlockScreen();
+            chkAtivarAniversarioEmail.DirectEvents.Check.Event += chkAtivarAniversarioRalbeto_Check;
+            chkAtivarAniversarioEmail.DirectEvents.Check.Complete += ExtHelper.UnblockScreen();
+
             chkAtivarAniversarioRalbeto.DirectEvents.Check.Before += ExtHelper.BlockScreen();
             chkAtivarAniversarioRalbeto.DirectEvents.Check.Event += chkAtivarAniversarioRalbeto_Check;
             chkAtivarAniversarioRalbeto.DirectEvents.Check.Complete += ExtHelper.UnblockScreen();
@@ -484,9 +492,9 @@ namespace PelnoDex.Web.Operacoes.Servicos
                     {
                         var servico = new ImpressaoComandaAutomaticoVO();
 
-                        // This reads the first row, loading only IsAtivo. The record is then saved
+                        // This reads the first row, loading Id and IsAtivo. The record is then saved
                         // back with just that field.
-                        servico = EntityUtils.GetAll(servico, ExpressionList.New(() => servico.IsAtivo), 1).FirstOrDefault();
+                        servico = EntityUtils.GetAll(servico, ExpressionList.New(() => servico.Id, () => servico.IsAtivo), 1).FirstOrDefault();
 
                         if (servico == null)
                         {
