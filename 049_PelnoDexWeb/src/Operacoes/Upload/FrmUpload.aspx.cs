@@ -569,7 +569,7 @@ function getRetornoPasteBase64(){{
                                 {
                                     arquivoUploadVO.IsImage = true;
 
-                                    Image thumbNail = ImageUtils.ResizeImage(Request.Files[i].InputStream, 70);
+                                    Image thumbNail = ImageUtils.ResizeImage(new MemoryStream(imageBytes), 70);
 
                                     MemoryStream ms70 = new MemoryStream();
                                     thumbNail.Save(ms70, ImageFormat.Png);
@@ -582,7 +582,7 @@ function getRetornoPasteBase64(){{
                                         if (!(Request.Form[i + "_" + Request.Files[i].FileName + "_ocr"] == null))
                                         {
                                             string pathApp = Path.Combine(Server.MapPath("~"), "bin");
-                                            string textOcr = GetTextFromImage(pathApp, Request.Files[i].InputStream);
+                                            string textOcr = GetTextFromImage(pathApp, new MemoryStream(imageBytes));
                                             arquivoUploadVO.OcrTexto = textOcr.Replace("\n", Environment.NewLine);
                                         }
                                     }
