@@ -246,7 +246,7 @@ namespace PelnoDex.Web.Operacoes.Upload
                         }
                         else
                         {
-                            AlterarClick(true);
+                            ControlUtils.Call("PelnoDex.Web.Operacoes.Upload.AlterarClick(true);");
                         }
                     }
                     catch
@@ -512,7 +512,7 @@ namespace PelnoDex.Web.Operacoes.Upload
         {
             try
             {
-                List<ArquivoOperacaoVO> arquivos = CarregaArquivos();
+                List<ArquivoOperacaoVO> arquivos = CarregaArquivos(true);
 
                 if (arquivos == null || arquivos.Count < 1)
                 {
