@@ -89,8 +89,8 @@ namespace PelnoDex.Web.Recursos.Backup
         }
 
         /// <summary>
-        /// Loops until the thread reference is cleared or this thread is flagged. Each pass checks
-        /// the schedule, then sleeps between checks.
+        /// Loops until the thread reference is cleared, points to another thread, or this thread is
+        /// flagged. Each pass checks the schedule, then sleeps between checks.
         /// </summary>
         private void RealizarBackup()
         {
@@ -98,7 +98,7 @@ namespace PelnoDex.Web.Recursos.Backup
             {
                 try
                 {
-                    if (Thread == null || (Thread.IsAbort && Thread.Thread.IsAlive))
+                    if (Thread == null || Thread.Thread != System.Threading.Thread.CurrentThread || (Thread.IsAbort && Thread.Thread.IsAlive))
                     {
                         break;
                     }
