@@ -114,12 +114,6 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
         {
             try
             {
-                // The library is finalized before it is initialized, so a restart does not stack
-                // on top of a previous session.
-                vFinalize();
-                vInitialize();
-                TermGertecServer();
-
                 // MarkAbort only raises a flag. This loop spins until the worker sees the flag and
                 // returns, so a new worker never starts alongside an old one that is still
                 // running.
@@ -132,6 +126,12 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
                 {
                     ThreadBuscaPrecoEan.MarkAbort();
                 }
+
+                // The library is finalized before it is initialized, so a restart does not stack
+                // on top of a previous session.
+                vFinalize();
+                vInitialize();
+                TermGertecServer();
 
                 // The static field is replaced before Start. The new worker checks this field on
                 // its first pass, so it must already hold the new handle.
@@ -283,92 +283,99 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
                         return;
                     }
 
-                    int id = 0, porta = 0, Nbr = 0;
-                    byte[] bufferEan = new byte[20];
-
-                    bool flag = BuscaPrecoGertecAssistent.bReceiveBarcode(ref id, ref porta, bufferEan, ref Nbr);
-                    if (flag)
+                    try
                     {
-                        string ean = "";
+                        int id = 0, porta = 0, Nbr = 0;
+                        byte[] bufferEan = new byte[20];
 
-                        // The barcode text is read starting at byte 1, so byte 0 is never part of
-                        // it. At most 13 characters are taken, which covers an EAN-13. Reading
-                        // stops early at a zero byte.
-                        for (int i = 1; i < 14; i++)
+                        bool flag = BuscaPrecoGertecAssistent.bReceiveBarcode(ref id, ref porta, bufferEan, ref Nbr);
+                        if (flag)
                         {
-                            if (bufferEan[i] == 0)
-                            {
-                                break;
-                            }
-                            ean += ((char) bufferEan[i]).ToString();
-                        }
+                            string ean = "";
 
-                        if (!StringUtils.IsEmpty(ean))
-                        {
-                            var produtoTabelaPadrao = new ProdutoCadastroTabelaPadraoVW();
-
-                            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+                            // The barcode text is read starting at byte 1, so byte 0 is never part of
+                            // it. At most 13 characters are taken, which covers an EAN-13. Reading
+                            // stops early at a zero byte.
+                            for (int i = 1; i < 14; i++)
                             {
-                                // Only the description and sale price are selected, and at most
-                                // one row is returned, even when several entries share the same
-                                // EAN.
-                                produtoTabelaPadrao = QueryCommand.Of(em, produtoTabelaPadrao)
-                                    .Select(() => produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Produto.Descricao,
-                                        () => produtoTabelaPadrao.FormacaoPreco.PrecoVenda)
-                                    .Where(() => produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Ean == ean)
-                                    .Max(1).ToArray<ProdutoCadastroTabelaPadraoVW>().FirstOrDefault();
+                                if (bufferEan[i] == 0)
+                                {
+                                    break;
+                                }
+                                ean += ((char) bufferEan[i]).ToString();
                             }
 
-                            // An EAN with no matching product gets an explicit "not found" reply,
-                            // so the terminal is never left without an answer.
-                            if (produtoTabelaPadrao?.ProdutoEstoque?.ProdutoEmbalagem?.Produto == null)
+                            if (!StringUtils.IsEmpty(ean))
                             {
+                                var produtoTabelaPadrao = new ProdutoCadastroTabelaPadraoVW();
+
+                                using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+                                {
+                                    // Only the description and sale price are selected, and at most
+                                    // one row is returned, even when several entries share the same
+                                    // EAN.
+                                    produtoTabelaPadrao = QueryCommand.Of(em, produtoTabelaPadrao)
+                                        .Select(() => produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Produto.Descricao,
+                                            () => produtoTabelaPadrao.FormacaoPreco.PrecoVenda)
+                                        .Where(() => produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Ean == ean)
+                                        .Max(1).ToArray<ProdutoCadastroTabelaPadraoVW>().FirstOrDefault();
+                                }
+
+                                // An EAN with no matching product gets an explicit "not found" reply,
+                                // so the terminal is never left without an answer.
+                                if (produtoTabelaPadrao?.ProdutoEstoque?.ProdutoEmbalagem?.Produto == null)
+                                {
+                                    BuscaPrecoGertecAssistent.bSendProdNotFound(id);
+                                    continue;
+                                }
+
+                                // Both buffers are zero-terminated for the native call. Their 100-byte
+                                // size is well above the 20-character name and a typical price string.
+                                var nomeProduto = new byte[100];
+                                var precoProduto = new byte[100];
+                                var j2 = 0;
+
+
+                                // The description is cut to 20 characters. Each char is cast to a
+                                // byte, which keeps only its low 8 bits. For example, 'Ç' (U+00C7)
+                                // becomes byte 0xC7.
+                                var strIn = StringUtils.StrMax(produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Produto.Descricao, 20);
+                                for (var j1 = 0; j1 < strIn.Length; j1++)
+                                {
+                                    var c = strIn[j1];
+                                    nomeProduto[j2] = (byte) c;
+                                    j2++;
+                                }
+                                nomeProduto[j2] = 0;
+
+                                // A missing price is sent as 0. The text is "R$ " plus the formatted
+                                // decimal, for example "R$ 12,90" if FormatDecimal uses a comma
+                                // separator.
+                                var price = "R$ " + FormaterUtils.FormatDecimal(produtoTabelaPadrao.FormacaoPreco?.PrecoVenda ?? 0);
+
+                                var j3 = 0;
+                                foreach (var c1 in price)
+                                {
+                                    precoProduto[j3] = (byte) c1;
+                                    j3++;
+                                }
+
+                                precoProduto[j3] = 0;
+
+                                BuscaPrecoGertecAssistent.bSendProdPrice(id, nomeProduto, precoProduto);
+
+                            }
+                            else
+                            {
+                                // An empty read, where the first data byte is zero, is still answered
+                                // with "not found".
                                 BuscaPrecoGertecAssistent.bSendProdNotFound(id);
-                                continue;
                             }
-
-                            // Both buffers are zero-terminated for the native call. Their 100-byte
-                            // size is well above the 20-character name and a typical price string.
-                            var nomeProduto = new byte[100];
-                            var precoProduto = new byte[100];
-                            var j2 = 0;
-
-
-                            // The description is cut to 20 characters. Each char is cast to a
-                            // byte, which keeps only its low 8 bits. For example, 'Ç' (U+00C7)
-                            // becomes byte 0xC7.
-                            var strIn = StringUtils.StrMax(produtoTabelaPadrao.ProdutoEstoque.ProdutoEmbalagem.Produto.Descricao, 20);
-                            for (var j1 = 0; j1 < strIn.Length; j1++)
-                            {
-                                var c = strIn[j1];
-                                nomeProduto[j2] = (byte) c;
-                                j2++;
-                            }
-                            nomeProduto[j2] = 0;
-
-                            // A missing price is sent as 0. The text is "R$ " plus the formatted
-                            // decimal, for example "R$ 12,90" if FormatDecimal uses a comma
-                            // separator.
-                            var price = "R$ " + FormaterUtils.FormatDecimal(produtoTabelaPadrao.FormacaoPreco?.PrecoVenda ?? 0);
-
-                            var j3 = 0;
-                            foreach (var c1 in price)
-                            {
-                                precoProduto[j3] = (byte) c1;
-                                j3++;
-                            }
-
-                            precoProduto[j3] = 0;
-
-                            BuscaPrecoGertecAssistent.bSendProdPrice(id, nomeProduto, precoProduto);
-
                         }
-                        else
-                        {
-                            // An empty read, where the first data byte is zero, is still answered
-                            // with "not found".
-                            BuscaPrecoGertecAssistent.bSendProdNotFound(id);
-                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        VeltatecServiceBusiness.SaveErrorLog(ServicoCodigoEnum.BuscaPrecoGertec, ex.Message);
                     }
 
                     // The one-second pause sets how long a scan can wait before it is read.
