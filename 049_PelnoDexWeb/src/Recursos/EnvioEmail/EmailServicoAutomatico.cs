@@ -101,8 +101,10 @@ namespace PelnoDex.Web.Recursos.EnvioEmail
             {
                 try
                 {
-                    // Reads as Thread == null || (IsAbort && IsAlive), since && binds before ||.
-                    if (Thread == null || Thread.IsAbort && Thread.Thread.IsAlive)
+                    // Reads as Thread == null || (IsAbort && IsAlive), since && binds before ||;
+                    // a worker that is no longer the current one also returns.
+                    var atual = Thread;
+                    if (atual == null || atual.IsAbort && atual.Thread.IsAlive || atual.Thread != System.Threading.Thread.CurrentThread)
                     {
                         return;
                     }
@@ -122,9 +124,9 @@ namespace PelnoDex.Web.Recursos.EnvioEmail
                 }
                 catch (Exception ex)
                 {
-                    // The sleep is skipped on an exception, so repeated failures loop without
-                    // pause.
+                    // On an exception, waits 30 seconds before trying again.
                     VeltatecServiceBusiness.SaveErrorLog(null, this.CodigoEnum, ex.Message);    
+                    System.Threading.Thread.Sleep(30000);
                 }
             }
         }
