@@ -108,6 +108,7 @@ namespace PelnoDex.Web.Recursos.TerminalComandaGertec.Classes.Servidor
             }
             catch 
             {
+                allDone.Set();
                 return;
             }
 
