@@ -15,6 +15,7 @@ namespace PelnoDex.Web.Relatorios
         {
             var result = new CustomNullFormat();
             result.Format = Format;
+            result.NullValue = NullValue;
             return result;
         }
 
