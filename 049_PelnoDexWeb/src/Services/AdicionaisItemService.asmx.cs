@@ -79,7 +79,7 @@ namespace PelnoDex.Web.Services
 
                 if (!string.IsNullOrEmpty(itemAdd.ToString()))
                 {
-                    produtoAdicionalDesc = itemAdd.ProdutoAdicionalCategoriaItem.ProdutoAdicional.Descricao;
+                    produtoAdicionalDesc = System.Web.HttpUtility.HtmlEncode(itemAdd.ProdutoAdicionalCategoriaItem.ProdutoAdicional.Descricao);
                 }
 
                 if (itemAdd.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador)
@@ -88,7 +88,7 @@ namespace PelnoDex.Web.Services
 
                     if (!string.IsNullOrEmpty(itemAdd.ProdutoAdicionalCategoriaItemModificador.ProdutoAdicional.Descricao))
                     {
-                        produtoAdicionalModificadoDesc = itemAdd.ProdutoAdicionalCategoriaItemModificador.ProdutoAdicional.Descricao;
+                        produtoAdicionalModificadoDesc = System.Web.HttpUtility.HtmlEncode(itemAdd.ProdutoAdicionalCategoriaItemModificador.ProdutoAdicional.Descricao);
                     }
 
                     ProdutoAdicionalTemplate +=
