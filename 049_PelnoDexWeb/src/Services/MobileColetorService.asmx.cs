@@ -377,7 +377,7 @@ namespace PelnoDex.Web.Services
                         DetachedCriteria.New(
                             //pega o primeiro, pois todos os itens devem ter o mesmo balanco na lista.
                             () => estoqueBalancoVO.Id == listaItensBalanco[0].EstoqueBalanco,
-                            () => estoqueBalancoVO.Empresa.Id == listaItensBalanco[0].Empresa
+                            () => estoqueBalancoVO.Empresa.Id == this.UserCredentialsSoapHeader.Empresa
                         )
                     );
 
@@ -416,7 +416,7 @@ namespace PelnoDex.Web.Services
                             DetachedCriteria.New(
                                 () => estoqueBalancoItemVO.EstoqueBalanco.Id == estoqueBalanco.Id,
                                 () => estoqueBalancoItemVO.EstoqueBalanco.Empresa.Id == estoqueBalanco.Empresa.Id,
-                                () => estoqueBalancoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Id                            
+                                () => estoqueBalancoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Produto.ProdutoEmbalagemTributavel.Id
                         )) ?? new EstoqueBalancoItemVO();
 
                         //obterndo informações para a troca de informaçãoes de balanço
@@ -553,6 +553,9 @@ namespace PelnoDex.Web.Services
 
             try
             {
+                if (!this.IsAuthenticatedSemVendedor())
+                    throw new Exception("Houve falha na autenticação do uso do serviço web");
+
                 var empresa = new EmpresaVO();
                 empresa.SetEntityId(this.UserCredentialsSoapHeader.Empresa);
 
@@ -689,19 +692,25 @@ namespace PelnoDex.Web.Services
             
             try
             {
+                if (!this.IsAuthenticatedSemVendedor())
+                    throw new Exception("Houve falha na autenticação do uso do serviço web");
+
                 //obtendo usuário e empresa
                 empresaId = this.UserCredentialsSoapHeader.Empresa;
                 usuarioId = this.UserCredentialsSoapHeader.UsuarioLogado;
 
+                if (!ModuloBusiness.HasModulo(EntityUtils.NewLoaded<EmpresaVO>(empresaId), ModuloBusiness.MODULO_COLETOR_BALANCO))
+                    throw new Exception(DONT_HAS_MODULO_BALANCO);
+
                 codigoBarrasDictionary = isContagemManual ? this.GetDictionaryCodigoBarrasManual(listaItensBalanco) : this.GetDictionaryCodigoBarras(listaItensBalanco);
                 
                 //faz a troca de informações
-                foreach (var codigoBarrasDictionaryItem in codigoBarrasDictionary)
-                {        
-                    using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
-                    {
-                        em.BeginTransaction();
+                using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                {
+                    em.BeginTransaction();
 
+                    foreach (var codigoBarrasDictionaryItem in codigoBarrasDictionary)
+                    {
                         var estoqueBalancoVO = new EstoqueBalancoVO();
                         var estoqueBalanco = EntityUtils.GetEntityByCriteria<EstoqueBalancoVO>
                             (
@@ -759,7 +768,7 @@ namespace PelnoDex.Web.Services
                             DetachedCriteria.New(
                                 () => estoqueBalancoItemVO.EstoqueBalanco.Id == estoqueBalanco.Id,
                                 () => estoqueBalancoItemVO.EstoqueBalanco.Empresa.Id == estoqueBalanco.Empresa.Id,
-                                () => estoqueBalancoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Id                            
+                                () => estoqueBalancoItemVO.ProdutoEmbalagem.Id == produtoEmbalagem.Produto.ProdutoEmbalagemTributavel.Id
                         )) ?? new EstoqueBalancoItemVO();
 
                         //obterndo informações para a troca de informaçãoes de balanço
@@ -807,9 +816,8 @@ namespace PelnoDex.Web.Services
                             this.Context.Request.UserHostAddress,
                             isReenvio
                         );
-
-                        em.CommitTransaction();
                     }                    
+                    em.CommitTransaction();
                 }
             }
             catch (Exception e)
