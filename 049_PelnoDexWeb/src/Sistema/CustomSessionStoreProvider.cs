@@ -68,7 +68,7 @@ namespace PelnoDex.Web.Sistema
       // minutes on every save, release or reset.
       Timeout = new TimeSpan(0, iTimeout, 0);
 
-      WriteExceptionsToEventLog = true;
+      WriteExceptionsToEventLog = false;
 
       if (config["writeExceptionsToEventLog"] != null)
       {
