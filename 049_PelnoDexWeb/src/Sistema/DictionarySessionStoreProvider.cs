@@ -74,15 +74,18 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                // The keys are copied into a list first because removing entries while enumerating
-                // Values would throw InvalidOperationException.
-                List<string> keysToRemove = SessionDictionary.Values.Where(predicate).Select(pair => pair.SessionId).ToList();
-
-                foreach (var key in keysToRemove)
+                lock (SessionDictionary)
                 {
-                    if (SessionDictionary.ContainsKey(key))
+                    // The keys are copied into a list first because removing entries while enumerating
+                    // Values would throw InvalidOperationException.
+                    List<string> keysToRemove = SessionDictionary.Values.Where(predicate).Select(pair => pair.SessionId).ToList();
+
+                    foreach (var key in keysToRemove)
                     {
-                        SessionDictionary.Remove(key);
+                        if (SessionDictionary.ContainsKey(key))
+                        {
+                            SessionDictionary.Remove(key);
+                        }
                     }
                 }
             }
@@ -96,7 +99,11 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                SessionDictionary.AddOverride(session.SessionId, session);
+                lock (SessionDictionary)
+                {
+                    RemoveSession(s => s.Expires < DateTime.Now);
+                    SessionDictionary.AddOverride(session.SessionId, session);
+                }
             }
             catch (Exception e)
             {
@@ -116,37 +123,40 @@ namespace PelnoDex.Web.Sistema
             {
                 string serializedItems = Serialize((SessionStateItemCollection)item.Items);
 
-                if (newItem)
+                lock (SessionDictionary)
                 {
-                    // Clears an expired leftover under the same id before inserting, so the new
-                    // entry replaces it.
-                    RemoveSession(s => s.SessionId == id && s.ApplicationName == this.ApplicationName && s.Expires < DateTime.Now);
-                    Domain.Entities.Sistema.SessionVO newSession = new Domain.Entities.Sistema.SessionVO();
-                    newSession.SessionId = id;
-                    newSession.ApplicationName = this.ApplicationName;
-                    newSession.Created = DateTime.Now;
-                    newSession.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
-                    newSession.LockDate = DateTime.Now;
-                    newSession.LockId = 0;
-                    newSession.Timeout = Timeout.TotalMinutes;
-                    newSession.Locked = false;
-                    newSession.SessionItems = serializedItems;
-                    newSession.SessionObject = item;
-                    newSession.Flags = 0;
-                    InsertSession(newSession);
-                }
-                else
-                {
-                    // Only the holder of the current lockId may write. A request with an older
-                    // lockId changes nothing.
-                    List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName &&
-                        s.LockId == lockId.ToDouble()).ToList();
-                    foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                    if (newItem)
                     {
-                        session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
-                        session.SessionItems = serializedItems;
-                        session.Locked = false;
-                        session.SessionObject = item;
+                        // Clears an expired leftover under the same id before inserting, so the new
+                        // entry replaces it.
+                        RemoveSession(s => s.SessionId == id && s.ApplicationName == this.ApplicationName && s.Expires < DateTime.Now);
+                        Domain.Entities.Sistema.SessionVO newSession = new Domain.Entities.Sistema.SessionVO();
+                        newSession.SessionId = id;
+                        newSession.ApplicationName = this.ApplicationName;
+                        newSession.Created = DateTime.Now;
+                        newSession.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                        newSession.LockDate = DateTime.Now;
+                        newSession.LockId = 0;
+                        newSession.Timeout = Timeout.TotalMinutes;
+                        newSession.Locked = false;
+                        newSession.SessionItems = serializedItems;
+                        newSession.SessionObject = item;
+                        newSession.Flags = 0;
+                        InsertSession(newSession);
+                    }
+                    else
+                    {
+                        // Only the holder of the current lockId may write. A request with an older
+                        // lockId changes nothing.
+                        List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName &&
+                            s.LockId == lockId.ToDouble()).ToList();
+                        foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                        {
+                            session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                            session.SessionItems = serializedItems;
+                            session.Locked = false;
+                            session.SessionObject = item;
+                        }
                     }
                 }
             }
@@ -184,80 +194,85 @@ namespace PelnoDex.Web.Sistema
                 bool deleteData = false;
                 int timeout = 0;
 
-                if (lockRecord)
+                lock (SessionDictionary)
                 {
-                    // Only unexpired entries are locked. An expired entry is removed further down
-                    // instead.
-                    List<Domain.Entities.Sistema.SessionVO> allSessions = SessionDictionary.Values.Where(s => s.SessionId == id &&
-                        s.ApplicationName == ApplicationName && s.Expires > DateTime.Now).ToList();
-                    foreach (Domain.Entities.Sistema.SessionVO target in allSessions)
+                    if (lockRecord)
                     {
-                        target.Locked = true;
-                        target.LockDate = DateTime.Now;
+                        // Only unexpired entries are locked. An expired entry is removed further down
+                        // instead.
+                        List<Domain.Entities.Sistema.SessionVO> allSessions = SessionDictionary.Values.Where(s => s.SessionId == id &&
+                            s.ApplicationName == ApplicationName && s.Expires > DateTime.Now).ToList();
+                        foreach (Domain.Entities.Sistema.SessionVO target in allSessions)
+                        {
+                            target.Locked = true;
+                            target.LockDate = DateTime.Now;
+                        }
+
+                        //Se não encontrou a sessão é porque o usuário ainda não fez o Login, então não pode gravar o LOCK e tem que ingorar as outras telas que esperarem LOCK
+                        if (allSessions.Count == 0)
+                            locked = true;
+                        else
+                            locked = false;
+                    }
+                    List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id &&
+                            s.ApplicationName == ApplicationName).ToList();
+                    foreach (Domain.Entities.Sistema.SessionVO currentSessions in sessions) 
+                    {
+                        DateTime expires = currentSessions.Expires;
+                        // An expired entry counts as not found, so it is reported unlocked and deleted
+                        // rather than returned.
+                        if (expires < DateTime.Now)
+                        {
+                            locked = false;
+                            deleteData = true;
+                        }
+                        else
+                            found = true;
+
+                        session = currentSessions.SessionItems;
+                        lockId = currentSessions.LockId;
+                        // ASP.NET compares lockAge with executionTimeout to decide when to
+                        // force-release a stale lock.
+                        lockAge = DateTime.Now.Subtract(currentSessions.LockDate);
+                        actionFlags = (SessionStateActions)currentSessions.Flags;
+                        timeout = currentSessions.Timeout.ToInteger();
                     }
 
-                    //Se não encontrou a sessão é porque o usuário ainda não fez o Login, então não pode gravar o LOCK e tem que ingorar as outras telas que esperarem LOCK
-                    if (allSessions.Count == 0)
-                        locked = true;
-                    else
+                    if (deleteData)
+                    {
+                        RemoveSession(s => s.SessionId == id && s.ApplicationName == this.ApplicationName);
+                    }
+                    if (!found)
                         locked = false;
-                }
-                List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id &&
-                        s.ApplicationName == ApplicationName).ToList();
-                foreach (Domain.Entities.Sistema.SessionVO currentSessions in sessions) 
-                {
-                    DateTime expires = currentSessions.Expires;
-                    // An expired entry counts as not found, so it is reported unlocked and deleted
-                    // rather than returned.
-                    if (expires < DateTime.Now)
+
+                    // The item is returned only when a live, unlocked entry was found. Otherwise item
+                    // stays null.
+                    if (found && !locked)
                     {
-                        locked = false;
-                        deleteData = true;
+                        // Each successful exclusive read hands out a new lock id. A stored 3 becomes
+                        // 4 and is written back, so Set/Release calls from a previous holder no longer
+                        // match. A read-only read keeps the lock id.
+                        if (lockRecord)
+                            lockId = ConvertibleUtils.ToInteger(lockId) + 1;
+
+                        List<Domain.Entities.Sistema.SessionVO> sessionsUpdate = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName).ToList();
+                        foreach (Domain.Entities.Sistema.SessionVO sessionUpdate in sessionsUpdate)
+                        {
+                            sessionUpdate.LockId = lockId.ToDouble();
+                            // This clears InitializeItem (1) once it has been seen, so later reads
+                            // deserialize the stored items instead of starting empty again.
+                            sessionUpdate.Flags = 0;
+                        }
+
+                        // Flags of 1 come from CreateUninitializedItem, which stores no items, so a
+                        // fresh empty collection is built instead.
+                        if (actionFlags == SessionStateActions.InitializeItem)
+                            item = CreateNewStoreData(context, ConvertibleUtils.ToInteger(this.Timeout.TotalMinutes));
+                        else
+                            item = Deserialize(context, session, timeout);
                     }
-                    else
-                        found = true;
-
-                    session = currentSessions.SessionItems;
-                    lockId = currentSessions.LockId;
-                    // ASP.NET compares lockAge with executionTimeout to decide when to
-                    // force-release a stale lock.
-                    lockAge = DateTime.Now.Subtract(currentSessions.LockDate);
-                    actionFlags = (SessionStateActions)currentSessions.Flags;
-                    timeout = currentSessions.Timeout.ToInteger();
+                    return item;
                 }
-
-                if (deleteData)
-                {
-                    RemoveSession(s => s.SessionId == id && s.ApplicationName == this.ApplicationName);
-                }
-                if (!found)
-                    locked = false;
-
-                // The item is returned only when a live, unlocked entry was found. Otherwise item
-                // stays null.
-                if (found && !locked)
-                {
-                    // Each successful read hands out a new lock id. A stored 3 becomes 4 and is
-                    // written back, so Set/Release calls from a previous holder no longer match.
-                    lockId = ConvertibleUtils.ToInteger(lockId) + 1;
-
-                    List<Domain.Entities.Sistema.SessionVO> sessionsUpdate = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName).ToList();
-                    foreach (Domain.Entities.Sistema.SessionVO sessionUpdate in sessionsUpdate)
-                    {
-                        sessionUpdate.LockId = lockId.ToDouble();
-                        // This clears InitializeItem (1) once it has been seen, so later reads
-                        // deserialize the stored items instead of starting empty again.
-                        sessionUpdate.Flags = 0;
-                    }
-
-                    // Flags of 1 come from CreateUninitializedItem, which stores no items, so a
-                    // fresh empty collection is built instead.
-                    if (actionFlags == SessionStateActions.InitializeItem)
-                        item = CreateNewStoreData(context, ConvertibleUtils.ToInteger(this.Timeout.TotalMinutes));
-                    else
-                        item = Deserialize(context, session, timeout);
-                }
-                return item;
             }
             catch (Exception e)
             {
@@ -320,14 +335,17 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                // The lock is released and expiry extended only for the caller holding the current
-                // lockId.
-                List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName 
-                                                                 && s.LockId == lockId.ToDouble()).ToList();
-                foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                lock (SessionDictionary)
                 {
-                    session.Locked = false;
-                    session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                    // The lock is released and expiry extended only for the caller holding the current
+                    // lockId.
+                    List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName 
+                                                                     && s.LockId == lockId.ToDouble()).ToList();
+                    foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                    {
+                        session.Locked = false;
+                        session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                    }
                 }
             }
             catch (Exception e)
@@ -401,10 +419,13 @@ namespace PelnoDex.Web.Sistema
         {
             try
             {
-                List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName).ToList();
-                foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                lock (SessionDictionary)
                 {
-                    session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                    List<Domain.Entities.Sistema.SessionVO> sessions = SessionDictionary.Values.Where(s => s.SessionId == id && s.ApplicationName == ApplicationName).ToList();
+                    foreach (Domain.Entities.Sistema.SessionVO session in sessions)
+                    {
+                        session.Expires = DateTime.Now.AddMinutes(Timeout.TotalMinutes);
+                    }
                 }
             }
             catch (Exception e)
