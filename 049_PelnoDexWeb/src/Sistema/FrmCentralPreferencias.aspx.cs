@@ -127,7 +127,7 @@ namespace PelnoDex.Web.Sistema
             labelUsuarioEmpresa.Html = string.Format(
             "<div style='background-color: #fb8c00; border-top: 3px solid #dd7b00; color: white; padding: 3px 7px 5px 7px; font-size: 14px; font-weight: bold;'>Preferências de Usuário da Empresa: {0:0} - {1}</div>",
             empresa.Id,
-            empresa.PessoaJuridica.Pessoa.NomeRazao);
+            System.Web.HttpUtility.HtmlEncode(empresa.PessoaJuridica.Pessoa.NomeRazao));
         }
 
         private void UcGenericEntityListEmpresa_OnLoadColumns(LoadGridEventArgs args)
@@ -290,15 +290,15 @@ namespace PelnoDex.Web.Sistema
                 foreach (Component component in this.tabPanelEmpresa.Items)
                 {
                     var uc = (UcPreferenciasEmpresa)(component).ContentControls[0];
-                    // The name is inserted into a single-quoted JavaScript string as it is, so a
-                    // quote in NomeRazao would end the string early.
-                    ControlUtils.Call("AlterarTitleCarregarDefaultText(" + genericEmpresaList.gridPanel.ClientID + ", " + component.ClientID + ", '[" + _empresa.Id + " - " + _empresa.PessoaJuridica.Pessoa.NomeRazao + "]');");
+                    // The name is encoded before it is inserted into a single-quoted JavaScript
+                    // string.
+                    ControlUtils.Call("AlterarTitleCarregarDefaultText(" + genericEmpresaList.gridPanel.ClientID + ", " + component.ClientID + ", '[" + _empresa.Id + " - " + System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.HtmlEncode(_empresa.PessoaJuridica.Pessoa.NomeRazao)) + "]');");
                 }
 
                 foreach (Component component in this.tabPanelUsuario.Items)
                 {
                     var uc = (UcPreferenciasUsuario)(component).ContentControls[0];
-                    ControlUtils.Call("AlterarTitleCarregarDefaultText(" + genericUsuarioList.gridPanel.ClientID + ", " + component.ClientID + ", '[" + _usuario.Id + " - " + _usuario.Nome + "]');");
+                    ControlUtils.Call("AlterarTitleCarregarDefaultText(" + genericUsuarioList.gridPanel.ClientID + ", " + component.ClientID + ", '[" + _usuario.Id + " - " + System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.HtmlEncode(_usuario.Nome)) + "]');");
                 }
             }
         }
