@@ -533,15 +533,14 @@ namespace PelnoDex.Web.Sistema
                             widgetConfig.Exibir = false;
                         }
 
-                        // Zero counts as unset here, so a widget the user placed in column 0 falls
-                        // back to the widget's default column every time the choices are
-                        // confirmed. The same holds for Position below.
-                        if (widgetConfig.ColumnIndex == null || widgetConfig.ColumnIndex == 0)
+                        // Only an unset column falls back to the widget's default column when the
+                        // choices are confirmed. The same holds for Position below.
+                        if (widgetConfig.ColumnIndex == null)
                         {
                             widgetConfig.ColumnIndex = widgetConfig.UsuarioAcessoWidget.Widget.Coluna;
                         }
 
-                        if (widgetConfig.Position == null || widgetConfig.Position == 0)
+                        if (widgetConfig.Position == null)
                         {
                             widgetConfig.Position = widgetConfig.UsuarioAcessoWidget.Widget.Position;
                         }
