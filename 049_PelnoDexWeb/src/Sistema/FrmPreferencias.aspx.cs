@@ -60,11 +60,11 @@ namespace PelnoDex.Web.Sistema
                 () => empresa.Id,
                 () => empresa.PessoaJuridica.Pessoa.NomeRazao));
 
-            // The company name is inserted into HTML as is, without encoding.
+            // The company name is HTML-encoded before being inserted into HTML.
             labelUsuarioEmpresa.Html =
                 $"<div style='background-color: #fb8c00; border-top: 3px solid #dd7b00; color: white; " +
                 $"padding: 3px 7px 5px 7px; font-size: 14px; font-weight: bold;'>" +
-                $"Preferências de Usuário da Empresa: {empresa.Id:0} - {empresa.PessoaJuridica.Pessoa.NomeRazao}</div>";
+                $"Preferências de Usuário da Empresa: {empresa.Id:0} - {System.Web.HttpUtility.HtmlEncode(empresa.PessoaJuridica.Pessoa.NomeRazao)}</div>";
         }
 
         private void GenericEmpresaList_OnLoadColumns(Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments.LoadGridEventArgs args)
