@@ -527,7 +527,9 @@ namespace PelnoDex.Web.Sistema
                     {
                         // The existing column map is updated in place, so entries for columns no
                         // longer on the page are kept.
-                        gridConfigUsuarioJsonCollection = serializer.Deserialize<GridConfigUsuarioJsonCollection>(usuarioGridConfigVO.GridConfigMetaData);
+                        gridConfigUsuarioJsonCollection = (usuarioGridConfigVO.GridConfigMetaData != null
+                            ? serializer.Deserialize<GridConfigUsuarioJsonCollection>(usuarioGridConfigVO.GridConfigMetaData)
+                            : null) ?? new GridConfigUsuarioJsonCollection();
                     }
 
                     // Normal and lookup visibility share one entry per column key. Whichever loop
