@@ -79,13 +79,14 @@ namespace PelnoDex.Web.Util.Chat
                             //Inserindo a notificação de chat negrito no lato esquerdo do usuario
                             NotificacaoUtils.NotificacaoChatUsuarioDecrement(registrosLog.UsuarioDestinatario);
                         }
+
+                        dataSess.CommitTransaction();
                     }
                     catch
                     {
                         dataSess.RollbackTransaction();
+                        throw;
                     }
-
-                    dataSess.CommitTransaction();
                 }
             }
         }
