@@ -123,9 +123,14 @@ namespace PelnoDex.Web.Util
             var parameters = $"?{HttpUtility.ParseQueryString($"ReportId={reportDictionary.First().Key}")}&{HttpUtility.ParseQueryString($"Parameters={EncryptUtils.Encrypt(serialiser.Serialize(reportDictionary))}")}";
 
             queryString.Append(parameters);
-            // The autoHeaderLandscape and resource arguments are accepted but never written to the
-            // query string, so the print page falls back to its defaults for them.
+            // The autoHeaderLandscape and resource arguments are written to the query string as
+            // well, so the print page receives them.
             queryString.Append($"&AutoHeader={EncryptUtils.Encrypt(FormaterUtils.FormatBoolean(autoHeader))}");
+            queryString.Append($"&AutoHeaderLandscape={EncryptUtils.Encrypt(FormaterUtils.FormatBoolean(autoHeaderLandscape))}");
+            if (!StringUtils.IsEmpty(resource))
+            {
+                queryString.Append($"&ReportResource={EncryptUtils.Encrypt(resource)}");
+            }
             if (email != null)
             {
                 queryString.Append($"&EmailParaEnvio={EncryptUtils.Encrypt(email)}");
