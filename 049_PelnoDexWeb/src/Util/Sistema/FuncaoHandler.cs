@@ -105,7 +105,7 @@ namespace PelnoDex.Web.Util.Sistema
                                 id: '{0}',
                                 handler: {2},
                                 text: '{1}'
-                            }});", "MenuItem" + item.Menu.Id.ToString(), string.Format("{0:0} - {1}", item.Menu.Id, item.Menu.Descricao.Trim()), new JFunction(ControlUtils.ConfigureScriptAddTabByIdOnTabPanelPrincipal(context.Request, item.Menu, tbId)).ToScript(), menuFuncao);
+                            }});", "MenuItem" + item.Menu.Id.ToString(), HttpUtility.JavaScriptStringEncode(string.Format("{0:0} - {1}", item.Menu.Id, item.Menu.Descricao.Trim())), new JFunction(ControlUtils.ConfigureScriptAddTabByIdOnTabPanelPrincipal(context.Request, item.Menu, tbId)).ToScript(), menuFuncao);
                         }
                         else if (item.Relatorio != null)
                         {
@@ -116,7 +116,7 @@ namespace PelnoDex.Web.Util.Sistema
                                 id: '{0}',
                                 handler: {2},
                                 text: '{1}'
-                            }});", "MenuFavoritoRelatorio" + item.Relatorio.Id.ToString(), string.Format("R{0:0} - {1}", item.Relatorio.Id, item.Relatorio.Titulo.Trim()), new JFunction(ControlUtils.ConfigureScriptAddTabRelatorio(context.Request, "R" + item.Relatorio.Id.ToString(), item.Relatorio.Titulo, string.Format("~/{0}/FrmLoadReport.aspx?ReportId={1}", "Relatorios", item.Relatorio.Id), tbId)).ToScript(), menuFuncao);
+                            }});", "MenuFavoritoRelatorio" + item.Relatorio.Id.ToString(), HttpUtility.JavaScriptStringEncode(string.Format("R{0:0} - {1}", item.Relatorio.Id, item.Relatorio.Titulo.Trim())), new JFunction(ControlUtils.ConfigureScriptAddTabRelatorio(context.Request, "R" + item.Relatorio.Id.ToString(), item.Relatorio.Titulo, string.Format("~/{0}/FrmLoadReport.aspx?ReportId={1}", "Relatorios", item.Relatorio.Id), tbId)).ToScript(), menuFuncao);
                         }
                     }
                     finally
