@@ -340,6 +340,18 @@ namespace PelnoDex.Web.Utilidades
                 // current culture, so the "," added by the decimal button is read as the decimal
                 // separator there.
                 doubleAuxTeclaSelecionada = Convert.ToDouble(i.Substring(1, i.Length - 1));
+
+                // With a pending display value, each entry after the first is combined with the
+                // total using the operator of the entry before it.
+                if ((this.txtCalc.Text != "0") && (auxtecla != ""))
+                {
+                    doubleAuxTotal = AplicarOperacao(doubleAuxTotal, doubleAuxTeclaSelecionada, auxtecla, auxTecla1);
+                    auxtecla = i.Substring(0, 1);
+                    if ((auxtecla == "+") || (auxtecla == "-"))
+                        auxTecla1 = auxtecla;
+                    continue;
+                }
+
                 auxtecla = i.Substring(0, 1);
 
                 switch (auxtecla)
@@ -349,9 +361,10 @@ namespace PelnoDex.Web.Utilidades
                         auxTecla1 = "+";
                         break;
                     case "-":
-                        // When the display is not "0", every tape value is summed and only the
-                        // last operator is applied to the display below. When the display is "0",
-                        // the operator is applied to the running total.
+                        // When the display is not "0", later entries are combined above using the
+                        // preceding operator, and the last operator is applied to the display
+                        // below. When the display is "0", the operator is applied to the running
+                        // total.
                         if ((doubleAuxTotal == 0) || (this.txtCalc.Text != "0"))
                         {
                             doubleAuxTotal = doubleAuxTotal + doubleAuxTeclaSelecionada;
@@ -648,6 +661,29 @@ namespace PelnoDex.Web.Utilidades
                 this.lblTotalComJurosInvestimento.Update();
                 this.lblTotalJurosInvestimento.Update();
             }
+        }
+
+        /// <summary>
+        /// Aplica a operacao ao total com o valor informado
+        /// </summary>
+        private double AplicarOperacao(double total, double valor, string oper, string operSomaSub)
+        {
+            switch (oper)
+            {
+                case "+":
+                    return total + valor;
+                case "-":
+                    return total - valor;
+                case "*":
+                    return total * valor;
+                case "/":
+                    return total / valor;
+                case "%":
+                    if (operSomaSub == "+")
+                        return total + (total * (valor / 100));
+                    return total - (total * (valor / 100));
+            }
+            return total;
         }
 
         /// <summary>
