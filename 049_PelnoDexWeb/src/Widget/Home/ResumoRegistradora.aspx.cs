@@ -124,7 +124,7 @@ namespace PelnoDex.Web.Widget.Home
                         {
                             var c = (WidgetResumoRegistradoraVW)x;
 
-                            var codigoFormatado = c.Descricao;
+                            var codigoFormatado = System.Net.WebUtility.HtmlEncode(c.Descricao);
 
                             var colorLine = "style='color: green; font-weight:bold;'";
 
