@@ -71,8 +71,7 @@ namespace PelnoDex.Web.Widget.Home
                 Fixed = true,
                 Renderer = new CustomTextRenderer()
                 {
-                    FontSize = 11,
-                    TextRenderer = new DoubleRenderer()
+                    FontSize = 11
                 }
             }, null);
 
