@@ -125,7 +125,7 @@ namespace PelnoDex.Web.Widget.Home
                          Delegate = x =>
                          {
                              WidgetResumoRegistradoraVW obj = (WidgetResumoRegistradoraVW)x;
-                             string itemDescricao = obj.Descricao;
+                             string itemDescricao = HttpUtility.HtmlEncode(obj.Descricao);
                              string campPDV = "";
                              if (obj.IsPDV)
                              {
