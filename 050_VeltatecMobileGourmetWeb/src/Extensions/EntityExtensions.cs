@@ -178,7 +178,7 @@ namespace Veltatec.Mobile.Gourmet.Web.Extensions
                 AtendimentoHora = vo.Atendimento?.Hora,
                 AtendimentoClienteId = vo.Atendimento?.Cliente?.Id,
                 AtendimentoClienteNome = vo.Atendimento?.Cliente?.Pessoa?.NomeRazao,
-                AtendimentoClienteCpfCnpj = vo.Atendimento?.Cliente?.Pessoa.CpfCnpj,
+                AtendimentoClienteCpfCnpj = vo.Atendimento?.Cliente?.Pessoa?.CpfCnpj,
                 AtendimentoClienteFone = vo.Cliente?.Fone?.Fone,
                 AtendimentoClienteFoto = vo.FotoCliente,
                 AtendimentoLocalizacaoId = vo.Atendimento?.LocalizacaoComanda?.Id,
