@@ -163,7 +163,7 @@ namespace PelnoDex.Core
                 { MODULO_PIX_ONLINE, new ModuloVO() { Id = idModulo++, Descricao = "Pix Online" } },
                 { MODULO_BOLETO_ONLINE, new ModuloVO() { Id = idModulo++, Descricao = "Boleto Online" } },
                 { MODULO_CONCILIACAO_CARTAO, new ModuloVO() { Id = idModulo++, Descricao = "Conciliação Cartão Crédito" } },
-                { MODULO_ZE_DELIVERY, new ModuloVO() { Id = idModulo, Descricao = "Zé Delivery" } },
+                { MODULO_ZE_DELIVERY, new ModuloVO() { Id = idModulo++, Descricao = "Zé Delivery" } },
                 { MODULO_VIP_COMMERCE, new ModuloVO() { Id = idModulo, Descricao = "Vip Commerce" } },
                 { MODULO_CALRELIA, new ModuloVO() { Id = 501, Descricao = MODULO_CALRELIA } },
                 { MODULO_DESENVOLVIMENTO, new ModuloVO() { Id = 998, Descricao = MODULO_DESENVOLVIMENTO, IsRestritoCalsalio = true } },
