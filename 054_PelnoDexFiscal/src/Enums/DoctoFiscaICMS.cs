@@ -33,7 +33,7 @@ namespace PelnoDex.Fiscal.Enums {
         [Description("18")] ResumoMovimentoDiario,
         [Description("20")] OrdemColetaCargas,
         [Description("21")] NotaFiscalServicoComunicacao,
-        [Description("100")]NotaFiscalServicoTelecomunicacao,
+        [Description("22")] NotaFiscalServicoTelecomunicacao,
         [Description("23")] GNRE,
         [Description("24")] AutorizacaoCarregamentoTransporte,
         [Description("25")] ManifestoCarga,
