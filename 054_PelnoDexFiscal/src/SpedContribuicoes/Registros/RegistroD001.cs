@@ -40,9 +40,9 @@ public class RegistroD010: Registro
     }
 
     /// <summary>
-    /// Fourteen digits at exact width when given; nullable because the field is optional.
+    /// Fourteen digits at exact width; the field is mandatory.
     /// </summary>
-    [CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = false, Descricao = "Número de inscrição do contabilista no Conselho Regional de Contabilidade")]
+    [CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = true, Descricao = "Número de inscrição do estabelecimento no CNPJ")]
     public string? AccountantRegistrationNumber { get; set; }
 
     [CampoSped]
