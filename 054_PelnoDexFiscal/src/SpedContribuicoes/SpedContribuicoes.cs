@@ -56,6 +56,8 @@ namespace PelnoDex.Fiscal.SpedContribuicoes
 
         public void SalvarArquivo()
         {
+            Contador9900.Clear();
+            ContadorPorBloco.Clear();
             // Pasta and Arquivo are joined with nothing between them, so Pasta must already end
             // with a path separator. An existing file is overwritten.
             using (FileStream fileStream = new FileStream(Pasta + Arquivo, FileMode.Create, FileAccess.Write))
@@ -76,6 +78,8 @@ namespace PelnoDex.Fiscal.SpedContribuicoes
 
         public void CreateFileStream()
         {
+            Contador9900.Clear();
+            ContadorPorBloco.Clear();
             using (FileStream fileStream = new FileStream(Pasta + Arquivo, FileMode.Create, FileAccess.Write))
             {
                 StreamWriter streamWriter = new StreamWriter(fileStream);
@@ -271,6 +275,7 @@ namespace PelnoDex.Fiscal.SpedContribuicoes
             // itself have not been counted yet, so each gets an extra entry here.
             if (typeGeneric == typeof(Registros.Registro9900))
             {
+                registroList.Clear();
                 foreach (var regBlocoX in this.Contador9900)
                 {
                     var r9900 = new Registros.Registro9900();
