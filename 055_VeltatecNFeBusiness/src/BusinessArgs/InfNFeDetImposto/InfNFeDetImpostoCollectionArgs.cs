@@ -804,7 +804,7 @@ namespace Veltatec.NFe.Business.BusinessArgs.InfNFeDetImposto
             IBSCBS.cClassTrib = ibsCbsArgs.cClassTrib;
 
             // The IBS/CBS code is switched on as a string. Codes 400 and 410 carry no value group,
-            // 620 gets an empty monophase group, and every other code gets the full computed
+            // 620 gets the monophase group, and every other code gets the full computed
             // group.
             switch (ibsCbsArgs.cst)
             {
@@ -812,9 +812,8 @@ namespace Veltatec.NFe.Business.BusinessArgs.InfNFeDetImposto
                 case "410":
                     break;
                 case "620": 
-                    // Code 620 gets a new empty monophase group here, not one from
-                    // CreategIBSCBSMono.
-                    IBSCBS.gIBSCBSMono = new gIBSCBSMono();
+                    // Code 620 gets its monophase group from CreategIBSCBSMono.
+                    IBSCBS.gIBSCBSMono = CreategIBSCBSMono(ibsCbsArgs);
                     break;
 
                 default:
