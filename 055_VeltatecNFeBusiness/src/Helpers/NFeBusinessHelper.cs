@@ -216,7 +216,7 @@ namespace Veltatec.NFe.Business.Helpers
                     enc1 = true;
                 }
                 // caso seja a UF de Destino...
-                else if (uf == ufDestino)
+                if (uf == ufDestino)
                 {
                     // Estado de Destino...
                     if (dt.Columns.Contains(ufDestino) && ConvertibleUtils.TryParse(dr[dt.Columns[ufDestino]], out valor))
