@@ -58,13 +58,19 @@ namespace PelnoDex.PDV.Web.Data
         }
         
         /// <summary>
-        /// Null and DBNull become an empty string, so a criterion with a null value renders as
-        /// "Field = " with nothing after it.
+        /// Null and DBNull become the NULL literal; an equality on a null value renders as
+        /// "Field IS NULL".
         /// </summary>
         private object ConvertToSqlValue(object value)
         {
             if (value == null || value == DBNull.Value)
-                return string.Empty;
+                return "NULL";
+
+            if (value is Enum)
+                return Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()), CultureUtils.EN_US);
+
+            if (value is Guid)
+                return string.Format(CultureUtils.EN_US, "'{0}'", value);
 
             switch (Type.GetTypeCode(value.GetType()))
             {
@@ -79,7 +85,7 @@ namespace PelnoDex.PDV.Web.Data
             }
 
             // Other types, such as numbers, are returned as is and formatted by AppendFormat with
-            // the current culture.
+            // the en-US culture.
             return value;
         }
 
@@ -98,7 +104,8 @@ namespace PelnoDex.PDV.Web.Data
             {
                 var propValue = criteria[i];
                 var value = ConvertToSqlValue(propValue.Value);
-                sb.AppendFormat("{0} {1} {2}", propValue.Field, propValue.Op, value);
+                var op = propValue.Op == "=" && "NULL".Equals(value) ? "IS" : propValue.Op;
+                sb.AppendFormat(CultureUtils.EN_US, "{0} {1} {2}", propValue.Field, op, value);
                 // The separator goes only between items, so three criteria give "(a = 1 AND b = 2
                 // AND c = 3)".
                 if (i + 1 < criteria.Count)
