@@ -508,7 +508,7 @@ namespace PelnoDex.PDV.Web.Exporter
                             ),
                             DetachedCriteria.New(
                                 () => comanda.Id == atendimento.Comanda.Id
-                                , () => comanda.EmpresaId == atendimento.Empresa.Id
+                                , () => comanda.EmpresaId == empresaId
                             ));
 
                         // The key comes from the view's table description, so renaming that
