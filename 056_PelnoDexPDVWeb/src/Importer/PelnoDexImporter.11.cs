@@ -149,6 +149,7 @@ namespace PelnoDex.PDV.Web.Importer
                         ClienteVW clienteElretec = GetCliente(emElretec, clienteId.Value);
 
                         List<DocumentoParcelaReceberVO> contasReceberPajes = new List<DocumentoParcelaReceberVO>();
+                        List<FinanceiroContasReceberBaixaVO> contasReceberPdvsAbertas = new List<FinanceiroContasReceberBaixaVO>();
 
                         foreach (FinanceiroContasReceberBaixaVO contasReceberPdv in contasReceberPdvs)
                         {
@@ -179,7 +180,7 @@ namespace PelnoDex.PDV.Web.Importer
                                 );
 
                             // Instalments that are not found are only logged and skipped. They
-                            // still count in the totals passed to the confirmation below.
+                            // do not count in the totals passed to the confirmation below.
                             if (contasReceberParcelaElretec == null)
                             {
                                 LoggerUtils.LogWarn(GetLogger(),
@@ -215,6 +216,7 @@ namespace PelnoDex.PDV.Web.Importer
                             else
                             {
                                 contasReceberPajes.Add(contasReceberParcelaElretec);
+                                contasReceberPdvsAbertas.Add(contasReceberPdv);
                             }
                         }
 
@@ -647,20 +649,19 @@ namespace PelnoDex.PDV.Web.Importer
                                 }
                             }
 
-                            // All totals come from the values the terminal sent for every matched
-                            // instalment. Instalments that were not found or already settled are
-                            // included too.
-                            decimal valorRecebido = contasReceberPdvs.Sum(x => x.ValorPago);
-                            decimal valorCapital = contasReceberPdvs.Sum(x => x.Valor);
-                            decimal valorJuros = contasReceberPdvs.Sum(x => x.ValorPagoJuros);
+                            // All totals come from the values the terminal sent for the
+                            // instalments still open and settled by this receipt.
+                            decimal valorRecebido = contasReceberPdvsAbertas.Sum(x => x.ValorPago);
+                            decimal valorCapital = contasReceberPdvsAbertas.Sum(x => x.Valor);
+                            decimal valorJuros = contasReceberPdvsAbertas.Sum(x => x.ValorPagoJuros);
                             // Interest and fine are given as percentages of the capital total. For
                             // example, a capital of 200.00 and interest of 4.00 gives 2 percent.
                             decimal percentualJuros = FinancialsUtils.GetPercentualValue(valorCapital, valorJuros);
-                            decimal valorMulta = contasReceberPdvs.Sum(x => x.ValorPagoMulta);
+                            decimal valorMulta = contasReceberPdvsAbertas.Sum(x => x.ValorPagoMulta);
                             decimal percentualMulta = FinancialsUtils.GetPercentualValue(valorCapital, valorMulta);
 
-                            decimal valorJurosMaximo = contasReceberPdvs.Sum(x => x.ValorJuros);
-                            decimal valorMultaMaximo = contasReceberPdvs.Sum(x => x.ValorMulta);
+                            decimal valorJurosMaximo = contasReceberPdvsAbertas.Sum(x => x.ValorJuros);
+                            decimal valorMultaMaximo = contasReceberPdvsAbertas.Sum(x => x.ValorMulta);
 
                             // The total is capital plus interest only. The fine is passed
                             // separately.
