@@ -560,7 +560,8 @@ namespace PelnoDex.PDV.Web.Importer
 				AtendimentoIdentificaConsumidorDelivery atendimentoDeliveryIdentificaConsumidor = result.Result as AtendimentoIdentificaConsumidorDelivery;
 				if (atendimentoDeliveryIdentificaConsumidor == null) throw new InvalidOperationException(INFORMACAO_INVALIDA_EXPORTACAO);
 
-				atendimentoDeliveryIdentificaConsumidor.CpfCnpj = DocumentoUtils.GerarCpf(null);
+				if (String.IsNullOrEmpty(atendimentoDeliveryIdentificaConsumidor.CpfCnpj))
+					atendimentoDeliveryIdentificaConsumidor.CpfCnpj = DocumentoUtils.GerarCpf(null);
 
 				using (var manager = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
 				{
