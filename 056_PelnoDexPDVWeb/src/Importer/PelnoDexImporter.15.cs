@@ -256,7 +256,7 @@ namespace PelnoDex.PDV.Web.Importer
                         if (atendimentoItemElretec == null)
                             throw new InvalidOperationException($"Item '{atendimentoMesaItemCancelado.ItemId}' (Atendimento: {atendimentoMesaItemCancelado.AtendimentoId}) inválido no Sistema Gestor.");
 
-                        EmpresaVO empresaElretec = atendimentoItemElretec.Atendimento.Empresa;
+                        EmpresaVO empresaElretec = atendimentoItemElretec.AtendimentoMesaPedido.Atendimento.Empresa;
                         AtendimentoMesaPedidoVO atendimentoMesaPedidoElretec = atendimentoItemElretec.AtendimentoMesaPedido;
                         bool isImprimirCancelameno = PreferenciaEmpresaComandaBusiness.IsImprimirCancelamentoComandaGourmet(entityManager, empresaElretec);
                         UsuarioVO usuarioElretec = IntegratorBusiness.PelnoDexIntegratorBusiness.NewUsuarioLoaded(atendimentoMesaItemCancelado.OperadorId);
