@@ -140,8 +140,7 @@ namespace PelnoDex.PDV.Web.Importer
                         var atendimento = new AtendimentoVO();
                         atendimento = entityManager.Query(atendimento,
                             ExpressionList.New(() => atendimento.Comanda.Id, () => atendimento.Comanda.Descricao),
-                            DetachedCriteria.New(() => atendimento.Comanda.Empresa.Id == empresaId,
-                                                 () => atendimento.Empresa.Id == empresaId,
+                            DetachedCriteria.New(() => atendimento.Empresa.Id == empresaId,
                                                  () => atendimento.Cliente.Id == cliente.Id,
                                                  () => atendimento.Estado == AtendimentoEstadoEnum.Aberto), 0, 1
                             ).ToArray<AtendimentoVO>().FirstOrDefault();
