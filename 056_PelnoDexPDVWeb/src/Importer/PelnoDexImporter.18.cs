@@ -141,11 +141,11 @@ namespace PelnoDex.PDV.Web.Importer
         private sealed class AtendimentoItemOrigemMesclagemArgs
         {
             /// <summary>
-            /// Keys are plain concatenations with no separator, so ids 1 and 23 give the same key
-            /// as 12 and 3; a null kit id adds nothing to the key.
+            /// Keys join the ids with a separator, so ids 1 and 23 give a different key from
+            /// 12 and 3; a null kit id adds nothing after the separator.
             /// </summary>
-            public string AtendimentoMesaPedidoKey => Convert.ToString(AtendimentoIdOrigem) + Convert.ToString(AtendimentoMesaPedidoIdOrigem);
-            public string AtendimentoKitKey => Convert.ToString(AtendimentoIdOrigem) + Convert.ToString(AtendimentoKitIdOrigem);
+            public string AtendimentoMesaPedidoKey => Convert.ToString(AtendimentoIdOrigem) + "|" + Convert.ToString(AtendimentoMesaPedidoIdOrigem);
+            public string AtendimentoKitKey => Convert.ToString(AtendimentoIdOrigem) + "|" + Convert.ToString(AtendimentoKitIdOrigem);
 
             public double AtendimentoIdOrigem { get; set; }
             public double AtendimentoItemIdOrigem { get; set; }
