@@ -126,7 +126,7 @@ namespace PelnoDex.PDV.Web.Importer
                         atendimentoElretec.IdVendaOrigemPdv = venda.Id;
                         atendimentoElretec.Comprador = venda.Comprador;
                         atendimentoElretec.Fone = venda.CompradorFone;
-                        atendimentoElretec.Observacoes = venda.Observacoes.Trim();
+                        atendimentoElretec.Observacoes = venda.Observacoes?.Trim();
 
                         // Only the listed properties are written. A field assigned above but left
                         // out of this list is not stored.
