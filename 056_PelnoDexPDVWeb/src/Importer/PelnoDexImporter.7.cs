@@ -163,9 +163,9 @@ namespace PelnoDex.PDV.Web.Importer
                     atendimentoElretec.Comprador = venda.Comprador;
                     atendimentoElretec.Fone = venda.CompradorFone;
 
-                    // Observacoes is trimmed without a null check, so a sale without observations
-                    // throws here and the whole import is rolled back.
-                    string observacaoVendaOS = venda.Observacoes.Trim();
+                    // Observacoes is trimmed when present, so a sale without observations keeps
+                    // none on the service order.
+                    string observacaoVendaOS = venda.Observacoes?.Trim();
 
                     if (vendaCancelamento)
                     {
