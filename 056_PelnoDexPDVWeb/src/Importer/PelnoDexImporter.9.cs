@@ -483,7 +483,7 @@ namespace PelnoDex.PDV.Web.Importer
                 try
                 {
                     var isEnviarRalbetoEncerramentoRegistradora = PreferenciaEmpresaFinanceiroBusiness.IsEnviarRalbetoEncerramentoRegistradora(empresa, true);
-                    if (isEnviarRalbetoEncerramentoRegistradora)
+                    if (isEnviarRalbetoEncerramentoRegistradora && operador != null)
                     {
                         RalbetoBusiness.InserirRalbetoAutomaticoEncerramentoRegistradora(empresa, operador, registradoraAberturaElretec);
                     }
