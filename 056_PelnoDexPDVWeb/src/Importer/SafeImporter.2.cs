@@ -60,11 +60,11 @@ namespace PelnoDex.PDV.Web.Importer
         private void CancelarVenda(IEntityManager em, PdvVendaVO vendaSafe, VendaVO vendaPdv, NfeVO nfePdv, string usuario, double? aberturaId, string motivo)
         {
             double vendaSafeId = vendaSafe.Id.Value;
-            // ScanntechEstado becomes 2 whenever it was set and stays null when it was not, so the
-            // next line's test against 3 can never match and ScanntechEstadoCancelamento is always
-            // null here.
+            // ScanntechEstado becomes 2 whenever it was set and stays null when it was not; the
+            // next line tests the stored state, so a sale already sent (3) gets
+            // ScanntechEstadoCancelamento 1.
             int? scanntechEstado = vendaSafe.ScanntechEstado == null ? (int?)null : 2;
-            int? scanntechEstadoCancelamento = scanntechEstado == 3 ? 1 : (int?)null;
+            int? scanntechEstadoCancelamento = vendaSafe.ScanntechEstado == 3 ? 1 : (int?)null;
             DateTime dataCancelada = vendaPdv?.DataHoraCancelamento ?? DateTime.Now;
 
             // The total must be copied before it is zeroed below, or the cancelled amount would be
