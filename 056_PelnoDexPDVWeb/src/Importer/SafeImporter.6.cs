@@ -303,7 +303,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                             // The payment's own customer wins. If it has none, the sale's customer
                             // is used.
-                            double clienteSafeIdPagamento = (pagamento.Cliente?.Id ?? venda.Cliente.Id).Value;
+                            double clienteSafeIdPagamento = (double)(pagamento.Cliente?.Id ?? vendaSafe.Cliente);
 
                             // One billing record is built per payment. Tipo and CentroCustoId are
                             // set by the method branch below, and the record is saved only after
@@ -581,7 +581,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                                         pagamentoCartaoSafe.NrAutorizacao = pagamentoCartaoVendaPagamento.NrAutorizacao;
                                         pagamentoCartaoSafe.NrDoc = pagamentoCartaoVendaPagamento.NrDoc;
-                                        pagamentoCartaoSafe.RedeCartao = pagamentoCartaoVendaPagamento.RedeCartao.Id;
+                                        pagamentoCartaoSafe.RedeCartao = redeCartaoSafe?.Id;
                                         pagamentoCartaoSafe.Bandeira = bandeiraCartaoSafe?.Id;
                                         pagamentoCartaoSafe.CartaoCreditoDescricao = bandeiraCartaoSafe?.Descricao;
                                         pagamentoCartaoSafe.Fone = pagamentoCartaoVendaPagamento.Fone;
