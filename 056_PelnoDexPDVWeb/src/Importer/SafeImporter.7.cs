@@ -248,7 +248,7 @@ namespace PelnoDex.PDV.Web.Importer
 
                                         cartaoSafe.NrAutorizacao = cartao.NrAutorizacao;
                                         cartaoSafe.NrDoc = cartao.NrDoc;
-                                        cartaoSafe.RedeCartao = cartao.RedeCartao.Id;
+                                        cartaoSafe.RedeCartao = redeCartaoVO?.Id;
                                         cartaoSafe.Bandeira = bandeiraCartaoVO?.Id;
                                         cartaoSafe.CartaoCreditoDescricao = bandeiraCartaoVO?.Descricao;
                                         cartaoSafe.Fone = cartao.Fone;
