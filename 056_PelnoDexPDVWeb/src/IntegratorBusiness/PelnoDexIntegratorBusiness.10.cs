@@ -290,7 +290,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
 
             // Verificar CFOP Venda (Imp)
 
-            string cfop = vendaItemPdvCollection.FirstOrDefault()?.Cfop;
+            string cfop = vendaItemPdvCollectionArray.FirstOrDefault()?.Cfop;
 
             EfdCfopVO efdCfopVO = GetCfop(em, cfop);
 
