@@ -349,9 +349,10 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             }
             if (dataFinal != null)
             {
-                // The end bound is also truncated to midnight. A record timestamped later on the
-                // final day compares greater than it.
-                criteria.Add(() => preVenda.DataHora <= dataFinal.Value.Date);
+                // The end bound is the midnight after the final day, so the whole final day is
+                // included.
+                var dataFinalLimite = dataFinal.Value.Date.AddDays(1);
+                criteria.Add(() => preVenda.DataHora < dataFinalLimite);
             }
             return em.GetAllArray(preVenda, expressions, criteria);
         }
