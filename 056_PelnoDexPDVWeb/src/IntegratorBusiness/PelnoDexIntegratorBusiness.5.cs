@@ -248,7 +248,8 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness {
 			// seller's id and name for the error message.
 			atendimentoMesaPedidoElretec = em.Query(atendimentoMesaPedidoElretec,
 				ExpressionList.New<AtendimentoMesaPedidoVO>(() => atendimentoMesaPedidoElretec.Id,
-					() => atendimentoMesaPedidoElretec.Vendedor.Id, () => atendimentoMesaPedidoElretec.Vendedor.PessoaFisica.Pessoa.NomeRazao),
+					() => atendimentoMesaPedidoElretec.Vendedor.Id, () => atendimentoMesaPedidoElretec.Vendedor.PessoaFisica.Pessoa.NomeRazao,
+					() => atendimentoMesaPedidoElretec.Atendimento.Id, () => atendimentoMesaPedidoElretec.Atendimento.Empresa.Id),
 				DetachedCriteria.New<AtendimentoMesaPedidoVO>(() => atendimentoMesaPedidoElretec.Atendimento.Id == atendimentoElretec.Id,
 					() => atendimentoMesaPedidoElretec.Atendimento.Empresa.Id == atendimentoElretec.Empresa.Id,
 					() => atendimentoMesaPedidoElretec.IsEnviado == false, () => atendimentoMesaPedidoElretec.IsCancelado == false),
@@ -340,6 +341,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness {
 					// Any exception, including the validation errors above, rolls back everything
 					// done in this transaction.
 					em.RollbackTransaction();
+					throw;
 				}
 			}
 		}
