@@ -178,7 +178,7 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             notaFiscalPropria.EmitenteMunicipioId = empresaVW.Endereco.Municipio.Id;
             notaFiscalPropria.EmitenteMunicipio = empresaVW.Endereco.Municipio.Nome;
             notaFiscalPropria.EmitenteUF = empresaVW.Endereco.Municipio.Sigla;
-            notaFiscalPropria.EmitenteTelefone = empresaVW.Fone.Fone;
+            notaFiscalPropria.EmitenteTelefone = empresaVW.Fone?.Fone;
 
             // Invoices started here always go out with the no-freight mode.
             notaFiscalPropria.TransportadoraModalidadeFrete = ModalidadeFreteEnum.SemFrete;
