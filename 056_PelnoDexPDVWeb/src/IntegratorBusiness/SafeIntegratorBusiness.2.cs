@@ -198,7 +198,10 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             {
                 where.Add(() => registradoraUltimaAbertura.Encerrada == false);
                 where.Add(() => registradoraUltimaAbertura.DataHoraEncerramento == null);
-                where.Add(() => registradoraUltimaAbertura.DataHoraAbertura == dataAbertura.Date);
+                var inicioDiaAbertura = dataAbertura.Date;
+                var fimDiaAbertura = inicioDiaAbertura.AddDays(1);
+                where.Add(() => registradoraUltimaAbertura.DataHoraAbertura >= inicioDiaAbertura);
+                where.Add(() => registradoraUltimaAbertura.DataHoraAbertura < fimDiaAbertura);
                 where.Add(() => registradoraUltimaAbertura.SaldoInicial == saldoInicial);
             }
 
