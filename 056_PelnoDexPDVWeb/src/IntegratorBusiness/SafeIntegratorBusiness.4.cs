@@ -227,6 +227,10 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
                         clienteFoto.MakeUnloaded();
                         clienteFoto.SetEntityId(null);
                     }
+                    else
+                    {
+                        numeroFoto = clienteFoto.NumeroFoto;
+                    }
 
                     clienteFoto.Cliente = clienteSafe.Id.Value;
                     clienteFoto.Foto = bytes;
