@@ -177,14 +177,14 @@ namespace PelnoDex.PDV.Web.IntegratorBusiness
             }
             if (dataInicial.HasValue)
             {
-                // Both bounds are truncated to midnight. With dataFinal 2024-05-10 15:00, a
-                // pre-sale at 2024-05-10 09:00 is after the 00:00 limit and so is excluded; only
-                // timestamps exactly at midnight on the final day match.
+                // Both bounds are truncated to midnight. The final day is included in full: with
+                // dataFinal 2024-05-10 15:00, any pre-sale before 2024-05-11 00:00 matches.
                 criteria.Add(() => preVenda.DataHora >= dataInicial.Value.Date);
             }
             if (dataFinal.HasValue)
             {
-                criteria.Add(() => preVenda.DataHora <= dataFinal.Value.Date);
+                DateTime dataLimite = dataFinal.Value.Date.AddDays(1);
+                criteria.Add(() => preVenda.DataHora < dataLimite);
             }
 
             return em.GetAllArray<PdvPreVendaVW>(preVenda, expressions, criteria);
