@@ -31,6 +31,8 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
         {
             var model = new PreVendaItemDto();
 
+            if (preVendaIds.Count == 0) { return new PreVendaItemDto[] { }; }
+
             // Aliases come from nameof on the DTO, so renaming a DTO property renames the column
             // alias with it, and the mapping keeps working.
             string query = $@"
@@ -67,6 +69,8 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
         public IList<PreVendaFaturamentoDto> PreVendasFaturamentosDto(IList<double> preVendaIds)
         {
             var model = new PreVendaFaturamentoDto();
+
+            if (preVendaIds.Count == 0) { return new PreVendaFaturamentoDto[] { }; }
 
             string query = $@"
                 SELECT
@@ -296,6 +300,8 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
 
             var model = new PreVenda();
 
+            if (preVendaIds.Count == 0) { return new double[] { }; }
+
             string query = $"SELECT DISTINCT P.cCliente AS {nameof(model.ClienteId)} FROM {VW_OPR_PRE_VENDA_PDV} P WHERE P.cEmpresa = {EmpresaId} AND P.cAtendimento IN ({string.Join(",", preVendaIds)})";
 
             IEnumerable<PreVenda> preVendaItems = GetEntities<PreVenda>(model, query);
@@ -304,10 +310,10 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
             // add to the returned IList.
             if (!preVendaItems.Any()) { return new double[] { }; }
 
-            // Every row must carry a customer id, since .Value on a null ClienteId throws
+            // Rows without a customer id are skipped, since .Value on a null ClienteId throws
             // InvalidOperationException. The ids come back once each because the query uses
             // DISTINCT.
-            return preVendaItems.Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
+            return preVendaItems.Where(preVenda => preVenda.ClienteId.HasValue).Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
         }
 
         public IList<double> ProdutoIds(IList<PreVendaDto> preVendas)
@@ -316,6 +322,8 @@ namespace PelnoDex.PDV.Web.Repositories.PelnoDex
             IList<double> preVendaIds = preVendas.Select(x => x.Id).ToList();
 
             var model = new PreVendaItem();
+
+            if (preVendaIds.Count == 0) { return new double[] { }; }
 
             // DISTINCT makes each product appear once, even when several pre-sales or items share
             // it.
