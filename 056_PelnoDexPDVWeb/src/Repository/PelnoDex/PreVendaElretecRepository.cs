@@ -408,9 +408,8 @@ namespace PelnoDex.PDV.Web.Repository.PelnoDex
             if (!list.Any())
                 return new double[0];
 
-            // ClienteId is read with .Value, so a pre-sale row with a null cCliente would throw
-            // here.
-            return list.Select(preVenda => preVenda.ClienteId.Value).ToList();
+            // Rows with a null cCliente are skipped before ClienteId is read with .Value.
+            return list.Where(preVenda => preVenda.ClienteId.HasValue).Select(preVenda => preVenda.ClienteId.Value).ToList();
         }
 
         /// <summary>
