@@ -274,9 +274,9 @@ namespace PelnoDex.PDV.Web.Repository.Safe
             if (!preVendas.Any())
                 return new double[0];
 
-            // ClienteId is nullable on the model and is unwrapped with Value here, while ProdutoId
-            // below is used as it stands.
-            return preVendas.Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
+            // ClienteId is nullable on the model: rows without one are skipped and the others
+            // unwrapped with Value, while ProdutoId below is used as it stands.
+            return preVendas.Where(preVenda => preVenda.ClienteId.HasValue).Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
         }
 
         public IList<double> ProdutoIds(IList<double> preVendaIds)
