@@ -126,6 +126,8 @@ namespace PelnoDex.Business.Cadastros.EFD
                     return "T";
                 case "010":
                     return "T";
+                case "020":
+                    return "T";
                 case "030":
                     return "F";
                 case "040":
