@@ -97,10 +97,10 @@ namespace PelnoDex.Business.Cadastros.Grade
                         DetachedCriteria.NewFromKeys<NotaFiscalFornecedorItemVO>(queryFilter, nfItemPrimaryKey));
 
             decimal quantidadeTotalAntiga = NotaFiscalFornecedorItem.Quantidade;
-            // Sums the Quantidade of every child's first token. Each grade quantity is cast to
-            // int, so a fractional quantity such as 2.5 counts as 2 in this check, while the loop
-            // below still saves 2.5.
-            decimal quantidadeTotalItensJson = gradeData.Children().Sum(x => (int)((dynamic)x.First).Quantidade);
+            // Sums the Quantidade of every child's first token. Each grade quantity is read as
+            // decimal, so a fractional quantity such as 2.5 counts as 2.5 in this check, as the
+            // loop below saves it.
+            decimal quantidadeTotalItensJson = gradeData.Children().Sum(x => (decimal)((dynamic)x.First).Quantidade);
 
             // The split must account for the whole invoice item: grade quantities 3 + 2 against an
             // item quantity of 5 pass, while 3 + 1 throw before anything is saved or deleted.
