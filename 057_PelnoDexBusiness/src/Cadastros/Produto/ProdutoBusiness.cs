@@ -1089,7 +1089,8 @@ namespace PelnoDex.Business.Cadastros.Produto
         /// <returns>O número de itens não cadastrados que existem na nota fiscal.</returns>
         public static decimal GetProdutoNaoCadastradoCount(NotaFiscalFornecedorItemNaoCadastradoVO notaFiscalItemNaoCadastrado, IEntityManager em = null)
         {
-            // When no em is passed, a manager is created here and is not disposed by this method.
+            // When no em is passed, a manager is created here and is disposed by this method.
+            bool emCriado = em == null;
             em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
 
             NotaFiscalFornecedorItemNaoCadastradoVO notaFiscalFornecedorItemNaoCadastradoVO = new NotaFiscalFornecedorItemNaoCadastradoVO();
@@ -1130,9 +1131,17 @@ namespace PelnoDex.Business.Cadastros.Produto
                     DBConst.Int32(notaFiscalItemNaoCadastrado.NotaFiscalFornecedor.Numero)
                 );
 
-            String sql = selectQuery.ToSQLString(em.DatabaseSqlBuilder());
+            try
+            {
+                String sql = selectQuery.ToSQLString(em.DatabaseSqlBuilder());
 
-            return em.ExecuteScalar<decimal>(sql);
+                return em.ExecuteScalar<decimal>(sql);
+            }
+            finally
+            {
+                if (emCriado)
+                    em.Dispose();
+            }
         }
 
         /// <summary>
