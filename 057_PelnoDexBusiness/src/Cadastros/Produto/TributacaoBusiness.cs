@@ -307,7 +307,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             else
             {
                 result.ImpostoIpiValor = tributacaoArgs.ImpostoIpiValor;
-                result.ImpostoIpiPercentual = (tributacaoArgs.ImpostoIpiValor * 100) / result.ImpostoBaseCalculoIpi;
+                result.ImpostoIpiPercentual = result.ImpostoBaseCalculoIpi == 0 ? tributacaoArgs.ImpostoIpiPercentual : (tributacaoArgs.ImpostoIpiValor * 100) / result.ImpostoBaseCalculoIpi;
             }
 
             // ISSQN.
@@ -328,7 +328,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             else
             {
                 result.ImpostoIssqnValor = tributacaoArgs.ImpostoIssqnValor;
-                result.ImpostoIssqnPercentual = (tributacaoArgs.ImpostoIssqnValor * 100) / result.ImpostoBaseCalculoIssqn;
+                result.ImpostoIssqnPercentual = result.ImpostoBaseCalculoIssqn == 0 ? tributacaoArgs.ImpostoIssqnPercentual : (tributacaoArgs.ImpostoIssqnValor * 100) / result.ImpostoBaseCalculoIssqn;
             }
 
             // P.I.S.
@@ -370,7 +370,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             else
             {
                 result.ImpostoPisValor = tributacaoArgs.ImpostoPisValor;
-                result.ImpostoPisPercentual = (tributacaoArgs.ImpostoPisValor * 100) / result.ImpostoBaseCalculoPis;
+                result.ImpostoPisPercentual = result.ImpostoBaseCalculoPis == 0 ? tributacaoArgs.ImpostoPisPercentual : (tributacaoArgs.ImpostoPisValor * 100) / result.ImpostoBaseCalculoPis;
             }
 
 
@@ -411,7 +411,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             else
             {
                 result.ImpostoCofinsValor = tributacaoArgs.ImpostoCofinsValor;
-                result.ImpostoCofinsPercentual = (tributacaoArgs.ImpostoCofinsValor * 100) / result.ImpostoBaseCalculoCofins;
+                result.ImpostoCofinsPercentual = result.ImpostoBaseCalculoCofins == 0 ? tributacaoArgs.ImpostoCofinsPercentual : (tributacaoArgs.ImpostoCofinsValor * 100) / result.ImpostoBaseCalculoCofins;
             }
 
             // Destaque do cálculo dos impostos.
