@@ -1011,6 +1011,7 @@ namespace PelnoDex.Business.Integracoes.CalreLia
 		                    MFI.cEmpresa = @cEmpresa
 		                    AND MFI.cCalreLiaSaneamentoFiscal = @cCalreLiaSaneamentoFiscal
 		                    AND MFI.Estado = @Estado
+		                    AND MRT.Ncm IS NOT NULL
 		                    AND NOT EXISTS (SELECT 1 FROM TbCad_EFD_NCM N where N.cNCM = MRT.Ncm)
                     );
                     
