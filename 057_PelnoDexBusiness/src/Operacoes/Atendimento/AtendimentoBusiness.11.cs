@@ -337,8 +337,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // transaction in the wrapper is rolled back.
             atendimentoItem.ValorUnitarioLiquido = atendimentoItem.ValorTotalLiquido / atendimentoItem.Quantidade;
 
-            // Only the listed columns are written. ValorUnitarioLiquido is computed above but is
-            // not in this list, so it is not saved by this call.
+            // Only the listed columns are written. ValorUnitarioLiquido is computed above and is
+            // in this list, so it is saved by this call.
             em.Save(atendimentoItem, 
                 () => atendimentoItem.Quantidade,
                 () => atendimentoItem.ValorTotalBruto,
@@ -351,7 +351,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 () => atendimentoItem.OutrasDespesasValor,
                 () => atendimentoItem.OutrasDespesasProdutoValor,
                 () => atendimentoItem.OutrasDespesasProdutoPercentual,
-                () => atendimentoItem.ValorTotalLiquido
+                () => atendimentoItem.ValorTotalLiquido,
+                () => atendimentoItem.ValorUnitarioLiquido
             );
             
             // Totals are recalculated after the item is saved, so the queries behind the totals
