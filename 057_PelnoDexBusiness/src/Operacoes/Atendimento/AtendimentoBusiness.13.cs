@@ -36,6 +36,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 descontoValor = FinancialsUtils.GetRealValue(valorLiquidoServicoAtendimentoTemporario, descontoPercentual);
             }
 
+            descontoRestante = descontoValor;
+
             // Each item save and the remainder adjustment share one transaction. If any step
             // fails, no item keeps a partial share.
             using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
