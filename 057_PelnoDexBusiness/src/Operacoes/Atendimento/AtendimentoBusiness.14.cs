@@ -40,6 +40,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             else if (outrasDespesasValor == 0 && outrasDespesasPercentual > 0)
             {
                 outrasDespesasValor = FinancialsUtils.GetRealValue(valorTotalServicos, outrasDespesasPercentual);
+                outrasDespesasRestante = outrasDespesasValor;
             }
 
             // All line updates are saved in one transaction; any failure, including the rounding
@@ -62,22 +63,19 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         }
                         else
                         {
-                            // Once the distributed amount reaches the requested value, the loop
-                            // stops and later lines are neither recalculated nor saved, keeping
-                            // their previous charge and totals.
-                            if (totalOutrasDespesasCalculado >= outrasDespesasValor) break;
-
+                            // Once the distributed amount reaches the requested value, later lines
+                            // get no charge but are still recalculated and saved.
                             // Each line's share is the percentage of its own net total, so
                             // rounding per line can leave a few cents that the remainder step puts
                             // on one line.
-                            outrasDespesasItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, outrasDespesasPercentual);
+                            if (totalOutrasDespesasCalculado < outrasDespesasValor)
+                                outrasDespesasItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, outrasDespesasPercentual);
 
                             servicoItem.OutrasDespesasValor = outrasDespesasItem;
                             totalOutrasDespesasCalculado += outrasDespesasItem;
                         }
-                        // The remainder is tracked against the requested value, not the
-                        // recalculated one, so with value 0 and a percentage, the whole
-                        // percentage-derived amount never reaches the remainder step.
+                        // The remainder is tracked against the requested value, or the
+                        // percentage-derived one when only a percentage was given.
                         outrasDespesasRestante -= outrasDespesasItem;
 
                         // The order-level surcharge and discount already on the line are reapplied
