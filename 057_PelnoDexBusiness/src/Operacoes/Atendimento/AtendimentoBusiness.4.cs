@@ -315,7 +315,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             log.AcrescimoValor = atendimentoItem.AcrescimoValor;
             log.AcrescimoPercentual = atendimentoItem.AcrescimoPercentual;
 
-            log.OutrasDespesasValor = atendimentoItem.OutrasDespesasProdutoValor;
+            log.OutrasDespesasProdutoValor = atendimentoItem.OutrasDespesasProdutoValor;
             log.OutrasDespesasProdutoPercentual = atendimentoItem.OutrasDespesasProdutoPercentual;
             log.OutrasDespesasValor = atendimentoItem.OutrasDespesasValor;
             log.OutrasDespesasPercentual = atendimentoItem.OutrasDespesasPercentual;
