@@ -25,7 +25,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// </summary>
         public static decimal GetValorTotalLiquidoSemDescontoFinalServico(AtendimentoVO atendimento)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
             ServicoItemVO servicoItem = new ServicoItemVO();
            // Each active item contributes ValorTotalBruto - DescontoProdutoValor +
            // AcrescimoProdutoValor + OutrasDespesasProdutoValor. For example, 100 - 10 + 5 + 2 =
@@ -55,6 +56,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             // comes back as decimal, and because of Coalesce it is never NULL.
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         ///<summary>
@@ -63,7 +65,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
         /// </summary>
         public static decimal GetValorTotalLiquidoSemDescontoFinalProduto(AtendimentoVO atendimento)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
             AtendimentoItemVO atendimentoItem = new AtendimentoItemVO();
             // This is the same formula as the service query, applied to the product items
             // (AtendimentoItemVO) with their own Ativo state enum.
@@ -88,6 +91,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
             string sql = Query.ToSQLString(em.DatabaseSqlBuilder(), false);
             return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
