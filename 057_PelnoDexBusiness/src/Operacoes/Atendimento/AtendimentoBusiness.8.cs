@@ -223,7 +223,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             DBSelectQuery select = DBQuery.Select().Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBCalc.Times(DBCalc.Times(DBField.Field(() => produto.Peso), DBField.Field(() => atendimentoItem.Quantidade)), DBField.Field(() => produtoEmbalagem.QtdeEmbalagem))), DBConst.Decimal(0)))
             .From(atendimentoItem)
             .InnerJoin(produtoEmbalagem.TableAttribute.Name).On(DBField.Field(() => produtoEmbalagem.Id, produtoEmbalagem.TableAttribute.Name), Compare.Equal, DBField.Field(() => atendimentoItem.ProdutoEmbalagem.Id, atendimentoItem.TableAttribute.Name))
-            .InnerJoin(produto.TableAttribute.Name).On(DBField.Field(() => produto.Id, produto.TableAttribute.Name), Compare.Equal, DBField.Field(() => produtoEmbalagem.Id, produtoEmbalagem.TableAttribute.Name))
+            .InnerJoin(produto.TableAttribute.Name).On(DBField.Field(() => produto.Id, produto.TableAttribute.Name), Compare.Equal, DBField.Field(() => produtoEmbalagem.Produto.Id, produtoEmbalagem.TableAttribute.Name))
             .WhereField(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Id, Compare.Equal, DBConst.Int32(atendimento.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Atendimento.Empresa.Id, Compare.Equal, DBConst.Int32(atendimento.Empresa.Id))
             .AndWhere(atendimentoItem.TableAttribute.Name, () => atendimentoItem.Estado, Compare.Equal, DBConst.Int32(AtendimentoItemEstadoEnum.Valido));
