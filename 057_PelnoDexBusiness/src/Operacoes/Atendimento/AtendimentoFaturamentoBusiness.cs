@@ -158,7 +158,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             AtendimentoFaturamentoVO atendimentoFaturamento = new AtendimentoFaturamentoVO();
 
             DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Round, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => atendimentoFaturamento.ValorFatura)), DBConst.Decimal(0)))
+                .Field(DBFunction.Coalesce(DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => atendimentoFaturamento.ValorFatura)), DBConst.Decimal(0)))
                 .From(atendimentoFaturamento)
                 .InnerJoin(DBTable.Table(atendimento.TableAttribute.Name), DBComparison.All(
                   DBComparison.Equal(DBField.Field(() => atendimento.Id), DBField.Field(() => atendimentoFaturamento.Atendimento.Id, atendimentoFaturamento.TableAttribute.Name)),
