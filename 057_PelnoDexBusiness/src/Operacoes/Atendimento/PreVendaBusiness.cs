@@ -138,6 +138,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                 // Marked loaded so the state-only saves below update the existing pre-sale and
                 // order rows.
                 preVenda.MakeLoaded();
+                preVenda.Atendimento.MakeLoaded();
 
                 preVenda.Estado = PreVendaEstadoEnum.Mesclado;
                 preVenda.Atendimento.Estado = AtendimentoEstadoEnum.CanceladoSemConclusao;
