@@ -132,7 +132,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
 
             ///////////////////////////////
             // Série NFe
-            if (StringUtils.IsEmpty(serie))
+            if (StringUtils.IsEmpty(serie) && modelo.Id != "65")
             {
                 serie = PreferenciaEmpresaEFDBusiness.GetSerieNFeVenda(em, empresa);
             }
