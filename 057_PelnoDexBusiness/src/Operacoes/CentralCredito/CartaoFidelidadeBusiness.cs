@@ -55,13 +55,15 @@ namespace PelnoDex.Business.Operacoes.CentralCredito
 
             if (avencer <= today)
             {
-                // AddMonths keeps the clamped day unless the target month is shorter. A due day of
-                // 31 clamped to the 28th therefore stays the 28th in later months.
+                // AddMonths keeps the clamped day unless the target month is shorter. A clamped due
+                // day never reaches this path, because its closing day is never this far back.
                 return fech.AddMonths(2);
             }
 
 
-            return fech.AddMonths(1);
+            var proximoMes = new DateTime(today.Year, today.Month, 1).AddMonths(1);
+            return new DateTime(proximoMes.Year, proximoMes.Month,
+                Math.Min(cartaoFidelidade.DiaVencimento, DateTime.DaysInMonth(proximoMes.Year, proximoMes.Month)));
         }
     }
 }
