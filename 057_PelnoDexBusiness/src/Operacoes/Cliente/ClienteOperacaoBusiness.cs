@@ -66,15 +66,16 @@ namespace PelnoDex.Business.Operacoes.Cliente
                             DBField.Field(() => cliente.Pessoa.Id, cliente.TableAttribute.Name))
                 .WhereField(() => clienteLimite.DataEncerramento, Compare.Is, DBConst.Null());
 
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                // The criteria SQL is appended after " AND ". It relies on the built query already
+                // ending in a WHERE clause and on criteria producing a non-empty condition. That
+                // condition may only reference the tables joined here: client limit, client and
+                // person.
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            // The criteria SQL is appended after " AND ". It relies on the built query already
-            // ending in a WHERE clause and on criteria producing a non-empty condition. That
-            // condition may only reference the tables joined here: client limit, client and
-            // person.
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
-
-            return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+                return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+            }
         }
 
         /// <summary>
@@ -83,8 +84,6 @@ namespace PelnoDex.Business.Operacoes.Cliente
         /// </summary>
         public static Decimal GetTotalLimiteUsado(DetachedCriteria criteria)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-
             ClienteLimiteVO clienteLimite = new ClienteLimiteVO();
             DocumentoContratoReceberVW documento = new DocumentoContratoReceberVW();
             DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
@@ -117,11 +116,14 @@ namespace PelnoDex.Business.Operacoes.Cliente
                                       )
                 );
 
-            // Same rule as in GetTotalLimiteConcedido: criteria is appended with " AND " after the
-            // WHERE built above and may only use the joined tables.
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                // Same rule as in GetTotalLimiteConcedido: criteria is appended with " AND " after the
+                // WHERE built above and may only use the joined tables.
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+                return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+            }
         }
 
         /// <summary>
@@ -161,8 +163,6 @@ namespace PelnoDex.Business.Operacoes.Cliente
         /// </summary>
         public static decimal GetLimiteUsado(ClienteVO cliente)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-
             DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
             DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
 
@@ -192,9 +192,12 @@ namespace PelnoDex.Business.Operacoes.Cliente
                 )
                 .AndWhere(() => documentoParcela.Persisted, Compare.Equal, DBConst.Int32(1));
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
 
-            return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+                return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+            }
         }
 
         /// <summary>
@@ -396,8 +399,6 @@ namespace PelnoDex.Business.Operacoes.Cliente
         /// </summary>
         public static Decimal GetLimiteUsadoIntervalo(ClienteVO cliente, DateTime dataInicio, DateTime dataFim)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-
             DocumentoContratoReceberVW documento = new DocumentoContratoReceberVW();
             DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
 
@@ -428,9 +429,12 @@ namespace PelnoDex.Business.Operacoes.Cliente
                                        )
                 );
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
 
-            return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+                return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+            }
         }
 
         /// <summary>
@@ -439,8 +443,6 @@ namespace PelnoDex.Business.Operacoes.Cliente
         /// </summary>
         public static Decimal FaturaGetLimiteUsadoIntervalo(ClienteVO cliente, DateTime dataInicio, DateTime dataFim)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-
             DocumentoContratoReceberVW documento = new DocumentoContratoReceberVW();
             DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
 
@@ -470,9 +472,12 @@ namespace PelnoDex.Business.Operacoes.Cliente
                                                         )
                                        )
                 );
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder());
 
-            return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+                return (DataUtils.ExecuteScalar<Decimal>(entityManager, sql));
+            }
         }
 
         /// <summary>
