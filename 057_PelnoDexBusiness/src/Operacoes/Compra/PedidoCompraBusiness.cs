@@ -158,138 +158,154 @@ namespace PelnoDex.Business.Operacoes.Compra
         /// </summary>
         public static Int32 GetCountProdutosBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // COUNT returns 0 when no rows match, so this query needs no COALESCE, unlike the SUM
-            // queries below.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.COUNT, DBField.Field(() => pedidoCompraItem.Id)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // COUNT returns 0 when no rows match, so this query needs no COALESCE, unlike the SUM
+                // queries below.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.COUNT, DBField.Field(() => pedidoCompraItem.Id)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Int32>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Int32>(em, Sql);
+            }
         }
 
         public static Decimal GetCountQuantidadeItemsBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // SQL SUM over no rows yields NULL. COALESCE turns it into 0 so that
-            // ExecuteScalar<Decimal> receives a number for an order with no bonus items. Example:
-            // two rows with quantities 2.5 and 4 give 6.5, and zero rows give 0.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.Quantidade)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // SQL SUM over no rows yields NULL. COALESCE turns it into 0 so that
+                // ExecuteScalar<Decimal> receives a number for an order with no bonus items. Example:
+                // two rows with quantities 2.5 and 4 give 6.5, and zero rows give 0.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.Quantidade)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalBrutoBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.ValorTotalBruto)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.ValorTotalBruto)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalLiquidoBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // This query uses the Coalesce and Sum shorthands instead of the generic Function and
-            // Aggregate calls. Both forms wrap the sum so that an empty order yields 0.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.ValorTotalLiquido)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // This query uses the Coalesce and Sum shorthands instead of the generic Function and
+                // Aggregate calls. Both forms wrap the sum so that an empty order yields 0.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.ValorTotalLiquido)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetTotalFreteBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.FreteValor)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.FreteValor)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql)
-                ;
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql)
+                    ;
+            }
         }
 
         public static Decimal GetTotalDescontoBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // Both discounts are added per row before summing. In SQL, a NULL in either column
-            // makes that row's sum NULL, and SUM skips that row entirely. Example: rows (3 + 2)
-            // and (0 + 1) give 6.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Plus(DBField.Field(() => pedidoCompraItem.DescontoProdutoValor), DBField.Field(() => pedidoCompraItem.DescontoValor))), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // Both discounts are added per row before summing. In SQL, a NULL in either column
+                // makes that row's sum NULL, and SUM skips that row entirely. Example: rows (3 + 2)
+                // and (0 + 1) give 6.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Plus(DBField.Field(() => pedidoCompraItem.DescontoProdutoValor), DBField.Field(() => pedidoCompraItem.DescontoValor))), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetTotalDescontoFinalBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // Only the order-level discount is summed, which is the bonus part of
-            // GetTotalDescontoFinal.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.DescontoValor)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // Only the order-level discount is summed, which is the bonus part of
+                // GetTotalDescontoFinal.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.DescontoValor)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalLiquidoProdutoBonificados(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemBonificadoVW pedidoCompraItem = new PedidoCompraItemBonificadoVW();
 
-            // The product discount is subtracted per row, and then the differences are summed.
-            // Example: rows (100 − 10) and (50 − 0) give 140. A NULL in either column drops that
-            // row from the sum.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Minus(DBField.Field(() => pedidoCompraItem.ValorTotalBruto), DBField.Field(() => pedidoCompraItem.DescontoProdutoValor))), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
-            ;
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                // The product discount is subtracted per row, and then the differences are summed.
+                // Example: rows (100 − 10) and (50 − 0) give 140. A NULL in either column drops that
+                // row from the sum.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Minus(DBField.Field(() => pedidoCompraItem.ValorTotalBruto), DBField.Field(() => pedidoCompraItem.DescontoProdutoValor))), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                ;
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
         #endregion
 
@@ -300,130 +316,146 @@ namespace PelnoDex.Business.Operacoes.Compra
         /// </summary>
         public static Int32 GetCountProdutosNormal(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.COUNT, DBField.Field(() => pedidoCompraItem.Id)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.COUNT, DBField.Field(() => pedidoCompraItem.Id)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
                 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Int32>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Int32>(em, Sql);
+            }
         }
 
         public static Decimal GetCountQuantidadeItemsNormal(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            // COALESCE maps the NULL sum of an order without regular items to 0. Without it, an
-            // empty order would hand NULL to ExecuteScalar<Decimal>.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.Quantidade)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // COALESCE maps the NULL sum of an order without regular items to 0. Without it, an
+                // empty order would hand NULL to ExecuteScalar<Decimal>.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.Quantidade)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalBrutoNormal(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.ValorTotalBruto)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.ValorTotalBruto)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalLiquidoNormal(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.ValorTotalLiquido)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.ValorTotalLiquido)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetTotalFreteNormais(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            // The freight of each regular item is summed, and an order with no items yields 0.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.FreteValor)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // The freight of each regular item is summed, and an order with no items yields 0.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.COALESCE, DBAggregate.Aggregate(global::Veltatec.Data.SqlBuilder.AggregateFunction.SUM, DBField.Field(() => pedidoCompraItem.FreteValor)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetTotalDescontoNormal(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            // This is the regular counterpart of the bonus discount sum. The product discount and
-            // the order-level discount are added per row, so a NULL in either drops the row.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Plus(DBField.Field(() => pedidoCompraItem.DescontoProdutoValor), DBField.Field(() => pedidoCompraItem.DescontoValor))), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // This is the regular counterpart of the bonus discount sum. The product discount and
+                // the order-level discount are added per row, so a NULL in either drops the row.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Plus(DBField.Field(() => pedidoCompraItem.DescontoProdutoValor), DBField.Field(() => pedidoCompraItem.DescontoValor))), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetTotalDescontoFinalNormais(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            // Only the order-level discount of the regular items is summed here.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.DescontoValor)), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                // Only the order-level discount of the regular items is summed here.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBField.Field(() => pedidoCompraItem.DescontoValor)), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
 
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
 
         public static Decimal GetValorTotalLiquidoProdutoNormais(PedidoCompraVO pedidoCompra)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                PedidoCompraItemVW pedidoCompraItem = new PedidoCompraItemVW();
 
-            // The per-row result is gross value minus product discount, and the order-level
-            // discount is left in. Example: gross 200 and product discount 20 give 180.
-            DBSelectQuery statement = DBQuery.Select()
-                .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Minus(DBField.Field(() => pedidoCompraItem.ValorTotalBruto), DBField.Field(() => pedidoCompraItem.DescontoProdutoValor))), DBConst.Decimal(0.0M)))
-                .From(pedidoCompraItem)
-                .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
-                .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
-            ;
-            String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+                // The per-row result is gross value minus product discount, and the order-level
+                // discount is left in. Example: gross 200 and product discount 20 give 180.
+                DBSelectQuery statement = DBQuery.Select()
+                    .Field(DBFunction.Coalesce(DBAggregate.Sum(DBCalc.Minus(DBField.Field(() => pedidoCompraItem.ValorTotalBruto), DBField.Field(() => pedidoCompraItem.DescontoProdutoValor))), DBConst.Decimal(0.0M)))
+                    .From(pedidoCompraItem)
+                    .WhereField(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Id))
+                    .AndWhere(pedidoCompraItem.TableAttribute.Name, () => pedidoCompraItem.PedidoCompra.Empresa.Id, Compare.Equal, DBConst.Int32(pedidoCompra.Empresa.Id));
+                ;
+                String Sql = statement.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<Decimal>(em, Sql);
+            }
         }
         #endregion
     }
