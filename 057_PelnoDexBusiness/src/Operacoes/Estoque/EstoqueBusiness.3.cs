@@ -105,9 +105,9 @@ namespace PelnoDex.Business.Operacoes.Estoque
 
                     }
                                                         
-                    // The state is set to Concluido even though the log records Revertido; only
+                    // The state is set to Revertido, matching the log; only
                     // the state column is saved.
-                    estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Concluido;
+                    estoqueBalanco.Estado = EstoqueBalancoEstadoEnum.Revertido;
                     em.Save(estoqueBalanco, ()=> estoqueBalanco.Estado);
 
                     // The log is written inside the same transaction, so a logging failure also
@@ -291,7 +291,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
         }
 
         /// <summary>
-        /// Runs the recalculation in its own transaction and rethrows on failure, unlike the
+        /// Runs the recalculation in its own transaction and rethrows on failure, like the
         /// recalculation wrappers below.
         /// </summary>
         public static void SaidaEstoqueCalcularEstoque(SaidaDiversaEstoqueVO saidaDiversaEstoque, DateTime? dataInicial, IList<SaidaDiversaEstoqueItemVO> saidaDiversaEstoqueItemList = null, TipoOperacaoEstoqueEnum[] operacaoList = null)
@@ -388,9 +388,10 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 }
                 catch
                 {
-                    // Unlike the overload that takes an entity manager, this wrapper rolls back
-                    // and does not rethrow, so a failed recalculation is invisible to the caller.
+                    // This wrapper rolls back and rethrows, so a failed recalculation reaches
+                    // the caller.
                     em.RollbackTransaction();
+                    throw;
                 }
             }
         }
@@ -415,9 +416,10 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 }
                 catch
                 {
-                    // Same as the single-value wrapper: a failure is rolled back and swallowed, so
-                    // callers cannot detect that the recalculation did not run.
+                    // Same as the single-value wrapper: a failure is rolled back and rethrown, so
+                    // callers can detect that the recalculation did not run.
                     em.RollbackTransaction();
+                    throw;
                 }
             }
         }
