@@ -478,6 +478,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
 							            AND _CNF.Serie = NF.Serie
 							            AND _CNF.cNotaFiscalModelo = NF.cNotaFiscalModelo
 							            AND _CNF.cEmpresa = NF.cEmpresa)
+                    AND CAST(NF.DataEmissao AS DATE) <= '{0}'
 
         ";
     }
