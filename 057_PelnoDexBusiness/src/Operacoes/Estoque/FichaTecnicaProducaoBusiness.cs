@@ -87,7 +87,7 @@ namespace PelnoDex.Business.Operacoes.Estoque
                 var produtoAdicionalDictAdicional = atendimentoItemAdicionalList.Where(x => x.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Adicional && x.ProdutoEmbalagemBase != null).ToDictionary(x => x.ProdutoEmbalagemBase.Id);
                 // Modifiers are keyed by their replacement package for the consumption lines
                 // written after the recipe loop.
-                var produtoAdicionalDictModificador = atendimentoItemAdicionalList.Where(x => x.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador && x.ProdutoEmbalagemBase != null).ToDictionary(x => x.ProdutoEmbalagemModificador.Id);
+                var produtoAdicionalDictModificador = atendimentoItemAdicionalList.Where(x => x.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador && x.ProdutoEmbalagemModificador != null).ToDictionary(x => x.ProdutoEmbalagemModificador.Id);
                 // The same modifiers keyed by the base package they replace, so the recipe loop
                 // can lower that ingredient.
                 var produtoAdicionalDictModificadorBase = atendimentoItemAdicionalList.Where(x => x.ProdutoAdicionalTipo == ProdutoAdicionalTipoEnum.Modificador && x.ProdutoEmbalagemBase != null).ToDictionary(x => x.ProdutoEmbalagemBase.Id);
