@@ -60,8 +60,6 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
         /// </summary>
         public static decimal GetTotalLancadoTroco(OperacaoVO operacao, bool? isConfirmado = null)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-
             var operacaoFaturamento = new OperacaoFaturamentoPagarVO();
 
             // The inner join on operation id and company makes the sum count only entries whose
@@ -88,11 +86,14 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
             if (isConfirmado.HasValue)
                 query = query.AndWhere(() => operacaoFaturamento.IsConfirmado, Compare.Equals, DBConst.Int32(isConfirmado));
 
-            var sql = query.ToSQLString(em.DatabaseSqlBuilder());
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            var total = DataUtils.ExecuteScalar<decimal>(em, sql);
+                var total = DataUtils.ExecuteScalar<decimal>(em, sql);
 
-            return total;
+                return total;
+            }
         }
 
         public static decimal GetTotalLancadoDinheiro(OperacaoVO operacao, bool? isConfirmado = null)
@@ -410,8 +411,8 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
 
         /// <summary>
         /// All totals run on the same entity manager, so inside a transaction they see its
-        /// uncommitted entries. The sum covers cash, trade bills, boletos, cheques, cards, credit
-        /// and vouchers.
+        /// uncommitted entries. The sum covers cash, trade bills, boletos, cheques, cards, credit,
+        /// vouchers and Pix.
         /// </summary>
         public static decimal GetTotalLancado(IEntityManager em, OperacaoVO operacao, bool? isConfirmado = null)
         {
@@ -422,6 +423,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
             decimal totalLancadoCartao = GetTotalLancadoCartao(em, operacao, isConfirmado);
             decimal totalLancadoCredito = GetTotalLancadoCredito(em, operacao, isConfirmado);
             decimal totalLancadoVale = GetTotalLancadoVale(em, operacao, isConfirmado);
+            decimal totalLancadoPix = GetTotalLancadoPix(em, operacao, isConfirmado);
 
             var somaTotal = totalLancadoDinheiro
                  + totalLancadoBoleto
@@ -429,7 +431,8 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
                  + totalLancadoCheque
                  + totalLancadoCartao
                  + totalLancadoCredito
-                 + totalLancadoVale;
+                 + totalLancadoVale
+                 + totalLancadoPix;
 
             return somaTotal;
         }
@@ -1199,7 +1202,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
             var movimentacao = CreditoBusiness.InserirMovimentacao(em, args.Empresa, args.Usuario, args.Operacao, args.Pessoa, args.OperacaoFaturamentoPagar.ValorFatura, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), true, null, null);
 
             movimentacao.OperacaoPagamento = operacaoPagamento;
-            em.Save(movimentacao, () => movimentacao.OperacaoRecebimento);
+            em.Save(movimentacao, () => movimentacao.OperacaoPagamento);
 
             args.OperacaoFaturamentoPagar.IsConfirmado = true;
             em.Save(args.OperacaoFaturamentoPagar, () => args.OperacaoFaturamentoPagar.IsConfirmado);
@@ -1228,7 +1231,7 @@ namespace PelnoDex.Business.Operacoes.FaturamentoPagar
             var movimentacao = CreditoFornecedorBusiness.InserirMovimentacaoEspecie(em, args.Empresa, args.Usuario, args.Operacao, args.Pessoa, valor * -1, centroCusto, observacao, FormaterUtils.FormatInteger(args.Operacao.Id), true, null);
 
             movimentacao.OperacaoPagamento = operacaoPagamento;
-            em.Save(movimentacao, () => movimentacao.OperacaoRecebimento);
+            em.Save(movimentacao, () => movimentacao.OperacaoPagamento);
 
             args.OperacaoFaturamentoPagar.IsConfirmado = true;
             // The entry is flagged as a supplier entry together with the confirmation. Both
