@@ -384,6 +384,21 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 			return false;
 		}
 
+		public static Boolean HasFaturamentoGerado(OperacaoVO operacao) {
+			using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
+				return HasFaturamentoGerado(em, operacao);
+			}
+		}
+
+		/// <summary>
+		/// True as soon as any billing row of the operation has been generated (posted), whatever
+		/// its type or return flag.
+		/// </summary>
+		public static Boolean HasFaturamentoGerado(IEntityManager em, OperacaoVO operacao) {
+			OperacaoFaturamentoReceberVO operacaoFaturamentoVO = new OperacaoFaturamentoReceberVO();
+			return em.GetAllList<OperacaoFaturamentoReceberVO>(operacaoFaturamentoVO, ExpressionList.New(() => operacaoFaturamentoVO.Id), DetachedCriteria.New(() => operacaoFaturamentoVO.Operacao.Id == operacao.Id, () => operacaoFaturamentoVO.Operacao.Empresa.Id == operacao.Empresa.Id, () => operacaoFaturamentoVO.IsGerado == true)).Count > 0;
+		}
+
 		#endregion	
 
 		#region Validacao
@@ -508,9 +523,9 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 		public static void FinalizarFaturamento(IEntityManager em, EmpresaVO empresa, OperacaoVO operacao, UsuarioVO usuario, ClienteVW cliente, Decimal valorTotal, TipoOperacaoFinanceiraEnum tipoOperacaoFinanceiraOrigem, Boolean isDevolucao, String observacao = null, bool isFornecedor = false) {
 			ValidaFaturamento(em, operacao, valorTotal, isDevolucao);
 			if (!isDevolucao) {
-				// A sale with any confirmed row cannot be billed again. Returns skip this because
+				// A sale with any generated row cannot be billed again. Returns skip this because
 				// they are expected to follow a confirmed sale.
-				if (HasFaturamentoConfirmado(em, operacao)) {
+				if (HasFaturamentoGerado(em, operacao)) {
 					throw new Exception("Não é possível faturar uma operação ja faturada.");
 				}
 			}
@@ -1052,10 +1067,10 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(duplicataParcelaReceber);
 			}
 
-			// Only IsConfirmado is written for duplicata; IsGerado keeps the value it was loaded
-			// with.
+			// Both flags are set, so this row is excluded from later runs.
 			args.OperacaoFaturamentoReceber.IsConfirmado = true;
-			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado));
+			args.OperacaoFaturamentoReceber.IsGerado = true;
+			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado, () => args.OperacaoFaturamentoReceber.IsGerado));
 		}
 
 		#endregion
@@ -1154,9 +1169,10 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(cartaoParcelaReceberVO);
 			}
 
-			// Only IsConfirmado is written; IsGerado keeps the value it was loaded with.
+			// Both flags are set, so this row is excluded from later runs.
 			args.OperacaoFaturamentoReceber.IsConfirmado = true;
-			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado));
+			args.OperacaoFaturamentoReceber.IsGerado = true;
+			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado, () => args.OperacaoFaturamentoReceber.IsGerado));
 		}
 
 		#endregion
@@ -1269,9 +1285,10 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(chequeParcelaReceberVO);
 			}
 
-			// Only IsConfirmado is written; IsGerado keeps the value it was loaded with.
+			// Both flags are set, so this row is excluded from later runs.
 			args.OperacaoFaturamentoReceber.IsConfirmado = true;
-			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado));
+			args.OperacaoFaturamentoReceber.IsGerado = true;
+			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado, () => args.OperacaoFaturamentoReceber.IsGerado));
 		}
 		#endregion
 
@@ -1364,9 +1381,10 @@ namespace PelnoDex.Business.Operacoes.FaturamentoReceber {
 				em.Save(boletoParcelaReceber);
 			}
 
-			// Only IsConfirmado is written; IsGerado keeps the value it was loaded with.
+			// Both flags are set, so this row is excluded from later runs.
 			args.OperacaoFaturamentoReceber.IsConfirmado = true;
-			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado));
+			args.OperacaoFaturamentoReceber.IsGerado = true;
+			em.Save(args.OperacaoFaturamentoReceber, ExpressionList.New(() => args.OperacaoFaturamentoReceber.IsConfirmado, () => args.OperacaoFaturamentoReceber.IsGerado));
 		}
 
 		#endregion
