@@ -225,7 +225,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro
                             var diferenca = ccGroupBy.Valor - ccGroupBy.ValorProcessado;
                             valorTotalRetornoRateioItem += diferenca;
                             ccGroupBy.ValorProcessado +=  diferenca;
-                            centroCustoRateioGeradoAux.Valor += diferenca;
+                            centroCustoRateioGeradoAux.Valor += registroFinanceiro.Valor < 0 ? -diferenca : diferenca;
                         }
 
                         centroCustoRateio.Add(centroCustoRateioGeradoAux);
@@ -240,7 +240,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro
                         var valorDiferencaTotalItem = (Math.Abs(registroFinanceiro.Valor) - valorTotalRetornoRateioItem);
                         valorTotalRetornoRateioItem += valorDiferencaTotalItem;
                         centroCusto.ValorProcessado += valorDiferencaTotalItem;
-                        centroCustoRateioGerado.Valor += valorDiferencaTotalItem;
+                        centroCustoRateioGerado.Valor += registroFinanceiro.Valor < 0 ? -valorDiferencaTotalItem : valorDiferencaTotalItem;
                     }
 
                     //Contabilizar um valor total de retorno do rateio para comparar com o valor total no fim, dar msg erro se necessario
