@@ -63,51 +63,55 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContaBancaria
 
         public static decimal GetTotalCredito(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-            ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery sqlSelectQuery = DBQuery
-                .Select()
-                .Field(DBFunction.COALESCE(DBAggregate.SUM(DBField.Field(() => movimentacao.Credito, movimentacao)), DBConst.Decimal(0)))
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
+                DBSelectQuery sqlSelectQuery = DBQuery
+                    .Select()
+                    .Field(DBFunction.COALESCE(DBAggregate.SUM(DBField.Field(() => movimentacao.Credito, movimentacao)), DBConst.Decimal(0)))
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
 
-            sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
+                sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
 
-            string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            // The criteria SQL is appended after the built query, which only works because the
-            // builder's WHERE starts with 1 = 1 and ends without ORDER BY or GROUP BY; anything
-            // added after the WHERE clause would break this concatenation.
-            string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
-            decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
+                // The criteria SQL is appended after the built query, which only works because the
+                // builder's WHERE starts with 1 = 1 and ends without ORDER BY or GROUP BY; anything
+                // added after the WHERE clause would break this concatenation.
+                string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
+                decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
 
-            return returnValue;
+                return returnValue;
+            }
         }
 
         public static decimal GetTotalDebito(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-            ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery sqlSelectQuery = DBQuery
-                .Select()
-                .Field(DBFunction.COALESCE(DBAggregate.SUM(DBField.Field(() => movimentacao.Debito, movimentacao)), DBConst.Decimal(0)))
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
+                DBSelectQuery sqlSelectQuery = DBQuery
+                    .Select()
+                    .Field(DBFunction.COALESCE(DBAggregate.SUM(DBField.Field(() => movimentacao.Debito, movimentacao)), DBConst.Decimal(0)))
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
 
-            sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
+                sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
 
-            string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            // Same concatenation as the credit total: the criteria text must be a boolean SQL
-            // fragment, since it is appended after " AND ".
-            string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
-            decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
+                // Same concatenation as the credit total: the criteria text must be a boolean SQL
+                // fragment, since it is appended after " AND ".
+                string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
+                decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
 
-            return returnValue;
+                return returnValue;
+            }
         }
 
         public static decimal GetSaldo(DetachedCriteria criteria, EmpresaVO empresa, FinanceiroContaBancariaVO tesouraria = null, DateTime? data = null, DateTime? dataExtrato = null, bool? conciliado = null)
@@ -119,55 +123,57 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContaBancaria
                 data = DateTime.Now;
             }
 
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
-            ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
-            criteria.ResolveTableAlias(movimentacao);
-
-            DBSelectQuery sqlSelectQuery = DBQuery
-                .Select()
-                .Field(DBFunction.COALESCE(DBAggregate.SUM(DBCalc.Minus(DBField.Field(() => movimentacao.Credito, movimentacao), DBField.Field(() => movimentacao.Debito, movimentacao))), DBConst.Decimal(0)))
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
-
-            // Only one date filter applies: the movement date wins when both are given, and the
-            // statement date is used only when data is null.
-            if (data.HasValue)
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
             {
-                sqlSelectQuery = sqlSelectQuery.WhereField(() => movimentacao.Data, movimentacao, Compare.LesserEqual, DBConst.Date(data));
+                ContaBancariaMovimentacaoEspecieVW movimentacao = new ContaBancariaMovimentacaoEspecieVW();
+                criteria.ResolveTableAlias(movimentacao);
+
+                DBSelectQuery sqlSelectQuery = DBQuery
+                    .Select()
+                    .Field(DBFunction.COALESCE(DBAggregate.SUM(DBCalc.Minus(DBField.Field(() => movimentacao.Credito, movimentacao), DBField.Field(() => movimentacao.Debito, movimentacao))), DBConst.Decimal(0)))
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
+
+                // Only one date filter applies: the movement date wins when both are given, and the
+                // statement date is used only when data is null.
+                if (data.HasValue)
+                {
+                    sqlSelectQuery = sqlSelectQuery.WhereField(() => movimentacao.Data, movimentacao, Compare.LesserEqual, DBConst.Date(data));
+                }
+                else
+                {
+                    sqlSelectQuery = sqlSelectQuery.WhereField(() => movimentacao.DataExtrato, movimentacao, Compare.LesserEqual, DBConst.Date(dataExtrato));
+                }
+
+                if (empresa != null)
+                {
+                    sqlSelectQuery = sqlSelectQuery
+                        .AndWhere(DBField.Field(() => movimentacao.Empresa.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(empresa.Id.ToInteger()));
+                }
+
+                if (tesouraria != null)
+                {
+                    sqlSelectQuery = sqlSelectQuery
+                        .AndWhere(DBField.Field(() => movimentacao.ContaBancaria.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(tesouraria.Id.ToInteger()));
+                }
+
+                if (conciliado.HasValue)
+                {
+                    sqlSelectQuery = sqlSelectQuery
+                        .AndWhere(DBField.Field(() => movimentacao.IsConciliado, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(conciliado.ToInteger()));
+                }
+
+                sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
+
+                string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
+
+                // The criteria fragment is appended after the date, company, account and reconciled
+                // filters, so it narrows them and cannot widen them.
+                string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
+                decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
+
+                return returnValue;
             }
-            else
-            {
-                sqlSelectQuery = sqlSelectQuery.WhereField(() => movimentacao.DataExtrato, movimentacao, Compare.LesserEqual, DBConst.Date(dataExtrato));
-            }
-
-            if (empresa != null)
-            {
-                sqlSelectQuery = sqlSelectQuery
-                    .AndWhere(DBField.Field(() => movimentacao.Empresa.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(empresa.Id.ToInteger()));
-            }
-
-            if (tesouraria != null)
-            {
-                sqlSelectQuery = sqlSelectQuery
-                    .AndWhere(DBField.Field(() => movimentacao.ContaBancaria.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(tesouraria.Id.ToInteger()));
-            }
-
-            if (conciliado.HasValue)
-            {
-                sqlSelectQuery = sqlSelectQuery
-                    .AndWhere(DBField.Field(() => movimentacao.IsConciliado, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(conciliado.ToInteger()));
-            }
-
-            sqlSelectQuery = DBInnerJoinResolver.Resolve(sqlSelectQuery, em.Configuration, criteria, movimentacao);
-
-            string sql = sqlSelectQuery.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            // The criteria fragment is appended after the date, company, account and reconciled
-            // filters, so it narrows them and cannot widen them.
-            string sql2 = sql + string.Format(" AND {0}", criteria.ToSqlString());
-            decimal returnValue = DataUtils.ExecuteScalar<decimal>(em, sql2);
-
-            return returnValue;
         }
 
         public static FinanceiroContaBancariaVO GetContaBancariaPixPadrao()
