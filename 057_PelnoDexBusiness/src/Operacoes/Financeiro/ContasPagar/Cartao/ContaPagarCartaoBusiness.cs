@@ -25,36 +25,37 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao {
         /// match.
         /// </summary>
         public static int GetMediaDiasVencidos(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoParcelaPagarVW documentoParcela = new DocumentoParcelaPagarVW();
+                DocumentoParcelaPagarVW documentoParcela = new DocumentoParcelaPagarVW();
 
-            // Averages the days from each installment's due date up to the database's current
-            // date, counting only installments due on or before today. For example, due dates 10
-            // and 4 days ago give (10 + 4) / 2 = 7. The due-date filter uses the application clock
-            // while DATEDIFF uses the database clock, so the two must agree for the average to
-            // stay non-negative.
-            DBSelectQuery select = DBQuery.Select()
-                .Avg(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()))
-                .From(documentoParcela)
-                .WhereField(() => documentoParcela.DataVencimento, Compare.LessEquals, DBConst.Date(DateTime.Now));
+                // Averages the days from each installment's due date up to the database's current
+                // date, counting only installments due on or before today. For example, due dates 10
+                // and 4 days ago give (10 + 4) / 2 = 7. The due-date filter uses the application clock
+                // while DATEDIFF uses the database clock, so the two must agree for the average to
+                // stay non-negative.
+                DBSelectQuery select = DBQuery.Select()
+                    .Avg(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()))
+                    .From(documentoParcela)
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.LessEquals, DBConst.Date(DateTime.Now));
 
-            // The resolver receives the criteria so that any tables the criteria refers to can be
-            // joined onto the select before the criteria text is appended.
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, documentoParcela);
+                // The resolver receives the criteria so that any tables the criteria refers to can be
+                // joined onto the select before the criteria text is appended.
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, documentoParcela);
 
-            // The criteria's SQL is appended as raw text after the built statement, with a leading
-            // " AND ". This needs the built select to end inside a WHERE clause, which the
-            // due-date filter provides. A criteria that renders empty would leave a dangling AND.
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                // The criteria's SQL is appended as raw text after the built statement, with a leading
+                // " AND ". This needs the built select to end inside a WHERE clause, which the
+                // due-date filter provides. A criteria that renders empty would leave a dangling AND.
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            DataTable dt = DataUtils.ExecuteSelectStatement(entityManager, sql);
+                DataTable dt = DataUtils.ExecuteSelectStatement(entityManager, sql);
 
-            // Rows[0][0] is the single AVG column. With no overdue installments matching, AVG
-            // returns NULL and the method reports 0. Otherwise the value is unboxed straight to
-            // int, so it only works while the database returns an integer type for the average of
-            // DATEDIFF.
-            return dt.Rows[0][0] == DBNull.Value ? 0 : (int)(dt.Rows[0][0]);
+                // Rows[0][0] is the single AVG column. With no overdue installments matching, AVG
+                // returns NULL and the method reports 0. Otherwise the value is unboxed straight to
+                // int, so it only works while the database returns an integer type for the average of
+                // DATEDIFF.
+                return dt.Rows[0][0] == DBNull.Value ? 0 : (int)(dt.Rows[0][0]);
+            }
         }
 
         /// <summary>
@@ -62,145 +63,148 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao {
         /// Installments due today are therefore included here and also in GetTotalVenceHoje.
         /// </summary>
         public static decimal GetTotalVencidas(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            // ISNULL(SUM(...), 0) makes an empty match return 0 rather than NULL, so
-            // ExecuteScalar<decimal> always has a value to convert. The contract join matches on
-            // both the contract id and the company id, because the contract key is composite.
-            // Without the company column, rows from other companies that share a contract id would
-            // be counted.
-            DBSelectQuery select = DBQuery.Select()
-                .Field(
-                    DBFunction.Function(Function.IsNull,
-                        DBAggregate.Aggregate(AggregateFunction.Sum,
-                            DBField.Field(() => documentoParcela.ValorCapitalTotal)),
-                    DBConst.Decimal(0)))
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                    .InnerJoin(documentoSituacao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoSituacao.Id),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
-                .WhereField(() => documentoParcela.DataVencimento, Compare.LessEquals, DBConst.Date(DateTime.Now))
-                .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                // ISNULL(SUM(...), 0) makes an empty match return 0 rather than NULL, so
+                // ExecuteScalar<decimal> always has a value to convert. The contract join matches on
+                // both the contract id and the company id, because the contract key is composite.
+                // Without the company column, rows from other companies that share a contract id would
+                // be counted.
+                DBSelectQuery select = DBQuery.Select()
+                    .Field(
+                        DBFunction.Function(Function.IsNull,
+                            DBAggregate.Aggregate(AggregateFunction.Sum,
+                                DBField.Field(() => documentoParcela.ValorCapitalTotal)),
+                        DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                        .InnerJoin(documentoSituacao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoSituacao.Id),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.LessEquals, DBConst.Date(DateTime.Now))
+                    .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            // The card view is passed as the root for resolving criteria joins, so the criteria's
-            // fields are expected to be reached from the card installment view.
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                // The card view is passed as the root for resolving criteria joins, so the criteria's
+                // fields are expected to be reached from the card installment view.
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
         /// Sums the capital of open card installments that are not yet due.
         /// </summary>
         public static decimal GetTotalAVencer(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            // Same as the overdue total, but only counts due dates strictly after today, so each
-            // open installment falls either here or in the overdue total, never both.
-            DBSelectQuery select = DBQuery.Select()
-                .Field(
-                    DBFunction.Function(Function.IsNull,
-                        DBAggregate.Aggregate(AggregateFunction.Sum,
-                            DBField.Field(() => documentoParcela.ValorCapitalTotal)),
-                    DBConst.Decimal(0)))
+                // Same as the overdue total, but only counts due dates strictly after today, so each
+                // open installment falls either here or in the overdue total, never both.
+                DBSelectQuery select = DBQuery.Select()
+                    .Field(
+                        DBFunction.Function(Function.IsNull,
+                            DBAggregate.Aggregate(AggregateFunction.Sum,
+                                DBField.Field(() => documentoParcela.ValorCapitalTotal)),
+                        DBConst.Decimal(0)))
 
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                    .InnerJoin(documentoSituacao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoSituacao.Id),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                        .InnerJoin(documentoSituacao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoSituacao.Id),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
 
-                .WhereField(() => documentoParcela.DataVencimento, Compare.Greater, DBConst.Date(DateTime.Now))
-                .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.Greater, DBConst.Date(DateTime.Now))
+                    .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
         /// Sums the capital of open card installments due exactly today.
         /// </summary>
         public static decimal GetTotalVenceHoje(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            // An equality match on the due date only catches rows whose stored date has no time
-            // part, because DBConst.Date(DateTime.Now) is compared as a value.
-            DBSelectQuery select = DBQuery.Select()
+                // An equality match on the due date only catches rows whose stored date has no time
+                // part, because DBConst.Date(DateTime.Now) is compared as a value.
+                DBSelectQuery select = DBQuery.Select()
 
-                .Field(
-                    DBFunction.Function(Function.IsNull,                        
-                        DBAggregate.Aggregate(AggregateFunction.Sum,
-                            DBField.Field(() => documentoParcela.ValorCapitalTotal)),
-                    DBConst.Decimal(0)))
+                    .Field(
+                        DBFunction.Function(Function.IsNull,                        
+                            DBAggregate.Aggregate(AggregateFunction.Sum,
+                                DBField.Field(() => documentoParcela.ValorCapitalTotal)),
+                        DBConst.Decimal(0)))
 
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                    .InnerJoin(documentoSituacao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoSituacao.Id),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                        .InnerJoin(documentoSituacao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoSituacao.Id),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
 
-                .WhereField(() => documentoParcela.DataVencimento, Compare.Equals, DBConst.Date(DateTime.Now))
-                .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.Equals, DBConst.Date(DateTime.Now))
+                    .AndWhere(() => documentoSituacao.Id, Compare.Equals, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
@@ -208,73 +212,75 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao {
         /// or due date.
         /// </summary>
         public static decimal GetTotal(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
 
-            DBSelectQuery select = DBQuery.Select()                
-                .Field(
-                    DBFunction.Function(Function.IsNull,
-                        DBAggregate.Aggregate(AggregateFunction.Sum,
-                            DBField.Field(() => documentoParcela.ValorCapitalTotal)),
-                    DBConst.Decimal(0)))
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
+                DBSelectQuery select = DBQuery.Select()                
+                    .Field(
+                        DBFunction.Function(Function.IsNull,
+                            DBAggregate.Aggregate(AggregateFunction.Sum,
+                                DBField.Field(() => documentoParcela.ValorCapitalTotal)),
+                        DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
             
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         public static decimal GetTotalRecebido(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
 
-            // Sums the amount already settled (ValorLiquidado) instead of the capital. The 0 = 0
-            // condition plays the same role as in GetTotal.
-            DBSelectQuery select = DBQuery.Select()
-                .Field(
-                    DBFunction.Function(Function.IsNull,
-                        DBAggregate.Aggregate(AggregateFunction.Sum,
-                            DBField.Field(() => documentoParcela.ValorLiquidado)),
-                    DBConst.Decimal(0)))
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
+                // Sums the amount already settled (ValorLiquidado) instead of the capital. The 0 = 0
+                // condition plays the same role as in GetTotal.
+                DBSelectQuery select = DBQuery.Select()
+                    .Field(
+                        DBFunction.Function(Function.IsNull,
+                            DBAggregate.Aggregate(AggregateFunction.Sum,
+                                DBField.Field(() => documentoParcela.ValorLiquidado)),
+                        DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
             
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
@@ -286,35 +292,36 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cartao {
         }
 
         public static decimal GetTotalMulta(DetachedCriteria criteria) {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity))) {
 
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                CartaoParcelaPagarVW cartao = new CartaoParcelaPagarVW();
 
-            // The selected value is SUM of a constant 0, so the result is 0 or NULL whenever rows
-            // match, and no fine amount is read from any column.
-            DBSelectQuery select = DBQuery.Select()
-                .Sum(DBConst.Double(0))
-                .From(documentoParcela)
-                    .InnerJoin(documentoContrato.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
-                            Compare.Equals,
-                            DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name)
-                        .On(DBField.Field(() => documentoParcela.Id),
-                            Compare.Equals,
-                            DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
+                // The selected value is SUM of a constant 0, so the result is 0 or NULL whenever rows
+                // match, and no fine amount is read from any column.
+                DBSelectQuery select = DBQuery.Select()
+                    .Sum(DBConst.Double(0))
+                    .From(documentoParcela)
+                        .InnerJoin(documentoContrato.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name),
+                                Compare.Equals,
+                                DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name)
+                            .On(DBField.Field(() => documentoParcela.Id),
+                                Compare.Equals,
+                                DBField.Field(() => cartao.DocumentoParcelaPagar.Id, cartao.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0));
             
-            select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
+                select = DBInnerJoinResolver.Resolve(select, entityManager.Configuration, criteria, cartao);
 
-            string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sql = select.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
