@@ -1188,9 +1188,13 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
         {
             // Only the bases are reset here, from the TotalLiquido of the last calculation, so the
             // net value the user typed is not used and the taxes are not recomputed on this blur.
-            this.txtProdutoBaseCalculoIssqn.SetTextValue(this.txtProdutoIssqn.GetEntity<EfdCstIssqnVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
-            this.txtProdutoBaseCalculoPis.SetTextValue(this.txtProdutoPis.GetEntity<EfdCstPisVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
-            this.txtProdutoBaseCalculoCofins.SetTextValue(this.txtProdutoCofins.GetEntity<EfdCstCofinsVO>().IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            // A CST that is not selected yet is treated as not taxed.
+            var cstIssqn = this.txtProdutoIssqn.GetEntity<EfdCstIssqnVO>();
+            var cstPis = this.txtProdutoPis.GetEntity<EfdCstPisVO>();
+            var cstCofins = this.txtProdutoCofins.GetEntity<EfdCstCofinsVO>();
+            this.txtProdutoBaseCalculoIssqn.SetTextValue(cstIssqn != null && cstIssqn.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            this.txtProdutoBaseCalculoPis.SetTextValue(cstPis != null && cstPis.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
+            this.txtProdutoBaseCalculoCofins.SetTextValue(cstCofins != null && cstCofins.IsTributada ? this.TributacaoArgs.TotalLiquido : 0);
         }
 
         private void txtProdutoOutrasDespesasPercentual_Blur(object sender, EventArgs e)
