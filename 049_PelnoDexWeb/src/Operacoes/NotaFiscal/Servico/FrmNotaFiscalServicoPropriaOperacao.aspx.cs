@@ -990,7 +990,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Servico
                 // only their keys.
                 this.NotaFiscalServicoPropria.Empresa = EntityUtils.FillEntity<EmpresaVO>(this.NotaFiscalServicoPropria.Empresa);
                 this.NotaFiscalServicoPropria.Operacao = EntityUtils.FillEntity<OperacaoVO>(this.NotaFiscalServicoPropria.Operacao);
-                this.NotaFiscalServicoPropria.Cfop = EntityUtils.FillEntity<EfdCfopVO>(this.NotaFiscalServicoPropria.Cfop);
+                this.NotaFiscalServicoPropria.Cfop = cfop;
                 this.NotaFiscalServicoPropria.Observacoes = txtObservacoes.Text;
                 // Marks the invoice as completed, and it is saved in a single operation together
                 // with the header fields re-read from the screen.
