@@ -95,6 +95,36 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ServicoDoFornecedorGuardaOPercentualDeDesconto()
+        {
+            var navegador = Iniciar(FORNECEDOR, "60", "1933", 803, out string pagina, out var cabecalho);
+
+            // 2 x 150,00 with 10% off
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmarProduto", new Dictionary<string, string>(Item(cabecalho, "5,00"))
+            {
+                ["txtProdutoDescontoPercentual"] = "10,00", ["txtProdutoDescontoValor"] = "30,00"
+            });
+
+            Assert.Equal(new object[] { 10m, 30m }, OperacoesPaginasTests.Consultar("SELECT DescontoPercentual, DescontoValor " +
+                "FROM TbOpr_NotaFiscalServicoFornecedorItem WHERE cPessoa = 60 AND Numero = 803").Single().Select(System.Convert.ToDecimal).Cast<object>());
+        }
+
+        [Fact]
+        public void NotaDeServicoDeFornecedorConcluidaComOCfopEscolhidoNoCabecalho()
+        {
+            OperacoesPaginasTests.Executar("INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (2933, 'AQUISICAO DE SERVICO TRIBUTADO PELO ISSQN', 1)");
+            var navegador = Iniciar(FORNECEDOR, "60", "1933", 804, out string pagina, out var cabecalho);
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmarProduto", Item(cabecalho, "5,00"));
+
+            // The header's CFOP, still open after the start, changed before the invoice is concluded
+            cabecalho["txtCfop"] = "2933";
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmar", cabecalho);
+
+            Assert.Contains("Nota de Serviço Fornecedor concluída com sucesso.", Regex.Unescape(navegador.Html));
+            Assert.Equal(2933m, System.Convert.ToDecimal(OperacoesPaginasTests.Consultar("SELECT cCfop FROM TbOpr_NotaFiscalServicoFornecedor WHERE cPessoa = 60 AND Numero = 804").Single()[0]));
+        }
+
+        [Fact]
         public void NotaDeServicoPropriaLancadaComServicoEConcluida()
         {
             var navegador = Iniciar(PROPRIA, "61", "5933", 811, out string pagina, out var cabecalho);
