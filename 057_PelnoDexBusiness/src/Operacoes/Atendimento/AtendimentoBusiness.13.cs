@@ -159,6 +159,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             else if (acrescimoValor == 0 && acrescimoPercentual > 0)
             {
                 acrescimoValor = FinancialsUtils.GetRealValue(valorLiquidoAtendimentoProduto, acrescimoPercentual);
+                acrescimoRestante = acrescimoValor;
             }
 
             using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
@@ -248,6 +249,7 @@ namespace PelnoDex.Business.Operacoes.Atendimento
             else if (acrescimoValor == 0 && acrescimoPercentual > 0)
             {
                 acrescimoValor = FinancialsUtils.GetRealValue(valorLiquidoServicoAtendimentoTemporario, acrescimoPercentual);
+                acrescimoRestante = acrescimoValor;
             }
 
             using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
