@@ -277,19 +277,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                     {
                         decimal descontoItem = 0;
 
-                        // With a zero discount, every item is still updated with 0, which clears
-                        // any earlier final discount.
-                        if (descontoValor != 0)
+                        // With a zero discount, or once the accumulated shares reach the requested
+                        // value, the item is still updated with 0, which clears any earlier final
+                        // discount.
+                        if (descontoValor != 0 && descontoAtendimentoItens < descontoValor)
                         {
-                            // Once the accumulated shares reach the requested value, the loop
-                            // stops. Items after that point are not passed to
-                            // AtualizarDescontoFinalItemAtendimento at all, so their discount is
-                            // left as it was.
-                            if (descontoAtendimentoItens >= descontoValor)
-                            {
-                                break;
-                            }
-
                             // Each share uses the same percentage applied to the item's net value.
                             // Summing the rounded shares is what produces the remainder handled
                             // below.

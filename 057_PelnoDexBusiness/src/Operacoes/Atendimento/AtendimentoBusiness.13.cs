@@ -62,26 +62,23 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         }
                         else if (descontoValor > valorServicoAtendimentoTemporarioTotal)
                         {
-                            // Once the shares handed out reach the target, the loop stops. Items
-                            // not yet visited keep their earlier discount, and they are neither
-                            // recalculated nor saved here.
-                            if (acumuladoDescontoServicoItens >= descontoValor)
+                            // Once the shares handed out reach the target, later items get no
+                            // discount but are still recalculated and saved.
+                            if (acumuladoDescontoServicoItens < descontoValor)
                             {
-                                break;
+                                descontoServicoItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, descontoPercentual);
                             }
 
-                            descontoServicoItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, descontoPercentual);
                             servicoItem.DescontoValor = descontoServicoItem;
                             acumuladoDescontoServicoItens += descontoServicoItem;
                         }
                         else
                         {
-                            if (acumuladoDescontoServicoItens >= descontoValor)
+                            if (acumuladoDescontoServicoItens < descontoValor)
                             {
-                                break;
+                                descontoServicoItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, descontoPercentual);
                             }
 
-                            descontoServicoItem = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, descontoPercentual);
                             servicoItem.DescontoValor = descontoServicoItem;
                             acumuladoDescontoServicoItens += descontoServicoItem;
                         }
@@ -174,13 +171,10 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                     {
                         decimal acrescimoProduto = 0;
 
-                        if (acrescimoValor != 0)
+                        // Once the shares reach the value, later items get no surcharge but are
+                        // still saved.
+                        if (acrescimoValor != 0 && acumuladoAcrescimoProdutos < acrescimoValor)
                         {
-                            if (acumuladoAcrescimoProdutos >= acrescimoValor)
-                            {
-                                break;
-                            }
-
                             // The share is based on the item's product-level net value only, so
                             // order-level values already on the item do not inflate its share.
                             acrescimoProduto = FinancialsUtils.GetRealValue(GetValorTotalProdutoLiquido(atendimentoItem), acrescimoPercentual);
@@ -276,12 +270,11 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                         }
                         else
                         {
-                            if (acumuladoAcrescimoItens >= acrescimoValor)
+                            if (acumuladoAcrescimoItens < acrescimoValor)
                             {
-                                break;
+                                acrescimo = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, acrescimoPercentual);
                             }
 
-                            acrescimo = FinancialsUtils.GetRealValue(servicoItem.ValorTotalLiquido, acrescimoPercentual);
                             servicoItem.AcrescimoValor = acrescimo;
                             acumuladoAcrescimoItens += acrescimo;
 
@@ -361,13 +354,8 @@ namespace PelnoDex.Business.Operacoes.Atendimento
                     {
                         decimal outrasDespesasProduto = 0;
 
-                        if (outrasDespesasValor != 0)
+                        if (outrasDespesasValor != 0 && acumuladoAcrescimoProdutos < outrasDespesasValor)
                         {
-                            if (acumuladoAcrescimoProdutos >= outrasDespesasValor)
-                            {
-                                break;
-                            }
-
                             outrasDespesasProduto = FinancialsUtils.GetRealValue(GetValorTotalProdutoLiquido(atendimentoItem), outrasDespesasPercentual);
                             acumuladoAcrescimoProdutos += outrasDespesasProduto;
                         }
