@@ -2321,7 +2321,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             string strScript = "";
 
             url = request.Url.Scheme + "://" + request.Url.Authority + ResolveUrl(url);
-            strScript += string.Format("addTabById('{3}', 'idClt{0}', '{1} [{0}]', '{2}&MenuId={0}&TabId={3}&PageId={4}', true);", id, titulo.Trim(), url, tabPanelPrincipalClientID, 0);
+            strScript += string.Format("addTabById('{3}', 'idClt{0}', '{1} [{0}]', '{2}&MenuId={0}&TabId={3}&PageId={4}', true);", id, HttpUtility.JavaScriptStringEncode(titulo.Trim()), url, tabPanelPrincipalClientID, 0);
             return strScript;
         }
 
@@ -2356,7 +2356,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                     string.Format(
                         "addTabById('{3}', 'idClt{0}', '{1} [{0}]', '{2}?Q=1{5}&MenuId={0}&TabId={3}&PageId={4}', true);",
                         menuVO.Id,
-                        string.Format("{0}", menuVO.DescricaoAba ?? menuVO.Descricao.Trim()),
+                        HttpUtility.JavaScriptStringEncode(string.Format("{0}", menuVO.DescricaoAba ?? menuVO.Descricao.Trim())),
                         url,
                         tabPanelPrincipalClientID,
                         menuVO.Page == null ? 0 : menuVO.Page.Id,
