@@ -238,6 +238,15 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ContagemDoColetorMc3190ERecusadaComSenhaErrada()
+        {
+            var contagem = Soap("MobileColetorService.asmx", "http://coletor.example/", "GravarDadosBalancoMc3190",
+                "<listaItensBalanco></listaItensBalanco><estoqueBalancoId>1</estoqueBalancoId><isContagemManual>false</isContagemManual>", "senha-errada");
+
+            Assert.Equal("Houve falha na autenticação do uso do serviço web", Erro(contagem));
+        }
+
+        [Fact]
         public void RotasDeGridDaApiDevolvemSuasLinhas()
         {
             // As the grids post them: the entity, its columns' access paths, the page and no filter.
