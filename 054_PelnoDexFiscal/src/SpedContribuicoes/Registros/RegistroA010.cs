@@ -15,9 +15,9 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
 		}
 
 		/// <summary>
-		/// Optional, but exactly 14 digits when filled.
+		/// Fourteen digits at exact width; the field is mandatory.
 		/// </summary>
-		[CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = false, Descricao = "Número de inscrição do contabilista no Conselho Regional de Contabilidade")]
+		[CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = true, Descricao = "Número de inscrição do estabelecimento no CNPJ")]
 		public string CNPJ { get; set; }
 
 		[CampoSped]
