@@ -44,9 +44,9 @@ namespace PelnoDex.Fiscal.SpedContribuicoes.Registros
         }
 
         /// <summary>
-        /// Campo 02 - CNPJ - Número de inscrição no Conselho Regional de Contabilidade 
+        /// Campo 02 - CNPJ - Número de inscrição do estabelecimento no CNPJ
         /// </summary>
-        [CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = false, Descricao = "Número de inscrição do contabilista no Conselho Regional de Contabilidade")]
+        [CampoSped(Tamanho = 14, Tipo = TipoCampo.Numerico, PreencherQuantidadeExata = true, Obrigatorio = true, Descricao = "Número de inscrição do estabelecimento no CNPJ")]
         public string CNPJ { get; set; }
 
         /// <summary>
