@@ -98,6 +98,8 @@ namespace PelnoDex.Fiscal.SpedFiscal
 
         public void CreateFileStream()
         {
+            Contador9900.Clear();
+            ContadorPorBloco.Clear();
             if (!Directory.Exists(Pasta))
             {
                 Directory.CreateDirectory(Pasta);
@@ -301,6 +303,7 @@ namespace PelnoDex.Fiscal.SpedFiscal
             // after every other record, so 9990 and 9999 are added by hand.
             if (type == typeof(Registro9900))
             {
+                ((dynamic)registroList).Clear();
                 foreach (var regSped in Contador9900)
                 {
                     var registro = new Registro9900();
