@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using Veltatec.NFe.Business.BusinessArgs;
+using Veltatec.NFe.Business.BusinessArgs.InfNFeTotalIcms;
 using Veltatec.NFe.Client.Helpers;
 using Veltatec.NFe.Client.Servicos;
 using Veltatec.NFe.Model.Enums;
@@ -101,6 +102,19 @@ namespace Veltatec.NFe.Tests
         private Client.Results.NFeAutorizacaoResult Autorizar(string chNFe, string xml)
         {
             return service.AutorizarNFe(new EnviarNFeArgs { Modelo = "55", Serie = "1", Numero = chNFe.Substring(25, 9), Chave = chNFe, XmlNFe = xml }, fixture.Certificado);
+        }
+
+        [Fact]
+        public void ItemMonofasico620_TotalLevaOIbsECbsRetidosSobreAQuantidadeDoIcms61()
+        {
+            var det = new InfNFeDetArgs { NumeroItem = "1" };
+            det.Impostos.AddIcms(new IcmsArgs { orig = "0", cst = "61", qBCMonoRet = 100, adRemICMSRet = 1.2m });
+            det.Impostos.AddIbsCbs(new IbsCbsArgs { cst = "620", cClassTrib = "620004", pIBSUF = 0.1m, pCBS = 0.9m });
+
+            var total = new List<InfNFeDetArgs> { det }.CreateTotalIbsCbsArgsFromDetArgsList();
+
+            Assert.Equal(0.10m, total.gMono.vIBSMonoRet);
+            Assert.Equal(0.90m, total.gMono.vCBSMonoRet);
         }
 
         [Fact]
