@@ -620,6 +620,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gas {
                 windowProduto.Hide();
                 throw new Exception("É necessário selecionar uma linha do grid!");
             }
+            ControlUtils.LimpaTodosOsCamposNoContainer(windowProduto);
 
             var vo = new NotaFiscalGasProdutoItemVO();
             // The item is loaded by the grid's record id, and its key is kept so a later confirm
