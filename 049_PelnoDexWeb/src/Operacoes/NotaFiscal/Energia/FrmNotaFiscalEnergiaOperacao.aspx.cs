@@ -790,6 +790,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Energia
                 this.windowProduto.Hide();
                 throw new Exception("É necessário selecionar uma linha do grid!");
             }
+            ControlUtils.LimpaTodosOsCamposNoContainer(windowProduto);
 
             NotaFiscalEnergiaProdutoItemVO notaFiscalItem = new NotaFiscalEnergiaProdutoItemVO();
             notaFiscalItem = EntityUtils.GetEntityByCriteria(notaFiscalItem, ExpressionList.New(
