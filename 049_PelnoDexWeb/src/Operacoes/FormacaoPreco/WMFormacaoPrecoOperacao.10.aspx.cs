@@ -119,9 +119,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                     formacaoPreco.DescontoValorEntradaValor = result.ImpostoDescontosValor;
                     formacaoPreco.AliquotaIcmsEntradaValor = result.ImpostoIcmsValor;
                     formacaoPreco.IcmsDesoneradoEntradaValor = result.ImpostoIcmsDesoneradoValor;
-                    // The ST credit value is filled from the ICMS-ST result value, the same value
-                    // stored in the ICMS-ST field below.
-                    formacaoPreco.AliquotaIcmsStCreditoEntradaValor = result.ImpostoIcmsStValor;
+                    formacaoPreco.AliquotaIcmsStCreditoEntradaValor = result.ImpostoCreditoIcmsStValor;
                     formacaoPreco.AliquotaReducaoIcmsEntradaValor = result.ImpostoReducaoIcmsValor;
                     formacaoPreco.AliquotaReducaoIcmsStEntradaValor = result.ImpostoReducaoIcmsStValor;
                     formacaoPreco.AliquotaIcmsStEntradaValor = result.ImpostoIcmsStValor;
