@@ -107,8 +107,8 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                 )
             );
 
-            // This stays null when table 2 does not exist or has no price for the origin item's
-            // package. Note that it is keyed by the origin package, not by the selected one.
+            // This stays null when table 2 does not exist or has no price for the selected
+            // package.
             FormacaoPrecoVO formacaoPrecoDois = null;
             if(tabelaPrecoDois != null)
             {
@@ -119,7 +119,7 @@ namespace PelnoDex.Web.Operacoes.FormacaoPreco
                     ),
                     DetachedCriteria.New(
                         () => formacaoPrecoDois.TabelaPreco.Id == tabelaPrecoDois.Id,
-                        () => formacaoPrecoDois.ProdutoEmbalagem.Id == formacaoPrecoItemOrigem.ProdutoEmbalagem.Id
+                        () => formacaoPrecoDois.ProdutoEmbalagem.Id == embalagemSelecionada.Id
                     )
                 );
             }
