@@ -139,8 +139,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                         formacaoPreco.DescontoValorEntradaValor = tributacaoResult.ImpostoDescontosValor;
                         formacaoPreco.AliquotaIcmsEntradaValor = tributacaoResult.ImpostoIcmsValor;
                         formacaoPreco.IcmsDesoneradoEntradaValor = tributacaoResult.ImpostoIcmsDesoneradoValor;
-                        // Receives the same result value as AliquotaIcmsStEntradaValor below.
-                        formacaoPreco.AliquotaIcmsStCreditoEntradaValor = tributacaoResult.ImpostoIcmsStValor;
+                        formacaoPreco.AliquotaIcmsStCreditoEntradaValor = tributacaoResult.ImpostoCreditoIcmsStValor;
                         formacaoPreco.AliquotaReducaoIcmsEntradaValor = tributacaoResult.ImpostoReducaoIcmsValor;
                         formacaoPreco.AliquotaReducaoIcmsStEntradaValor = tributacaoResult.ImpostoReducaoIcmsStValor;
                         formacaoPreco.AliquotaIcmsStEntradaValor = tributacaoResult.ImpostoIcmsStValor;
