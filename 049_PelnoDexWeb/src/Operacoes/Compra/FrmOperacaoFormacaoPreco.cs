@@ -99,7 +99,7 @@ namespace PelnoDex.Web.Operacoes.Compra
             tabelaPrecoDois = tabelaPrecoDois.GetEntityByCriteria(ExpressionList.New(() => tabelaPrecoDois.Id),
             DetachedCriteria.New(() => tabelaPrecoDois.Id == 2));
 
-            // This stays null when table 2 does not exist or has no price for the bought package.
+            // This stays null when table 2 does not exist or has no price for the selected package.
             FormacaoPrecoVO formacaoPrecoDois = null;
 
             if (tabelaPrecoDois != null)
@@ -107,7 +107,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 formacaoPrecoDois = new FormacaoPrecoVO();
                 formacaoPrecoDois = formacaoPrecoDois.GetEntityByCriteria(ExpressionList.New(() => formacaoPrecoDois.PrecoVenda),
                 DetachedCriteria.New(() => formacaoPrecoDois.TabelaPreco.Id == tabelaPrecoDois.Id,
-                                     () => formacaoPrecoDois.ProdutoEmbalagem.Id == compraNaoFiscalItem.ProdutoEmbalagem.Id));
+                                     () => formacaoPrecoDois.ProdutoEmbalagem.Id == embalagemSelecionada.Id));
             }
 
             if (formacaoPrecoAnterior != null)
