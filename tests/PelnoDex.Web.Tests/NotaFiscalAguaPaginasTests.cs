@@ -29,6 +29,7 @@ namespace PelnoDex.Web.Tests
                 "INSERT IGNORE INTO TbCad_PessoaJuridica (cPessoa) VALUES (62)",
                 "INSERT IGNORE INTO TbCad_NotaFiscalModelo (cNotaFiscalModelo, Descricao) VALUES ('29', 'NOTA FISCAL DE FORNECIMENTO DE AGUA CANALIZADA')",
                 "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (1556, 'COMPRA DE MATERIAL PARA USO OU CONSUMO', 1)",
+                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada, IsForaUF) VALUES (2556, 'COMPRA DE MATERIAL PARA USO OU CONSUMO', 1, 1)",
                 "INSERT IGNORE INTO TbCad_CodigoConsumoAgua (cCodigoConsumoAgua, Descricao) VALUES (62, 'COMERCIAL')",
                 "INSERT IGNORE INTO TbCad_ProdutoUnidade (cProdutoUnidade, Sigla, Descricao) VALUES (62, 'M3', 'METRO CUBICO')",
                 "INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('090', '2026-01-01', 0)",
@@ -77,6 +78,31 @@ namespace PelnoDex.Web.Tests
             OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmar", cabecalho);
             Assert.Contains("Nota de Água concluída com sucesso.", Regex.Unescape(navegador.Html));
             Assert.Equal(new object[] { 3m, 85m, 85m }, Nota(831));
+        }
+
+        /// <summary>10 cubic metres at 8,50 confirmed in the item window.</summary>
+        private static void ConfirmarConsumo(Navegador navegador, string pagina, Dictionary<string, string> cabecalho)
+        {
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmarProduto", new Dictionary<string, string>(cabecalho)
+            {
+                ["txtProdutoAgua"] = "62", ["txtProdutoCfop"] = "1556", ["txtProdutoUnidade"] = "62", ["txtProdutoQuantidade"] = "10", ["txtProdutoPreco"] = "8,50",
+                ["txtProdutoPrecoLiquido"] = "85,00", ["txtProdutoIcms"] = "090", ["txtProdutoPis"] = "50", ["txtProdutoCofins"] = "50"
+            });
+            Assert.Equal(HttpStatusCode.OK, navegador.Status);
+        }
+
+        [Fact]
+        public void ContaDeAguaConcluidaComOCfopMudadoNoCabecalho()
+        {
+            var navegador = Iniciar(833, "62", out string pagina, out var cabecalho);
+            ConfirmarConsumo(navegador, pagina, cabecalho);
+
+            // the CFOP, still editable once the bill is started, changed before concluding
+            cabecalho["txtCfop"] = "2556";
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmar", cabecalho);
+
+            Assert.Contains("Nota de Água concluída com sucesso.", Regex.Unescape(navegador.Html));
+            Assert.Equal(2556m, System.Convert.ToDecimal(OperacoesPaginasTests.Consultar("SELECT cCfop FROM TbOpr_NotaFiscalAgua WHERE cPessoa = 62 AND Numero = 833").Single()[0]));
         }
 
         [Fact]
