@@ -268,6 +268,21 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void DevolucaoComItemConfirmadoGuardaQuemALancou()
+        {
+            InserirNotaFornecedor(1236, "41261111222333000181550010000012361000012363");
+            var navegador = Devolver(1236, out string pagina);
+
+            ConfirmarItem(navegador, pagina, "1");
+
+            // The return's totals are updated; the user and date of its opening stay
+            var devolucao = OperacoesPaginasTests.Consultar("SELECT QuantidadeTotalDevolvida, cUsuarioUltimaAlteracao, DataUltimaAlteracao FROM TbOpr_NotaFiscalFornecedorDevolucao WHERE Numero = 1236").Single();
+            Assert.Equal(1m, Convert.ToDecimal(devolucao[0]));
+            Assert.Equal("1", Convert.ToString(devolucao[1]));
+            Assert.True(Convert.ToDateTime(devolucao[2]).Year > 2000, "DataUltimaAlteracao kept: " + devolucao[2]);
+        }
+
+        [Fact]
         public void DevolucaoDeMaisQueORestanteERecusada()
         {
             InserirNotaFornecedor(1235, "41261111222333000181550010000012351000012358");
