@@ -34,6 +34,10 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
             // Only the type of this empty instance matters to GetEntities; none of its values are
             // used.
             PreVendaItemDto dto = new PreVendaItemDto();
+
+            if (preVendaIds.Count == 0)
+                return new PreVendaItemDto[] { };
+
             // The ids are joined into the IN list as text, for example 10 and 12 become "10,12".
             var sql = $@"
                 SELECT
@@ -70,6 +74,10 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
         public IList<PreVendaFaturamentoDto> PreVendasFaturamentosDto(IList<double> preVendaIds)
         {
             PreVendaFaturamentoDto dto = new PreVendaFaturamentoDto();
+
+            if (preVendaIds.Count == 0)
+                return new PreVendaFaturamentoDto[] { };
+
             // Payment-type flags from the view are exposed as the Is... properties. IsCredito on
             // the view maps to IsCartaoCredito, apart from Credito, which maps to IsCredito.
             var sql = $@"
@@ -315,6 +323,9 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
             var ids = preVendas.Select(x => x.Id).ToList();
             PreVenda model = new PreVenda();
 
+            if (ids.Count == 0)
+                return new double[] { };
+
             string query = $@"SELECT DISTINCT P.cCliente AS ClienteId FROM {VW_PRE_VENDA_PDV} P WHERE P.cAtendimento IN ({string.Join(",", ids)})";
             var results = this.GetEntities<PreVenda>(model, query);
 
@@ -322,9 +333,8 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
             if (!results.Any())
                 return new double[] { };
 
-            // Every matched row is expected to carry a customer; a null ClienteId makes .Value
-            // throw.
-            return results.Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
+            // Rows without a customer (a null ClienteId) are skipped.
+            return results.Where(preVenda => preVenda.ClienteId.HasValue).Select(preVenda => (double)preVenda.ClienteId.Value).ToList();
         }
 
         /// <summary>
@@ -335,6 +345,9 @@ namespace PelnoDex.PDV.Web.Repositories.Safe
         {
             var ids = preVendas.Select(x => x.Id).ToList();
             PreVendaItem model = new PreVendaItem();
+
+            if (ids.Count == 0)
+                return new double[] { };
 
             string query = $@"SELECT DISTINCT I.cProduto AS ProdutoId FROM {VW_PRE_VENDA_ITEM_PDV} I WHERE I.cAtendimento IN ({string.Join(",", ids)})";
             var results = this.GetEntities<PreVendaItem>(model, query);
