@@ -106,9 +106,9 @@ namespace PelnoDex.PDV.Web.Importer
                         osSafe.HoraConfirmacaoPreVenda = venda.DataHora.FormatTime("HH:mm");
                         osSafe.Total = venda.ValorTotal;
 
-                        // Observacoes is trimmed with no null check, so the terminal must always
-                        // send a string, even an empty one.
-                        string observacao = venda.Observacoes.Trim();
+                        // Observacoes is trimmed when present, so a sale without observations
+                        // keeps none on the order.
+                        string observacao = venda.Observacoes?.Trim();
                         // A cancelled sale, whether plain or accumulated, still goes through the
                         // payment loop below; only the order's total is set to 0, status "C" is
                         // given and the reason is added to the notes.
