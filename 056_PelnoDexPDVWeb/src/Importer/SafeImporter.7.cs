@@ -185,9 +185,9 @@ namespace PelnoDex.PDV.Web.Importer
                                 valor = pagamento.ValorIntegral;
                             }
 
-                            // The payment's own customer wins over the sale's; if neither is set,
-                            // .Value throws and the whole import is rolled back.
-                            double clienteId = (pagamento.Cliente?.Id ?? venda.Cliente.Id).Value;
+                            // The payment's own customer wins. If it has none, the order's customer
+                            // is used.
+                            double clienteId = (double)(pagamento.Cliente?.Id ?? osSafe.Cliente);
 
                             string historico;
 
