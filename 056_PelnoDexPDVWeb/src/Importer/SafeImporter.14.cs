@@ -374,9 +374,10 @@ namespace PelnoDex.PDV.Web.Importer
                     throw new InvalidOperationException(INFORMACAO_INVALIDA_EXPORTACAO);
                 }
 
-                // The CPF/CNPJ on a delivery payload is always replaced by a generated value
-                // before it is used. Any document sent by the caller is dropped.
-                atendimentoIdentificaConsumidor.CpfCnpj = DocumentoUtils.GerarCpf(null);
+                // A delivery payload without a CPF/CNPJ gets a generated one before it is used.
+                // A document sent by the caller is kept.
+                if (string.IsNullOrEmpty(atendimentoIdentificaConsumidor.CpfCnpj))
+                    atendimentoIdentificaConsumidor.CpfCnpj = DocumentoUtils.GerarCpf(null);
 
                 using (var em = SafeEntityUtils.CreateEntityManager(empresaId))
                 {
