@@ -185,6 +185,17 @@ namespace PelnoDex.PDV.Web.Tests
         }
 
         [Fact]
+        public void Gourmet_AnOrderTheErpLacksIsNotCancelled()
+        {
+            site.Execute("INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
+                $"VALUES (176, {SiteFixture.EmpresaId}, 1, 1, 1, '2026-12-01 12:00', 1, 0, 0)");
+
+            var result = Call(site, "CancelarAtendimentoGourmetPedido", ("atendimentoId", "176"), ("atendimentoMesaPedidoId", "999"), ("operadorId", "6"));
+
+            Assert.Contains("Pedido '999' (Atendimento: 176) inválido no Sistema Gestor.", Field(result, "Erro"));
+        }
+
+        [Fact]
         public void PreSaleCancellation_CancelsThePreSaleAndItsAttendance()
         {
             site.Execute("INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
