@@ -196,6 +196,23 @@ namespace PelnoDex.PDV.Web.Tests
         }
 
         [Fact]
+        public void Gourmet_ACustomersOpenAttendanceWithoutComandaIsFound()
+        {
+            site.Execute("INSERT INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa, DataInclusao) VALUES (175, 'Ana Lima', '52998224725', 'F', '2026-01-01')",
+                "INSERT INTO TbCad_Cliente (cCliente, cPessoa) VALUES (175, 175)",
+                "INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
+                $"VALUES (175, {SiteFixture.EmpresaId}, 1, 1, 175, '2026-12-01 12:00', 1, 0, 0)");
+
+            var result = Call(site, "ChecarSeExisteAtendimentoGourmetPorCpfCnp", ("cpfCnpj", "52998224725"));
+
+            Assert.True(string.IsNullOrEmpty(Field(result, "Erro")), Field(result, "Erro"));
+            var checagem = PelnoDex.PDV.Web.Utils.IntegratorUtils.Decompress<PelnoDex.PDV.Model.Models.Operacoes.Atendimento.AtendimentoMesaChecagemCpfCnpjResult>(
+                Convert.FromBase64String(Field(result, "Result")));
+            Assert.True(checagem.IsExiste);
+            Assert.Contains("atendimento '175'", checagem.Mensagem);
+        }
+
+        [Fact]
         public void PreSaleCancellation_CancelsThePreSaleAndItsAttendance()
         {
             site.Execute("INSERT INTO TbOpr_Atendimento (cAtendimento, cEmpresa, cOperacao, cVendedor, cCliente, DataHora, Estado, OrdemServicoEstado, Tipo) " +
