@@ -97,7 +97,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
             {
                 LoadOperacao();
 
-                if (OperacaoFaturamentoReceberBusiness.HasFaturamentoConfirmado(Operacao))
+                if (OperacaoFaturamentoReceberBusiness.HasFaturamentoGerado(Operacao))
                 {
                     this.btnConfirmar.Visible = false;
                 }
@@ -274,7 +274,7 @@ namespace PelnoDex.Web.Operacoes.FaturamentoReceber
                 // This check runs inside the same transaction that will do the posting, not only
                 // at page load. Hiding btnConfirmar in Page_Load does not stop a second submission
                 // from another window or a stale page.
-                if (OperacaoFaturamentoReceberBusiness.HasFaturamentoConfirmado(em, Operacao))
+                if (OperacaoFaturamentoReceberBusiness.HasFaturamentoGerado(em, Operacao))
                 {
                     throw new Exception("Não é possível faturar uma operação ja faturada.");
                 }
