@@ -175,6 +175,31 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void PixEnteredCountsInTheTotalEntered()
+        {
+            var operacao = LancarDuplicatas(300m, ComId(new FinanceiroCentroCustoVO(), 90));
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                em.Save(new OperacaoFaturamentoPagarVO
+                {
+                    Operacao = operacao,
+                    FormaPagamento = EntityUtils.GetEntityByKeys<FinanceiroFormaPagamentoVO>(new FinanceiroFormaPagamentoVO(), "90"),
+                    CentroCusto = ComId(new FinanceiroCentroCustoVO(), 90),
+                    QtdParcelas = 1,
+                    ValorPago = 50m,
+                    ValorFatura = 50m,
+                    Emissao = new DateTime(2026, 12, 1),
+                    Tipo = FaturamentoTipoEnum.Pix
+                });
+                em.CommitTransaction();
+            }
+
+            // 300.00 in duplicates and 50.00 in Pix
+            Assert.Equal(350m, OperacaoFaturamentoPagarBusiness.GetTotalLancado(operacao));
+        }
+
+        [Fact]
         public void BillingWithoutCostCentreIsRefusedAndWritesNoPayable()
         {
             var operacao = LancarDuplicatas(300m, null);
