@@ -237,6 +237,10 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
         {
             ControlUtils.LimpaTodosOsCamposNoContainer(windowBico);
             hiddenBicoPrimaryKey.StatelessValue = "";
+            txtBico.Disabled = false;
+            btnConfirmarBico.Hidden = false;
+            btnCancelarBico.Hidden = false;
+            btnVoltarBico.Hidden = true;
             windowBico.Show();
         }
 
@@ -337,6 +341,10 @@ namespace PelnoDex.Web.Operacoes.PostoCombustivel
             if (postoCombustivelLmcBico.Cnpj != null)
             { txtBicoCnpj.SetTextValue(postoCombustivelLmcBico.Cnpj, false); }
 
+            txtBico.Disabled = false;
+            btnConfirmarBico.Hidden = false;
+            btnCancelarBico.Hidden = false;
+            btnVoltarBico.Hidden = true;
             windowBico.Show();
             ExtHelper.SetFocus(txtBico);
         }
