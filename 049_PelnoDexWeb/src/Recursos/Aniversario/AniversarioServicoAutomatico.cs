@@ -107,7 +107,7 @@ namespace PelnoDex.Web.Recursos.Aniversario
                     // Stops the loop when the field is cleared or this thread was marked to abort.
                     // Parar sets Thread to null, and Executar replaces it, so an old loop can end
                     // on either check.
-                    if (Thread == null || (Thread.IsAbort && Thread.Thread.IsAlive))
+                    if (Thread == null || Thread.Thread != System.Threading.Thread.CurrentThread || (Thread.IsAbort && Thread.Thread.IsAlive))
                         break;
 
                     //Carregar configuração
