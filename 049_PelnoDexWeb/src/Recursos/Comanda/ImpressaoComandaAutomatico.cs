@@ -79,7 +79,7 @@ namespace PelnoDex.Web.Recursos.Comanda
                 EmpresaVO empresa = null;
                 try
                 {
-                    if (Thread == null || (Thread.IsAbort && Thread.Thread.IsAlive))
+                    if (Thread == null || Thread.Thread != System.Threading.Thread.CurrentThread || (Thread.IsAbort && Thread.Thread.IsAlive))
                         break;
 
                     var servicoVO = new ImpressaoComandaAutomaticoVO();
