@@ -91,7 +91,7 @@ namespace PelnoDex.Web.Recursos.ContasReceber
             {
                 try
                 {
-                    if (Thread == null || (Thread.IsAbort && Thread.Thread.IsAlive))
+                    if (Thread == null || Thread.Thread != System.Threading.Thread.CurrentThread || (Thread.IsAbort && Thread.Thread.IsAlive))
                         break;
 
                     var servicoVO = new ContasReceberVenceHojeServicoAutomaticoVO();
