@@ -101,9 +101,9 @@ namespace PelnoDex.Web.Recursos.Promocao
                
                 try
                 {
-                    // The worker quits once its field is cleared or its abort flag is set, which
-                    // lets Executar and Parar end it between rounds.
-                    if (Thread == null || (Thread.IsAbort && Thread.Thread.IsAlive))
+                    // The worker quits once its field is cleared, points to another worker or its abort
+                    // flag is set, which lets Executar and Parar end it between rounds.
+                    if (Thread == null || Thread.Thread != System.Threading.Thread.CurrentThread || (Thread.IsAbort && Thread.Thread.IsAlive))
                     {
                         return;
                     }
