@@ -102,8 +102,9 @@ namespace PelnoDex.Web.Recursos.EnvioRalbeto
             {
                 try
                 {
-                    // && binds before ||, so this reads Thread == null || (IsAbort && IsAlive).
-                    if (Thread == null || Thread.IsAbort && Thread.Thread.IsAlive)
+                    // && binds before ||, so this reads Thread == null || (IsAbort && IsAlive); a worker
+                    // that is no longer the current one also returns.
+                    if (Thread == null || Thread.IsAbort && Thread.Thread.IsAlive || Thread.Thread != System.Threading.Thread.CurrentThread)
                     {
                         return;
                     }
