@@ -195,9 +195,9 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             {
                 while (true)
                 {
-                    // This is a cooperative stop. The worker exits when its handle was cleared or
-                    // flagged for abort, and it checks once per pass.
-                    if (ThreadBuscaPrecoConexao == null || (ThreadBuscaPrecoConexao.IsAbort && ThreadBuscaPrecoConexao.Thread.IsAlive))
+                    // This is a cooperative stop. The worker exits when its handle was cleared,
+                    // replaced or flagged for abort, and it checks once per pass.
+                    if (ThreadBuscaPrecoConexao == null || ThreadBuscaPrecoConexao.Thread != Thread.CurrentThread || (ThreadBuscaPrecoConexao.IsAbort && ThreadBuscaPrecoConexao.Thread.IsAlive))
                     {
                         return;
                     }
@@ -278,7 +278,7 @@ namespace PelnoDex.Web.Recursos.BuscaPrecoGertec
             {
                 while (true)
                 {
-                    if (ThreadBuscaPrecoEan == null || (ThreadBuscaPrecoEan.IsAbort && ThreadBuscaPrecoEan.Thread.IsAlive))
+                    if (ThreadBuscaPrecoEan == null || ThreadBuscaPrecoEan.Thread != Thread.CurrentThread || (ThreadBuscaPrecoEan.IsAbort && ThreadBuscaPrecoEan.Thread.IsAlive))
                     {
                         return;
                     }
