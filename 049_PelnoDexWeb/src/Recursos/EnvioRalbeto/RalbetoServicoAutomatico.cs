@@ -127,9 +127,9 @@ namespace PelnoDex.Web.Recursos.EnvioRalbeto
                 }
                 catch (Exception ex)
                 {
-                    // An exception skips the sleep, so a steady failure retries at once and logs
-                    // on every pass.
+                    // On an exception, waits 30 seconds before trying again.
                     VeltatecServiceBusiness.SaveErrorLog(null,  this.CodigoEnum, ex.Message);
+                    System.Threading.Thread.Sleep(30000);
                 }
             }
         }
