@@ -121,9 +121,10 @@ namespace PelnoDex.Web.Recursos.Backup
                 }
                 catch (Exception exception)
                 {
-                    // Exceptions are logged and the loop carries on, so one failed pass does not
-                    // end the service.
+                    // Exceptions are logged and the loop carries on after the same pause, so one
+                    // failed pass does not end the service.
                     VeltatecServiceBusiness.SaveErrorLog(null, this.CodigoEnum, exception.Message);
+                    System.Threading.Thread.Sleep(1000 * (delay > 0 ? delay : 1));
                 }
             }
         }
