@@ -14,10 +14,10 @@ namespace PelnoDex.Web.UI.Entity.Controls.Relatorio
 
         public override FormatBase Clone()
         {
-            // Only Format is copied, so a clone has NullValue null and will print nothing for
-            // missing data.
+            // Format and NullValue are copied, so a clone prints the same text for missing data.
             var cf = new CustomNullFormat();
             cf.Format = base.Format;
+            cf.NullValue = NullValue;
             return cf;
         }
         
