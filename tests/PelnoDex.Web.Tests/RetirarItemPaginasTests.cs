@@ -219,6 +219,34 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void MovimentacaoDePessoaSemCadastroDeClienteMostraSoOsItensDela()
+        {
+            // EVA has items to withdraw but no customer register; IVO, another person, has his own
+            // (each entered in a withdrawal operation of the user).
+            Executar("INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (15, 'EVA SEM CADASTRO', '71428793860', 'F'), (16, 'IVO OUTRO', '86288366757', 'F')",
+                "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (15), (16)",
+                "DELETE FROM TbCad_Cliente WHERE cPessoa = 15",
+                "DELETE FROM TbOpr_RetirarOperacaoItem WHERE cPessoa IN (15, 16)",
+                "DELETE FROM TbOpr_RetirarOperacao WHERE cPessoa IN (15, 16)",
+                "INSERT IGNORE INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (9501, 1, 1, 'RETIRADA', NOW(), CURTIME())",
+                "INSERT INTO TbOpr_RetirarOperacao (cRetirarOperacao, cEmpresa, cPessoa, cOperacao, Data, cUsuario, Estado, IsConfirmado) VALUES (9501, 1, 15, 9501, NOW(), 1, 0, 0), (9502, 1, 16, 9501, NOW(), 1, 0, 0)",
+                "INSERT INTO TbOpr_RetirarOperacaoItem (cRetirarOperacaoItem, cEmpresa, cPessoa, cRetirarOperacao, cProdutoEmbalagem, Quantidade, Estado, IsCredito) VALUES (9501, 1, 15, 9501, 200, 4, 0, 1), (9502, 1, 16, 9502, 200, 7, 0, 1)");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+
+            // EVA's detailed movements, from the list: her entry of four, not IVO's seven
+            string lista = Lista();
+            navegador.Abrir(lista);
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuDetalharMovimentacao"), PaginaCadastro.Selecionar(navegador, "EVA SEM CADASTRO"));
+            var detalhe = Regex.Match(navegador.Html, "(/Operacoes/RetirarItem/FrmRetirarItemDetalhe\\.aspx[^'\"]*)");
+            Assert.True(detalhe.Success, navegador.Scripts + PaginaCadastro.Falha(navegador));
+            navegador.Abrir(WebUtility.HtmlDecode(detalhe.Groups[1].Value));
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            string linhas = Regex.Unescape(navegador.Html);
+            Assert.Contains("'color: blue; float: right; font-weight:bold;'>4,00</div></span>'", linhas);
+            Assert.DoesNotContain("'color: blue; float: right; font-weight:bold;'>7,00</div></span>'", linhas);
+        }
+
+        [Fact]
         public void RetirarMaisQueORestanteERecusado()
         {
             var navegador = RetiradaDaVenda(12, 14, "DORA RETIRA", out string operacao);
