@@ -26,28 +26,30 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static Int32 GetMediaDiasVencidos(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoParcelaPagarVW documentoParcela = new DocumentoParcelaPagarVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoParcelaPagarVW documentoParcela = new DocumentoParcelaPagarVW();
 
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Avg(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()))
-                .From(documentoParcela)
-                .WhereField(() => documentoParcela.DataVencimento, Compare.Less, DBConst.Date(DateTime.Now));
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Avg(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()))
+                    .From(documentoParcela)
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.Less, DBConst.Date(DateTime.Now));
 
-            // The resolver adds whatever joins the criteria's properties need, rooted at the
-            // entity passed in. The criteria may only reference paths reachable from that entity.
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, documentoParcela);
+                // The resolver adds whatever joins the criteria's properties need, rooted at the
+                // entity passed in. The criteria may only reference paths reachable from that entity.
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, documentoParcela);
 
-            // The criteria SQL is appended after a literal " AND", so the built query must already
-            // end inside a WHERE clause. The criteria must also render a non-empty condition, or
-            // the statement will not parse.
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            object media = DataUtils.ExecuteSelectStatement(em, sql).Rows[0][0];
-            // AVG yields NULL when no overdue instalment matches, and that case is reported as 0.
-            // The cast assumes the database returns the average as a 32-bit integer. For example,
-            // due dates 3 and 5 days ago average to 4.
-            return media == DBNull.Value ? 0 : (Int32)media;
+                // The criteria SQL is appended after a literal " AND", so the built query must already
+                // end inside a WHERE clause. The criteria must also render a non-empty condition, or
+                // the statement will not parse.
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                object media = DataUtils.ExecuteSelectStatement(em, sql).Rows[0][0];
+                // AVG yields NULL when no overdue instalment matches, and that case is reported as 0.
+                // The cast assumes the database returns the average as a 32-bit integer. For example,
+                // due dates 3 and 5 days ago average to 4.
+                return media == DBNull.Value ? 0 : (Int32)media;
+            }
         }
 
         /// <summary>
@@ -56,28 +58,30 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static decimal GetTotalVencidas(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
-                .From(documentoParcela)
-                .InnerJoin(documentoContrato.TableAttribute.Name)
-                    .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                    .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
-                .WhereField(() => documentoParcela.DataVencimento, Compare.Less, DBConst.Date(DateTime.Now))
-                .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                    .InnerJoin(documentoContrato.TableAttribute.Name)
+                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                    .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                    .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.Less, DBConst.Date(DateTime.Now))
+                    .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -85,28 +89,30 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static decimal GetTotalAVencer(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
-                .From(documentoParcela)
-                .InnerJoin(documentoContrato.TableAttribute.Name)
-                    .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                    .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
-                .WhereField(() => documentoParcela.DataVencimento, Compare.Greater, DBConst.Date(DateTime.Now))
-                .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                    .InnerJoin(documentoContrato.TableAttribute.Name)
+                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                    .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                    .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.Greater, DBConst.Date(DateTime.Now))
+                    .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -115,28 +121,30 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static decimal GetTotalVenceHoje(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
-            DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+                DocumentoSituacaoVO documentoSituacao = new DocumentoSituacaoVO();
 
-            DBSelectQuery query = DBQuery
-               .Select()
-               .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
-               .From(documentoParcela)
-               .InnerJoin(documentoContrato.TableAttribute.Name)
-                   .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                   .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-               .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-               .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
-               .WhereField(() => documentoParcela.DataVencimento, Compare.Equal, DBConst.Date(DateTime.Now))
-               .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
+                DBSelectQuery query = DBQuery
+                   .Select()
+                   .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
+                   .From(documentoParcela)
+                   .InnerJoin(documentoContrato.TableAttribute.Name)
+                       .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                       .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                   .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                   .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id, null), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                   .WhereField(() => documentoParcela.DataVencimento, Compare.Equal, DBConst.Date(DateTime.Now))
+                   .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -145,54 +153,58 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static decimal GetTotal(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
 
-            // The constant 0 = 0 condition exists only to open a WHERE clause, so the " AND" plus
-            // criteria text appended later has something to attach to. Removing it breaks the
-            // generated SQL.
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
-                .From(documentoParcela)
-                .InnerJoin(documentoContrato.TableAttribute.Name)
-                    .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                    .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
+                // The constant 0 = 0 condition exists only to open a WHERE clause, so the " AND" plus
+                // criteria text appended later has something to attach to. Removing it breaks the
+                // generated SQL.
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                    .InnerJoin(documentoContrato.TableAttribute.Name)
+                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                    .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         public static decimal GetTotalRecebido(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
 
-            // Same shape as GetTotal, but it sums ValorLiquidado instead of ValorCapitalTotal.
-            // There is no situation filter, so every matching instalment counts, whatever its
-            // state.
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorLiquidado)), DBConst.Decimal(0)))
-                .From(documentoParcela)
-                .InnerJoin(documentoContrato.TableAttribute.Name)
-                    .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                    .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
+                // Same shape as GetTotal, but it sums ValorLiquidado instead of ValorCapitalTotal.
+                // There is no situation filter, so every matching instalment counts, whatever its
+                // state.
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorLiquidado)), DBConst.Decimal(0)))
+                    .From(documentoParcela)
+                    .InnerJoin(documentoContrato.TableAttribute.Name)
+                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                    .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -209,25 +221,27 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Cheque
         /// </summary>
         public static decimal GetTotalMulta(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
-            DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
-            ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                DocumentoContratoPagarVO documentoContrato = new DocumentoContratoPagarVO();
+                DocumentoParcelaPagarVO documentoParcela = new DocumentoParcelaPagarVO();
+                ChequeParcelaPagarVW cheque = new ChequeParcelaPagarVW();
 
-            DBSelectQuery query = DBQuery
-                .Select()
-                .Sum(DBConst.Decimal(0))
-                .From(documentoParcela)
-                .InnerJoin(documentoContrato.TableAttribute.Name)
-                    .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                    .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
+                DBSelectQuery query = DBQuery
+                    .Select()
+                    .Sum(DBConst.Decimal(0))
+                    .From(documentoParcela)
+                    .InnerJoin(documentoContrato.TableAttribute.Name)
+                        .On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContrato.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                    .InnerJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id, null), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                    .Where(DBConst.Int32(0), Compare.Equal, DBConst.Int32(0));
 
-            query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
+                query = DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, cheque);
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
