@@ -234,9 +234,10 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
                 {
                     // This stores the implied daily rate, derived back from the interest actually
                     // charged. For example, interest of 3.00 on capital 100.00 over 10 days late
-                    // gives 0.3 per day. ValorCapital is capital after discount, so a 100%
-                    // discount makes it zero and this divides by zero.
-                    pagamentoParcela.DocumentoParcelaPagar.PercentualJurosDiario = MathUtils.Round(ValorJuros * 100 / ValorCapital, 5) / DiasDeAtraso;
+                    // gives 0.3 per day. ValorCapital is capital after discount; when a 100%
+                    // discount makes it zero, the instalment keeps its stored rate.
+                    if (ValorCapital != 0)
+                        pagamentoParcela.DocumentoParcelaPagar.PercentualJurosDiario = MathUtils.Round(ValorJuros * 100 / ValorCapital, 5) / DiasDeAtraso;
                 }
                 else
                 {
