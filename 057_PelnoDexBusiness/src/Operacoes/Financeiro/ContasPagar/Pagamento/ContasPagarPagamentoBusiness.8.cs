@@ -80,10 +80,12 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar.Pagamento
                    () => parcelaGeradaPeloPagamentoVO.Situacao.Id
                                ));
                 DocumentoParcelaPagarVO parcelaEnvolvidaVO = new DocumentoParcelaPagarVO();
-                // Only Id is loaded, because every field the reopen loop writes is overwritten and
-                // saved by name.
+                // Only Id and the total capital are loaded, because every field the reopen loop
+                // writes is overwritten and saved by name, and the remaining amount is taken from
+                // the total capital.
                 IList<DocumentoParcelaPagarVO> parcelasEnvolvidas = GetParcelasEnvolvidas(em, pagamento, ExpressionList.New(
-                    () => parcelaEnvolvidaVO.Id
+                    () => parcelaEnvolvidaVO.Id,
+                    () => parcelaEnvolvidaVO.ValorCapitalTotal
                                 ));
                 #endregion
                 #region Processo
