@@ -799,8 +799,9 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
                     sqlBuilder.ToSQLString(entityManager.DatabaseSqlBuilder(), false)
                     + String.Format(" AND {0}", criteria.ToSqlString());
 
-                // The first cell of the single result row is cast directly to Int32.
-                return (Int32)DataUtils.ExecuteSelectStatement(entityManager, sql).Rows[0][0];
+                // The first cell of the single result row is cast to Int32, or zero when it is null.
+                object media = DataUtils.ExecuteSelectStatement(entityManager, sql).Rows[0][0];
+                return media is DBNull ? 0 : (Int32)media;
             }
         }
 
