@@ -94,28 +94,31 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao
 
         /// <summary>
         /// Average number of days between the due date and the current date, over instalments
-        /// already past due that also meet the criteria. The result is cast straight to int.
+        /// already past due that also meet the criteria. The result is cast to int, and is 0
+        /// when no instalment matches.
         /// </summary>
         public static int GetMediaDiasVencidos(DetachedCriteria criteria)
         {
-            var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
+                DBSelectQuery query = DBQuery.Select().Avg(
+                            DBFunction.DateDiff(
+                                DBConst.Day(),
+                                DBField.Field(() => documentoParcela.DataVencimento),
+                                DBFunction.GetDate()))
+                    .From(documentoParcela)
+                    .WhereField(() => documentoParcela.DataVencimento, Compare.LesserThan, DBConst.Date(DateTime.Now));
+                // Adds the joins that the criteria need, starting from the instalment view.
+                query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, documentoParcela);
 
-            DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
-            DBSelectQuery query = DBQuery.Select().Avg(
-                        DBFunction.DateDiff(
-                            DBConst.Day(),
-                            DBField.Field(() => documentoParcela.DataVencimento),
-                            DBFunction.GetDate()))
-                .From(documentoParcela)
-                .WhereField(() => documentoParcela.DataVencimento, Compare.LesserThan, DBConst.Date(DateTime.Now));
-            // Adds the joins that the criteria need, starting from the instalment view.
-            query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, documentoParcela);
+                // The criteria are appended as raw SQL after " AND ". This only works because the
+                // built query already ends in a WHERE clause.
+                string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
 
-            // The criteria are appended as raw SQL after " AND ". This only works because the
-            // built query already ends in a WHERE clause.
-            string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-
-            return ((int)DataUtils.ExecuteSelectStatement(entityManager, command).Rows[0][0]);
+                object media = DataUtils.ExecuteSelectStatement(entityManager, command).Rows[0][0];
+                return media == DBNull.Value ? 0 : (int)media;
+            }
         }
 
         /// <summary>
@@ -260,31 +263,32 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao
         /// </summary>
         public static decimal GetTotal(DetachedCriteria criteria)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
+                DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
+                CartaoParcelaReceberVW cartao = new CartaoParcelaReceberVW();
+                ClienteVO cliente = new ClienteVO();
+                ClienteRegiaoVO regiao = new ClienteRegiaoVO();
+                ClienteRotaVO rota = new ClienteRotaVO();
+                DBSelectQuery query = DBQuery.Select().Field(DBFunction.Function(Function.Coalesce,
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
+                        .From(documentoParcela)
+                        .InnerJoin(documento.TableAttribute.Name).On
+                            (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documentoParcela.TableAttribute.Name)).And
+                            (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equals, DBField.Field(() => cartao.DocumentoParcelaReceber.Id, cartao.TableAttribute.Name))
+                        .InnerJoin(cliente.TableAttribute.Name, DBField.Field(() => documento.Cliente.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documento.Cliente.Id, cliente.TableAttribute.Name))
+                        .LeftJoin(regiao.TableAttribute.Name, DBField.Field(() => cliente.Regiao.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Regiao.Id, regiao.TableAttribute.Name))
+                        .LeftJoin(rota.TableAttribute.Name, DBField.Field(() => cliente.Rota.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Rota.Id, rota.TableAttribute.Name))
+                        .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0))
+                        .AndWhere(() => documentoParcela.Persisted, Compare.Equals, DBConst.Int32(1));
 
-            DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
-            DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
-            CartaoParcelaReceberVW cartao = new CartaoParcelaReceberVW();
-            ClienteVO cliente = new ClienteVO();
-            ClienteRegiaoVO regiao = new ClienteRegiaoVO();
-            ClienteRotaVO rota = new ClienteRotaVO();
-            DBSelectQuery query = DBQuery.Select().Field(DBFunction.Function(Function.Coalesce,
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorCapitalTotal)), DBConst.Decimal(0)))
-                    .From(documentoParcela)
-                    .InnerJoin(documento.TableAttribute.Name).On
-                        (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documentoParcela.TableAttribute.Name)).And
-                        (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equals, DBField.Field(() => cartao.DocumentoParcelaReceber.Id, cartao.TableAttribute.Name))
-                    .InnerJoin(cliente.TableAttribute.Name, DBField.Field(() => documento.Cliente.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documento.Cliente.Id, cliente.TableAttribute.Name))
-                    .LeftJoin(regiao.TableAttribute.Name, DBField.Field(() => cliente.Regiao.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Regiao.Id, regiao.TableAttribute.Name))
-                    .LeftJoin(rota.TableAttribute.Name, DBField.Field(() => cliente.Rota.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Rota.Id, rota.TableAttribute.Name))
-                    .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0))
-                    .AndWhere(() => documentoParcela.Persisted, Compare.Equals, DBConst.Int32(1));
+                query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cartao);
 
-            query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cartao);
-
-            string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return (DataUtils.ExecuteScalar<decimal>(entityManager, command));
+                string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return (DataUtils.ExecuteScalar<decimal>(entityManager, command));
+            }
         }
 
         /// <summary>
@@ -292,31 +296,32 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao
         /// </summary>
         public static decimal GetTotalRecebido(DetachedCriteria criteria)
         {
-            IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
+                DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
+                CartaoParcelaReceberVW cartao = new CartaoParcelaReceberVW();
+                ClienteVO cliente = new ClienteVO();
+                ClienteRegiaoVO regiao = new ClienteRegiaoVO();
+                ClienteRotaVO rota = new ClienteRotaVO();
+                DBSelectQuery query = DBQuery.Select().Field(DBFunction.Function(Function.Coalesce,
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorLiquidado)), DBConst.Decimal(0)))
+                        .From(documentoParcela)
+                        .InnerJoin(documento.TableAttribute.Name).On
+                            (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documentoParcela.TableAttribute.Name)).And
+                            (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documentoParcela.TableAttribute.Name))
+                        .InnerJoin(cartao.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equals, DBField.Field(() => cartao.DocumentoParcelaReceber.Id, cartao.TableAttribute.Name))
+                        .InnerJoin(cliente.TableAttribute.Name, DBField.Field(() => documento.Cliente.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documento.Cliente.Id, cliente.TableAttribute.Name))
+                        .LeftJoin(regiao.TableAttribute.Name, DBField.Field(() => cliente.Regiao.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Regiao.Id, regiao.TableAttribute.Name))
+                        .LeftJoin(rota.TableAttribute.Name, DBField.Field(() => cliente.Rota.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Rota.Id, rota.TableAttribute.Name))
+                        .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0))
+                        .AndWhere(() => documentoParcela.Persisted, Compare.Equals, DBConst.Int32(1));
 
-            DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
-            DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
-            CartaoParcelaReceberVW cartao = new CartaoParcelaReceberVW();
-            ClienteVO cliente = new ClienteVO();
-            ClienteRegiaoVO regiao = new ClienteRegiaoVO();
-            ClienteRotaVO rota = new ClienteRotaVO();
-            DBSelectQuery query = DBQuery.Select().Field(DBFunction.Function(Function.Coalesce,
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => documentoParcela.ValorLiquidado)), DBConst.Decimal(0)))
-                    .From(documentoParcela)
-                    .InnerJoin(documento.TableAttribute.Name).On
-                        (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Id, documentoParcela.TableAttribute.Name)).And
-                        (DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documentoParcela.DocumentoContratoReceber.Empresa.Id, documentoParcela.TableAttribute.Name))
-                    .InnerJoin(cartao.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equals, DBField.Field(() => cartao.DocumentoParcelaReceber.Id, cartao.TableAttribute.Name))
-                    .InnerJoin(cliente.TableAttribute.Name, DBField.Field(() => documento.Cliente.Id, documento.TableAttribute.Name), Compare.Equals, DBField.Field(() => documento.Cliente.Id, cliente.TableAttribute.Name))
-                    .LeftJoin(regiao.TableAttribute.Name, DBField.Field(() => cliente.Regiao.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Regiao.Id, regiao.TableAttribute.Name))
-                    .LeftJoin(rota.TableAttribute.Name, DBField.Field(() => cliente.Rota.Id, cliente.TableAttribute.Name), Compare.Equals, DBField.Field(() => cliente.Rota.Id, rota.TableAttribute.Name))
-                    .Where(DBConst.Int32(0), Compare.Equals, DBConst.Int32(0))
-                    .AndWhere(() => documentoParcela.Persisted, Compare.Equals, DBConst.Int32(1));
+                query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cartao);
 
-            query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cartao);
-
-            string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
-            return (DataUtils.ExecuteScalar<decimal>(entityManager, command));
+                string command = query.ToSQLString(entityManager.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
+                return (DataUtils.ExecuteScalar<decimal>(entityManager, command));
+            }
         }
 
         public static decimal GetTotalJuros(DetachedCriteria criteria)
@@ -363,7 +368,8 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cartao
                 () => cartaoParcelaVO.DocumentoParcelaReceber.ValorCapitalTotal,
                 () => cartaoParcelaVO.DocumentoParcelaReceber.DataEmissao,
                 () => cartaoParcelaVO.DocumentoParcelaReceber.HoraEmissao,
-                () => cartaoParcelaVO.DocumentoParcelaReceber.Situacao);
+                () => cartaoParcelaVO.DocumentoParcelaReceber.Situacao,
+                () => cartaoParcelaVO.DocumentoParcelaReceber.RegistradoraMovimentacaoDocumento);
 
             DetachedCriteria filterCriteria = DetachedCriteria.New(
                 () => cartaoParcelaVO.DocumentoParcelaReceber.DocumentoContratoReceber.Id == cartaoContrato.DocumentoContratoReceber.Id,
