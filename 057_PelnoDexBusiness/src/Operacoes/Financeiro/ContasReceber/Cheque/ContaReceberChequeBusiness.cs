@@ -508,6 +508,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Cheque
                 () => chequeParcelaVO.DocumentoParcelaReceber.DataEmissao,
                 () => chequeParcelaVO.DocumentoParcelaReceber.HoraEmissao,
                 () => chequeParcelaVO.DocumentoParcelaReceber.Situacao,
+                () => chequeParcelaVO.DocumentoParcelaReceber.RegistradoraMovimentacaoDocumento,
                 () => chequeParcelaVO.DocumentoParcelaReceber.RegistroFinanceiro.Id,
                 () => chequeParcelaVO.DocumentoParcelaReceber.RegistroFinanceiro.Empresa.Id
                 );
