@@ -176,16 +176,15 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber
                 parcela.HoraVencimento = parcela.DataVencimento.TimeOfDay;
                 parcela.Parcela = parcelaIteracao;
                 parcela.ValorLiquidado = 0m;
-                // Each installment is rounded to two places, but the sum accumulates the unrounded
-                // share. The remainder added to the last installment therefore covers only
-                // division leftover, not per-installment rounding. Example: 100 in 3 gives 33.33,
-                // 33.33, 33.33 plus whatever valor minus soma rounds to.
+                // Each installment is rounded to two places and the sum accumulates the rounded
+                // share. The remainder added to the last installment therefore covers the
+                // per-installment rounding. Example: 100 in 3 gives 33.33, 33.33, 33.34.
                 parcela.ValorCapitalTotal = MathUtils.Round(valorDivisao, 2);
                 parcela.ValorRestante = parcela.ValorCapitalTotal;
                 parcela.Referencia = referencia;
                 parcela.Observacoes = observacao;
 
-                soma += valorDivisao;
+                soma += parcela.ValorCapitalTotal;
 
                 parcelas.Add(parcela);
 
@@ -384,6 +383,9 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber
                 {
                     throw new Exception("Todas as parcelas dependentes devem estar em aberto para o cancelamento.");
                 }
+
+                if (IsCancelada(parcela))
+                    continue;
 
                 parcela.OperacaoCancelamento = operacaoCancelamento;
                 parcela.DataCancelamento = DateTime.Now.Date;
