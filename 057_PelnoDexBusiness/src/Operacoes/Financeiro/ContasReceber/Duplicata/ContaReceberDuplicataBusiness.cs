@@ -30,7 +30,8 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
     {
         public static int GetMediaDiasVencidos(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
             DocumentoParcelaReceberVW documentoParcela = new DocumentoParcelaReceberVW();
 
             // Each row's DateDiff is the number of days from its due date to now. For example,
@@ -56,6 +57,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
             int quantidadeMedia = media == DBNull.Value ? 0 : (int)media;
 
             return quantidadeMedia;
+            }
         }
 
         public static decimal GetTotalVencidas(DetachedCriteria criteria)
@@ -192,7 +194,8 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
 
         public static decimal GetTotal(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
             DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
             DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
             DuplicataParcelaReceberVW duplicata = new DuplicataParcelaReceberVW();
@@ -222,6 +225,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
             String sqlString = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
 
             return DataUtils.ExecuteScalar<decimal>(em, sqlString);
+            }
         }
 
         public static decimal GetTotalJuros(DetachedCriteria criteria)
@@ -350,7 +354,8 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
         /// </summary>
         public static decimal GetTotalRecebido(DetachedCriteria criteria)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
             DocumentoContratoReceberVO documento = new DocumentoContratoReceberVO();
             DocumentoParcelaReceberVO documentoParcela = new DocumentoParcelaReceberVO();
             DuplicataParcelaReceberVW duplicata = new DuplicataParcelaReceberVW();
@@ -371,6 +376,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Duplicata
             String sqlString = query.ToSQLString(em.DatabaseSqlBuilder(), false) + String.Format(" AND {0}", criteria.ToSqlString());
 
             return DataUtils.ExecuteScalar<decimal>(em, sqlString);
+            }
         }
 
         #region Recebimentos
