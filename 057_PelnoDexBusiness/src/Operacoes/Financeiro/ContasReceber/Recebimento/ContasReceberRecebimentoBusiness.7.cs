@@ -217,6 +217,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
                 if (boletosParaLiquidacao != null && boletosParaLiquidacao.ContainsKey(recebimentoParcela.DocumentoParcelaReceber.PrimaryKey))
                 {
                     valorTotal = boletosParaLiquidacao[recebimentoParcela.DocumentoParcelaReceber.PrimaryKey].ValorRecebido;
+                    valorJuros = valorMulta = valorCapital = 0;
                     if ((valorTotal - recebimentoParcela.DocumentoParcelaReceber.ValorCapitalTotal) > 0)
                     {
                         valorJuros = valorTotal - recebimentoParcela.DocumentoParcelaReceber.ValorCapitalTotal;
