@@ -316,10 +316,8 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Recebimento
 
             ultimaParcelaRecebimento.ValorTotalRecebido += valorRecebido;
             ultimaParcelaRecebimento.ValorJurosRecebido += valorRecebido;
-            ultimaParcelaRecebimento.ValorMultaRecebido += valorRecebido;
             ultimaParcelaRecebimento.DocumentoParcelaReceber.ValorLiquidado += valorRecebido;
             ultimaParcelaRecebimento.DocumentoParcelaReceber.ValorTotalJuros += valorRecebido;
-            ultimaParcelaRecebimento.DocumentoParcelaReceber.ValorTotalMulta += valorRecebido;
             if (args.IsRenegociacao)
             {
                 ultimaParcelaRecebimento.DocumentoParcelaReceber.ValorLiquidado = 0;
