@@ -77,22 +77,24 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
         /// </summary>
         public static decimal GetTotalCredito(DetachedCriteria criteria)
         {
-            IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull, 
-                    DBAggregate.Sum(() => movimentacao.Credito), DBConst.Decimal(0m)));
-            // The constant 1 = 1 condition guarantees a WHERE clause, so the appended " AND "
-            // criteria always forms valid SQL.
-            query = query.From(movimentacao)
-                .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
-                .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Is, DBConst.Null());
-            query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
-            String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
-                    String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(manager, sql);
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull, 
+                        DBAggregate.Sum(() => movimentacao.Credito), DBConst.Decimal(0m)));
+                // The constant 1 = 1 condition guarantees a WHERE clause, so the appended " AND "
+                // criteria always forms valid SQL.
+                query = query.From(movimentacao)
+                    .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
+                    .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Is, DBConst.Null());
+                query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
+                String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
+                        String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(manager, sql);
+            }
         }
 
         /// <summary>
@@ -101,20 +103,22 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
         /// </summary>
         public static decimal GetTotalDebito(DetachedCriteria criteria)
         {
-            IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
-                    DBAggregate.Sum(() => movimentacao.Debito), DBConst.Decimal(0m)));
-            query = query.From(movimentacao)
-                .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
-                .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Is, DBConst.Null());
-            query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
-            String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
-                    String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(manager, sql);
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
+                        DBAggregate.Sum(() => movimentacao.Debito), DBConst.Decimal(0m)));
+                query = query.From(movimentacao)
+                    .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
+                    .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Is, DBConst.Null());
+                query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
+                String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
+                        String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(manager, sql);
+            }
         }
 
         /// <summary>
@@ -122,20 +126,22 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
         /// </summary>
         public static decimal GetTotalValeCredito(DetachedCriteria criteria)
         {
-            IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
-                    DBAggregate.Sum(() => movimentacao.Credito), DBConst.Decimal(0m)));
-            query = query.From(movimentacao)
-                .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
-                .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Not, DBConst.Null());
-            query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
-            String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
-                    String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(manager, sql);
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
+                        DBAggregate.Sum(() => movimentacao.Credito), DBConst.Decimal(0m)));
+                query = query.From(movimentacao)
+                    .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
+                    .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Not, DBConst.Null());
+                query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
+                String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
+                        String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(manager, sql);
+            }
         }
 
         /// <summary>
@@ -143,20 +149,22 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Credito
         /// </summary>
         public static decimal GetTotalValeDebito(DetachedCriteria criteria)
         {
-            IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
-            criteria.ResolveTableAlias(movimentacao);
+            using (IEntityManager manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                CreditoMovimentacaoVW movimentacao = new CreditoMovimentacaoVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
-                    DBAggregate.Sum(() => movimentacao.Debito), DBConst.Decimal(0m)));
-            query = query.From(movimentacao)
-                .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
-                .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Not, DBConst.Null());
-            query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
-            String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
-                    String.Format(" AND {0}", criteria.ToSqlString());
-            return DataUtils.ExecuteScalar<decimal>(manager, sql);
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IfNull,
+                        DBAggregate.Sum(() => movimentacao.Debito), DBConst.Decimal(0m)));
+                query = query.From(movimentacao)
+                    .Where(DBConst.Int32(1), Veltatec.Data.SqlBuilder.Compare.Equal, DBConst.Int32(1))
+                    .AndWhere(() => movimentacao.ValeCredito, Veltatec.Data.SqlBuilder.Compare.Not, DBConst.Null());
+                query = query.ResolveInnerJoin(manager.Configuration, criteria, movimentacao);
+                String sql = query.ToSQLString(manager.DatabaseSqlBuilder(), false) +
+                        String.Format(" AND {0}", criteria.ToSqlString());
+                return DataUtils.ExecuteScalar<decimal>(manager, sql);
+            }
         }
 
         /// <summary>
