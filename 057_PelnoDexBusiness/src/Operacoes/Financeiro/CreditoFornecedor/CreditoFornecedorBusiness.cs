@@ -195,7 +195,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor
             // debit by the shared insert routine.
             return
                 InserirMovimentacaoEspecie(em, empresa, usuario, operacao, pessoa, valor, centroCusto, observacao,
-                    numeroDocumento, true);
+                    numeroDocumento, persisted, dataParam);
         }
 
         public static CreditoFornecedorMovimentacaoVO InserirDebito(IEntityManager em, EmpresaVO empresa, UsuarioVO usuario,
@@ -206,7 +206,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor
             // valor 80 becomes -80, which is stored as Debito 80.
             return
                 InserirMovimentacaoEspecie(em, empresa, usuario, operacao, pessoa, Decimal.MinusOne * valor, centroCusto,
-                    observacao, numeroDocumento, true);
+                    observacao, numeroDocumento, persisted, dataParam);
         }
 
         /// <summary>
