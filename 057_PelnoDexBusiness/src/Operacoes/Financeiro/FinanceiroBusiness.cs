@@ -71,7 +71,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro
 
             decimal somaValorParcelaCalc = 0;
             List<ParcelaGeneric> parcelasCalc = new List<ParcelaGeneric>();
-            var parcelaDatas = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, dataEmissao, dataPrimeiroVencimento, diaVencimento, 6);
+            var parcelaDatas = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, dataEmissao, dataPrimeiroVencimento, diaVencimento, Convert.ToInt32(formaPagamento.Carencia));
             foreach (var parcela in parcelaDatas)
             {
                 parcelasCalc.Add(new ParcelaGeneric() { Vencimento = parcela, Valor = valorParcela });
