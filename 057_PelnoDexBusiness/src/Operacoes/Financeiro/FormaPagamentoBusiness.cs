@@ -131,10 +131,10 @@ namespace PelnoDex.Business.Operacoes.Financeiro
             decimal erroValorProduto = atendimentoFaturamentoParcelaList.Sum(x => x.ValorProduto) - atendimentoFaturamento.ValorPagoProduto;
 
             if (erroValorServico != 0)
-                atendimentoFaturamentoParcelaList.Last().ValorServico += erroValorServico;
+                atendimentoFaturamentoParcelaList.Last().ValorServico -= erroValorServico;
 
             if (erroValorProduto != 0)
-                atendimentoFaturamentoParcelaList.Last().ValorProduto += erroValorProduto;
+                atendimentoFaturamentoParcelaList.Last().ValorProduto -= erroValorProduto;
         }
     }
 }
