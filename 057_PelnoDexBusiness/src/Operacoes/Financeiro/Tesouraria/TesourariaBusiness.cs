@@ -57,49 +57,51 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Tesouraria
 
         public static Decimal GetTotalCredito(DetachedCriteria criteria)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                TesourariaMovimentacaoEspecieVW movimentacao = new TesourariaMovimentacaoEspecieVW();
 
-            TesourariaMovimentacaoEspecieVW movimentacao = new TesourariaMovimentacaoEspecieVW();
+                // Aliases are resolved against this view instance before the criteria is rendered, so
+                // the appended SQL refers to the same table alias as the query.
+                criteria.ResolveTableAlias(movimentacao);
 
-            // Aliases are resolved against this view instance before the criteria is rendered, so
-            // the appended SQL refers to the same table alias as the query.
-            criteria.ResolveTableAlias(movimentacao);
+                // The constant 1 = 1 condition only opens a WHERE clause so the criteria text can be
+                // appended below with a leading AND.
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Coalease(DBAggregate.Sum(DBField.Field(() => movimentacao.Credito, movimentacao)), DBConst.Decimal(0)))
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
 
-            // The constant 1 = 1 condition only opens a WHERE clause so the criteria text can be
-            // appended below with a leading AND.
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Coalease(DBAggregate.Sum(DBField.Field(() => movimentacao.Credito, movimentacao)), DBConst.Decimal(0)))
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
+                query = Veltatec.Data.SqlBuilder.Query.DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, movimentacao);
 
-            query = Veltatec.Data.SqlBuilder.Query.DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, movimentacao);
+                // The criteria SQL is concatenated as raw text after the generated statement, so it
+                // must be a valid boolean expression over the aliases resolved above.
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder()) + String.Format(" AND {0}", criteria.ToSqlString());
 
-            // The criteria SQL is concatenated as raw text after the generated statement, so it
-            // must be a valid boolean expression over the aliases resolved above.
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder()) + String.Format(" AND {0}", criteria.ToSqlString());
-
-            return DataUtils.ExecuteScalar<Decimal>(em, sql);
+                return DataUtils.ExecuteScalar<Decimal>(em, sql);
+            }
         }
 
         public static Decimal GetTotalDebito(DetachedCriteria criteria)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                TesourariaMovimentacaoEspecieVW movimentacao = new TesourariaMovimentacaoEspecieVW();
 
-            TesourariaMovimentacaoEspecieVW movimentacao = new TesourariaMovimentacaoEspecieVW();
+                criteria.ResolveTableAlias(movimentacao);
 
-            criteria.ResolveTableAlias(movimentacao);
+                DBSelectQuery query = DBQuery.Select()
+                   .Field(DBFunction.Coalease(DBAggregate.Sum(DBField.Field(() => movimentacao.Debito, movimentacao)), DBConst.Decimal(0)))
+                   .From(movimentacao)
+                   .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
 
-            DBSelectQuery query = DBQuery.Select()
-               .Field(DBFunction.Coalease(DBAggregate.Sum(DBField.Field(() => movimentacao.Debito, movimentacao)), DBConst.Decimal(0)))
-               .From(movimentacao)
-               .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1));
-
-            query = Veltatec.Data.SqlBuilder.Query.DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, movimentacao);
+                query = Veltatec.Data.SqlBuilder.Query.DBInnerJoinResolver.Resolve(query, em.Configuration, criteria, movimentacao);
 
 
-            String sql = query.ToSQLString(em.DatabaseSqlBuilder()) + String.Format(" AND {0}", criteria.ToSqlString());
+                String sql = query.ToSQLString(em.DatabaseSqlBuilder()) + String.Format(" AND {0}", criteria.ToSqlString());
 
-            return DataUtils.ExecuteScalar<Decimal>(em, sql);
+                return DataUtils.ExecuteScalar<Decimal>(em, sql);
+            }
         }
 
         public static Decimal GetSaldo(DetachedCriteria criteria, EmpresaVO empresa, FinanceiroTesourariaVO tesouraria = null, DateTime? data = null)
