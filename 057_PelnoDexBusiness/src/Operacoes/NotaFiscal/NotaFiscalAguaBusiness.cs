@@ -167,30 +167,31 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // Each total opens a separate entity manager and runs outside any transaction started
             // by IniciarNotaAgua.
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoIcms, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoIcms, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            // The query is turned into SQL for the database behind this entity manager and then
-            // run as a single scalar.
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                // The query is turned into SQL for the database behind this entity manager and then
+                // run as a single scalar.
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -199,28 +200,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalIcms(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.IcmsValor, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.IcmsValor, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -229,28 +231,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBasePis(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoPis, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoPis, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -259,28 +262,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalPis(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.PisValor, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.PisValor, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -289,28 +293,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseCofins(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoCofins, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.BaseCalculoCofins, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -319,28 +324,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalCofins(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.CofinsValor, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.CofinsValor, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -350,28 +356,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalProdutos(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.ValorTotalBruto, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.ValorTotalBruto, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -380,28 +387,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalDesconto(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.DescontoValor, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.DescontoValor, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -410,28 +418,29 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalOutrasDespesas(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
-
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBFunction.Function
-                (
-                        Function.ISNULL,
-                        DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.OutrasDespesas, null)),
-                        DBConst.Decimal(0.0m)
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBFunction.Function
+                    (
+                            Function.ISNULL,
+                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalAguaItem.OutrasDespesas, null)),
+                            DBConst.Decimal(0.0m)
+                        )
                     )
-                )
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -440,23 +449,24 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetProdutosCount(NotaFiscalAguaVO notaFiscalAgua)
         {
-            IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null);
+            using (IEntityManager em = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+            {
+                NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
+                DBSelectQuery select = DBQuery
+                    .Select()
+                    .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalAguaItem.Id, null)))
+                    .From(notaFiscalAguaItem)
+                    .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
+                    .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
 
-            NotaFiscalAguaProdutoItemVO notaFiscalAguaItem = new NotaFiscalAguaProdutoItemVO();
-            DBSelectQuery select = DBQuery
-                .Select()
-                .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalAguaItem.Id, null)))
-                .From(notaFiscalAguaItem)
-                .WhereField(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Numero, Compare.Equal, DBConst.Int32(notaFiscalAgua.Numero))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Serie, Compare.Equal, DBConst.String(notaFiscalAgua.Serie))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Modelo.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Pessoa.Id))
-                .AndWhere(notaFiscalAguaItem.TableAttribute.Name, () => notaFiscalAguaItem.NotaFiscalAgua.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalAgua.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            // The count is read as int, unlike the sums above, which are read as decimal.
-            return DataUtils.ExecuteScalar<int>(em, sql);
+                // The count is read as int, unlike the sums above, which are read as decimal.
+                return DataUtils.ExecuteScalar<int>(em, sql);
+            }
         }
     }
 }
