@@ -434,11 +434,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 NotaFiscalItemInterface notaFiscalItemInterface = new NotaFiscalItemInterface();
                 notaFiscalItemInterface.Quantidade = item.Quantidade;
                 notaFiscalItemInterface.ProdutoEmbalagem = item.AtendimentoItem.ProdutoEmbalagem;
-                notaFiscalItemInterface.ValorTotalBruto = item.AtendimentoItem.ValorTotalBruto;
-                notaFiscalItemInterface.ValorTotalLiquido = item.AtendimentoItem.ValorTotalLiquido;
+                notaFiscalItemInterface.ValorTotalBruto = item.AtendimentoItem.ValorTotalBruto * item.Quantidade / item.AtendimentoItem.Quantidade;
+                notaFiscalItemInterface.ValorTotalLiquido = item.AtendimentoItem.ValorTotalLiquido * item.Quantidade / item.AtendimentoItem.Quantidade;
                 notaFiscalItemInterface.ValorUnitarioBruto = notaFiscalItemInterface.ValorTotalBruto / notaFiscalItemInterface.Quantidade;
                 notaFiscalItemInterface.DescontoPercentual = item.AtendimentoItem.DescontoPercentual;
-                notaFiscalItemInterface.DescontoValorTotal = item.AtendimentoItem.DescontoValorTotal;
+                notaFiscalItemInterface.DescontoValorTotal = item.AtendimentoItem.DescontoValorTotal * item.Quantidade / item.AtendimentoItem.Quantidade;
                 notaFiscalItemInterface.Observacao = string.Format("Venda Estorno Item Código[{0}] ", item.Id);
 
                 notaFiscalInterface.NotaFiscalItemInterfaceList.Add(notaFiscalItemInterface);
@@ -603,7 +603,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     tributacaoArgs.ImpostoFretePercentual = decimal.Zero;
                     tributacaoArgs.ImpostoOutrasDespesasValor = decimal.Zero;
                     tributacaoArgs.ImpostoOutrasDespesasPercentual = decimal.Zero;
-                    tributacaoArgs.ImpostoDescontosValor = decimal.Zero;
+                    tributacaoArgs.ImpostoDescontosValor = notaFiscalItem.DescontoValor;
                     tributacaoArgs.ImpostoDescontosPercentual = decimal.Zero;
                     tributacaoArgs.IsSomaOutrasDespesasBaseCalculoEntrada = regraTributaria.IsSomaOutrasDespesasBaseCalculoEntrada;
                     tributacaoArgs.IsUsarIcmsComoCreditoIcmsStZerarIcmsSaida = regraTributaria.IsUsarIcmsComoCreditoIcmsStZerarIcmsSaida;
