@@ -389,20 +389,22 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // Unlike the methods above, this one takes no entity manager parameter and creates its
             // own.
-            var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalEnergiaItem = new NotaFiscalEnergiaProdutoItemVO();
-            // COUNT over zero rows already returns 0, so no COALESCE is needed here. Counting Id
-            // skips rows whose Id is null.
-            var dbSelect = DBQuery.Select().Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalEnergiaItem.Id)))
-                .From(notaFiscalEnergiaItem)
-                .WhereField(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Numero, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Numero))
-                .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Serie, Compare.EQUALS, DBConst.String(notaFiscalEnergia.Serie))
-                .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Modelo.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Modelo.Id))
-                .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Pessoa.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Pessoa.Id))
-                .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Empresa.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Empresa.Id));
+            using (var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalEnergiaItem = new NotaFiscalEnergiaProdutoItemVO();
+                // COUNT over zero rows already returns 0, so no COALESCE is needed here. Counting Id
+                // skips rows whose Id is null.
+                var dbSelect = DBQuery.Select().Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalEnergiaItem.Id)))
+                    .From(notaFiscalEnergiaItem)
+                    .WhereField(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Numero, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Numero))
+                    .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Serie, Compare.EQUALS, DBConst.String(notaFiscalEnergia.Serie))
+                    .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Modelo.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Modelo.Id))
+                    .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Pessoa.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Pessoa.Id))
+                    .AndWhere(notaFiscalEnergiaItem.TableAttribute.Name, () => notaFiscalEnergiaItem.NotaFiscalEnergia.Empresa.Id, Compare.EQUALS, DBConst.Int32(notaFiscalEnergia.Empresa.Id));
 
-            var sql = dbSelect.ToSQLString(entityManager.DatabaseSqlBuilder());
-            return entityManager.ExecuteScalar<int>(sql);
+                var sql = dbSelect.ToSQLString(entityManager.DatabaseSqlBuilder());
+                return entityManager.ExecuteScalar<int>(sql);
+            }
         }
     }
 }
