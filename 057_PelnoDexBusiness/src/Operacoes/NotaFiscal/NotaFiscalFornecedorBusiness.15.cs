@@ -94,11 +94,12 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
 		/// <summary>
 		/// Duplicates become instalments; without them, the bill's original value becomes one
-		/// instalment. Returns with nothing added when both are absent.
+		/// instalment. Returns with nothing added when neither is there: no duplicates, and no bill
+		/// or a bill without its original value.
 		/// </summary>
 		private static void GerarFaturamentoArgs(cobr cobr, ref List<NotaFiscalFornecedorFinanceiroArgs> notaFiscalFornecedorFinanceiroArgsList, Veltatec.NFe.Model.InfNFe.Pagamento.detPag detPag = null)
 		{
-			if (cobr.dup == null && cobr.fat == null)
+			if (cobr.dup == null && cobr.fat?.vOrig == null)
 			{
 				return;
 			}
