@@ -88,6 +88,10 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 throw new Exception("A hora de saída não pode ser vazia.");
             }
 
+            var serieFormatada = ConvertUtils.CanConvertType(typeof(int), args.Serie)
+                ? FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(args.Serie))
+                : args.Serie;
+
             var notaFiscalFornecedor = new NotaFiscalFornecedorVO();
             // This lookup finds an invoice that is not cancelled and has the same company, issuer,
             // model, series and number. A cancelled invoice does not block a new one with the same
@@ -99,7 +103,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         () => notaFiscalFornecedor.Empresa.Id == args.Empresa.Id,
                         () => notaFiscalFornecedor.Pessoa.Id == args.Pessoa.Id,
                         () => notaFiscalFornecedor.Modelo.Id == args.Modelo.Id,
-                        () => notaFiscalFornecedor.Serie == args.Serie,
+                        () => notaFiscalFornecedor.Serie == serieFormatada,
                         () => notaFiscalFornecedor.Numero == args.Numero,
                         () => notaFiscalFornecedor.Estado != NotaFiscalFornecedorEstado.Cancelada));
 
@@ -113,7 +117,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 throw new Exception("É necessário informar a série da nota fiscal.");
             }
 
-            if (args.Modelo.Id == "55" && args.Modelo.Id == "65" && StringUtils.IsEmpty(args.Chave))
+            if ((args.Modelo.Id == "55" || args.Modelo.Id == "65") && StringUtils.IsEmpty(args.Chave))
             {
                 throw new Exception("A chave é obrigatória para notas fiscais dos modelos 55 e 65.");
             }
@@ -125,7 +129,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
             // A series made only of digits is stored in the integer format FormatInteger produces,
             // and any other series is kept exactly as typed. The duplicate lookup above compares
-            // args.Serie as received, before this formatting.
+            // the series in this same format.
             if (ConvertUtils.CanConvertType(typeof(int), args.Serie))
             {
                 notaFiscalFornecedor.Serie = FormaterUtils.FormatInteger(ConvertibleUtils.ToInteger(args.Serie));
@@ -311,7 +315,12 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             notaFiscalFornecedorEspelho = new NotaFiscalFornecedorEspelhoVO();
             notaFiscalFornecedorEspelho =
                 EntityUtils.GetEntityByCriteria(em, notaFiscalFornecedorEspelho,
-                    ExpressionList.New(() => notaFiscalFornecedorEspelho.Numero),
+                    ExpressionList.New(
+                        () => notaFiscalFornecedorEspelho.Numero,
+                        () => notaFiscalFornecedorEspelho.Serie,
+                        () => notaFiscalFornecedorEspelho.Modelo.Id,
+                        () => notaFiscalFornecedorEspelho.Pessoa.Id,
+                        () => notaFiscalFornecedorEspelho.Empresa.Id),
                     EntityUtils.GetCriteria(
                         () => notaFiscalFornecedorEspelho.Chave == args.Chave));
 
@@ -385,8 +394,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         .AndWhere(notaFiscalFornecedorItem.TableAttribute.Name, () => notaFiscalFornecedorItem.NotaFiscalFornecedor.Serie, Compare.Equal, DBConst.String(notaFiscalFornecedor.Serie))
                         .AndWhere(notaFiscalFornecedorItem.TableAttribute.Name, () => notaFiscalFornecedorItem.NotaFiscalFornecedor.Modelo.Id, Compare.Equal, DBConst.String(notaFiscalFornecedor.Modelo.Id))
                         .AndWhere(notaFiscalFornecedorItem.TableAttribute.Name, () => notaFiscalFornecedorItem.NotaFiscalFornecedor.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalFornecedor.Pessoa.Id))
-                        .AndWhere(notaFiscalFornecedorItem.TableAttribute.Name, () => notaFiscalFornecedorItem.NotaFiscalFornecedor.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalFornecedor.Empresa.Id))
-                        .GroupBy(() => notaFiscalFornecedorItem.Ean);
+                        .AndWhere(notaFiscalFornecedorItem.TableAttribute.Name, () => notaFiscalFornecedorItem.NotaFiscalFornecedor.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalFornecedor.Empresa.Id));
 
             // The second argument to ToSQLString is false, and the resulting SQL is run as a
             // single scalar query read as an int.
