@@ -762,14 +762,14 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 					em.Save(notaFiscalFornecedor);
 
 					if (PreferenciaEmpresaEFDBusiness.IsGerarFaturamentoAoImportarNFFornecedor(em, empresa)) {
-						// A failure while generating payables is reported but does not roll back
-						// the import. Partial payable records written before the failure may then
-						// be committed as well.
+						// A failure while generating payables is reported and then rolls back
+						// the whole import.
 						try {
 							GerarFaturamento(em, notaFiscalFornecedor, downloadNFeResult);
 						}
 						catch (Exception exeFaturamento) {
 							ErroUtils.ShowApplicationError($"Erro ao gerar faturamento na importação da nota fiscal de fornecedor: {exeFaturamento.Message}");
+							throw;
 						}
 					}
 
