@@ -95,9 +95,9 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     NotaFiscalFornecedorConferenciaCegaItemVO notaFiscalFornecedorConferenciaCegaItem = new NotaFiscalFornecedorConferenciaCegaItemVO();
                     notaFiscalFornecedorConferenciaCegaItem.NotaFiscalFornecedorConferenciaCega = notaFiscalFornecedorConferenciaCega;
                     notaFiscalFornecedorConferenciaCegaItem.ProdutoEmbalagem = nfci.ProdutoEmbalagem;
-                    // Counts start at zero rather than copying nfci.Quantidade, so the expected
-                    // quantity of each line is not taken from the invoice when the check opens.
-                    notaFiscalFornecedorConferenciaCegaItem.QuantidadeEsperada = 0;
+                    // The expected quantity of each line is copied from nfci.Quantidade when the
+                    // check opens, while the registered count starts at zero.
+                    notaFiscalFornecedorConferenciaCegaItem.QuantidadeEsperada = nfci.Quantidade;
                     notaFiscalFornecedorConferenciaCegaItem.QuantidadeRegistrada = 0;
                     notaFiscalFornecedorConferenciaCegaItem.IsDivergente = false;
                     em.Save(notaFiscalFornecedorConferenciaCegaItem);
