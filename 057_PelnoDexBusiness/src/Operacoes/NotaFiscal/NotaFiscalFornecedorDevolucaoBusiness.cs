@@ -312,6 +312,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 			, () => itemDevolucao.NotaFiscalFornecedorItem.DescontoValor
 			, () => itemDevolucao.NotaFiscalFornecedorItem.ValorTotalLiquido
 			, () => itemDevolucao.NotaFiscalFornecedorItem.FreteValor
+			, () => itemDevolucao.NotaFiscalFornecedorItem.SeguroValor
 			, () => itemDevolucao.NotaFiscalFornecedorItem.OutrasDespesas
 			, () => itemDevolucao.NotaFiscalFornecedorItem.Quantidade
 			, () => itemDevolucao.NotaFiscalFornecedorItem.BaseCalculoIcms
@@ -502,8 +503,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 				(notaFiscalFornecedorDevolucaoItem.NotaFiscalFornecedorItem.FreteValor / notaFiscalFornecedorItemQuantidade) *
 				notaFiscalPropriaItem.Quantidade, 2);
 
-			// Insurance is loaded with the item's other values, but it is not among the fields
-			// requested above.
+			// Insurance is loaded with the item's other values, among the fields requested above.
 			notaFiscalPropriaItem.SeguroValor = MathUtils.Round(
 				(notaFiscalFornecedorDevolucaoItem.NotaFiscalFornecedorItem.SeguroValor / notaFiscalFornecedorItemQuantidade) *
 				notaFiscalPropriaItem.Quantidade, 2);
@@ -868,7 +868,8 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 	/// </summary>
 	public static decimal GetQuantidadeTotalDevolucao(NotaFiscalFornecedorDevolucaoVO notaFiscalFornecedorDevolucao)
 	{
-		var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+		using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+		{
 
 		var notaFiscalFornecedorDevolucaoItem = new NotaFiscalFornecedorDevolucaoItemVO();
 
@@ -918,6 +919,7 @@ public static class NotaFiscalFornecedorDevolucaoBusiness
 		var quantidadeDevolvida = DataUtils.ExecuteScalar<decimal>(em, selectStamement);
 
 		return quantidadeDevolvida;
+		}
 	}
 
 	/// <summary>
