@@ -146,24 +146,25 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseIcms(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                // COALESCE turns the NULL that SUM gives for an invoice with no items into 0. For
+                // example, items with bases 100.00 and 50.50 give 150.50, and no items give 0.
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.BaseCalculoIcms)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            // COALESCE turns the NULL that SUM gives for an invoice with no items into 0. For
-            // example, items with bases 100.00 and 50.50 give 150.50, and no items give 0.
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.BaseCalculoIcms)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -172,22 +173,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalIcms(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.IcmsValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.IcmsValor)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -195,22 +197,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBasePis(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasProdutoItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasProdutoItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasProdutoItem.BaseCalculoPis)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasProdutoItem)
+                    .WhereField(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasProdutoItem.BaseCalculoPis)), DBConst.Decimal(0)))
-                .From(notaFiscalGasProdutoItem)
-                .WhereField(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -218,22 +221,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalPis(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.PisValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.PisValor)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -241,22 +245,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseCofins(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasProdutoItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasProdutoItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasProdutoItem.BaseCalculoCofins)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasProdutoItem)
+                    .WhereField(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasProdutoItem.BaseCalculoCofins)), DBConst.Decimal(0)))
-                .From(notaFiscalGasProdutoItem)
-                .WhereField(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasProdutoItem.TableAttribute.Name, () => notaFiscalGasProdutoItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -264,22 +269,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalCofins(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.CofinsValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.CofinsValor)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -288,22 +294,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalProdutos(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.ValorTotalBruto)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.ValorTotalBruto)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -312,22 +319,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalDesconto(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.DescontoValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.DescontoValor)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -335,22 +343,23 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalOutrasDespesas(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.OutrasDespesas)), DBConst.Decimal(0)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalGasItem.OutrasDespesas)), DBConst.Decimal(0)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -358,24 +367,25 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetProdutosCount(NotaFiscalGasVO notaFiscalGas)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
 
-            NotaFiscalGasProdutoItemVO notaFiscalGasItem = new NotaFiscalGasProdutoItemVO();
+                // COUNT already returns 0 when no rows match, so unlike the sums above it needs no
+                // COALESCE.
+                var select = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => notaFiscalGasItem.Id)))
+                    .From(notaFiscalGasItem)
+                    .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
+                    .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
 
-            // COUNT already returns 0 when no rows match, so unlike the sums above it needs no
-            // COALESCE.
-            var select = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => notaFiscalGasItem.Id)))
-                .From(notaFiscalGasItem)
-                .WhereField(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Numero, Compare.Equal, DBConst.Int32(notaFiscalGas.Numero))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Serie, Compare.Equal, DBConst.String(notaFiscalGas.Serie))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Modelo.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Pessoa.Id))
-                .AndWhere(notaFiscalGasItem.TableAttribute.Name, () => notaFiscalGasItem.NotaFiscalGas.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalGas.Empresa.Id));
+                var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var query = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<int>(em, query);
+                return DataUtils.ExecuteScalar<int>(em, query);
+            }
         }
         #endregion
     }
