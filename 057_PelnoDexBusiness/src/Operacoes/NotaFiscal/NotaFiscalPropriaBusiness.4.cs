@@ -22,10 +22,14 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalFrete(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            // When no entity manager is passed, one is created here and is not wrapped in a using
-            // block, so this method never disposes it; a caller that passes its own manager keeps
-            // ownership of it and its connection.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            // When no entity manager is passed, one is created here and disposed when the query
+            // returns; a caller that passes its own manager keeps ownership of it and its
+            // connection.
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalFrete(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             // SUM over zero matching rows yields NULL, so COALESCE turns it into 0 and
@@ -55,7 +59,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalDesconto(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalDesconto(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             DBSelectQuery dbSelectQuery = DBQuery.Select().
@@ -124,7 +132,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalSeguro(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalSeguro(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             DBSelectQuery dbSelectQuery = DBQuery.Select().
@@ -149,7 +161,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalBaseIpi(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalBaseIpi(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             DBSelectQuery dbSelectQuery = DBQuery.Select().
@@ -174,7 +190,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalIpi(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalIpi(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             DBSelectQuery dbSelectQuery = DBQuery.Select().
@@ -199,7 +219,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// <returns></returns>
         public static decimal GetTotalBasePis(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalBasePis(notaFiscalPropria, ownEm);
+            }
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
             DBSelectQuery dbSelectQuery = DBQuery.Select().
