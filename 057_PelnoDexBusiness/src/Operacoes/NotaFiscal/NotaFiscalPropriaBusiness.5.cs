@@ -40,6 +40,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalPis(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
+            bool disposeEm = em == null;
             // When no entity manager is given, one is created for this call. Pass the caller's
             // manager so the query runs on the same connection as the rest of the operation.
             em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
@@ -62,9 +63,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Modelo.Id))
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Empresa.Id));
 
-            string sql = query.ToSQLString(em.DatabaseSqlBuilder());
+            try
+            {
+                string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return em.ExecuteScalar<decimal>(sql);
+                return em.ExecuteScalar<decimal>(sql);
+            }
+            finally
+            {
+                if (disposeEm) em.Dispose();
+            }
         }
 
         /// <summary>
@@ -73,6 +81,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseCofins(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
+            bool disposeEm = em == null;
             em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
@@ -91,9 +100,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Modelo.Id))
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Empresa.Id));
 
-            string sql = query.ToSQLString(em.DatabaseSqlBuilder());
+            try
+            {
+                string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return em.ExecuteScalar<decimal>(sql);
+                return em.ExecuteScalar<decimal>(sql);
+            }
+            finally
+            {
+                if (disposeEm) em.Dispose();
+            }
         }
 
         /// <summary>
@@ -101,6 +117,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalCofins(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
+            bool disposeEm = em == null;
             em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
 
             NotaFiscalPropriaItemVO notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
@@ -119,9 +136,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Modelo.Id))
                     .AndWhere(notaFiscalPropriaItem.TableAttribute.Name, () => notaFiscalPropriaItem.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Empresa.Id));
 
-            string sql = query.ToSQLString(em.DatabaseSqlBuilder());
+            try
+            {
+                string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return em.ExecuteScalar<decimal>(sql);
+                return em.ExecuteScalar<decimal>(sql);
+            }
+            finally
+            {
+                if (disposeEm) em.Dispose();
+            }
         }
 
         /// <summary>
@@ -206,6 +230,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetCartaCorrecaoMaxSequencia(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
+            bool disposeEm = em == null;
             em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
 
             NotaFiscalPropriaCartaCorrecaoVO notaFiscalPropriaCartaCorrecao = new NotaFiscalPropriaCartaCorrecaoVO();
@@ -224,13 +249,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                     .AndWhere(notaFiscalPropriaCartaCorrecao.TableAttribute.Name, () => notaFiscalPropriaCartaCorrecao.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Modelo.Id))
                     .AndWhere(notaFiscalPropriaCartaCorrecao.TableAttribute.Name, () => notaFiscalPropriaCartaCorrecao.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropria.Empresa.Id));
 
-            string sql = query.ToSQLString(em.DatabaseSqlBuilder());
+            try
+            {
+                string sql = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            // The largest carta de correção Id stored for this invoice is read as a decimal and
-            // cast to int, so the caller gets the latest sequence directly. ISNULL turns "no
-            // correction letters yet" into 0, so the next sequence can be computed as this value
-            // plus one.
-            return (int)em.ExecuteScalar<decimal>(sql);
+                // The largest carta de correção Id stored for this invoice is read as a decimal and
+                // cast to int, so the caller gets the latest sequence directly. ISNULL turns "no
+                // correction letters yet" into 0, so the next sequence can be computed as this value
+                // plus one.
+                return (int)em.ExecuteScalar<decimal>(sql);
+            }
+            finally
+            {
+                if (disposeEm) em.Dispose();
+            }
         }
 
         public static decimal GetTotalNotaValor(NotaFiscalPropriaVO notaFiscalPropria)
