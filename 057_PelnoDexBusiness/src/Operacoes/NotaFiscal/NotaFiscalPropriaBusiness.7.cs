@@ -786,12 +786,12 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                         {
                             // Caso seja um valor diferente, efetua a multiplicação e divisão
                             decimal quantidade = notaFiscalPropriaItem.Quantidade * qtdeEmbalagem;
-                            // em_quantidade still holds the item quantity here. The converted
-                            // quantity and price replace the commercial ones only when this
-                            // rounded price equals the current taxable price; otherwise the
+                            // The price is divided by the package quantity. The converted
+                            // quantity and price replace the commercial ones only when they give
+                            // the same rounded total as the commercial figures; otherwise the
                             // commercial figures stay.
-                            decimal valorUnitario = MathUtils.Round(notaFiscalPropriaItem.ValorUnitarioBruto / em_quantidade, 10);
-                            if (valorUnitario == em_valorUnitario)
+                            decimal valorUnitario = MathUtils.Round(notaFiscalPropriaItem.ValorUnitarioBruto / qtdeEmbalagem, 10);
+                            if (MathUtils.Round(valorUnitario * quantidade, 2) == MathUtils.Round(notaFiscalPropriaItem.ValorUnitarioBruto * notaFiscalPropriaItem.Quantidade, 2))
                             {
                                 em_quantidade = quantidade;
                                 em_valorUnitario = valorUnitario;
@@ -957,8 +957,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                         // Single-phase fuel ICMS: the rate is set only when the product qualifies.
                         // The retained ICMS is quantity × rate. Example: 100 units at 1.20 gives
-                        // 120.00. The rate must already have a value, from this item or from an
-                        // earlier one.
+                        // 120.00. The retained ICMS is set only when the rate has a value.
                         if (CombustivelUtils.IsCstCombustivelSujeitoTributacaoMonofasica(cstIcms))
                         {
                             if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(det.Produto, out aliquota))
@@ -967,7 +966,8 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                             }
 
                             icmsIEA.qBCMonoRet = notaFiscalPropriaItem.Quantidade;
-                            icmsIEA.vICMSMonoRet = icmsIEA.qBCMonoRet.Value * icmsIEA.adRemICMSRet.Value;
+                            if (icmsIEA.adRemICMSRet.HasValue)
+                                icmsIEA.vICMSMonoRet = icmsIEA.qBCMonoRet.Value * icmsIEA.adRemICMSRet.Value;
                         }
 
                         #endregion
