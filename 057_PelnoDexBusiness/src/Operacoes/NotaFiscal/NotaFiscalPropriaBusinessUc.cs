@@ -372,8 +372,8 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             MailMessage mailMessage,
             bool isSendPdf = true)
         {
-            // In the NFe path any failure is swallowed, so the message may end up with no
-            // attachments, or with only the PDF.
+            // In the NFe path any failure is passed on to the caller, so the message is never
+            // sent silently without its attachments.
             try
             {
                 var bin = GravarDiscoXML(serverPath, notaFiscalPropria, returnStream: true, ignoreIfFileExists: true);
@@ -386,6 +386,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             }
             catch
             {
+                throw;
             }
         }
 
