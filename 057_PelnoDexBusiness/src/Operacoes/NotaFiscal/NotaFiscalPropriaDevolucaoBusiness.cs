@@ -659,15 +659,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 }
                 else
                 {
-                    // On the in-state exit path itemVO.Cfop is never assigned here. The
-                    // itemVO.Cfop.Id read further down depends on the item being created without a
-                    // CFOP value already set.
+                    // On the in-state exit path itemVO.Cfop is taken from the rule's exit CFOP,
+                    // which the itemVO.Cfop.Id read further down relies on.
                     if (!args.Cfop.IsForaUF)
                     {
                         if (!regraTributariaDevolucao.CfopSaida.IsDevolucao)
                         {
                             throw new Exception(string.Format("O CFOP de Saída de código [{0}] cadastrado para Regra Tributária de código [{1}] não é um CFOP de Devolução.", regraTributariaDevolucao.CfopSaida.Id, regraTributariaDevolucao.Id));
                         }
+
+                        itemVO.Cfop = regraTributariaDevolucao.CfopSaida;
 
                         // On the exit side the CST codes are passed into the tax arguments before
                         // calculation. The entry side does not pass them.
