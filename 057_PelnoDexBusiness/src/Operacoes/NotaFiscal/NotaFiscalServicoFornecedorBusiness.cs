@@ -159,26 +159,28 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalIssqn(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.IssqnValor)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.IssqnValor)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            // The query is rendered to SQL text with the dialect of this entity manager's database
-            // and then run as a scalar.
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                // The query is rendered to SQL text with the dialect of this entity manager's database
+                // and then run as a scalar.
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -187,24 +189,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalPis(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.PisValor)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.PisValor)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -213,24 +217,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalCofins(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.CofinsValor)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.CofinsValor)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -239,24 +245,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalBaseCalculoIssqn(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoIssqn)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoIssqn)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -265,24 +273,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalBaseCalculoPis(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoPis)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoPis)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -291,24 +301,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalBaseCalculoCofins(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoCofins)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.BaseCalculoCofins)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -317,24 +329,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalProdutos(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.ValorTotalBruto)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.ValorTotalBruto)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -343,24 +357,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalDesconto(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.DescontoValor)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.DescontoValor)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
@@ -369,24 +385,26 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static Decimal GetTotalOutrasDespesas(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBFunction.Function(DBCommonFunction.IfNull,
-                    DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.OutrasDespesas)),
-                    DBConst.Decimal(0)
-                    ))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBFunction.Function(DBCommonFunction.IfNull,
+                        DBAggregate.Aggregate(DBAggregateFunction.Sum, DBField.Field(() => notaFiscalServicoFornecedorItem.OutrasDespesas)),
+                        DBConst.Decimal(0)
+                        ))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlSomaProdutos = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+                return DataUtils.ExecuteScalar<decimal>(em, sqlSomaProdutos);
+            }
         }
 
         /// <summary>
