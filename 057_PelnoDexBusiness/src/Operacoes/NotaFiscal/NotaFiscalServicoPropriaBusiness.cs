@@ -138,18 +138,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalIssqn(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
             // A manager of its own is created for this read and is not passed in by the caller.
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-           var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.IssqnValor)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.IssqnValor)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -158,18 +160,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalPis(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-           var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.PisValor)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.PisValor)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -178,18 +182,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalCofins(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.CofinsValor)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.CofinsValor)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -198,18 +204,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalProdutos(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.ValorTotalBruto)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.ValorTotalBruto)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -218,18 +226,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalDesconto(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.DescontoValor)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.DescontoValor)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -238,18 +248,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalOutrasDespesas(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.OutrasDespesas)), DBConst.Decimal(0.00m)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalServicoPropriaItem.OutrasDespesas)), DBConst.Decimal(0.00m)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
@@ -259,18 +271,20 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetProdutosCount(NotaFiscalServicoPropriaVO notaFiscalServicoPropria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity));
-            var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
-            var select = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalServicoPropriaItem.Id)))
-                .From(notaFiscalServicoPropriaItem)
-                .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
-                    .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-            return DataUtils.ExecuteScalar<int>(em, sql);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof (PelnoDexEntity)))
+            {
+                var notaFiscalServicoPropriaItem = new NotaFiscalServicoPropriaItemVO();
+                var select = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalServicoPropriaItem.Id)))
+                    .From(notaFiscalServicoPropriaItem)
+                    .WhereField(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Numero))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoPropria.Serie))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Modelo.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Pessoa.Id))
+                        .AndWhere(notaFiscalServicoPropriaItem.TableAttribute.Name, () => notaFiscalServicoPropriaItem.NotaFiscalServicoPropria.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoPropria.Empresa.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
+                return DataUtils.ExecuteScalar<int>(em, sql);
+            }
         }
     }
 }
