@@ -133,188 +133,208 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
             // Each total opens its own manager, outside any transaction that the caller may hold.
             // Items saved but not yet committed in another manager may therefore be left out of
             // the result.
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
+                DBSelectQuery select = DBQuery.Select().
 
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoIcms)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
-
-            // The SQL text is produced by this manager's builder, so the dialect matches the
-            // database the scalar is run against.
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
-
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
-        }
-
-        public static decimal GetTotalIcms(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
-        {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
-
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.IcmsValor)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
-
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
-
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
-        }
-
-        public static decimal GetTotalBasePis(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
-        {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
-
-            DBSelectQuery select = DBQuery.Select().
-
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoPis)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
-
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
-
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
-        }
-
-        public static decimal GetTotalPis(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
-        {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
-
-            DBSelectQuery select = DBQuery.Select().
-                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.PisValor)), DBConst.Decimal(0M))).
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoIcms)), DBConst.Decimal(0M))).
                         From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
                         AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
                         AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
                         AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
                         AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                // The SQL text is produced by this manager's builder, so the dialect matches the
+                // database the scalar is run against.
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
+        }
+
+        public static decimal GetTotalIcms(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
+        {
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.IcmsValor)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
+        }
+
+        public static decimal GetTotalBasePis(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
+        {
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+
+                DBSelectQuery select = DBQuery.Select().
+
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoPis)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
+        }
+
+        public static decimal GetTotalPis(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
+        {
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+
+                DBSelectQuery select = DBQuery.Select().
+                        Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.PisValor)), DBConst.Decimal(0M))).
+                            From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                            AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                            AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                            AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                            AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static decimal GetTotalBaseCofins(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
+                DBSelectQuery select = DBQuery.Select().
 
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoCofins)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.BaseCalculoCofins)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static decimal GetTotalCofins(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.CofinsValor)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.CofinsValor)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static decimal GetTotalProdutos(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.ValorTotalBruto)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.ValorTotalBruto)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static decimal GetTotalDesconto(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.DescontoValor)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.DescontoValor)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static decimal GetTotalOutrasDespesas(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.OutrasDespesas)), DBConst.Decimal(0M))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBFunction.Function(Function.Coalesce, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalTelecomunicacaoItem.OutrasDespesas)), DBConst.Decimal(0M))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+                return DataUtils.ExecuteScalar<decimal>(manager, sqlSelect);
+            }
         }
 
         public static int GetProdutosCount(NotaFiscalTelecomunicacaoVO notaFiscalTelecomunicacao)
         {
-            var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
+            using (var manager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                NotaFiscalTelecomunicacaoProdutoItemVO notaFiscalTelecomunicacaoItem = new NotaFiscalTelecomunicacaoProdutoItemVO();
 
-            DBSelectQuery select = DBQuery.Select().
-                Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => notaFiscalTelecomunicacaoItem.Id))).
-                    From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
-                    AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
+                DBSelectQuery select = DBQuery.Select().
+                    Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => notaFiscalTelecomunicacaoItem.Id))).
+                        From(notaFiscalTelecomunicacaoItem).WhereField(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Numero, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Numero)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Serie, Compare.Equal, DBConst.String(notaFiscalTelecomunicacao.Serie)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Modelo.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Pessoa.Id)).
+                        AndWhere(notaFiscalTelecomunicacaoItem.TableAttribute.Name, () => notaFiscalTelecomunicacaoItem.NotaFiscalTelecomunicacao.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTelecomunicacao.Empresa.Id));
 
-            string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
+                string sqlSelect = select.ToSQLString(manager.DatabaseSqlBuilder());
 
-            // The count is read as int, whereas all the sums above are read as decimal.
-            return DataUtils.ExecuteScalar<int>(manager, sqlSelect);
+                // The count is read as int, whereas all the sums above are read as decimal.
+                return DataUtils.ExecuteScalar<int>(manager, sqlSelect);
+            }
         }
     }
 }
