@@ -50,57 +50,61 @@ namespace PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor
 
         public static decimal GetTotalCredito(DetachedCriteria criteria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var movimentacao = new CreditoFornecedorMovimentacaoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var movimentacao = new CreditoFornecedorMovimentacaoVW();
 
-            criteria.ResolveTableAlias(movimentacao);
+                criteria.ResolveTableAlias(movimentacao);
 
-            // The constant 1 = 1 condition gives the query a WHERE clause, so the criteria can
-            // always be appended with a leading AND. ISNULL makes an empty match return 0 instead
-            // of NULL.
-            var sql = DBQuery.Select()
-                .Field(
-                        DBFunction.Function(Function.ISNULL,
-                                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => movimentacao.Credito, movimentacao)),
-                                            DBConst.Decimal(Decimal.Zero)
-                                            )
-                )
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1))
-                ;
+                // The constant 1 = 1 condition gives the query a WHERE clause, so the criteria can
+                // always be appended with a leading AND. ISNULL makes an empty match return 0 instead
+                // of NULL.
+                var sql = DBQuery.Select()
+                    .Field(
+                            DBFunction.Function(Function.ISNULL,
+                                                DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => movimentacao.Credito, movimentacao)),
+                                                DBConst.Decimal(Decimal.Zero)
+                                                )
+                    )
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1))
+                    ;
 
-            sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
+                sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
 
-            // The criteria is rendered as raw SQL after the built query and is never checked for
-            // null here.
-            string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                // The criteria is rendered as raw SQL after the built query and is never checked for
+                // null here.
+                string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return em.ExecuteScalar<decimal>(sqlString);
+                return em.ExecuteScalar<decimal>(sqlString);
+            }
         }
 
         public static decimal GetTotalDebito(DetachedCriteria criteria)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var movimentacao = new CreditoFornecedorMovimentacaoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var movimentacao = new CreditoFornecedorMovimentacaoVW();
 
-            criteria.ResolveTableAlias(movimentacao);
+                criteria.ResolveTableAlias(movimentacao);
 
-            var sql = DBQuery.Select()
-                .Field(
-                        DBFunction.Function(Function.ISNULL,
-                                            DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => movimentacao.Debito, movimentacao)),
-                                            DBConst.Decimal(Decimal.Zero)
-                                            )
-                )
-                .From(movimentacao)
-                .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1))
-                ;
+                var sql = DBQuery.Select()
+                    .Field(
+                            DBFunction.Function(Function.ISNULL,
+                                                DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => movimentacao.Debito, movimentacao)),
+                                                DBConst.Decimal(Decimal.Zero)
+                                                )
+                    )
+                    .From(movimentacao)
+                    .Where(DBConst.Int32(1), Compare.Equal, DBConst.Int32(1))
+                    ;
 
-            sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
+                sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
 
-            string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
+                string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            return em.ExecuteScalar<decimal>(sqlString);
+                return em.ExecuteScalar<decimal>(sqlString);
+            }
         }
 
         public static decimal GetSaldo(DetachedCriteria criteria, PessoaVO pessoa = null, DateTime? data = null)
