@@ -259,15 +259,16 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Master.Pages
                 FinanceiroFormaPagamentoVO formaPagamento = new FinanceiroFormaPagamentoVO();
                 this.TxtFormaPagamento.SetDataColumn(() => formaPagamento);
                 // These columns must be loaded because TxtFormaPagamento_SearchComplete and
-                // txtFormaPagamento_Blur read the formula, spacing, count and UsaMaxParcelas from
-                // the entity.
+                // txtFormaPagamento_Blur read the formula, spacing, count, UsaMaxParcelas and grace
+                // days from the entity.
                 this.TxtFormaPagamento.ExpressionList = ExpressionList.New(() => formaPagamento.Id,
                                                                             () => formaPagamento.Descricao,
                                                                             () => formaPagamento.Formula,
                                                                             () => formaPagamento.DiasEntreParcelas,
                                                                             () => formaPagamento.QuantidadeParcelas,
                                                                             () => formaPagamento.Mensal,
-                                                                            () => formaPagamento.UsaMaxParcelas);
+                                                                            () => formaPagamento.UsaMaxParcelas,
+                                                                            () => formaPagamento.Carencia);
                 this.TxtFormaPagamento.DefaultTextControl = this.txtFormaPagamentoDescricao;
                 // Inactive payment methods are never offered.
                 this.TxtFormaPagamento.AddPreFilter(() => formaPagamento.IsInativo, false);
