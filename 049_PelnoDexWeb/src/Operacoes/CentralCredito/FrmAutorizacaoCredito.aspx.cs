@@ -669,7 +669,7 @@ namespace PelnoDex.Web.Operacoes.CentralCredito
             args.Mensal = formaPagamento.Mensal;
             args.UsaMaxParcelas = formaPagamento.UsaMaxParcelas;
 
-            var listDate = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, DateTime.Now, dataPrimeiroVencimento, null, 6);
+            var listDate = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, DateTime.Now, dataPrimeiroVencimento, null, formaPagamento.Carencia);
 
             string meses = null;
             foreach (var dataVencimento in listDate)
