@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using PelnoDex.Business.Operacoes.Atendimento;
+using PelnoDex.Business.Operacoes.Financeiro;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
@@ -81,6 +84,24 @@ namespace PelnoDex.Tests
 
             using (var em = EntityManagerHelper.CreateEntityManager(ConfigurationEnvironment.Configurations[BusinessFixture.Database]))
                 Assert.Equal(10.40m, AtendimentoFaturamentoBusiness.GetTotalLancadoFaturaDinheiro(em, Atendimento(720), true));
+        }
+
+        [Fact]
+        public void InstalmentsSplitKeepTheBillingsServiceAndProductParts()
+        {
+            // 10.00 billed, 5.00 of services and 5.00 of products, in three instalments
+            var faturamento = new AtendimentoFaturamentoVO { ValorPago = 10m, ValorPagoServico = 5m, ValorPagoProduto = 5m };
+            var parcelas = new List<AtendimentoFaturamentoParcelaVO>
+            {
+                new AtendimentoFaturamentoParcelaVO { Valor = 3.33m },
+                new AtendimentoFaturamentoParcelaVO { Valor = 3.33m },
+                new AtendimentoFaturamentoParcelaVO { Valor = 3.34m }
+            };
+
+            FormaPagamentoBusiness.SerValorRateioParcela(null, parcelas, faturamento);
+
+            Assert.Equal(5m, parcelas.Sum(p => p.ValorServico));
+            Assert.Equal(5m, parcelas.Sum(p => p.ValorProduto));
         }
     }
 }
