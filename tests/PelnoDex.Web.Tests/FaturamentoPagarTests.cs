@@ -210,5 +210,18 @@ namespace PelnoDex.Web.Tests
             Assert.Empty(Consultar(string.Format("SELECT C.cDocumentoContratoPagar FROM " + Contratos, operacao.Id)));
             Assert.False(OperacaoFaturamentoPagarBusiness.HasFaturamentoConfirmado(operacao));
         }
+
+        [Fact]
+        public void InstalmentsFallDueAfterThePaymentTermsGraceDays()
+        {
+            // 2 x 30 days with 10 days of grace, billed on 1 December
+            fixture.Executar("INSERT IGNORE INTO TbCad_FinanceiroFormaPagamento (cFormaPagamento, cMeioPagamento, Descricao, QtdeParcelas, DiasEntreParcelas, Compra, Carencia) " +
+                "VALUES (91, 4, '2X 30 DIAS CARENCIA 10', 2, 30, 1, 10)");
+            var formaPagamento = EntityUtils.GetEntityByKeys<FinanceiroFormaPagamentoVO>(new FinanceiroFormaPagamentoVO(), "91");
+
+            var parcelas = FinanceiroBusiness.GetParcelasGeneric(formaPagamento, 300m, new DateTime(2026, 12, 1));
+
+            Assert.Equal(new[] { new DateTime(2027, 1, 10), new DateTime(2027, 2, 9) }, parcelas.Select(x => x.Vencimento));
+        }
     }
 }
