@@ -414,25 +414,27 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetProdutosCount(NotaFiscalServicoFornecedorVO notaFiscalServicoFornecedor)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalServicoFornecedorItem = new NotaFiscalServicoFornecedorItemVO();
 
-            // The filter uses Numero as Int32 and Serie as a string constant. Serie must therefore
-            // match exactly as stored for items to be found.
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(DBAggregateFunction.Count, DBField.Field(() => notaFiscalServicoFornecedorItem.Id)))
-                                        .From(notaFiscalServicoFornecedorItem)
-                                        .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
-                                        .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
+                // The filter uses Numero as Int32 and Serie as a string constant. Serie must therefore
+                // match exactly as stored for items to be found.
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(DBAggregateFunction.Count, DBField.Field(() => notaFiscalServicoFornecedorItem.Id)))
+                                            .From(notaFiscalServicoFornecedorItem)
+                                            .WhereField(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Numero, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Numero))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Serie, Compare.EqualTo, DBConst.String(notaFiscalServicoFornecedor.Serie))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Modelo.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Modelo.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Pessoa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Pessoa.Id))
+                                            .AndWhere(notaFiscalServicoFornecedorItem.TableAttribute.Name, () => notaFiscalServicoFornecedorItem.NotaFiscalServicoFornecedor.Empresa.Id, Compare.EqualTo, DBConst.Int32(notaFiscalServicoFornecedor.Empresa.Id));
 
-            string sqlProdutosCount = query.ToSQLString(em.DatabaseSqlBuilder());
+                string sqlProdutosCount = query.ToSQLString(em.DatabaseSqlBuilder());
 
-            // The count is read as int. For example, a note with three items returns 3, and a note
-            // with none returns 0.
-            return DataUtils.ExecuteScalar<int>(em, sqlProdutosCount);
+                // The count is read as int. For example, a note with three items returns 3, and a note
+                // with none returns 0.
+                return DataUtils.ExecuteScalar<int>(em, sqlProdutosCount);
+            }
         }
     }
 }
