@@ -236,19 +236,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // This entity manager is created outside any transaction, so it only sees items
             // already committed by other units of work.
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoIcms)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoIcms)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -257,19 +259,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalIcms(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.IcmsValor)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.IcmsValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -277,19 +281,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBasePis(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoPis)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoPis)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -297,19 +303,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalPis(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.PisValor)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.PisValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
 
@@ -318,19 +326,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseCofins(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoCofins)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.BaseCalculoCofins)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -338,19 +348,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalCofins(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.CofinsValor)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.CofinsValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -358,19 +370,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalProdutos(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.ValorTotalBruto)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.ValorTotalBruto)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -378,19 +392,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalDesconto(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.DescontoValor)), DBConst.Decimal(0)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBFunction.Function(Function.COALESCE, DBAggregate.Aggregate(AggregateFunction.SUM, DBField.Field(() => notaFiscalTransporteItem.DescontoValor)), DBConst.Decimal(0)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<decimal>(em, query);
+                return DataUtils.ExecuteScalar<decimal>(em, query);
+            }
         }
 
         /// <summary>
@@ -400,19 +416,21 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static int GetProdutosCount(NotaFiscalTransporteVO notaFiscalTransporte)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
-            string query = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalTransporteItem.Id)))
-                .From(notaFiscalTransporteItem)
-                .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
-                .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
-                .ToSQLString(em.DatabaseSqlBuilder(), false);
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                NotaFiscalTransporteProdutoItemVO notaFiscalTransporteItem = new NotaFiscalTransporteProdutoItemVO();
+                string query = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(AggregateFunction.COUNT, DBField.Field(() => notaFiscalTransporteItem.Id)))
+                    .From(notaFiscalTransporteItem)
+                    .WhereField(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Numero, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Numero))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Serie, Compare.Equal, DBConst.String(notaFiscalTransporte.Serie))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Modelo.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Pessoa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Pessoa.Id))
+                    .AndWhere(notaFiscalTransporteItem.TableAttribute.Name, () => notaFiscalTransporteItem.NotaFiscalTransporte.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalTransporte.Empresa.Id))
+                    .ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<int>(em, query);
+                return DataUtils.ExecuteScalar<int>(em, query);
+            }
         }
 
     }
