@@ -1399,6 +1399,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber.Boleto
                     , () => boletoParcelaVO.DocumentoParcelaReceber.DataEmissao
                     , () => boletoParcelaVO.DocumentoParcelaReceber.HoraEmissao
                     , () => boletoParcelaVO.DocumentoParcelaReceber.Situacao
+                    , () => boletoParcelaVO.DocumentoParcelaReceber.RegistradoraMovimentacaoDocumento
                     , () => boletoParcelaVO.DocumentoParcelaReceber.RegistroFinanceiro.Id
                     , () => boletoParcelaVO.DocumentoParcelaReceber.RegistroFinanceiro.Empresa.Id);
 
