@@ -220,38 +220,39 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasPagar
 
         public static decimal GetTotalJuros(DetachedCriteria criteria, DocumentoTipoEnum tipo)
         {
-            var entityManager = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity));
+            using (var entityManager = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity)))
+            {
+                var documentoContratoPagar = new DocumentoContratoPagarVO();
+                var documentoParcela = new DocumentoParcelaPagarVO();
+                var documentoSituacao = new DocumentoSituacaoVO();
+                var cheque = new ChequeParcelaPagarVW();
 
-            var documentoContratoPagar = new DocumentoContratoPagarVO();
-            var documentoParcela = new DocumentoParcelaPagarVO();
-            var documentoSituacao = new DocumentoSituacaoVO();
-            var cheque = new ChequeParcelaPagarVW();
+                // Open interest per row is days overdue times (daily percent / 100) times capital,
+                // summed over matching rows. Example: 10 days at 0.5% on 200.00 gives 10.00.
+                var query = DBQuery.Select()
+                            .Sum(DBCalc.Times(DBCalc.Times(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()),
+                                                           DBCalc.Divide(DBField.Field(() => documentoParcela.PercentualJurosDiario), DBConst.Int32(100))),
+                                              DBField.Field(() => documentoParcela.ValorCapitalTotal)))
+                            .From(documentoParcela)
+                            .InnerJoin(documentoContratoPagar.TableAttribute.Name).On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContratoPagar.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
+                                            .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContratoPagar.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
+                            .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
+                            .LeftJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
+                            .Where(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()), Compare.Greater, DBConst.Int32(0))
+                            .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto))
+                            .AndWhere(() => documentoParcela.Tipo, Compare.Equal, DBConst.Int32(tipo));
 
-            // Open interest per row is days overdue times (daily percent / 100) times capital,
-            // summed over matching rows. Example: 10 days at 0.5% on 200.00 gives 10.00.
-            var query = DBQuery.Select()
-                        .Sum(DBCalc.Times(DBCalc.Times(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()),
-                                                       DBCalc.Divide(DBField.Field(() => documentoParcela.PercentualJurosDiario), DBConst.Int32(100))),
-                                          DBField.Field(() => documentoParcela.ValorCapitalTotal)))
-                        .From(documentoParcela)
-                        .InnerJoin(documentoContratoPagar.TableAttribute.Name).On(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoContratoPagar.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Id, documentoParcela.TableAttribute.Name))
-                                        .And(DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoContratoPagar.TableAttribute.Name), Compare.Equal, DBField.Field(() => documentoParcela.DocumentoContratoPagar.Empresa.Id, documentoParcela.TableAttribute.Name))
-                        .InnerJoin(documentoSituacao.TableAttribute.Name, DBField.Field(() => documentoSituacao.Id), Compare.Equal, DBField.Field(() => documentoParcela.Situacao.Id, documentoParcela.TableAttribute.Name))
-                        .LeftJoin(cheque.TableAttribute.Name, DBField.Field(() => documentoParcela.Id), Compare.Equal, DBField.Field(() => cheque.DocumentoParcelaPagar.Id, cheque.TableAttribute.Name))
-                        .Where(DBFunction.DateDiff(DBConst.Day(), DBField.Field(() => documentoParcela.DataVencimento), DBFunction.GetDate()), Compare.Greater, DBConst.Int32(0))
-                        .AndWhere(() => documentoSituacao.Id, Compare.Equal, DBConst.Int32(DocumentoSituacaoEnum.Aberto))
-                        .AndWhere(() => documentoParcela.Tipo, Compare.Equal, DBConst.Int32(tipo));
+                // Adds the joins the criteria needs for the instalment table before the criteria SQL
+                // is appended; the next call does the same for the cheque view.
+                query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, documentoParcela);
+                query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cheque);
 
-            // Adds the joins the criteria needs for the instalment table before the criteria SQL
-            // is appended; the next call does the same for the cheque view.
-            query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, documentoParcela);
-            query = DBInnerJoinResolver.Resolve(query, entityManager.Configuration, criteria, cheque);
+                // The criteria text is appended as a raw " AND ..." after the generated SQL, so the
+                // generated query must end in its WHERE clause for this to stay valid.
+                string sql = query.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
 
-            // The criteria text is appended as a raw " AND ..." after the generated SQL, so the
-            // generated query must end in its WHERE clause for this to stay valid.
-            string sql = query.ToSQLString(entityManager.DatabaseSqlBuilder()) + string.Format(" AND {0}", criteria.ToSqlString());
-
-            return Veltatec.Data.Utils.DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+                return Veltatec.Data.Utils.DataUtils.ExecuteScalar<decimal>(entityManager, sql);
+            }
         }
 
         /// <summary>
