@@ -16,6 +16,7 @@ using PelnoDex.Domain.Entities.Cadastro.Seguranca;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasPagar.Duplicata;
+using PelnoDex.Domain.Entities.Operacao.Financeiro.Pagamento;
 using PelnoDex.Domain.Enums.Financeiro;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
@@ -109,7 +110,7 @@ namespace PelnoDex.Web.Tests
         }
 
         /// <summary>The payment page: started, its values set, paid in cash from the treasury, confirmed.</summary>
-        private static void Pagar(List<DocumentoParcelaPagarVO> parcelas, decimal valorPago)
+        private static DocumentoPagamentoVO Pagar(List<DocumentoParcelaPagarVO> parcelas, decimal valorPago)
         {
             var pagamento = ContasPagarPagamentoBusiness.IniciarPagamento(parcelas, Empresa, Usuario, false);
             decimal total = parcelas.Sum(x => x.ValorCapitalTotal);
@@ -139,6 +140,7 @@ namespace PelnoDex.Web.Tests
                     throw;
                 }
             }
+            return pagamento;
         }
 
         private string[] Parcelas(List<DocumentoParcelaPagarVO> parcelas)
@@ -171,6 +173,38 @@ namespace PelnoDex.Web.Tests
 
             Assert.Equal("Não possível realizar o pagamento parcial de mais de uma parcela.", erro.Message);
             Assert.Equal(new[] { "1|0.00|150.00", "1|0.00|150.00" }, Parcelas(parcelas));
+        }
+
+        [Fact]
+        public void PagamentoCanceladoReabreAsParcelasComOValorRestante()
+        {
+            var parcelas = Lancar(300m);
+            var pagamento = Pagar(parcelas, 300m);
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                ContasPagarPagamentoBusiness.CancelarPagamento(em, Empresa, Usuario, pagamento);
+                em.CommitTransaction();
+            }
+
+            Assert.Equal(new[] { "1|0.00|150.00", "1|0.00|150.00" }, Parcelas(parcelas));
+        }
+
+        [Fact]
+        public void ParcelasVencidasComDescontoTotalTemOsValoresGravados()
+        {
+            var parcelas = Lancar(300m);
+            fixture.Executar("UPDATE TbFin_DocumentoParcelaPagar SET DataVencimento = '" + DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd") +
+                "' WHERE cDocumentoContratoPagar = " + parcelas[0].DocumentoContratoPagar.Id.Value);
+            parcelas = Carregar(parcelas[0].DocumentoContratoPagar.Id);
+            var pagamento = ContasPagarPagamentoBusiness.IniciarPagamento(parcelas, Empresa, Usuario, false);
+            var args = new ConfirmarPagamentoArgs { Usuario = Usuario, Pagamento = pagamento, DocTipo = DocumentoTipoEnum.Duplicata, ValorCapital = 300m, ValorTotal = 0m,
+                ValorDescontoCapital = 300m, PercentualDescontoCapital = 100m };
+
+            var gravadas = ContasPagarPagamentoBusiness.GravarValores(args);
+
+            Assert.Equal(new[] { 150m, 150m }, gravadas.Select(x => x.ValorDescontoPagar));
         }
 
     }
