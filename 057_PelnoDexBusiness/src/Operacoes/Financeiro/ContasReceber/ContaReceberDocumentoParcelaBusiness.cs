@@ -158,7 +158,7 @@ namespace PelnoDex.Business.Operacoes.Financeiro.ContasReceber
 
             // The final count always comes from the generated dates, not from the requested
             // quantity.
-            var datas = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, dataEmissao, primeiroVencimento, diaVencimento, 6);
+            var datas = Veltatec.Business.Operacoes.Financeiro.ContasReceber.ContaReceberDocumentoParcelaBusiness.GetDatas(args, dataEmissao, primeiroVencimento, diaVencimento, formaPagamento.Carencia);
 
             quantidadeParcelas = datas.Count;
 
