@@ -211,5 +211,41 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorItemNaoCadastrado i JOIN TbOpr_NotaFiscalFornecedor n " +
                 "ON n.Numero = i.Numero AND n.cPessoa = i.cPessoa AND n.Serie = i.Serie WHERE n.Numero = 4321 AND n.Estado = 0")));
         }
+
+        [Fact]
+        public void BlindCheckByQuantityExpectsEachLineAsTheInvoiceItemHasIt()
+        {
+            var inicio = Inicio();
+            inicio.Numero = 1241;
+            var nota = NotaFiscalFornecedorBusiness.IniciarNotaFornecedor(inicio);
+            EntityUtils.SaveSingleOperation(new NotaFiscalFornecedorItemVO
+            {
+                NotaFiscalFornecedor = nota,
+                ProdutoEmbalagem = Entidade<ProdutoEmbalagemVO>(50d),
+                Cfop = Entidade<EfdCfopVO>(1102d),
+                CstIcms = Entidade<EfdCstIcmsVO>("00"),
+                CstIpi = Entidade<EfdCstIpiVO>("50"),
+                CstPis = Entidade<EfdCstPisVO>("50"),
+                CstCofins = Entidade<EfdCstCofinsVO>("50"),
+                CodigoProduto = "50",
+                Descricao = "CAIXA 12",
+                Ean = "7891000100103",
+                Unidade = "CX",
+                Ncm = "22021000",
+                Quantidade = 5,
+                ValorUnitarioBruto = 60,
+                ValorTotalBruto = 300,
+                ValorTotalLiquido = 300,
+                Persisted = true
+            });
+
+            // The blind check page's "Iniciar" for a user who checks by quantity: one line per
+            // item, nothing counted yet, against the 5 boxes the invoice lists
+            var conferencia = NotaFiscalFornecedorConferenciaCegaBusiness.InciarNotaFiscalFornecedorConferenciaCega(
+                Entidade<EmpresaVW>(1d), Entidade<UsuarioVO>(1d), nota, true);
+
+            Assert.Equal(5m, Convert.ToDecimal(fixture.Valor("SELECT QuantidadeEsperada FROM TbOpr_NotaFiscalFornecedorConferenciaCegaItem " +
+                "WHERE QuantidadeRegistrada = 0 AND cOperacao = " + conferencia.Operacao.Id)));
+        }
     }
 }
