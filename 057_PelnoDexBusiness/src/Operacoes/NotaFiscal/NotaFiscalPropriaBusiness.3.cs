@@ -20,7 +20,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // A new entity manager is created only when the caller passes none. Passing one lets
             // several totals run on the same manager.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetPesoTotal(notaFiscalPropria, ownEm);
+            }
 
             // These objects are never filled. They only name the tables and fields the query
             // builder reads, so their property values are irrelevant.
@@ -74,7 +78,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetTotalBaseIcms(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalBaseIcms(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
@@ -111,7 +119,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalIcms(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
             // A new manager is created only when none is given.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalIcms(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
@@ -145,7 +157,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalBaseIcmsSt(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
             // A new manager is created only when none is given.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalBaseIcmsSt(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
@@ -179,7 +195,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalIcmsSt(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
             // A new manager is created only when none is given.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalIcmsSt(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
@@ -212,7 +232,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalProdutos(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
             // A new manager is created only when none is given.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalProdutos(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
@@ -246,7 +270,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         public static decimal GetTotalProdutosLiquido(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
             // A new manager is created only when none is given.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+                    return GetTotalProdutosLiquido(notaFiscalPropria, ownEm);
+            }
 
             var item = new NotaFiscalPropriaItemVO();
 
