@@ -836,8 +836,7 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                 };
 
                 // For single-phase fuel CSTs the retained ICMS is quantity times the ad rem rate,
-                // e.g. 40 units at 1.2 give 48. The .Value access throws when the rate was not
-                // found.
+                // e.g. 40 units at 1.2 give 48. It is set only when the rate was found.
                 if (CombustivelUtils.IsCstCombustivelSujeitoTributacaoMonofasica(item.IcmsCst))
                 {
                     if (CombustivelUtils.IsCombustivelSujeitoTributacaoMonofasica(infNFeDetArgs.Produto, out var adRemICMSRet))
@@ -846,7 +845,8 @@ namespace Safe.Business.Operacoes.NotaFiscalPropria
                     }
 
                     icmsArgs.qBCMonoRet = item.Quantidade;
-                    icmsArgs.vICMSMonoRet = icmsArgs.qBCMonoRet.Value * icmsArgs.adRemICMSRet.Value;
+                    if (icmsArgs.adRemICMSRet.HasValue)
+                        icmsArgs.vICMSMonoRet = icmsArgs.qBCMonoRet.Value * icmsArgs.adRemICMSRet.Value;
                 }
 
                 infNFeDetArgs.Impostos.AddIcms(icmsArgs);
