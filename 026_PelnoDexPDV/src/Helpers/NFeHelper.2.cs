@@ -564,9 +564,9 @@ namespace PelnoDex.PDV.Helpers
                             }
 
                             icmsArgs.qBCMonoRet = item.Quantidade;
-                            // .Value requires a rate from this item or from an earlier one.
-                            // Otherwise this throws and the transaction rolls back.
-                            icmsArgs.vICMSMonoRet = icmsArgs.qBCMonoRet.Value * icmsArgs.adRemICMSRet.Value;
+                            // The retained ICMS is set only when the rate has a value.
+                            if (icmsArgs.adRemICMSRet.HasValue)
+                                icmsArgs.vICMSMonoRet = icmsArgs.qBCMonoRet.Value * icmsArgs.adRemICMSRet.Value;
                         }
 
                         vendaItemDetArgs.Impostos.AddIcms(icmsArgs);
