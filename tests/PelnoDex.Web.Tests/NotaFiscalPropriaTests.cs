@@ -110,5 +110,20 @@ namespace PelnoDex.Web.Tests
             var erro = Assert.Throws<Exception>(Inutilizar);
             Assert.Equal("Não é possível inutilizar uma nota fiscal inutilizada.", erro.Message);
         }
+
+        [Fact]
+        public void ItemWithFuelCstOfAProductWithoutAnpCodeIsAuthorised()
+        {
+            // The single-phase fuel CST 61 on an item whose product has no ANP code, so no ad rem rate
+            InserirNota(504, NotaFiscalPropriaEstado.Gerada);
+            fixture.Executar("INSERT IGNORE INTO TbCad_EFD_CST_ICMS (cCstIcms, Data, IsSimplesNacional) VALUES ('061', '2026-01-01', 0)",
+                "UPDATE TbOpr_NotaFiscalPropriaItem SET cCstIcms = '061' WHERE Numero = 504 AND cEmpresa = 1");
+            var usuario = new UsuarioVO();
+            usuario.SetEntityId(1d);
+
+            NotaFiscalPropriaBusiness.GerarAssinarEnviarEnviarEmail(usuario, fixture.Pasta, Nota(504));
+
+            Assert.Equal(NotaFiscalPropriaEstado.Autorizada, Nota(504).Estado);
+        }
     }
 }
