@@ -302,7 +302,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         {
             // When no entity manager is passed, a new one is created for the Elretec entity
             // context.
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+                    return GetProdutosCount(notaFiscalPropria, ownEm);
+            }
             var notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
 
             // COALESCE turns the empty count into 0, so an invoice with no items returns 0. Items
@@ -322,7 +326,11 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
         public static decimal GetItensCount(NotaFiscalPropriaVO notaFiscalPropria, IEntityManager em = null)
         {
-            em = em ?? EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
+            if (em == null)
+            {
+                using (IEntityManager ownEm = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+                    return GetItensCount(notaFiscalPropria, ownEm);
+            }
             var notaFiscalPropriaItem = new NotaFiscalPropriaItemVO();
 
             // SUM over no rows yields NULL, so COALESCE makes an invoice with no items return 0.
