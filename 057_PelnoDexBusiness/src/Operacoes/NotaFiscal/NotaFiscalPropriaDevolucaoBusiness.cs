@@ -840,22 +840,22 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
         /// </summary>
         public static decimal GetQuantidadeTotalDevolucao(NotaFiscalPropriaDevolucaoVO notaFiscalPropriaDevolucao)
         {
-            // This entity manager is never wrapped in a using block.
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var notaFiscalPropriaDevolucaoItem = new NotaFiscalPropriaDevolucaoItemVO();
 
-            var notaFiscalPropriaDevolucaoItem = new NotaFiscalPropriaDevolucaoItemVO();
+                var select = DBQuery.Select().Field(DBFunction.Function(Function.IsNull, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalPropriaDevolucaoItem.Quantidade)), DBConst.Decimal(decimal.Zero)))
+                                   .From(notaFiscalPropriaDevolucaoItem)
+                                    .WhereField(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Empresa.Id))
+                                    .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Modelo.Id))
+                                    .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Serie, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Serie))
+                                    .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Numero, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Numero))
+                                    .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.Operacao.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.Operacao.Id));
 
-            var select = DBQuery.Select().Field(DBFunction.Function(Function.IsNull, DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => notaFiscalPropriaDevolucaoItem.Quantidade)), DBConst.Decimal(decimal.Zero)))
-                               .From(notaFiscalPropriaDevolucaoItem)
-                                .WhereField(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Empresa.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Empresa.Id))
-                                .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Modelo.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Modelo.Id))
-                                .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Serie, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Serie))
-                                .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.NotaFiscalPropria.Numero, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.NotaFiscalPropria.Numero))
-                                .AndWhere(notaFiscalPropriaDevolucaoItem.TableAttribute.Name, () => notaFiscalPropriaDevolucaoItem.NotaFiscalPropriaDevolucao.Operacao.Id, Compare.Equal, DBConst.Int32(notaFiscalPropriaDevolucao.Operacao.Id));
+                string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            string sql = select.ToSQLString(em.DatabaseSqlBuilder(), false);
-
-            return DataUtils.ExecuteScalar<decimal>(em, sql);
+                return DataUtils.ExecuteScalar<decimal>(em, sql);
+            }
         }
 
         /// <summary>
