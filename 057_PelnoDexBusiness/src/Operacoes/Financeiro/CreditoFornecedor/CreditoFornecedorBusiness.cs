@@ -115,51 +115,53 @@ namespace PelnoDex.Business.Operacoes.Financeiro.CreditoFornecedor
                 data = DateTime.Now;
             }
 
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
-            var movimentacao = new CreditoFornecedorMovimentacaoVW();
-
-            // The balance is the sum of credit minus debit over every row dated on or before the
-            // cut-off. ISNULL turns an empty result into zero, so a supplier with no entries has a
-            // balance of 0.
-            var sql = DBQuery.Select()
-                .Field(
-                        DBFunction.Function(Function.ISNULL,
-                                            DBAggregate.Aggregate(AggregateFunction.SUM, 
-                                            DBCalc.Minus(DBField.Field(() => movimentacao.Credito, movimentacao),
-                                                         DBField.Field(() => movimentacao.Debito, movimentacao))),
-                                            DBConst.Decimal(Decimal.Zero)
-                                            )
-                )
-                .From(movimentacao)
-                .WhereField(() => movimentacao.Data, movimentacao, Compare.LessOrEqual, DBConst.Date(data))
-                ;
-
-            if (pessoa != null)
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
             {
-                // This restricts the balance to one supplier. With no pessoa, every supplier's
-                // entries are summed together.
-                sql = sql.AndWhere(DBField.Field(() => movimentacao.Pessoa.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(pessoa.Id.ToInteger()));
+                var movimentacao = new CreditoFornecedorMovimentacaoVW();
+
+                // The balance is the sum of credit minus debit over every row dated on or before the
+                // cut-off. ISNULL turns an empty result into zero, so a supplier with no entries has a
+                // balance of 0.
+                var sql = DBQuery.Select()
+                    .Field(
+                            DBFunction.Function(Function.ISNULL,
+                                                DBAggregate.Aggregate(AggregateFunction.SUM, 
+                                                DBCalc.Minus(DBField.Field(() => movimentacao.Credito, movimentacao),
+                                                             DBField.Field(() => movimentacao.Debito, movimentacao))),
+                                                DBConst.Decimal(Decimal.Zero)
+                                                )
+                    )
+                    .From(movimentacao)
+                    .WhereField(() => movimentacao.Data, movimentacao, Compare.LessOrEqual, DBConst.Date(data))
+                    ;
+
+                if (pessoa != null)
+                {
+                    // This restricts the balance to one supplier. With no pessoa, every supplier's
+                    // entries are summed together.
+                    sql = sql.AndWhere(DBField.Field(() => movimentacao.Pessoa.Id, movimentacao.TableAttribute.Name), Compare.Equal, DBConst.Int32(pessoa.Id.ToInteger()));
+                }
+
+                if (criteria != null)
+                {
+                    // Aliases must be resolved against the view before the join resolver and
+                    // ToSqlString run, so the appended condition names the same table as the FROM
+                    // clause.
+                    criteria.ResolveTableAlias(movimentacao);
+                    sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
+                }
+
+                string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder());
+
+                // The criteria text is appended only when criteria was given, so a null criteria
+                // leaves the query with just the date and supplier conditions.
+                if (criteria != null)
+                {
+                    sqlString = sqlString + string.Format(" AND {0}", criteria.ToSqlString());
+                }
+
+                return em.ExecuteScalar<decimal>(sqlString);
             }
-
-            if (criteria != null)
-            {
-                // Aliases must be resolved against the view before the join resolver and
-                // ToSqlString run, so the appended condition names the same table as the FROM
-                // clause.
-                criteria.ResolveTableAlias(movimentacao);
-                sql = DBInnerJoinResolver.Resolve(sql, em.Configuration, criteria, movimentacao);
-            }
-
-            string sqlString = sql.ToSQLString(em.DatabaseSqlBuilder());
-
-            // The criteria text is appended only when criteria was given, so a null criteria
-            // leaves the query with just the date and supplier conditions.
-            if (criteria != null)
-            {
-                sqlString = sqlString + string.Format(" AND {0}", criteria.ToSqlString());
-            }
-
-            return em.ExecuteScalar<decimal>(sqlString);
         }
 
         public static CreditoFornecedorMovimentacaoVO InserirMovimentacaoEspecie(EmpresaVO empresa, UsuarioVO usuario, OperacaoVO operacao,
