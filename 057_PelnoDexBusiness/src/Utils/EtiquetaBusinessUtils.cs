@@ -26,10 +26,10 @@ namespace PelnoDex.Business.Utils
             EtiquetaVO relatorio,
             string connectionString = null)
         {
-            // Resolves the web-app label folder. The overload below still appends "/Etiquetas/"
+            // Resolves the web-app root folder. The overload below appends "/Etiquetas/"
             // and the label's Path to this folder.
             return LoadEtiqueta(
-                HostingEnvironment.MapPath(ETIQUETA_FOLDER),
+                HostingEnvironment.MapPath("~"),
                 empresa,
                 usuario,
                 relatorio,
@@ -44,7 +44,7 @@ namespace PelnoDex.Business.Utils
             string connectionString = null)
         {
             return LoadEtiqueta(
-                HostingEnvironment.MapPath(ETIQUETA_FOLDER),
+                HostingEnvironment.MapPath("~"),
                 empresa,
                 usuario,
                 relatorio,
