@@ -103,6 +103,8 @@ namespace Veltatec.NFe.Business.Helpers
                             cStat = retConsReciNFe.cStat,
                             xMotivo = retConsReciNFe.xMotivo,
                             Mensagem = $"{retConsReciNFe.dhRecbto} - {retConsReciNFe.cStat} - {retConsReciNFe.xMotivo}",
+                            NumeroRecibo = nRec,
+                            Chave = chave,
                             Estado = NFeEstado.Enviado
                         };
                     }
@@ -139,6 +141,10 @@ namespace Veltatec.NFe.Business.Helpers
                     // way as a 204 at batch level.
                     if (protNFe?.infProt?.cStat == 204)
                     {
+                        if (string.IsNullOrEmpty(args.NumeroRecibo))
+                        {
+                            args.NumeroRecibo = NFeUtils.GetNumeroReciboFromMotivo(protNFe.infProt.xMotivo);
+                        }
                         // RecuperarEnvioLoteNFe may call EnviarLoteNFe again when no receipt is
                         // known, so these two methods can recurse into each other.
                         return RecuperarEnvioLoteNFe(service, args, certificado, indSinc);
@@ -148,6 +154,10 @@ namespace Veltatec.NFe.Business.Helpers
 
 
                 case 204:
+                    if (string.IsNullOrEmpty(args.NumeroRecibo))
+                    {
+                        args.NumeroRecibo = NFeUtils.GetNumeroReciboFromMotivo(retEnviNFe.xMotivo);
+                    }
                     return RecuperarEnvioLoteNFe(service, args, certificado, indSinc);
 
                 default:
@@ -228,8 +238,8 @@ namespace Veltatec.NFe.Business.Helpers
 
                 if (string.IsNullOrEmpty(nRec))
                 {
-                    // This resubmits with the same args. If the service answers 204 again, the two
-                    // methods call each other again.
+                    // This resubmits with the same args. A 204 answer then gives the receipt from its
+                    // reason text; without one there, the two methods call each other again.
                     return EnviarLoteNFe(service, args, certificado, indSinc);
                 }
 
@@ -645,12 +655,12 @@ namespace Veltatec.NFe.Business.Helpers
         #region RecuperarNFe
 
         /// <summary>
-        /// Returns the first event of the status query, or null when there is none. Callers treat
-        /// that event as the cancellation event.
+        /// Returns the cancellation event of the status query, else its first event, or null when
+        /// there is none. Callers treat that event as the cancellation event.
         /// </summary>
         private static procEventoNFe GetProcEventoNFe(RetConsSitNFe retConsSitNFe)
         {
-            return retConsSitNFe.procEventoNFe?.Length > 0 ? retConsSitNFe.procEventoNFe.FirstOrDefault() : null;
+            return retConsSitNFe.procEventoNFe?.FirstOrDefault(p => p.evento?.infEvento?.tpEvento == 110111) ?? retConsSitNFe.procEventoNFe?.FirstOrDefault();
         }
 
         #endregion RecuperarNFe
@@ -764,7 +774,7 @@ namespace Veltatec.NFe.Business.Helpers
 
                         if (NFeStatus.IsCancelada(retConsSitNFe.cStat))
                         {
-                            var procEventoNFeParaGravar = retConsSitNFe.procEventoNFe?.FirstOrDefault();
+                            var procEventoNFeParaGravar = GetProcEventoNFe(retConsSitNFe);
                             return HomologarCancelamentoNFe(retConsSitNFe.cStat, retConsSitNFe.xMotivo, dhRegEvento, procEventoNFeParaGravar);
                         }
 
@@ -837,9 +847,9 @@ namespace Veltatec.NFe.Business.Helpers
 
             if (retConsSitNFe.procEventoNFe?.Length > 0)
             {
-                procEventoNFe procEventoNFe = retConsSitNFe.procEventoNFe[0];
+                procEventoNFe procEventoNFe = GetProcEventoNFe(retConsSitNFe);
 
-                // This assumes the first event always has retEvento and infEvento; a null there
+                // This assumes the event always has retEvento and infEvento; a null there
                 // throws NullReferenceException.
                 envio.NumeroProtocoloCancelamento = procEventoNFe.retEvento.infEvento.nProt;
                 envio.XmlProcessoCancelamentoNFe = procEventoNFe.XmlSerialize().OuterXml;
@@ -910,7 +920,7 @@ namespace Veltatec.NFe.Business.Helpers
                         tcb.Mensagem = $"{dhRecbto} - {retConsSitNFe.cStat} - {retConsSitNFe.xMotivo}";
 
                         tcb.NumeroProtocolo = retConsSitNFe.protNFe?.infProt?.nProt;
-                        tcb.NumeroProtocoloCancelamento = retConsSitNFe.procEventoNFe?.FirstOrDefault()?.retEvento?.infEvento?.nProt;
+                        tcb.NumeroProtocoloCancelamento = GetProcEventoNFe(retConsSitNFe)?.retEvento?.infEvento?.nProt;
 
                         return tcb;
                     }
