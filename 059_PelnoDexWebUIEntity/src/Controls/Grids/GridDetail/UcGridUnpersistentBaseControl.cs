@@ -156,7 +156,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail
                 }
 
                 // *** Delete ***
-                // Somente remove objetos cujos ids estão em "HiddenEntitiesToDelete"
+                // Somente remove objetos cujos ids estão em "HiddenEntitiesToDelete" e que pertencem à entidade pai
                 if (!string.IsNullOrEmpty(HiddenEntitiesToDelete.StatelessValue.FormatString()))
                 {
                     foreach (var id in HiddenEntitiesToDelete.StatelessValue.FormatString().Split('@'))
@@ -165,7 +165,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail
                         {
                             var remove = EntityUtils.GetEntityByCriteria<IEntity>(em, this.EntityGridUnpersistent.EntityInstance,
                                                                                   EntityGridUnpersistent.EntityInstance.GetAccessPathsPrimaryKeyPrimitive(),
-                                                                                  DetachedCriteria.NewFromKeys<IEntity>(this.EntityGridUnpersistent.EntityInstance, id));
+                                                                                  DetachedCriteria.NewFromKeys<IEntity>(this.EntityGridUnpersistent.EntityInstance, id).Concat(fatherCriteria));
 
                             if (remove != null) em.Delete(remove);
                         }
