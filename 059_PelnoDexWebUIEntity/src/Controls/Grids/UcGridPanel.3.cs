@@ -84,8 +84,8 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
             foreach (var propertyInfo in propiedades)
             {
-                // Each DataTable column takes the property's own CLR type.
-                dataTable.Columns.Add(propertyInfo.Name, propertyInfo.PropertyType);
+                // Each DataTable column takes the property's CLR type, unwrapped when it is Nullable.
+                dataTable.Columns.Add(propertyInfo.Name, Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType);
             }
 
             foreach (var item in registros)
@@ -96,7 +96,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                 {
                     if (dataTable.Columns.Contains(propertyInfo.Name))
                     {
-                        newRow[propertyInfo.Name] = propertyInfo.GetValue(item);
+                        newRow[propertyInfo.Name] = propertyInfo.GetValue(item) ?? DBNull.Value;
                     }
                 }
 
