@@ -290,6 +290,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                 // This is reset on every call so that a global search from an earlier request does
                 // not suppress column filters in this one.
                 hasFilterAll = false;
+                this.HasFiltersAtLeastOne = false;
 
                 Dictionary<string, Dictionary<string, string>> filterCollectionDictionary = new Dictionary<string, Dictionary<string, string>>();
                 // ToDictionary throws if the grid sends two parameters with the same name.
@@ -333,8 +334,8 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                         // Caso exista a propriedade IsAtLeastOne, marca o flag HasFiltersAtLeastOne como true
                         if (this.SearchConfig.FiltersAtLeastOne.ContainsKey(accessPath))
                         {
-                            // HasFiltersAtLeastOne is never reset here, so once set it stays true
-                            // for later calls on the same instance.
+                            // HasFiltersAtLeastOne is reset at the start of each call, so it only
+                            // reflects the filters of this call.
                             this.HasFiltersAtLeastOne = true;
                         }
                     }
@@ -421,9 +422,9 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                         string accessPath = filter.Key;
                         // While a global search is active, a column filter is kept only if its
                         // FilterConfig marks it IsConsiderOnFilterAll; any other column filter is
-                        // silently dropped. Filters without a FilterConfig throw
-                        // NullReferenceException here.
-                        if (!hasFilterAll || filters[filterKey].FilterConfig.IsConsiderOnFilterAll)
+                        // silently dropped. Filters without a FilterConfig are treated as not
+                        // marked.
+                        if (!hasFilterAll || (filters[filterKey].FilterConfig?.IsConsiderOnFilterAll ?? false))
                         {
                             string filterCollectionIndex = FilterUtils.ParseFilterCollectionIndex(filter.Key);
                             if (!filterCollectionDictionary.ContainsKey(filterCollectionIndex)) filterCollectionDictionary.Add(filterCollectionIndex, new Dictionary<string, string>());
