@@ -53,7 +53,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                     psb.Append(",");
                 }
 
-                psb.Remove(psb.Length - 1, 0);
+                psb.Remove(psb.Length - 1, 1);
                 psb.Append("]");
 
                 return psb.ToString();
@@ -77,7 +77,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                 psb.Append(ControlUtils.GetJsonData(row.Value)).Append(",");
             }
 
-            psb = psb.Remove(psb.Length - 1, 0);
+            psb = psb.Remove(psb.Length - 1, 1);
             psb.Append("]");
 
             return psb.ToString();
@@ -239,7 +239,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
         public void ReloadRowSync(IEntity entity, params Expression<Func<object>>[] expressions)
         {
             PrepareDataControls();
-            var accessPaths = expressions != null ? ExpressionProcessor.GetAccessPaths(expressions) : SearchConfig.GetAccessPaths(true);
+            var accessPaths = expressions != null && expressions.Length > 0 ? ExpressionProcessor.GetAccessPaths(expressions) : SearchConfig.GetAccessPaths(true);
             UpdateRangeGrid(this, GetJsonDataStrict(SearchConfig, new List<IEntity> { entity }, accessPaths), 0);
         }
 
