@@ -837,7 +837,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
             if (searchAccessPathList?.Any() == true) {
                 list = list.Union(searchAccessPathList);
             } else {
-                list = list.Union(entityInstance.DefaultTextExpressions?.GetFullQualifiedAccessPaths());
+                list = list.Union(entityInstance.DefaultTextExpressions?.GetFullQualifiedAccessPaths() ?? new string[] { });
             }
 
             var detachedCriteria = new DetachedCriteria();
@@ -1054,7 +1054,7 @@ namespace PelnoDex.Web.UI.Entity.Controls {
 
             if (!string.IsNullOrEmpty(RequisitedByControl.Text)) {
                 RequisitedByControl.Clear();
-                RequisitedByControl.DefaultTextControl.Clear();
+                RequisitedByControl.DefaultTextControl?.Clear();
             }
 
             RequisitedByControl.ClearRequisiteFor(container);
@@ -1505,7 +1505,9 @@ namespace PelnoDex.Web.UI.Entity.Controls {
 
         public T GetEntityOnlyWithKeysAsLoaded<T>() where T : IEntity {
             T entity = GetEntityOnlyWithKeys<T>();
-            entity.MakeLoaded();
+            if (entity != null) {
+                entity.MakeLoaded();
+            }
             return entity;
         }
 
