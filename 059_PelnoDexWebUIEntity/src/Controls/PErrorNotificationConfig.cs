@@ -74,7 +74,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
         public void Hide()
         {
             // Replaces any Activate handler set earlier, including the one from AutoHideWithClose.
-            this.Listeners.Activate.Handler = "function(){item.hide();}"; 
+            this.Listeners.Activate.Handler = "item.hide();"; 
         }
 
         /// <summary>
