@@ -20,6 +20,8 @@ namespace PelnoDex.Web.UI.Entity.Controls
 
         protected override void OnInit(EventArgs e)
         {            
+            base.OnInit(e);
+
             // Relative URLs get the images folder prefix, so "ok.png" becomes "~\Imagens\ok.png".
             // Running Init again would add the prefix twice.
             string caminho = string.Concat(@"~\Imagens", @"\");
@@ -36,14 +38,14 @@ namespace PelnoDex.Web.UI.Entity.Controls
             {
                 // Blocking and disabling run before any Before script that was already set.
                 string before = this.DirectEvents.Click.Before;
-                this.DirectEvents.Click.Before += ExtHelper.BlockScreen();
+                this.DirectEvents.Click.Before = ExtHelper.BlockScreen();
                 this.DirectEvents.Click.Before += ExtHelper.Disable(this);
                 this.DirectEvents.Click.Before += before;
 
                 // Unblocking and re-enabling run before any existing Complete script, so they
                 // happen even if that script fails.
                 string complete = this.DirectEvents.Click.Complete;
-                this.DirectEvents.Click.Complete += ExtHelper.UnblockScreen();
+                this.DirectEvents.Click.Complete = ExtHelper.UnblockScreen();
                 this.DirectEvents.Click.Complete += ExtHelper.Enable(this);
                 this.DirectEvents.Click.Complete += complete;
             }
