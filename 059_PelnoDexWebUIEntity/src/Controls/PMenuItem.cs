@@ -27,9 +27,8 @@ namespace PelnoDex.Web.UI.Entity.Controls
             if (Menu.Count == 0 && IsBlockScreen)
             {
                 DirectEvents.Click.Before += ExtHelper.BlockScreen();
-                // Unblocks only on success and replaces any Success script with the Complete
-                // script; a failed request leaves the screen blocked.
-                DirectEvents.Click.Success = ExtHelper.UnblockScreen() + DirectEvents.Click.Complete;
+                // Unblocks when the request completes, whether it succeeds or fails.
+                DirectEvents.Click.Complete = ExtHelper.UnblockScreen() + DirectEvents.Click.Complete;
             }
         }
     }
