@@ -227,9 +227,9 @@ namespace PelnoDex.Web.UI.Entity.Controls
         {
             this.controleDeDado = controleDeDado;
 
-            // ReadWrite, ReadOnly and Required make input mandatory. Read only allows blank input
+            // Only Required makes input mandatory. Read only allows blank input
             // here and does not disable the control.
-            if (controleDeDado.Equals(DataControl.ReadWrite) || controleDeDado.Equals(DataControl.ReadOnly) || controleDeDado.Equals(DataControl.Required))
+            if (controleDeDado.Equals(DataControl.Required))
             {
                 AllowBlank = false;
                 BlankText = "Este campo é requerido";
