@@ -142,9 +142,9 @@ namespace PelnoDex.Web.UI.Entity.Controls
         {
             this.controleDeDado = controleDeDado;
 
-            // ReadWrite, ReadOnly and Required make input mandatory. No value here disables the
+            // Only Required makes input mandatory. No value here disables the
             // control.
-            if (controleDeDado.Equals(DataControl.ReadWrite) || controleDeDado.Equals(DataControl.ReadOnly) || controleDeDado.Equals(DataControl.Required))
+            if (controleDeDado.Equals(DataControl.Required))
             {
                 AllowBlank = false;
                 BlankText = "Este campo é requerido";
