@@ -797,7 +797,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
             {
                 var text = field.Text.Trim();
 
-                if (field.TipoDeDado == DataType.CNPJ || field.TipoDeDado == DataType.TelefoneBR || field.TipoDeDado == DataType.String)
+                if (field.TipoDeDado == DataType.CNPJ || field.TipoDeDado == DataType.TelefoneBR)
                 {
                     text = text.OnlyNumericChars();
                 }
@@ -844,7 +844,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                     {
                         var text = control.Text.Trim();
 
-                        if (control.TipoDeDado == DataType.CNPJ || control.TipoDeDado == DataType.TelefoneBR || control.TipoDeDado == DataType.String)
+                        if (control.TipoDeDado == DataType.CNPJ || control.TipoDeDado == DataType.TelefoneBR)
                         {
                             text = text.OnlyNumericChars();
                         }
@@ -932,7 +932,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
 
                     if (!control.Validate)
                     {
-                        break;
+                        continue;
                     }
 
                     if (control.ControleDeDado == DataControl.Obrigatorio ||
@@ -1236,6 +1236,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                 case DataType.CPF:
                     return field.Text.OnlyAlphaNumericChars().StrMax(field.MaxLength);
                 case DataType.String:
+                    return field.Text.StrMax(field.MaxLength);
                 case DataType.CNPJ:
                 case DataType.NumeroCartaoCredito:
                 case DataType.TelefoneBR:
@@ -1255,7 +1256,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                 case DataType.Senha:
                     return field.Text;
                 case DataType.UrlWebSite:
-                    return field.Text.OnlyNumericChars().StrMax(field.MaxLength);
+                    return field.Text.StrMax(field.MaxLength);
                 default:
                     return field.Text.StrMax(field.MaxLength);
             }
@@ -1326,7 +1327,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                                     }
                                     else
                                     {
-                                        object valor = string.Empty;
+                                        object valor = ConvertUtils.ConvertType(control.Text, control.DataColumn.Property.PropertyType);
                                         control.DataColumn.Property.SetValue(entityInstance, valor, null);
                                     }
 
@@ -1467,7 +1468,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                         {
                             if (control.ControleDeDado != DataControl.Inativo)
                             {
-                                object valor = "";
+                                object valor = control.Text;
                                 if (control.DataColumn != null)
                                 {
                                     if (DbTypeUtils.IsEntityClass(control.DataColumn.Property))
@@ -1478,7 +1479,8 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                                     else
                                         entityPlain.EntityPlainItems[ExpressionProcessor.GetFullQualifiedAccessPath(control.DataExpression)].Value = valor;
 
-                                    if (entityPlain.EntityPlainItems[ExpressionProcessor.GetFullQualifiedAccessPath(control.DataExpression)].Entity == null 
+                                    if (DbTypeUtils.IsEntityClass(control.DataColumn.Property)
+                                        && entityPlain.EntityPlainItems[ExpressionProcessor.GetFullQualifiedAccessPath(control.DataExpression)].Entity == null 
                                         && !string.IsNullOrEmpty(control.Text))
                                     {
                                         control.Clear();
