@@ -128,9 +128,8 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
 
             if (actionOnNo)
             {
-                // The No handler leaves out the client id and yesHandlerBefore, so when clienteId
-                // is given Yes and No call different script paths.
-                baseConfigs.No.Handler = action.Method.ReflectedType.Namespace + "." + action.Method.Name + "(false, '" + json + "');";
+                // The No handler leaves out yesHandlerBefore.
+                baseConfigs.No.Handler = action.Method.ReflectedType.Namespace + concatClientId + "." + action.Method.Name + "(false, '" + json + "');";
             }
 
             return messageBoxButtonsConfig;
