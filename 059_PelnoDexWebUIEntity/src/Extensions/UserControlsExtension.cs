@@ -401,11 +401,13 @@ namespace PelnoDex.Web.UI.Entity.Extensions
                     value = string.Format(formatMask, ToLongOnlyNumbers(value));
                     break;
 
-                // NumericReal and NumericRealPositive share this date branch, so a numeric value
-                // reaching it goes through Convert.ToDateTime.
-                case DataType.Date:
+                // NumericReal and NumericRealPositive are formatted as numbers with CasasDecimais.
                 case DataType.NumericReal:
                 case DataType.NumericRealPositive:
+                    value = FormaterUtils.FormatNumber(ConvertibleUtils.ToDouble(value), field.CasasDecimais);
+                    break;
+
+                case DataType.Date:
                     value = Convert.ToDateTime(value).ToString("dd/MM/yyyy");
                     break;
 
@@ -620,9 +622,8 @@ namespace PelnoDex.Web.UI.Entity.Extensions
 
                     case TypeCode.Single:
                     case TypeCode.Double:
-                        // The text is stripped to letters and digits before parsing, which also
-                        // removes decimal separators.
-                        value = field.Text.OnlyAlphaNumericChars().StrToDouble();
+                        // The text is parsed as a double with its decimal separator kept.
+                        value = field.Text.StrToDouble();
                         break;
 
                     case TypeCode.Byte:
@@ -782,8 +783,8 @@ namespace PelnoDex.Web.UI.Entity.Extensions
                         break;
                     case DataType.Integer:
                     case DataType.Long:
-                        // Parsed as Int32 even for Long, so larger values throw.
-                        value = Convert.ToInt32(field.Text.OnlyAlphaNumericChars());
+                        // Parsed as Int64 from the digits; empty text stores no value.
+                        value = StringUtils.IsEmpty(field.Text) ? null : (object)ToLongOnlyNumbers(field.Text);
                         break;
                     case DataType.NumericReal:
                     case DataType.NumericPositive:
@@ -839,7 +840,7 @@ namespace PelnoDex.Web.UI.Entity.Extensions
         {
             if (field.DataColumn != null)
             {
-                object value = Convert.ToDateTime(field.Text);
+                object value = StringUtils.IsEmpty(field.Text) ? (object)null : Convert.ToDateTime(field.Text);
                 field.DataColumn.Property.SetValue(entityInstance, value, null);
             }
         }
