@@ -356,6 +356,7 @@ namespace PelnoDex.Web.UI.Entity.Master.Pages
             // The ID changes here from "btnPreference", so the client sees "btnPreferences" only
             // when the button is actually shown.
             ButtonPreference.ID = "btnPreferences";
+            ButtonPreference.Hidden = false;
             
             tlbSair.Add(tbfBack);
             tlbSair.Add(ButtonPreference);
