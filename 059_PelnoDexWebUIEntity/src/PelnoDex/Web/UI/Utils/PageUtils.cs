@@ -295,7 +295,16 @@ namespace PelnoDex.Web.UI.Utils
                 httpRequest = null;
             }
 
-            var session = HttpContext.Current?.Session ?? anonymousCallContext?.Session;
+            HttpSession session;
+
+            try
+            {
+                session = HttpContext.Current?.Session ?? anonymousCallContext?.Session;
+            }
+            catch (HttpException)
+            {
+                session = null;
+            }
 
             // With no session or no stored code, Convert.ToInt32 of null gives 0, so the identity
             // then reads "0-".
