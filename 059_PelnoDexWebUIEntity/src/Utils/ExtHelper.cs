@@ -233,9 +233,8 @@ namespace PelnoDex.Web.UI.Entity.Utils
         /// <returns></returns>
         public static string AtualizaNodeText(TreePanel treePanel, string json)
         {
-            // The json is placed inside single quotes without escaping, so a single quote in it
-            // ends the string.
-            return string.Format("atualizaNodeText({0}, '{1}');", treePanel.ClientID, json);
+            // The json goes through ToJsString, so quotes in it cannot end the string early.
+            return string.Format("atualizaNodeText({0}, {1});", treePanel.ClientID, ToJsString(json));
         }
 
         /// <summary>
@@ -665,12 +664,10 @@ namespace PelnoDex.Web.UI.Entity.Utils
 
         public static string ShowCustomAlert(string message)
         {
-            // Serializing escapes the text and trimming removes the outer double quotes, so the
-            // message can sit inside single quotes. A raw single quote is not escaped by this
-            // step.
-            message = Ext.Net.JSON.Serialize(message).Trim('"');
+            // Serializing escapes the text and gives a complete quoted JS string literal.
+            message = ToJsString(message);
             // This only works inside AsyncEncapsulate because it uses await.
-            return @"await showCustomAlert('" + message + "');";
+            return @"await showCustomAlert(" + message + ");";
         }
 
         /// <summary>
