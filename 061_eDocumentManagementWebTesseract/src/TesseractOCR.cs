@@ -29,8 +29,7 @@ namespace eDocumentManagement.Web.Tesseract
                 Directory.CreateDirectory(this.tmppath);
             }
 
-            // Every instance shares the same out.tif and out.txt in the temp folder, so concurrent
-            // calls overwrite each other's files.
+            // Base paths in the temp folder; each call derives its own file names from their folder.
             this.tmppath = Path.Combine(this.tmppath, @"out.tif");
             this.outpath = Path.Combine(this.outpath, @"out.txt");
         }
@@ -75,7 +74,8 @@ namespace eDocumentManagement.Web.Tesseract
             String ret = "";
 
             //ProcessStarter
-            String args = "\"" + filename + "\" \"" + outpath.Replace(@".txt", "") + "\" -l por";
+            String outFile = Path.Combine(Path.GetDirectoryName(outpath), Guid.NewGuid().ToString("N") + ".txt");
+            String args = "\"" + filename + "\" \"" + outFile.Replace(@".txt", "") + "\" -l por";
 
             ProcessStartInfo startInfo = new ProcessStartInfo(commandpath, args);
             startInfo.CreateNoWindow = true;
@@ -90,13 +90,13 @@ namespace eDocumentManagement.Web.Tesseract
             }
 
             //Le o resultado do arquivo
-            FileInfo fi = new FileInfo(outpath);
+            FileInfo fi = new FileInfo(outFile);
 
             // If the engine wrote nothing, an empty file is created so the read below returns ""
             // instead of throwing.
             if (!fi.Exists) fi.Create().Dispose();
 
-            using (StreamReader file = new StreamReader(outpath))
+            using (StreamReader file = new StreamReader(outFile))
             {
                 ret = file.ReadToEnd();
             }
@@ -108,9 +108,17 @@ namespace eDocumentManagement.Web.Tesseract
 
         public string OCRFromBitmap(Bitmap bmp)
         {
-            // Overwrites the previous out.tif; the image file is left on disk after analysis.
-            bmp.Save(this.tmppath, ImageFormat.Tiff);
-            return analyze(tmppath); 
+            // Saves to a file of its own; the image file is removed after analysis.
+            String tifFile = Path.Combine(Path.GetDirectoryName(this.tmppath), Guid.NewGuid().ToString("N") + ".tif");
+            bmp.Save(tifFile, ImageFormat.Tiff);
+            try
+            {
+                return analyze(tifFile);
+            }
+            finally
+            {
+                File.Delete(tifFile);
+            }
         }
 
         public string OCRFromFile(string filename)
