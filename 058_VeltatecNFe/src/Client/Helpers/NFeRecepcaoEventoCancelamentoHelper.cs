@@ -112,7 +112,7 @@ namespace Veltatec.NFe.Client.Helpers
 
                         if (NFeStatusHelper.IsCancelada(consResult.cStat))
                         {
-                            var procEventoNFe = consResult.procEventoNFe?.FirstOrDefault();
+                            var procEventoNFe = GetProcEventoNFe(consResult);
                             return HomologarCancelamentoNFe(consResult.cStat, consResult.xMotivo, dataHora, procEventoNFe);
                         }
 
@@ -165,7 +165,7 @@ namespace Veltatec.NFe.Client.Helpers
         {
             if (retConsSitNFe.procEventoNFe?.Length > 0)
             {
-                return retConsSitNFe.procEventoNFe.FirstOrDefault();
+                return retConsSitNFe.procEventoNFe.FirstOrDefault(p => p.evento?.infEvento?.tpEvento == 110111) ?? retConsSitNFe.procEventoNFe.FirstOrDefault();
             }
             return null;
         }
