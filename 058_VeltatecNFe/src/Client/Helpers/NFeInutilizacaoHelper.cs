@@ -96,7 +96,7 @@ namespace Veltatec.NFe.Client.Helpers
                             result.xMotivo = consResult.xMotivo;
                             result.Mensagem = string.Format("{0} - {1} - {2}", dataHora, consResult.cStat, consResult.xMotivo);
                             result.nProt = consResult.protNFe?.infProt?.nProt;
-                            result.nProtEventoNFeCancelamento = consResult.procEventoNFe?.FirstOrDefault()?.retEvento?.infEvento?.nProt;
+                            result.nProtEventoNFeCancelamento = (consResult.procEventoNFe?.FirstOrDefault(p => p.evento?.infEvento?.tpEvento == 110111) ?? consResult.procEventoNFe?.FirstOrDefault())?.retEvento?.infEvento?.nProt;
                             return result;
                         }
 
