@@ -89,6 +89,8 @@ namespace Veltatec.NFe.Client.Helpers
                             cStat = retConsReciNFe.cStat,
                             xMotivo = retConsReciNFe.xMotivo,
                             Mensagem = $"{retConsReciNFe.dhRecbto} - {retConsReciNFe.cStat} - {retConsReciNFe.xMotivo}",
+                            nRec = nRec,
+                            chNFe = chNFe,
                             Estado = NFeEstado.Enviada
                         };
                     }
@@ -124,6 +126,10 @@ namespace Veltatec.NFe.Client.Helpers
                     // retornará o protocolo correto dessa NF-e.
                     if (protNFe?.infProt?.cStat == 204)
                     {
+                        if (string.IsNullOrEmpty(args.NumeroRecibo))
+                        {
+                            args.NumeroRecibo = protNFe.infProt.xMotivo.GetNumeroReciboFromMotivo();
+                        }
                         // Recovery queries by access key, so args.Chave must be set or
                         // RecuperarAutorizacaoNFeAsync throws ArgumentException.
                         return await RecuperarAutorizacaoNFeAsync(service, args, certificado, timeout, cancellationToken).ConfigureAwait(false);
@@ -134,6 +140,10 @@ namespace Veltatec.NFe.Client.Helpers
                 // The batch itself was reported as a duplicate. The protocol is recovered by key
                 // instead of being read from this reply.
                 case 204:
+                    if (string.IsNullOrEmpty(args.NumeroRecibo))
+                    {
+                        args.NumeroRecibo = retEnviNFe.xMotivo.GetNumeroReciboFromMotivo();
+                    }
                     return await RecuperarAutorizacaoNFeAsync(service, args, certificado, timeout, cancellationToken).ConfigureAwait(false);
 
                 default:
@@ -292,10 +302,10 @@ namespace Veltatec.NFe.Client.Helpers
                 nfeResult.nProt = infProt.nProt;
                 nfeResult.dhRecbto = infProt.dhRecbto;
             }
-            // Only the first event is read. Its retEvento.infEvento must be present.
+            // The cancellation event is read, else the first event. Its retEvento.infEvento must be present.
             if ((retConsSitNFe.procEventoNFe?.Length ?? 0) != 0)
             {
-                ProcEventoNFe procEventoNFe = retConsSitNFe.procEventoNFe[0];
+                ProcEventoNFe procEventoNFe = retConsSitNFe.procEventoNFe.FirstOrDefault(p => p.evento?.infEvento?.tpEvento == 110111) ?? retConsSitNFe.procEventoNFe[0];
                 nfeResult.nProtEventoNFeCancelamento = procEventoNFe.retEvento.infEvento.nProt;
                 nfeResult.ProcEventoNFeCancelamentoXml = SerializerUtils.XmlSerialize(procEventoNFe, false, true);
             }
