@@ -2159,7 +2159,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                 strFunction.Append(string.Format("{0}:'{1}',", keyValue.Key, FormaterUtils.FormatString(keyValue.Value)));
             }
 
-            strFunction.Remove(strFunction.Length - 1, 0);
+            if (data.Count > 0) strFunction.Remove(strFunction.Length - 1, 1);
             strFunction.Append("}");
 
 
