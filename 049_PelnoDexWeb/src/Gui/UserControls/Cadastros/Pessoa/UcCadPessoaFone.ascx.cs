@@ -169,8 +169,9 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
                             {
                                 IEntity entity = EntityUtils.GetEntityByKeys<Veltatec.Domain.Contracts.Contracts.IEntity>(em, EntityGridUnpersistent.EntityInstance, key);
                                 // A key with no stored entity, such as a row added and removed
-                                // before any save, is ignored.
-                                if (entity != null)
+                                // before any save, or a row of another person, is ignored.
+                                if (entity is PessoaFoneVO pessoaFoneExcluir && pessoaFoneExcluir.Pessoa != null &&
+                                    Object.Equals(pessoaFoneExcluir.Pessoa.Id, ((PessoaVO)fatherEntity).Id))
                                 {
                                     em.Delete(entity);
                                 }
