@@ -119,7 +119,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 
 
 					// Removed rows arrive as keys joined by '@', for example "3@7@"; empty pieces
-					// are skipped and keys that no longer match a row are ignored.
+					// are skipped and keys that no longer match a row of this person are ignored.
 					if (!String.IsNullOrEmpty(HiddenEntitiesToDelete.StatelessValue.ToString()))
 					{
 						String[] keys = HiddenEntitiesToDelete.StatelessValue.ToString().Split('@');
@@ -128,7 +128,8 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa
 							if (!String.IsNullOrEmpty(key))
 							{
 								IEntity deletar = EntityUtils.GetEntityByKeys<IEntity>(em, this.EntityGridUnpersistent.EntityInstance, key);
-								if (deletar != null)
+								if (deletar is PessoaReferenciaVO referenciaExcluir && referenciaExcluir.Pessoa != null &&
+									Object.Equals(referenciaExcluir.Pessoa.Id, ((PessoaVO)fatherEntity).Id))
 								{
 									em.Delete(deletar);
 								}
