@@ -120,7 +120,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                     foreach (string ent in entitiesToDelete)
                         if (!string.IsNullOrEmpty(ent))
                         {
-                            var entity = EntityUtils.GetEntityByCriteria<IEntity>(em, this.EntityGridUnpersistent.EntityInstance, ((IManagedEntity)this.EntityGridUnpersistent.EntityInstance).GetAccessPathsPrimaryKeyPrimitive(), DetachedCriteria.NewFromKeys(this.EntityGridUnpersistent.EntityInstance, ent));
+                            var entity = EntityUtils.GetEntityByCriteria<IEntity>(em, this.EntityGridUnpersistent.EntityInstance, ((IManagedEntity)this.EntityGridUnpersistent.EntityInstance).GetAccessPathsPrimaryKeyPrimitive(), DetachedCriteria.NewFromKeys(this.EntityGridUnpersistent.EntityInstance, ent).Concat(criteria));
                             if (entity != null)
                                 em.Delete((IManagedEntity)entity);
                         }
