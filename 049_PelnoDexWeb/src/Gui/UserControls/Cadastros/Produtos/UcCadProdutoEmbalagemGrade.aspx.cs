@@ -168,7 +168,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
 
                         var entity = new ProdutoEmbalagemVencimentoVO();
                         entity.SetPrimaryKey(ent);
-                        em.Delete(entity);
+                        em.Delete(entity, DetachedCriteria.NewFromKeys(entity, ent).Concat(criteria));
                     }
                 }
                 return entities;
