@@ -185,7 +185,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
                             {
                                 ProdutoReferenciaVO entityToDelete = new ProdutoReferenciaVO();
                                 Veltatec.Data.Framework.Util.ManagedEntityUtils.SetPrimaryKey<ProdutoReferenciaVO>(entityToDelete, key);
-                                em.Delete((Veltatec.Data.Framework.Manager.IManagedEntity)entityToDelete);
+                                em.Delete((Veltatec.Data.Framework.Manager.IManagedEntity)entityToDelete, Veltatec.Data.Framework.Criteria.DetachedCriteria.NewFromKeys(entityToDelete, key).Concat(properCriteria));
                             }
                         }
                     }
