@@ -1,17 +1,29 @@
 using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
 using System.Globalization;
 using System.Threading;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Ext.Net;
+using PelnoDex.Domain.Contracts;
+using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
+using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail;
+using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates;
+using PelnoDex.Web.UI.Entity.Controls.Grids.GridDetail.Delegates.Arguments;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using PelnoDex.Web.UI.Rendering;
+using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Util;
+using Veltatec.Data.Utils;
+using Veltatec.Domain.Contracts.Contracts;
+using Veltatec.Serialization.Serializable;
 using Veltatec.Data.Framework.SqlCommand;
 using Xunit;
 
@@ -25,8 +37,11 @@ namespace PelnoDex.Tests
     [Collection("Business")]
     public class UcGridPanelTests
     {
+        private readonly BusinessFixture fixture;
+
         public UcGridPanelTests(BusinessFixture fixture)
         {
+            this.fixture = fixture;
         }
 
         public class ListaMarcasPage : BasePage
@@ -126,5 +141,73 @@ namespace PelnoDex.Tests
             Assert.DoesNotContain("Dona Benta", tabela);
             Assert.Contains("<p id=\"total\">2</p>", html);
         }
+
+        /// <summary>
+        /// A person's e-mails in a detail grid, as the person pages hold them: the grid's part
+        /// that the page's markup would make, with the rows it keeps between requests.
+        /// </summary>
+        public class GradeEmails : UcGridUnpersistentBase
+        {
+            public GradeEmails()
+            {
+                var email = new PessoaEmailVO();
+                EntityInstance = email;
+                SetFatherDataColumn(() => email.Pessoa);
+            }
+
+            public override MasterPage Master { get; set; }
+            public override PHidden HiddenCommandList { get; set; } = new PHidden();
+            public override PHidden HiddenEntitiesToDelete { get; set; } = new PHidden();
+            public override string FatherEntityKeyValuesSerialized { get; set; }
+            public override EntitySerializableObjectCollection EntitySerializedCollection { get; set; } = new EntitySerializableObjectCollection();
+            public override RowSelectionModel RowSelModel => null;
+            public override ItemsCollection<Component> ToolBarItems { get; set; }
+            public override void ClearData() { }
+            public override void LoadEntities(SearchConfig configure) { }
+            public override void LoadEntities(IEnumerable<PelnoDexEntity> entities) { }
+            public override void LoadEntitiesWhenEmpty(IEnumerable<PelnoDexEntity> entities) { }
+            public override event LoadGridEventHandler OnLoadGrid { add { } remove { } }
+            public override event CriteriaEventHandler OnSetCriteria { add { } remove { } }
+            public override event Func<IEntity, IEnumerable<Expression<Func<object>>>> OnGetExpressions { add { } remove { } }
+            public override event EventHandler OnStoreChangeEvent { add { } remove { } }
+            public override void PrepareGridData() { }
+            public override EntitySerializableObject AddGrid(string id, IEntity entityInstance) => null;
+            public override EntitySerializableObject UpdateGrid(string id, IEntity entityInstance) => null;
+        }
+
+        public class CadastroEmails : UcGridUnpersistentBaseControl
+        {
+            private readonly GradeEmails grade = new GradeEmails();
+            public override UcGridUnpersistentBase EntityGridUnpersistent => grade;
+
+            public override DetachedCriteria GetCriteria(IEntity fatherEntity)
+            {
+                var entity = new PessoaEmailVO();
+                return EntityUtils.GetCriteria(() => entity.Pessoa.Id == ((PessoaVO)fatherEntity).Id);
+            }
+
+            protected override void LoadGrid(LoadGridEventArgs args) { }
+        }
+
+        [Fact]
+        public void RowDeletedFromADetailGridIsDeletedWhenThePersonIsSaved()
+        {
+            fixture.Execute("INSERT INTO TbCad_PessoaEmail (cEmail, cPessoa, Email) VALUES (31, 7, 'maria@exemplo.com.br'), (32, 7, 'vendas@exemplo.com.br')");
+
+            // The delete button takes the row out of the grid's rows and queues its key
+            var cadastro = new CadastroEmails();
+            cadastro.HiddenEntitiesToDelete.StatelessValue = "31|@";
+            var email = new PessoaEmailVO();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                cadastro.SaveEntity(em, new PessoaVO { Id = 7 });
+                em.CommitTransaction();
+
+                Assert.Null(EntityUtils.GetEntityByCriteria(em, email, DetachedCriteria.New(() => email.Id == 31)));
+                Assert.NotNull(EntityUtils.GetEntityByCriteria(em, email, DetachedCriteria.New(() => email.Id == 32)));
+            }
+        }
+
     }
 }
