@@ -209,5 +209,16 @@ namespace PelnoDex.Tests
             }
         }
 
+        [Fact]
+        public void RowsForTheGridAreAnArrayWithNoTrailingComma()
+        {
+            var linhas = new Dictionary<string, Dictionary<string, object>>
+            {
+                { "1|", new Dictionary<string, object> { { "Info", "Pago" }, { "Valor", "10,00" } } },
+                { "2|", new Dictionary<string, object> { { "Info", "Baixado" }, { "Valor", "5,50" } } },
+            };
+
+            Assert.Equal("[ {Info:'Pago',Valor:'10,00'},{Info:'Baixado',Valor:'5,50'}]", UcGridPanel.GetJsonData(linhas));
+        }
     }
 }
