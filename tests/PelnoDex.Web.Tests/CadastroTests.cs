@@ -141,6 +141,24 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void ChangingAPrerequisiteClearsTheFilledFieldThatDependsOnIt()
+        {
+            // The dependent field shows no description text box of its own.
+            var dependente = new PEntitySearchField { Text = "10" };
+            var campo = new PEntitySearchField { RequisitedByControl = dependente };
+
+            campo.ClearRequisiteFor(null);
+
+            Assert.True(string.IsNullOrEmpty(dependente.Text));
+        }
+
+        [Fact]
+        public void EmptyEntitySearchFieldGivesNoEntityWithKeysAsLoaded()
+        {
+            Assert.Null(new PEntitySearchField().GetEntityOnlyWithKeysAsLoaded<ProdutoEmbalagemVO>());
+        }
+
+        [Fact]
         public void CustomerRegisterSavesThePersonAndFindsItByCpf()
         {
             // As the customer page saves: the person, its individual's row, then the customer.
