@@ -68,6 +68,36 @@ namespace PelnoDex.Tests
             }
         }
 
+        /// <summary>
+        /// An image button and a menu item that block the screen on click, each with a script of its
+        /// own set before the page runs; the click scripts they end up with are written to the page.
+        /// </summary>
+        public class BotoesPage : BasePage
+        {
+            private readonly PImageButton botao = new PImageButton { ID = "btnConferir" };
+            private readonly PMenuItem item = new PMenuItem { ID = "menuImprimir" };
+            private readonly System.Web.UI.WebControls.Literal scripts = new System.Web.UI.WebControls.Literal();
+
+            protected override void OnInit(EventArgs e)
+            {
+                botao.DirectEvents.Click.Before = "conferir();";
+                item.DirectEvents.Click.Success = "recarregar();";
+                var form = new HtmlForm { ID = "form1" };
+                form.Controls.Add(botao);
+                form.Controls.Add(item);
+                form.Controls.Add(scripts);
+                Controls.Add(form);
+                base.OnInit(e);
+            }
+
+            protected override void OnPreRender(EventArgs e)
+            {
+                base.OnPreRender(e);
+                scripts.Text = "<p id=\"antes\">" + botao.DirectEvents.Click.Before + "</p><p id=\"fim\">" + item.DirectEvents.Click.Complete
+                    + "</p><p id=\"sucesso\">" + item.DirectEvents.Click.Success + "</p>";
+            }
+        }
+
         [Fact]
         public void FormShowsTheValuesOfTheEntityItWasGiven()
         {
@@ -80,6 +110,25 @@ namespace PelnoDex.Tests
             Assert.Contains("name=\"txtInclusao\" value=\"09/03/2026\"", html);
             Assert.Contains("name=\"chkInativo\" value=\"True\" checked=\"checked\"", html);
             Assert.Contains("<form method=\"post\" action=\"FrmCad_Pessoa.aspx\" id=\"form1\">", html);
+        }
+
+        [Fact]
+        public void ImageButtonBlocksBeforeItsOwnScriptWhichRunsOnce()
+        {
+            string html = PaginaHost.Executar<BotoesPage>("FrmBotoes.aspx");
+
+            // Block and disable first, then the button's own script, once
+            Assert.Contains("<p id=\"antes\">blockScreen();if (btnConferir.disabled !== true) { btnConferir.disable(); btnConferir.isDisableForRequest = true; }conferir();</p>", html);
+        }
+
+        [Fact]
+        public void MenuItemUnblocksWhenItsRequestEndsAndKeepsItsSuccessScript()
+        {
+            string html = PaginaHost.Executar<BotoesPage>("FrmBotoes.aspx");
+
+            // A failed request unblocks too; the item's own Success script stays
+            Assert.Contains("<p id=\"fim\">unblockScreen();</p>", html);
+            Assert.Contains("<p id=\"sucesso\">recarregar();</p>", html);
         }
     }
 }
