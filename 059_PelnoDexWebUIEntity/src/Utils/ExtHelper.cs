@@ -245,7 +245,7 @@ namespace PelnoDex.Web.UI.Entity.Utils
         /// <returns></returns>
         public static string AtualizaNodeTextMobile(TreePanel treePanel, string json)
         {
-            return string.Format("atualizaNodeTextMobile({0}, '{1}');", treePanel.ClientID, json);
+            return string.Format("atualizaNodeTextMobile({0}, {1});", treePanel.ClientID, ToJsString(json));
         }
 
         public static string NotificacaoAlerta(Button button)
