@@ -130,5 +130,18 @@ namespace PelnoDex.Tests
             Assert.Contains("<p id=\"fim\">unblockScreen();</p>", html);
             Assert.Contains("<p id=\"sucesso\">recarregar();</p>", html);
         }
+
+        [Fact]
+        public void ConfirmWithJsonAnsweredNoCallsTheSamePathAsYes()
+        {
+            var botoes = MessageUtils.ButtonsConfirmYesNoBaseJson("Atenção", "Apagar?", Confirmar, "{}", "ctl01");
+
+            Assert.Equal(" PelnoDex.Tests.ctl01.Confirmar(true, '{}');", botoes.Yes.Handler);
+            Assert.Equal("PelnoDex.Tests.ctl01.Confirmar(false, '{}');", botoes.No.Handler);
+        }
+
+        private void Confirmar(bool sim, string json)
+        {
+        }
     }
 }
