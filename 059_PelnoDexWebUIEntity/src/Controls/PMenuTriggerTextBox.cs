@@ -131,9 +131,9 @@ namespace PelnoDex.Web.UI.Entity.Controls
         {
             this.controleDeDado = controleDeDado;
 
-            // ReadWrite, ReadOnly and Required all make the field non-blank; every other value,
+            // Only Required makes the field non-blank; every other value,
             // including the default 0, allows blank input and clears the message.
-            if (controleDeDado.Equals(DataControl.ReadWrite) || controleDeDado.Equals(DataControl.ReadOnly) || controleDeDado.Equals(DataControl.Required))
+            if (controleDeDado.Equals(DataControl.Required))
             {
                 AllowBlank = false;
                 BlankText = "Este campo é requerido";
