@@ -322,9 +322,9 @@ namespace PelnoDex.Web.UI.Entity.Controls
         {
             this.controleDeDado = controleDeDado;
 
-            // ReadWrite, Required and Force all make the field mandatory. Only Disable also
+            // Only Required makes the field mandatory. Only Disable
             // disables it, and that path never re-enables a field that was disabled earlier.
-            if (controleDeDado.Equals(DataControl.ReadWrite) || controleDeDado.Equals(DataControl.Required) || controleDeDado.Equals(DataControl.Force))
+            if (controleDeDado.Equals(DataControl.Required))
             {
                 this.AllowBlank = false;
                 this.BlankText = "Este campo é requerido";
