@@ -109,7 +109,7 @@ namespace PelnoDex.Web.UI.Entity.Controls
             this.controleDeDado = controleDeDado;
 
             // Unlike PTextBox, the Disable mode leaves the field enabled.
-            if (controleDeDado.Equals(DataControl.ReadWrite) || controleDeDado.Equals(DataControl.Required) || controleDeDado.Equals(DataControl.Force))
+            if (controleDeDado.Equals(DataControl.Required))
             {
                 this.AllowBlank = false;
                 this.BlankText = "Este campo é requerido";
