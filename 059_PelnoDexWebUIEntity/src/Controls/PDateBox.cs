@@ -136,15 +136,14 @@ namespace PelnoDex.Web.UI.Entity.Controls
         }
 
         /// <summary>
-        /// Input, Required and ReadOnly all make the field mandatory; any other mode allows blank
+        /// Input and Required make the field mandatory; any other mode allows blank
         /// and clears the message.
         /// </summary>
         private void SetControleDeDado(DataControl controleDeDado)
         {
             this.controleDeDado = controleDeDado;
             if (controleDeDado.Equals(DataControl.Input) ||
-                controleDeDado.Equals(DataControl.Required) ||
-                controleDeDado.Equals(DataControl.ReadOnly))
+                controleDeDado.Equals(DataControl.Required))
             {
                 this.AllowBlank = false;
                 this.BlankText = "Este campo é requerido";
