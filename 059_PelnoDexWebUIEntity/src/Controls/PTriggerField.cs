@@ -136,14 +136,14 @@ namespace PelnoDex.Web.UI.Entity.Controls
 
         #region SetControleDeDado
         /// <summary>
-        /// ReadOnly, Reference and Writable make the field required; any other value clears the
+        /// Required and Reference make the field required; any other value clears the
         /// requirement, and Disabled also disables the field.
         /// </summary>
         private void SetControleDeDado(DataControl controleDeDado)
         {
             this.controleDeDado = controleDeDado;
 
-            if (controleDeDado.Equals(DataControl.ReadOnly) || controleDeDado.Equals(DataControl.Reference) || controleDeDado.Equals(DataControl.Writable))
+            if (controleDeDado.Equals(DataControl.Required) || controleDeDado.Equals(DataControl.Reference))
             {
                 AllowBlank = false;
                 BlankText = "Este campo é requerido";
