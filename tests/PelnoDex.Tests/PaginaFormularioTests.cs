@@ -143,5 +143,36 @@ namespace PelnoDex.Tests
         private void Confirmar(bool sim, string json)
         {
         }
+
+        [Fact]
+        public void SavingTheFormKeepsTheTypedText()
+        {
+            BusinessFixture.Registrar();
+            var modelo = new PessoaVO();
+            var painel = new PPanel { ID = "pnlPessoa" };
+            var txtNome = new PTextBox { ID = "txtNome", TipoDeDado = DataType.String };
+            txtNome.SetDataColumn(() => modelo.NomeRazao);
+            txtNome.Text = "Ana Maria";
+            var txtApelido = new PEntitySearchField { ID = "txtApelido" };
+            txtApelido.SetDataColumn(() => modelo.ApelidoFantasia);
+            txtApelido.Text = "Padaria Central";
+            painel.Items.Add(txtNome);
+            painel.Items.Add(txtApelido);
+
+            var pessoa = new PessoaVO();
+            painel.SetEntityFromContainer(pessoa);
+
+            // A text field keeps its letters; a search field bound to a plain column keeps its text
+            Assert.Equal("Ana Maria", pessoa.NomeRazao);
+            Assert.Equal("Padaria Central", pessoa.ApelidoFantasia);
+        }
+
+        [Fact]
+        public void FilledRequiredTextFieldIsNotReportedMissing()
+        {
+            var txtNome = new PTextBox { ID = "txtNome", TipoDeDado = DataType.String, ControleDeDado = DataControl.Obrigatorio, Text = "Ana" };
+
+            Assert.False(ControlUtils.IsCampoObrigatorio(txtNome));
+        }
     }
 }
