@@ -1366,7 +1366,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                         var control = campo as PDateBox;
                         if (control.DataColumn != null)
                         {
-                            object valor = Convert.ToDateTime(control.Text);
+                            object valor = StringUtils.IsEmpty(control.Text) ? (object)null : Convert.ToDateTime(control.Text);
                             control.DataColumn.Property.SetValue(entityInstance, valor, null);
                         }
                     }
@@ -1515,7 +1515,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Utils
                         var control = campo as PDateBox;
                         if (control.DataColumn != null)
                         {
-                            entityPlain.EntityPlainItems[ExpressionProcessor.GetFullQualifiedAccessPath(control.DataExpression)].Value = Convert.ToDateTime(control.Text);
+                            entityPlain.EntityPlainItems[ExpressionProcessor.GetFullQualifiedAccessPath(control.DataExpression)].Value = StringUtils.IsEmpty(control.Text) ? (object)null : Convert.ToDateTime(control.Text);
                         }
                     }
                     else if (campo.GetType() == typeof(PCheckBox))
