@@ -5,6 +5,7 @@ using System.Web.UI.HtmlControls;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Utils;
+using PelnoDex.Web.UI.Entity.Extensions;
 using PelnoDex.Web.UI.Entity.Master.Pages;
 using Veltatec.Base.Enums;
 using Xunit;
@@ -18,6 +19,12 @@ namespace PelnoDex.Tests
     /// </summary>
     public class PaginaFormularioTests
     {
+        // The fields bound outside a page find their columns in the ERP entities' mapping
+        public PaginaFormularioTests()
+        {
+            BusinessFixture.Registrar();
+        }
+
         public class FichaPessoaPage : BasePage
         {
             private readonly PessoaVO pessoa;
@@ -147,7 +154,6 @@ namespace PelnoDex.Tests
         [Fact]
         public void SavingTheFormKeepsTheTypedText()
         {
-            BusinessFixture.Registrar();
             var modelo = new PessoaVO();
             var painel = new PPanel { ID = "pnlPessoa" };
             var txtNome = new PTextBox { ID = "txtNome", TipoDeDado = DataType.String };
@@ -173,6 +179,48 @@ namespace PelnoDex.Tests
             var txtNome = new PTextBox { ID = "txtNome", TipoDeDado = DataType.String, ControleDeDado = DataControl.Obrigatorio, Text = "Ana" };
 
             Assert.False(ControlUtils.IsCampoObrigatorio(txtNome));
+        }
+
+        [Fact]
+        public void AnIntegerBoxKeepsALongCodeAndStoresNoCodeWhenLeftEmpty()
+        {
+            var pessoa = new PessoaVO { Id = 7 };
+            var codigo = new PTextBox { ID = "txtCodigo", TipoDeDado = DataType.Integer };
+            codigo.SetDataColumn(() => pessoa.Id);
+
+            codigo.Text = "3000000000";
+            pessoa.SetEntityValue(codigo);
+            Assert.Equal(3000000000d, pessoa.Id);
+
+            codigo.Text = "";
+            pessoa.SetEntityValue(codigo);
+            Assert.Null(pessoa.Id);
+        }
+
+        [Fact]
+        public void ADateBoxLeftEmptyStoresNoDate()
+        {
+            var pessoaFisica = new PessoaFisicaVO { RgDataEmissao = new DateTime(2020, 5, 12) };
+            var emissao = new PDateBox { ID = "txtRGDataEmissao" };
+            emissao.SetDataColumn(() => pessoaFisica.RgDataEmissao);
+
+            pessoaFisica.SetEntityValue(emissao);
+
+            Assert.Null(pessoaFisica.RgDataEmissao);
+        }
+
+        [Fact]
+        public void SavingAFormWithItsDateBoxLeftEmptyStoresNoDate()
+        {
+            var pessoaFisica = new PessoaFisicaVO { RgDataEmissao = new DateTime(2020, 5, 12) };
+            var emissao = new PDateBox { ID = "txtRGDataEmissao" };
+            emissao.SetDataColumn(() => pessoaFisica.RgDataEmissao);
+            var painel = new System.Web.UI.Control();
+            painel.Controls.Add(emissao);
+
+            painel.SetEntityFromContainer(pessoaFisica);
+
+            Assert.Null(pessoaFisica.RgDataEmissao);
         }
     }
 }
