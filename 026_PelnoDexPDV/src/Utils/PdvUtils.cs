@@ -185,7 +185,7 @@ namespace PelnoDex.PDV.Utils
             // stays centered on the whole window.
             if (form.Height < (frm.Height - top))
             {
-                // Soma o desolocamento da pnlTabControl, tarefa #59499
+                // Soma o desolocamento da pnlTabControl
                 newTop += top;
             }
 

@@ -920,8 +920,6 @@ namespace PelnoDex.Web.Operacoes.Compra
 
 
 
-                    //#issue 2126
-
                     //Calcula Operação Desoneração Entrada somente Formação Preço
                     if (Convert.ToBoolean(e.ExtraParamsPopup[DomainConstantsFactory.Localize("IsAplicarDesoneracaoEntrada", false)]))
                         formacaoPreco = new BC_FormacaoPreco().AplicarDesoneracaoEntrada(formacaoPreco, true);
@@ -939,8 +937,6 @@ namespace PelnoDex.Web.Operacoes.Compra
                     // preference first. The relief is then applied on top of the normalized
                     // values.
                     formacaoPreco = new BC_FormacaoPreco().NormalizarFaturamentoComPreferenciaEntrada(formacaoPreco);
-
-                    //#issue 2126
 
                     //Calcula Operação Desoneração Entrada somente Faturamento
                     if (Convert.ToBoolean(e.ExtraParamsPopup[DomainConstantsFactory.Localize("IsAplicarDesoneracaoEntrada", false)]))
