@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmFichaTecnicaProducaoOperacaoOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmFichaTecnicaProducaoOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmFichaTecnicaProducaoOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmFichaTecnicaProducaoOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <uc1:PPanel ID="panelPrincipal" runat="server" />

@@ -1,438 +1,510 @@
-using Veltatec.Base.Utils;
-using Veltatec.Data;
-using Veltatec.Data.Framework.Criteria;
-using Veltatec.Data.Framework.Manager;
-using Veltatec.Data.Utils;
-using Veltatec.Domain.Contracts.Contracts;
-using PelnoDex.Business.Operacoes.Estoque;
-using PelnoDex.Domain.Contracts;
-using PelnoDex.Domain.Entities.Cadastro.Estoque;
-using PelnoDex.Domain.Entities.Cadastro.Produto;
-using PelnoDex.Web.Gui.Enumeradores;
-using PelnoDex.Web.Gui.Web.Pages;
-using PelnoDex.Web.UI.Entity.Controls;
-using PelnoDex.Web.UI.Entity.Controls.Grids;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
-using PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments;
-using PelnoDex.Web.UI.Entity.Controls.Utils;
-using PelnoDex.Web.UI.Entity.Extensions;
-using PelnoDex.Web.UI.Rendering;
-using PelnoDex.Web.UI.Utils;
-using System;
-using System.Linq.Expressions;
-using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
+/// <summary>
+	///Classe do FrmFichaTecnicaProducaoOperacao, onde é desenvolvida toda regra de negócio e acesso as classes VOx e classes CtrlBasePage.
+	///</summary>
+	#region Usings
+
+	using System;
+	using System.Linq;
+	using System.Web.UI;
+
+	using Veltatec.Base.Utils;
+	using Veltatec.Serialization;
+	using Veltatec.Data.Framework.Criteria;
+	using Veltatec.Data.Framework.Manager;
+	using Veltatec.Data.Framework.SqlCommand;
+
+	using PelnoDex.Core;
+	using PelnoDex.Web.UI.Entity.Controls.Grids;
+	using PelnoDex.Web.Gui.Controls;
+	using PelnoDex.Web.Gui.Web.Pages;
+
+	using Ext.Net;
+	using PelnoDex.Web.UI.Entity.Controls.Utils;
+
+	using PageVO = PelnoDex.Domain.Entities.Sistema.PageVO;
+	using RepositorySingleton = PelnoDex.Core.Repository;
+	using PelnoDex.Web.UI.Entity.Controls;
+	using PelnoDex.Web.Gui.Enumeradores;
+	using PelnoDex.Business.Operacoes.Estoque;
+	using PelnoDex.Business.Operacoes.Supervisao;
+	using PelnoDex.Domain.Entities.Cadastro.Estoque;
+	using PelnoDex.Domain.Entities.Operacao.Supervisao;
+	using PelnoDex.Web.UI.Utils;
+	using PelnoDex.Domain.Enums.Estoque;
+	using PelnoDex.Business;
+	using PelnoDex.Domain.Entities.Sistema;
+	using PelnoDex.Web.UI.Rendering;
+
+	#endregion
 
 namespace PelnoDex.Web.Operacoes.Estoque
 {
-    public class FrmFichaTecnicaProducaoOperacaoOperacao : WPGenerica
-    {
-        #region VARIAVEIS
-
-        private String tabId;
-
-        protected Ext.Net.Viewport Viewport1;
-        protected PPanel pnlHeader;
-        protected PHidden hiddenFichaTecnicaPrimaryKey;
-        protected PButton btnVoltar;
-        protected Ext.Net.CompositeField cpfEmbalagem;
-        protected PEntitySearchField txtProdutoEmbalagem;
-        protected PTextBox txtProdutoEmbalagemDescricao;
-        protected PTextBox txtQuantidade;
-        protected PButton btnLancar;
-        protected Ext.Net.BorderLayout BorderLayout1;
-        protected UcGridPanel gridFichaTecnicaSaida;
-        protected PHidden gridFichaTecnicaSaidaHiddenPreFilters;
-        protected UcGridPanel gridFichaTecnicaEntrada;
-        protected PHidden gridFichaTecnicaEntradaHiddenPreFilters;
-
-        public OperacaoTipoEnum OperacaoTipo { get; set; }
-
-        #endregion
-
-        #region EVENTOS
-
-        protected override void OnPreInit(EventArgs e)
-        {
-            base.OnPreInit(e);
-
-            // This runs in PreInit, before the controls are built, so that the grids can be
-            // created with the locking view.
-            UcGridPanel.SetLockingGridView(Context);
-        }
-
-        protected override void Page_Load(object sender, EventArgs e)
-        {
-            base.Page_Load(sender, e);
-
-            if (Request.QueryString["PrimaryKey"] != null)
-            {
-                hiddenFichaTecnicaPrimaryKey.StatelessValue = Request.QueryString["PrimaryKey"];
-            }
-
-            if (Request.QueryString["TabId"] != null)
-            {
-                tabId = Request.QueryString["TabId"];
-            }
-
-            ProdutoEmbalagemVO produtoEmbalagem = new ProdutoEmbalagemVO();
-
-            txtProdutoEmbalagem.SetDataColumn(() => produtoEmbalagem);
-            txtProdutoEmbalagem.AddUniqueKeyExpression(() => produtoEmbalagem.Id);
-            txtProdutoEmbalagem.AddUniqueKeyExpression(() => produtoEmbalagem.Ean);
-            txtProdutoEmbalagem.DefaultTextControl = txtProdutoEmbalagemDescricao;
-            txtProdutoEmbalagem.ConsultaUrl = "~/Cadastros/Produto/Consultas/FrmConsulta_ProdutoEmbalagem.aspx";
-            txtProdutoEmbalagem.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
-            txtProdutoEmbalagem.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
-            // The search only offers packages whose product's technical sheet has lot production
-            // enabled.
-            txtProdutoEmbalagem.AddPreFilter(() => produtoEmbalagem.Produto.FichaTecnicaProducao.IsProducaoLote, true);
-
-            txtQuantidade.SetNextFocusComponent(btnLancar);
-
-            gridFichaTecnicaSaida.PrepareGrid += gridFichaTecnicaSaida_FrmLoad;
-            gridFichaTecnicaSaida.HiddenPreFilters = gridFichaTecnicaSaidaHiddenPreFilters;
-            gridFichaTecnicaSaida.PrepareGridFilters += gridFichaTecnicaSaida_PrepareGridFilters;
-
-            gridFichaTecnicaEntrada.PrepareGrid += gridFichaTecnicaEntrada_FrmLoad;
-            gridFichaTecnicaEntrada.HiddenPreFilters = gridFichaTecnicaEntradaHiddenPreFilters;
-            gridFichaTecnicaEntrada.PrepareGridFilters += gridFichaTecnicaEntrada_PrepareGridFilters;
-
-            // Button handlers, initial loading and read-only mode are set only on the first
-            // request. The control and grid wiring above runs on every request because event
-            // handlers are not kept across postbacks.
-            if (!IsPostBack)
-            {
-                btnVoltar.Listeners.Click.Handler += ControlUtils.GetDestroyParentControl("");
-                btnLancar.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Confirmação", "Dejesa realmente gerar Lote?", btnLancar_Click);
-
-                // When an existing operation key is passed in, the package and requested quantity
-                // are shown from the stored record.
-                if (!StringUtils.IsEmpty(FormaterUtils.FormatString(hiddenFichaTecnicaPrimaryKey.StatelessValue)))
-                {
-                    LoadFichaTecnica();
-                }
-
-                if (Request.QueryString["OperacaoTipo"] != null)
-                {
-                    // OperacaoTipo arrives encrypted and holds an enum member name. Only Detalhar
-                    // changes behaviour here, making the screen read-only.
-                    OperacaoTipo = EnumUtils.GetEnumByName<OperacaoTipoEnum>(EncryptUtils.Decrypt(Request.QueryString["OperacaoTipo"]));
-                    if (OperacaoTipo == OperacaoTipoEnum.Detalhar)
-                    {
-                        DesativarComponentes();
-                    }
-                }
-            }
-        }
-
-        private void LoadFichaTecnica()
-        {
-            FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao = GetFichaTecnicaProducaoOperacao();
-
-            if (fichaTecnicaProducaoOperacao != null)
-            {
-                txtProdutoEmbalagem.SearchEntityWithoutSearch<ProdutoEmbalagemVO>(fichaTecnicaProducaoOperacao.ProdutoEmbalagem);
-                txtQuantidade.SetValue(fichaTecnicaProducaoOperacao.QuantidadeSolicitada);
-            }
-        }
-
-        private void DesativarComponentes()
-        {
-            txtProdutoEmbalagem.Disabled = true;
-            txtProdutoEmbalagemDescricao.Disabled = true;
-            txtQuantidade.Disabled = true;
-            btnLancar.Disabled = true;
-        }
-
-        private FichaTecnicaProducaoOperacaoVO GetFichaTecnicaProducaoOperacao()
-        {
-            // The hidden field holds the encrypted key. An empty value means no operation exists
-            // yet, and callers treat the null return as "show nothing".
-            if (!StringUtils.IsEmpty(FormaterUtils.FormatString(hiddenFichaTecnicaPrimaryKey.StatelessValue)))
-            {
-                FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao = new FichaTecnicaProducaoOperacaoVO();
-
-                // Only the listed properties are fetched. These are the operation and company ids
-                // used by the grid filters, and the package and quantity shown in the header.
-                fichaTecnicaProducaoOperacao = EntityUtils.GetEntityByCriteria<FichaTecnicaProducaoOperacaoVO>(fichaTecnicaProducaoOperacao,
-                    ExpressionList.New(
-                        () => fichaTecnicaProducaoOperacao.ProducaoOperacao.Id,
-                        () => fichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id,
-                        () => fichaTecnicaProducaoOperacao.ProdutoEmbalagem.Descricao,
-                        () => fichaTecnicaProducaoOperacao.QuantidadeSolicitada
-                    ), DetachedCriteria.NewFromKeys(fichaTecnicaProducaoOperacao, EncryptUtils.Decrypt(FormaterUtils.FormatString(hiddenFichaTecnicaPrimaryKey.StatelessValue))));
-
-                return fichaTecnicaProducaoOperacao;
-            }
-
-            return null;
-        }
-
-        [Ext.Net.DirectMethod(ShowMask = true, Namespace = "PelnoDex.Web.Operacoes.Estoque")]
-        public void btnLancar_Click(bool result)
-        {
-            // The confirmation dialog calls back here with false when the user declines. In that
-            // case nothing is opened or changed.
-            if (!result) { return; }
-
-            using (IEntityManager entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
-            {
-                try
-                {
-                    entityManager.BeginTransaction();
-
-                    ProdutoEmbalagemVO produtoEmbalagemVO = new ProdutoEmbalagemVO();
-                    // Only the id and the fractional-stock flag are read. The flag is needed for
-                    // the integer-quantity check below.
-                    produtoEmbalagemVO = txtProdutoEmbalagem.GetEntity<ProdutoEmbalagemVO>(
-                        ExpressionList.New(
-                            () => produtoEmbalagemVO.Id,
-                            () => produtoEmbalagemVO.IsEstoqueFracionado
-                        )
-                    );
-
-                    // The focus calls before each throw put the cursor on the offending field. The
-                    // throw then rolls back the still-empty transaction.
-                    if (produtoEmbalagemVO == null)
-                    {
-                        txtProdutoEmbalagem.Focus();
-                        throw new Exception("Selecione uma Embalagem.");
-                    }
-
-                    decimal quantidade = txtQuantidade.GetDecimalValue();
-                    if (quantidade <= 0)
-                    {
-                        txtQuantidade.Focus();
-                        throw new Exception("Quantidade inválida.");
-                    }
-
-                    // A value with a fractional part is greater than its floor, so 2.5 is rejected
-                    // (floor 2) while 3.0 passes (floor 3). Packages marked as fractionable skip
-                    // this check entirely.
-                    if (!produtoEmbalagemVO.IsEstoqueFracionado && quantidade > Math.Floor(quantidade))
-                    {
-                        txtQuantidade.Focus();
-                        throw new Exception("Embalagem não permite quantidade fracionada.");
-                    }
-
-                    FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao = FichaTecnicaProducaoBusiness.GerarFichaTecnicaProducaoLote(entityManager,
-                        produtoEmbalagemVO, quantidade, PageUtils.GetUsuarioLogado(Page), PageUtils.GetEmpresaLogada(Page));
-
-                    // The stock calculation runs in the same transaction as lot generation, so a
-                    // failure in either rolls both back and no lot is left without its stock
-                    // movement.
-                    FichaTecnicaProducaoBusiness.ExecutarCalculoEstoqueFichaTecnicaOperacao(entityManager, fichaTecnicaProducaoOperacao);
-
-                    entityManager.CommitTransaction();
-
-                    // After a successful launch the inputs are locked, so the same screen cannot
-                    // generate a second lot.
-                    DesativarComponentes();
-
-                    // The new key is stored encrypted, in the same form the PrimaryKey query
-                    // parameter arrives in. The grids' filter preparation decrypts it to find the
-                    // operation, so it must be set before the reloads below.
-                    hiddenFichaTecnicaPrimaryKey.SetValueCall(EncryptUtils.Encrypt(fichaTecnicaProducaoOperacao.PrimaryKey));
-
-                    // The reloads come after the commit and after the key is set. Without the key,
-                    // the prefilters would still point at id -1 and the grids would show nothing.
-                    gridFichaTecnicaEntrada.Reload();
-                    gridFichaTecnicaSaida.Reload();
-
-                    ControlUtils.ShowNotification("PCP Lançado com sucesso.", Ext.Net.Icon.Information, 3500);
-                }
-                catch (Exception ex)
-                {
-                    // Any failure, including the validation messages above, rolls the transaction
-                    // back and reaches the user as an error notification. The messages are
-                    // therefore user-facing text.
-                    entityManager.RollbackTransaction();
-                    ControlUtils.ShowNotificationError(ex);
-                }
-            }
-        }
-
-        #endregion
-
-        #region FICHA TÉCNICA SAÍDA
-
-        private void gridFichaTecnicaSaida_PrepareGridFilters()
-        {
-            FichaTecnicaProducaoOperacaoSaidaItemVO gridFichaTecnicaSaidaEntityInstance = new FichaTecnicaProducaoOperacaoSaidaItemVO();
-
-            gridFichaTecnicaSaida.InitFilters(gridFichaTecnicaSaidaEntityInstance, false, true, false);
-
-            FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao = GetFichaTecnicaProducaoOperacao();
-
-            // Prefilters are cleared on every preparation so that the filter from a previous key,
-            // such as -1 before a lot existed, does not pile up with the new one.
-            gridFichaTecnicaSaida.ClearPreFilters();
-
-            if (fichaTecnicaProducaoOperacao == null)
-            {
-                // With no operation loaded yet, the grid is filtered on id -1 so it loads empty
-                // instead of listing every item.
-                gridFichaTecnicaSaida.AddPreFilter(() => gridFichaTecnicaSaidaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id, -1, true);
-            }
-            else
-            {
-                gridFichaTecnicaSaida.AddPreFilter(() => gridFichaTecnicaSaidaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id, fichaTecnicaProducaoOperacao.ProducaoOperacao.Id, true);
-                // The filter uses both the operation id and its company id, so items are only
-                // matched within the company of the loaded operation.
-                gridFichaTecnicaSaida.AddPreFilter(() => gridFichaTecnicaSaidaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id, fichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id, true);
-            }
-        }
-
-        private void gridFichaTecnicaSaida_FrmLoad(ConsultaEventArgs args)
-        {
-            FichaTecnicaProducaoOperacaoSaidaItemVO gridFichaTecnicaSaidaEntityInstance = new FichaTecnicaProducaoOperacaoSaidaItemVO();
-
-            args.GridPanel.StorePrimary.AutoLoad = true;
-
-            // Pagination is turned off, so every item of the operation is loaded in one request.
-            args.GridPanel.HasPagination = false;
-            args.GridPanel.HidePagination();
-            args.GridPanel.Title = "Ficha Técnica Saída";
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.Id, new ColumnMetaData()
-            {
-                Header = "Código",
-                Width = 70,
-                Renderer = new IntegerRenderer(),
-                Alignment = Ext.Net.Alignment.Left
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.ProdutoEmbalagem.Id, new ColumnMetaData()
-            {
-                Header = "Embalagem",
-                Width = 90,
-                Renderer = new IntegerRenderer(),
-                Alignment = Ext.Net.Alignment.Left
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.ProdutoEmbalagem.Descricao, new ColumnMetaData()
-            {
-                Header = "Descrição",
-                Width = 300,
-                Renderer = new TextRenderer()
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.QuantidadeFichaTecnica, new ColumnMetaData()
-            {
-                Header = "Qtd Ficha",
-                Width = 90,
-                Renderer = new DecimalFlexRenderer()
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.QuantidadeSolicitada, new ColumnMetaData()
-            {
-                Header = "Qtd Solicitada",
-                Width = 90,
-                Renderer = new DecimalFlexRenderer()
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.QuantidadeEmbalagem, new ColumnMetaData()
-            {
-                Header = "Qtd Embalagem",
-                Width = 100,
-                Renderer = new DecimalFlexRenderer()
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaSaidaEntityInstance.QuantidadeTotal, new ColumnMetaData()
-            {
-                Header = "Qtd Total",
-                Width = 90,
-                Renderer = new DecimalFlexRenderer()
-            }, null);
-
-            args.GridPanel.SearchConfig.EntityInstance = gridFichaTecnicaSaidaEntityInstance;
-            args.GridPanel.EntityType = gridFichaTecnicaSaidaEntityInstance.GetType();
-        }
-
-        #endregion
-
-        #region FICHA TÉCNICA ENTRADA
-
-        private void gridFichaTecnicaEntrada_PrepareGridFilters()
-        {
-            FichaTecnicaProducaoOperacaoEntradaItemVO gridFichaTecnicaEntradaEntityInstance = new FichaTecnicaProducaoOperacaoEntradaItemVO();
-
-            gridFichaTecnicaEntrada.InitFilters(gridFichaTecnicaEntradaEntityInstance, false, true, false);
-
-            FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacao = GetFichaTecnicaProducaoOperacao();
-
-            // Prefilters are cleared on every preparation so that the filter from a previous key,
-            // such as -1 before a lot existed, does not pile up with the new one.
-            gridFichaTecnicaEntrada.ClearPreFilters();
-
-            if (fichaTecnicaProducaoOperacao == null)
-            {
-                // With no operation loaded yet, the grid is filtered on id -1 so it loads empty
-                // instead of listing every item.
-                gridFichaTecnicaEntrada.AddPreFilter(() => gridFichaTecnicaEntradaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id, -1, true);
-            }
-            else
-            {
-                gridFichaTecnicaEntrada.AddPreFilter(() => gridFichaTecnicaEntradaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Id, fichaTecnicaProducaoOperacao.ProducaoOperacao.Id, true);
-                // The filter uses both the operation id and its company id, so items are only
-                // matched within the company of the loaded operation.
-                gridFichaTecnicaEntrada.AddPreFilter(() => gridFichaTecnicaEntradaEntityInstance.FichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id, fichaTecnicaProducaoOperacao.ProducaoOperacao.Empresa.Id, true);
-            }
-        }
-
-        private void gridFichaTecnicaEntrada_FrmLoad(ConsultaEventArgs args)
-        {
-            FichaTecnicaProducaoOperacaoEntradaItemVO gridFichaTecnicaEntradaEntityInstance = new FichaTecnicaProducaoOperacaoEntradaItemVO();
-
-            args.GridPanel.StorePrimary.AutoLoad = true;
-
-            // Pagination is turned off, so every item of the operation is loaded in one request.
-            args.GridPanel.HasPagination = false;
-            args.GridPanel.HidePagination();
-            args.GridPanel.Title = "Ficha Técnica Entrada";
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaEntradaEntityInstance.Id, new ColumnMetaData()
-            {
-                Header = "Código",
-                Width = 70,
-                Renderer = new IntegerRenderer(),
-                Alignment = Ext.Net.Alignment.Left
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaEntradaEntityInstance.ProdutoEmbalagem.Id, new ColumnMetaData()
-            {
-                Header = "Embalagem",
-                Width = 90,
-                Renderer = new IntegerRenderer(),
-                Alignment = Ext.Net.Alignment.Left
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaEntradaEntityInstance.ProdutoEmbalagem.Descricao, new ColumnMetaData()
-            {
-                Header = "Descrição",
-                Width = 300,
-                Renderer = new TextRenderer()
-            }, null);
-
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => gridFichaTecnicaEntradaEntityInstance.Quantidade, new ColumnMetaData()
-            {
-                Header = "Quantidade",
-                Width = 90,
-                Renderer = new DecimalFlexRenderer()
-            }, null);
-
-            args.GridPanel.SearchConfig.EntityInstance = gridFichaTecnicaEntradaEntityInstance;
-            args.GridPanel.EntityType = gridFichaTecnicaEntradaEntityInstance.GetType();
-        }
-
-        #endregion
-
-        public new Gui.Master.Pages.WMGenericBase Master
-        {
-            get { return (Gui.Master.Pages.WMGenericBase)base.Master; }
-        }
-    }
+	/// <summary>
+	///Classe FrmFichaTecnicaProducaoOperacao.
+	///</summary>
+	public class FrmFichaTecnicaProducaoOperacao : WPGenerica
+	{
+		#region Properties TabPanel
+
+		/// <summary>
+		/// Declaração da propriedade referente ao BorderLayout.
+		/// </summary>
+		protected BorderLayout layoutPrincipal1;
+		/// <summary>
+		/// Declaração da propriedade referente ao Container.
+		/// </summary>
+		protected PPanel panelPrincipal;
+		/// <summary>
+		/// Declaração da propriedade referente ao hiddenLiberacaoKeys.
+		/// </summary>
+		protected PHidden hiddenLiberacaoKeys;
+		/// <summary>
+		/// Declaração da propriedade referente ao hiddenLiberacaoPreFilters.
+		/// </summary>
+		protected PHidden hiddenLiberacaoPreFilters;
+		/// <summary>
+		/// Declaração da propriedade referente ao hiddenConsultaPreFilters.
+		/// </summary>
+		protected PHidden HiddenConsultaPreFilters;
+		/// <summary>
+		/// Declaração da propriedade referente ao listar consulta.
+		/// </summary>
+		protected UcConsulta consulta;
+		/// <summary>
+		/// Declaração da propriedade referente ao OperacaoLiberacaoControl.
+		/// </summary>
+		protected PelnoDex.Web.Gui.Controls.Operacao.Supervisao.UcOperacaoLiberacao OperacaoLiberacaoControl { get; set; }
+
+		#endregion
+
+		#region Events
+
+		/// <summary>
+		/// Evento PreInit.
+		/// </summary>
+		/// <param name="e"> Argumentos da Página.</param>
+		protected override void OnPreInit(EventArgs e)
+		{
+			base.OnPreInit(e);
+			// Locking grid view is set before Init so the grid controls pick it up when they are
+			// built.
+			UcGridPanel.SetLockingGridView(Context);
+		}
+
+		/// <summary>
+		/// Evento Init.
+		/// </summary>
+		/// <param name="e"> Argumentos da Página.</param>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			// The approval control is created in OnInit, before view state and events are
+			// processed, so it exists on every postback and its events can fire.
+			OperacaoLiberacaoControl = new Gui.Controls.Operacao.Supervisao.UcOperacaoLiberacao()
+			{
+				ID = "OperacaoLiberacaoControl"
+			};
+			// Fills the note that goes with the supervisor approval request.
+			OperacaoLiberacaoControl.PreencherDadosLiberacao += PreencherDadosLiberacao;
+			panelPrincipal.Controls.Add(OperacaoLiberacaoControl);
+
+			PMenuItem menuIncluir = new PMenuItem
+			{
+				ID = "menuRetirar",
+				Text = "Incluir",
+				IconCls = "css-class-btnIncluir"
+			};
+			menuIncluir.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuIncluir_DirectClick);
+			consulta.AddMenuItemAcoes(menuIncluir);
+			
+			PMenuItem menuDetalhar = new PMenuItem
+			{
+				ID = "menuDetalhar",
+				Text = "Detalhar",
+				IconCls = "css-class-btnDetalhar"
+			};
+			menuDetalhar.DirectEvents.Click.Event += new ComponentDirectEvent.DirectEventHandler(menuDetalhar_DirectClick);
+			consulta.AddMenuItemAcoes(menuDetalhar);
+
+			PMenuItem menuCancelar = new PMenuItem
+			{
+				ID = "menuCancelar",
+				Text = "Cancelar Lote",
+				IconCls = "css-class-btnCancelar"
+			};
+			// The click handler runs on the client; the server method is reached only through the
+			// confirmation dialog.
+			menuCancelar.Listeners.Click.Handler += MessageUtils.ConfirmYesNoConfigure("Atenção", "Deseja realmente Cancelar a Operação de Ficha Técnica?", menuCancelarLote_Click);
+			consulta.AddMenuItemAcoes(menuCancelar);
+		}
+		private void menuIncluir_DirectClick(object sender, DirectEventArgs e)
+		{
+			try
+			{
+				// Include opens the same page as Detalhar but without a primary key, which starts
+				// a new operation.
+				PageVO pageVO = RepositorySingleton.Paginas["~/Operacoes/Estoque/FrmFichaTecnicaProducaoOperacaoOperacao.aspx"];
+
+				ControlUtils.ShowTabCadOperacao(
+					consulta.TabPanel.ClientID,
+					null,
+					"Incluir",
+					Page,
+					string.Format("{0}?TabId={1}",
+					pageVO.Url,
+					consulta.TabPanel.ClientID),
+					true);
+			}
+			catch (Exception ex)
+			{
+				ControlUtils.ShowApplicationError(ex.Message);
+			}
+		}
+
+		/// <summary>
+		/// Details open in a new tab with the encrypted primary key and operation type in the query
+		/// string; exactly one row must be selected.
+		/// </summary>
+		private void menuDetalhar_DirectClick(object sender, DirectEventArgs e)
+		{
+			try
+			{
+				RowSelectionModel rowSelect = consulta.GridPanel.SelectionModel[0] as RowSelectionModel;
+
+				if (rowSelect.SelectedRows.Count < 1)
+				{
+					ControlUtils.ShowNotificationError("É necessário selecionar uma linha do grid!", null, 0);
+					return;
+				}
+				if (rowSelect.SelectedRows.Count > 1)
+				{
+					ControlUtils.ShowNotificationError("É necessário selecionar apenas uma linha do grid!", null, 0);
+					return;
+				}
+
+				PageVO pageVO = RepositorySingleton.Paginas["~/Operacoes/Estoque/FrmFichaTecnicaProducaoOperacaoOperacao.aspx"];
+
+				ControlUtils.ShowTabCadOperacao(
+					consulta.TabPanel.ClientID,
+					null,
+					"Detalhar",
+					Page,
+					string.Format("{0}?PrimaryKey={1}&TabId={2}&OperacaoTipo={3}",
+						pageVO.Url,
+						EncryptUtils.Encrypt(rowSelect.SelectedRecordID),
+						consulta.TabPanel.ClientID,
+						EncryptUtils.Encrypt(EnumUtils.GetValueAsString(OperacaoTipoEnum.Detalhar))),
+					true);
+			}
+			catch (Exception ex)
+			{
+				ControlUtils.ShowApplicationError(ex.Message);
+			}
+		}
+
+		[DirectMethod(Namespace = "PelnoDex.Web.Operacoes.Estoque", ShowMask = true)]
+		public void menuCancelarLote_Click(bool value)
+		{
+			// Called from the client after the Yes/No confirmation; a "No" answer arrives as false
+			// and does nothing.
+			if (!value) return;
+			try
+			{
+				// Only the first selection model is read; exactly one selected row is required
+				// before any cancellation work starts.
+				RowSelectionModel rowSelect = consulta.GridPanel.SelectionModel[0] as RowSelectionModel;
+
+				if (rowSelect.SelectedRows.Count < 1)
+				{
+					ControlUtils.ShowNotificationError("É necessário selecionar uma linha do grid!", null, 0);
+					return;
+				}
+				if (rowSelect.SelectedRows.Count > 1)
+				{
+					ControlUtils.ShowNotificationError("É necessário selecionar apenas uma linha do grid!", null, 0);
+					return;
+				}
+				FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacaoVO = new FichaTecnicaProducaoOperacaoVO();
+				// Loads only the fields needed for the checks below: state and the batch flag
+				// decide whether cancellation is allowed at all.
+				FichaTecnicaProducaoOperacaoVO fichaTecnicaVO =
+					consulta.GetSelectedEntity<FichaTecnicaProducaoOperacaoVO>(
+					ExpressionList.New(
+						() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Id,
+						() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Empresa.Id,
+						() => fichaTecnicaProducaoOperacaoVO.Estado,
+						() => fichaTecnicaProducaoOperacaoVO.IsProducaoLote)
+					);
+
+				// Only open operations that are batch productions may be cancelled; these checks
+				// run before asking for supervisor approval so no approval request is raised for a
+				// row that would be refused anyway.
+				if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
+					throw new Exception("A Ficha Técnica selecionada já está cancelada.");
+				if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
+
+				// Clears any previous approval state before starting a new verification, so
+				// approvals from an earlier row are not reused.
+				OperacaoLiberacaoControl.ClearOperacaoLiberacao();
+				OperacaoLiberacaoControl.OnVerificarLiberacoes();
+			}
+			catch (Exception ex)
+			{
+				ControlUtils.ShowNotificationError(ex, null, 0);
+			}
+		}
+
+		/// <summary>
+		/// Evento Load.
+		/// </summary>
+		/// <param name="sender">Objeto de origem do evento.</param>
+		/// <param name="e">Argumento do evento.</param>
+		protected override void Page_Load(object sender, EventArgs e)
+		{
+			base.Page_Load(sender, e);
+
+			// Event handlers on the approval control are attached on every load because handlers
+			// do not survive postbacks; the approval flow calls VerificarLiberacoes to build the
+			// request and ConfirmarCancelamento once approved.
+			OperacaoLiberacaoControl.LiberacaoAceita += ConfirmarCancelamento;
+			OperacaoLiberacaoControl.VerificarLiberacoes += VerificarLiberacoes;
+			OperacaoLiberacaoControl.HiddenLiberacaoKey = hiddenLiberacaoKeys;
+			OperacaoLiberacaoControl.GridPanel.HiddenPreFilters = hiddenLiberacaoPreFilters;
+
+			try
+			{
+				consulta.Master = (System.Web.UI.MasterPage)Master.Master;
+				consulta.PrepareGrid += this.consultaFrmLoad;
+				consulta.PrepareGridFilters += consultaPrepareGridFilters;
+				consulta.GridPanel.HiddenFilters = HiddenConsultaPreFilters;
+
+			}
+			catch (Exception ex)
+			{
+				ControlUtils.ShowApplicationError(ex.Message);
+			}
+		}
+
+		private void PreencherDadosLiberacao(SupervisorOperacaoLiberacaoVO operacaoLiberacao)
+		{
+			operacaoLiberacao.Observacao = "Cancelar Ficha Técnica";
+		}
+
+		protected void VerificarLiberacoes()
+		{
+			try
+			{
+				FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacaoVO = new FichaTecnicaProducaoOperacaoVO();
+				FichaTecnicaProducaoOperacaoVO fichaTecnicaVO =
+					consulta.GetSelectedEntity<FichaTecnicaProducaoOperacaoVO>(
+					ExpressionList.New(
+						() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Id,
+						() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Empresa.Id,
+						() => fichaTecnicaProducaoOperacaoVO.ProdutoEmbalagem.Descricao)
+					);
+
+				// Builds the approval request for the selected operation; the packaging
+				// description is loaded for it alongside the operation and company identifiers.
+				OperacaoLiberacaoControl.AddLiberacao(SupervisorOperacaoLiberacaoBusiness.ConfirmarCancelarFichaTecnica(fichaTecnicaVO));
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		private void ConfirmarCancelamento()
+		{
+			using (IEntityManager entityManager = Veltatec.Data.EntityManagerHelper.CreateEntityManager(typeof(PelnoDex.Domain.Contracts.PelnoDexEntity), null))
+			{
+				try
+				{
+					// The cancellation and the stock recalculation share one transaction, so a
+					// failure in either rolls back both and the batch never stays cancelled with
+					// stale stock.
+					entityManager.BeginTransaction();
+					FichaTecnicaProducaoOperacaoVO fichaTecnicaProducaoOperacaoVO = new FichaTecnicaProducaoOperacaoVO();
+					FichaTecnicaProducaoOperacaoVO fichaTecnicaVO =
+						consulta.GetSelectedEntity<FichaTecnicaProducaoOperacaoVO>(
+						ExpressionList.New(
+							() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Id,
+							() => fichaTecnicaProducaoOperacaoVO.ProducaoOperacao.Empresa.Id,
+							() => fichaTecnicaProducaoOperacaoVO.Data,
+							() => fichaTecnicaProducaoOperacaoVO.Estado,
+							() => fichaTecnicaProducaoOperacaoVO.IsProducaoLote)
+						);
+					// The state and batch flag are checked again here, after supervisor approval,
+					// because the grid row may have changed since the menu click; the same rules
+					// as the menu handler apply.
+					if (fichaTecnicaVO.Estado != FichaTecnicaOperacaoEstadoEnum.Valida)
+						throw new Exception("A Ficha Técnica selecionada já está cancelada.");
+					if (!fichaTecnicaVO.IsProducaoLote) throw new Exception("Somente Produções em Lote podem ser canceladas.");
+
+					// Cancellation must run before the stock recalculation so the calculation sees
+					// the operation as cancelled; the logged-in user is passed as the one who
+					// cancels.
+					FichaTecnicaProducaoBusiness.CancelarFichaTecnicaProducaoOperacao(entityManager, PageUtils.GetUsuarioLogado(Page), fichaTecnicaVO);
+					FichaTecnicaProducaoBusiness.ExecutarCalculoEstoqueFichaTecnicaOperacao(entityManager, fichaTecnicaVO);
+
+					// Commit happens before the notification and grid reload, so the user is told
+					// of success only once the change is persisted.
+					entityManager.CommitTransaction();
+					ControlUtils.ShowNotification("Lote cancelado com sucesso", Icon.Accept, 3500);
+					consulta.ReloadGrid();
+				}
+				catch (Exception ex)
+				{
+					// Any exception, including the two rule checks above, rolls back the
+					// transaction and shows only the message text.
+					entityManager.RollbackTransaction();
+					ControlUtils.ShowNotificationError(ex.Message, null, 0);
+				}
+			}
+		}
+
+		void consultaPrepareGridFilters()
+		{
+			PelnoDex.Domain.Entities.Cadastro.Estoque.FichaTecnicaProducaoOperacaoVW entityInstance = new PelnoDex.Domain.Entities.Cadastro.Estoque.FichaTecnicaProducaoOperacaoVW();
+			consulta.GridPanel.InitFilters(entityInstance);
+
+			consulta.GridPanel.AddFilter(() => entityInstance.ProducaoOperacao.Empresa, "Empresa", true, null, "Empresa", false, null, true);
+			// Date and cancellation date use the Equal operator as given here.
+			consulta.GridPanel.AddFilter(() => entityInstance.Data, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "Data");
+			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem, "Embalagem");
+			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem.Descricao, Veltatec.Data.Framework.Enum.OperatorEnum.ILike, "Descrição", true);
+			consulta.GridPanel.AddFilter(() => entityInstance.ProdutoEmbalagem.Produto.Grupo, "Grupo");
+			// The batch-production filter starts preset to true, so by default only batch
+			// productions are listed.
+			consulta.GridPanel.AddFilter(() => entityInstance.IsProducaoLote, "Produção Lote?", false, new object[] { true });
+			consulta.GridPanel.AddFilter(() => entityInstance.Estado, "Estado", false);
+			consulta.GridPanel.AddFilterExtra(() => entityInstance.DataCancelamento, Veltatec.Data.Framework.Enum.OperatorEnum.Equal, "D/H Cancelamento");
+
+			// aplica controle por empresa do usuario logado
+			Util.EmpresaUtils.ControleGridUsuarioPorEmpresa(consulta.GridPanel);
+		}
+
+		private void consultaFrmLoad(PelnoDex.Web.UI.Entity.Controls.Grids.Delegates.Arguments.ConsultaEventArgs args)
+		{
+			FichaTecnicaProducaoOperacaoVW entityInstance = new FichaTecnicaProducaoOperacaoVW();
+
+			args.GridPanel.SearchConfig.Title = "Ficha Técnica Producao Operação";
+			args.GridPanel.SearchConfig.EntityInstance = entityInstance;
+
+			// The grid loads on open with no pagination, newest DataHora first.
+			args.GridPanel.StorePrimary.AutoLoad = true;
+			args.GridPanel.HasPagination = false;
+			args.GridPanel.SearchConfig.Order = OrderByDesc.NewList(() => entityInstance.DataHora);
+
+			// First column shows the state as an icon: green for open, red for cancelled, empty
+			// for any other value; it is not loaded in the query and relies on the Estado column
+			// added later.
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Estado, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "",
+				LoadInQuery = false,
+				Fixed = true,
+				Width = 25,
+				Renderer = new DelegateRenderer(
+					(object arg) =>
+					{
+						// The cell value is cast straight to the enum, so it must hold an Estado
+						// value.
+						FichaTecnicaOperacaoEstadoEnum estadoOperacao = (FichaTecnicaOperacaoEstadoEnum)arg;
+						if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Valida)
+						{
+							return new ImageRenderer()
+							{
+								ImageClass = "css-class-icon-GreenCircle",
+								Renderer = new EmptyRenderer()
+							};
+						}
+						else if (estadoOperacao == FichaTecnicaOperacaoEstadoEnum.Cancelada)
+						{
+							return new ImageRenderer()
+							{
+								ImageClass = "css-class-icon-RedCircle",
+								Renderer = new EmptyRenderer()
+							};
+						}
+						return new EmptyRenderer();
+					})
+			});
+
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.IsProducaoLote, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Sortable = false,
+				Header = "Produção Lote?",
+				Width = 100,
+				Renderer = RendererUtils.GreenCheck(x => (bool)x)
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProducaoOperacao.Empresa.Id, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Empresa",
+				Width = 80,
+				Renderer = new IntegerRenderer(),
+				Alignment = Ext.Net.Alignment.Center
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProducaoOperacao.Id, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Operação",
+				Width = 80,
+				Renderer = new IntegerRenderer(),
+				Alignment = Ext.Net.Alignment.Center
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProdutoEmbalagem.Id, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Embalagem",
+				Width = 80,
+				Renderer = new IntegerRenderer()
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.ProdutoEmbalagem.Descricao, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Descrição",
+				Width = 300,
+				Renderer = new TextRenderer()
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.QuantidadeSolicitada, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Qtd Solicitada",
+				Width = 90,
+				Renderer = new DecimalFlexRenderer(),
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.DataHora, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Data/Hora",
+				Width = 130,
+				Renderer = new DateTimeRenderer()
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Venda, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Venda",
+				Width = 70,
+				Renderer = new IntegerRenderer()
+			});
+			ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => entityInstance.Estado, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Situação",
+				Width = 100,
+				Renderer = new EnumRenderer()
+			});
+			
+			ControlUtils.AddColumnExtra(args.GridPanel.SearchConfig, () => entityInstance.DataCancelamento, new PelnoDex.Web.UI.Entity.Controls.Grids.Columns.ColumnMetaData()
+			{
+				Header = "Data Cancelamento",
+				Width = 130,
+				Renderer = new DateTimeRenderer()
+			});
+			// The page title follows the search title set above.
+			Master.Title = args.GridPanel.SearchConfig.Title;
+		}
+		#endregion Events
+
+		/// <summary>
+		/// Obtém Master.
+		/// </summary>
+		public new Gui.Master.Pages.WMGenericDefault Master
+		{
+			get { return (Gui.Master.Pages.WMGenericDefault)base.Master; }
+		}
+	}
 }

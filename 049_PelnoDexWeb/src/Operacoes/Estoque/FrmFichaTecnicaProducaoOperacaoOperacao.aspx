@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmFichaTecnicaProducaoOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmFichaTecnicaProducaoOperacaoOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmFichaTecnicaProducaoOperacaoOperacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Estoque.FrmFichaTecnicaProducaoOperacaoOperacao" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <ext:Viewport ID="Viewport1" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="NotificacaoUsuario.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Notificacao.FrmNotificacao" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmNotificacao.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Notificacao.FrmNotificacao" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <ext:BorderLayout ID="layoutPrincipal1" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmBackupService.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Servicos.Backup.FrmBackupServico" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmBackupServico.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Servicos.Backup.FrmBackupServico" MasterPageFile="~/Gui/Master/Pages/WMGenericBase.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <ext:Viewport ID="Viewport1" runat="server" />

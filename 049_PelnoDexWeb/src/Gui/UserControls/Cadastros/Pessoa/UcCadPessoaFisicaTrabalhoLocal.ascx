@@ -1,4 +1,4 @@
-<%@ Control Language="C#" CodeBehind="UcCadPessoaFisicaDependente.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaFisicaTrabalhoLocal" %>
+<%@ Control Language="C#" CodeBehind="UcCadPessoaFisicaTrabalhoLocal.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaFisicaTrabalhoLocal" %>
 <%@ Register Src="~/Gui/UserControls/Generic/UcCadGridUnpersistent.ascx" TagPrefix="uc" TagName="UcCadGridUnpersistent" %>
 
 <uc:UcCadGridUnpersistent ID="EntityDependenciesGrid" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" CodeBehind="UcCadProdutoEmbalagemGrade.aspx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Produtos.UcCadProdutoEmbalagemVencimento" %>
+<%@ Control Language="C#" CodeBehind="UcCadProdutoEmbalagemVencimento.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Produtos.UcCadProdutoEmbalagemVencimento" %>
 <%@ Register Src="~/Gui/UserControls/Generic/UcCadGridUnpersistent.ascx" TagPrefix="uc" TagName="UcCadGridUnpersistent" %>
 
 <uc:UcCadGridUnpersistent ID="EntityDependenciesGrid" runat="server" />

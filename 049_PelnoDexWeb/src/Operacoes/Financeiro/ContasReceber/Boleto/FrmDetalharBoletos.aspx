@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmEditarBoletos.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto.FrmDetalharBoletos" MasterPageFile="~/Operacoes/Financeiro/ContasReceber/Master/Pages/WMContaReceberDetalhar.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmDetalharBoletos.aspx.cs" Inherits="PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Boleto.FrmDetalharBoletos" MasterPageFile="~/Operacoes/Financeiro/ContasReceber/Master/Pages/WMContaReceberDetalhar.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentDireita" runat="server">
     <uc1:PPanel ID="PPanel1" runat="server" />
