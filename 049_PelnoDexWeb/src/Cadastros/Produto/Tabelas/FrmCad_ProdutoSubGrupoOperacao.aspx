@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmCad_ProdutoGrupo.2.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Produto.Tabelas.FrmCad_ProdutoSubGrupoOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmCad_ProdutoSubGrupoOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Produto.Tabelas.FrmCad_ProdutoSubGrupoOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <uc1:PTextBox ID="txtCodigo" runat="server" />
