@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmCad_SupervisorOperacional.2.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Supervisao.FrmCad_SupervisorOperacionalOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmCad_SupervisorOperacionalOperacao.aspx.cs" Inherits="PelnoDex.Web.Cadastros.Supervisao.FrmCad_SupervisorOperacionalOperacao" MasterPageFile="~/Gui/Master/Pages/WMCadastroOperacao.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <ext:Menu ID="TreeContextMenu" runat="server" />
