@@ -1,4 +1,4 @@
-<%@ Page Language="C#" CodeBehind="FrmSPEDTabela.4.3.16.aspx.cs" Inherits="PelnoDex.Web.Operacoes.EFD.FrmSPEDTabela_4_3_16" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
+<%@ Page Language="C#" CodeBehind="FrmSPEDTabela_4_3_16.aspx.cs" Inherits="PelnoDex.Web.Operacoes.EFD.FrmSPEDTabela_4_3_16" MasterPageFile="~/Gui/Master/Pages/WMGenericDefault.Master" %>
 
 <asp:Content ContentPlaceHolderID="contentPrincipal" runat="server">
     <uc1:PPanel ID="PPanel12" runat="server" />
