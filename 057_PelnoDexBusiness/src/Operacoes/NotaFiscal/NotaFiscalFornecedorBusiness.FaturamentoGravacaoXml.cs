@@ -233,16 +233,16 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			}
 			// Path is per company, launch month (MM-yyyy) and model, under a Fornecedor folder,
 			// with the invoice key as file name.
-			string text = string.Format($"{serverPath}\\NFeXML/Empresa-{notaFiscalFornecedor.Empresa.Id:0}/{FormaterUtils.FormatDate(notaFiscalFornecedor.DataLancamento, "MM-yyyy")}/{notaFiscalFornecedor.Modelo.Id}/Fornecedor");
-			if (!Directory.Exists(text))
+			string pastaXml = string.Format($"{serverPath}\\NFeXML/Empresa-{notaFiscalFornecedor.Empresa.Id:0}/{FormaterUtils.FormatDate(notaFiscalFornecedor.DataLancamento, "MM-yyyy")}/{notaFiscalFornecedor.Modelo.Id}/Fornecedor");
+			if (!Directory.Exists(pastaXml))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(pastaXml);
 			}
-			string text2 = text + "\\" + notaFiscalFornecedor.Chave + ".xml";
+			string caminhoArquivo = pastaXml + "\\" + notaFiscalFornecedor.Chave + ".xml";
 			// With ignoreIfFileExists false an existing file is overwritten.
-			if (!ignoreIfFileExists || !File.Exists(text2))
+			if (!ignoreIfFileExists || !File.Exists(caminhoArquivo))
 			{
-				using (FileStream stream = new FileStream(text2, FileMode.Create, FileAccess.Write))
+				using (FileStream stream = new FileStream(caminhoArquivo, FileMode.Create, FileAccess.Write))
 				{
 					StreamWriter streamWriter = new StreamWriter(stream);
 					streamWriter.Write(notaFiscalFornecedor.XmlProcesso);
@@ -251,7 +251,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				}
 			}
 			// The result is returned whether or not the file was written.
-			return new GravarDiscoXMLResult(ConvertibleUtils.ToInteger(notaFiscalFornecedor.Empresa.Id), notaFiscalFornecedor.Modelo.Id, text2, "/Fornecedor");
+			return new GravarDiscoXMLResult(ConvertibleUtils.ToInteger(notaFiscalFornecedor.Empresa.Id), notaFiscalFornecedor.Modelo.Id, caminhoArquivo, "/Fornecedor");
 		}
 	}
 }
