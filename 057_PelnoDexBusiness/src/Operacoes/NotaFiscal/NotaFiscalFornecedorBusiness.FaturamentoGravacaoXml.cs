@@ -53,19 +53,19 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				FinanceiroFormaPagamentoVO financeiroFormaPagamentoVO = new FinanceiroFormaPagamentoVO();
 				// Only the first matching method is taken; unmapped types look up means-of-payment
 				// id 0.
-				FinanceiroFormaPagamentoVO financeiroFormaPagamentoVO2 = em.GetAllList(financeiroFormaPagamentoVO, ExpressionList.New(() => financeiroFormaPagamentoVO.Id, () => financeiroFormaPagamentoVO.Descricao, () => financeiroFormaPagamentoVO.CentroCusto.Id), DetachedCriteria.New(() => financeiroFormaPagamentoVO.MeioPagamento.Id == (double)GetMeioPagamentoId(item.TipoPagamento)), 1).FirstOrDefault();
-				if (financeiroFormaPagamentoVO2 == null)
+				FinanceiroFormaPagamentoVO formaPagamento = em.GetAllList(financeiroFormaPagamentoVO, ExpressionList.New(() => financeiroFormaPagamentoVO.Id, () => financeiroFormaPagamentoVO.Descricao, () => financeiroFormaPagamentoVO.CentroCusto.Id), DetachedCriteria.New(() => financeiroFormaPagamentoVO.MeioPagamento.Id == (double)GetMeioPagamentoId(item.TipoPagamento)), 1).FirstOrDefault();
+				if (formaPagamento == null)
 				{
 					// A missing method or cost centre throws mid-loop, after earlier entries in
 					// the list may already have been generated.
 					throw new Exception(string.Concat("Forma de pagamento [", EnumUtils.Description(item.TipoPagamento), "] não cadastrada."));
 				}
-				if (financeiroFormaPagamentoVO2.CentroCusto == null)
+				if (formaPagamento.CentroCusto == null)
 				{
-					throw new Exception(string.Concat("Centro de Custo para a Forma de pagamento [", financeiroFormaPagamentoVO2.Descricao, "] não cadastrado."));
+					throw new Exception(string.Concat("Centro de Custo para a Forma de pagamento [", formaPagamento.Descricao, "] não cadastrado."));
 				}
-				item.FormaPagamento = financeiroFormaPagamentoVO2;
-				item.CentroCusto = financeiroFormaPagamentoVO2.CentroCusto;
+				item.FormaPagamento = formaPagamento;
+				item.CentroCusto = formaPagamento.CentroCusto;
 				OperacaoFaturamentoPagarBusiness.GerarFaturamento(em, notaFiscalFornecedor.Operacao, item);
 			}
 		}
@@ -82,12 +82,12 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				notaFiscalFornecedorFinanceiroArgs.ValorTotal = ConvertibleUtils.ToDecimal(item.vPag);
 				notaFiscalFornecedorFinanceiroArgs.TipoPagamento = GetTipoPagamento(item.tPag);
 				notaFiscalFornecedorFinanceiroArgs.Parcelas = new List<NfeParcelaArgs>();
-				NfeParcelaArgs item2 = new NfeParcelaArgs
+				NfeParcelaArgs parcela = new NfeParcelaArgs
 				{
 					DataVencimentoParcela = DateTime.Now,
 					ValorParcela = ConvertibleUtils.ToDecimal(item.vPag)
 				};
-				notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(item2);
+				notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(parcela);
 				notaFiscalFornecedorFinanceiroArgsList.Add(notaFiscalFornecedorFinanceiroArgs);
 			}
 		}
@@ -115,8 +115,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 						ValorParcela = item.vDup,
 						NumeroDocumento = item.nDup
 					};
-					NfeParcelaArgs item2 = nfeParcelaArgs;
-					notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(item2);
+					notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(nfeParcelaArgs);
 				}
 			}
 			// The bill's original value sets the total even when duplicates exist, so the total
@@ -128,13 +127,13 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				if (notaFiscalFornecedorFinanceiroArgs.Parcelas == null)
 				{
 					notaFiscalFornecedorFinanceiroArgs.Parcelas = new List<NfeParcelaArgs>();
-					NfeParcelaArgs item3 = new NfeParcelaArgs
+					NfeParcelaArgs parcela = new NfeParcelaArgs
 					{
 						DataVencimentoParcela = DateTime.Now,
 						ValorParcela = ConvertibleUtils.ToDecimal(cobr.fat.vOrig),
 						NumeroDocumento = cobr.fat.nFat
 					};
-					notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(item3);
+					notaFiscalFornecedorFinanceiroArgs.Parcelas.Add(parcela);
 				}
 			}
 			else if (notaFiscalFornecedorFinanceiroArgs.Parcelas != null)
