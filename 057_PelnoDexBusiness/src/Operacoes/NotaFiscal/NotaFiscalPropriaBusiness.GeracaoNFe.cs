@@ -412,10 +412,10 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
                     // Only installments above zero count here. Example: installments of 120 on a
                     // total of 100 give a change of 20.
-                    decimal value2 = faturamentosAIncluir.Sum(x => x.ValorFatura);
-                    if (value2 > notaFiscalPropria.TotalNotaValor)
+                    decimal totalPago = faturamentosAIncluir.Sum(x => x.ValorFatura);
+                    if (totalPago > notaFiscalPropria.TotalNotaValor)
                     {
-                        vTroco = value2 - notaFiscalPropria.TotalNotaValor;
+                        vTroco = totalPago - notaFiscalPropria.TotalNotaValor;
                     }
 
                     pags.vTroco = vTroco;
