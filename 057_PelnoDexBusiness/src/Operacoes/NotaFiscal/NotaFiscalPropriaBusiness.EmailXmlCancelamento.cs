@@ -232,9 +232,9 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 
 			// An explicit file name wins over the access key. A note with neither cannot be
 			// written and throws.
-			String fileName2 = fileName ?? notaFiscalPropria.Chave;
-            if (String.IsNullOrEmpty(fileName2)) throw new Exception(String.Format("Nota Fiscal {0} modelo {1} série {2} não possui chave de acesso.", notaFiscalPropria.Numero, notaFiscalPropria.Modelo.Id, notaFiscalPropria.Serie));
-            String filePath = Path.Combine(path, fileName2 + ".xml");
+			String nomeArquivo = fileName ?? notaFiscalPropria.Chave;
+            if (String.IsNullOrEmpty(nomeArquivo)) throw new Exception(String.Format("Nota Fiscal {0} modelo {1} série {2} não possui chave de acesso.", notaFiscalPropria.Numero, notaFiscalPropria.Modelo.Id, notaFiscalPropria.Serie));
+            String filePath = Path.Combine(path, nomeArquivo + ".xml");
 
             var gravarDiscoXMLResult = new GravarDiscoXMLResult(ConvertibleUtils.ToInteger(notaFiscalPropria.Empresa.Id), notaFiscalPropria.Modelo.Id, filePath, folder);
 
