@@ -1,4 +1,4 @@
-<%@ Control Language="C#" CodeBehind="UcCadPessoaFisicaDependente.GridDependentes.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaFisicaDependente" %>
+<%@ Control Language="C#" CodeBehind="UcCadPessoaFisicaDependente.ascx.cs" Inherits="PelnoDex.Web.Gui.UserControls.Cadastros.Pessoa.UcCadPessoaFisicaDependente" %>
 <%@ Register Src="~/Gui/UserControls/Generic/UcCadGridUnpersistent.ascx" TagPrefix="uc" TagName="UcCadGridUnpersistent" %>
 
 <uc:UcCadGridUnpersistent ID="entityDependenciesGrid" runat="server" />
