@@ -4,7 +4,7 @@ namespace PelnoDex.PDV.Helpers
     {
         /// <summary>
         /// One exit slip of a table attendance: the attendance, its tab and its customer.
-        /// (PrintEngineHelper.8.cs, which also holds it, stays out of the build.)
+        /// (PrintEngineHelper.Contextos.cs, which also holds it, stays out of the build.)
         /// </summary>
         private struct AtendimentoGourmetSaidaArgs
         {
