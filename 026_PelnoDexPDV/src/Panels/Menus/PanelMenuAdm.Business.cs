@@ -45,7 +45,7 @@ namespace PelnoDex.PDV.Panels.Menus
     /// </summary>
     public partial class PanelMenuAdm : PanelGenericoVenda
     {
-#if false // another version of the sale cancellation: reads tbVendaId, a field this menu does not have; nothing calls it (PanelMenuAdm.6 has the one in use)
+#if false // another version of the sale cancellation: reads tbVendaId, a field this menu does not have; nothing calls it (PanelMenuAdm.CancelamentoVenda has the one in use)
         #region Business: Cancelar Venda
         /// <summary>
         /// Cancels the sale whose id is typed in tbVendaId, building the confirmation text shown to
@@ -380,7 +380,7 @@ namespace PelnoDex.PDV.Panels.Menus
             await emitir();
         }
 
-#if false // another version of EmitirNFe (same signature as PanelMenuAdm.2; built on FrmAutorizar, ViewerPDVPanel, SystemEpharmaBusiness, EpharmaApiClient and AppCache, which exist nowhere): the one in PanelMenuAdm.2, on NFeHelper.GerarAssinarValidarEnviarNFeList, is built
+#if false // another version of EmitirNFe (same signature as PanelMenuAdm.Operacoes; built on FrmAutorizar, ViewerPDVPanel, SystemEpharmaBusiness, EpharmaApiClient and AppCache, which exist nowhere): the one in PanelMenuAdm.Operacoes, on NFeHelper.GerarAssinarValidarEnviarNFeList, is built
         /// <summary>
         /// Issues NF-e for the selected sales. The order is fixed: authenticate, load the sales,
         /// reject any future-dated authorized NF-e, confirm, authorize each sale with the e-Pharma
