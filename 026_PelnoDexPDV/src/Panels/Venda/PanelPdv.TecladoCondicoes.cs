@@ -16,7 +16,7 @@ namespace PelnoDex.PDV.Panels.Venda
 {
 	public sealed partial class PanelPdv : PanelGenericoVenda
 	{
-		// The conditions and texts DoKeyDown (PanelPdv.2) reads: which part of the sale screen is
+		// The conditions and texts DoKeyDown (PanelPdv.Teclado) reads: which part of the sale screen is
 		// in use and which functions the configuration allows.
 
 		#region Key handler state

@@ -12,7 +12,7 @@ namespace PelnoDex.PDV.Panels.Venda
 {
 	public sealed partial class PanelPdv : PanelGenericoVenda
 	{
-		// The state the sale steps of PanelPdv.10 read and write, passed along by reference.
+		// The state the sale steps of PanelPdv.Etapas read and write, passed along by reference.
 
 		#region Step states
 
