@@ -70,7 +70,7 @@ namespace PelnoDex.PDV.Helpers
 
             try
             {
-                String cVenda = (String)Convert.ToString(venda.Id);
+                String cVenda = Convert.ToString(venda.Id);
                 String cEmpresa = Convert.ToString(AppConfig.Ambiente.EmpresaId);
                 // This is worked out once per report, not per payment, because every payment uses
                 // the same loaded template.
@@ -169,7 +169,7 @@ namespace PelnoDex.PDV.Helpers
                 }
                 String impressora = printResult.Impressora;
                 DestinoImpressaoTipo destinoImpressaoTipo = printResult.DestinoImpressaoTipo.Value;
-                String cVenda = (String)Convert.ToString(venda.Id);
+                String cVenda = Convert.ToString(venda.Id);
                 String cEmpresa = Convert.ToString(AppConfig.Ambiente.EmpresaId);
                 Boolean containsParameterParcela = ContemParametroParcela(report);
 
