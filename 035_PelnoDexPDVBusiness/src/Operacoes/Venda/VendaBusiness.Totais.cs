@@ -32,12 +32,12 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             // A sale counts as pre-sale only when its type is PreVenda or Delivery and it is
             // linked to a pre-sale id. A Delivery sale without PreVendaId does not count.
             if (venda == null) return false;
-            //#5136 - Busca a venda da pre-venda também. A instalação é para restaurantes e o cliente temporariamente está operando no delivery.
+            // Busca a venda da pre-venda também. A instalação é para restaurantes e o cliente temporariamente está operando no delivery.
             return venda.Tipo.In(VendaTipoEnum.PreVenda, VendaTipoEnum.Delivery) && venda.PreVendaId.HasValue;
         }
 
         /// <summary>
-        /// #2043 - Verifica se é atendimento gourmet
+        /// Verifica se é atendimento gourmet
         /// </summary>
         public static bool IsAtendimentoGourmet(VendaVO venda)
         {
@@ -50,7 +50,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #5587 - Verifica se é atendimento gourmet delivery
+        /// Verifica se é atendimento gourmet delivery
         /// </summary>
         public static bool IsAtendimentoGourmetDelivery(VendaVO venda)
         {
@@ -70,16 +70,13 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #5128 - Verifica se é pré venda gerada pelo Store
+        /// Verifica se é pré venda gerada pelo Store
         /// </summary>
         public static bool IsPreVendaGerada(VendaVO venda)
         {
             return venda != null && venda.Tipo == VendaTipoEnum.PreVendaWeb;
         }
 
-        /// <summary>
-        /// #5740
-        /// </summary>
         public static bool IsVendaDelivery(VendaVO venda)
         {
             // A Delivery type alone is not enough. The sale must also carry a non-empty delivery
@@ -88,7 +85,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #6442 - Venda originária do Zé Delivery
+        /// Venda originária do Zé Delivery
         /// </summary>
         public static bool IsVendaZeDelivery(VendaVO venda)
         {
@@ -100,7 +97,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #7961 - Venda originária do VipCommerce
+        /// Venda originária do VipCommerce
         /// </summary>
         public static bool IsVendaVipCommerce(VendaVO venda)
         {
@@ -110,7 +107,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #2466 - Verifica se a venda contém um ingresso no item
+        /// Verifica se a venda contém um ingresso no item
         /// </summary> 
         public static bool ContemAtendimentoMesaIngresso(IEntityManager em, VendaVO venda)
         {
@@ -133,7 +130,7 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             return em.Any(cmd);
         }
         /// <summary>
-        /// #4273 - Verifica se venda contém ficha no nome do produto
+        /// Verifica se venda contém ficha no nome do produto
         /// </summary>
         public static bool ContemVendaFicha(VendaVO venda)
         {
@@ -162,9 +159,6 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             return em.Any(cmd);
         }
 
-        /// <summary>
-        /// #5862
-        /// </summary>
         public static decimal GetPrecoTotalLiquidoItensComDescontoDinamico(VendaVO venda)
         {
             using (var em = EntityManagerHelper.CreateEntityManager(typeof(PdvEntity)))
@@ -217,7 +211,6 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
         }
 
         /// <summary>
-        /// #7805
         /// Levando em consideração apenas os itens que possuem preco promocional ativo,
         /// pela view de venda item, no metodo "GetAcrescimoValorTotalItens" está sendo regato os valores maiores que o preço promocional, 
         /// (PrecoTotalNaoPromocional > PrecoTotal) alterado o SP elretec.SP_VENDA_ITEM_RESUMO_POR_VENDA para subtrair o precoTotal do precoTotalNaoPromocional
@@ -324,9 +317,6 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             return GetPrecoTotalLiquidoItens(em, venda) - descontoValor + acrescimoValor + freteValor;
         }
 
-        /// <summary>
-        /// #1056
-        /// </summary>
         public static decimal GetAcrescimoValor(VendaVO venda)
         {
             return GetAcrescimoValor(venda, venda.AcrescimoPagamentoValor);
@@ -340,9 +330,6 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             return venda.AcrescimoValor + servicosValor + acrescimoPagamentoValor;
         }
 
-        /// <summary>
-        /// #1056
-        /// </summary>
         public static decimal GetDescontoValor(VendaVO venda)
         {
             return GetDescontoValor(venda, venda.DescontoPagamentoValor);
@@ -355,25 +342,16 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
             return venda.DescontoValor + venda.DescontoGeralPrecoAtacadoValor + descontosPagamentoValor;
         }
 
-        /// <summary>
-        /// #5862
-        /// </summary>
         public static decimal GetDescontoValorSemDinamicaDeDescontos(VendaVO venda)
         {
             return GetDescontoValorSemDinamicaDeDescontos(venda, venda.DescontoPagamentoValor);
         }
 
-        /// <summary>
-        /// #5862
-        /// </summary>
         public static decimal GetDescontoValorSemDinamicaDeDescontos(VendaVO venda, decimal descontosPagamentoValor)
         {
             return venda.DescontoValor + descontosPagamentoValor;
         }
 
-        /// <summary>
-        /// #1056
-        /// </summary>
         public static decimal GetServicosValor(VendaVO venda)
         {
             return venda.TaxaGarcomValor + venda.CouvertArtisticoValor + venda.TaxaEntregaValor;
@@ -516,7 +494,6 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda
                 DetachedCriteria detached = DetachedCriteria.New(
                       () => vendaItemVO.Venda.Id == vendaId,
                       () => vendaItemVO.Cancelado == false,
-                      //#6406
                       () => vendaItemVO.IsServico == false
                   );
 
