@@ -254,11 +254,11 @@ namespace PelnoDex.PDV.Business.Operacoes.Venda {
 
 				// Each ticket gets a sequential Id starting at 1 and its own barcode. The barcode
 				// needs the item Id, which is only assigned once the item has been saved above.
-				for (int num = 1; num <= quantidadeIngresso; num++) {
-					string codigoBarra = EventoBusiness.GerarCodigoBarrasIngresso((double)args.PontoVendaOrigem.Id, (double)venda.Id, vendaItem.Id.Value, num);
+				for (int sequenciaIngresso = 1; sequenciaIngresso <= quantidadeIngresso; sequenciaIngresso++) {
+					string codigoBarra = EventoBusiness.GerarCodigoBarrasIngresso((double)args.PontoVendaOrigem.Id, (double)venda.Id, vendaItem.Id.Value, sequenciaIngresso);
 					VendaItemIngressoVO vendaItemIngresso = new VendaItemIngressoVO();
 					vendaItemIngresso.VendaItem = vendaItem;
-					vendaItemIngresso.Id = num;
+					vendaItemIngresso.Id = sequenciaIngresso;
 					vendaItemIngresso.DataHora = DateTime.Now;
 					vendaItemIngresso.CodigoBarras = codigoBarra;
 					em.Save(vendaItemIngresso);
