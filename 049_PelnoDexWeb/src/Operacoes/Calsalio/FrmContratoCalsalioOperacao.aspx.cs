@@ -47,7 +47,7 @@ namespace PelnoDex.Web.Operacoes.Calsalio
             base.Page_Load(sender, e);
             try
             {
-                // BUG #84141: Ergonet - [Operacao - Contrato Calsalio - Formatação dos campos
+                // Formatação dos campos
                 // BEGIN
                 ClienteVW cliente = new ClienteVW();
                 txtCliente.SetDataColumn(() => cliente);

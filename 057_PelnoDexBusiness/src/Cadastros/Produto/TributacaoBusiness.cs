@@ -658,7 +658,7 @@ namespace PelnoDex.Business.Cadastros.Produto
             if (tributacaoArgs.PrecoVendaSugerido > 0)
             {
                 result.PrecoVenda = tributacaoArgs.PrecoVendaSugerido;
-                // #33640-edição: Tratamento para pegar a casa de corte baseada no valor sugerido.
+                // Tratamento para pegar a casa de corte baseada no valor sugerido.
                 result.PrecoVenda = MathUtils.Round(tributacaoArgs.PrecoVendaSugerido, Veltatec.Base.Utils.MathUtils.GetDecimalPlaces(tributacaoArgs.PrecoVendaSugerido));
             }
             else
@@ -1412,7 +1412,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                 destinatarioPessoa.IndicadorIe = PessoaIndicadorIeEnum.Isento;
             }
 
-            // #29094-edição: Ignora o calreLia, pois a importação não deve setar a regra do calreLia, caso a EF tenha o módulo e a embalagem tenha regra calreLia.
+            // Ignora o calreLia, pois a importação não deve setar a regra do calreLia, caso a EF tenha o módulo e a embalagem tenha regra calreLia.
             return GetRegraTributariaCorreta(em, empresa, produtoEmbalagem, cfop, destinatarioPessoa, true);
         }
 
@@ -1507,7 +1507,7 @@ namespace PelnoDex.Business.Cadastros.Produto
 
         private static double GetRegraTributariaCorreta(IEntityManager em, EmpresaVO empresa, RegraTributariaVO regraTributaria, EfdCfopVO cfop, PessoaIndicadorIeEnum indicadorIe)
         {
-            // #10834-edição: Prioriza por CFOP.
+            // Prioriza por CFOP.
             var regraTributariaCfop = new RegraTributariaCfopVO();
             // The order decides which rule wins. A rule mapped to the CFOP comes first, then the
             // return rule for return CFOPs, then the Simples rule for Simples Nacional companies,
@@ -1520,13 +1520,13 @@ namespace PelnoDex.Business.Cadastros.Produto
                return regraTributariaCfop.RegraTributaria.Id.Value;
             }
 
-            // #4579-edição: Trata a previsão quando for devolução com uma regra tributária que deve ser chamada na devolução.
+            // Trata a previsão quando for devolução com uma regra tributária que deve ser chamada na devolução.
             if (regraTributaria.IdRegraTributariaDevolucao.HasValue && cfop.IsDevolucao)
             {
                 return regraTributaria.IdRegraTributariaDevolucao.Value;
             }
 
-            // #989-edição: Pega a regra de simples se existir e a empresa for do regime simples nacional.
+            // Pega a regra de simples se existir e a empresa for do regime simples nacional.
             if (regraTributaria.RegraTributariaSimplesNacional != null)
             {
                 // The company regime is queried only when a Simples variant exists, which avoids
@@ -1539,7 +1539,7 @@ namespace PelnoDex.Business.Cadastros.Produto
                 }
             }
 
-            // #29721-edição: Verifica se a pessoa compradora é não contribuinte.
+            // Verifica se a pessoa compradora é não contribuinte.
             if (regraTributaria.RegraTributariaNaoContribuinte != null && indicadorIe == PessoaIndicadorIeEnum.NaoContribuinte)
             {
                 // Only NAO_CONTRIBUINTE selects this rule. ISENTO and contributors keep the
