@@ -136,8 +136,8 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                 var selectionModel = gridProdutos.RowSelecionModel;
                 // The client sends the chosen grid positions as a JSON object in "data", plus a
                 // flag telling whether this is the new-products flow.
-                string obj = e.ExtraParams["data"];
-                var posicoes = JObject.Parse(obj);
+                string posicoesJson = e.ExtraParams["data"];
+                var posicoes = JObject.Parse(posicoesJson);
                 bool isCadastroNovo = e.ExtraParams["isCadastroNovo"].ToBoolean();
 
                 using (var entityManager = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
