@@ -125,7 +125,7 @@ namespace PelnoDex.PDV.Helpers
             bool isAuthenticated = owner.InvokeIfRequired(form => FrmAutenticaPessoa.AutenticarSupervisor(form,
                                                                                                           "Estorno de Cobrança de PIX",
                                                                                                           extra.ToString(),
-                                                                                                          SupervisorCredencialEnum.CartaoDebito,
+                                                                                                          SupervisorCredencialEnum.ManutencaoOperacaoPix,
                                                                                                           MessageExtraIcon.Error,
                                                                                                           true));
 
