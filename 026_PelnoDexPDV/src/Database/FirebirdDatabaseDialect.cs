@@ -255,8 +255,9 @@ namespace PelnoDex.PDV.Database
 
                 var processFullPath = System.IO.Path.Combine(SERVER_PATH, "bin", "gfix.exe");
                 // gfix runs with -m (mend) and -i (ignore checksum errors) against the
-                // server-prefixed path.
-                var command = string.Format("-m -i \"{0}\" -user {1} -pass {2}", GetDatabaseFileName(true), userName, password);
+                // server-prefixed path. It takes the user and password from ISC_USER and
+                // ISC_PASSWORD, so they stay off the command line.
+                var command = string.Format("-m -i \"{0}\"", GetDatabaseFileName(true));
 
                 using (var process = new System.Diagnostics.Process())
                 {
@@ -265,6 +266,8 @@ namespace PelnoDex.PDV.Database
                     process.StartInfo.CreateNoWindow = true;
                     process.StartInfo.UseShellExecute = false;
                     process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    process.StartInfo.EnvironmentVariables["ISC_USER"] = userName;
+                    process.StartInfo.EnvironmentVariables["ISC_PASSWORD"] = password;
 
                     process.Start();
                     // The method blocks until gfix exits. The exit code is not read, so only a
