@@ -111,8 +111,9 @@ namespace PelnoDex.PDV.Database
                 var logFileName = GetMySQLLogFileName();
 
                 // Output is read asynchronously so a full stdout or stderr pipe cannot block the
-                // child before WaitForExit returns.
-                void RunProcess(string fileName, string args = "")
+                // child before WaitForExit returns. A given password goes in MYSQL_PWD, which the
+                // MySQL clients read, rather than on the command line.
+                void RunProcess(string fileName, string args = "", string senha = null)
                 {
                     using (var process = new Process())
                     {
@@ -123,6 +124,8 @@ namespace PelnoDex.PDV.Database
                         process.StartInfo.RedirectStandardOutput = true;
                         process.StartInfo.RedirectStandardError = true;
                         process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                        if (senha != null)
+                            process.StartInfo.EnvironmentVariables["MYSQL_PWD"] = senha;
 
                         process.OutputDataReceived += (sender, e) => OutputLog(e.Data);
                         process.ErrorDataReceived += (sender, e) => ErrorLog(e.Data);
@@ -192,14 +195,14 @@ namespace PelnoDex.PDV.Database
                 }
 
                 // A freshly initialised data folder has a root user with no password, so the first
-                // ping omits -p.
+                // ping sends none.
                 bool RunMySQLCmd(bool pIsPrimeiroAcesso)
                 {
                     ClearLog();
 
-                    var args = pIsPrimeiroAcesso ? "-u root ping" : "-u root -proot ping";
+                    var args = "-u root ping";
 
-                    RunProcess(Path.Combine(MySqlDatabaseDialect.GetServerPath(), "bin", "mysqladmin.exe"), args);
+                    RunProcess(Path.Combine(MySqlDatabaseDialect.GetServerPath(), "bin", "mysqladmin.exe"), args, pIsPrimeiroAcesso ? null : password);
 
                     SaveProcessLogs();
 
@@ -511,8 +514,10 @@ namespace PelnoDex.PDV.Database
 
                     var sqlFileName = Path.ChangeExtension(bkFileName, null);
 
-                    var mySqlArgs = string.Format("/c \"\"{0}\" -u {1} -p{2} -h {3} {4} --dump-date -v --log-error=\"{5}\" --result-file=\"{6}\" && \"{7}\" -9 \"{6}\"\"",
-                        fileName, userName, password, ServerName, dbName, messageFile, sqlFileName, gzFileName);
+                    // The password goes in MYSQL_PWD, which mysqldump inherits through cmd, rather
+                    // than on the command line.
+                    var mySqlArgs = string.Format("/c \"\"{0}\" -u {1} -h {2} {3} --dump-date -v --log-error=\"{4}\" --result-file=\"{5}\" && \"{6}\" -9 \"{5}\"\"",
+                        fileName, userName, ServerName, dbName, messageFile, sqlFileName, gzFileName);
 
                     using (Process prc = new Process())
                     {
@@ -521,6 +526,7 @@ namespace PelnoDex.PDV.Database
                         prc.StartInfo.CreateNoWindow = true;
                         prc.StartInfo.UseShellExecute = false;
                         prc.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                        prc.StartInfo.EnvironmentVariables["MYSQL_PWD"] = password;
                         prc.Start();
                         prc.WaitForExit();
 
@@ -599,12 +605,13 @@ namespace PelnoDex.PDV.Database
                 using (Process prc = new Process())
                 {
                     prc.StartInfo.FileName = Path.Combine(GetServerPath(), "bin", "mysqlcheck.exe");
-                    prc.StartInfo.Arguments = string.Concat("-u ", userName, " -p", password, " -h ", ServerName, " -v -c --auto-repair --databases ", dbName);
+                    prc.StartInfo.Arguments = string.Concat("-u ", userName, " -h ", ServerName, " -v -c --auto-repair --databases ", dbName);
                     prc.StartInfo.CreateNoWindow = true;
-                    // UseShellExecute is true here, so no output is captured; the result is only
-                    // in the visible tool.
-                    prc.StartInfo.UseShellExecute = true;
+                    // The output is not redirected, so none is captured. UseShellExecute is off so
+                    // that the password can go in MYSQL_PWD rather than on the command line.
+                    prc.StartInfo.UseShellExecute = false;
                     prc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    prc.StartInfo.EnvironmentVariables["MYSQL_PWD"] = password;
                     prc.Start();
 
                     prc.WaitForExit();
