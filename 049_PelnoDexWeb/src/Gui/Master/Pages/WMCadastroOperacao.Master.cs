@@ -67,13 +67,13 @@ namespace PelnoDex.Web.Gui.Master.Pages
 
         public override OperacaoTipoEnum OperacaoTipoEnum
         {
-            get { return (OperacaoTipoEnum)Enum.Parse(typeof(OperacaoTipoEnum), hiddenOperacaoTipo.StatelessValue.FormatString()); }
-            set { hiddenOperacaoTipo.StatelessValue = (int)value; }
+            get { return (OperacaoTipoEnum)Enum.Parse(typeof(OperacaoTipoEnum), EncryptUtils.Decrypt(hiddenOperacaoTipo.StatelessValue.FormatString())); }
+            set { hiddenOperacaoTipo.StatelessValue = EncryptUtils.Encrypt(((int)value).ToString()); }
         }
         public string EntityKeyValuesSerialized
         {
-            get { return hiddenEntityKeyValuesSerialized.StatelessValue.FormatString(); }
-            set { hiddenEntityKeyValuesSerialized.StatelessValue = value; }
+            get { return EncryptUtils.Decrypt(hiddenEntityKeyValuesSerialized.StatelessValue.FormatString()); }
+            set { hiddenEntityKeyValuesSerialized.StatelessValue = EncryptUtils.Encrypt(value); }
         }
         public event FrmLoadEventHandler OnFrmLoad;
         public event EntityDependencesEventHandler OnSaveEntityDependences;
