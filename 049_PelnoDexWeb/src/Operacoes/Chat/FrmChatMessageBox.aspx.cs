@@ -72,6 +72,10 @@ namespace PelnoDex.Web.Operacoes.Chat
                     grupo = (ChatGrupoVO)EntityUtils.GetEntityByCriteria(grupo,
                        () => grupo.Id == destinoId);
 
+                    ChatGrupoUsuarioVO grupoUsuario = new ChatGrupoUsuarioVO();
+                    authorizedUser = EntityUtils.GetEntityByCriteria(grupoUsuario,
+                       () => grupoUsuario.ChatGrupo.Id == destinoId, () => grupoUsuario.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id) != null;
+
                     #endregion
                 }
                 try
@@ -171,7 +175,7 @@ namespace PelnoDex.Web.Operacoes.Chat
                 loadMessages = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10, 0);
             }
 
-            if (nodeParent == 1.ToString())
+            if (nodeParent == 1.ToString() && authorizedUser)
             {
                 loadMessages = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, 0);
             }
@@ -282,7 +286,7 @@ namespace PelnoDex.Web.Operacoes.Chat
                 loadMessages = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10, ConvertibleUtils.ToInteger(hiddenSkip.StatelessValue));
             }
 
-            if (nodeParent == 1.ToString())
+            if (nodeParent == 1.ToString() && authorizedUser)
             {
                 loadMessages = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, ConvertibleUtils.ToInteger(hiddenSkip.StatelessValue));
             }

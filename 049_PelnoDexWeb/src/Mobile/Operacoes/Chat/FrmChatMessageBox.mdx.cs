@@ -73,6 +73,9 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             if (nodeParent == ((int)ChatEnum.Grupo).ToString())
             {
                 grupo = EntityUtils.GetEntityByCriteria<ChatGrupoVO>(grupo, () => grupo.Id == destinoId);
+
+                ChatGrupoUsuarioVO grupoUsuario = new ChatGrupoUsuarioVO();
+                authorizedUser = EntityUtils.GetEntityByCriteria(grupoUsuario, () => grupoUsuario.ChatGrupo.Id == destinoId, () => grupoUsuario.Usuario.Id == PageUtils.GetUsuarioLogado(Page).Id) != null;
             }
 
             try
@@ -184,7 +187,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
                 {
                     messages = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10,0);
                 }
-                if (nodeParent == ((int)ChatEnum.Grupo).ToString())
+                if (nodeParent == ((int)ChatEnum.Grupo).ToString() && authorizedUser)
                 {
                     messages = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, 0);
                 }
@@ -304,7 +307,7 @@ namespace PelnoDex.Web.Mobile.Operacoes.Chat
             {
                 olds = ChatGetMessageUtils.GetMessagesUsuarios(remetente, destinatario, 10, hiddenSkip.StatelessValue.ToInteger());
             }
-            if (nodeParent == ((int)ChatEnum.Grupo).ToString())
+            if (nodeParent == ((int)ChatEnum.Grupo).ToString() && authorizedUser)
             {
                 olds = ChatGetMessageUtils.GetMessagesGrupo(grupo, 10, hiddenSkip.StatelessValue.ToInteger());
             }
