@@ -48,7 +48,10 @@ namespace PelnoDex.Web.Operacoes.Email
                     return;
                 }
                 AnexoPorEmailVO t = new AnexoPorEmailVO();
-                AnexoPorEmailVO res = t.GetEntityByCriteria(ExpressionList.New(() => t.EmailAnexo.PathAnexo), DetachedCriteria.NewFromKeys(t, sm.SelectedRecordID));
+                EmailVW email = new EmailVW();
+                email.SetPrimaryKey(FormaterUtils.FormatString(this.hiddenEmailPrimaryKey.StatelessValue));
+                AnexoPorEmailVO res = t.GetEntityByCriteria(ExpressionList.New(() => t.EmailAnexo.PathAnexo), DetachedCriteria.NewFromKeys(t, sm.SelectedRecordID)
+                    .Add(() => t.EmailEnviado.Id == email.Id, () => t.EmailEnviado.Empresa.Id == PageUtils.GetEmpresaLogada(Page).Id));
 
                 String localPath = res.EmailAnexo.PathAnexo;
                 String absPath = Server.MapPath("~\\EmailAnexos\\" + localPath);
