@@ -3,15 +3,19 @@ using System.Linq;
 using PelnoDex.Domain.Entities.Cadastro.Cliente;
 using PelnoDex.Domain.Entities.Cadastro.Cliente.Views;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
+using PelnoDex.Domain.Entities.Cadastro.Estoque;
 using PelnoDex.Domain.Entities.Cadastro.Financeiro;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
+using PelnoDex.Domain.Entities.Operacao.Atendimento.ECF;
+using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Generic;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Propria;
+using PelnoDex.Domain.Enums.Estoque;
 using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.Pessoa;
 using Veltatec.Data.Framework.Criteria;
@@ -241,6 +245,96 @@ namespace PelnoDex.Domain.Tests
                     DetachedCriteria.New(() => a.Id == id, () => a.Empresa.Id == 1d));
                 Assert.Equal(12m, a.FreteProdutoValor);
                 Assert.Equal(3m, a.OutrasDespesasProdutoValor);
+            }
+        }
+
+        [Fact]
+        public void MarcaSemDataAlteracaoIdaEVolta()
+        {
+            using (var em = fixture.NewEm())
+            {
+                var marca = new ProdutoMarcaVO { Descricao = "Acme" };
+                em.Insert(marca);
+
+                var m = new ProdutoMarcaVO();
+                var id = marca.Id;
+                m = em.GetEntityByCriteria(m, ExpressionList.New(() => m.Id, () => m.DataAlteracao), DetachedCriteria.New(() => m.Id == id));
+                Assert.Null(m.DataAlteracao);
+            }
+        }
+
+        [Fact]
+        public void SecaoSemDataAlteracaoIdaEVolta()
+        {
+            using (var em = fixture.NewEm())
+            {
+                var secao = new ProdutoSecaoVO { Descricao = "Mercearia" };
+                em.Insert(secao);
+
+                var s = new ProdutoSecaoVO();
+                var id = secao.Id;
+                s = em.GetEntityByCriteria(s, ExpressionList.New(() => s.Id, () => s.DataAlteracao), DetachedCriteria.New(() => s.Id == id));
+                Assert.Null(s.DataAlteracao);
+            }
+        }
+
+        [Fact]
+        public void PessoaAutorizadaSemDataAlteracaoIdaEVolta()
+        {
+            using (var em = fixture.NewEm())
+            {
+                em.BeginTransaction();
+                var pessoa = NovoCliente(em, "Ana Prado", "11144477735").Pessoa;
+                var autorizada = new PessoaAutorizadaVO { Pessoa = pessoa, Nome = "Carlos Prado", DataInclusao = new DateTime(2024, 7, 8, 9, 0, 0) };
+                em.Insert(autorizada);
+                em.CommitTransaction();
+
+                var a = new PessoaAutorizadaVO();
+                var id = autorizada.Id;
+                a = em.GetEntityByCriteria(a, ExpressionList.New(() => a.Id, () => a.DataInclusao, () => a.DataAlteracao), DetachedCriteria.New(() => a.Id == id));
+                Assert.Equal(new DateTime(2024, 7, 8, 9, 0, 0), a.DataInclusao);
+                Assert.Null(a.DataAlteracao);
+            }
+        }
+
+        [Fact]
+        public void VendaEcfNaoCanceladaSemDataCancelamento()
+        {
+            using (var em = fixture.NewEm())
+            {
+                var venda = new VendaEcfVO { Empresa = Loaded<EmpresaVO>(1d), NumeroSerie = "BE0123456789" };
+                em.Save(venda, () => venda.Empresa, () => venda.NumeroSerie);
+
+                var v = new VendaEcfVO();
+                var id = venda.Id;
+                v = em.GetEntityByCriteria(v, ExpressionList.New(() => v.Id, () => v.NumeroSerie, () => v.DataCancelamento),
+                    DetachedCriteria.New(() => v.Id == id, () => v.Empresa.Id == 1d));
+                Assert.Equal("BE0123456789", v.NumeroSerie);
+                Assert.Null(v.DataCancelamento);
+            }
+        }
+
+        [Fact]
+        public void SaidaDiversaSemNotaFiscalIdaEVolta()
+        {
+            using (var em = fixture.NewEm())
+            {
+                var operacao = Loaded<OperacaoVO>(40d);
+                operacao.Empresa = Loaded<EmpresaVO>(1d);
+                // Saved whole, as FrmSaidaDiversaEstoqueOperacao starts a withdrawal.
+                var saida = new SaidaDiversaEstoqueVO
+                {
+                    Empresa = Loaded<EmpresaVO>(1d), TipoSaida = Loaded<TipoSaidaDiversaEstoqueVO>(1d), Operacao = operacao,
+                    Observacoes = "Consumo interno", Estado = SaidaDiversaEstoqueEstadoEnum.Aberta,
+                };
+                em.Save(saida);
+
+                var s = new SaidaDiversaEstoqueVO();
+                var id = saida.Id;
+                s = em.GetEntityByCriteria(s, ExpressionList.New(() => s.Id, () => s.Estado, () => s.DataNotaFiscalPropria),
+                    DetachedCriteria.New(() => s.Id == id, () => s.Empresa.Id == 1d));
+                Assert.Equal(SaidaDiversaEstoqueEstadoEnum.Aberta, s.Estado);
+                Assert.Null(s.DataNotaFiscalPropria);
             }
         }
 

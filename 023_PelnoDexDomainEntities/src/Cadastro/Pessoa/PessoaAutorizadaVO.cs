@@ -42,11 +42,10 @@ namespace PelnoDex.Domain.Entities.Cadastro.Pessoa
     public virtual string Cargo { get; set; }
 
     /// <summary>
-    /// Marked nullable in the mapping, but the property is a non-nullable DateTime, so a missing
-    /// date reads as DateTime.MinValue.
+    /// Nullable like its column, so a missing date reads as null.
     /// </summary>
     [Column(Name = "DataInclusao", Header = "Data de Inclusão", Description = "Data de Inclusão da Pessoa Autorizada", IsNullable = true)]
-    public virtual DateTime DataInclusao { get; set; }
+    public virtual DateTime? DataInclusao { get; set; }
 
     /// <summary>
     /// Both user links use the cUsuario foreign key but map to different columns, set by Name.
@@ -55,7 +54,7 @@ namespace PelnoDex.Domain.Entities.Cadastro.Pessoa
     public virtual UsuarioVO UsuarioInclusao { get; set; }
 
     [Column(Name = "DataAlteracao", Header = "Data de Alteração", Description = "Data de Alteração da Pessoa Autorizada", IsNullable = true)]
-    public virtual DateTime DataAlteracao { get; set; }
+    public virtual DateTime? DataAlteracao { get; set; }
 
     [BelongsTo(Name = "cUsuarioAlteracao", ForeignKey = "cUsuario", Description = "Usuário Última Alteração", IsNullable = true)]
     public virtual UsuarioVO UsuarioAlteracao { get; set; }

@@ -31,11 +31,10 @@ public class ProdutoMarcaVO : PelnoDexEntity
     public string Descricao { get; set; }
 
     /// <summary>
-    /// The column is nullable but the property is not, so a database null has no direct place in
-    /// this property.
+    /// Nullable like its column, so a brand with no change date reads and saves as null.
     /// </summary>
     [Column(Name = "DataAlteracao", Header = "Data Alteração", Description = "Data da Alteração do Cadastro", IsNullable = true)]
-    public DateTime DataAlteracao { get; set; }
+    public DateTime? DataAlteracao { get; set; }
     
     /// <summary>
     /// Required, defaulting to zero, so a brand with no rate adds no commission.

@@ -33,7 +33,7 @@ namespace PelnoDex.Domain.Entities.Cadastro.Produto
 		/// Data da ultima Alteração
 		/// </summary>
 		[Column(Name = "DataAlteracao", Header = "Data Alteração", Description = "Data da Alteração do Cadastro", IsNullable = true)]
-		public DateTime DataAlteracao { get; set; }
+		public DateTime? DataAlteracao { get; set; }
 
 		#endregion
 

@@ -146,12 +146,11 @@ namespace PelnoDex.Domain.Entities.Operacao.Compra {
 		public UsuarioVO UsuarioNotaFiscalPropria { get; set; }
 		
 		/// <summary>
-		/// The column is nullable, yet the property is a plain DateTime, so an unset value reads as
-		/// DateTime.MinValue rather than null.
+		/// Nullable like its column: null until the fiscal invoice is issued.
 		/// </summary>
 		[Index]
 		[Column(Name = "DataNotaFiscalPropria", Header = "Data Nota Fiscal Propria", Description = "Data da Nota Fiscal Propria", IsNullable = true, IsOnlyDatePart = false)]
-		public DateTime DataNotaFiscalPropria { get; set; }
+		public DateTime? DataNotaFiscalPropria { get; set; }
 		
 		/// <summary>
 		/// Filled by the subquery built in PrimeiroAnexoQuery instead of being read from a stored

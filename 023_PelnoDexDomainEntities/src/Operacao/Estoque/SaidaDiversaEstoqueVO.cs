@@ -124,12 +124,11 @@ namespace PelnoDex.Domain.Entities.Operacao.Estoque
         public UsuarioVO UsuarioNotaFiscalPropria { get; set; }
 
         /// <summary>
-        /// Declared non-nullable in C# though the column allows null; a null read back here cannot
-        /// be represented by the property.
+        /// Nullable like its column: null until the fiscal invoice is issued.
         /// </summary>
         [Index]
         [Column(Name = "DataNotaFiscalPropria", Header = "Data Nota Fiscal Propria", Description = "Data da Nota Fiscal Propria", IsNullable = true, IsOnlyDatePart = false)]
-        public DateTime DataNotaFiscalPropria { get; set; }
+        public DateTime? DataNotaFiscalPropria { get; set; }
 
         /// <summary>
         /// Id and company of the related non-fiscal purchase are kept as plain numbers, not a

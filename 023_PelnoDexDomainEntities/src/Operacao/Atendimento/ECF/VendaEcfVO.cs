@@ -38,12 +38,11 @@ namespace PelnoDex.Domain.Entities.Operacao.Atendimento.ECF
         public UsuarioVO UsuarioCancelamento { get; set; }
 
         /// <summary>
-        /// The column is nullable, but the property is a non-nullable DateTime, so an uncanceled
-        /// sale reads back as the default DateTime instead of null.
+        /// Nullable like its column, so an uncanceled sale reads back with no cancellation date.
         /// </summary>
         [Index]
         [Column(Name = "DataCancelamento", Header = "Data Cancelamento", IsNullable = true)]
-        public DateTime DataCancelamento { get; set; }
+        public DateTime? DataCancelamento { get; set; }
 
         [BelongsTo(Name = "cVenda", ForeignKey = "cVenda", IsNullable = false, Lazy = false)]
         public VendaVO Venda { get; set; }
