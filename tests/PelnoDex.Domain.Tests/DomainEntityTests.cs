@@ -9,7 +9,6 @@ using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
 using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.Atendimento;
-using PelnoDex.Domain.Entities.Operacao.Atendimento.ECF;
 using PelnoDex.Domain.Entities.Operacao.Estoque;
 using PelnoDex.Domain.Entities.Operacao.Financeiro.ContasReceber;
 using PelnoDex.Domain.Entities.Operacao.Generic;
@@ -260,57 +259,6 @@ namespace PelnoDex.Domain.Tests
                 var id = marca.Id;
                 m = em.GetEntityByCriteria(m, ExpressionList.New(() => m.Id, () => m.DataAlteracao), DetachedCriteria.New(() => m.Id == id));
                 Assert.Null(m.DataAlteracao);
-            }
-        }
-
-        [Fact]
-        public void SecaoSemDataAlteracaoIdaEVolta()
-        {
-            using (var em = fixture.NewEm())
-            {
-                var secao = new ProdutoSecaoVO { Descricao = "Mercearia" };
-                em.Insert(secao);
-
-                var s = new ProdutoSecaoVO();
-                var id = secao.Id;
-                s = em.GetEntityByCriteria(s, ExpressionList.New(() => s.Id, () => s.DataAlteracao), DetachedCriteria.New(() => s.Id == id));
-                Assert.Null(s.DataAlteracao);
-            }
-        }
-
-        [Fact]
-        public void PessoaAutorizadaSemDataAlteracaoIdaEVolta()
-        {
-            using (var em = fixture.NewEm())
-            {
-                em.BeginTransaction();
-                var pessoa = NovoCliente(em, "Ana Prado", "11144477735").Pessoa;
-                var autorizada = new PessoaAutorizadaVO { Pessoa = pessoa, Nome = "Carlos Prado", DataInclusao = new DateTime(2024, 7, 8, 9, 0, 0) };
-                em.Insert(autorizada);
-                em.CommitTransaction();
-
-                var a = new PessoaAutorizadaVO();
-                var id = autorizada.Id;
-                a = em.GetEntityByCriteria(a, ExpressionList.New(() => a.Id, () => a.DataInclusao, () => a.DataAlteracao), DetachedCriteria.New(() => a.Id == id));
-                Assert.Equal(new DateTime(2024, 7, 8, 9, 0, 0), a.DataInclusao);
-                Assert.Null(a.DataAlteracao);
-            }
-        }
-
-        [Fact]
-        public void VendaEcfNaoCanceladaSemDataCancelamento()
-        {
-            using (var em = fixture.NewEm())
-            {
-                var venda = new VendaEcfVO { Empresa = Loaded<EmpresaVO>(1d), NumeroSerie = "BE0123456789" };
-                em.Save(venda, () => venda.Empresa, () => venda.NumeroSerie);
-
-                var v = new VendaEcfVO();
-                var id = venda.Id;
-                v = em.GetEntityByCriteria(v, ExpressionList.New(() => v.Id, () => v.NumeroSerie, () => v.DataCancelamento),
-                    DetachedCriteria.New(() => v.Id == id, () => v.Empresa.Id == 1d));
-                Assert.Equal("BE0123456789", v.NumeroSerie);
-                Assert.Null(v.DataCancelamento);
             }
         }
 

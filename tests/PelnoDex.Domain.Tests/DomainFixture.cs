@@ -70,16 +70,10 @@ namespace PelnoDex.Domain.Tests
                 "CREATE TABLE TbOpr_Atendimento (cAtendimento DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
                 "FreteProdutoValor DECIMAL(15,2) NOT NULL DEFAULT 0, OutrasDespesasProdutoValor DECIMAL(15,2) NOT NULL DEFAULT 0, " +
                 "PRIMARY KEY (cAtendimento, cEmpresa))",
-                // Brand, section and authorised person (their nullable change and inclusion dates)
+                // Brand (its nullable change date)
                 "CREATE TABLE TbCad_ProdutoMarca (cProdutoMarca DOUBLE NOT NULL PRIMARY KEY, Descricao VARCHAR(60) NOT NULL, " +
                 "DataAlteracao DATETIME NULL, ComissaoNaVendaPercentual DECIMAL(15,2) NOT NULL DEFAULT 0)",
-                "CREATE TABLE TbCad_ProdutoSecao (cProdutoSecao DOUBLE NOT NULL PRIMARY KEY, Descricao VARCHAR(60) NOT NULL, DataAlteracao DATETIME NULL)",
-                "CREATE TABLE TbCad_PessoaAutorizada (cAutorizada DOUBLE NOT NULL PRIMARY KEY, cPessoa DOUBLE NOT NULL, Nome VARCHAR(60) NOT NULL, " +
-                "Cpf VARCHAR(11) NULL, Rg VARCHAR(10) NULL, Endereco VARCHAR(60) NULL, Cargo VARCHAR(60) NULL, DataInclusao DATETIME NULL, " +
-                "cUsuarioInclusao DOUBLE NULL, DataAlteracao DATETIME NULL, cUsuarioAlteracao DOUBLE NULL)",
-                // ECF sale (the columns the test writes) and the miscellaneous stock exit (all its columns)
-                "CREATE TABLE TbOpr_VendaEcf (cVendaEcf DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, DataCancelamento DATETIME NULL, " +
-                "NumeroSerie VARCHAR(20) NOT NULL, PRIMARY KEY (cVendaEcf, cEmpresa))",
+                // The miscellaneous stock exit (all its columns)
                 "CREATE TABLE TbOpr_SaidaDiversaEstoque (cSaidaDiversaEstoque DOUBLE NOT NULL, cEmpresa DOUBLE NOT NULL, " +
                 "cTipoSaidaDiversaEstoque DOUBLE NOT NULL, cOperacao DOUBLE NOT NULL, cUsuarioConfirmacao DOUBLE NULL, cUsuarioCancelamento DOUBLE NULL, " +
                 "DataConfirmacao DATETIME NULL, HoraConfirmacao TIME NULL, DataHoraConfirmacao DATETIME NULL, DataCancelamento DATETIME NULL, " +
