@@ -252,8 +252,10 @@ namespace PelnoDex.Domain.Tests
         {
             using (var em = fixture.NewEm())
             {
+                em.BeginTransaction();
                 var marca = new ProdutoMarcaVO { Descricao = "Acme" };
                 em.Insert(marca);
+                em.CommitTransaction();
 
                 var m = new ProdutoMarcaVO();
                 var id = marca.Id;
@@ -275,7 +277,9 @@ namespace PelnoDex.Domain.Tests
                     Empresa = Loaded<EmpresaVO>(1d), TipoSaida = Loaded<TipoSaidaDiversaEstoqueVO>(1d), Operacao = operacao,
                     Observacoes = "Consumo interno", Estado = SaidaDiversaEstoqueEstadoEnum.Aberta,
                 };
+                em.BeginTransaction();
                 em.Save(saida);
+                em.CommitTransaction();
 
                 var s = new SaidaDiversaEstoqueVO();
                 var id = saida.Id;
