@@ -10,7 +10,7 @@ namespace Veltatec.CalreLia.Model.Models
         /// <summary>
         /// Unlike CadastroCliente.cnpjcpf, this is numeric, not text.
         /// </summary>
-        public Int32 cnpjcpf { get; set; }
+        public Int64 cnpjcpf { get; set; }
         public string nome { get; set; }
         public string fone { get; set; }
         public string email { get; set; }

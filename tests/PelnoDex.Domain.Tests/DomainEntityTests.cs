@@ -19,6 +19,7 @@ using PelnoDex.Domain.Enums.NotaFiscal;
 using PelnoDex.Domain.Enums.Pessoa;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
+using Veltatec.CalreLia.Model.Models;
 using Veltatec.Data.Utils;
 using Xunit;
 
@@ -301,6 +302,13 @@ namespace PelnoDex.Domain.Tests
                 em.RollbackTransaction();
                 Assert.Contains("Descricao", erro.Message);
             }
+        }
+
+        [Fact]
+        public void RevendaLeCnpjDeQuatorzeDigitos()
+        {
+            var revenda = Newtonsoft.Json.JsonConvert.DeserializeObject<Revenda>("{ \"cnpjcpf\": 12345678000195, \"nome\": \"Revenda Sul\" }");
+            Assert.Equal(12345678000195L, revenda.cnpjcpf);
         }
     }
 }
