@@ -146,6 +146,23 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void OrOverALinkJoinsTheLink()
+        {
+            using (var em = NewEm())
+            {
+                em.BeginTransaction();
+                NovoProduto(em, "G1", 1m, NovoGrupo(em, "Frios"));
+                NovoProduto(em, "G2", 9m);
+                NovoProduto(em, "G3", 2m);
+                em.CommitTransaction();
+
+                var p = new ProdutoTeste();
+                var produtos = em.GetAll(p, ExpressionList.New(() => p.Codigo), DetachedCriteria.New(() => p.Grupo.Descricao == "Frios" || p.Preco > 8m));
+                Assert.Equal(new[] { "G1", "G2" }, produtos.Cast<ProdutoTeste>().Select(x => x.Codigo).OrderBy(x => x).ToArray());
+            }
+        }
+
+        [Fact]
         public void QueryJoinsThroughBelongsToCountsPagesAndOrders()
         {
             using (var em = NewEm())

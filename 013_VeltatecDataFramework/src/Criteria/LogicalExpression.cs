@@ -98,8 +98,7 @@ namespace Veltatec.Data.Framework.Criteria
         }
 
         /// <summary>
-        /// Only this node's own alias is collected; the aliases of the children are not gathered
-        /// here.
+        /// This node's own alias and the aliases of both children are collected.
         /// </summary>
         public override void GetAccessPathAliases(HashSet<string> hashSet)
         {
@@ -107,6 +106,8 @@ namespace Veltatec.Data.Framework.Criteria
             {
                 hashSet.Add(Alias);
             }
+            Left.GetAccessPathAliases(hashSet);
+            Right.GetAccessPathAliases(hashSet);
         }
     }
 }
