@@ -14,7 +14,7 @@ namespace PelnoDex.Web.Tests
     /// (FrmAberturaRegistradora), cash moved back to the treasury (FrmTransferenciaRegistradoraParaTesouraria),
     /// the register closed with its counted cash going to the treasury (FrmEncerramentoRegistradora), and
     /// cash moved from the treasury into an open register (FrmTransferenciaTesourariaParaRegistradora) or
-    /// into a bank account (FrmTransferenciaTesourariaParaContaBancaria).
+    /// into a bank account (FrmTransferenciaTesourariaParaContaBancaria), never out of another company's treasury.
     /// </summary>
     [Collection("Operacoes")]
     public class RegistradoraPaginasTests
@@ -154,6 +154,35 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Transferência realizada com sucesso.", Regex.Unescape(navegador.Html));
             Assert.Equal(new[] { "0.00|0.00", "70.00|0.00" }, MovimentosRegistradora(abertura));
             Assert.Equal(430m, SaldoTesouraria());
+        }
+
+        [Fact]
+        public void TransferenciaDaTesourariaDeOutraEmpresaParaARegistradoraERecusada()
+        {
+            // a safe of another company, with cash
+            OperacoesPaginasTests.Executar("SET SESSION foreign_key_checks = 0",
+                "INSERT IGNORE INTO TbCad_Empresa (cEmpresa, cPessoa, Contrato) VALUES (2, 82, '')",
+                "INSERT IGNORE INTO TbCad_FinanceiroTesouraria (cTesouraria, cEmpresa, Descricao, Ativo) VALUES (82, 2, 'COFRE FILIAL', 1)",
+                "DELETE FROM TbOpr_FinanceiroTesourariaMovimentacaoEspecie WHERE cTesouraria = 82",
+                "INSERT INTO TbOpr_FinanceiroTesourariaMovimentacaoEspecie (cTesourariaMovimentacaoEspecie, cEmpresa, cOperacao, cTesouraria, cCentroCusto, Data, Hora, Credito, Debito) VALUES (9082, 2, 9081, 82, 81, CURDATE(), CURTIME(), 500, 0)");
+            try
+            {
+                AbrirRegistradora("0");
+                object abertura = Aberturas()[0][0];
+
+                var navegador = Confirmar("~/Operacoes/Financeiro/Tesouraria/FrmTransferenciaTesourariaParaRegistradora.aspx", "btnConfirmar", new Dictionary<string, string>
+                {
+                    ["txtTesouraria"] = "82", ["txtRegistradora"] = "81", ["txtValor"] = "70,00", ["txtObservacao"] = "TROCO"
+                });
+
+                Assert.Contains("Não é possível realizar uma transferência de uma tesouraria de outra empresa.", Regex.Unescape(navegador.Html));
+                Assert.Equal(new[] { "0.00|0.00" }, MovimentosRegistradora(abertura));
+                Assert.Single(OperacoesPaginasTests.Consultar("SELECT cTesourariaMovimentacaoEspecie FROM TbOpr_FinanceiroTesourariaMovimentacaoEspecie WHERE cTesouraria = 82"));
+            }
+            finally
+            {
+                OperacoesPaginasTests.Executar("DELETE FROM TbCad_Empresa WHERE cEmpresa = 2");
+            }
         }
 
         [Fact]

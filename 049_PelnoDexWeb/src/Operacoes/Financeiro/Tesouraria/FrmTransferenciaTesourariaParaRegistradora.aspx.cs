@@ -2,6 +2,7 @@ using System;
 using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
@@ -101,7 +102,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                 // The cost centre comes from the company's financial preferences, not from the
                 // form; a company without one configured cannot make this transfer at all.
                 FinanceiroCentroCustoVO centroCusto = PreferenciaEmpresaFinanceiroBusiness.GetCentroCustoTransferenciaRegistradoraTesouraria(empresaVO);
-                FinanceiroTesourariaVO tesouraria = this.txtTesouraria.GetEntity<FinanceiroTesourariaVO>();
+                FinanceiroTesourariaVO tesouraria = new FinanceiroTesourariaVO();
+                tesouraria = this.txtTesouraria.GetEntity<FinanceiroTesourariaVO>(ExpressionList.New(() => tesouraria.Id, () => tesouraria.Empresa.Id));
                 FinanceiroRegistradoraVO registradora = this.txtRegistradora.GetEntity<FinanceiroRegistradoraVO>();
 
                 if (registradora == null)
@@ -112,6 +114,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                 if (tesouraria == null)
                 {
                     throw new Exception("Tesouraria inválida.");
+                }
+
+                if (empresaVO.Id != tesouraria.Empresa.Id)
+                {
+                    throw new Exception("Não é possível realizar uma transferência de uma tesouraria de outra empresa.");
                 }
 
                 if (centroCusto == null)

@@ -2,6 +2,7 @@ using System;
 using System.Web.UI;
 using Veltatec.Base.Utils;
 using Veltatec.Data;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Manager;
 using Veltatec.Data.Framework.Util;
 using PelnoDex.Business.Operacoes.Financeiro.Registradora;
@@ -120,7 +121,8 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                 DateTime data = this.txtData.GetDateTime() ?? DateTime.Now;
                 decimal valor = this.txtValor.GetDecimalValue();
                 FinanceiroCentroCustoVO centroCusto = PreferenciaEmpresaFinanceiroBusiness.GetCentroCustoTransferenciaTesourariaTesouraria(empresaVO);
-                FinanceiroTesourariaVO tesourariaOrigemVO = this.txtTesourariaOrigem.GetEntity<FinanceiroTesourariaVO>();
+                FinanceiroTesourariaVO tesourariaOrigemVO = new FinanceiroTesourariaVO();
+                tesourariaOrigemVO = this.txtTesourariaOrigem.GetEntity<FinanceiroTesourariaVO>(ExpressionList.New(() => tesourariaOrigemVO.Id, () => tesourariaOrigemVO.Empresa.Id));
                 FinanceiroTesourariaVO tesourariaDestinolVO = this.txtTesourariaDestino.GetEntity<FinanceiroTesourariaVO>();
 
                 // The origin and destination are not compared, so the same treasury can be picked
@@ -133,6 +135,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.Tesouraria
                 if (tesourariaDestinolVO == null)
                 {
                     throw new Exception("Tesouraria destino inválida.");
+                }
+
+                if (empresaVO.Id != tesourariaOrigemVO.Empresa.Id)
+                {
+                    throw new Exception("Não é possível realizar uma transferência de uma tesouraria de outra empresa.");
                 }
 
                 if (centroCusto == null)
