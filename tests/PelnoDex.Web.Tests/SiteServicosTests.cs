@@ -198,6 +198,16 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void EmpresaDoServicoDoGarcomSoComASenhaDoServico()
+        {
+            Assert.Equal(1, Count(Soap("MobileGourmetService.asmx", GOURMET, "GetEmpresa", "<empresaId>1</empresaId>", SenhaDoServico())));
+
+            var empresa = Soap("MobileGourmetService.asmx", GOURMET, "GetEmpresa", "<empresaId>1</empresaId>", "senha-errada");
+
+            Assert.Equal("Houve falha na autenticação do uso do serviço web", Erro(empresa));
+        }
+
+        [Fact]
         public void BuscaPrecoAchaAEmbalagemPeloEan()
         {
             var preco = Soap("MobileBuscaPrecoService.asmx", "http://www.buscapreco.example/", "GetProdutoEmbalagemPorEAN", "<ean>7890000000100</ean>", SenhaDoServico());

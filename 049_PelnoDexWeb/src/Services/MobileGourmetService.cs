@@ -285,6 +285,7 @@ namespace PelnoDex.Web.Services
 
             try
             {
+                if (!IsAuthenticatedSemVendedor()) throw new Exception("Houve falha na autenticação do uso do serviço web");
                 result = GetExporter().GetEmpresa(empresaId);
             }
             catch (Exception ex)
@@ -321,6 +322,7 @@ namespace PelnoDex.Web.Services
 
             try
             {
+                if (!IsAuthenticatedSemVendedor()) throw new Exception("Houve falha na autenticação do uso do serviço web");
                 result = GetExporter().GetPontoVenda(pontoVendaId);
             }
             catch (Exception ex)
