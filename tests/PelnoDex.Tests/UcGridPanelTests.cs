@@ -143,6 +143,80 @@ namespace PelnoDex.Tests
         }
 
         /// <summary>
+        /// The brands grid with a pre-filter kept in its hidden field: the first request sets it
+        /// (brand 2 only) and shows the field's value; a later request gets the value back as the
+        /// browser posts it.
+        /// </summary>
+        public class ListaMarcasPreFiltradaPage : BasePage
+        {
+            private readonly string valorPostado;
+            private UcGridPanel grid;
+            private readonly PHidden preFiltros = new PHidden { ID = "hiddenPreFilters" };
+            private readonly System.Web.UI.WebControls.Literal saida = new System.Web.UI.WebControls.Literal();
+            private readonly ProdutoMarcaVO marca = new ProdutoMarcaVO();
+
+            public ListaMarcasPreFiltradaPage(string valorPostado)
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+                this.valorPostado = valorPostado;
+            }
+
+            protected override void OnInit(EventArgs e)
+            {
+                grid = new UcGridPanel { ID = "grdMarcas", EntityType = typeof(ProdutoMarcaVO), PageSize = 2, HiddenPreFilters = preFiltros, IgnoreClearPreFiltersOnRefresh = true };
+                grid.PrepareGrid += args =>
+                {
+                    args.GridPanel.SearchConfig.EntityInstance = marca;
+                    args.GridPanel.SearchConfig.Order = OrderBy.NewList(() => marca.Id);
+                    ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => marca.Id, new ColumnMetaData { Header = "Código", Width = 10, Renderer = new IntegerRenderer() });
+                    ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => marca.Descricao, new ColumnMetaData { Header = "Descrição", Width = 40, Renderer = new TextRenderer() });
+                };
+                grid.PrepareGridFilters += () => grid.InitFilters(marca);
+
+                var form = new HtmlForm { ID = "form1" };
+                form.Controls.Add(new ResourceManager { ID = "resourceManager" });
+                form.Controls.Add(preFiltros);
+                form.Controls.Add(grid);
+                form.Controls.Add(saida);
+                Controls.Add(form);
+                base.OnInit(e);
+            }
+
+            protected override void OnLoad(EventArgs e)
+            {
+                if (valorPostado != null)
+                    preFiltros.SetValueCall(valorPostado);
+                base.OnLoad(e);
+            }
+
+            protected override void OnLoadComplete(EventArgs e)
+            {
+                base.OnLoadComplete(e);
+                if (valorPostado == null)
+                    grid.AddPreFilter(() => marca.Id == 2);
+                var args = new StoreRefreshDataEventArgs();
+                grid.RefreshData(0, 2, SortDirection.Default, "", args);
+                saida.Text = "<p id=\"total\">" + args.Total + "</p><p id=\"prefiltro\">" + preFiltros.StatelessValue + "</p>";
+            }
+        }
+
+        [Fact]
+        public void PreFilterComesBackOnlyAsTheGridWroteIt()
+        {
+            string html = PaginaHost.Executar<ListaMarcasPreFiltradaPage>("FrmCad_ProdutoMarca.aspx", (string)null);
+            string valor = System.Text.RegularExpressions.Regex.Match(html, "<p id=\"prefiltro\">([^<]*)</p>").Groups[1].Value;
+
+            // The value the grid wrote, posted back, keeps the grid to brand 2
+            html = PaginaHost.Executar<ListaMarcasPreFiltradaPage>("FrmCad_ProdutoMarca.aspx", valor);
+            Assert.Contains("<p id=\"total\">1</p>", html);
+            Assert.Contains("<td>2</td><td>Bom Sabor</td>", html);
+
+            // A list of pre-filters the grid did not write is not read
+            string outro = Veltatec.Serialization.Serializers.BinarySerializer.Base64StringSerialize(new List<AbstractExpression>());
+            Assert.Throws<InvalidOperationException>(() => PaginaHost.Executar<ListaMarcasPreFiltradaPage>("FrmCad_ProdutoMarca.aspx", outro));
+        }
+
+        /// <summary>
         /// A person's e-mails in a detail grid, as the person pages hold them: the grid's part
         /// that the page's markup would make, with the rows it keeps between requests.
         /// </summary>

@@ -180,7 +180,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
                 if (HiddenPreFilters != null && Veltatec.Base.Utils.StringUtils.IsNotEmpty((string)HiddenPreFilters.StatelessValue))
                 {
-                    PreFilters = (List<Veltatec.Data.Framework.Criteria.AbstractExpression>)BinarySerializer.Base64StringDeserialize((string)HiddenPreFilters.StatelessValue);
+                    PreFilters = (List<Veltatec.Data.Framework.Criteria.AbstractExpression>)BinarySerializer.Base64StringDeserialize(UnprotectPreFilters((string)HiddenPreFilters.StatelessValue));
                     customPreFilterConjunction = Restrictions.Conjunction();
                     customPreFilterConjunction.Add(PreFilters.ToArray());
                 }
@@ -357,7 +357,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
                 if (!Veltatec.Base.Utils.StringUtils.IsEmpty(hiddenPreFiltersValue))
                 {
-                    List<AbstractExpression> preFilters = (List<AbstractExpression>)BinarySerializer.Base64StringDeserialize(hiddenPreFiltersValue);
+                    List<AbstractExpression> preFilters = (List<AbstractExpression>)BinarySerializer.Base64StringDeserialize(UnprotectPreFilters(hiddenPreFiltersValue));
                     customPreFilterConjunction = Restrictions.Conjunction();
                     customPreFilterConjunction.Add(preFilters.ToArray());
                 }
@@ -622,11 +622,11 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             PreFilters.Add(expr);
             if (isStatelessValue)
             {
-                HiddenPreFilters.StatelessValue = BinarySerializer.Base64StringSerialize(PreFilters);
+                HiddenPreFilters.StatelessValue = ProtectPreFilters(BinarySerializer.Base64StringSerialize(PreFilters));
             }
             else
             {
-                HiddenPreFilters.SetValueCall(BinarySerializer.Base64StringSerialize(PreFilters));
+                HiddenPreFilters.SetValueCall(ProtectPreFilters(BinarySerializer.Base64StringSerialize(PreFilters)));
             }
         }
 
@@ -641,7 +641,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             expr.TableName = expr.TypeAlias.GetTableAttribute().Name;
 
             PreFilters.Add(expr);
-            HiddenPreFilters.StatelessValue = BinarySerializer.Base64StringSerialize(PreFilters);
+            HiddenPreFilters.StatelessValue = ProtectPreFilters(BinarySerializer.Base64StringSerialize(PreFilters));
         }
 
         public void AddPreFilterWithCall(System.Linq.Expressions.Expression<Func<Boolean>> expression)
@@ -655,7 +655,22 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
             expr.TableName = expr.TypeAlias.GetTableAttribute().Name;
 
             PreFilters.Add(expr);
-            HiddenPreFilters.SetValueCall(BinarySerializer.Base64StringSerialize(PreFilters));
+            HiddenPreFilters.SetValueCall(ProtectPreFilters(BinarySerializer.Base64StringSerialize(PreFilters)));
+        }
+
+        // The hidden field goes to the browser and comes back: it is read only as the grid wrote it.
+        private static string ProtectPreFilters(string value)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(value);
+            return Convert.ToBase64String(System.Web.Security.MachineKey.Protect(data, typeof(UcGridPanel).FullName));
+        }
+
+        private static string UnprotectPreFilters(string value)
+        {
+            byte[] data = System.Web.Security.MachineKey.Unprotect(Convert.FromBase64String(Uri.UnescapeDataString(value)), typeof(UcGridPanel).FullName);
+            if (data == null)
+                throw new System.Security.Cryptography.CryptographicException();
+            return Encoding.UTF8.GetString(data);
         }
         #endregion
 
