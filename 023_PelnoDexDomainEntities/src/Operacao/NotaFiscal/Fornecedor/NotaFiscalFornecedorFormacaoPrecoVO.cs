@@ -32,7 +32,7 @@ namespace PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor
         #region Atributos
 
         [Column(Name = "DataUltimaAlteracao", Header = "Data Alteração", Description = "Descrição da Última Alteração", IsOnlyDatePart = false, IsNullable = true)]
-        public DateTime DataUltimaAlteracao { get; set; }
+        public DateTime? DataUltimaAlteracao { get; set; }
 
         /// <summary>
         /// Not nullable; false until the recalculation is completed.
