@@ -13,6 +13,7 @@ using PelnoDex.PDV.Data.Sync;
 using PelnoDex.PDV.Delivery.Services;
 using PelnoDex.PDV.Sistema;
 using Veltatec.Api.Shared.Utils;
+using Veltatec.Api.eCommerce.Client.Results;
 using Xunit;
 
 namespace PelnoDex.PDV.Tests
@@ -81,6 +82,22 @@ namespace PelnoDex.PDV.Tests
                     Environment.SetEnvironmentVariable(ApiUrlUtils.HOST_SETTING, null);
                 }
             }
+        }
+
+        [Fact]
+        public void TheItemsOfAnOrderNotYetStoredAreStoredAndReturned()
+        {
+            // PanelDeliveryBase's item view of an order the hub lists but this terminal has not
+            // yet stored.
+            var pedido = new Pedido
+            {
+                IdePedido = "Z2", Codigo = "Z2", SubTotal = 25, Total = 25,
+                Itens = new List<PedidoItem> { new PedidoItem { Referencia = "ZE10", Descricao = "ARROZ 5KG", Qtd = 1, Preco = 25, TotalBruto = 25, TotalLiquido = 25 } }
+            };
+            var avisos = new List<string>();
+            var itens = new ZeDeliveryService().GetPedidoAceitoItens(pedido, avisos.Add);
+            Assert.Empty(avisos);
+            Assert.Equal(25m, Assert.Single(itens).PrecoTotalLiquido);
         }
     }
 }

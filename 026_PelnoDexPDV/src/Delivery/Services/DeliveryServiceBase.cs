@@ -170,7 +170,7 @@ namespace PelnoDex.PDV.Delivery.Services
                 }
                 // Se carregar itens antes de criar pedido aceito, depois teren pedidosaceitositens adicionados no
                 // criar ou atualizar pedido aceito, a lista fica grande e faz itens duplicar
-                if (itens.Count == 0)
+                if (pedido.Itens == null || pedido.Itens.Count == 0)
                 {
                     onDadosInconsistentesWarning?.Invoke(DeliveryHelper.GetPedidoNaoPossuiItensMsg(pedido));
                     return Array.Empty<PedidoAceitoItemVO>();
