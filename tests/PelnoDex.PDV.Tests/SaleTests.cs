@@ -1,3 +1,4 @@
+using ACBrFramework.LCB;
 using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Config;
@@ -38,6 +39,18 @@ namespace PelnoDex.PDV.Tests
             Assert.Contains("<cStat>100</cStat>", nfe.XmlProcessoNFe);
             Assert.Contains("<CPF>15877516663</CPF>", nfe.XmlProcessoNFe);
             Assert.Contains("<vNF>80.00</vNF>", nfe.XmlProcessoNFe);
+        }
+
+        [Fact]
+        public void ABarcodeTheSerialScannerSendsInTwoPiecesIsReadWhole()
+        {
+            // The sale screen's serial scanner with the EAN validation on.
+            var leitor = new ACBrLCB();
+            var ultimaLeitura = typeof(ACBrLCB).GetProperty(nameof(ACBrLCB.UltimaLeitura));
+            ultimaLeitura.SetValue(leitor, "789000");
+            Assert.Equal(string.Empty, LeitorSerialHelper.GetLeitura(leitor, true));
+            ultimaLeitura.SetValue(leitor, "0000017\r\n");
+            Assert.Equal("7890000000017", LeitorSerialHelper.GetLeitura(leitor, true));
         }
     }
 }

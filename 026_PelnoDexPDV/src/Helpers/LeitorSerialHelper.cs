@@ -68,8 +68,9 @@ namespace PelnoDex.PDV.Helpers
             {
                 ultimaLeitura += ultimaLeituraLcb;
                 // With validation on, a piece without a separator throws when the buffer so far is
-                // not an EAN length. The buffer is cleared first, so the next read starts empty.
-                if (isValidaEan && !EanUtils.IsEanLength(ultimaLeitura))
+                // longer than any EAN (14 digits). The buffer is cleared first, so the next read
+                // starts empty.
+                if (isValidaEan && ultimaLeitura.Length > 14)
                 {
                     var ultimaLeituraBkp = ultimaLeitura;
                     ultimaLeitura = string.Empty;
