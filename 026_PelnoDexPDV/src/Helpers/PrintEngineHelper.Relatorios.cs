@@ -469,7 +469,7 @@ namespace PelnoDex.PDV.Helpers
             // other dialects it is always used as is.
             Stream GetOrUpdateReportLocal(string reportFullName)
             {
-                var streamLocal = new FileStream(reportFullName, FileMode.Open, FileAccess.Read);
+                var streamLocal = new FileStream(reportFullName, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete);
                 if (!isMySql)
                     return streamLocal;
 
