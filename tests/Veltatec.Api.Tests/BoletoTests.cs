@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Veltatec.Api.Boleto.Client.Arguments;
 using Veltatec.Api.Boleto.Client.Helpers;
+using Veltatec.Api.Shared.Extensions;
 using Xunit;
 
 namespace Veltatec.Api.Tests
@@ -40,6 +41,13 @@ namespace Veltatec.Api.Tests
         {
             var ex = await Assert.ThrowsAsync<InvalidOperationException>(() => BoletoHelper.CriarClient(new CriaClientArgs("11.222.333/0001-00")));
             Assert.Contains("CPF/CNPJ inválido", ex.Message);
+        }
+
+        [Fact]
+        public void AnAmountTextKeepsItsFractionAndSign()
+        {
+            Assert.Equal(-12.34m, "-12.34".Format<decimal>());
+            Assert.Equal(-12.34d, "-12.34".Format<double>());
         }
     }
 }

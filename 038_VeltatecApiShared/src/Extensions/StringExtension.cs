@@ -1,5 +1,6 @@
 using Veltatec.Base.Utils;
 using System;
+using System.Globalization;
 
 namespace Veltatec.Api.Shared.Extensions
 {
@@ -10,8 +11,9 @@ namespace Veltatec.Api.Shared.Extensions
         /// </summary>
         public static string Format(this string value) => value.IsEmpty() ? default : value;
         /// <summary>
-        /// Parses text into string or a numeric type, keeping only numeric characters first; empty
-        /// input or no digits gives default, which is null for nullable targets and zero otherwise.
+        /// Parses text into string or a numeric type, keeping only numeric characters first (a decimal
+        /// or double is read as written, with its sign and point); empty input or no digits gives
+        /// default, which is null for nullable targets and zero otherwise.
         /// </summary>
         public static T Format<T>(this string value)
         {
@@ -69,7 +71,7 @@ namespace Veltatec.Api.Shared.Extensions
                 if (newStr.IsEmpty())
                     return default;
 
-                var decimalValue = newStr.ToDecimal();
+                var decimalValue = value.ToDecimal();
                 return (T)(object)decimalValue;
             }
 
@@ -80,7 +82,7 @@ namespace Veltatec.Api.Shared.Extensions
                 if (newStr.IsEmpty())
                     return default;
 
-                var doubleValue = newStr.ToDouble();
+                var doubleValue = value.ToDouble(CultureInfo.InvariantCulture);
                 return (T)(object)doubleValue;
             }
 
