@@ -108,6 +108,9 @@ namespace PelnoDex.PDV.Panels.Menus
             });
 
             cancelarVendaArgs.Venda = venda;
+            cancelarVendaArgs.Modelo = NFeHelper.GetModeloDocumento(venda);
+            cancelarVendaArgs.Estado = venda.Estado;
+            cancelarVendaArgs.Supervisor = AppConfig.Ambiente.Operador.DefaultText;
             cancelarVendaArgs.CancelarVendaMessage = txtCancelamento;
 
             await this.CancelarVenda(cancelarVendaArgs);
