@@ -153,6 +153,29 @@ namespace PelnoDex.PDV.Core.Tests
         }
 
         [Fact]
+        public void ScanntechItemsCarryTheirItemsType()
+        {
+            // Rice in a pack promotion of type 2 whose item (3 units a pack) is of type 1.
+            PdvFixture.Run("INSERT INTO TbCad_PromocaoScan (cPromocao, PromocaoId, Titulo, Descricao, Tipo, Preco, Desconto, LimitePorVenda) VALUES (1, 900, 'LEVE 3', 'LEVE 3 PAGUE 2', 2, 50, 25, 1)",
+                "INSERT INTO TbCad_PromocaoScanItem (cPromocao, cPromocaoItem, Tipo, Quantidade) VALUES (1, 1, 1, 3)",
+                "INSERT INTO TbCad_PromocaoScanProd (cPromocao, cPromocaoItem, cProduto) VALUES (1, 1, 10)");
+            try
+            {
+                AbrirRegistradora();
+                var venda = IniciarVenda();
+                VenderArroz(venda, 3);
+
+                var item = VendaBusiness.GetVendaItemPromocaoScanntechCollection(venda).Single();
+                Assert.Equal(2, (int)item.ScanntechPromocaoTipo);
+                Assert.Equal(1, (int)item.ScanntechPromocaoItemTipo);
+            }
+            finally
+            {
+                PdvFixture.Run("DELETE FROM TbCad_PromocaoScanProd", "DELETE FROM TbCad_PromocaoScanItem", "DELETE FROM TbCad_PromocaoScan");
+            }
+        }
+
+        [Fact]
         public void ProductFoundByALetteredReference()
         {
             PdvFixture.Run("INSERT IGNORE INTO TbCad_ProdutoReferencia (cProduto, Referencia) VALUES (10, 'ARZ-5KG')");

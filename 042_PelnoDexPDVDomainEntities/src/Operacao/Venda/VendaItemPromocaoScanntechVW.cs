@@ -29,10 +29,9 @@ namespace PelnoDex.PDV.Domain.Entities.Operacao.Venda
 		[Column(Name = "ScanntechPromocaoQtd", Header = "Promoção Scanntech - Quantidade")]
 		public int ScanntechPromocaoQuantidade { get; set; }
 		/// <summary>
-		/// This maps the same "ScanntechPromocaoTipo" column as the promotion type above, read here
-		/// as the item-type enum, so both properties come from one value.
+		/// The type of the promotion's item, apart from the promotion type above.
 		/// </summary>
-		[Column(Name = "ScanntechPromocaoTipo", Header = "Promoção Scanntech Item - Tipo")]
+		[Column(Name = "ScanntechPromocaoItemTipo", Header = "Promoção Scanntech Item - Tipo")]
 		public PromocaoScanntechItemTipoEnum ScanntechPromocaoItemTipo { get; set; }
 		/// <summary>
 		/// Pack fields use long, unlike the decimal quantities; QuantidadePackTotal counts packs
