@@ -17,10 +17,13 @@ using PelnoDex.PDV.Domain.Entities.Operacao.Venda;
 using PelnoDex.PDV.Domain.Enums;
 using PelnoDex.PDV.Web.Utils;
 using Safe.Domain.Contracts;
+using Safe.Domain.Entities.Cadastro.Cliente;
 using Veltatec.Business.Cadastros.Seguranca;
 using Veltatec.Data;
 using Veltatec.Data.Framework.Cfg;
+using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Framework.Enum;
+using Veltatec.Data.Utils;
 using Veltatec.Serialization.Serializers;
 using Tests.Shared;
 using Xunit;
@@ -157,6 +160,23 @@ namespace PelnoDex.PDV.Web.Tests
             Assert.Equal("ENTREGAR NA PORTA", site.Value("SELECT Obs FROM Vendas WHERE Codigo = 40"));
             Assert.Equal(20m, Convert.ToDecimal(site.Value("SELECT TotalVenda FROM NotasFiscaisPropria WHERE Modelo = '65' AND NumeroNF = 123 AND Venda = 40")));
             Assert.Equal(1, Convert.ToInt32(site.Value("SELECT COUNT(*) FROM NotasFiscaisPropriaItens WHERE Modelo = '65' AND NumeroNF = 123")));
+        }
+
+        [Fact]
+        public void Cliente_SavedWithItsGuarantorsCityAndReadBack()
+        {
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(SafeEntity)))
+            {
+                var cliente = new ClienteSafeVO { NomeRazao = "ANA LIMA", CpfCnpj = "12345678909", AvalistaCidade = "CURITIBA" };
+                em.BeginTransaction();
+                em.Insert(cliente);
+                em.CommitTransaction();
+
+                var c = new ClienteSafeVO();
+                var id = cliente.Id;
+                c = em.GetEntityByCriteria(c, DetachedCriteria.New(() => c.Id == id));
+                Assert.Equal("CURITIBA", c.AvalistaCidade);
+            }
         }
 
         [Fact]

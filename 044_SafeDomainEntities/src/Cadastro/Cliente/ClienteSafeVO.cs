@@ -203,11 +203,10 @@ namespace Safe.Domain.Entities.Cadastro.Cliente
         public string AvalistaCep { get; set; }
 
         /// <summary>
-        /// Maps the same "Cidade Avalista" column as AvalistaCidade below, so the two properties
-        /// share one column.
+        /// The guarantor's city under another name: it reads and writes AvalistaCidade below, which
+        /// maps the "Cidade Avalista" column.
         /// </summary>
-        [Column(Name = "Cidade Avalista", Header = "Cidade do Avalista do Cliente", Length = 60, IsNullable = true)]
-        public string CidadeAvalista { get; set; }
+        public string CidadeAvalista { get => this.AvalistaCidade; set => this.AvalistaCidade = value; }
 
         [Column(Name = "Fone Avalista", Header = "Fone do Avalista do Cliente", Length = 60, IsNullable = true)]
         public string AvalistaFone { get; set; }
