@@ -160,6 +160,18 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void BairroAlteradoComOMesmoNomeESalvo()
+        {
+            // A neighbourhood included, then confirmed again through its edit form keeping its name.
+            const string lista = "/Cadastros/Tabelas/FrmCad_Bairro.aspx";
+            Assert.Contains("'JARDIM BOTANICO'", PaginaCadastro.IncluirEListar(navegador, lista, new Dictionary<string, string> { ["txtNome"] = "JARDIM BOTANICO" }));
+            PaginaCadastro.Editar(navegador, lista, "JARDIM BOTANICO", new Dictionary<string, string> { ["txtNome"] = "JARDIM BOTANICO" });
+
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            Assert.Contains("destroy();", navegador.Html);
+        }
+
+        [Fact]
         public void MotivoDeDesistenciaSemDescricaoERecusado()
         {
             // The reason is confirmed with its description left empty.

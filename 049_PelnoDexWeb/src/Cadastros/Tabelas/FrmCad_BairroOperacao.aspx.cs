@@ -41,9 +41,9 @@ namespace PelnoDex.Web.Cadastros.Tabelas
             bairro = EntityUtils.GetEntityByCriteria<BairroVO>(bairro,
                     DetachedCriteria.New(() => bairro.Nome == bairroNome));
 
-            // The query ignores the record being edited, so saving an existing neighbourhood under
-            // its unchanged name is rejected too.
-            if (bairro != null){
+            // The record being edited is not a duplicate of itself, so saving an existing
+            // neighbourhood under its unchanged name passes.
+            if (bairro != null && bairro.PrimaryKey != Master.EntityKeyValuesSerialized){
 
                 throw new Exception("Um bairro com o mesmo nome já existe.");
 
