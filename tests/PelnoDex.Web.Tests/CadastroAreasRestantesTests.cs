@@ -101,6 +101,21 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void FarmaciaMedicamentoAlteradoGuardaAApresentacaoEOLaboratorioDoFormulario()
+        {
+            PaginaCadastro.Executar("INSERT INTO TbCad_FarmaciaLaboratorio (cFarmaciaLaboratorio, Descricao) VALUES (9401, 'LABORATORIO LESTE'), (9402, 'LABORATORIO OESTE')");
+            PaginaCadastro.Executar("INSERT INTO TbCad_FarmaciaPrincipioAtivo (cFarmaciaPrincipioAtivo, Descricao) VALUES (9401, 'DIPIRONA')");
+            PaginaCadastro.Executar("INSERT INTO TbCad_FarmaciaMedicamento VALUES (9401, 9401, 9401, 'DIPIRONA 500MG', 'CAIXA 10 COMPRIMIDOS', 'N', 'P', 'A', 1, 'MS1', 'ANV1', 'P1', " +
+                "'2026-01-01', '2026-01-01', '2026-01-01', 10, 10, 10, 10, 8, 8, 8, 8, '7890000000001')");
+
+            // The medicine changed through its edit form: another presentation and laboratory.
+            PaginaCadastro.Editar(navegador, "/Cadastros/Farmacia/FrmCad_FarmaciaMedicamento.aspx", "DIPIRONA 500MG", new Dictionary<string, string> { ["txtApresentacao"] = "CAIXA 20 COMPRIMIDOS", ["txtcFarmaciaLaboratorio"] = "9402" });
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            Assert.Equal(new object[] { "CAIXA 20 COMPRIMIDOS", 9402m, "7890000000001" },
+                OperacoesPaginasTests.Consultar("SELECT Apresentacao, cFarmaciaLaboratorio, Ean FROM TbCad_FarmaciaMedicamento WHERE cFarmaciaMedicamento = 9401").Single());
+        }
+
+        [Fact]
         public void BalancaDeUmDepartamentoIncluidaApareceNaListaESuaPesquisaEExcluidaSai()
         {
             const string lista = "/Cadastros/Balanca/FrmCad_Balanca.aspx";

@@ -10,6 +10,7 @@ using Veltatec.Data.Framework.Manager;
 using PelnoDex.Web.Arguments;
 using Veltatec.Data.Utils;
 using Veltatec.Data.Framework.Criteria;
+using PelnoDex.Web.UI.Entity.Extensions;
 
 namespace PelnoDex.Web.Cadastros.Farmacia
 {
@@ -26,7 +27,8 @@ namespace PelnoDex.Web.Cadastros.Farmacia
         }
 
         /// <summary>
-        /// Binds only Codigo and Descricao to medicine columns. Fill and save stay automatic.
+        /// Binds the form's fields to medicine columns; the laboratory and active ingredient search
+        /// fields open their lists. Fill and save stay automatic.
         /// </summary>
         private void Master_OnFrmLoad(FrmLoadEventArgs args)
         {
@@ -34,6 +36,38 @@ namespace PelnoDex.Web.Cadastros.Farmacia
 
             txtCodigo.SetDataColumn(() => entityInstance.Id);
             txtDescricao.SetDataColumn(() => entityInstance.Descricao);
+            txtApresentacao.SetDataColumn(() => entityInstance.Apresentacao);
+
+            txtcFarmaciaLaboratorio.SetDataColumn(() => entityInstance.FarmaciaLaboratorio);
+            txtcFarmaciaLaboratorio.DefaultTextControl = txtNomeLaboratorio;
+            txtcFarmaciaLaboratorio.ConsultaUrl = "~/Cadastros/Farmacia/FrmCad_FarmaciaLaboratorio.aspx";
+            txtcFarmaciaLaboratorio.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+            txtcFarmaciaLaboratorio.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+
+            txtcFarmaciaPrincipioAtivo.SetDataColumn(() => entityInstance.FarmaciaPrincipioAtivo);
+            txtcFarmaciaPrincipioAtivo.DefaultTextControl = txtNomePrincipioAtivo;
+            txtcFarmaciaPrincipioAtivo.ConsultaUrl = "~/Cadastros/Farmacia/FrmCad_FarmaciaPrincipioAtivo.aspx";
+            txtcFarmaciaPrincipioAtivo.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
+            txtcFarmaciaPrincipioAtivo.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
+
+            txtTipoPreco.SetDataColumn(() => entityInstance.TipoPreco);
+            txtTipoLista.SetDataColumn(() => entityInstance.TipoLista);
+            ckbGenerico.SetDataColumn(() => entityInstance.Generico);
+            txtRegistroMS.SetDataColumn(() => entityInstance.RegistroMinisterioSaude);
+            txtRegistroAnvisa.SetDataColumn(() => entityInstance.RegistroAnvisa);
+            txtPortaria.SetDataColumn(() => entityInstance.Portaria);
+            txtDtVigencia.SetDataColumn(() => entityInstance.DataVigencia);
+            txtDtAtualizacao.SetDataColumn(() => entityInstance.DataAtualizacao);
+            txtEAN.SetDataColumn(() => entityInstance.Ean);
+
+            txtPrecoMaxICMS19.SetDataColumn(() => entityInstance.PrecoMaxIcms19);
+            txtPrecoMaxICMS18.SetDataColumn(() => entityInstance.PrecoMaxIcms18);
+            txtPrecoMaxICMS17.SetDataColumn(() => entityInstance.PrecoMaxIcms17);
+            txtPrecoMaxICMS12.SetDataColumn(() => entityInstance.PrecoMaxIcms12);
+            txtPrecoFabricaICMS19.SetDataColumn(() => entityInstance.PrecoFabricaIcms19);
+            txtPrecoFabricaICMS18.SetDataColumn(() => entityInstance.PrecoFabricaIcms18);
+            txtPrecoFabricaICMS17.SetDataColumn(() => entityInstance.PrecoFabricaIcms17);
+            txtPrecoFabricaICMS12.SetDataColumn(() => entityInstance.PrecoFabricaIcms12);
         }
 
         public new WMCadastroOperacao Master
