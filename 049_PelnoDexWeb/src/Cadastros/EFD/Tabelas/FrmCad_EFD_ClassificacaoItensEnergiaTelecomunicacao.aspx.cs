@@ -5,10 +5,14 @@ using PelnoDex.Web.Gui.Master.Pages;
 
 namespace PelnoDex.Web.Cadastros.EFD.Tabelas
 {
-    public partial class FrmCad_EFD_ClassificacaoItensEnergiaTelecomunicacao : System.Web.UI.Page
+    public partial class FrmCad_EFD_ClassificacaoItensEnergiaTelecomunicacao : WPCadastro
     {
-        protected void Page_Load(object sender, EventArgs e)
+        /// <summary>
+        /// The base class does the list screen's setup, so it must run before anything added here.
+        /// </summary>
+        protected override void Page_Load(object sender, EventArgs e)
         {
+            base.Page_Load(sender, e);
         }
 
         /// <summary>
