@@ -193,6 +193,12 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Produtos
             {
                 var entityList = this.GetEntityList();
 
+                if (deleteAll)
+                {
+                    // The stored rows go first, so the rows marked unloaded below are inserted in their place.
+                    em.Delete((IManagedEntity)this.EntityGridUnpersistent.EntityInstance, this.GetProperCriteria(fatherEntity));
+                }
+
                 foreach (var item in entityList.OfType<ProdutoEmbalagemPreferenciaVO>())
                 {
                     if (deleteAll)
