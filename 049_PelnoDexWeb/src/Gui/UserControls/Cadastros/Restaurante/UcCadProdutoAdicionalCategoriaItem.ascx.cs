@@ -92,7 +92,7 @@ namespace PelnoDex.Web.Gui.UserControls.Cadastros.Restaurante
                 existCriteria.Add(() => produtoAdicionalCategoriaItemExistente.Id != produtoAdicionalCategoriaItem.Id);
 
             int count = EntityUtils.Count<ProdutoAdicionalCategoriaItemVO>(produtoAdicionalCategoriaItemExistente, ExpressionList.New(() => produtoAdicionalCategoriaItemExistente.Id), existCriteria);
-            //linhas do grid ainda nao salvas tambem contam, menos a propria linha em edicao
+            //as linhas do grid tambem contam, mesmo as ainda nao salvas, menos a propria linha em edicao
             count += this.EntitySerializedCollection.Count(x => !x.IsDeleted && x.PrimaryKey != id && Veltatec.Serialization.Serializers.EntitySerializer.EntitySerializableObjectDeserialize<ProdutoAdicionalCategoriaItemVO>(x).ProdutoAdicional?.Id == produtoAdicional.Id);
             if (count > 0)
                 throw new Exception(string.Format("Este adicional [{0:0} - {1}] ja está sendo usado nesta categoria.", produtoAdicional.Id, produtoAdicional.DefaultText));
