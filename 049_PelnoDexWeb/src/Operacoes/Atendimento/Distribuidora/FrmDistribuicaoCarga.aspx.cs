@@ -110,10 +110,13 @@ namespace PelnoDex.Web.Operacoes.Atendimento.Distribuidora
                 ), DetachedCriteria.NewFromKeys(distribuicaoCarga, primaryKey));
 
                     // The checks run in this order, so the first failing rule is the one reported.
-                    // A finalised record is rejected before vehicle, driver and sales are looked
-                    // at.
+                    // A finalised or cancelled record is rejected before vehicle, driver and sales
+                    // are looked at.
                     if (distribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Finalizada)
                         throw new Exception("Esta distribuição de carga já está finalizada.");
+
+                    if (distribuicaoCarga.Estado == DistribuicaoCargaEstadoEnum.Cancelado)
+                        throw new Exception("Esta distribuição de carga está cancelada.");
 
                     if (distribuicaoCarga.Veiculo == null)
                         throw new Exception("Não é possível finalizar uma distribuição de carga sem veículo.");
