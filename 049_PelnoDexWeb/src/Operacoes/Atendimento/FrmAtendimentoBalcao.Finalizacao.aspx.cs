@@ -141,23 +141,23 @@ namespace PelnoDex.Web.Operacoes.Atendimento
         }
 
         /// <summary>
-        /// Only a cancelled item can be given a reason. The item is read from the sale item grid
-        /// and sent with the service-item justification type.
+        /// Only a cancelled item can be given a reason. The item is read from the service item
+        /// grid and sent with the service-item justification type.
         /// </summary>
         protected void menuJustificarServicoItem_Click(object sender, DirectEventArgs e)
         {
             try
             {
-                AtendimentoItemVO atendimentoItem = new AtendimentoItemVO ();
+                ServicoItemVO servicoItem = new ServicoItemVO ();
 
-                atendimentoItem = gridAtendimentoItens.GridPanel.GetSelectedEntity<AtendimentoItemVO>(AtendimentoItemEstadoExpressionList);
+                servicoItem = gridServicoItens.GridPanel.GetSelectedEntity<ServicoItemVO>(ServicoItemEstadoExpressionList);
 
-                if (atendimentoItem.Estado != AtendimentoItemEstadoEnum.Cancelado)
+                if (servicoItem.Estado != ServicoItemEstadoEnum.Cancelado)
                 {
                     throw new Exception("Apenas itens cancelados podem ser justificados.");
                 }
 
-                this.ucDesistenciaMotivo.ShowAtendimento(atendimentoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem);
+                this.ucDesistenciaMotivo.ShowAtendimento(servicoItem.PrimaryKey, TipoOperacaoDesistenciaMotivoEnum.JustificarServicoItem);
             }
             catch (Exception exc)
             {
