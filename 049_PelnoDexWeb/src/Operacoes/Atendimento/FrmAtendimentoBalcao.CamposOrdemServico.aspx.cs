@@ -343,6 +343,7 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                             throw new Exception("O campo " + ordemServicoCampo.DescricaoCampo1 + " é obrigatório.");
                         }
                     }
+                }
                     if (OsCampo2 != null)
                     {
                         String OscampoPreenchidoValue2 = GetOrdemServicoCampoValue(OsCampo2, ordemServicoCampo.TipoCampo2);
@@ -479,7 +480,6 @@ namespace PelnoDex.Web.Operacoes.Atendimento
                     }
 
 
-                }
             }
         }
 
