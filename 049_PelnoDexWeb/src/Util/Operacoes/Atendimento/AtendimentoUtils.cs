@@ -417,6 +417,7 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                     () => atVO.Tipo,
                     () => atVO.ValorFatura,
                     () => atVO.ValorPago,
+                    () => atVO.ValeControle,
                     () => atVO.ContaBancaria.Id),
 
                     DetachedCriteria.New(() => atVO.Atendimento.Id == atendimento.Id,
@@ -466,8 +467,9 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                 {
                     AtendimentoFaturamentoParcelaVO atendimentoFaturamentoParcelaVO = new AtendimentoFaturamentoParcelaVO();
 
-                    // Cash goes to the open register, and credit is consumed from the client
-                    // balance with the company's credit cost centre; neither needs installments.
+                    // Cash goes to the open register, credit is consumed from the client balance
+                    // with the company's credit cost centre, and a voucher from the balance of the
+                    // voucher it names; none needs installments.
                     if (atendimentoFaturamento.Tipo == FaturamentoTipoEnum.Dinheiro)
                     {
                         FinanceiroCentroCustoVO centroCusto = atendimentoFaturamento.FormaPagamento.CentroCusto;
@@ -497,6 +499,23 @@ namespace PelnoDex.Web.Util.Operacoes.Atendimento
                             Venda = venda,
                             Operacao = venda.Operacao,
                             Cliente = clienteVW
+                        });
+                    }
+                    else if (atendimentoFaturamento.Tipo == FaturamentoTipoEnum.Vale)
+                    {
+                        FinanceiroCentroCustoVO centroCusto = PreferenciaEmpresaAtendimentoBusiness.GetCentroCustoVendaVale(em, empresaVO);
+                        VendaBusiness.GerarFinanceiroVale(em, new AtendimentoFaturamentoArgs()
+                        {
+                            Empresa = empresaVO,
+                            Usuario = usuario,
+                            AtendimentoFaturamento = atendimentoFaturamento,
+                            CentroCusto = centroCusto,
+                            RegistradoraAbertura = regAberturaVO,
+                            TipoOrigem = tipoOperacaoProdutoEnum,
+                            Venda = venda,
+                            Operacao = venda.Operacao,
+                            Cliente = clienteVW,
+                            ValeControle = atendimentoFaturamento.ValeControle
                         });
                     }
                     else
