@@ -75,5 +75,30 @@ namespace PelnoDex.Web.Tests
             // its print page opened
             Assert.Contains("/Operacoes/Impressoes/Distribuidora/FrmDistribuicaoCargaImpressoes.aspx", navegador.Html);
         }
+
+        [Fact]
+        public void DistribuicaoCanceladaNaoEFinalizadaPelaLista()
+        {
+            // a cancelled distribution with driver, vehicle and one sale, finalised from the list
+            OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET FOREIGN_KEY_CHECKS = 0",
+                "INSERT INTO TbOpr_DistribuicaoCarga (cDistribuicaoCarga, cEmpresa, Estado, cVeiculo, cEntregador, Data) VALUES (90, 1, 2, 13, 12, '2026-01-05')",
+                "INSERT INTO TbOpr_DistribuicaoCargaItem (cDistribuicaoCargaItem, cEmpresa, cDistribuicaoCarga, cVenda) VALUES (90, 1, 90, 90)");
+            try
+            {
+                var navegador = PaginaCadastro.Entrar(site.Url);
+                var pagina = OperacoesPaginasTests.Consultar("SELECT cPage FROM TbSys_Page WHERE Url = '~/Operacoes/Atendimento/Distribuidora/FrmDistribuicaoCarga.aspx'").Single();
+                string lista = OperacoesPaginasTests.Endereco("~/Operacoes/Atendimento/Distribuidora/FrmDistribuicaoCarga.aspx", pagina[0]);
+                navegador.Abrir(lista);
+                var campos = PaginaCadastro.Campos(navegador);
+                campos[PaginaCadastro.Controle(navegador, "rowSelectionModelGridPanel_gridPanelConsultaControl")] = "90";
+                navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "menuFinalizarDistribuicao"), campos);
+                Assert.Contains("Esta distribuição de carga está cancelada.", navegador.Scripts);
+                Assert.Equal(new[] { "2|2026-01-05 00:00:00" }, ConferenciaPaginasTests.Consultar("SELECT Estado, DATE_FORMAT(Data, '%Y-%m-%d %T') FROM TbOpr_DistribuicaoCarga WHERE cDistribuicaoCarga = 90"));
+            }
+            finally
+            {
+                OperacoesPaginasTests.Executar("DELETE FROM TbOpr_DistribuicaoCargaItem WHERE cDistribuicaoCargaItem = 90", "DELETE FROM TbOpr_DistribuicaoCarga WHERE cDistribuicaoCarga = 90");
+            }
+        }
     }
 }
