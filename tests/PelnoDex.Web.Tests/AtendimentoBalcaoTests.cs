@@ -202,5 +202,27 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(new[] { "1" }, fixture.Consultar($"SELECT Estado FROM TbOpr_Atendimento WHERE cAtendimento = {atendimento.Id}"));
             Assert.Equal(estoque, Estoque());
         }
+
+        [Fact]
+        public void PreVendaPagaComValeBaixaOSaldoDoVale()
+        {
+            // a voucher of 50,00 for the customer; the service of 25,00 paid with the voucher, its pre-sale billing finished
+            fixture.Preferencias(new Dictionary<string, string> { ["CentroCustoVendaVale"] = "11" });
+            fixture.Executar("INSERT IGNORE INTO TbOpr_FinanceiroValeCredito (cValeCredito, cEmpresa, Data, Hora, cPessoaOrigem, cPessoaDestino, ValorVale, IdControle) VALUES (90, 1, CURDATE(), CURTIME(), 1, 2, 50, 'VALE90')");
+            var atendimento = AtendimentoBusiness.IniciarAtendimento(Empresa, Usuario, ComId(new VendedorVO(), 6), true, AtendimentoTipoEnum.Atendimento);
+            Adicionar(atendimento, 2m);
+            fixture.Executar($"INSERT INTO TbOpr_AtendimentoFaturamento (cAtendimentoFaturamento, cAtendimento, cEmpresa, cFormaPagamento, Tipo, QtdParcelas, ValorFatura, ValorPago, IsConfirmado, ValeControle) " +
+                $"VALUES (900, {atendimento.Id}, 1, 1, 7, 1, 25, 25, 1, 'VALE90')", $"UPDATE TbOpr_Atendimento SET Estado = 3 WHERE cAtendimento = {atendimento.Id}");
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                PelnoDex.Web.Util.Operacoes.Atendimento.AtendimentoUtils.FinalizarFaturamentoPreVenda(em, atendimento, Usuario);
+                em.CommitTransaction();
+            }
+
+            Assert.Equal(new[] { "25.00" }, fixture.Consultar("SELECT Debito FROM TbOpr_FinanceiroCreditoMovimentacao WHERE cValeCredito = 90"));
+            Assert.Equal(new[] { "True" }, fixture.Consultar($"SELECT IsGerado FROM TbOpr_AtendimentoFaturamento WHERE cAtendimento = {atendimento.Id}"));
+        }
     }
 }
