@@ -93,6 +93,9 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Propria
             tributacaoArgs.ImpostoCofinsPercentual = txtProdutoCofinsPercentual.GetDecimalValue();
             tributacaoArgs.ImpostoFcpPercentual = txtProdutoFcpPercentual.GetDecimalValue();
             tributacaoArgs.ImpostoFcpStPercentual = txtProdutoFcpStPercentual.GetDecimalValue();
+            // A base kept as typed is the one the ST value is taken from.
+            if (!calcularBase)
+                tributacaoArgs.ImpostoBaseCalculoIcmsSt = txtProdutoBaseCalculoIcmsSt.GetDecimalValue();
 
             ProdutoConsultaVW produtoConsulta = new ProdutoConsultaVW();
             // Loads only the two tax-rule flags needed from the selected product.
