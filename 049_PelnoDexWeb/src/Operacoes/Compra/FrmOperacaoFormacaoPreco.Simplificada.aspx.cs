@@ -72,7 +72,7 @@ namespace PelnoDex.Web.Operacoes.Compra
                 // not passed, so editing it on screen has no effect on the result.
                 if (!regraTributaria.IsUsarIcmsStNotaEntrada)
                 {
-                    tributacaoArgs.ImpostoIcmsStPercentual = this.txtIcmsStValorSimplificadaNovo.GetDecimalValue();
+                    tributacaoArgs.ImpostoIcmsStValor = this.txtIcmsStValorSimplificadaNovo.GetDecimalValue();
                 }
 
                 tributacaoArgs.ImpostoIpiPercentual = this.txtIpiPercentualSimplificadaNovo.GetDecimalValue();
