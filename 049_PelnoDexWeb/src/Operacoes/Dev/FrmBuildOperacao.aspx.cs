@@ -501,7 +501,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 var usuario = PageUtils.GetUsuarioLogado(this.Page);
 
-                var dataPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), (TimeSpan?)(TimeSpan)txtHoraPrevisao.Value);
+                var dataPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), txtHoraPrevisao.GetTime());
                 var empresa = PageUtils.GetEmpresaLogada(this.Page);
 
                 SolicitacaoMudancaBusiness.SaveHistorico(empresa, solicitacaoMudanca, usuario, estado, this.txtObservacao.Text, dataPrevisao);

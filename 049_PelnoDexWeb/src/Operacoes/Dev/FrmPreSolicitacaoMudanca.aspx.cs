@@ -348,7 +348,7 @@ namespace PelnoDex.Web.Operacoes.Dev
 
                 // Joins the date box and the time box into one forecast value. When it has no
                 // value, the forecast stored on the request is left as it was.
-                var dataPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), new TimeSpan?((TimeSpan)txtHoraPrevisao.Value));
+                var dataPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), txtHoraPrevisao.GetTime());
                 var empresa = PageUtils.GetEmpresaLogada(Page);
                 // The history is written before the request itself. If this call throws, the state
                 // on the request is left unchanged.

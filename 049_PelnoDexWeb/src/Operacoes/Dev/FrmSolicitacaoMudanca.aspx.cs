@@ -392,7 +392,7 @@ namespace PelnoDex.Web.Operacoes.Dev {
                     return;
                 }
 
-                var dataHoraPrevisao = DateTimeUtils.CreateDateTime(this.txtDataPrevisao.GetDateTime(), (TimeSpan?)this.txtHoraPrevisao.Value);
+                var dataHoraPrevisao = DateTimeUtils.CreateDateTime(this.txtDataPrevisao.GetDateTime(), this.txtHoraPrevisao.GetTime());
 
                 EmpresaVO empresaLogada = PageUtils.GetEmpresaLogada(this.Page);
                 SolicitacaoMudancaBusiness.SaveHistorico(empresaLogada, solicitacaoMudanca, usuario, estado, this.txtObservacao.Text, dataHoraPrevisao);

@@ -437,7 +437,7 @@ namespace PelnoDex.Web.Operacoes.Dev
                 var estado = FormaterUtils.FormatString(hiddenEstado.Value).ToEnum<SolicitacaoMudancaEstadoEnum>();
                 var mensagem = FormaterUtils.FormatString(hiddenMensagem.Value);
                 var usuario = PageUtils.GetUsuarioLogado(this.Page);
-                var dataHoraPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), (TimeSpan)txtHoraPrevisao.Value);
+                var dataHoraPrevisao = DateTimeUtils.CreateDateTime(txtDataPrevisao.GetDateTime(), txtHoraPrevisao.GetTime());
                 var empresa = PageUtils.GetEmpresaLogada(this.Page);
 
                 SolicitacaoMudancaBusiness.SaveHistorico(empresa, solicitacaoMudanca, usuario, estado, txtObservacao.Text, dataHoraPrevisao);
