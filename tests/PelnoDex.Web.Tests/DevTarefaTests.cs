@@ -66,6 +66,23 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void HistoricoDaPreSolicitacaoMostraSuaPrevisao()
+        {
+            // Pre-request 4401 with one history entry made on 02/03/2026 09:30, its forecast for 15/04/2026 14:00.
+            OperacoesPaginasTests.Executar("SET SESSION sql_mode = ''", "SET SESSION foreign_key_checks = 0",
+                "INSERT IGNORE INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (4401, 1, 1, 'PRE-SOLICITACAO', '2026-03-02', '09:30:00')",
+                "INSERT IGNORE INTO TbDev_PreSolicitacaoMudanca (cPreSolicitacaoMudanca, cOperacao, cProjeto, Estado, Observacao) VALUES (4401, 4401, 41, 0, 'TELA DE BOLETOS')",
+                "INSERT IGNORE INTO TbDev_PreSolicitacaoMudancaHistorico (cPreSolicitacaoMudancaHistorico, cPreSolicitacaoMudanca, EstadoAnterior, EstadoNovo, cOperacao, Data, Hora, DataHora, DataPrevisao, HoraPrevisao) " +
+                "VALUES (4401, 4401, 0, 1, 4401, '2026-03-02', '09:30:00', '2026-03-02 09:30:00', '2026-04-15', '14:00:00')");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+
+            navegador.Abrir("/Operacoes/Dev/FrmPreSolicitacaoMudancaOperacao.aspx?PrimaryKey=" + WebUtility.UrlEncode(Veltatec.Base.Utils.EncryptUtils.Encrypt("4401")));
+
+            // The history grid's row: Data, then Previsão.
+            Assert.Contains("3:'02/03/2026 - 09:30',4:'15/04/2026'", navegador.Html);
+        }
+
+        [Fact]
         public void TarefaSemPrazoERecusada()
         {
             var navegador = Incluir("");

@@ -550,12 +550,12 @@ namespace PelnoDex.Web.Operacoes.Dev
                 Renderer = new PelnoDex.Web.UI.Rendering.DateTimeRenderer()
             });
 
-            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => preSolicitacaoMudancaHistorico.DataHora, new ColumnMetaData()
+            ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => preSolicitacaoMudancaHistorico.DataPrevisao, new ColumnMetaData()
             {
                 Sortable = false,
                 Header = "Previsão",
                 Width = 20,
-                Renderer = new PelnoDex.Web.UI.Rendering.DateTimeRenderer()
+                Renderer = new PelnoDex.Web.UI.Rendering.DateRenderer()
             });
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig, () => preSolicitacaoMudancaHistorico.Observacao, new ColumnMetaData()
