@@ -554,13 +554,13 @@ namespace PelnoDex.Web.Operacoes.Dev
                 }, null);
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig,
-                () => entityInstance.DataHora,
+                () => entityInstance.DataPrevisao,
                 new ColumnMetaData
                 {
                     Sortable = false,
                     Header = "Previsão",
                     Width = 20,
-                    Renderer = new DateTimeRenderer()
+                    Renderer = new DateRenderer()
                 }, null);
 
             ControlUtils.AddColumn(args.GridPanel.SearchConfig,
