@@ -167,6 +167,18 @@ namespace PelnoDex.Web.Tests
             Assert.True(falhas.Count == 0, string.Join("\n", falhas));
         }
 
+        [Fact]
+        public void EmitenteDaGuiaGnreBuscaNoCadastroDePessoas()
+        {
+            var navegador = Entrar(site);
+            const string PAGINA = "/Operacoes/NotaFiscal/Gnre/FrmGnreGuiaOperacao.aspx";
+            navegador.Abrir(PAGINA);
+
+            navegador.Disparar(PAGINA, Nome(navegador, "txtPessoa"), "TriggerClick", new Dictionary<string, string>());
+
+            Assert.Contains("Cadastros/Pessoa/FrmCad_Pessoa.aspx", navegador.Html);
+        }
+
         private static string Erro(string html)
         {
             var erro = System.Text.RegularExpressions.Regex.Match(html, @"<title>(.*?)</title>|Description: (.*?)<", System.Text.RegularExpressions.RegexOptions.Singleline);

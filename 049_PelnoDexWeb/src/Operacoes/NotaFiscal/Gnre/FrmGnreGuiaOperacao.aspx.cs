@@ -148,7 +148,7 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Gnre
             var pessoa = new PessoaVO();
             txtPessoa.SetDataColumn(() => pessoa);
             txtPessoa.DefaultTextControl = txtPessoaDescricao;
-            txtPessoa.ConsultaUrl = "~/Consultas/NotaFiscal/FrmConsulta_FrmNotaFiscalModelo.aspx";
+            txtPessoa.ConsultaUrl = "~/Cadastros/Pessoa/FrmCad_Pessoa.aspx";
             txtPessoa.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
             txtPessoa.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
 
