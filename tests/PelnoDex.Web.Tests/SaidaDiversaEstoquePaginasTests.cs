@@ -98,5 +98,28 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Não é possível concluir uma saída sem Itens.", Regex.Unescape(navegador.Html));
             Assert.Equal(10m, OperacoesPaginasTests.Consultar("SELECT EstoqueAtual FROM TbCad_ProdutoEstoque WHERE cProdutoEmbalagem = 97 AND cEmpresa = 1")[0][0]);
         }
+
+        [Fact]
+        public void NotaDeSaidasSemDestinatarioPassaAoModelo()
+        {
+            // two concluded exits of the type 97, the first to the person 97, the second to no one
+            OperacoesPaginasTests.Executar("SET SESSION foreign_key_checks = 0",
+                "INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (97, 'JOAO DESTINATARIO', '52998224725', 'F')",
+                "INSERT IGNORE INTO TbCad_EFD_CFOP (cCfop, Descricao, IsEntrada) VALUES (5949, 'OUTRA SAIDA', 0)",
+                "DELETE FROM TbOpr_SaidaDiversaEstoque WHERE cSaidaDiversaEstoque IN (9701, 9702)",
+                "INSERT INTO TbOpr_SaidaDiversaEstoque (cSaidaDiversaEstoque, cEmpresa, cTipoSaidaDiversaEstoque, cOperacao, Estado, cPessoa, DataConfirmacao) VALUES (9701, 1, 97, 9701, 2, 97, CURDATE()), (9702, 1, 97, 9702, 2, NULL, CURDATE())");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            string lista = OperacoesPaginasTests.Endereco(URL, OperacoesPaginasTests.Consultar("SELECT cPage FROM TbSys_Page WHERE Url = '" + URL + "'")[0][0]);
+            navegador.Abrir(lista);
+            SemFalha(navegador);
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "rowSelectionModelGridPanel_gridPanelConsultaControl")] = "9701|1|,9702|1|";
+            campos[PaginaCadastro.Controle(navegador, "txtCfop")] = "5949";
+            navegador.Clicar(lista, PaginaCadastro.Controle(navegador, "btnConfirmarWindow"), campos);
+
+            // the exit without one passes the same-destinatário check (the invoice model is the next step)
+            Assert.DoesNotContain("Object reference", Regex.Unescape(navegador.Html));
+            Assert.DoesNotContain("Apenas Saidas de Estoque com o mesmo destinatário", Regex.Unescape(navegador.Html));
+        }
     }
 }

@@ -409,7 +409,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     // Saidas without a Pessoa are allowed only if at least one selected saida has
                     // one. The user is only warned about them here. In GerarNFe_Click a saida
-                    // without a Pessoa fails the same-destinatário check.
+                    // without a Pessoa is given the destinatário of the others.
                     bool SaidaSemDestinatario = saidaDiversaEstoqueList.Any(x => x.Pessoa == null);
 
                     List<SaidaDiversaEstoqueVO> pessoas = saidaDiversaEstoqueList.Where(x => x.Pessoa != null).ToList();
@@ -559,10 +559,9 @@ namespace PelnoDex.Web.Operacoes.Estoque
 
                     // Repeats the checks from menuGerarNFe_Click inside the transaction, with a
                     // fresh read of each selected row, because their state can change between the
-                    // confirmation prompt and this call. Here every saida must have the same
-                    // Pessoa. The Pessoa.Id comparison is evaluated before the null test, so the
-                    // order of the two conditions matters.
-                    if (saidaDiversaEstoqueList.Any(x => x.Pessoa.Id != saidaDiversaEstoqueList.First().Pessoa.Id || x.Pessoa == null))
+                    // confirmation prompt and this call. Here every saida that has a Pessoa must
+                    // have the same one; those without one are given it below.
+                    if (saidaDiversaEstoqueList.Any(x => x.Pessoa != null && x.Pessoa.Id != saidaDiversaEstoqueList.First(y => y.Pessoa != null).Pessoa.Id))
                     {
                         throw new Exception("Apenas Saidas de Estoque com o mesmo destinatário podem gerar Nota Fiscal Própria!");
                     }
@@ -592,7 +591,7 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         return;
                     }
 
-                    PessoaVO pessoa = saidaDiversaEstoqueList.First().Pessoa;
+                    PessoaVO pessoa = saidaDiversaEstoqueList.Select(x => x.Pessoa).FirstOrDefault(x => x != null);
                     if (pessoa == null)
                     {
                         ControlUtils.ShowNotificationError("É necessário selecionar um destinatário.");
@@ -616,11 +615,13 @@ namespace PelnoDex.Web.Operacoes.Estoque
                         // Moving a saida to EmitidaNFe blocks editing it, and from then on
                         // cancelling it goes through the invoice cancellation path.
                         saidaDiversaEstoque.Estado = SaidaDiversaEstoqueEstadoEnum.EmitidaNFe;
+                        saidaDiversaEstoque.Pessoa = saidaDiversaEstoque.Pessoa ?? pessoa;
                         saidaDiversaEstoque.NotaFiscalPropria = notaFiscal;
                         saidaDiversaEstoque.UsuarioNotaFiscalPropria = usuario;
                         saidaDiversaEstoque.DataNotaFiscalPropria = DateTime.Now;
 
                         em.Save(saidaDiversaEstoque, ExpressionList.New(() => saidaDiversaEstoque.Estado,
+                                                                        () => saidaDiversaEstoque.Pessoa,
                                                                         () => saidaDiversaEstoque.NotaFiscalPropria,
                                                                         () => saidaDiversaEstoque.UsuarioNotaFiscalPropria,
                                                                         () => saidaDiversaEstoque.DataNotaFiscalPropria));
