@@ -42,13 +42,11 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
 
             #region Conta Bancária
 
-            FinanceiroContaBancariaVO banco = new FinanceiroContaBancariaVO();
+            FinanceiroBancoVO banco = new FinanceiroBancoVO();
 
             txtBanco.SetDataColumn(() => banco, null);
             txtBanco.DefaultTextControl = txtBancoDescricao;
-            txtBanco.ConsultaUrl = "~/Cadastros/Financeiro/FrmCad_FinanceiroContaBancaria.aspx";
-            // Only active bank accounts are offered in the search.
-            txtBanco.AddPreFilter(() => banco.Ativo, true, false);
+            txtBanco.ConsultaUrl = "~/Cadastros/Financeiro/FrmCad_FinanceiroBanco.aspx";
 
             txtBanco.DirectEvents.TriggerClick.Event += UserControlsExtension.TriggerFieldConsultaClick_Event;
             txtBanco.DirectEvents.SpecialKey.Event += UserControlsExtension.TriggerFieldConsultaSpecialKey_Event;
@@ -140,10 +138,10 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContasReceber.Cheque
             chequeParcela.Fone = txtFone.Text;
             chequeParcela.Agencia = txtAgencia.Text;
             chequeParcela.NumeroConta = txtNumeroConta.Text;
+            chequeParcela.Banco = txtBanco.GetEntity<FinanceiroBancoVO>();
 
-            // Only these six columns are saved, so the bank account shown in txtBanco is never
-            // written by this page even though it can be enabled for editing.
-            em.Save(chequeParcela, () => chequeParcela.NumeroCheque,
+            em.Save(chequeParcela, () => chequeParcela.Banco,
+                           () => chequeParcela.NumeroCheque,
                            () => chequeParcela.Emitente,
                            () => chequeParcela.CpfCnpjEmitente,
                            () => chequeParcela.Fone,
