@@ -187,6 +187,26 @@ namespace PelnoDex.PDV.Web.Tests
             Assert.Contains("Proposta '63' inválida no Sistema Gestor.", erro);
         }
 
+        [Fact]
+        public void CancelarOrdemServico_ADeniedInvoiceKeepsItsState()
+        {
+            // A service order of the Safe, closed today, whose invoice the SEFAZ denied (state 11).
+            OperadorComCaixa();
+            site.Execute("INSERT INTO OS (Codigo, Responsavel, CaixaOrigem, Cliente, DataF, Total, Fechada, Situacao) VALUES (45, 7, 3, 5, CURDATE(), 30, 1, 'F')",
+                "INSERT INTO NotasFiscaisPropria (Cod, Modelo, Serie, NumeroNF, EntradaSaida, OS, Estado) VALUES (46, '65', 1, 124, 'S', 45, 11)");
+            var venda = Venda(64, 45);
+            venda.Registradora = new FinanceiroRegistradoraVO { Id = 3 };
+            venda.Modelo = "65";
+            venda.Serie = "1";
+            venda.NumeroNf = 124;
+
+            var (erro, _) = Call("CancelarOrdemServico", venda);
+
+            Assert.True(string.IsNullOrEmpty(erro), erro);
+            Assert.Equal("C", site.Value("SELECT Situacao FROM OS WHERE Codigo = 45"));
+            Assert.Equal("11", Convert.ToString(site.Value("SELECT GROUP_CONCAT(Estado) FROM NotasFiscaisPropria WHERE Modelo = '65' AND NumeroNF = 124")));
+        }
+
         /// <summary>A non-fiscal entry of the till (register 3) by operator 7, and its cash payment of the given value.</summary>
         private static (EcfLancamentoNaoFiscalVO Lancamento, OperacaoPagamentoDinheiroVO Dinheiro) LancamentoEmDinheiro(double id, int coo, decimal valor)
         {

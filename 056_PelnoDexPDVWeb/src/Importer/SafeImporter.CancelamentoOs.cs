@@ -32,9 +32,9 @@ namespace PelnoDex.PDV.Web.Importer
         /// Cancels a service order in the back office and deals with its electronic invoice. There
         /// are two paths. If the point-of-sale invoice carries a cancellation protocol, the
         /// back-office invoice is marked cancelled with that protocol and XML. Otherwise the
-        /// back-office invoice is either voided, confirmed as cancelled, or causes a throw. Payment
-        /// and credit rows linked to the order are deleted last, so a throw above leaves them in
-        /// place.
+        /// back-office invoice is either voided, confirmed as cancelled, left as it is when denied,
+        /// or causes a throw. Payment and credit rows linked to the order are deleted last, so a
+        /// throw above leaves them in place.
         /// </summary>
         private void CancelarOs(IEntityManager em, PdvOsVO osSafe, VendaVO vendaPdv, NfeVO nfePdv, double? aberturaId, string motivo)
         {
@@ -118,9 +118,9 @@ namespace PelnoDex.PDV.Web.Importer
                     ChecarSePodeCancelarNotaFiscalPropria(notaFiscalPropriaSafe);
 
                     var estado = GetEstadoNFe(notaFiscalPropriaSafe.Estado);
-                    // These states get voided. Denegada is listed here, so the later IsNotIn check
-                    // never sees it.
-                    if (estado.In(NFeEstado.NaoEmitida, NFeEstado.Gerado, NFeEstado.Gerado, NFeEstado.Enviada, NFeEstado.Denegada))
+                    // These states get voided. A denied invoice keeps its state: the IsNotIn check
+                    // below lets it through.
+                    if (estado.In(NFeEstado.NaoEmitida, NFeEstado.Gerado, NFeEstado.Gerado, NFeEstado.Enviada))
                     {
                         notaFiscalPropriaSafe.Estado = (int)NFeEstado.Inutilizada;
                         notaFiscalPropriaSafe.NFeInutilizada = true;
