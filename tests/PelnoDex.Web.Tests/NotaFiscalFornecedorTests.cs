@@ -1,6 +1,7 @@
 using System;
 using PelnoDex.Business.Exceptions;
 using PelnoDex.Business.Operacoes.NotaFiscal;
+using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.EFD.Tabelas;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
@@ -9,6 +10,7 @@ using PelnoDex.Domain.Entities.Cadastro.Tabelas;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal;
 using PelnoDex.Domain.Entities.Operacao.NotaFiscal.Fornecedor;
 using PelnoDex.Domain.Enums.NotaFiscal;
+using Veltatec.Data;
 using Veltatec.Data.Framework.Criteria;
 using Veltatec.Data.Utils;
 using Veltatec.Domain.Contracts.Contracts;
@@ -210,6 +212,25 @@ namespace PelnoDex.Web.Tests
             NotaFiscalFornecedorBusiness.ImportarNotaFiscal(empresa, usuario, xml, fixture.Pasta, new NotaFiscalFornecedorImportarArgs(), false, false);
             Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT COUNT(*) FROM TbOpr_NotaFiscalFornecedorItemNaoCadastrado i JOIN TbOpr_NotaFiscalFornecedor n " +
                 "ON n.Numero = i.Numero AND n.cPessoa = i.cPessoa AND n.Serie = i.Serie WHERE n.Numero = 4321 AND n.Estado = 0")));
+        }
+
+        [Fact]
+        public void CancellingDropsTheItemsOfCancelledReturnsOnlyAndKeepsTheConfirmedOnes()
+        {
+            // Invoice 1260 of supplier 2 returned twice, one return confirmed and one cancelled, an item each
+            fixture.Executar(
+                "INSERT INTO TbOpr_NotaFiscalFornecedorDevolucao (cOperacao, cEmpresa, cPessoa, cNotaFiscalModelo, Serie, Numero, Estado) VALUES " +
+                "(12601, 1, 2, '01', '1', 1260, 1), (12602, 1, 2, '01', '1', 1260, 10)",
+                "INSERT INTO TbOpr_NotaFiscalFornecedorDevolucaoItem (cDevolucaoItem, cOperacao, cEmpresa, Quantidade) VALUES (12601, 12601, 1, 1), (12602, 12602, 1, 1)");
+            var nota = new NotaFiscalFornecedorVO { Empresa = Entidade<EmpresaVO>(1d), Pessoa = Entidade<PessoaVO>(2d), Modelo = Entidade<NotaFiscalModeloVO>("01"), Serie = "1", Numero = 1260 };
+
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                em.BeginTransaction();
+                Assert.Equal(1, NotaFiscalFornecedorBusiness.DeletarItensDeTodasDevolucoesCanceladas(em, nota));
+                em.CommitTransaction();
+            }
+            Assert.Equal("12601", Convert.ToString(fixture.Valor("SELECT GROUP_CONCAT(cOperacao) FROM TbOpr_NotaFiscalFornecedorDevolucaoItem WHERE cOperacao IN (12601, 12602)")));
         }
 
         [Fact]

@@ -300,7 +300,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 				@cNotaFiscalModelo = notaFiscalFornecedor.Modelo.Id,
 				@Serie = notaFiscalFornecedor.Serie,
 				@Numero = notaFiscalFornecedor.Numero,
-				@Estado = DevolucaoEstadoEnum.Confirmado,
+				@Estado = DevolucaoEstadoEnum.Cancelado,
 			};
 			// Execute runs the statement on em.Connection inside em.Transaction. The entity
 			// manager must already hold an open connection, and that transaction must belong to
