@@ -478,7 +478,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
 			else if (NFeStatusHelper.IsDenegada(inutilizarNFeResult.cStat))
 			{
 				notaFiscalPropria.Estado = NotaFiscalPropriaEstado.Denegada;
-				notaFiscalPropria.NumeroProtocolo = inutilizarNFeResult.nProtEventoNFeCancelamento;
+				notaFiscalPropria.NumeroProtocolo = inutilizarNFeResult.nProt;
 				notaFiscalPropria.Motivo += inutilizarNFeResult.Mensagem;
 
 				em.Save(notaFiscalPropria,

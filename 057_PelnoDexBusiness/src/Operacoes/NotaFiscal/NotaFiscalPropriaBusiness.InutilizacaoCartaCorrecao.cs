@@ -127,7 +127,7 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 else if (NFeStatusHelper.IsDenegada(cStat))
                 {
                     notaFiscalPropriaInutilizada.Estado = NotaFiscalPropriaEstado.Denegada;
-                    notaFiscalPropriaInutilizada.NumeroProtocolo = retorno.nProtEventoNFeCancelamento;
+                    notaFiscalPropriaInutilizada.NumeroProtocolo = retorno.nProt;
                     notaFiscalPropriaInutilizada.Motivo += retorno.Mensagem;
                     em.Save(notaFiscalPropriaInutilizada, () => notaFiscalPropriaInutilizada.Estado, () => notaFiscalPropriaInutilizada.Motivo, () => notaFiscalPropriaInutilizada.NumeroProtocolo);
                 }
