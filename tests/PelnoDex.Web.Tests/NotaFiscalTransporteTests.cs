@@ -65,6 +65,8 @@ namespace PelnoDex.Web.Tests
                 "INSERT INTO TbOpr_TransporteProduto (cTransporteProduto, Descricao, cProdutoUnidade, ValorUnitario, cCfop) VALUES (1, 'FRETE', 1, 0, 1353)");
 
             var nota = NotaFiscalTransporteBusiness.IniciarNotaTransporte(Inicio());
+            // Stored as a kept record, though it names no redispatch party
+            Assert.Equal(1L, Convert.ToInt64(fixture.Valor("SELECT Persisted FROM TbOpr_NotaFiscalTransporte WHERE Numero = 777 AND cNotaFiscalModelo = '57'")));
 
             // The freight item as the page's product window saves it: 1 x 250.00, ICMS 12%
             EntityUtils.SaveSingleOperation(new NotaFiscalTransporteProdutoItemVO

@@ -203,8 +203,8 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaFiscalTransporte.ConsignatarioRgIe = notaFiscalTransporte.ConsignatarioPessoa.RgIe;
             }
 
-            // A redispatch party is optional. Only when one is given does this block also set
-            // Persisted and the EMO state; otherwise both keep their defaults.
+            // A redispatch party is optional. When it is absent, all redispatch fields stay at
+            // their defaults.
             if (args.Redespacho != null)
             {
                 notaFiscalTransporte.RedespachoPessoa = args.Redespacho;
@@ -212,9 +212,9 @@ namespace PelnoDex.Business.Operacoes.NotaFiscal
                 notaFiscalTransporte.RedespachoNomeRazao = notaFiscalTransporte.RedespachoPessoa.NomeRazao;
                 notaFiscalTransporte.RedespachoCpfCnpj = notaFiscalTransporte.RedespachoPessoa.CpfCnpj;
                 notaFiscalTransporte.RedespachoRgIe = notaFiscalTransporte.RedespachoPessoa.RgIe;
-                notaFiscalTransporte.Persisted = true;
-                notaFiscalTransporte.Estado = NotaFiscalTransporteEstado.Incompleta;
             }
+            notaFiscalTransporte.Persisted = true;
+            notaFiscalTransporte.Estado = NotaFiscalTransporteEstado.Incompleta;
 
             // The operation is saved before the note, which references it.
             em.Save(notaFiscalTransporte.Operacao);
