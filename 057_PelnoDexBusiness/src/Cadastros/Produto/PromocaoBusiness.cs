@@ -512,18 +512,20 @@ namespace PelnoDex.Business.Cadastros.Produto
         /// </summary>
         public static int GetProdutosCount(PromocaoVO promocao)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), (DbConnectionInfo)null);
-            PromocaoItemVO promocaoItem = new PromocaoItemVO();
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), (DbConnectionInfo)null))
+            {
+                PromocaoItemVO promocaoItem = new PromocaoItemVO();
 
-            DBSelectQuery query = DBQuery.Select()
-                .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => promocaoItem.Id)))
-                .From(promocaoItem)
-                .WhereField(promocaoItem.TableAttribute.Name, () => promocaoItem.Promocao.Id, Compare.Equal, DBConst.Int32(promocao.Id))
-                .AndWhere(promocaoItem.TableAttribute.Name, () => promocaoItem.Estado, Compare.Equal, DBConst.Int32(PromocaoItemEstadoEnum.Aguardando));
+                DBSelectQuery query = DBQuery.Select()
+                    .Field(DBAggregate.Aggregate(AggregateFunction.Count, DBField.Field(() => promocaoItem.Id)))
+                    .From(promocaoItem)
+                    .WhereField(promocaoItem.TableAttribute.Name, () => promocaoItem.Promocao.Id, Compare.Equal, DBConst.Int32(promocao.Id))
+                    .AndWhere(promocaoItem.TableAttribute.Name, () => promocaoItem.Estado, Compare.Equal, DBConst.Int32(PromocaoItemEstadoEnum.Aguardando));
 
-            string sql = query.ToSQLString((em).DatabaseSqlBuilder(), false);
+                string sql = query.ToSQLString((em).DatabaseSqlBuilder(), false);
 
-            return DataUtils.ExecuteScalar<int>(em, sql);
+                return DataUtils.ExecuteScalar<int>(em, sql);
+            }
         }
 
         public static PromocaoFormaPagamentoVO HasFormaPagamentoNessaPromocao(IEntityManager em, FinanceiroFormaPagamentoVO formaPagamento,
