@@ -222,21 +222,22 @@ namespace PelnoDex.Business.Operacoes.Atendimento.Entrega
         /// </summary>
         public static Int32 CountEntregaItens(EntregaVO entrega)
         {
-            IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity));
+            using (IEntityManager em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity)))
+            {
+                var entregaItem = new EntregaItemVO();
 
-            var entregaItem = new EntregaItemVO();
+                DBSelectQuery dbSelect = DBQuery.Select()
+                                                .Field(DBFunction.Coalesce(DBAggregate.Count(DBField.Field(() => entregaItem.Id)), DBConst.Decimal(0M)))
+                                                .From(entregaItem)
+                                                .WhereField(entregaItem.TableAttribute.Name, () => entregaItem.Entrega.Id, Compare.Equal, DBConst.Int32(entrega.Id))
+                                                .AndWhere(entregaItem.TableAttribute.Name, () => entregaItem.Estado, Compare.Equal, DBConst.Int32(EntregaItemEstadoEnum.Pendente));
 
-            DBSelectQuery dbSelect = DBQuery.Select()
-                                            .Field(DBFunction.Coalesce(DBAggregate.Count(DBField.Field(() => entregaItem.Id)), DBConst.Decimal(0M)))
-                                            .From(entregaItem)
-                                            .WhereField(entregaItem.TableAttribute.Name, () => entregaItem.Entrega.Id, Compare.Equal, DBConst.Int32(entrega.Id))
-                                            .AndWhere(entregaItem.TableAttribute.Name, () => entregaItem.Estado, Compare.Equal, DBConst.Int32(EntregaItemEstadoEnum.Pendente));
+                var sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder(), false);
 
-            var sql = dbSelect.ToSQLString(em.DatabaseSqlBuilder(), false);
+                var count = DataUtils.ExecuteScalar<Decimal>(em, sql);
 
-            var count = DataUtils.ExecuteScalar<Decimal>(em, sql);
-
-            return count.ToInteger();
+                return count.ToInteger();
+            }
         }
 
         /// <summary>
