@@ -388,8 +388,10 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetSaldoAbertura(RegistradoraAberturaVO abertura, FaturamentoTipoEnum? tipo = null)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            return GetSaldoAbertura(em, abertura, tipo);
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                return GetSaldoAbertura(em, abertura, tipo);
+            }
         }
         
         public static decimal GetSaldoAbertura(IEntityManager em, RegistradoraAberturaVO abertura, FaturamentoTipoEnum? tipo = null)
@@ -428,26 +430,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetSaldoAberturaDinheiro(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull,
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => movimentacao.Saldo, movimentacao.TableAttribute.Name)),
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name,
-                    DBField.Field(() => abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(() => movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals,
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(() => movimentacao.Tipo),
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Dinheiro));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull,
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(() => movimentacao.Saldo, movimentacao.TableAttribute.Name)),
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name,
+                        DBField.Field(() => abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(() => movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals,
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(() => movimentacao.Tipo),
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Dinheiro));
 
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
 
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
         
         /// <summary>
@@ -458,26 +462,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorCartao(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cartao));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cartao));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
 
         /// <summary>
@@ -485,26 +491,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorDuplicata(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Duplicata));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Duplicata));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
 
         /// <summary>
@@ -512,26 +520,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorCheque(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cheque));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Cheque));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
         
         /// <summary>
@@ -539,26 +549,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorBoleto(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Boleto));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Boleto));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
         
         /// <summary>
@@ -566,26 +578,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorCredito(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Credito));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Credito));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
 
         /// <summary>
@@ -593,26 +607,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorVale(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Vale));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Vale));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
         
         /// <summary>
@@ -620,26 +636,28 @@ namespace PelnoDex.Business.Operacoes.Financeiro.Registradora
         /// </summary>
         public static decimal GetValorPix(RegistradoraAberturaVO abertura)
         {
-            var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null);
-            var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(PelnoDexEntity), null))
+            {
+                var movimentacao = new RegistradoraMovimentacaoDocumentoVW();
 
-            var comm = DBQuery.Select()
-                .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
-                    DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
-                    DBConst.Decimal(0m)))
-                .From(movimentacao)
-                .InnerJoin(abertura.TableAttribute.Name, 
-                    DBField.Field(()=>abertura.Id),
-                    Compare.Equals,
-                    DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
-                .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
-                    DBConst.Int32(abertura.Id.ToInteger()))
-                .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
-                    Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Pix));
+                var comm = DBQuery.Select()
+                    .Field(DBFunction.Function(Veltatec.Data.SqlBuilder.Function.IsNull, 
+                        DBAggregate.Aggregate(AggregateFunction.Sum, DBField.Field(()=> movimentacao.Saldo, movimentacao.TableAttribute.Name)), 
+                        DBConst.Decimal(0m)))
+                    .From(movimentacao)
+                    .InnerJoin(abertura.TableAttribute.Name, 
+                        DBField.Field(()=>abertura.Id),
+                        Compare.Equals,
+                        DBField.Field(()=>movimentacao.RegistradoraAbertura.Id, movimentacao.TableAttribute.Name))
+                    .Where(DBField.Field(() => abertura.Id), Compare.Equals, 
+                        DBConst.Int32(abertura.Id.ToInteger()))
+                    .AndWhere(DBField.Field(()=>movimentacao.Tipo), 
+                        Compare.Equals, DBConst.Int32(FaturamentoTipoEnum.Pix));
             
-            var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
+                var strSqlExec = comm.ToSQLString(em.DatabaseSqlBuilder());
             
-            return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+                return DataUtils.ExecuteScalar<decimal>(em, strSqlExec);
+            }
         }
 
         public static FinanceiroRegistradoraVO GetRegistradoraPadrao(EmpresaVO empresa, UsuarioVO usuario)
