@@ -68,6 +68,21 @@ namespace PelnoDex.Web.Tests
         }
 
         [Fact]
+        public void AfericaoDoDiaEntraNoBicoENaoNaVenda()
+        {
+            // a test dispensing of 20 litres at 11:00 on the 3rd, stored as the importer stores it (Estado Afericao)
+            OperacoesPaginasTests.Executar("INSERT IGNORE INTO TbOpr_Abastecimento (cAbastecimento, cEmpresa, cPostoBombaBico, cPostoTanque, DataHora, PrecoTotal, VolumeTotal, Encerrante, PrecoUnitario, Estado, IsLancamentoManual) " +
+                "VALUES (713, 1, 71, 71, '2026-11-03 11:00:00', 120, 20, 1100, 6, 3, 0)");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+
+            Recalcular(navegador, "2026-11-03", "2026-11-03");
+
+            Assert.Null(PaginaCadastro.Falha(navegador));
+            var bico = OperacoesPaginasTests.Consultar("SELECT Venda, Afericao FROM TbOpr_PostoCombustivelLmcBico WHERE cPostoBombaBico = 71 AND DataInclusao = '2026-11-03'")[0];
+            Assert.Equal("0.000|20.000", string.Join("|", bico.Select(v => System.Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))));
+        }
+
+        [Fact]
         public void PeriodoDeDoisMesesERecusado()
         {
             var navegador = OperacoesPaginasTests.Entrar(site);

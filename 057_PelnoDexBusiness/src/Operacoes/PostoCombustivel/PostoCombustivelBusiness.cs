@@ -94,13 +94,12 @@ namespace PelnoDex.Business.Operacoes.PostoCombustivel
         }
 
         /// <summary>
-        /// Sums the volume of processed dispensings for this nozzle, matched on an exact timestamp
-        /// equal to the book's date at midnight.
+        /// Sums the volume of this nozzle's test dispensings (Estado Afericao) on the book's date.
         /// </summary>
         public static Decimal GetAfericaoLmcBico(IEntityManager em, PostoCombustivelLmcVO postoCombustivelLmc, PostoCombustivelBombaBicoVO postoCombustivelBombaBico)
         {
             AbastecimentoVO abastecimentoVo = new AbastecimentoVO();
-            return em.Query((IManagedEntity)abastecimentoVo, new List<System.Linq.Expressions.Expression<Func<Object>>>((System.Collections.Generic.ICollection<System.Linq.Expressions.Expression<Func<Object>>>)ExpressionList.New((System.Linq.Expressions.Expression<Func<Object>>)(() => abastecimentoVo.VolumeTotal))), DetachedCriteria.New((System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Bico.Id == postoCombustivelBombaBico.Id), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Empresa.Id == postoCombustivelLmc.Empresa.Id), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.DataHora == postoCombustivelLmc.DataInclusao.Date), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Estado == AbastecimentoEstadoEnum.Fechado))).ToArray<AbastecimentoVO>().Sum<AbastecimentoVO>((Func<AbastecimentoVO, Decimal>) (x => x.VolumeTotal));
+            return em.Query((IManagedEntity)abastecimentoVo, new List<System.Linq.Expressions.Expression<Func<Object>>>((System.Collections.Generic.ICollection<System.Linq.Expressions.Expression<Func<Object>>>)ExpressionList.New((System.Linq.Expressions.Expression<Func<Object>>)(() => abastecimentoVo.VolumeTotal))), DetachedCriteria.New((System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Bico.Id == postoCombustivelBombaBico.Id), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Empresa.Id == postoCombustivelLmc.Empresa.Id), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.DataHora == postoCombustivelLmc.DataInclusao.Date), (System.Linq.Expressions.Expression<Func<bool>>)(() => abastecimentoVo.Estado == AbastecimentoEstadoEnum.Afericao))).ToArray<AbastecimentoVO>().Sum<AbastecimentoVO>((Func<AbastecimentoVO, Decimal>) (x => x.VolumeTotal));
         }
 
         /// <summary>
@@ -290,7 +289,7 @@ namespace PelnoDex.Business.Operacoes.PostoCombustivel
                 .AndWhere(((ManagedEntity) abastecimentoVo).TableAttribute.Name, (System.Linq.Expressions.Expression<Func<object>>) (() => abastecimentoVo.Empresa.Id), Compare.Equal, (DBClause) DBConst.Int32(empresa.Id))
                 .AndWhere(((ManagedEntity) abastecimentoVo).TableAttribute.Name, (System.Linq.Expressions.Expression<Func<object>>) (() => abastecimentoVo.DataHora), Compare.GreaterEqual, (DBClause) DBConst.DateTime(data))
                 .AndWhere(((ManagedEntity) abastecimentoVo).TableAttribute.Name, (System.Linq.Expressions.Expression<Func<object>>) (() => abastecimentoVo.DataHora), Compare.LessEqual, (DBClause) DBConst.DateTime(DateTimeUtils.GetLastMoment(data)))
-                .AndWhere(((ManagedEntity) abastecimentoVo).TableAttribute.Name, (System.Linq.Expressions.Expression<Func<object>>) (() => abastecimentoVo.Estado), Compare.Equal, (DBClause) DBConst.Int32(AbastecimentoEstadoEnum.Fechado));
+                .AndWhere(((ManagedEntity) abastecimentoVo).TableAttribute.Name, (System.Linq.Expressions.Expression<Func<object>>) (() => abastecimentoVo.Estado), Compare.Equal, (DBClause) DBConst.Int32(AbastecimentoEstadoEnum.Afericao));
             return DataUtils.ExecuteScalar<Decimal>(em, select.ToSQLString(DBDatabaseExtension.DatabaseSqlBuilder(em), false));
         }
 
