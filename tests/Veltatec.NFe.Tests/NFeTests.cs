@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using Veltatec.NFe.Business.BusinessArgs;
 using Veltatec.NFe.Business.BusinessArgs.InfNFeTotalIcms;
 using Veltatec.NFe.Client.Helpers;
+using Veltatec.NFe.Client.Results;
 using Veltatec.NFe.Client.Servicos;
+using Veltatec.NFe.Model;
 using Veltatec.NFe.Model.Enums;
+using Veltatec.NFe.Model.InfProt;
+using Veltatec.NFe.Model.Servicos.Consulta;
 using Veltatec.NFe.Model.InfNFe.Pagamento;
 using Xunit;
 
@@ -162,6 +168,32 @@ namespace Veltatec.NFe.Tests
 
             Assert.Equal(297, resultado.cStat);
             Assert.Equal(NFeEstado.ErroAutorizacao, resultado.Estado);
+        }
+
+        /// <summary>The service whose status query answers 302 (uso denegado) with its protocol.</summary>
+        private class ConsultaDenegada : RealProxy
+        {
+            private readonly ISefazServico service;
+
+            public ConsultaDenegada(ISefazServico service) : base(typeof(ISefazServico)) => this.service = service;
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var ret = call.MethodName != nameof(ISefazServico.NFeConsultaProtocolo) ? call.MethodBase.Invoke(service, call.Args)
+                    : new WsRetConsSitNFe(null, null, new RetConsSitNFe { cStat = 302, protNFe = new ProtNFe { versao = "4.00", infProt = new infProt { tpAmb = TipoAmbiente.Homologacao, chNFe = (string)call.Args[0], cStat = 302, nProt = "141000000000001", xMotivo = "Uso Denegado" } } });
+                return new ReturnMessage(ret, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void NFeProcXml_GeradoParaNFeDenegada()
+        {
+            var (chNFe, xml) = GerarNFe();
+
+            var proc = ((ISefazServico)new ConsultaDenegada(service).GetTransparentProxy()).GerarNFeProcXml(chNFe, xml, fixture.Certificado);
+
+            Assert.Equal("302", proc.GetElementsByTagName("cStat")[0].InnerText);
         }
     }
 }

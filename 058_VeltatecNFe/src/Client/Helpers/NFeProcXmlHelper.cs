@@ -21,9 +21,8 @@ namespace Veltatec.NFe.Client.Helpers
         public static XmlDocument GerarNFeProcXml(this ISefazServico service, string chNFe, string nfeXml, X509Certificate2 certificado)
         {
             var consResult = service.NFeConsultaProtocolo(chNFe, certificado).RetornoServico;
-            // Despite the summary, only an authorized status builds the XML; a denied or any other
-            // status returns null.
-            if (NFeStatusHelper.IsAutorizada(consResult.cStat))
+            // An authorized or denied status builds the XML; any other status returns null.
+            if (NFeStatusHelper.IsAutorizada(consResult.cStat) || NFeStatusHelper.IsDenegada(consResult.cStat))
             {
                 return service.GerarNFeProcXml(nfeXml, consResult.protNFe);
             }
