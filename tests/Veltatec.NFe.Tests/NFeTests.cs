@@ -4,6 +4,8 @@ using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Cryptography.Xml;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using Veltatec.NFe.Business.BusinessArgs;
 using Veltatec.NFe.Business.BusinessArgs.InfNFeTotalIcms;
@@ -168,6 +170,12 @@ namespace Veltatec.NFe.Tests
 
             Assert.Equal(297, resultado.cStat);
             Assert.Equal(NFeEstado.ErroAutorizacao, resultado.Estado);
+        }
+
+        [Fact]
+        public async Task StatusDoServicoAsync_CanceladoChegaComoCancelamento()
+        {
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => service.NFeStatusServicoAsync("55", fixture.Certificado, null, new CancellationToken(true)));
         }
 
         /// <summary>The service whose status query answers 302 (uso denegado) with its protocol.</summary>

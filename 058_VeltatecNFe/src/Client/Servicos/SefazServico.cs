@@ -364,8 +364,9 @@ namespace Veltatec.NFe.Client.Servicos
         }
 
         /// <summary>
-        /// Async twin of Execute with the same logging order and exception mapping. The
-        /// cancellationToken is passed only to the service call.
+        /// Async twin of Execute with the same logging order and exception mapping, except that a
+        /// call the cancellationToken cancelled (or aborted) ends in OperationCanceledException.
+        /// The cancellationToken is passed only to the service call.
         /// </summary>
         private static async Task<XmlNode> ExecuteAsync(INFeServico servico, XmlNode nfeDadosMsg, Action<XmlNode> onRequest, Action<XmlNode> onResponse, CancellationToken cancellationToken = default)
         {
@@ -379,6 +380,14 @@ namespace Veltatec.NFe.Client.Servicos
             catch (NFeAbortException)
             {
                 throw;
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
+            }
+            catch (WebException ex) when (cancellationToken.IsCancellationRequested)
+            {
+                throw new OperationCanceledException(GetFalhaAoComsumirWebservice(servico, ex), ex, cancellationToken);
             }
             catch (WebException ex)
             {
