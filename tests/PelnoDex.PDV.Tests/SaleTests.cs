@@ -3,6 +3,8 @@ using PelnoDex.PDV.Business.Cadastros.Pessoa;
 using PelnoDex.PDV.Business.Operacoes.Venda;
 using PelnoDex.PDV.Config;
 using PelnoDex.PDV.Helpers;
+using PelnoDex.PDV.Sistema;
+using System.Windows.Forms;
 using Xunit;
 
 namespace PelnoDex.PDV.Tests
@@ -39,6 +41,23 @@ namespace PelnoDex.PDV.Tests
             Assert.Contains("<cStat>100</cStat>", nfe.XmlProcessoNFe);
             Assert.Contains("<CPF>15877516663</CPF>", nfe.XmlProcessoNFe);
             Assert.Contains("<vNF>80.00</vNF>", nfe.XmlProcessoNFe);
+        }
+
+        [Fact]
+        public void EscapeShowsTheLastItemNetOfItsDiscount()
+        {
+            var venda = Terminal.IniciarVenda();
+            Terminal.Vender(venda, "10", 2);
+            PdvFixture.Run($"UPDATE TbOpr_VendaItem SET DescontoValor = 5 WHERE cVenda = {venda.Id}");
+            Global.Venda = venda;
+
+            Tela.NaPanelPdv("DoKeyDown", new KeyEventArgs(Keys.Escape));
+
+            var pdv = typeof(FrmMain).GetProperty("PanelPdv", Tela.Privado).GetValue(Tela.Principal());
+            var total = (Label)pdv.GetType().GetField("lblPrecoTotal", Tela.Privado).GetValue(pdv);
+            string texto = null;
+            Tela.NaTela(() => texto = total.Text);
+            Assert.Equal(Veltatec.Base.Utils.FormaterUtils.FormatDecimal(45m), texto);
         }
 
         [Fact]

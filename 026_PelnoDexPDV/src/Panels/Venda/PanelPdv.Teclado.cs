@@ -132,6 +132,7 @@ namespace PelnoDex.PDV.Panels.Venda
                     var ultimoVendaItem = VendaBusiness.GetUltimoVendaItemValido(Venda, ExpressionList.New(() => vendaItem.Descricao,
                                                                                                            () => vendaItem.Quantidade,
                                                                                                            () => vendaItem.Preco,
+                                                                                                           () => vendaItem.DescontoValor,
                                                                                                            () => vendaItem.PrecoTotal));
 
                     if (ultimoVendaItem != null)
