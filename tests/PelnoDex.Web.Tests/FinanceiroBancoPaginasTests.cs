@@ -9,7 +9,8 @@ namespace PelnoDex.Web.Tests
     /// <summary>
     /// The bank reconciliation page (Operacoes/Financeiro/ContaBancaria/FrmConciliacaoViaOfx) as the
     /// site serves it: the bank's OFX statement of an account sent with "Efetuar Conciliação", its
-    /// transactions kept and matched to the account's received movements of the same day and value.
+    /// transactions kept and matched to the account's received movements of the same day and value;
+    /// and the inclusion page (FrmInclusaoContaBancaria), which refuses an amount above its maximum.
     /// </summary>
     [Collection("Operacoes")]
     public class FinanceiroBancoPaginasTests
@@ -92,6 +93,26 @@ namespace PelnoDex.Web.Tests
 
             Assert.Contains("Código do banco '237' informado no arquivo de extrato OFX não pertence à conta bancária selecionada.", navegador.Scripts);
             Assert.Empty(OperacoesPaginasTests.Consultar("SELECT cContaBancariaTransacao FROM TbOpr_FinanceiroContaBancariaTransacaoOfx WHERE cContaBancaria = 70"));
+        }
+
+        [Fact]
+        public void InclusaoAcimaDoValorMaximoERecusada()
+        {
+            const string URL = "/Operacoes/Financeiro/ContaBancaria/FrmInclusaoContaBancaria.aspx";
+            OperacoesPaginasTests.Executar("INSERT IGNORE INTO TbCad_FinanceiroCentroCusto (cCentroCusto, Descricao) VALUES (11, 'RECEBIMENTOS')");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            // a credit page opened with a maximum of 100,00; 150,00 typed
+            string pagina = URL + "?IsDebito=false&TabId=tabPanelPrincipal&PageId=" + PaginaCadastro.Paginas(URL).First().Key + "&ValorMaximo=" + WebUtility.UrlEncode(Veltatec.Base.Utils.EncryptUtils.Encrypt("100"));
+            navegador.Abrir(pagina);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmar", new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["txtContaBancaria"] = "70", ["txtCentroCusto"] = "11", ["txtValor"] = "150,00", ["txtData"] = "2026-11-17"
+            });
+
+            Assert.Contains("Valor máximo: 100,00.", Regex.Unescape(navegador.Html));
+            Assert.Empty(OperacoesPaginasTests.Consultar("SELECT Credito FROM TbOpr_FinanceiroContaBancariaMovimentacaoEspecie WHERE cContaBancaria = 70 AND cContaBancariaMovimentacaoEspecie <> 9070"));
         }
     }
 }

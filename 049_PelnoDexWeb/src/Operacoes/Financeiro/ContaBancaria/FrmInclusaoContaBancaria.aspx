@@ -2,7 +2,7 @@
 
 <asp:Content ContentPlaceHolderID="contentGenerico" runat="server">
     <uc1:PPanel ID="PPanel1" runat="server" />
-    <uc1:PButton ID="btnConfirmar" runat="server" />
+    <uc1:PButton ID="btnConfirmar" runat="server" OnDirectClick="btnConfirmar_Click" />
     <uc1:PButton ID="btnVoltar" runat="server" />
     <uc1:PPanel ID="formPanel" runat="server" />
     <ext:CompositeField ID="CompositeField3" runat="server" />

@@ -192,6 +192,12 @@ namespace PelnoDex.Web.Operacoes.Financeiro.ContaBancaria
                         outrosCreditos = (ValorMaximo.Value - valorMov) * -1;
                     }
                 }
+                // The excess over the maximum is refused, for debits and credits alike.
+                if (outrosCreditos > 0)
+                {
+                    ControlUtils.ShowMessageBox(string.Format("Valor máximo: {0}.", FormaterUtils.FormatDecimal(ValorMaximo.Value)));
+                    return;
+                }
 
                 OperacaoVO operacao = null;
                 if (String.IsNullOrEmpty(OperacaoPrimaryKey) == false)
