@@ -110,5 +110,37 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Não é possível concluir uma nota fiscal sem produtos.", Regex.Unescape(navegador.Html));
             Assert.Equal(0m, Nota(702)[0]);
         }
+
+        [Fact]
+        public void DistribuicaoEditadaERecusadaEAtualizadaAoConfirmarDeNovo()
+        {
+            // petrol with its tank; the invoice's item of 1000 litres, 300 of them in the tank
+            OperacoesPaginasTests.Executar("SET FOREIGN_KEY_CHECKS = 0",
+                "INSERT IGNORE INTO TbCad_Produto (cProduto, Descricao, cNcm, IsCombustivel) VALUES (51, 'GASOLINA COMUM', '22021000', 1)",
+                "INSERT IGNORE INTO TbCad_ProdutoEmbalagem (cProdutoEmbalagem, cProduto, QtdeEmbalagem, Fator, Ean, cProdutoUnidade, cRegraTributaria, Descricao) VALUES (51, 51, 1, 1, '7891000100110', 50, 50, 'GASOLINA COMUM')",
+                "INSERT IGNORE INTO TbCad_ProdutoEstoque (cProdutoEmbalagem, cEmpresa) VALUES (51, 1)",
+                "INSERT IGNORE INTO TbCad_PostoCombustivelTanque (cPostoTanque, cEmpresa, Descricao, cProduto, Capacidade) VALUES (51, 1, 'TANQUE GASOLINA', 51, 15000)",
+                "SET FOREIGN_KEY_CHECKS = 1");
+            var navegador = Iniciar(703, out string pagina, out var cabecalho);
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmarProduto", new Dictionary<string, string>(cabecalho)
+            {
+                ["txtProdutoEmbalagem"] = "51", ["txtProdutoQuantidade"] = "1000", ["txtProdutoPrecoUnitarioBruto"] = "5,00", ["txtProdutoPrecoUnitarioLiquido"] = "5,00",
+                ["txtProdutoPrecoTotalLiquido"] = "5000,00", ["txtProdutoCfop"] = "1102", ["txtProdutoCstIcms"] = "102", ["txtProdutoCstIpi"] = "50",
+                ["txtProdutoCstPis"] = "50", ["txtProdutoCstCofins"] = "50"
+            });
+            string item = OperacoesPaginasTests.Consultar("SELECT cNotaFiscalFornecedorItem FROM TbOpr_NotaFiscalFornecedorItem WHERE cPessoa = 20 AND Numero = 703").Single()[0] + "|703|20|01|1|1|";
+            OperacoesPaginasTests.Executar("INSERT INTO TbOpr_PostoCombustivelDistribuicaoTanque (cNotaFiscalFornecedorItem, Numero, cPessoa, cNotaFiscalModelo, Serie, cEmpresa, cPostoTanque, Quantidade, DtInclusao) " +
+                "VALUES (" + item.Split('|')[0] + ", 703, 20, '01', '1', 1, 51, 300, NOW())");
+
+            // the distribution edited (its key kept by the window): 1500 refused, then 200 confirmed
+            var edicao = new Dictionary<string, string>(cabecalho) { ["hiddenProdutoItemDistribuicao"] = item, ["hiddenDistribuirCombustivelPrimaryKey"] = item + "51|", ["txtDestribuicaoTanque"] = "51", ["txtDestribuicaoTanqueQuantidade"] = "1500" };
+            OperacoesPaginasTests.Clicar(navegador, pagina, "btnConfirmarDistribuirCombustivel", edicao);
+            Assert.Contains("Quantidade superior a quantidade disponível para distribuição.", Regex.Unescape(navegador.Html));
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "txtDestribuicaoTanqueQuantidade")] = "200";
+            navegador.Clicar(pagina, PaginaCadastro.Controle(navegador, "btnConfirmarDistribuirCombustivel"), campos);
+
+            Assert.Equal(new object[] { 200m }, OperacoesPaginasTests.Consultar("SELECT Quantidade FROM TbOpr_PostoCombustivelDistribuicaoTanque WHERE Numero = 703").Single());
+        }
     }
 }

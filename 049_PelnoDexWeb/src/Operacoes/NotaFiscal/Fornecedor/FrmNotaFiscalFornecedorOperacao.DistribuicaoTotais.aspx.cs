@@ -154,6 +154,10 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
 
                     this.windowDistribuirCombustivel.Hide();
                     this.windowDistribuicaoCombustivelGrid.Reload();
+
+                    // Cleared only after a save, so the next window opening starts as a new
+                    // assignment; on failure the window stays open on the record being edited.
+                    this.hiddenDistribuirCombustivelPrimaryKey.StatelessValue = string.Empty;
                 }
                 catch (ConflictingKeysException)
                 {
@@ -165,10 +169,6 @@ namespace PelnoDex.Web.Operacoes.NotaFiscal.Fornecedor
                     em.RollbackTransaction();
                     ControlUtils.ShowMessageBox(ex);
                 }
-
-                // Runs after success or failure, so the next window opening starts as a new
-                // assignment unless a key is set again.
-                this.hiddenDistribuirCombustivelPrimaryKey.StatelessValue = string.Empty;
 
                 // Reloaded on success and failure alike so the undistributed quantities shown
                 // match the database.
