@@ -256,5 +256,30 @@ namespace PelnoDex.Web.Tests
             Assert.Contains("Quantidade de retirada superior à quantidade restante", Regex.Unescape(navegador.Html));
             Assert.Empty(Consultar("SELECT cRetirarOperacaoItem FROM TbOpr_RetirarOperacaoItem WHERE cPessoa = 14 AND IsCredito = 0"));
         }
+
+        [Fact]
+        public void OperacaoCanceladaPeloSupervisorNaoEmiteNotaPropria()
+        {
+            // GIL's confirmed withdrawal 9511, cancelled with the supervisor's approval: it keeps its state and links its cancellation 9512
+            Executar("INSERT IGNORE INTO TbCad_Pessoa (cPessoa, NomeRazao, CpfCnpj, TipoPessoa) VALUES (17, 'GIL CANCELOU', '24843803480', 'F')",
+                "INSERT IGNORE INTO TbCad_PessoaFisica (cPessoa) VALUES (17)",
+                "INSERT IGNORE INTO TbCad_Cliente (cCliente, cPessoa) VALUES (17, 17)",
+                "INSERT IGNORE INTO TbOpr_Operacao (cOperacao, cEmpresa, cUsuario, Descricao, Data, Hora) VALUES (9511, 1, 1, 'RETIRADA', NOW(), CURTIME())",
+                "INSERT IGNORE INTO TbOpr_RetirarOperacao (cRetirarOperacao, cEmpresa, cPessoa, cOperacao, Data, cUsuario, Estado, IsConfirmado, cRetirarOperacaoCancelamento, DataCancelamento, cUsuarioCancelamento) " +
+                "VALUES (9511, 1, 17, 9511, NOW(), 1, 1, 1, 9512, NOW(), 1), (9512, 1, 17, 9511, NOW(), 1, 10, 1, NULL, NULL, NULL)");
+            var navegador = OperacoesPaginasTests.Entrar(site);
+            string operacao = "/Operacoes/RetirarItem/FrmRetirarItemOperacao.aspx?OperacaoTipo=" + WebUtility.UrlEncode(Veltatec.Base.Utils.EncryptUtils.Encrypt("Detalhar")) + "&TabId=tabPanelPrincipal";
+            navegador.Abrir(operacao);
+            Assert.Null(PaginaCadastro.Falha(navegador));
+
+            // the operation selected, "Emitir NF-e" answered yes
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "rowSelectionModelGridPanel_gridOperacaoRetirada")] = "9511|1|";
+            campos["result"] = "true";
+            navegador.Disparar(operacao, Gerenciador(navegador), "DirectMethod:RetirarOperacaoNfe", campos);
+
+            Assert.Contains("Não é possivel emitir Nota Fiscal Propria para uma Operacão Cancelada.", Regex.Unescape(navegador.Html));
+            Assert.Equal(new[] { "1|" }, Consultar("SELECT Estado, Numero FROM TbOpr_RetirarOperacao WHERE cRetirarOperacao = 9511"));
+        }
     }
 }

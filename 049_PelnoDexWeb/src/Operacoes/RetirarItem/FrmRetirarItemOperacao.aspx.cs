@@ -674,7 +674,7 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                 if (!result) return;
 
                 var retirarOperacao = new RetirarOperacaoVO();
-                this.RetirarOperacao = this.gridOperacaoRetirada.GetSelectedEntity<RetirarOperacaoVO>(ExpressionList.New(() => retirarOperacao.Id, () => retirarOperacao.Estado, () => retirarOperacao.NotaFiscalPropria.Numero, () => retirarOperacao.NotaFiscalPropria.Serie, () => retirarOperacao.NotaFiscalPropria.Modelo.Id, () => retirarOperacao.NotaFiscalPropria.Empresa.Id));
+                this.RetirarOperacao = this.gridOperacaoRetirada.GetSelectedEntity<RetirarOperacaoVO>(ExpressionList.New(() => retirarOperacao.Id, () => retirarOperacao.Estado, () => retirarOperacao.NotaFiscalPropria.Numero, () => retirarOperacao.NotaFiscalPropria.Serie, () => retirarOperacao.NotaFiscalPropria.Modelo.Id, () => retirarOperacao.NotaFiscalPropria.Empresa.Id, () => retirarOperacao.RetirarOperacaoCancelamento.Id));
 
                 // State EmitidaNFe is only set together with a Nota Fiscal Própria in Finalizar, so
                 // either condition means an invoice was already issued.
@@ -683,8 +683,9 @@ namespace PelnoDex.Web.Operacoes.RetirarItem
                     throw new Exception("Nota Fiscal Própria já emitida para esta operação.");
                 }
 
-                // Cancelled operations, whether invoiced or not, cannot be invoiced.
-                if (this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoRetirada || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoVenda) {
+                // Cancelled operations, whether invoiced or not, cannot be invoiced. A cancelled
+                // original keeps its state and carries the link to its cancellation.
+                if (this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoRetirada || this.RetirarOperacao.Estado == RetiradaOperacaoEnum.CanceladoVenda || this.RetirarOperacao.RetirarOperacaoCancelamento != null) {
                     throw new Exception("Não é possivel emitir Nota Fiscal Propria para uma Operacão Cancelada.");
                 }
                 Finalizar(true);
