@@ -40,6 +40,9 @@ namespace Veltatec.Tests
         [Column(Name = "Preco")]
         public decimal Preco { get; set; }
 
+        [Column(Name = "Estoque")]
+        public decimal? Estoque { get; set; }
+
         [BelongsTo(Name = "cGrupo", ForeignKey = "cGrupo", IsNullable = true)]
         public GrupoTeste Grupo { get; set; }
     }
@@ -56,7 +59,7 @@ namespace Veltatec.Tests
             MariaDb.Recreate("test_veltatec_df",
                 "CREATE TABLE TbTst_Grupo (cGrupo INT NOT NULL PRIMARY KEY, Descricao VARCHAR(60) NOT NULL)",
                 "CREATE TABLE TbTst_Produto (cProduto INT AUTO_INCREMENT PRIMARY KEY, Codigo VARCHAR(20) NOT NULL UNIQUE, " +
-                "Preco DECIMAL(15,2) NOT NULL, cGrupo INT NULL)");
+                "Preco DECIMAL(15,2) NOT NULL, Estoque DECIMAL(15,2) NULL, cGrupo INT NULL)");
             Configuration = ConfigurationEnvironment.Configurations.ContainsKey("test_df")
                 ? ConfigurationEnvironment.Configurations["test_df"]
                 : EntityManagerHelper.AddConfiguration("test_df", typeof(GrupoTeste).Assembly, MariaDb.Server, "test_veltatec_df",
@@ -255,6 +258,13 @@ namespace Veltatec.Tests
                 Assert.Throws<ConflictingKeysException>(() => NovoProduto(em, "D1", 2m));
                 em.RollbackTransaction();
             }
+        }
+
+        [Fact]
+        public void NullableValuePropertyIsScriptedNull()
+        {
+            var estoque = fixture.Configuration.Mappings[typeof(ProdutoTeste)].PropertyNameToColumn["Estoque"];
+            Assert.DoesNotContain("NOT NULL", estoque.GetColumnCreateScript(null));
         }
     }
 }

@@ -28,7 +28,6 @@ using System.Xml.Serialization;
 
     public ColumnAttribute()
     {
-      IsNullable = false;
       IsUnique = false;
       IsPrimaryKey = false;
       DbType = DbType.Object;
@@ -233,9 +232,9 @@ using System.Xml.Serialization;
         if (IsComputed)
           return true;
 
-        // Throws InvalidOperationException when nothing has assigned nullability: the default
-        // constructor sets it, and MapAttribute only infers it when it is still unset.
-        return _isNullable.Value;
+        // Not nullable when nothing has assigned nullability; MapAttribute infers it for
+        // Nullable<T> properties when it is still unset.
+        return _isNullable ?? false;
       }
       set
       {
@@ -563,9 +562,7 @@ using System.Xml.Serialization;
       mapping.ColumnNameToColumn.AddUnique(Name, this);
       // Internal stuff
       Property = property;
-      // Nullable<T> properties become nullable only when nothing was assigned; since the default
-      // constructor assigns false, this branch runs only for instances whose backing field was
-      // never set.
+      // Nullable<T> properties become nullable only when nothing was assigned.
       if (!_isNullable.HasValue)
       {
         if (Nullable.GetUnderlyingType(Property.PropertyType) != null)
