@@ -5,6 +5,7 @@ using Veltatec.Data;
 using Veltatec.Data.Framework.Attributes;
 using Veltatec.Data.Framework.Cfg;
 using Veltatec.Data.Framework.Criteria;
+using Veltatec.Data.Framework.Dialect;
 using Veltatec.Data.Framework.Enum;
 using Veltatec.Data.Framework.Exceptions;
 using Veltatec.Data.Framework.Manager;
@@ -265,6 +266,19 @@ namespace Veltatec.Tests
         {
             var estoque = fixture.Configuration.Mappings[typeof(ProdutoTeste)].PropertyNameToColumn["Estoque"];
             Assert.DoesNotContain("NOT NULL", estoque.GetColumnCreateScript(null));
+        }
+
+        [Fact]
+        public void MsSql2008SkipsAndLimitsWithoutOrdering()
+        {
+            using (var em = NewEm())
+            {
+                var query = QueryCommand.Of(em, new GrupoTeste()).Skip(1).Max(2);
+                query.ToSqlString();
+                var sql = new MsSql2008Dialect().QueryStructure(query);
+                Assert.Contains("[ROWNUMBER] > 1", sql);
+                Assert.Contains("[ROWNUMBER] <= 3", sql);
+            }
         }
     }
 }

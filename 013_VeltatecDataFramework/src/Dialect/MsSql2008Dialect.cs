@@ -92,8 +92,9 @@ namespace Veltatec.Data.Framework.Dialect
         public override string SelectStructure(QueryCommand query, int? maxRows = null)
         {
             string innerRowsCtr = "";
-            // ROWNUMBER is produced only when there is an ORDER BY, because ROW_NUMBER() OVER
-            // requires one. Without it, PagingQueryStructure adds no row filters.
+            // ROWNUMBER follows the ORDER BY when there is one, because ROW_NUMBER() OVER
+            // requires one. Without it, ROWNUMBER is produced only when rows are skipped, in no
+            // given order; otherwise PagingQueryStructure adds no row filters.
             if (!query.IsNotPrintOrderBy)
             {
                 if (query.OrderByCollection.Count > 0)
@@ -101,6 +102,8 @@ namespace Veltatec.Data.Framework.Dialect
                     innerRowsCtr = string.Format("ROW_NUMBER() OVER ({0}) as [ROWNUMBER],", query.OrderByCollection);
                 }
             }
+            if (innerRowsCtr == "" && query.SkipRows > 0)
+                innerRowsCtr = "ROW_NUMBER() OVER (ORDER BY (SELECT 0)) as [ROWNUMBER],";
 
             string firstClauseExpr = "";
             // TOP applies only when nothing is skipped and no ROWNUMBER is produced. Otherwise every
@@ -120,14 +123,13 @@ namespace Veltatec.Data.Framework.Dialect
             string skipClauseExpr = "";
             // Example: SkipRows 20 and MaxRows 10 give "ROWNUMBER > 20 AND ROWNUMBER <= 30", which
             // is rows 21 to 30.
-            if (!queryCommand.IsNotPrintOrderBy)
-                if (queryCommand.SkipRows > 0 && queryCommand.OrderByCollection.Count > 0)
-                    skipClauseExpr = string.Format("AND [QUERY].[ROWNUMBER] > {0}", queryCommand.SkipRows);
+            if (queryCommand.SkipRows > 0)
+                skipClauseExpr = string.Format("AND [QUERY].[ROWNUMBER] > {0}", queryCommand.SkipRows);
 
             string rowsClauseExpr = "";
 
-            if (!queryCommand.IsNotPrintOrderBy)
-                if (queryCommand.MaxRows > 0 && queryCommand.OrderByCollection.Count > 0)
+            if (queryCommand.SkipRows > 0 || (!queryCommand.IsNotPrintOrderBy && queryCommand.OrderByCollection.Count > 0))
+                if (queryCommand.MaxRows > 0)
                     rowsClauseExpr = string.Format("AND [QUERY].[ROWNUMBER] <= {0}", queryCommand.SkipRows + queryCommand.MaxRows);
 
             // "WHERE 1=1" lets each optional AND clause be appended without checking whether it is
