@@ -280,5 +280,16 @@ namespace Veltatec.Tests
                 Assert.Contains("[ROWNUMBER] <= 3", sql);
             }
         }
+
+        [Fact]
+        public void SQLiteCountOfAPageCountsEveryRow()
+        {
+            using (var em = NewEm())
+            {
+                var query = QueryCommand.Of(em, new GrupoTeste()).Skip(1).Max(2);
+                query.ToSqlString();
+                Assert.DoesNotContain("OFFSET", new SQLiteDialect().CountCommand(query));
+            }
+        }
     }
 }

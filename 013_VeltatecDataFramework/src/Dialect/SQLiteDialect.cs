@@ -189,9 +189,12 @@ namespace Veltatec.Data.Framework.Dialect
         /// </summary>
         public override string CountCommand(QueryCommand queryCommand)
         {
-            // The inner select gets no maxRows but still gets OFFSET when SkipRows is above zero,
-            // so skipped rows are left out of the count.
+            // The inner select gets no maxRows, and SkipRows is cleared while it is built so that
+            // no OFFSET leaves skipped rows out of the count; the caller's query keeps its skip.
+            var skipRows = queryCommand.SkipRows;
+            queryCommand.SkipRows = 0;
             var sql = string.Format("SELECT COUNT(*) FROM ({0}) [QUERY]", SelectStructure(queryCommand));
+            queryCommand.SkipRows = skipRows;
 
             return sql;
         }
