@@ -180,6 +180,19 @@ namespace PelnoDex.PDV.Web.Tests
         }
 
         [Fact]
+        public void Cliente_SavedWithoutBirthDateKeepsItEmpty()
+        {
+            using (var em = EntityManagerHelper.CreateEntityManager(typeof(SafeEntity)))
+            {
+                var cliente = new ClienteSafeVO { NomeRazao = "RUI COSTA", CpfCnpj = "98765432100" };
+                em.BeginTransaction();
+                em.Insert(cliente);
+                em.CommitTransaction();
+                Assert.Equal(DBNull.Value, site.Value($"SELECT `Data Nascimento` FROM Clientes WHERE Codigo = {cliente.Id}"));
+            }
+        }
+
+        [Fact]
         public void ExportarVenda_AProposalTheSafeLacksIsRefused()
         {
             var (erro, _) = Call("ExportarVenda", Venda(63, 999));

@@ -31,12 +31,8 @@ namespace Safe.Domain.Entities.Cadastro.Cliente
         [Column(Name = "Sexo", Header = "Sexo do cliente", IsNullable = false, Length = 60)]
         public string Sexo { get; set; }
 
-        /// <summary>
-        /// Marked nullable, but mapped to a non-nullable DateTime, so a missing birth date reads
-        /// back as the default value.
-        /// </summary>
         [Column(Name = "Data Nascimento", Header = "Data de nascimento do cliente", IsNullable = true)]
-        public DateTime NascimentoData { get; set; }
+        public DateTime? NascimentoData { get; set; }
 
         [Column(Name = "Fantasia", Header = "Apelido ou Fantasia", Length = 60)]
         public string ApelidoFantasia { get; set; }
@@ -220,12 +216,8 @@ namespace Safe.Domain.Entities.Cadastro.Cliente
         [Column(Name = "Cidade Avalista", Header = "Cidade do Avalista do Cliente", Length = 60, IsNullable = true)]
         public string AvalistaCidade { get; set; }
 
-        /// <summary>
-        /// A non-nullable DateTime, so a missing guarantor birth date reads back as the default
-        /// value.
-        /// </summary>
         [Column(Name = "DataNascAvalista", Header = "data de nascimento do Avalista do Cliente", IsNullable = true)]
-        public DateTime AvalistaNascimento { get; set; }
+        public DateTime? AvalistaNascimento { get; set; }
 
         [Column(Name = "PaiAvalista", Header = "Pai do Avalista do Cliente", Length = 60, IsNullable = true)]
         public string AvalistaPai { get; set; }
