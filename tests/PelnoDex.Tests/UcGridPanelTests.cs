@@ -3,12 +3,17 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Globalization;
 using System.Threading;
+using System.Web;
+using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Ext.Net;
 using PelnoDex.Domain.Contracts;
 using PelnoDex.Domain.Entities.Cadastro.Pessoa;
 using PelnoDex.Domain.Entities.Cadastro.Produto;
+using PelnoDex.Domain.Entities.Cadastro.Seguranca;
+using PelnoDex.Core;
+using PelnoDex.Web.UI.Enum;
 using PelnoDex.Web.UI.Entity.Controls;
 using PelnoDex.Web.UI.Entity.Controls.Grids;
 using PelnoDex.Web.UI.Entity.Controls.Grids.Columns;
@@ -50,6 +55,7 @@ namespace PelnoDex.Tests
             private readonly string filtro;
             private UcGridPanel grid;
             private readonly System.Web.UI.WebControls.Literal total = new System.Web.UI.WebControls.Literal();
+            protected int pageId;
 
             public ListaMarcasPage(int inicio, string filtro)
             {
@@ -61,7 +67,7 @@ namespace PelnoDex.Tests
             protected override void OnInit(EventArgs e)
             {
                 var marca = new ProdutoMarcaVO();
-                grid = new UcGridPanel { ID = "grdMarcas", EntityType = typeof(ProdutoMarcaVO), PageSize = 2 };
+                grid = new UcGridPanel { ID = "grdMarcas", EntityType = typeof(ProdutoMarcaVO), PageSize = 2, PageId = pageId };
                 grid.PrepareGrid += args =>
                 {
                     args.GridPanel.SearchConfig.EntityInstance = marca;
@@ -140,6 +146,41 @@ namespace PelnoDex.Tests
             Assert.DoesNotContain("Acme", tabela);
             Assert.DoesNotContain("Dona Benta", tabela);
             Assert.Contains("<p id=\"total\">2</p>", html);
+        }
+
+        /// <summary>
+        /// The brands grid on catalogue page 1, whose grid configuration (the description alone)
+        /// an earlier request left in the cached page record, for user 1, whose saved layout names
+        /// none of the grid's columns.
+        /// </summary>
+        public class ListaMarcasConfiguradaPage : ListaMarcasPage
+        {
+            public ListaMarcasConfiguradaPage() : base(0, null)
+            {
+                pageId = 1;
+            }
+
+            protected override void OnInit(EventArgs e)
+            {
+                SessionStateUtility.AddHttpSessionStateToContext(Context, new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+                Session[SessionNameEnum.UsuarioCodigo.ToString()] = "1";
+                Repository.Usuarios = Repository.Usuarios ?? new Dictionary<string, UsuarioVO>();
+                var marca = new ProdutoMarcaVO();
+                Repository.PaginasById[pageId].GridConfig = "{\"" + ExpressionProcessor.GetFullQualifiedAccessPath(() => marca.Descricao) + "___0\":{\"ConfigVisible\":0}}";
+                base.OnInit(e);
+            }
+        }
+
+        [Fact]
+        public void LaterRequestTakesThePagesGridConfigurationFromTheCache()
+        {
+            fixture.Execute("INSERT IGNORE INTO TbCad_Usuario (cUsuario, Nome, Login, Senha, Ativo) VALUES (1, 'Caixa', 'caixa', '', 1)",
+                "INSERT IGNORE INTO TbSys_UsuarioGridConfig (cUsuario, cPage, GridConfigMetaData) VALUES (1, 1, '{}')");
+            string html = PaginaHost.Executar<ListaMarcasConfiguradaPage>("FrmCad_ProdutoMarca.aspx");
+
+            // The page's configuration shows the description alone
+            Assert.Contains("<th>Descri&#231;&#227;o</th>", html);
+            Assert.DoesNotContain("<th>C&#243;digo</th>", html);
         }
 
         /// <summary>

@@ -557,7 +557,7 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
 
                 // PaginasById holds cached page records. GridConfig is loaded lazily from the
                 // database the first time and written back into the cached record, so later
-                // requests skip the query. SearchConfig.GridConfig is set only on that first load.
+                // requests skip the query. SearchConfig.GridConfig is set from it on every request.
                 if (Repository.PaginasById.ContainsKey(PageId))
                 {
                     page = Repository.PaginasById[PageId];
@@ -567,11 +567,11 @@ namespace PelnoDex.Web.UI.Entity.Controls.Grids
                         var pageFromBd = new PageVO();
                         pageFromBd = EntityUtils.GetEntityByCriteria(pageFromBd, ExpressionList.New(() => pageFromBd.GridConfig), DetachedCriteria.NewFromKeys(pageFromBd, page.PrimaryKey));
                         page.GridConfig = pageFromBd.GridConfig;
+                    }
 
-                        if (page.GridConfig != null)
-                        {
-                            SearchConfig.GridConfig = gridConfigSerializer.Deserialize<GridConfigPageJsonCollection>(page.GridConfig);
-                        }
+                    if (page.GridConfig != null)
+                    {
+                        SearchConfig.GridConfig = gridConfigSerializer.Deserialize<GridConfigPageJsonCollection>(page.GridConfig);
                     }
                 }
 
