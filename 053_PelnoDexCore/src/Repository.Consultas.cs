@@ -45,6 +45,8 @@ namespace PelnoDex.Core
             "~/Cadastros/Farmacia/FrmCad_FarmaciaPrincipioAtivo.aspx",
             "~/Cadastros/Farmacia/FrmCad_FarmaciaMedicamento.aspx",
             "~/Cadastros/Mobile/FrmCad_MobileDispositivo.aspx",
+            "~/Cadastros/Atendimento/FrmCad_ImpressoraComanda.aspx",
+            "~/Consultas/EFD/FrmConsulta_EFD_RegimeFiscal.aspx",
         };
 
         /// <summary>
@@ -53,6 +55,7 @@ namespace PelnoDex.Core
         private static readonly Dictionary<string, Type> ENTIDADES_CONSULTA = new Dictionary<string, Type>
         {
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_CFOP.aspx", typeof(EfdCfopVO) },
+            { "~/Consultas/EFD/FrmConsulta_EFD_RegimeFiscal.aspx", typeof(EfdRegimeFiscalVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_COFINS.aspx", typeof(EfdCstCofinsVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_ICMS.aspx", typeof(EfdCstIcmsVO) },
             { "~/Cadastros/EFD/Tabelas/FrmCad_EFD_CST_IPI.aspx", typeof(EfdCstIpiVO) },
