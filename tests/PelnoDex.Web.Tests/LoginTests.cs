@@ -9,7 +9,8 @@ namespace PelnoDex.Web.Tests
     /// The started site: the login puts the user and the company in the session and opens the main
     /// page; the main page names them and builds its menu, which the company's contract gates: with no
     /// contract (no release was given) the menu holds nothing and the contract check sends the user
-    /// back to the login; a wrong password is refused.
+    /// back to the login; a wrong password is refused. The company's preferences page (Sistema) saves
+    /// what is confirmed on it.
     /// </summary>
     public class LoginTests : IClassFixture<SiteFixture>
     {
@@ -88,6 +89,25 @@ namespace PelnoDex.Web.Tests
             Assert.Equal(HttpStatusCode.OK, navegador.Status);
             Assert.Contains("text: 'R1 - Bairro'", navegador.Html);
             Assert.Contains("menuFuncao.addAndDoLayout(", navegador.Html);
+        }
+
+        [Fact]
+        public void PreferenciaDaEmpresaMarcadaEConfirmadaFicaGravada()
+        {
+            // The page opened for the menu of one preference (the sale's), its box checked and the
+            // confirmation answered yes: saved for the logged-in company.
+            var preferencia = OperacoesPaginasTests.Consultar("SELECT cEmpresaParametro, cMenu, (SELECT cPage FROM TbSys_Page WHERE Url = '~/Sistema/FrmPreferencias.aspx') FROM TbSys_EmpresaParametro WHERE `Key` = 'IsRealizarAtendimentoSemEstoque'")[0];
+            var navegador = Entrar(SiteFixture.SENHA);
+            string pagina = OperacoesPaginasTests.Endereco("~/Sistema/FrmPreferencias.aspx", preferencia[2]) + "&MenuId=" + preferencia[1];
+            navegador.Abrir(pagina);
+            Assert.True(PaginaCadastro.Falha(navegador) == null, PaginaCadastro.Falha(navegador));
+            var campos = PaginaCadastro.Campos(navegador);
+            campos[PaginaCadastro.Controle(navegador, "ucPreferencias$" + preferencia[0])] = "on";
+            campos["value"] = "true";
+            navegador.Chamar(pagina, Regex.Match(navegador.Html, @"ctl00[\w$]*\$contentResourceManager\$").Value + "resourceManagerGenericoBase", "btnConfirmar_Click", campos);
+
+            Assert.Contains("Preferências editadas com sucesso!", navegador.Html);
+            Assert.Equal("true", OperacoesPaginasTests.Consultar("SELECT Value FROM TbCad_EmpresaParametroConfig WHERE cEmpresa = 1 AND cEmpresaParametro = " + preferencia[0])[0][0]);
         }
 
         [Fact]

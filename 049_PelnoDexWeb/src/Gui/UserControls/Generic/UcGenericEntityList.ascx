@@ -2,8 +2,15 @@
 
 <ext:BorderLayout ID="layoutPrincipal" runat="server" />
 <uc1:PPanel ID="pnlPrincipal" runat="server" />
-<uc1:PGridPanel ID="gridPanel" runat="server" />
-<ext:GridView ID="GridView" runat="server" />
-<ext:Store ID="Store" runat="server" />
-<ext:RowSelectionModel ID="rowSelModel" runat="server" />
+<uc1:PGridPanel ID="gridPanel" runat="server">
+    <Store>
+        <ext:Store ID="Store" runat="server" />
+    </Store>
+    <SelectionModel>
+        <ext:RowSelectionModel ID="rowSelModel" runat="server" />
+    </SelectionModel>
+    <View>
+        <ext:GridView ID="GridView" runat="server" />
+    </View>
+</uc1:PGridPanel>
 <uc1:PHidden ID="hiddenCommandList" runat="server" />
