@@ -34,6 +34,7 @@ namespace PelnoDex.Core
             "~/Cadastros/Financeiro/FrmCad_FinanceiroCentroCustoPrevisao.aspx",
             "~/Cadastros/Sistema/Relatorio/FrmCad_Relatorio.aspx",
             "~/Cadastros/Atendimento/FrmCad_VendedorComissao.aspx",
+            "~/Cadastros/Atendimento/FrmCad_ImpressoraComanda.aspx",
             "~/Cadastros/Pessoa/FrmCad_Pessoa.aspx",
             "~/Cadastros/Pessoa/FrmCad_AgendaContato.aspx",
             "~/Cadastros/Produto/FrmCad_FormacaoPrecoHistorico.aspx",
